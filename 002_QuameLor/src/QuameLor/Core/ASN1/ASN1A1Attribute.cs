@@ -1,0 +1,24 @@
+using System.IO;
+using QuameLor.Core.ASN1.Model;
+
+namespace QuameLor.Core.ASN1
+{
+	public class ASN1A1Attribute : ASN1Attribute
+	{
+		public ASN1A1Attribute(ref byte[] bytes, int offset, int level, string oid = null) : base(ref bytes, offset, level, oid)
+		{
+		}
+
+		public ASN1A1Attribute(Stream stream, ASN1Object parent) : base(stream, parent)
+		{
+			// 0xA1 is the context-specific constructed tag [1]. The stream constructor sets it
+			// explicitly.
+			Tag = 0xA1;
+		}
+
+		protected override string GetPrintName()
+		{
+			return "ASN1A1";
+		}
+	}
+}

@@ -1,0 +1,70 @@
+using System;
+namespace QuameLor.Core
+{
+    using QuameLor.Core.Logging;
+    
+    public static class ImagePathResolver
+    {
+        public static bool IsVisualizationTemplate(string str)
+        {
+            return string.Equals(str, "VisualizationTemplate") || string.Equals(str, "VisualizationTemplateText");
+        }
+
+        public static string ResolveSignatureImagePath(string str, bool useFallback)
+        {
+            Logger.Log($"Resolved signature image path: \"{Util.StringValueOrNullStr(str)}\", useFallback: {useFallback}", Logger.Verbosity.DEFAULT);
+            Logger.Indent();
+            var imgPath = str;
+            try
+            {
+                if (string.IsNullOrEmpty(imgPath))
+                {
+                    if (useFallback)
+                    {
+                        Logger.Log("The supplied path is the empty string. No fallback image provided. Generating text image instead.", Logger.Verbosity.DEFAULT);
+                        imgPath = "VisualizationTemplateText";
+                    }
+                }
+                else if (!IsVisualizationTemplate(imgPath))
+                {
+                    if (!Util.FileExistsSafe(imgPath) && useFallback)
+                    {
+                        Logger.Log("The specified image file does not exist on disk, trying fallback.", Logger.Verbosity.DEFAULT);
+                        imgPath = "VisualizationTemplateText";
+                    }
+                }
+
+                if (string.Equals(imgPath, "VisualizationTemplateText"))
+                {
+                    if (!useFallback || Util.FileExistsSafe(Common.UserData?.SigImagePath))
+                    {
+                        imgPath = Common.UserData?.SigImagePath;
+                        return imgPath;
+                    }
+
+                    Logger.Log("Image file doesn't exist, trying to fall back on selected signature image in the options.",
+                        Logger.Verbosity.DEFAULT);
+                    imgPath = "VisualizationTemplate";
+                }
+
+                if (string.Equals(imgPath, "VisualizationTemplate"))
+                {
+                    imgPath = Util.GetDefaultSignatureImageFileFromResources();
+                }
+
+                return imgPath;
+            }
+            catch (Exception e)
+            {
+                Logger.Log($"Imagepath got lost in ResolveSignatureImagePath. Exception: {e}", Logger.Verbosity.DEFAULT);
+                return imgPath;
+            }
+            finally
+            {
+                Logger.Unindent();
+            
+                Logger.Log($"Resolved signature image path: \"{Util.StringValueOrNullStr(imgPath)}\"", Logger.Verbosity.DEFAULT);
+            }
+        }
+    }
+}

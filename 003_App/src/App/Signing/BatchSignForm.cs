@@ -1,0 +1,452 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SBPDF;
+using QuameLor.Core;
+using QuameLor.Core.Logging;
+using QuameLor.Core.SignLog;
+using QuameLor.Core.CustomUrlScheme.WebAPI;
+using QuameLor.Core.SigningProfiles;
+using QuameLor.Core.Tuples;
+using QuameLor.LTDService;
+using QuameLor.Visualization;
+
+namespace App.Signing
+{
+    public partial class BatchSignForm : QuameLor.Core.FormWithWait
+    {
+        private sealed partial class BatchSignState
+        {
+            /// <summary>
+            /// BackgroundWorker DoWork handler for the whole batch. The SignatureProperties
+            /// argument is shared by every file, changed per file and handed back as the result.
+            /// Calls on SignLogInfo that go through owner.Invoke run on the UI thread; the rest
+            /// runs on the worker thread.
+            /// </summary>
+            internal void OnDoWork(object sender, DoWorkEventArgs e)
+            {
+                SignJobState job = new SignJobState();
+                job.owner = this;
+                SignatureProperties f = (SignatureProperties)e.Argument;
+                // With FFAuth user data, only the TSA user name is set and the password is left as
+                // it came. Otherwise both come from the default TSA, or are null if there is none.
+                if (global::QuameLor.Core.Common.UserData != null && global::QuameLor.Core.Common.UserData.FFAuth != null)
+                {
+                    f.TSAUsername = StringTable.GetString2(9425);
+                }
+                else
+                {
+                    f.TSAUsername = global::QuameLor.Core.Common.DefaultTSA?.User;
+                    f.TSAPassword = global::QuameLor.Core.Common.DefaultTSA?.Password;
+                }
+                bool flag = false;
+                job.IsSuccessful = true;
+                job.CurrentFile = null;
+                // Batch-wide state is reset before the first file, so a rerun starts from zero
+                // counts and no previous result.
+                owner.Running = true;
+                signedCount = 0;
+                owner.resultInfo = null;
+                job.SignWithoutConversion = DialogResult.None;
+                string originalFilePath = null;
+                job.OutputFileName = null;
+                job.SignLogInfo = null;
+                Logger.Log(StringTable.GetString2(384505), Logger.Verbosity.Normal);
+                Logger.Indent();
+                // The loop stops at the end of the list or as soon as a termination reason is set,
+                // which is checked before each file.
+                for (int j = 0; j < owner.batchFiles.Count && owner.mTermination == eTerminationReason.None; j++)
+                {
+                    // Per-file state. flag turns true only once a signed output exists.
+                    flag = false;
+                    job.IsSuccessful = true;
+                    string arbitrationException = null;
+                    job.CurrentFile = new BatchFile(owner.batchFiles.ElementAt(j));
+                    AttachmentFailure.FailureStage stage = AttachmentFailure.FailureStage.Unknown;
+                    // preferredFormat is always PDF at this point, so the else-if below compares
+                    // PDF with the configured default version.
+                    QuameLor.LTDService.PdfFormat preferredFormat = QuameLor.LTDService.PdfFormat.PDF;
+                    // One log info object is reused for the batch and reset for each file.
+                    if (job.SignLogInfo == null)
+                    {
+                        job.SignLogInfo = new WSSignatureLogInfo();
+                    }
+                    else
+                    {
+                        job.SignLogInfo.Reset();
+                    }
+                    owner.Invoke(new MethodInvoker(delegate
+                    {
+                        job.SignLogInfo.BeginSignLog();
+                    }));
+                    try
+                    {
+                        originalFilePath = job.CurrentFile.FilePath;
+                        // Starts from the input file's name; a successful conversion replaces it
+                        // with the unique name found below.
+                        job.OutputFileName = Util.ExtractFileName(job.CurrentFile.FilePath, true, "");
+                        // The rectangle comes from the existing empty field. A visualization area
+                        // set on the form replaces it later for PDF files.
+                        if (f.SigningEmptyField)
+                        {
+                            TElPDFSignatureInfo sig = Signer.FindEmptySignatureField(originalFilePath, f.EmptySignatureFieldName);
+                            if (sig != null)
+                            {
+                                f.VisSignRect = new VisualSignatureParams(sig).GetEmptyFieldRectangle();
+                            }
+                        }
+                        if (job.CurrentFile.NeedsConversion)
+                        {
+                            stage = AttachmentFailure.FailureStage.Convert;
+                            Logger.Log(string.Format(StringTable.GetString2(384544), f.JobID, j + 1, owner.batchFiles.Count, job.CurrentFile.FilePath), Logger.Verbosity.Normal);
+                            owner.Invoke(new MethodInvoker(delegate
+                            {
+                                job.SignLogInfo.BeginConvert();
+                            }));
+                            ConvertOptions convOptions = ConversionOptionsFactory.GetConverterOptions();
+                            // A format chosen on the form wins over both the preferred format and
+                            // the default.
+                            if (owner.selectedPdfFormat.HasValue)
+                            {
+                                convOptions.PdfFormat = owner.selectedPdfFormat.Value;
+                            }
+                            else if (preferredFormat > AppSettings.DefaultPDFAVersion)
+                            {
+                                Logger.Log(string.Format(StringTable.GetString2(384609), preferredFormat, AppSettings.DefaultPDFAVersion), Logger.Verbosity.Normal);
+                                convOptions.PdfFormat = preferredFormat;
+                            }
+
+                            // Conversion is asked to drop any signatures already in the source.
+                            convOptions.PreserveExistingSignatures = false;
+                            if (owner.forcePdfVersion)
+                            {
+                                convOptions.ForcePDFVersion = StringTable.GetString2(78025);
+                            }
+                            // The converter works on bytes, and its output is written to the temp
+                            // folder.
+                            byte[] from = File.ReadAllBytes(originalFilePath);
+
+                            if (AppSettings.WebPdfConverter.ConvertFileEx(from, job.OutputFileName, convOptions, string.Empty, out byte[] toConvert, out string rtfTemp, out arbitrationException) == 0 && string.IsNullOrEmpty(arbitrationException))
+                            {
+                                string topath = Util.GetTempFolder(true) + StringTable.GetString2(384783);
+                                File.WriteAllBytes(topath, toConvert);
+                                int num_ = 0;
+                                string fileNameOnly = Util.ExtractFileName(job.OutputFileName, false, "");
+                                string temporaryFileName;
+                                string tempPath;
+                                // Picks an output name not yet present in the output folder. The
+                                // first try uses the bare name plus a suffix. Later tries put the
+                                // counter into the name, so the second try uses 1, the third 2,
+                                // and so on.
+                                do
+                                {
+                                    if (num_ == 0)
+                                    {
+                                        temporaryFileName = fileNameOnly + StringTable.GetString2(10585);
+                                        num_++;
+                                    }
+                                    else
+                                    {
+                                        temporaryFileName = string.Format(StringTable.GetString2(384810), fileNameOnly, num_++);
+                                    }
+                                    tempPath = owner.txtOutputFolder.Text + StringTable.GetString2(12016) + temporaryFileName;
+                                } while (File.Exists(tempPath) && num_ < 1000);
+
+                                // num_ is at least 1 after the loop, so one of these two messages
+                                // is always logged. Reaching 1000 keeps the last candidate whether
+                                // or not that file exists.
+                                if (num_ == 1000)
+                                {
+                                    Logger.Log(StringTable.GetString2(384839) + temporaryFileName + StringTable.GetString2(3478), Logger.Verbosity.Normal);
+                                }
+                                else if (num_ > 0)
+                                {
+                                    Logger.Log(StringTable.GetString2(384916) + temporaryFileName + StringTable.GetString2(3478), Logger.Verbosity.Normal);
+                                }
+
+                                job.OutputFileName = temporaryFileName;
+                                // From here on the converted temp file is what gets signed.
+                                // originalFilePath still names the source, and the sign record
+                                // uses that path.
+                                job.CurrentFile.FilePath = topath;
+                                job.CurrentFile.BSFType = QuameLor.Core.DocTypeGeneral.PDF;
+                            }
+                            else
+                            {
+                                // Conversion failed, either by a non-zero return or by non-empty
+                                // exception text.
+                                Logger.Log(StringTable.GetString2(384973) + arbitrationException, Logger.Verbosity.Normal);
+                                Signer.SetErrorText(arbitrationException);
+
+                                // SignWithoutConversion is set to None once per batch and is not
+                                // reset per file. Only Ignore and No stop this file. Every other
+                                // value leaves IsSuccessful true, so the unconverted source goes
+                                // on to signing under its original document type.
+                                if (job.SignWithoutConversion == DialogResult.Ignore)
+                                {
+                                    Logger.Log(StringTable.GetString2(385014), Logger.Verbosity.Normal);
+                                    job.IsSuccessful = false;
+                                }
+                                else if (job.SignWithoutConversion != DialogResult.Retry)
+                                {
+                                    owner.Invoke(new MethodInvoker(delegate
+                                    {
+                                        job.SignLogInfo.EndConvert();
+                                    }));
+                                    //file is not either valid or supported, so get user input on what to do
+                                    if (job.SignWithoutConversion == DialogResult.No || job.SignWithoutConversion == DialogResult.Ignore)
+                                    {
+                                        job.IsSuccessful = false;
+                                    }
+                                }
+                            }
+                        }
+
+                        string signedOriginalPath = null;
+                        if (job.IsSuccessful)
+                        {
+                            // SIGN
+                            stage = AttachmentFailure.FailureStage.Sign;
+                            owner.Invoke(new MethodInvoker(delegate
+                            {
+                                job.SignLogInfo.EndConvert();
+                            }));
+                            Logger.Log(string.Format(StringTable.GetString2(385115), f.JobID, j + 1, owner.batchFiles.Count, Util.StringValueOrNullStr(job.CurrentFile.FilePath)), Logger.Verbosity.Normal);
+                            Logger.Indent();
+                            job.SignLogInfo.SetInputFile(job.CurrentFile.FilePath, null);
+
+                            //HSM signing #START
+                            if (certificate != null && QuameLor.Core.ClassExtensions.TElX509CertificateExtension.IsFromNativeHSM(certificate))
+                            {
+                                // The HSM password is asked for once and kept on the form for the
+                                // rest of the batch.
+                                if (owner.hsmPassword == null)
+                                {
+                                    Pair<DialogResult, string> sealDlgResult = Util.InvokeSealDlg(owner, SealDlg.Options.HSM, QuameLor.Core.Properties.Resources.Seal_Title_HSM);
+                                    if (sealDlgResult.Param1 == DialogResult.Cancel)
+                                    {
+                                        // Cancelling ends the whole batch. The return leaves
+                                        // OnDoWork at once: the finally below still writes this
+                                        // file's log record, but the unindent, the temp folder
+                                        // cleanup and e.Result after the loop are skipped.
+                                        owner.mTermination = eTerminationReason.Cancel;
+                                        return;
+                                    }
+                                    else
+                                    {
+                                        owner.hsmPassword = sealDlgResult.Param2;
+                                    }
+                                }
+
+                                // The HSM service is created on first use and shared through
+                                // Common for later files.
+                                if (Common.HSMService == null)
+                                {
+                                    Common.HSMService = new QuameLor.Core.HSM.HSMWebServiceEx(Common.UserData);
+                                }
+                                job.SignLogInfo.StartSigning();
+                                int HSMSignErr = Common.HSMService.SealEx(Util.ExtractFileName(job.CurrentFile.FilePath, true, ""), File.ReadAllBytes(job.CurrentFile.FilePath), QuameLor.Core.HSM.HSMWebServiceEx.GetDocType_Detailed(job.CurrentFile.FilePath), QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetNativeHSMAlias(certificate, false), owner.hsmPassword, null, QuameLor.Core.HSMService.SignatureType.PDFDocument, f.AddTimestamp, string.Empty, null, out byte[] sealedContent, out string errorTxt);
+                                job.SignLogInfo.EndSigning();
+                                if (HSMSignErr == 0)
+                                {
+                                    // The sealed bytes go to a temp file, so the copy and delete
+                                    // below work the same as for locally signed files.
+                                    string temp = Util.GetTempFile_ToSign(false, true, null, StringTable.GetString2(51102));
+                                    File.WriteAllBytes(temp, sealedContent);
+                                    signedOriginalPath = temp;
+                                    flag = true;
+                                }
+                                else
+                                {
+                                    flag = false;
+                                    Signer.SetErrorText(errorTxt);
+                                }
+                            }
+                            //HSM signing #END
+                            else
+                            {
+                                // The signing time is taken per file, just before signing.
+                                f.SignatureTime = DateTime.Now;
+                                //PDF
+                                if (job.CurrentFile.BSFType == QuameLor.Core.DocTypeGeneral.PDF)
+                                {
+                                    // f is reused for every file, so VisSignRect must be
+                                    // recomputed or cleared here. Otherwise the previous file's
+                                    // rectangle would carry over.
+                                    if (owner.VisualizationArea != null)
+                                    {
+                                        try
+                                        {
+                                            using (PDFDocEx doc = new PDFDocEx(job.CurrentFile.FilePath, job.CurrentFile.FilePath, false))
+                                            {
+                                                // PDFNet page numbers start at 1. A page past the
+                                                // end, a missing page or any error while opening the
+                                                // document clears the rectangle and lets signing go
+                                                // on.
+                                                if (f.VisSignPage <= doc.GetPageCount())
+                                                {
+                                                    pdftron.PDF.Page page = doc.GetPage(f.VisSignPage);
+                                                    if (page != null)
+                                                    {
+                                                        if (owner.VisualizationArea is RelativeVisualizationArea relArea)
+                                                        {
+                                                            f.VisSignRect = relArea.GetPageDrawingRectangle(page, pdftron.PDF.Page.Rotate.e_0);
+                                                        }
+                                                        else if (owner.VisualizationArea is AbsoluteVisualizationArea absArea)
+                                                        {
+                                                            f.VisSignRect = absArea.GetDrawingRectangle(page, pdftron.PDF.Page.Rotate.e_0);
+                                                        }
+                                                    }
+                                                    else
+                                                    {
+                                                        Logger.Log(string.Format(StringTable.GetString2(385174), f.VisSignPage, Util.StringValueOrNullStr(job.CurrentFile.FilePath)), Logger.Verbosity.Normal);
+                                                        f.VisSignRect = null;
+                                                    }
+                                                }
+                                                else
+                                                {
+                                                    Logger.Log(string.Format(StringTable.GetString2(385301), Util.StringValueOrNullStr(job.CurrentFile.FilePath), f.VisSignPage), Logger.Verbosity.Normal);
+                                                    f.VisSignRect = null;
+                                                }
+                                            }
+                                        }
+                                        catch (Exception ex)
+                                        {
+                                            Logger.Log(string.Format(StringTable.GetString2(385453), Util.StringValueOrNullStr(job.CurrentFile.FilePath), ex), Logger.Verbosity.Normal);
+                                            f.VisSignRect = null;
+                                        }
+                                    }
+                                    else if (!f.SigningEmptyField)
+                                    {
+                                        Logger.Log(StringTable.GetString2(385691) + Util.StringValueOrNullStr(job.CurrentFile.FilePath), Logger.Verbosity.Normal);
+                                        f.VisSignRect = null;
+                                    }
+
+                                    job.SignLogInfo.StartSigning();
+                                    // A standalone-timestamp profile timestamps the PDF instead of
+                                    // signing it, and its sign record is saved differently below.
+                                    if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimestamp)
+                                    {
+                                        signedOriginalPath = Common.Signer.TimestampPDFFileFromBatch(job.CurrentFile.FilePath, f, false);
+                                    }
+                                    else
+                                    {
+                                        signedOriginalPath = Common.Signer.SignPDFFileFromBatch(job.CurrentFile.FilePath, f, false);
+                                    }
+                                    flag = signedOriginalPath != null;
+                                    job.SignLogInfo.EndSigning();
+                                }
+                                //Office
+                                else if (job.CurrentFile.BSFType == QuameLor.Core.DocTypeGeneral.Office)
+                                {
+                                    job.SignLogInfo.StartSigning();
+                                    // Office documents are signed with the first certificate in
+                                    // the storage.
+                                    signedOriginalPath = Common.Signer.SignOfficeDocument(job.CurrentFile.FilePath, f.CertStorage.get_Certificates(0), f, out int err);
+                                    flag = signedOriginalPath != null;
+                                    job.SignLogInfo.EndSigning();
+                                }
+                                //UNSUPPORTED
+                                else //unsupported doctype for signing
+                                {
+                                    Logger.Log(StringTable.GetString2(385857), Logger.Verbosity.Normal);
+                                    job.SignLogInfo.DetailedResult = WebAPIDetailedResult.unsupported_mime_type;
+                                }
+                            }
+                            //sign logging - log every sign operation
+                            job.SignLogInfo.UsedTS = f.TimeStampAdded;
+                            if (flag)
+                            {
+                                if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimestamp)
+                                {
+                                    job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord_StandaloneTimeStamp(originalFilePath, f, signedOriginalPath));
+                                }
+                                else
+                                {
+                                    job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord(originalFilePath, f.CertStorage.get_Certificates(0), f, signedOriginalPath));
+                                }
+                            }
+                            Logger.Unindent();
+                            // SIGN #END 
+                        }
+
+                        if (flag)
+                        {
+                            Logger.Log(StringTable.GetString2(385924) + owner.txtOutputFolder.Text + StringTable.GetString2(49030), Logger.Verbosity.Normal);
+                            string tmpPath = owner.txtOutputFolder.Text + StringTable.GetString2(12016) + job.OutputFileName;
+                            // Overwrites any file of the same name. Only converted files went
+                            // through the unique-name search above.
+                            File.Copy(signedOriginalPath, tmpPath, true);
+                            signedCount++;
+                            job.SignLogInfo.SetOutputFile(tmpPath, null);
+                            job.SignLogInfo.DetailedResult = WebAPIDetailedResult.success;
+                            owner.Invoke(new MethodInvoker(delegate
+                            {
+                                job.SignLogInfo.EndSignLog();
+                            }));
+                            Logger.Log(StringTable.GetString2(386035), Logger.Verbosity.Normal);
+                            // A failed delete of the signed file is only logged; the file still
+                            // counts as signed.
+                            try
+                            {
+                                bool delRes = Util.Delete(signedOriginalPath, true, false);
+                                Logger.Log(Util.StringValueOrNullStr(signedOriginalPath) + StringTable.GetString2(386074), Logger.Verbosity.Normal);
+                            }
+                            catch (Exception ex)
+                            {
+                                Logger.Log(StringTable.GetString2(386091) + Util.StringValueOrNullStr(signedOriginalPath) + StringTable.GetString2(6952) + ex.Message, Logger.Verbosity.Normal);
+                            }
+                        }
+                        else
+                        {
+                            // stage tells where the file stopped: Unknown before conversion,
+                            // Convert, or Sign.
+                            owner.failures.Add(new AttachmentFailure(stage, job.CurrentFile.FilePath, Signer.GetErrorText()));
+                            owner.Invoke(new MethodInvoker(delegate
+                            {
+                                job.SignLogInfo.EndSignLog();
+                            }));
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        job.SignLogInfo.EndSigning();
+                        Logger.Log(StringTable.GetString2(16818) + ex.ToString(), Logger.Verbosity.Normal);
+                        owner.failures.Add(new AttachmentFailure(stage, job.CurrentFile.FilePath, ex.Message));
+                        owner.Invoke(new MethodInvoker(delegate
+                        {
+                            job.SignLogInfo.EndSignLog();
+                        }));
+                    }
+                    finally
+                    {
+                        // Runs for every file, success or failure, so each attempt leaves one log
+                        // record.
+                        int closeResult = SigLogWriter.WriteRecord(job.SignLogInfo);
+                        owner.Invoke(new MethodInvoker(delegate
+                        {
+                            job.SignLogInfo.BeginConvert();
+                        }));
+                    }
+                }
+                Logger.Unindent();
+                Logger.Log(StringTable.GetString2(386128), Logger.Verbosity.Normal);
+                //cleanup: remove temp folder
+                try
+                {
+                    // Removes this job's temp folder. Errors are swallowed so the result is still
+                    // returned.
+                    Directory.Delete(System.IO.Path.Combine(Util.GetTempFolder(false), f.JobID), true);
+                }
+                catch (Exception)
+                {
+                }
+                // Returns the shared properties, as changed by the last file, to
+                // RunWorkerCompleted.
+                e.Result = f;
+            }
+        }
+    }
+}

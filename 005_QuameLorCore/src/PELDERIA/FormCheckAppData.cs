@@ -1,0 +1,16 @@
+using System;
+
+namespace QuameLor.Core.PELDERIA
+{
+  public class FormCheckAppData : FormData
+  {
+    public FormCheckAppData()
+    {
+    }
+
+    public FormCheckAppData(FormData commonData, Uri uri)
+      : base(commonData, uri)
+    {
+    }
+  }
+}

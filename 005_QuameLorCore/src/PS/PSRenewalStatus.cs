@@ -1,0 +1,18 @@
+namespace QuameLor.Core.PS
+{
+	public enum PSRenewalStatus
+	{
+		/// <summary>
+		/// Success is zero and every failure is a distinct negative code.
+		/// </summary>
+		RENEW_OK = 0,
+		RENEW_WRONG_PASSWORD = -1,
+		RENEW_ERR_REQUEST = -2,
+		RENEW_ERR_SIGNING = -3,
+		RENEW_ERR_RESPONSE = -4,
+		RENEW_ERR_OTHER = -5,
+        RENEW_ERR_CERT_MISSING = -6,
+        RENEW_ERR_NOT_ISSUED = -7,
+        RENEW_ERR_SAVEDATA = -8,
+	}
+}

@@ -1,0 +1,25 @@
+namespace Dalvavia
+{
+    /// <summary>
+    /// Free worker process status.
+    /// </summary>
+    public enum WorkerProcessStatus
+    {
+        /// <summary>
+        /// Process is working.
+        /// </summary>
+        Working = 0,
+        /// <summary>
+        /// Process is waiting for a command.
+        /// </summary>
+        WaitingForCommand = 1,
+        /// <summary>
+        /// Process is assigned.
+        /// </summary>
+        Assigned = 2,
+        /// <summary>
+        /// Process is waiting for exit.
+        /// </summary>
+        WaitingForExit = 3
+    }
+}
