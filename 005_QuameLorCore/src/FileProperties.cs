@@ -2,6 +2,7 @@ using Dalvavia.Utils;
 using System;
 using System.IO;
 using System.Security.Cryptography;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core
 {

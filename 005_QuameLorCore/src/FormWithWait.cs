@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using QuameLor.Core.Properties;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core
 {

@@ -6,6 +6,7 @@ namespace QuameLor.Core
     using System.Media;
     using System.Drawing;
     using Properties;
+    using QuameLor.Core.Logging;
 
     /// <summary>
     /// Error-style notice with an optional Register button that opens a link. Register returns

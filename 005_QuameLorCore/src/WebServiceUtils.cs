@@ -6,6 +6,7 @@ using System.Security.Principal;
 using System.Web;
 using QuameLor.Core.Login;
 using QuameLor.Core.Properties;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core
 {

@@ -8,7 +8,7 @@ namespace Dalvavia
   /// Every write goes to the dump file first and then to the base stream. Dump failures are
   /// swallowed, so the base stream still receives the data.
   /// </summary>
-  class CopyStream
+  partial class CopyStream : Stream
   {
     private Stream _Stream;
     private string _DumpFilePath = "";
@@ -17,7 +17,7 @@ namespace Dalvavia
       _Stream = BaseStream;
       _DumpFilePath = DumpFilePath;
     }
-    public void Write(byte[] buffer, int offset, int count)
+    public override void Write(byte[] buffer, int offset, int count)
     {
       try
       {
@@ -45,7 +45,7 @@ namespace Dalvavia
       // If formatting or encoding failed, nothing is written to the base stream either.
       if (buffer != null) _Stream.Write(buffer, 0, buffer.Length);
     }
-    public void Flush()
+    public override void Flush()
     {
       if (_Stream != null) _Stream.Flush();
     }

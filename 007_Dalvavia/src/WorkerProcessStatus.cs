@@ -20,6 +20,10 @@ namespace Dalvavia
         /// <summary>
         /// Process is waiting for exit.
         /// </summary>
-        WaitingForExit = 3
+        WaitingForExit = 3,
+        /// <summary>
+        /// Process is to exit and is not given commands any more.
+        /// </summary>
+        Exitting = 4
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using QuameLor.Core.Properties;
 using Microsoft.Identity.Client;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.MSAL
 {

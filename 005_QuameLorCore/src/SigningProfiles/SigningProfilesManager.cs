@@ -16,6 +16,7 @@ namespace QuameLor.Core.SigningProfiles
     using System.Web;
     using System.Windows.Forms;
     using System.Xml;
+    using QuameLor.Core.Logging;
 
     public class SigningProfilesManager
     {

@@ -2,6 +2,7 @@ using LTD_Core;
 using System;
 using System.IO;
 using System.Linq;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core
 {

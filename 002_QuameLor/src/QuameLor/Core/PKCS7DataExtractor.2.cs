@@ -4,7 +4,7 @@ using System.IO;
 
 namespace QuameLor.Core
 {
-    public class PKCS7DataExtractor
+    public partial class PKCS7DataExtractor
     {
         /// <summary>
         /// Extracts embedded data from the embedded form of PKCS7 (CMS) container

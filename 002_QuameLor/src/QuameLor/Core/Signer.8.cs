@@ -302,7 +302,7 @@ namespace QuameLor.Core
                                 }
                                 else
                                 {
-                                    var tempID = Dalvavia.Generators.ID.GenerateHex(8, false, true);
+                                    var tempID = QuameLor.Core.Generators.ID.GenerateHex(8, false, true);
                                     SBXMLUtils.__Global.SetElementId((TElXMLDOMElement) DataNodeToSign, tempID);
                                     Ref.URI = "#" + tempID;
                                     Logger.Log("Attribute with xAdES element was NOT found - created new, = " + Ref.URI,

@@ -10,6 +10,7 @@ namespace QuameLor.Core
     using QuameLor.Core.ClassExtensions;
     using QuameLor.Core.Constants;
     using QuameLor.Core.Properties;
+    using QuameLor.Core.Logging;
 
     #endregion
 

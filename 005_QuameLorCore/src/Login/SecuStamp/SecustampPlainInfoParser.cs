@@ -13,6 +13,7 @@ using SecureBlackbox;
 using SecureBlackbox.ZIP;
 using SecureBlackbox.Compression;
 using SecureBlackbox.Base;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.Login.SecuStamp
 {

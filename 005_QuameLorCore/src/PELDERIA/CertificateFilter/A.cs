@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.PELDERIA.CertificateFilter
 {

@@ -1,6 +1,7 @@
 using QuameLor.Core.PELDERIA.CertificateFilter.Model;
 using SBX509;
 using System;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.PELDERIA.CertificateFilter
 {

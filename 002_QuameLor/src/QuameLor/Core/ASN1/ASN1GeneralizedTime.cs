@@ -6,6 +6,7 @@ using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.ASN1
 {
+	using Encoding = System.Text.Encoding;
 	public class ASN1GeneralizedTime : ASN1Object
 	{
 		public DateTimeOffset Time { get; } = DateTimeOffset.MinValue;

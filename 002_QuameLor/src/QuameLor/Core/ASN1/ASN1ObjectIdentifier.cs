@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using QuameLor.Core.ASN1.Model;
-using QuameLor.Core.Extensions;
+using QuameLor.Core.ClassExtensions;
 
 namespace QuameLor.Core.ASN1
 {

@@ -6,6 +6,7 @@ using QuameLor.Core.ASN1.Model;
 
 namespace QuameLor.Core.ASN1
 {
+	using Encoding = System.Text.Encoding;
 	public class ASN1PrintableString : ASN1AsciiString
 	{
 		public ASN1PrintableString(ref byte[] bytes, int offset, int level, string oid = null) : base(ref bytes, offset, level, oid)

@@ -4,6 +4,7 @@ using QuameLor.Core.ASN1.Model;
 
 namespace QuameLor.Core.ASN1
 {
+	using Encoding = System.Text.Encoding;
 	public class ASN1UTF8String : ASN1String
 	{
 		public ASN1UTF8String(ref byte[] bytes, int offset, int level, string oid = null) : base(ref bytes, offset, level, oid)

@@ -74,6 +74,14 @@ namespace QuameLor.Core.ASN1
         public const string UID = "0.9.2342.19200300.100.1.1";
         public const string DocumentSigning = "1.3.6.1.4.1.311.10.3.12";
 
+        /// <summary>
+        /// Attributes whose OCTET STRING content is itself parsed as ASN.1 (message digest, signing
+        /// certificate v2, signed data).
+        /// </summary>
+        public const string ASN1LIB_ATTRIBUTE_MESSAGE_DIGEST = "1.2.840.113549.1.9.4";
+        public const string ASN1LIB_ATTRIBUTE_SIGNING_CERTIFICATE_V2 = "1.2.840.113549.1.9.16.2.47";
+        public const string ASN1LIB_ATTRIBUTE_CONTENT_INFO = "1.2.840.113549.1.7.2";
+
         #endregion
 
 

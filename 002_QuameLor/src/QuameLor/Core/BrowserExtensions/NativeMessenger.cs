@@ -14,6 +14,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace QuameLor.Core.BrowserExtensions
 {
+	using Encoding = System.Text.Encoding;
 	/// <summary>
 	/// Native messaging host. Each message in either direction is a 4-byte length followed by that
 	/// many UTF-8 bytes of JSON. One instance serves all messages of a session and keeps caller,

@@ -123,5 +123,21 @@ namespace QuameLor.Core.ClassExtensions
             Array.Reverse(charArray);
             return new string(charArray);
         }
+
+        /// <summary>
+        /// string.Format with this string as the format.
+        /// </summary>
+        public static string Fmt(this string format, params object[] args)
+        {
+            return string.Format(format, args);
+        }
+
+        /// <summary>
+        /// The string in quotes, or the literal null for a null string (as Util.StringValueOrNullStr).
+        /// </summary>
+        public static string StringValueOrNullStr(this string str)
+        {
+            return Util.StringValueOrNullStr(str);
+        }
     }
 }

@@ -18,6 +18,7 @@ using Dalvavia.Utils.NET;
 
 namespace QuameLor.Core.CustomUrlScheme
 {
+	using Encoding = System.Text.Encoding;
 	public partial class CertificateRequestHandler
 	{
 		/// <summary>

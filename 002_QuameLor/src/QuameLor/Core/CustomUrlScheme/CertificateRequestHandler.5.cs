@@ -16,6 +16,7 @@ using System.Windows.Forms;
 
 namespace QuameLor.Core.CustomUrlScheme
 {
+    using Encoding = System.Text.Encoding;
     public partial class CertificateRequestHandler
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace QuameLor.Core.Generators
     /// <summary>
     /// Contains methods used to generate and record randomized visual tests.
     /// </summary>
-    public class VisualTest
+    public partial class VisualTest
     {
 
 

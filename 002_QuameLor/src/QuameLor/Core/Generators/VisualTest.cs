@@ -3,7 +3,7 @@ namespace QuameLor.Core.Generators
 	/// <summary>
 	/// Holds no state or behaviour; constructing it has no effect.
 	/// </summary>
-	public class VisualTest
+	public partial class VisualTest
 	{
 		public VisualTest()
 		{

@@ -169,6 +169,33 @@ namespace QuameLor.Core.HSM
         }
 
         /// <summary>
+        /// Porovná SHA-1 otisk certifikátu s otiskem certifikátu z úložiště.
+        /// </summary>
+        /// <param name="cert">Certifikát z úložiště; null nebo certifikát bez dat se nerovná.</param>
+        public bool CompareSHA1(TElX509Certificate cert)
+        {
+            byte[] data = cert?.CertificateBinary;
+            if (data == null || data.Length == 0)
+                return false;
+
+            byte[] otherHash;
+            using (var sha1 = System.Security.Cryptography.SHA1.Create())
+            {
+                otherHash = sha1.ComputeHash(data);
+            }
+            // GetCertHash is the SHA-1 hash of this certificate's DER data.
+            byte[] myHash = GetCertHash();
+            if (myHash.Length != otherHash.Length)
+                return false;
+            for (int i = 0; i < myHash.Length; i++)
+            {
+                if (myHash[i] != otherHash[i])
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Je certifikát v certifikátovém úložišti.
         /// </summary>
         public bool InCertStore
@@ -333,13 +360,13 @@ namespace QuameLor.Core.HSM
         {
             //hledáme CN, pokud existuje, tak se musíme postarat o doplnění OU a O
             Dictionary<string, string> dict = QuameLor.Core.Util.ParseDNStringAttributes(
-                OID.OIDsToAliases(this.SubjectName.Name), true, QuameLor.Core.Program.LANG_DELIMITER
+                OID.OIDsToAliases(this.SubjectName.Name), true
                 );
             // OIDs are turned into aliases before parsing, so the keys can be looked up by DN_CN,
             // DN_O and DN_OU.
             string cn;
             // An empty CN counts as missing, and the whole subject DN is returned unchanged.
-            if (!dict.TryGetValue(QuameLor.Core.Program.DN_CN, out cn) || string.IsNullOrEmpty(cn))
+            if (!dict.TryGetValue(OID.Aliases.CN, out cn) || string.IsNullOrEmpty(cn))
             {
                 //neexistuje CN, tak vrátíme celé DN
                 return this.SubjectName.Name;
@@ -349,11 +376,11 @@ namespace QuameLor.Core.HSM
             sb.Append(cn);
 
             string o;
-            bool oExists = dict.TryGetValue(QuameLor.Core.Program.DN_O, out o);
+            bool oExists = dict.TryGetValue(OID.Aliases.O, out o);
             string ou;
             // For example, CN=A, OU=B, O=C gives "A (B, C)". CN=A, O=C gives "A (C)". CN=A alone
             // gives "A". An empty OU is treated like a missing one.
-            if (dict.TryGetValue(QuameLor.Core.Program.DN_OU, out ou) && !string.IsNullOrEmpty(ou))
+            if (dict.TryGetValue(OID.Aliases.OU, out ou) && !string.IsNullOrEmpty(ou))
             {
                 sb.Append(" (" + ou);
                 if (!string.IsNullOrEmpty(o))

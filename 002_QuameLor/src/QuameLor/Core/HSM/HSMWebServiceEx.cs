@@ -74,8 +74,8 @@ namespace QuameLor.Core.HSM
 			}
 		}
 
-		private HSMService.SDKInfo m_sdkInfo;
-		public HSMService.SDKInfo sdkInfo
+		private SDKInfo m_sdkInfo;
+		public SDKInfo sdkInfo
 		{
 			get
 			{
@@ -1045,7 +1045,7 @@ namespace QuameLor.Core.HSM
                     // The sdkInfo setter recomputes hsmAvailable from ProductName and Version.
                     // SetAvailable(true) below then overrides that, so any non-null version string
                     // leaves the service marked available even if those fields are empty.
-                    sdkInfo = new HSMService.SDKInfo(version_info);
+                    sdkInfo = new SDKInfo(version_info);
 
                     if (log)
                         Logger.Log(string.Format("SDK is available; MaxRequestLength: {0}", sdkInfo.MaxRequestLength), Logger.Verbosity.DEFAULT);

@@ -1,3 +1,4 @@
+using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Pipes;
 
 namespace QuameLor.Core.eToken

@@ -15,6 +15,47 @@ namespace QuameLor.Core.eToken
         internal static readonly char[] SeparatorChars = { ';' };
 
         /// <summary>
+        /// Pipe of the token app's server and the type name it logs. Commands are words joined by
+        /// COMMAND_WORD_SEPARATOR (';', the separator replies are split on); encrypted logins are
+        /// sent after CIPHER_VERSION and the cipher version number. The handshake is the ping
+        /// character, HANDSHAKE_COMMAND, COMMAND_PARAM_SEPARATOR and the encrypted request.
+        /// </summary>
+        public const string PIPE_NAME = "QuameLor.eToken";
+        public const string PIPE_SUBJECT = "eToken";
+
+        public const char PING_CHAR = '#';
+        public const char COMMAND_WORD_SEPARATOR = ';';
+        public const char COMMAND_PARAM_SEPARATOR = ' ';
+        public const string HANDSHAKE_COMMAND = "HANDSHAKE";
+        public const string CIPHER_VERSION = "CIPHER_VERSION";
+
+        public const string COMMAND_OPEN = "OPEN";
+        public const string COMMAND_CLEAR = "CLEAR";
+        public const string COMMAND_GET_VERSION = "GET_VERSION";
+        public const string COMMAND_IMPORT = "IMPORT";
+        public const string COMMAND_IMPORT_EXT = "IMPORT_EXT";
+        public const string COMMAND_IMPORT_AND_DISPLAY = "IMPORT_AND_DISPLAY";
+        public const string COMMAND_IMPORT_AND_DISPLAY_EXT = "IMPORT_AND_DISPLAY_EXT";
+        public const string COMMAND_ADD_LOGIN = "ADD_LOGIN";
+        public const string COMMAND_UPDATE_LOGIN = "UPDATE_LOGIN";
+        public const string COMMAND_REMOVE_LOGIN = "REMOVE_LOGIN";
+        public const string COMMAND_SWITCH_USER = "SWITCH_USER";
+        public const string COMMAND_HAS_LOGIN = "HAS_LOGIN";
+        public const string COMMAND_GET_LOGIN_ID_INTERSECTION = "GET_LOGIN_ID_INTERSECTION";
+
+        /// <summary>
+        /// Element and attribute names of the login XML sent with the login commands.
+        /// </summary>
+        public const string NODENAME_LOGIN = "Login";
+        public const string ATTRIBUTE_ID = "ID";
+        public const string ATTRIBUTE_TYPE = "Type";
+        public const string ATTRIBUTE_ALIAS = "Alias";
+        public const string ATTRIBUTE_USER_NAME = "UserName";
+        public const string ATTRIBUTE_PASSWORD = "Password";
+        public const string ATTRIBUTE_URL = "URL";
+        public const string ATTRIBUTE_IS_DEFAULT = "IsDefault";
+
+        /// <summary>
         /// Creates PipeServer for eToken operations
         /// </summary>
         public eTokenPipeServer()
@@ -27,6 +68,11 @@ namespace QuameLor.Core.eToken
         /// </summary>
         public class EncryptedParam
         {
+            /// <summary>
+            /// First word of an encrypted parameter; the cipher version and the data follow.
+            /// </summary>
+            public const string HEADER = "ENC";
+
             /// <summary>
             /// Cipher version used to encrypt
             /// </summary>

@@ -1,5 +1,6 @@
 using SBX509;
 using QuameLor.Core.PELDERIA.CertificateFilter.Model;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.PELDERIA.CertificateFilter.BaseFilter
 {

@@ -2,6 +2,7 @@ using SBX509;
 using System.Collections.Generic;
 using System.Linq;
 using QuameLor.Core;
+using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.PELDERIA.CertificateFilter.Model
 {

@@ -3,6 +3,7 @@ using System.Text;
 
 namespace QuameLor.Core.ASN1.Model
 {
+    using Encoding = System.Text.Encoding;
     public abstract class ASN1AsciiString : ASN1String
     {
         public ASN1AsciiString(ref byte[] bytes, int offset, int level, string oid = null) : base(ref bytes, offset, level, oid)

@@ -22,6 +22,25 @@ namespace QuameLor.Core.ASN1.Model
         public const int OBJ_LENGTH_THREEBYTES_AHEAD = 0x83;
         public const int OBJ_LENGTH_FOURBYTES_AHEAD = 0x84;
 
+        /// <summary>
+        /// Universal tags of the types that build themselves from raw bytes, and the prefix of this
+        /// library's debug log lines.
+        /// </summary>
+        public const byte ASN1OBJECT_TAG_INTEGER = ASN1Tag.OBJ_INTEGER;
+        public const byte ASN1OBJECT_TAG_OCTETSTRING = ASN1Tag.OBJ_OCTETSTRING;
+        public const byte ASN1OBJECT_TAG_NULL = ASN1Tag.OBJ_NULL;
+        public const byte ASN1OBJECT_TAG_OBJECTIDENTIFIER = ASN1Tag.OBJ_IDENTIFIER;
+        protected const string TAG = "ASN1: ";
+
+        public bool IsTag02() { return Tag == ASN1Tag.OBJ_INTEGER; }
+        public bool IsTag06() { return Tag == ASN1Tag.OBJ_IDENTIFIER; }
+        public bool IsTag30() { return Tag == ASN1Tag.OBJ_SEQUENCE; }
+        public bool IsTag31() { return Tag == ASN1Tag.OBJ_SET; }
+        public bool IsTagA0() { return Tag == ASN1Tag.OBJ_A0ATTR; }
+        public bool IsTagA1() { return Tag == ASN1Tag.OBJ_A1ATTR; }
+        public bool IsTagA2() { return Tag == ASN1Tag.OBJ_A2ATTR; }
+        public bool IsTagA3() { return Tag == ASN1Tag.OBJ_A3ATTR; }
+
         public byte Tag { get; protected set; }
         public int Offset { get; protected set; }
 

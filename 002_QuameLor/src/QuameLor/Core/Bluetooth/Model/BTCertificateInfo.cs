@@ -1,5 +1,5 @@
 using QuameLor.Core.Bluetooth.Resources;
-using QuameLor.Core.Constants;
+using static QuameLor.Core.Constants;
 using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;

@@ -3,6 +3,7 @@ using QuameLor.Core.Properties;
 
 namespace QuameLor.Core.Bluetooth.Model
 {
+	using Resources = QuameLor.Core.Properties.Resources;
 	public class BTPendingCertRequest : PSPendingRequest
 	{
 		public enum RequestState

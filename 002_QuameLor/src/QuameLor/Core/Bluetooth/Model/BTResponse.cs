@@ -15,6 +15,22 @@ namespace QuameLor.Core.Bluetooth.Model
 
 		public string PlainTextResponseData = "";
 
+		/// <summary>
+		/// Result the device sends for a request it processed; the derived responses parse their
+		/// payload only then. CERT_LIST_NODE is the element holding the certificate entries.
+		/// </summary>
+		protected enum Codes : byte { ProcessedOK = (byte)BTResultCode.OK }
+		protected const BTResultCode RESULT_CODE_OK = BTResultCode.OK;
+		protected const string CERT_LIST_NODE = "CertList";
+
+		/// <summary>
+		/// This response as a certificate chain response, or null when it is another kind.
+		/// </summary>
+		public Responses.BTGetCertificateChainResponse AsBTGetCertificateChainResponse()
+		{
+			return this as Responses.BTGetCertificateChainResponse;
+		}
+
 		public BTResponse()
 		{
 		}

@@ -27,5 +27,11 @@ namespace QuameLor.Core.Bluetooth.Model {
 		UnsupportedClient = 21,
 		PinLimitReached = 22,
 		UnsupportedToken = 23,
+		/// <summary>
+		/// Other names for OK that callers use.
+		/// </summary>
+		Ok = OK,
+		Success = OK,
+		BT_RESULT_CODE_OK = OK,
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 using QuameLor.Core.Bluetooth.Model;
-using QuameLor.Core.Constants;
+using static QuameLor.Core.Constants;
 
 namespace QuameLor.Core.Bluetooth.Requests
 {
@@ -17,7 +17,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 		public BTHandshakeRequest(byte[] publicKey, byte[] p, byte[] g)
 			: base(Bluetooth.BTXMLNodes.Handshake, false)
 		{
-			QuameLor.Core.Constants.Util.CheckInitialized();
+			Util.CheckInitialized();
 			this.publicKey = publicKey;
 			this.p = p;
 			this.g = g;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using QuameLor.Core.Bluetooth.Model;
-using QuameLor.Core.Constants;
+using static QuameLor.Core.Constants;
 
 namespace QuameLor.Core.Bluetooth.Requests
 {

@@ -1,5 +1,5 @@
 using QuameLor.Core.Bluetooth.Model;
-using QuameLor.Core.Constants;
+using static QuameLor.Core.Constants;
 
 namespace QuameLor.Core.Bluetooth.Requests
 {

@@ -1,6 +1,6 @@
 using System;
 using QuameLor.Core.Bluetooth.Model;
-using QuameLor.Core.Constants;
+using static QuameLor.Core.Constants;
 
 namespace QuameLor.Core.Bluetooth.Requests
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using QuameLor.Core.Bluetooth.Model;
 
 namespace QuameLor.Core.Bluetooth.Responses
 {

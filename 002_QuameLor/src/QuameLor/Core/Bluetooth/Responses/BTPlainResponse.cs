@@ -1,4 +1,5 @@
 using System.Xml;
+using QuameLor.Core.Bluetooth.Model;
 
 namespace QuameLor.Core.Bluetooth.Responses
 {

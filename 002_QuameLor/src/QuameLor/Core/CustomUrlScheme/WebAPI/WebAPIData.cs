@@ -19,6 +19,7 @@ using CertificateFilters;
 
 namespace QuameLor.Core.CustomUrlScheme.WebAPI
 {
+    using Encoding = System.Text.Encoding;
     public abstract class WebAPIData
     {
         #region enums
@@ -54,7 +55,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
         public WebAPIData(XmlElement task, bool isPartOfBatch, WebAPIBatchData parent)
         {
             Util.CheckInitialized();
-            ID = Dalvavia.Generators.ID.GenerateHex(4, false, true);
+            ID = QuameLor.Core.Generators.ID.GenerateHex(4, false, true);
             Logger.Log($"{GetType().Name}, id {ID}", Logger.Verbosity.DEFAULT);
             Log(task.OuterXml);
             SigLogInfo = new WSSignatureLogInfo();

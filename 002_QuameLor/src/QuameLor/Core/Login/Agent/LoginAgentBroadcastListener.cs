@@ -29,6 +29,11 @@ namespace QuameLor.Core.Login.Agent
             get => _ID;
             private set => _ID = value;
         }
+        /// <summary>
+        /// Command of the broadcast request that LoginAgentBroadcaster.SendLoginResult sends.
+        /// </summary>
+        internal const string LOGIN_BROADCAST_COMMAND = "LOGIN_BROADCAST";
+
         internal static class CommandConstants
         {
             internal static string CommandName = LOGIN_BROADCAST_COMMAND;

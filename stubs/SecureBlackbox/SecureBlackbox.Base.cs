@@ -1,0 +1,9 @@
+// Stand-in for SecureBlackbox unit SecureBlackbox.Base (not served): a namespace of the newer edition that the callers import; they use the classic SB units.
+namespace SecureBlackbox.Base
+{
+    // The callers import this namespace but call nothing that lives only here; the class keeps the
+    // namespace in existence.
+    internal static class BaseUnit
+    {
+    }
+}
