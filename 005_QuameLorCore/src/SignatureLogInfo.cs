@@ -1,4 +1,3 @@
-using Security.Cades.Extensions;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
 using QuameLor.Core.Properties;

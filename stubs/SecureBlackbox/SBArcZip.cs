@@ -51,7 +51,7 @@ namespace SBArcZip
         public bool IsDirectory { get; }
 
         /// <summary>Uncompressed size of the file.</summary>
-        public long FileSize { get; internal set; }
+        public ulong FileSize { get; internal set; }
 
         public bool Encrypted => (Flags & 1) != 0;
 
@@ -250,6 +250,7 @@ namespace SBArcZip
     public class TElZipWriter : TElZipReader
     {
         Stream streamedOutput;
+        string streamedOutputPath;
         readonly List<ZipFormat.CentralRecord> streamedRecords = new List<ZipFormat.CentralRecord>();
 
         public TElZipWriter()
@@ -302,7 +303,7 @@ namespace SBArcZip
         internal TElZipArchiveDirectoryEntry AddData(TElZipArchiveDirectoryEntry directory, string path, byte[] data, DateTime modified)
         {
             var (parent, name) = Locate(directory, path);
-            var entry = new TElZipArchiveDirectoryEntry(name, false) { NewData = data, FileSize = data.Length, FileDateModified = modified };
+            var entry = new TElZipArchiveDirectoryEntry(name, false) { NewData = data, FileSize = (ulong)data.Length, FileDateModified = modified };
             Replace(parent, entry);
             return entry;
         }
@@ -312,7 +313,7 @@ namespace SBArcZip
             var info = new FileInfo(file);
             if (!info.Exists) throw new FileNotFoundException("File not found", file);
             var (parent, leaf) = Locate(directory, name);
-            var entry = new TElZipArchiveDirectoryEntry(leaf, false) { NewFile = info.FullName, FileSize = info.Length, FileDateModified = info.LastWriteTime };
+            var entry = new TElZipArchiveDirectoryEntry(leaf, false) { NewFile = info.FullName, FileSize = (ulong)info.Length, FileDateModified = info.LastWriteTime };
             Replace(parent, entry);
             return entry;
         }
@@ -323,7 +324,10 @@ namespace SBArcZip
             return MakeDir(Root, Name);
         }
 
-        internal TElZipArchiveDirectoryEntry MakeDir(TElZipArchiveDirectoryEntry parent, string name)
+        internal TElZipArchiveDirectoryEntry MakeDir(TElZipArchiveDirectoryEntry parent, string name) => MakeDir(parent, name, true);
+
+        // Directories made only as the path of a file get no entry of their own.
+        TElZipArchiveDirectoryEntry MakeDir(TElZipArchiveDirectoryEntry parent, string name, bool asEntry)
         {
             TElZipArchiveDirectoryEntry current = parent;
             foreach (string part in name.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
@@ -331,12 +335,12 @@ namespace SBArcZip
                 var next = current.Child(part);
                 if (next == null)
                 {
-                    next = new TElZipArchiveDirectoryEntry(part, true) { FileDateModified = DateTime.Now };
+                    next = new TElZipArchiveDirectoryEntry(part, true) { FileDateModified = DateTime.Now, Explicit = asEntry };
                     current.AddChild(next);
                 }
                 else if (!next.IsDirectory)
                     throw new IOException("A file named " + part + " already stands in the archive");
-                next.Explicit = true;
+                if (asEntry) next.Explicit = true;
                 current = next;
             }
             return current;
@@ -350,7 +354,11 @@ namespace SBArcZip
             foreach (var sub in info.GetDirectories())
                 AddDirContents(MakeDir(target, sub.Name), sub.FullName);
             foreach (var file in info.GetFiles())
+            {
+                // The archive being written is not packed into itself.
+                if (streamedOutput != null && string.Equals(file.FullName, streamedOutputPath, StringComparison.Ordinal)) continue;
                 AddFile(target, file.FullName, file.Name);
+            }
         }
 
         (TElZipArchiveDirectoryEntry, string) Locate(TElZipArchiveDirectoryEntry directory, string path)
@@ -359,7 +367,7 @@ namespace SBArcZip
             if (normalized.Length == 0) throw new ArgumentException("Empty entry name");
             int slash = normalized.LastIndexOf('/');
             if (slash < 0) return (directory, normalized);
-            return (MakeDir(directory, normalized.Substring(0, slash)), normalized.Substring(slash + 1));
+            return (MakeDir(directory, normalized.Substring(0, slash), false), normalized.Substring(slash + 1));
         }
 
         static void Replace(TElZipArchiveDirectoryEntry parent, TElZipArchiveDirectoryEntry entry)
@@ -414,6 +422,7 @@ namespace SBArcZip
             streamedRecords.Clear();
             foreach (var entry in Root.Descendants()) entry.Written = false;
             streamedOutput = new FileStream(FileName, FileMode.Create, FileAccess.Write);
+            streamedOutputPath = System.IO.Path.GetFullPath(FileName);
         }
 
         /// <summary>Writes the entries added since the last call into the file begun by BeginCompression.</summary>

@@ -18,6 +18,8 @@ using SBX509;
 using Attribute = Org.BouncyCastle.Asn1.Cms.Attribute;
 using AttributeTable = Org.BouncyCastle.Asn1.Cms.AttributeTable;
 using ContentInfo = Org.BouncyCastle.Asn1.Cms.ContentInfo;
+using Time = Org.BouncyCastle.Asn1.Cms.Time;
+using IssuerAndSerialNumber = Org.BouncyCastle.Asn1.Cms.IssuerAndSerialNumber;
 using SignedData = Org.BouncyCastle.Asn1.Cms.SignedData;
 using SignerInfo = Org.BouncyCastle.Asn1.Cms.SignerInfo;
 
@@ -257,6 +259,12 @@ namespace SBCMS
             foreach (Asn1Encodable element in signedData.SignerInfos)
                 signatures.Add(TElCMSSignature.Read(this, SignerInfo.GetInstance(element)));
             opened = true;
+        }
+
+        // The data of a message made before its data was known (an ASiC signature file).
+        internal void SetContent(byte[] data)
+        {
+            Content = new TElCMSContent(data ?? new byte[0]);
         }
 
         /// <summary>Adds a new, not yet signed signature; returns its index.</summary>

@@ -82,8 +82,6 @@ namespace SBPDF
             else Differences[Index] = Value;
         }
 
-        public string get_Differences(int Index) => Differences.TryGetValue(Index, out string v) ? v : null;
-
         internal TElPDFDictionary ToDictionary()
         {
             var d = new TElPDFDictionary();
@@ -203,7 +201,7 @@ namespace SBPDF
         }
     }
 
-    public class TElPDFCustomText
+    internal sealed class TElPDFCustomText
     {
         internal TElPDFCustomText(string text, double x, double y, double fontSize)
         {
@@ -226,8 +224,6 @@ namespace SBPDF
             Items.Add(new TElPDFCustomText(Text ?? "", X, Y, FontSize));
             return Items.Count - 1;
         }
-
-        public int Count => Items.Count;
     }
 
     /// <summary>The look and place of a visible signature's widget.</summary>
@@ -361,8 +357,6 @@ namespace SBPDF
         public short DecryptionMode { get; set; }
 
         public TElPDFFile PDFFile { get; private set; } = new TElPDFFile();
-
-        public bool Opened => _bytes != null;
 
         public bool Encrypted { get; private set; }
 

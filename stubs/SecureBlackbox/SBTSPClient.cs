@@ -52,7 +52,17 @@ namespace SBTSPClient
             if (result != 0 || reply == null || reply.Length == 0)
                 throw new SBCMS.EElCMSError(string.Format("Timestamping failed (error {0}, server status {1}, failure info {2})", result, serverResult, failureInfo),
                     result != 0 ? result : SB_TSP_ERROR_NO_REPLY);
-            return reply;
+            return TokenOf(reply);
+        }
+
+        // A client may give back the whole TimeStampResp instead of the token in it.
+        static byte[] TokenOf(byte[] reply)
+        {
+            var sequence = Org.BouncyCastle.Asn1.Asn1Sequence.GetInstance(Org.BouncyCastle.Asn1.Asn1Object.FromByteArray(reply));
+            if (sequence.Count > 0 && sequence[0] is Org.BouncyCastle.Asn1.DerObjectIdentifier) return reply;
+            if (sequence.Count < 2)
+                throw new SBCMS.EElCMSError("The timestamp reply holds no token", SB_TSP_ERROR_NO_REPLY);
+            return sequence[1].GetEncoded(Org.BouncyCastle.Asn1.Asn1Encodable.Der);
         }
 
         public void Dispose()

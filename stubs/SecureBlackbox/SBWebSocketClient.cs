@@ -13,8 +13,8 @@ namespace SBWebSocketClient
         }
 
         /// <summary>Host the connection goes to.</summary>
-        public string Address { get; }
+        internal string Address { get; }
 
-        public int Port { get; }
+        internal int Port { get; }
     }
 }

@@ -131,7 +131,36 @@ namespace SBWinCertStorage
             var store = OpenStore(SystemStoreName, OpenFlags.ReadWrite);
             try { store.Add(native); }
             finally { store.Close(); }
+            if (CopyPrivateKey && Certificate.PrivateKeyParameter is Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters rsa && System.Type.GetType("Mono.Runtime") != null)
+                PersistMonoKey(Certificate, rsa);
             lock (sync) loadedFor = null;
+        }
+
+        // Mono's store finds a certificate's private key in the key container named by the hex
+        // of the certificate's hash (the to-be-signed part hashed with the signature's digest);
+        // the store itself keeps only the certificate.
+        static void PersistMonoKey(TElX509Certificate certificate, Org.BouncyCastle.Crypto.Parameters.RsaPrivateCrtKeyParameters key)
+        {
+            string digest;
+            switch (certificate.Bc.SigAlgOid)
+            {
+                case "1.2.840.113549.1.1.2": digest = "MD2"; break;
+                case "1.2.840.113549.1.1.4": digest = "MD5"; break;
+                case "1.2.840.113549.1.1.5": digest = "SHA-1"; break;
+                case "1.2.840.113549.1.1.11": digest = "SHA-256"; break;
+                case "1.2.840.113549.1.1.12": digest = "SHA-384"; break;
+                case "1.2.840.113549.1.1.13": digest = "SHA-512"; break;
+                case "1.2.840.113549.1.1.14": digest = "SHA-224"; break;
+                default: return;
+            }
+            byte[] hash = Org.BouncyCastle.Security.DigestUtilities.CalculateDigest(digest, certificate.Bc.GetTbsCertificate());
+            var csp = new System.Security.Cryptography.CspParameters { KeyContainerName = BitConverter.ToString(hash).Replace("-", "") };
+            using (var rsa = new System.Security.Cryptography.RSACryptoServiceProvider(csp))
+            {
+                // Imported first: turning persistence on saves the key the provider holds then.
+                rsa.ImportParameters(Org.BouncyCastle.Security.DotNetUtilities.ToRSAParameters(key));
+                rsa.PersistKeyInCsp = true;
+            }
         }
 
         // Adds to the first store of SystemStores ("MY" when none is named).
@@ -160,8 +189,8 @@ namespace SBWinCertStorage
             try
             {
                 var native = cert.NativeCertificate ?? new X509Certificate2(cert.CertificateBinary);
-                foreach (X509Certificate2 entry in store.Certificates)
-                    if (entry.Thumbprint == native.Thumbprint) store.Remove(entry);
+                foreach (X509Certificate2 entry in store.Certificates.Find(X509FindType.FindByThumbprint, native.Thumbprint, false))
+                    store.Remove(entry);
             }
             finally { store.Close(); }
             lock (sync) loadedFor = null;

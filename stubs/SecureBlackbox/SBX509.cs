@@ -24,15 +24,15 @@ namespace SBX509
     public delegate void TSBCertificateValidateEvent(object Sender, TElX509Certificate X509Certificate, ref TSBCertificateValidity Validity, ref int Reason);
 
     // The commonly read fields of a distinguished name (the first value of each).
-    public struct TName
+    public class TName
     {
-        public string Country;
-        public string StateOrProvince;
-        public string Locality;
-        public string Organization;
-        public string OrganizationUnit;
-        public string CommonName;
-        public string EMailAddress;
+        public string Country = "";
+        public string StateOrProvince = "";
+        public string Locality = "";
+        public string Organization = "";
+        public string OrganizationUnit = "";
+        public string CommonName = "";
+        public string EMailAddress = "";
 
         internal static TName From(X509Name name)
         {

@@ -92,7 +92,7 @@ namespace CertificateFilters {
 		internal static string[] Values;
 	}
 	[System.CLSCompliant(false)]
-	internal delegate bool PrimeTestCallback(ComparisonHelper bi, Mono.Math.Prime.ConfidenceFactor confidence);
+	internal delegate bool PrimeTestCallback(System.Numerics.BigInteger bi, Mono.Math.Prime.ConfidenceFactor confidence);
 	sealed class QualifiedStatementsExtensionHolder {
 		internal static SBX509Ext.TElQualifiedStatementsExtension QualifiedStatementsExtension;
 	}

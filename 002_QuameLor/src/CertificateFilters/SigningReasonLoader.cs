@@ -6,7 +6,7 @@ namespace CertificateFilters
     using System.Linq;
     using System.Xml;
     using QuameLor.Core;
-    using QuameLor.Core.Constants;
+    using static QuameLor.Core.Constants;
     using QuameLor.Core.Logging;
     using Properties = QuameLor.Core.Properties;
 

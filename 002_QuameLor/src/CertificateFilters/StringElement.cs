@@ -21,6 +21,13 @@ namespace CertificateFilters
       }
       return this.mData;
     }
+    /// <summary>
+    /// The element's text, without one pair of surrounding double quotes.
+    /// </summary>
+    public string GetValue()
+    {
+      return this.GetUnquotedText();
+    }
     public override string ToString()
     {
       return this.GetUnquotedText();

@@ -8,5 +8,15 @@ namespace QuameLor.Core.CustomUrlScheme
         public JNLPTask()
         {
         }
+
+        /// <summary>
+        /// A task from a link in the sign scheme, kept whole as it came.
+        /// </summary>
+        public JNLPTask(string link)
+        {
+            Link = link;
+        }
+
+        public string Link { get; private set; }
     }
 }

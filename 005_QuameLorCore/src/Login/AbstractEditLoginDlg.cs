@@ -195,8 +195,8 @@ namespace QuameLor.Core.Login {
             else {
                 // The environment can differ from Prod only for non-company logins, and only when
                 // debug settings exist.
-                if (Common.RegSettings?.Debug is object)
-                    Env = Common.RegSettings.Debug.UserEnv;
+                if (RegistrySettings.Debug is object)
+                    Env = RegistrySettings.Debug.UserEnv;
             }
 			if (currentLogin != null) {
 				if ((currentLogin is AppLogin602 && cbCompany.Checked) || (currentLogin is AppLoginCompany && ! cbCompany.Checked) || (currentLogin is AppLoginSofa && !cbSofaLogin.Checked))

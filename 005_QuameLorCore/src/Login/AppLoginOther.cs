@@ -22,7 +22,7 @@ namespace QuameLor.Core.Login
 
 		public AppLoginOther(string id, string username, string password, bool remember) : base(id)
 		{
-			mUsername = username;
+			mUserName = username;
 			mPassword = password;
 			Remember = remember;
 		}
@@ -43,7 +43,7 @@ namespace QuameLor.Core.Login
 			return QuameLor.Core.Properties.Resources.Login_Other;
 		}
 
-		public override ListViewItem ToListViewItem()
+		public override ListViewItem ToListViewItem(object tag)
 		{
 			return null;
 		}
@@ -57,8 +57,8 @@ namespace QuameLor.Core.Login
 			if (userData == null)
 				return false;
 
-			bool userMatch = (userData.UserName == null && mUsername == null) ||
-							 (userData.UserName != null && userData.UserName.Equals(mUsername, StringComparison.OrdinalIgnoreCase));
+			bool userMatch = (userData.UserName == null && mUserName == null) ||
+							 (userData.UserName != null && userData.UserName.Equals(mUserName, StringComparison.OrdinalIgnoreCase));
 
 			bool passMatch = (userData.Password == null && mPassword == null) ||
 							 (mPassword != null && userData.Password != null && mPassword.Equals(userData.Password.ToString(), StringComparison.OrdinalIgnoreCase));

@@ -96,8 +96,8 @@ namespace QuameLor.Core.Login
             string envStr = "";
             // In the production environment, or when no debug settings exist, the URL placeholder
             // is filled with an empty string.
-            if (Common.RegSettings?.Debug != null && !Common.RegSettings.Debug.UserEnv_IsPROD())
-                envStr = Common.RegSettings.Debug.UserEnv.ToString().ToLower();
+            if (RegistrySettings.Debug != null && !RegistrySettings.Debug.UserEnv_IsPROD())
+                envStr = RegistrySettings.Debug.UserEnv.ToString().ToLower();
 
             return string.Format(url, envStr);
         }

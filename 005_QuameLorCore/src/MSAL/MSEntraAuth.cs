@@ -91,9 +91,9 @@ namespace QuameLor.Core.MSAL
             // Falls back to production when there are no registry settings or no Debug section.
             ServiceEnvironment userEnv = ServiceEnvironment.Prod;
 
-            if (Common.RegSettings != null && Common.RegSettings.Debug != null)
+            if (RegistrySettings.Debug != null)
             {
-                userEnv = Common.RegSettings.Debug.UserEnv;
+                userEnv = RegistrySettings.Debug.UserEnv;
             }
 
             switch (userEnv)
@@ -123,9 +123,9 @@ namespace QuameLor.Core.MSAL
             // fallback.
             ServiceEnvironment userEnv = ServiceEnvironment.Prod;
 
-            if (Common.RegSettings != null && Common.RegSettings.Debug != null)
+            if (RegistrySettings.Debug != null)
             {
-                userEnv = Common.RegSettings.Debug.UserEnv;
+                userEnv = RegistrySettings.Debug.UserEnv;
             }
 
             switch (userEnv)
@@ -171,8 +171,16 @@ namespace QuameLor.Core.MSAL
 
             // Cache serialization must be hooked up before any token call so cached accounts
             // persist across runs.
-            MSALTokenCacheHelper.EnableSerialization(PublicClientApp.UserTokenCache);
+            MSALTokenCacheHelper.RegisterCallbacks(PublicClientApp.UserTokenCache);
         }
+        /// <summary>
+        /// Creates the sign-in for the LansaTro service with the given parent window for prompts.
+        /// </summary>
+        public static MSEntraAuth InitializeForLansaTro(System.Windows.Forms.IWin32Window parent)
+        {
+            return new MSEntraAuth(parent);
+        }
+
         public void SetParent(System.Windows.Forms.IWin32Window parent)
         {
             this.mParentWindow = parent;
@@ -219,9 +227,9 @@ namespace QuameLor.Core.MSAL
         /// <summary>
         /// Authenticates against MS Entra ID using client id, authority (tenant), and scopes.
         /// </summary>
-        /// <param name="onlySilent">is normal login or silent retry</param>
+        /// <param name="silent">is normal login or silent retry</param>
         /// <returns></returns>
-        public async Task<AuthenticationResult> AcquireLansatroSDKToken(bool onlySilent, IAccount account = null)
+        public async Task<AuthenticationResult> AuthenticateAsync(bool silent, IAccount account = null)
         {
             AuthenticationResult authResult = null;
             IEnumerable<string> apiScopes = new List<string> { "User.Read" };
@@ -244,7 +252,7 @@ namespace QuameLor.Core.MSAL
             {
                 // Silent-only callers get MsalUiRequiredException instead of a prompt, so they can
                 // decide how to react.
-                if (onlySilent)
+                if (silent)
                     throw;
 
                 // Silent acquisition failed - prompt user for interactive login
@@ -257,6 +265,8 @@ namespace QuameLor.Core.MSAL
 
             // Null is never returned: either a token is obtained or an exception escapes,
             // including MSAL's cancel exception.
+            AuthResult = authResult;
+            HasAccessToken = !string.IsNullOrEmpty(authResult?.AccessToken);
             return authResult;
         }
     }

@@ -7,7 +7,6 @@ using SBX509;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using QuameLor.Utils;
 
 using CreateContainerParams = NSoftware.ASiC.CreateContainerParams;
 using sbasice = NSoftware.ASiC;

@@ -1,6 +1,5 @@
 using CertificateFilters;
 using QuameLor.Core.ClassExtensions;
-using Ltdr.Error;
 using SBUtils;
 using SBWinCertStorage;
 using SBX509;

@@ -1,5 +1,4 @@
 using Dalvavia.Generators.NET.Shared;
-using QuameLor.Core.AddDocumentsLog;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.CustomUrlScheme;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
@@ -7,11 +6,7 @@ using QuameLor.Core.PELDERIA;
 using QuameLor.Core.PELDERIA.CertificateFilter;
 using QuameLor.Core.HSM;
 using QuameLor.Core.HSMService;
-using QuameLor.Core.Identity;
-using QuameLor.Core.Identity.Connect;
-using QuameLor.Core.Local;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Proxy;
 using QuameLor.Core.SigningProfiles;
 using Microsoft.Win32;
 using nsoftware.SecureBlackbox;

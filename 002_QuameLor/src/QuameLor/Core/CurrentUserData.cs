@@ -1,6 +1,5 @@
 using QuameLor.Core.FormFlow;
 using QuameLor.Core.Login.SecuStamp;
-using QuameLor.Core.ComUtils;
 using QuameLor.Core.Localization;
 using System;
 using QuameLor.Core.Login;

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 
 namespace QuameLor.Core
 {
+	using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
 	public class HttpServer
 	{
 		// Listener für die HTTP-Anfragen

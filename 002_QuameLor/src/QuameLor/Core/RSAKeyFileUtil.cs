@@ -10,6 +10,7 @@
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     using Microsoft.Win32;
     using System;
     using System.Runtime.InteropServices;

@@ -18,7 +18,6 @@ using SBX509;
 using SBXMLAdESIntf;
 using SBXMLSig;
 using Dalvavia;
-using ASiCSigning;
 using File = System.IO.File;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Constants;
@@ -27,7 +26,6 @@ using QuameLor.Core.Logging;
 using QuameLor.Core.Subclasses;
 using QuameLor.Core.SignLog;
 using QuameLor.Core.Interfaces;
-using QuameLor.Core.Settings;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
 
 namespace QuameLor.Core {

@@ -10,14 +10,11 @@ namespace QuameLor.Core
     using SBX509;
     using System;
     using System.ComponentModel;
-    using Core.DigiSign;
     using System.IO;
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using QuameLor.Core.Logging;
     using QuameLor.Core.Isolation;
-    using Core.Util;
-    using Extensions;
 
     public partial class Signer
     {

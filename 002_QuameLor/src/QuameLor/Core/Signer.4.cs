@@ -14,6 +14,7 @@ using System.Text;
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// Responsible for creating signatures.
     /// </summary>

@@ -12,6 +12,7 @@ using QuameLor.Core.PELDERIA;
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Signer
     {
         public FormCertRequest GenerateFormCertRequest(int nPKLen, Dictionary<string, string> attributes, string docId)

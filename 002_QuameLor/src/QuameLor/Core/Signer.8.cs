@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using QuameLor.Core.ClassExtensions;
-using QuameLor.Core.Configuration;
 using QuameLor.Core.CustomUrlScheme;
 using QuameLor.Core.Logging;
 using SBASN1;

@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 
 using Dalvavia.Batch;
 using QuameLor.Core.Logging;
-using QuameLor.Core.URLParsing;
 using SBHTTPSClient;
 using QuameLor.Core.Exceptions;
 using System.Security.Cryptography.X509Certificates;

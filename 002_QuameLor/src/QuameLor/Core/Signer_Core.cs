@@ -29,10 +29,8 @@ using SBXMLSec;
 using SBPublicKeyCrypto;
 using SBWinCertStorage;
 using SBXMLTransform;
-using QuameLor.Core.LogPipe;
 using A60 = Dalvavia.SignPDF.NET;
 using QuameLor.Core.Bluetooth.Model;
-using QuameLor.Core.Tsa;
 using SBHashFunction;
 using CertificateFilters;
 

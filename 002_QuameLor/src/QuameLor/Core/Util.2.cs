@@ -14,6 +14,7 @@ using SBX509;
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         // Returns true if we are running as a low rights IE process

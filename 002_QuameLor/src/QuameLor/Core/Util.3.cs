@@ -15,6 +15,7 @@ using System.Xml.XPath;
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         /// <summary>

@@ -12,12 +12,12 @@ using System.Security.Cryptography;
 using QuameLor.Core.Logging;
 using System.DirectoryServices;
 using System.Collections.Generic;
-using QuameLor.Core.Enums;
 using System.Security.Cryptography.X509Certificates;
 using nsoftware.SecureBlackbox;
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         private static byte[] DeriveKey(byte[] dataToEncrypt, byte[] publicSalt, int iterationCount)

@@ -1,7 +1,5 @@
 using QuameLor.Core.ASN1;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Multi233;
-using QuameLor.Core.PDFViewer;
 using QuameLor.Core.Subclasses;
 using Newtonsoft.Json;
 using pdftron.PDF;
@@ -22,6 +20,7 @@ using System.Windows.Forms;
 
 namespace QuameLor.Core
 {
+	using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
 	public partial class Util
 	{
 		/// <summary>

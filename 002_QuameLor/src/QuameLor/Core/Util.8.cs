@@ -29,6 +29,7 @@ using System.Threading;
 
 namespace QuameLor.Core
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         #region Arithmetic Conversions

@@ -11,24 +11,14 @@ using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows.Forms;
-using Britevio.ID.TokenAPI.Exceptions;
-using Britevio.ID.TokenAPI.Interfaces;
-using QuameLor.Core.Commands;
-using QuameLor.Core.KdcUtils;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Network;
-using QuameLor.Core.Pdf;
 using QuameLor.Core.Properties;
-using QuameLor.Core.Signer;
-using QuameLor.Core.Stamp;
 using QuameLor.Core.Tuples;
-using QuameLor.Core.WinApi;
 using Microsoft.Win32;
 using Dalvavia.Filesystem;
 using Dalvavia.STARTCOM;
 using Dalvavia.UTIL7;
 using SBX509 = nsoftware.SecureBlackbox.SBX509;
-using QuameLor.Core.Pdf.PdfNet;
 using static QuameLor.Core.Util;
 namespace QuameLor.Core
 {

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Net.NetworkInformation;
-using SignPdf;
 using Dalvavia.Gui.Controls;
 using System.Web;
 using System.Xml.Serialization;

@@ -20,6 +20,7 @@ using M = QuameLor.Core.XMPBasicDescription;
 using N = QuameLor.Core.Logging.Logger.Verbosity;
 
 namespace QuameLor.Core {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// This class parses the descriptive metadata packet into per-namespace descriptions and
     /// rebuilds it as a new metadata stream. CreateStream builds the stream, and WriteStream

@@ -16,6 +16,11 @@ namespace QuameLor.Core.ASN1
 		/// Picks the class from the tag byte at offset. Returns null for null bytes or an offset
 		/// past the end, and any unknown tag becomes ASN1Other.
 		/// </summary>
+		public static ASN1Object GetObject(ref byte[] bytes)
+		{
+			return GetObject(ref bytes, 0, 0);
+		}
+
 		public static ASN1Object GetObject(ref byte[] bytes, int offset, int level, string oid = null)
 		{
 			Util.CheckInitialized();

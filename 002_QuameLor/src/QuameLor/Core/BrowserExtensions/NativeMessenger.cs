@@ -53,6 +53,24 @@ namespace QuameLor.Core.BrowserExtensions
         public const string IO_RESPONSE_PACKET = "packet";
         public const string IO_RESPONSE_TASK = "task";
         public const string IO_RESPONSE_XHR = "xhr";
+
+        /// <summary>
+        /// Message framing and reply fields of the native messaging host: a request object begins
+        /// and ends as IO_REQUEST_BEGIN/END; an XHR reply carries status, data and url; a PELDERIA
+        /// task of the version type asks for the app version; an unknown form operation is
+        /// answered with the handler's unsupported-request document.
+        /// </summary>
+        private static class Constants
+        {
+            public const string IO_REQUEST_BEGIN = NativeMessenger.IO_REQUEST_BEGIN;
+            public const string IO_REQUEST_END = NativeMessenger.IO_REQUEST_END;
+            public const string PELDERIA_TYPE_VERSION = "version";
+            public const string RESPONSE_PARAM_STATUS = "status";
+            public const string RESPONSE_PARAM_DATA = "data";
+            public const string RESPONSE_PARAM_URL = "url";
+            public const string RESPONSE_VALUE_OK = "OK";
+            public const string RESPONSE_CODE_REQ_UNSUPPORTED = CustomUrlScheme.Strings.Common.MESSAGE_RESPONSE;
+        }
 	    /// <summary>
 	    /// Every task path returns this value, so any finished or failed task ends the message
 	    /// loop.

@@ -1,4 +1,4 @@
-using QuameLor.Core.Config;
+using QuameLor.Core.Cache;
 using QuameLor.Core.HSM;
 using QuameLor.Core.HSMService;
 using QuameLor.Core.Logging;
@@ -97,7 +97,7 @@ namespace QuameLor.Core.ClassExtensions
                         }
                         // Only PELNODEX-backed RSA and DSA keys expose PelnodexKeyContainerInfo. Any other
                         // key type leaves it null and counts as not on hardware here.
-                        PelnodexKeyContainerInfo PelnodexKeyContainerInfo_ = (cert2.PrivateKey as DSACryptoServiceProvider)?.PelnodexKeyContainerInfo ?? (cert2.PrivateKey as RSACryptoServiceProvider)?.PelnodexKeyContainerInfo ?? null;
+                        CspKeyContainerInfo PelnodexKeyContainerInfo_ = (cert2.PrivateKey as DSACryptoServiceProvider)?.CspKeyContainerInfo ?? (cert2.PrivateKey as RSACryptoServiceProvider)?.CspKeyContainerInfo ?? null;
                         flag = (PelnodexKeyContainerInfo_ != null && PelnodexKeyContainerInfo_.HardwareDevice);
                     }
                     catch (Exception exception_)
@@ -333,14 +333,14 @@ namespace QuameLor.Core.ClassExtensions
                     // The CNG step then dereferences it, and the resulting exception is not a
                     // CryptographicException, so it lands in the outer catch and such keys report
                     // false.
-                    PelnodexKeyContainerInfo pelnodexKeyContainerInfo = null;
+                    CspKeyContainerInfo pelnodexKeyContainerInfo = null;
                     if ((cert2.PrivateKey as DSACryptoServiceProvider) != null)
                     {
-                        pelnodexKeyContainerInfo = ((DSACryptoServiceProvider)cert2.PrivateKey).PelnodexKeyContainerInfo;
+                        pelnodexKeyContainerInfo = ((DSACryptoServiceProvider)cert2.PrivateKey).CspKeyContainerInfo;
                     }
                     else if ((cert2.PrivateKey as RSACryptoServiceProvider) != null)
                     {
-                        pelnodexKeyContainerInfo = ((RSACryptoServiceProvider)cert2.PrivateKey).PelnodexKeyContainerInfo;
+                        pelnodexKeyContainerInfo = ((RSACryptoServiceProvider)cert2.PrivateKey).CspKeyContainerInfo;
                     }
 
                     // CNG is tried first. Its UIPolicy tells whether using the key raises a
@@ -374,26 +374,26 @@ namespace QuameLor.Core.ClassExtensions
                     try
                     {
                         // Get info from PELNODEX provider (pre-Vista)
-                        var pelnodexParams = new PelnodexParameters()
+                        var pelnodexParams = new CspParameters()
                         {
                             KeyContainerName = pelnodexKeyContainerInfo.KeyContainerName,
                             KeyNumber = (int)pelnodexKeyContainerInfo.KeyNumber,
                             ProviderType = pelnodexKeyContainerInfo.ProviderType,
                             ProviderName = pelnodexKeyContainerInfo.ProviderName,
-                            Flags = PelnodexProviderFlags.UseExistingKey | PelnodexProviderFlags.NoPrompt // Initialize PelnodexParameters
+                            Flags = CspProviderFlags.UseExistingKey | CspProviderFlags.NoPrompt // Initialize PelnodexParameters
                         };
                         if (pelnodexKeyContainerInfo.MachineKeyStore)
-                            pelnodexParams.Flags |= PelnodexProviderFlags.UseMachineKeyStore;
+                            pelnodexParams.Flags |= CspProviderFlags.UseMachineKeyStore;
 
                         if (cert2.PrivateKey as RSACryptoServiceProvider != null)
                         {
                             using (var rsaPelnodex = new RSACryptoServiceProvider(pelnodexParams)) // Send PelnodexParameters to Provider
-                                flag = rsaPelnodex.PelnodexKeyContainerInfo.Protected;
+                                flag = rsaPelnodex.CspKeyContainerInfo.Protected;
                         }
                         else if (cert2.PrivateKey as DSACryptoServiceProvider != null)
                         {
                             using (var dsaPelnodex = new DSACryptoServiceProvider(pelnodexParams)) // Send PelnodexParameters to Provider
-                                flag = dsaPelnodex.PelnodexKeyContainerInfo.Protected;
+                                flag = dsaPelnodex.CspKeyContainerInfo.Protected;
                         }
                     }
                     catch (CryptographicException ex)

@@ -262,9 +262,9 @@ namespace QuameLor.Core.ClassExtensions
                     switch (cert.PrivateKey)
                     {
                         case RSACryptoServiceProvider rsa:
-                            return rsa.PelnodexKeyContainerInfo?.ProviderName;
+                            return rsa.CspKeyContainerInfo?.ProviderName;
                         case DSACryptoServiceProvider dsa:
-                            return dsa.PelnodexKeyContainerInfo?.ProviderName;
+                            return dsa.CspKeyContainerInfo?.ProviderName;
                     }
                 }
             }

@@ -188,7 +188,7 @@ namespace QuameLor.Core.CustomUrlScheme
                     #region Log signature in the history
                     // This path saves a record even when signedData is null, which happens when
                     // cert was null. SignAndSendResponse only saves when signedData is set.
-                    if (Common.RegSettings.LogSignaturesHistory)
+                    if (RegistrySettings.LogSignaturesHistory)
                     {
                         var signedDoc = new SignRecord()
                         {
@@ -345,7 +345,7 @@ namespace QuameLor.Core.CustomUrlScheme
             #region Log signature in the history
             // A history record is written only when a signature was produced and the setting is
             // on.
-            if (signedData != null && Common.RegSettings.LogSignaturesHistory)
+            if (signedData != null && RegistrySettings.LogSignaturesHistory)
             {
                 var signedDoc = new SignRecord()
                 {

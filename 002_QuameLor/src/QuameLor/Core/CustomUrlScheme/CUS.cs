@@ -266,7 +266,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 Uri uri = new Uri(task.PackageUrl);
                 // Defaults to false when registry settings or their Debug section are absent, so
                 // the check is skipped only when explicitly configured.
-                bool skipTaskCheck = Common.RegSettings?.Debug?.SkipTaskCheck ?? false;
+                bool skipTaskCheck = RegistrySettings.Debug?.SkipTaskCheck ?? false;
                 string t = Signer.GetTrustedTask(taskStream, uri, skipTaskCheck, out retCode);
                 Logger.Log(string.Format(A.Get(194691), (retCode == RetCodes.OK ? "" : A.Get(86167)), retCode), Logger.Verbosity.DEFAULT);
                 if (retCode == RetCodes.OK)

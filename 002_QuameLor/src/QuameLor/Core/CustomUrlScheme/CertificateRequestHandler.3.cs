@@ -8,22 +8,15 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using SBPublicKeyCrypto;
 using SBPKCS11;
-using TCC.TDSS.Client;
 
 using CertificateFilters;
 using QuameLor.Core.PELDERIA;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Localization;
+using QuameLor.Core.Properties;
 using QuameLor.Core.Exceptions;
-using QuameLor.Core.Communication;
-using QuameLor.Core.SmartCardBroker;
 using QuameLor.Core.SignLog;
 using static QuameLor.Core.ClassExtensions.StringExtension;
-using static QuameLor.Core.ClassExtensions.VectorExtension;
-using static QuameLor.Core.ClassExtensions.TElCustomCertStorageExtension;
 using static QuameLor.Core.ClassExtensions.TElX509CertificateExtension;
-using static QuameLor.Core.ClassExtensions.TSBPublicKeyKeyNameExtension;
-using static QuameLor.Core.SmartCardBroker.TCCharCryptoProviderInfoExtension;
 
 namespace QuameLor.Core.CustomUrlScheme
 {

@@ -9,12 +9,7 @@ using System.Windows.Forms;
 using System.Xml;
 using QuameLor.Core.PELDERIA;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Model;
-using QuameLor.Core.SigningCertificates;
 using QuameLor.Core.WinInet;
-using Dalvavia.Generators.NET;
-using Dalvavia.SignPDF.NET;
-using Dalvavia.Utils.NET;
 
 namespace QuameLor.Core.CustomUrlScheme
 {
@@ -263,7 +258,7 @@ namespace QuameLor.Core.CustomUrlScheme
 				return false;
 			}
 			// Certificate-list form data succeeds at once with no response of either kind.
-			if (fd as FormCertsData != null)
+			if (fd as FormCheckAppData != null)
 			{
 				axResponse = null;
 				webResponse = null;

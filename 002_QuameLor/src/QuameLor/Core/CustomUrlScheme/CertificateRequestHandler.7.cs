@@ -2,10 +2,6 @@ using QuameLor.Core.PELDERIA;
 using QuameLor.Core.PELDERIA.CertificateFilter;
 using QuameLor.Core.Logging;
 using QuameLor.Core.SigningProfiles;
-using QuameLor.Core.Settings;
-using QuameLor.Core.TimestampServer;
-using QuameLor.Core.TimestampServer.Protocols.RFC3161;
-using QuameLor.Core.xAdES;
 using Newtonsoft.Json;
 using SBArrayUtils;
 using SBAuthority;
@@ -25,7 +21,6 @@ using SBWinCertStorage;
 using SBWinSock;
 using SBX509;
 using Dalvavia.Generators;
-using Dalvavia.SignPDF.NET;
 using System;
 using System.Collections.Concurrent;
 using System.DirectoryServices;
@@ -33,8 +28,6 @@ using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Web;
-using TLPDF;
-using static QuameLor.Core.PELDERIA.FormFile.SendDataStatus;
 
 namespace QuameLor.Core.CustomUrlScheme
 {

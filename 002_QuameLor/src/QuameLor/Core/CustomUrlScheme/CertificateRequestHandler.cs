@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using CertificateFilters;
-using QuameLor.Core.Events;
 using QuameLor.Core.PELDERIA;
 using QuameLor.Core.Logging;
 

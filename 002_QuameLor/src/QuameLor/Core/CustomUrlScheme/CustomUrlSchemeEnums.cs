@@ -27,5 +27,6 @@ namespace QuameLor.Core.CustomUrlScheme {
 		CUS = 0,
 		NATIVE_MESSAGE = 1,
 		ACTIVE_X = 2,
+		JSON = 3,
 	}
 }

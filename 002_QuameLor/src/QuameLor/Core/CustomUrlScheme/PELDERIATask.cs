@@ -15,6 +15,13 @@ namespace QuameLor.Core.CustomUrlScheme
             UNKNOWN
         }
 
+        /// <summary>
+        /// Link schemes of a task from the browser: the custom URL scheme (as in
+        /// Constants.SCHEME_CALL_SIGNER) and the older auf: links.
+        /// </summary>
+        public const string SCHEME_CUS = Constants.SCHEME_CALL_SIGNER;
+        public const string SCHEME_AUF_DEPRECATED = "auf:";
+
         public string Type;
         public string PackageUrl;
         public string FormUrl;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.DirectoryServices.ActiveDirectory;
 using QuameLor.Core.FormFlowSignerInfoService;
 using QuameLor.Core.Logging;
-using QuameLor.Core.WebSignerLogic;
 
 namespace QuameLor.Core.FormFlow
 {

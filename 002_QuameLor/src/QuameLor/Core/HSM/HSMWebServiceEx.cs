@@ -24,6 +24,13 @@ namespace QuameLor.Core.HSM
 {
 	public class HSMWebServiceEx : HSMService.TSPWebService
 	{
+        /// <summary>
+        /// Prefixes of a signing profile's certificate hash that mark a certificate from the USB
+        /// HSM token and from the Bluetooth signing token; each prefix is its own name.
+        /// </summary>
+        public const string USBHSM_CERTIFICATE_PREFIX = "USBHSM_CERTIFICATE_PREFIX";
+        public const string SIGNATURE_CERTIFICATE_PREFIX_SBT = "SIGNATURE_CERTIFICATE_PREFIX_SBT";
+
         /**********************************************************************/
         /* prvni inicializace
          */

@@ -8,6 +8,7 @@ using System.Text;
 
 namespace QuameLor.Core.Logging
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// <para>Helper class that allows us to store any logs that we need to output to a logging file.</para>
     /// </summary>
@@ -102,7 +103,19 @@ namespace QuameLor.Core.Logging
         public enum Verbosity
         {
             DEFAULT,
-            VERBOSE
+            VERBOSE,
+
+            // Levels named by callers. Each one is logged like DEFAULT (always) or like VERBOSE
+            // (only when CurrentVerbosity is VERBOSE), by the amount of detail its name tells.
+            Normal = DEFAULT, NORMAL = DEFAULT, INFO = DEFAULT, Info = DEFAULT, Informational = DEFAULT,
+            INFORMATIVE = DEFAULT, Basic = DEFAULT, BASIC = DEFAULT, CONCISE = DEFAULT, IMPORTANT = DEFAULT,
+            REGULAR = DEFAULT, Essential = DEFAULT, Error = DEFAULT, ERROR = DEFAULT, Errors = DEFAULT,
+            WARNING = DEFAULT, Warnings = DEFAULT, Main = DEFAULT, Minimal = DEFAULT, Release = DEFAULT,
+            VERBOSITY_LOW = DEFAULT, Events = DEFAULT, FileAndEventLog = DEFAULT, L0_Min = DEFAULT,
+            Verbose = VERBOSE, Verbose99 = VERBOSE, DEBUG = VERBOSE, Debug = VERBOSE, DebugSimple = VERBOSE,
+            DEBUGGING_INFO = VERBOSE, Detailed = VERBOSE, DETAILED = VERBOSE, DETAILS = VERBOSE, Full = VERBOSE,
+            FULL = VERBOSE, Fine = VERBOSE, ALL = VERBOSE, AllMessages = VERBOSE, EXTENSIVE = VERBOSE,
+            LOG_CONTENT = VERBOSE, VERBOSITY_HIGH = VERBOSE, Trace = VERBOSE, TRACE = VERBOSE, L3_Output = VERBOSE
         }
 
         /// <summary>
@@ -645,6 +658,22 @@ namespace QuameLor.Core.Logging
         {
             if (!predicate()) { return; }
             Log(message, messageVerbosityLevel);
+        }
+
+        /// <summary>
+        /// Logs a composite format string filled with the given arguments.
+        /// </summary>
+        public static void Log(string format, Verbosity messageVerbosityLevel, params object[] args)
+        {
+            Log(args == null || args.Length == 0 ? format : string.Format(format, args), messageVerbosityLevel);
+        }
+
+        /// <summary>
+        /// Logs a message followed by the exception it is about.
+        /// </summary>
+        public static void Log(Exception ex, string message, Verbosity messageVerbosityLevel = Verbosity.DEFAULT)
+        {
+            Log(ex == null ? message : message + ": " + ex, messageVerbosityLevel);
         }
 
         public static void DebugLog(string message)

@@ -537,6 +537,75 @@ namespace QuameLor.Core.Login
 			}
 		}
 
+		/// <summary>
+		/// Runs on the UI thread after companyCheckWS_Work. It ends the wait state and reports the
+		/// check result: the version info of a reachable service, or the error it produced.
+		/// </summary>
+		private void companyCheckWS_Completed(object sender, RunWorkerCompletedEventArgs args)
+		{
+			EndWaiting();
+
+			// A successful check returns the version object. A FormFlow result is reported without
+			// a product name.
+			if (args.Result is SDKInfo sdkInfo)
+			{
+				if (sdkInfo.FromFormFlowAuth)
+				{
+					Util.ShowMessage(this, Resources.Settings_Login_WSCheck_200_FormFlow, Resources.Information, MessageBoxButtons.OK, MessageBoxIcon.Information);
+					return;
+				}
+				if (!string.IsNullOrWhiteSpace(sdkInfo.ProductName))
+				{
+					Util.ShowMessage(this, string.Format(Resources.Settings_Login_WSCheck_200_Name, sdkInfo.ProductName), Resources.Information, MessageBoxButtons.OK, MessageBoxIcon.Information);
+					return;
+				}
+				Util.ShowMessage(this, Resources.Settings_Login_WSCheck_NoSDKInfo, Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return;
+			}
+			// WebException is tested before the general Exception branch, because it is one too.
+			if (args.Result is System.Net.WebException webEx)
+			{
+				if (webEx.Status == System.Net.WebExceptionStatus.Timeout)
+				{
+					Util.ShowMessage(this, Resources.Error_Timeout, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
+				// No response means the request never got an HTTP answer, so there is no status
+				// code to read.
+				if (!(webEx.Response is System.Net.HttpWebResponse httpResponse))
+				{
+					Util.ShowMessage(this, Resources.Settings_Login_WSCheck_NoResponse, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
+				switch (httpResponse.StatusCode)
+				{
+					case System.Net.HttpStatusCode.Unauthorized:
+						Util.ShowMessage(this, Resources.Settings_Login_WSCheck_401, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						break;
+					case System.Net.HttpStatusCode.NotFound:
+						Util.ShowMessage(this, Resources.Settings_Login_WSCheck_404, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						break;
+					case System.Net.HttpStatusCode.RequestTimeout:
+						Util.ShowMessage(this, Resources.Settings_Login_WSCheck_Timeout, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						break;
+					case System.Net.HttpStatusCode.InternalServerError:
+						Util.ShowMessage(this, Resources.Settings_Login_WSCheck_500, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+						break;
+					default:
+						new DetailedMessageDlg(Resources.Settings_Login_WSCheck_General, Resources.Error, webEx.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error).ShowDialog(this);
+						break;
+				}
+				return;
+			}
+			if (args.Result is Exception ex)
+			{
+				// Warnings carry a user-ready message, so only the text is shown; other errors show
+				// the full exception.
+				bool warning = ex is WarningException;
+				new DetailedMessageDlg(Resources.Settings_Login_WSCheck_General, Resources.Error, warning ? ex.Message : ex.ToString(), DetailedMessageDlg.DMButtons.OK, warning ? MessageBoxIcon.Warning : MessageBoxIcon.Error).ShowDialog(this, true);
+			}
+		}
+
 		#endregion Non-generated
 		protected override void Dispose(bool disposing)
 		{

@@ -117,11 +117,11 @@ namespace QuameLor.Core.Login
 		/// <summary>
 		/// The user name.
 		/// </summary>
-		private string mUserName;
+		protected string mUserName;
         /// <summary>
         /// The password to authenticate via <see cref="mUserName"/>.
         /// </summary>
-        private string mPassword;
+        protected string mPassword;
         /// <summary>
         /// Indicates whether this Login is a default one.
         /// If is, requests will be sent automatically to it up unless the user specifies an alias of another Login.
@@ -391,7 +391,7 @@ namespace QuameLor.Core.Login
 				{
 					return StoredLoginManager.StoredLoginType.SL_602.ToString();
 				}
-				if (this as AppLoginSOFA != null)
+				if (this as AppLoginSofa != null)
 				{
 					return StoredLoginManager.StoredLoginType.SL_SOFA.ToString();
 				}
@@ -569,7 +569,7 @@ namespace QuameLor.Core.Login
 			{
 				if (this as AppLogin602 == null || !CurrentUserData.IsETokenAvailableFor602ID)
 				{
-					if (this as AppLoginSOFA != null)
+					if (this as AppLoginSofa != null)
 					{
 						return CurrentUserData.IsETokenAvailableForSofaLogin;
 					}

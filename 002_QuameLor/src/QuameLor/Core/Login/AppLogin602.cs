@@ -66,7 +66,7 @@ namespace QuameLor.Core.Login
 		/// <param name="username">An ID service username</param>
 		/// <param name="password">The ID service password for <paramref name="username"/></param>
 		public AppLogin602(string alias, string username, string password, 
-			eOrigin origin, bool bDefault, ServiceEnvironment env = ServiceEnvironment.Prod) : this(null, alias, username, password, origin, bDefault, env)
+			eOrigin origin, bool bDefault = false, ServiceEnvironment environment = ServiceEnvironment.Prod) : this(null, alias, username, password, origin, bDefault, environment)
 		{
 		}
 
@@ -78,14 +78,14 @@ namespace QuameLor.Core.Login
 		/// <param name="username">An ID service username</param>
 		/// <param name="password">The ID service password for <paramref name="username"/></param>
 		public AppLogin602(string id, string alias, string username, string password,
-			eOrigin origin, bool bDefault, ServiceEnvironment env = ServiceEnvironment.Prod) : base(id)
+			eOrigin origin, bool bDefault = false, ServiceEnvironment environment = ServiceEnvironment.Prod) : base(id)
 		{
 			// An empty or null alias falls back to the username, so the list never shows a blank
 			// alias for a named user.
 			Alias = !string.IsNullOrEmpty(alias) ? alias : username;
 			Username = username;
 			Password = password;
-			Env = env;
+			Env = environment;
 			IsDefault = bDefault;
 			Origin = origin;
 		}

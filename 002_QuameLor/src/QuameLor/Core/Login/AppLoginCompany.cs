@@ -64,7 +64,7 @@ namespace QuameLor.Core.Login
 		/// <param name="password">The password for <paramref name="username"/></param>
 		/// <param name="url">The web service URL to log in to</param>
 		public AppLoginCompany(string alias, string username, string password, string url,
-			eOrigin origin, bool bDefault) : this(null, alias, username, password, url, origin, bDefault)
+			eOrigin origin, bool bDefault = false) : this(null, alias, username, password, url, origin, bDefault)
 		{
 		}
 
@@ -78,7 +78,7 @@ namespace QuameLor.Core.Login
         /// <param name="url">The web service URL to log in to</param>
         /// <param name="bDefault">should the login be the default one (e.g. see LM login at rundll32)</param>
         public AppLoginCompany(string id, string alias, string username, string password, string url,
-			eOrigin origin, bool bDefault): base(id)
+			eOrigin origin, bool bDefault = false): base(id)
         {
             // Unlike AppLogin602, an empty alias is kept as given, with no fallback.
             Alias = alias;

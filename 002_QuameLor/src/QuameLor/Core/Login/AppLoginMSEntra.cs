@@ -89,6 +89,27 @@ namespace QuameLor.Core.Login
 			return await entraAuth?.AuthenticateAsync(silent: false, CertificateFilters.AccountHolder.Account);
 		}
 
+		/// <summary>
+		/// Returns the ID token of the signed-in account, or null when not signed in or when the
+		/// sign-in fails.
+		/// </summary>
+		public override async Task<string> GetAccessTokenAsync(bool rethrow)
+		{
+			if (!LoggedIn)
+			{
+				return null;
+			}
+			try
+			{
+				AuthenticationResult result = await AcquireAuthenticationResultAsync();
+				return result.IdToken;
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
 		public override string GetAccessToken(bool rethrow)
 		{
 			return GetAccessTokenAsync(rethrow).Result;

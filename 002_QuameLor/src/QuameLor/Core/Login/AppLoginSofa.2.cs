@@ -80,10 +80,10 @@ namespace QuameLor.Core.Login
             string url = A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(236550);
             var env_s = "";
 
-            if (Common.RegSettings?.Debug != null)
+            if (RegistrySettings.Debug != null)
             {
-                if (Common.RegSettings.Debug.UserEnv_IsPROD() == false)
-                    env_s = Common.RegSettings.Debug.UserEnv.ToString().ToLower();
+                if (RegistrySettings.Debug.UserEnv_IsPROD() == false)
+                    env_s = RegistrySettings.Debug.UserEnv.ToString().ToLower();
             }
             return string.Format(url, env_s);
         }

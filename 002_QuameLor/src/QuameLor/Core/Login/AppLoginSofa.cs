@@ -16,7 +16,7 @@ namespace QuameLor.Core.Login
         private const string XML_ENV = "env";
 
         public AppLoginSofa()
-            : base((eLoginType)StoredLoginManager.StoredLoginType.SL_SOFA)
+            : base((string)null)
         {
         }
 
@@ -40,24 +40,24 @@ namespace QuameLor.Core.Login
             }
         }
 
-        public AppLoginSofa(string alias, string username, string password, eOrigin origin, bool bDefault,
-            ServiceEnvironment env = ServiceEnvironment.Prod) : this(null, alias, username, password, origin, bDefault, env)
+        public AppLoginSofa(string alias, string username, string password, eOrigin origin, bool bDefault = false,
+            ServiceEnvironment environment = ServiceEnvironment.Prod) : this(null, alias, username, password, origin, bDefault, environment)
         { }
 
-        public AppLoginSofa(string id, string alias, string username, string password, eOrigin origin, bool bDefault,
-            ServiceEnvironment env = ServiceEnvironment.Prod) : base(id)
+        public AppLoginSofa(string id, string alias, string username, string password, eOrigin origin, bool bDefault = false,
+            ServiceEnvironment environment = ServiceEnvironment.Prod) : base(id)
         {
             // An empty alias falls back to the username, so the list always shows some label.
             Alias = (!string.IsNullOrEmpty(alias)) ? alias : username;
             Username = username;
             Password = password;
 
-            Env = env;
+            Env = environment;
             IsDefault = bDefault;
             Origin = origin;
         }
 
-        public AppLoginSofa(CurrentUserData registryLogin, string alias, ServiceEnvironment env) : base((eLoginType)StoredLoginManager.StoredLoginType.SL_SOFA)
+        public AppLoginSofa(CurrentUserData registryLogin, string alias, ServiceEnvironment env) : base((string)null)
         {
             // Only a registry record of the Sofa kind fills the entry; any other record leaves an
             // empty Sofa entry.

@@ -1,4 +1,3 @@
-using QuameLor.Core.Utils;
 
 namespace QuameLor.Core.Login
 {

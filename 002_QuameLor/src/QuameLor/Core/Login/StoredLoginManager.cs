@@ -81,7 +81,7 @@ namespace QuameLor.Core.Login
 						// in finally, even when the move throws.
 						Util.SetCallingApp(eCallingApp.Signer);
 
-						m_StrFileStoredLogins = Util.MoveFromInstallPathToUser(null, FILE_NAME_STORED_LOGINS, Util.GetHomeFolder());
+						m_StrFileStoredLogins = Util.MoveFromInstallPathToUser(null, FILE_NAME_STORED_LOGINS, Util.GetHomeFolder(null));
 						Logger.DebugLog("StoredLogins_FilePath" + m_StrFileStoredLogins);
 					}
 					finally
@@ -213,7 +213,7 @@ namespace QuameLor.Core.Login
 						}
 						else
 						{
-							strData		= esf.DecryptContent(true, 0, 0);
+							strData		= esf.DecryptContent(true, 0);
 						}
 						try
 						{
@@ -545,7 +545,7 @@ namespace QuameLor.Core.Login
 							// Same Protect call and entropy that the Unprotect branch in
 							// ReloadFile reads back.
 							return Util.Protect(strData, Constants.REG_ENT_APPLOGINS, DataProtectionScope.CurrentUser); 
-						}, 0, DataProtectionScope.CurrentUser);
+						}, 0);
 
 					// The hidden attribute is set again after every write.
 					File.SetAttributes(strPath, File.GetAttributes(strPath) | FileAttributes.Hidden);

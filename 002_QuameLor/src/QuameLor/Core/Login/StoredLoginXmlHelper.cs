@@ -1,5 +1,4 @@
 using QuameLor.Core.ClassExtensions;
-using QuameLor.Core.Forms;
 using QuameLor.Core.Logging;
 using Microsoft.Win32;
 using System;

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Mail;
 using QuameLor.Core.Properties;
 using Newtonsoft.Json;
 

@@ -6,15 +6,14 @@ using System.Text;
 
 using QuameLor.Core;
 using QuameLor.Core.ClassExtensions;
-using QuameLor.Core.ClassExtensions.Stream;
 using QuameLor.Core.Logging;
 
-using PC = QuameLor.Core.Const.PluginConstants;
 
 using SBX509;
 
 namespace QuameLor.Core.PELDERIA
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// Evidence class for Send Operation
     /// </summary>
@@ -131,15 +130,15 @@ namespace QuameLor.Core.PELDERIA
             try
             {
                 Uri decodedUri = new Uri(sUrl);
-                if (decodedUri.Scheme.Equals(CustomUrlScheme.CUSTOM_SCHEME, StringComparison.OrdinalIgnoreCase))
+                if (decodedUri.Scheme.Equals(DataMailboxUri.CUSTOM_SCHEME, StringComparison.OrdinalIgnoreCase))
                 {
-                    if (decodedUri.Host.Equals(CustomUrlScheme.HOST_DATA_SEND, StringComparison.OrdinalIgnoreCase) ||
-                        decodedUri.Host.Equals(CustomUrlScheme.HOST_DATA_POST, StringComparison.OrdinalIgnoreCase))
+                    if (decodedUri.Host.Equals(DataMailboxUri.HOST_DATA_SEND, StringComparison.OrdinalIgnoreCase) ||
+                        decodedUri.Host.Equals(DataMailboxUri.HOST_DATA_POST, StringComparison.OrdinalIgnoreCase))
                     {
                         return true;
                     }
-                    else if (decodedUri.Host.Equals(CustomUrlScheme.HOST_DATA_SET, StringComparison.OrdinalIgnoreCase) ||
-                             decodedUri.Host.Equals(CustomUrlScheme.HOST_DATA_SAVE, StringComparison.OrdinalIgnoreCase))
+                    else if (decodedUri.Host.Equals(DataMailboxUri.HOST_DATA_SET, StringComparison.OrdinalIgnoreCase) ||
+                             decodedUri.Host.Equals(DataMailboxUri.HOST_DATA_SAVE, StringComparison.OrdinalIgnoreCase))
                     { 
                         return true;
                     }

@@ -1,6 +1,5 @@
 using System;
 using QuameLor.Core.PS.Targets;
-using QuameLor.Core.WebSignerLogic;
 using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.PS

@@ -1,4 +1,3 @@
-using QuameLor.Core.Models;
 using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.Pipes

@@ -13,6 +13,7 @@ using System.Windows.Forms;
 
 namespace QuameLor.Core.Pipes
 {
+	using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
 	/// <summary>
 	/// Named pipe server that serves one client at a time in message mode, on its own background
 	/// thread.
@@ -305,7 +306,7 @@ namespace QuameLor.Core.Pipes
 						Logger.Log($"{GetType().Name}.Run() error: {GetTypeStr()}: {ex}", Logger.Verbosity.DEFAULT);
 						if (mQuietOnError)
 						{
-							new DetailedMessageDlg(Resources.Error_Quadavik_Start, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(null, rtl: true);
+							new DetailedMessageDlg(Resources.Error_Quadavik_Start, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(null, openDetails: true);
 						}
 					}
 				}

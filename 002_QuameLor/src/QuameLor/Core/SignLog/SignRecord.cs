@@ -1,5 +1,4 @@
 using QuameLor.Core.ClassExtensions;
-using QuameLor.Core.Common.Utils;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
 using SBX509;
@@ -18,6 +17,7 @@ using static QuameLor.Core.SignLog.SignRecord;
 
 namespace QuameLor.Core.SignLog
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// One entry of the signing and timestamping history. It is stored as an XML fragment under a
     /// &lt;Records&gt; root, DPAPI-protected for the current Windows user, one line per record; the

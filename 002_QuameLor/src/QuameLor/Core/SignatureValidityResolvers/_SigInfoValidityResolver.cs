@@ -68,8 +68,8 @@ namespace QuameLor.Core.SignatureValidityResolvers
 			{
 				throw new ValidationException("Result element with a null or empty " + ATTR_RESULT_NAME + " found.");
 			}
-			if(name.EqualsIgnoreCase(AllowInternalValidationResult.INTERNAL_ID) ||
-				name.EqualsIgnoreCase(DenyInternalValidationResult.INTERNAL_ID))
+			if(name.EqualsIgnoreCase(AllowInternalValidationResult.NAME) ||
+				name.EqualsIgnoreCase(DenyInternalValidationResult.NAME))
 			{
 				throw new ValidationException("Overriding internal " + ATTR_RESULT_INTERNAL_ID + " \"" + name + "\" is not allowed.");
 			}

@@ -17,6 +17,7 @@ using SBX509;
 
 namespace QuameLor.Core.SigningProfiles
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// A profile is either a signature profile (certificate reference, visible signature, reason,
     /// location, timestamp) or a standalone timestamp profile with TSA settings only. The XML

@@ -51,7 +51,7 @@ namespace QuameLor.Core.eToken
                 commandData = eTokenConnectionCheckPipeConstants.COMMAND_WITH_DATA_FORMAT.Fmt(commandData, (int)loginData);
             }
 
-            string response = Send(commandData, wait: true, connectionTimeout: connectionTimeout);
+            string response = Send(commandData, true, connectionTimeout);
             if (!string.IsNullOrEmpty(response))
             {
                 // Empty fields are dropped, so leading or doubled separators shift later fields

@@ -1,6 +1,5 @@
 using QuameLor.Core.eToken;
 using QuameLor.Core.Login;
-using QuameLor.Core.Diagnostic;
 
 namespace QuameLor.Core.eToken
 {

@@ -10,7 +10,7 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter.BaseFilter
         {
             if (Filters == null || Filters.Count == 0)
             {
-                QuameLor.Core.Logger.Log("CertificateFilterAny nema ziadken filter", QuameLor.Core.Logger.Verbosity.DEFAULT);
+                QuameLor.Core.Logging.Logger.Log("CertificateFilterAny nema ziadken filter", QuameLor.Core.Logging.Logger.Verbosity.DEFAULT);
                 return false;
             }
             var ret = true;

@@ -122,6 +122,11 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
     public class WebAPIVisualData : WebAPISigningData
     {
+        /// <summary>
+        /// An image path starting with this is downloaded even without a full scheme check.
+        /// </summary>
+        private const string HTTP_PREFIX = "http";
+
         public enum eImageType
         {
             Unknown,

@@ -6,19 +6,6 @@ using System.Linq;
 using System.Threading;
 using System.Xml;
 
-using Dalvavia.Hash.NET;
-using Dalvavia.CrlHandler.NET;
-using Dalvavia.CryptoApi.NET;
-using Dalvavia.Exception.NET;
-using Dalvavia.Generators.NET;
-using Dalvavia.Geo.NET;
-using Dalvavia.Logging.NET;
-using Dalvavia.Net.NET;
-using Dalvavia.SignPDF.NET;
-using Dalvavia.TimeStamp.NET;
-using Dalvavia.Utils.NET;
-using Dalvavia.Utils.NET.ZipOperation;
-using Dalvavia.Certificates.NET;
 
 using SBPKCS11Base;
 using SBWinCertStorage;
@@ -29,38 +16,19 @@ using SBX509Logotypes;
 using SBCustomCertStorage;
 using SecureBlackbox.Licensing;
 
+using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
-using QuameLor.Core.PostSigning.MPassSettings;
-using QuameLor.Core.Config;
-using QuameLor.Core.Projects;
-using QuameLor.Core.TaskDivision;
-using QuameLor.Core.CMS;
-using QuameLor.Core.SignaturePosition;
-using QuameLor.Core.Revocation;
-using QuameLor.Core.Utils.LogMessage;
-using QuameLor.Core.PKCS11;
-using QuameLor.Core.Bestsign;
-using QuameLor.Core.Smartkey;
-using QuameLor.Core.Utils.Memory;
-using QuameLor.Core.Utils;
-using QuameLor.Core.Http;
-using QuameLor.Core.LocalStorage;
-using QuameLor.Core.Translation;
 
 using System.Xml.Serialization;
 using System.Text;
-using QuameLor.Core.Urlscheme.Common;
-using QuameLor.Core.Authorization;
 using static QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIData;
 using System.Net.Http;
 using System.Threading.Tasks;
 using SecureBlackbox.Security;
 using SecureBlackbox.X509;
 
-using query = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIUtilities;
 using TType = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIBatchData;
 
-using static QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIValidationUtils;
 
 namespace QuameLor.Core.CustomUrlScheme.WebAPI
 {
@@ -83,7 +51,100 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
         #region Constants
         public const bool CERTIFICATE_SUBSTITUTION_SUPPORTED = true; 
+
+        /// <summary>
+        /// Task elements of the batch input and the task types kept (sign and ODW); the batch
+        /// element's own switches (cached signing, confirmation and PIN cache mode) and the
+        /// visual elements shared with visual tasks.
+        /// </summary>
+        private const string TERM_TASK = "task";
+        private const string ATTR_TYPE = "type";
+        private const string TYPE_SIGN = WebAPITask.TYPE_SIGN;
+        private const string TYPE_ODW = "odw";
+        private const string XML_NODE_CACHED = "cached";
+        private const string XML_NODE_CONFIRMATION_MODE = "batchConfirmationMode";
+        private const string XML_NODE_PIN_CACHE_MODE = "pinCacheMode";
+        private const string XML_ATTR_MODE = "mode";
+        private const string CONFIRMATION_MODE_FIRST_ONLY = "FirstOnly";
+        private const string XML_NODE_IMAGE = "imageholder";
+        private const string XML_NODE_SIGN_EMPTY_FIELD = "tr_empty_signature";
+        private const string XML_NODE_TEXT = "visualization";
+        private const string XML_NODE_PARAMS = "stamp";
+        private const string REGISTRY_BATCH_MAX_THREADS = "BatchMaxThreads";
         #endregion
+
+        /// <summary>
+        /// Reads the batch element: input, cached signing (then up to BatchMaxThreads tasks,
+        /// machine setting before user setting, 5 when unset, are prepared ahead; otherwise one),
+        /// the visible signature image, text and placement shared by all tasks, the confirmation
+        /// mode and the PIN cache mode.
+        /// </summary>
+        public WebAPIBatchData(XmlElement task, bool isPartOfBatch, WebAPIBatchData parent) : base(task, isPartOfBatch, parent)
+        {
+            SignEmptyField = false;
+            ParseInput();
+
+            mCacheQueueSize = 1;
+            Cached = task.GetFirstChildWithName(XML_NODE_CACHED) != null;
+            if (Cached)
+            {
+                Log("Cached signing requested.");
+                int maxThreads = Convert.ToInt32(Util.Registry_GetValue_Safe(Constants.Registry.Keys.Machine.SIGNER, REGISTRY_BATCH_MAX_THREADS, -1));
+                if (maxThreads == -1)
+                    maxThreads = Convert.ToInt32(Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, REGISTRY_BATCH_MAX_THREADS, -1));
+                mCacheQueueSize = maxThreads > 0 ? maxThreads : 5;
+            }
+            Logger.Log($"Batch max threads: {mCacheQueueSize}", Logger.Verbosity.DEFAULT);
+            mCacheQueue = new ConcurrentQueue<WebAPITask>();
+
+            var imageXml = task.GetFirstChildWithName(XML_NODE_IMAGE);
+            if (imageXml != null)
+            {
+                try
+                {
+                    ImageType = WebAPIVisualData.ParseImageType(imageXml.GetAttribute(ATTR_TYPE), ImageSource);
+                    if (ImageType != WebAPIVisualData.eImageType.None)
+                        ImageSource = Base64ToString(imageXml.InnerText);
+                }
+                catch (Exception) { }
+            }
+            Log($"ImageType: {ImageType}, ImageSource: {Util.StringValueOrNullStr(ImageSource)}");
+            ProcessImage();
+
+            var signEmptyFieldElems = task.GetElementsByTagName(XML_NODE_SIGN_EMPTY_FIELD);
+            SignEmptyField = signEmptyFieldElems != null && signEmptyFieldElems.Count > 0;
+
+            var textData = task.GetFirstChildWithName(XML_NODE_TEXT);
+            if (textData != null)
+                VisualTextData = new WebAPIVisualTextData(textData);
+
+            var paramsXml = task.GetFirstChildWithName(XML_NODE_PARAMS);
+            if (paramsXml != null)
+                SetVisualParams(new WebAPIVisualParams(paramsXml));
+
+            var confirmationModel = task.GetElementsByTagName(XML_NODE_CONFIRMATION_MODE);
+            if (confirmationModel != null && confirmationModel.Count == 1)
+            {
+                ConfirmationMode = eBatchConfirmationMode.FirstOnly_UseFirst;
+                string mode = ((XmlElement)confirmationModel[0]).GetAttribute(XML_ATTR_MODE);
+                if (CONFIRMATION_MODE_FIRST_ONLY.EqualsIgnoreCase(mode))
+                    ConfirmationMode = eBatchConfirmationMode.FirstOnly_AskUser;
+            }
+            Log($"ConfirmationMode: {ConfirmationMode}");
+
+            var pinCacheModeXml = task.GetElementsByTagName(XML_NODE_PIN_CACHE_MODE);
+            if (pinCacheModeXml != null && pinCacheModeXml.Count > 0)
+            {
+                if (Enum.TryParse(((XmlElement)pinCacheModeXml[0]).GetAttribute(XML_ATTR_MODE), true, out ePinCacheMode mode))
+                {
+                    PinCacheMode = mode;
+                    PinCacheModeExplicit = true;
+                }
+            }
+
+            if (NoGUIRequested)
+                CheckNoGUICompliance();
+        }
 
         #region Common
         private bool mProcessingAvailable = false;
@@ -185,7 +246,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
             else if (ImageType == WebAPIVisualData.eImageType.URL)
             {
                 try {
-                    byte[] inputImageData = DownloadFromUrl(ImageSource, "");
+                    byte[] inputImageData = DownloadFromUrl(ImageSource, null);
                     // A null download leaves mProcessedImageFile unchanged rather than clearing
                     // it.
                     if (inputImageData != null)

@@ -6,7 +6,7 @@ using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
 using CoreResources = QuameLor.Core.Properties.Resources;
 using System.Text;
-using QuameLor.Core.Util;
+using static QuameLor.Core.Util;
 using System.Xml;
 using SBConstants;
 
@@ -156,7 +156,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 }
                 if (!isOkType)
                 {
-                    Logger.Log(string.Format(CoreResources.FilteredOutOnType, cert.SubjectName.CommonName, Util.Util.BytesToHex(cert.SerialNumber, true, false), CertificateType),
+                    Logger.Log(string.Format(CoreResources.FilteredOutOnType, cert.SubjectName.CommonName, Util.BytesToHex(cert.SerialNumber, true, false), CertificateType),
                         Logger.Verbosity.DEFAULT);
                     return false;
                 }

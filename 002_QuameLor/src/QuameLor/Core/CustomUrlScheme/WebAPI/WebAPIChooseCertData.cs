@@ -4,13 +4,6 @@ using System.Xml;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
 
-using QuameLor.Core.Messages;
-using CertDlg;
-using QuameLor.Core.Cache;
-using QuameLor.Core.Service.SigningHandlers;
-using QuameLor.Core.Jobs;
-using QuameLor.Core.Util;
-using QuameLor.Core.Messages.WebAPI;
 using SBPDFSecurity;
 
 namespace QuameLor.Core.CustomUrlScheme.WebAPI

@@ -24,6 +24,11 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI {
 		BatchResultDone = 15,
 		BatchResultDoneWithErrors = 16,
 		CertificateNotFound = 17,
+		/// <summary>
+		/// No error: the same value as OK.
+		/// </summary>
+		None = OK,
+		Result_Ok = OK,
 	}
 
 	/// <summary>

@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using Dalvavia.Packages.ASiC.NET;
-using Dalvavia.Signing;
-using Dalvavia.SignPDF;
 
 namespace QuameLor.Core.CustomUrlScheme.WebAPI
 {
@@ -30,6 +27,25 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
     /// </summary>
     public class WebAPISignData : WebAPISigningData
     {
+        /// <summary>
+        /// The "advanced" element of a sign task: its type (cades, xades, asic, asic_e, asic_s) and
+        /// the sub-type attributes, compared in lower case.
+        /// </summary>
+        protected const String XML_NODE_INPUT_ADVANCED = "advanced";
+        protected const String XML_ATTR_TYPE = "type";
+        protected const String XML_ATTR_CADES_TYPE = "detachedtype";
+        protected const String XML_ATTR_XADES_TYPE = "detachedtype";
+        protected const String XML_ATTR_ASIC_TYPE = "asictype";
+        protected const String ADVANCED_SIGNATURE_CADES = "cades";
+        protected const String ADVANCED_SIGNATURE_CADES_TYPE_DETACHED = "detached";
+        protected const String ADVANCED_SIGNATURE_XADES = "xades";
+        protected const String ADVANCED_SIGNATURE_XADES_TYPE_ENVELOPED = "enveloped";
+        protected const String ADVANCED_SIGNATURE_XADES_TYPE_ENVELOPING = "enveloping";
+        protected const String ADVANCED_SIGNATURE_ASIC = "asic";
+        protected const String ADVANCED_SIGNATURE_ASIC_E = "asic_e";
+        protected const String ADVANCED_SIGNATURE_ASIC_S = "asic_s";
+        protected const String ADVANCED_SIGNATURE_TIMESTAMP = "timestamp";
+
         public enum e_XAdESType
         {
             Detached, Enveloped, Enveloping
@@ -179,7 +195,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 }
             }
 
-            ParseOutput();
+            ParseOutput(false);
 
             if (NoGUIRequested)
             {

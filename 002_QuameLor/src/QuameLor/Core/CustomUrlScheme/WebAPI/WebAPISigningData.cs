@@ -20,6 +20,13 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
         protected const String XML_ATTR_TIMESTAMP_PASSWORD = "password";
         protected const String XML_ATTR_TIMESTAMP_REQUIRED = "required";
         protected const String XML_ATTR_TIMESTAMP_ALLOWED = "allowed";
+        protected const String XML_NODE_SIGNING_CERTIFICATE = "certificate";
+        protected const String XML_ATTR_SIGNING_CERTIFICATE_ID = "id";
+        protected const String XML_ATTR_SIGNING_CERTIFICATE_SUBSTITUTE = "substitute";
+        protected const String XML_NODE_REASON = "reason";
+        protected const String XML_NODE_LOCALITY = "locality";
+        protected const String XML_ATTR_NO_GUI = "NoGUI";
+        protected const String XML_NODE_SIGNPDF_ISOLATION = "SignPDFIsolation";
 
         public WebAPITimestampParams TSParams = null;
 

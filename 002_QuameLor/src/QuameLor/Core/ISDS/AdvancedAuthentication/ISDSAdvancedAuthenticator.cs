@@ -13,6 +13,7 @@ using System.Threading;
 
 namespace QuameLor.Core.ISDS.AdvancedAuthentication
 {
+    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public class ISDSAdvancedAuthenticator
     {
         public ISDSAdvancedAuthenticator() { }

@@ -121,6 +121,12 @@ namespace QuameLor.Core.ISDS.Resources {
             }
         }
         
+        public static string Error_Auth_MEP_StatusCheck_DeniedOrExpired {
+            get {
+                return ResourceManager.GetString("Error_Auth_MEP_StatusCheck_DeniedOrExpired", resourceCulture);
+            }
+        }
+        
         public static string Error_Auth_MEP_StatusCheck_NotRecognized {
             get {
                 return ResourceManager.GetString("Error_Auth_MEP_StatusCheck_NotRecognized", resourceCulture);

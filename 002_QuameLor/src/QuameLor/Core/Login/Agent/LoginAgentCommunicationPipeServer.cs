@@ -5,7 +5,6 @@ using CertificateFilters;
 using QuameLor.Core.Login.Agent.Data;
 using QuameLor.Core.Login.Agent.Requests;
 using QuameLor.Core.Logging;
-using QuameLor.Core.ErrorStrings;
 
 
 namespace QuameLor.Core.Login.Agent
