@@ -435,11 +435,10 @@ namespace SBPDF
 
                 if (!Encrypted)
                 {
-                    _pdf = PdfReader.Open(new MemoryStream(_bytes), PdfDocumentOpenMode.Modify);
-                    _pdfModifiable = true;
-                    if (PDFFile.Raw == null && _pdf.SecuritySettings.IsEncrypted)
+                    OpenUnencrypted();
+                    if (PDFFile.Raw == null && _pdf != null && _pdf.SecuritySettings.IsEncrypted)
                         throw new EElPDFSecurityHandlerError("Unsupported encryption handler");
-                    LoadFields();
+                    if (_pdf != null) LoadFields();
                 }
                 else
                 {
@@ -462,6 +461,32 @@ namespace SBPDF
                 Reset();
                 throw new EElPDFDocumentError("Cannot read the PDF document: " + e.Message);
             }
+        }
+
+        /// <summary>
+        /// Opens the document with PDFsharp for changes, or for reading only when PDFsharp cannot
+        /// take it for changes; when PDFsharp cannot read it at all, the raw file alone serves (pages,
+        /// new signatures).
+        /// </summary>
+        private void OpenUnencrypted()
+        {
+            try
+            {
+                _pdf = PdfReader.Open(new MemoryStream(_bytes), PdfDocumentOpenMode.Modify);
+                _pdfModifiable = true;
+                return;
+            }
+            catch (Exception) { }
+            try
+            {
+                _pdf = PdfReader.Open(new MemoryStream(_bytes), PdfDocumentOpenMode.Import);
+            }
+            catch (Exception)
+            {
+                if (PDFFile.Raw == null) throw;
+                _pdf = null;
+            }
+            _pdfModifiable = false;
         }
 
         private void Reset()
@@ -509,32 +534,71 @@ namespace SBPDF
             return true;
         }
 
-        /// <summary>Removes the encryption: the document is rewritten without it (the owner password is needed).</summary>
+        /// <summary>
+        /// Removes the encryption: the objects as PDFsharp decrypts them (with the owner or the user
+        /// password) are written into a new file without the security handler.
+        /// </summary>
         public void Decrypt()
         {
             CheckOpened();
             if (!Encrypted) return;
             var h = EncryptionHandler as TElPDFPasswordSecurityHandler;
             if (h == null) throw new EElPDFSecurityHandlerError("Unsupported encryption handler");
-            if (!TryOpenPdf(h.OwnerPassword, true))
-            {
-                if (CheckPassword(h.UserPassword, false))
-                    throw new EElPDFSecurityHandlerError("The owner password is needed to decrypt the document");
-                throw new EElPDFSecurityHandlerError("Invalid password");
-            }
-            _pdf.SecurityHandler.SetEncryptionToNoneAndResetPasswords();
-            using (var ms = new MemoryStream())
-            {
-                _pdf.Save(ms, false);
-                _bytes = ms.ToArray();
-            }
-            _pdf.Dispose();
+            string password = CheckPassword(h.OwnerPassword, true) ? h.OwnerPassword
+                : CheckPassword(h.UserPassword, false) ? h.UserPassword
+                : throw new EElPDFSecurityHandlerError("Invalid password");
+            using (PdfDocument encrypted = PdfReader.Open(new MemoryStream(_bytes), password, PdfDocumentOpenMode.Import))
+                _bytes = WriteDecrypted(encrypted);
+            _pdf?.Dispose();
             _pdf = PdfReader.Open(new MemoryStream(_bytes), PdfDocumentOpenMode.Modify);
             _pdfModifiable = true;
             PDFFile.Raw = new PdfRawFile(_bytes, PDFFile);
             Encrypted = false;
             _rewritten = true;
             LoadFields();
+        }
+
+        private byte[] WriteDecrypted(PdfDocument pdf)
+        {
+            var w = new MemoryStream();
+            string header = Encoding.ASCII.GetString(_bytes, 0, Math.Min(8, _bytes.Length));
+            byte[] head = Encoding.GetEncoding(28591).GetBytes((header.StartsWith("%PDF-") ? header : "%PDF-1.7") + "\n%\u00e2\u00e3\u00cf\u00d3\n");
+            w.Write(head, 0, head.Length);
+            var offsets = new SortedDictionary<int, KeyValuePair<long, int>>();
+            foreach (PdfObject o in pdf.Internals.GetAllObjects())
+            {
+                if (o is PdfSharp.Pdf.Security.PdfSecurityHandler) continue;
+                string type = (o as PdfDictionary)?.Elements.GetName("/Type");
+                if (type == "/XRef" || type == "/ObjStm") continue;
+                int number = PdfInternals.GetObjectNumber(o);
+                if (number <= 0) continue;
+                offsets[number] = new KeyValuePair<long, int>(w.Position, PdfInternals.GenerationNumber(o));
+                pdf.Internals.WriteObject(w, o);
+                w.WriteByte((byte)'\n');
+            }
+            int size = 1;
+            foreach (int n in offsets.Keys) size = Math.Max(size, n + 1);
+            var xref = new StringBuilder();
+            long xrefOffset = w.Position;
+            xref.Append("xref\n0 ").Append(size).Append('\n');
+            for (int n = 0; n < size; n++)
+            {
+                if (offsets.TryGetValue(n, out var entry))
+                    xref.Append(entry.Key.ToString("D10")).Append(' ').Append(entry.Value.ToString("D5")).Append(" n\r\n");
+                else
+                    xref.Append("0000000000 ").Append(n == 0 ? "65535" : "00000").Append(" f\r\n");
+            }
+            var trailer = new TElPDFDictionary();
+            trailer["Size"] = new PdfRawNumber(size);
+            trailer["Root"] = new PdfRawRef(PdfInternals.GetObjectNumber(pdf.Internals.Catalog), 0);
+            TElPDFDictionary original = PDFFile.Raw?.Trailer;
+            if (original?["Info"] != null) trailer["Info"] = original["Info"];
+            if (original?["ID"] != null) trailer["ID"] = original["ID"];
+            xref.Append("trailer\n").Append(Encoding.GetEncoding(28591).GetString(PdfRawWriter.Serialize(trailer)));
+            xref.Append("\nstartxref\n").Append(xrefOffset).Append("\n%%EOF\n");
+            byte[] tail = Encoding.GetEncoding(28591).GetBytes(xref.ToString());
+            w.Write(tail, 0, tail.Length);
+            return w.ToArray();
         }
 
         /// <summary>Adds a new signature, made when the document is closed with saving; returns its index.</summary>

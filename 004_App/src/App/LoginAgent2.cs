@@ -157,23 +157,23 @@ namespace App
         {
             var data = new QuameLor.Core.CurrentUserData(false);
 
-            if (data.Type == CurrentUserType.EnergoId)
+            if (data.Type == CurrentUserData.LoginType.Login602ID)
             {
                 if (data.Has602ID())
                 {
-                    data.AssociateWithAppLogin(new AppLogin602(data, null, ServiceEnvironment.Production), null);
+                    data.AssociateWithAppLogin(new AppLogin602(data, null, ServiceEnvironment.Prod), null);
                 }
             }
-            else if (data.Type == CurrentUserType.Company)
+            else if (data.Type == CurrentUserData.LoginType.LoginCompany)
             {
                 data.AssociateWithAppLogin(new AppLoginCompany(data, null), null);
             }
-            else if (data.Type == CurrentUserType.SofaUserAccount)
+            else if (data.Type == CurrentUserData.LoginType.LoginSofa)
             {
                 var userName = data.UserName;
                 if (!string.IsNullOrEmpty(userName))
                 {
-                    data.AssociateWithAppLogin(new AppLoginSofa(data, null, ServiceEnvironment.Production), null);
+                    data.AssociateWithAppLogin(new AppLoginSofa(data, null, ServiceEnvironment.Prod), null);
                 }
             }
 

@@ -6,7 +6,6 @@ namespace App {
     using QuameLor.Core.Login;
     using QuameLor.Core.Logging;
     using QuameLor.Core;
-    using QuameLor.Core.WebServices;
     using System.Xml.Serialization;
     using System.Threading.Tasks;
     using static QuameLor.Core.ClassExtensions.WebRequestExtensions;
