@@ -491,6 +491,7 @@ namespace SBPDF
 
         private void Reset()
         {
+            _pdf?.Dispose();
             _pdf = null;
             _bytes = null;
             _stream = null;
@@ -918,7 +919,7 @@ namespace SBPDF
             widget["Type"] = new PdfRawName("Annot");
             widget["Subtype"] = new PdfRawName("Widget");
             widget["FT"] = new PdfRawName("Sig");
-            widget["T"] = PdfRawString.FromText(string.IsNullOrEmpty(_sig.SignatureName) ? "Signature1" : _sig.SignatureName);
+            widget["T"] = PdfRawString.FromText(UniqueName(raw, string.IsNullOrEmpty(_sig.SignatureName) ? "Signature1" : _sig.SignatureName));
             widget["V"] = sigRef;
             widget["F"] = new PdfRawNumber(132);
             widget["P"] = page.Ref;
@@ -953,6 +954,20 @@ namespace SBPDF
             string hex = BitConverter.ToString(cms).Replace("-", "");
             for (int i = 0; i < hex.Length; i++) full[contentsAt + 1 + i] = (byte)hex[i];
             return full;
+        }
+
+        /// <summary>The field name, with a numeric suffix when the form already has a top-level field of that name.</summary>
+        private static string UniqueName(PdfRawFile raw, string name)
+        {
+            var names = new HashSet<string>();
+            var catalog = raw.Resolve(raw.Trailer["Root"]) as TElPDFDictionary;
+            var acro = raw.Resolve(catalog?["AcroForm"]) as TElPDFDictionary;
+            if (raw.Resolve(acro?["Fields"]) is PdfRawArray fields)
+                foreach (TElPDFObject f in fields.Items)
+                    if ((raw.Resolve(f) as TElPDFDictionary)?["T"] is PdfRawString t) names.Add(t.ToText());
+            string unique = name;
+            for (int n = 2; names.Contains(unique); n++) unique = name + "_" + n;
+            return unique;
         }
 
         private static int IndexAfter(byte[] data, string text, int start)

@@ -63,7 +63,7 @@ namespace pdftron.PDF
         {
             int old = mCurrentPage;
             mDoc = doc;
-            mCurrentPage = doc != null && doc.GetPageCount() > 0 ? 1 : 0;
+            mCurrentPage = GetPageCount() > 0 ? 1 : 0;
             ApplyViewMode();
             SetScroll(0, 0);
             RaisePageChanged(old);

@@ -169,6 +169,15 @@ namespace QuameLor.Core.ISDS.AdvancedAuthentication
             }
         }
         /// <summary>
+        /// Starts app approval as the overload below does, with no cancellation, no state URL
+        /// rewriting and no status reports.
+        /// </summary>
+        public static bool SendAuthMEP(string authUrl, string username, string mepToken, int timeoutSeconds, out CookieCollection cookieCollection, out string errorMessage)
+        {
+            return SendAuthMEP(authUrl, username, mepToken, timeoutSeconds, CancellationToken.None, null, null, out cookieCollection, out errorMessage);
+        }
+
+        /// <summary>
         /// Starts app approval. It POSTs without a body or password, polls the state URL until
         /// approval ends, then re-POSTs to obtain session cookies. It returns true only when that
         /// last 302 carries cookies.
