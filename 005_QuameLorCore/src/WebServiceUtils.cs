@@ -66,7 +66,7 @@ namespace QuameLor.Core
                 else
                 {
                     // OAuth logins leave username null, so they go to the Bearer branch below.
-                    if (!(userData.AssociatedAppLogin is AppLoginOAuth))
+                    if (!(userData.AssociatedAppLogin is _AppLoginOAuth))
                     {
                         username = userData.UserName;
                         psw = userData.Password?.ToString();
@@ -79,7 +79,7 @@ namespace QuameLor.Core
                     userpswString = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(userpswString));
                     request.Headers.Add("Authorization", "Basic " + userpswString);
                 }
-                else if (userData?.AssociatedAppLogin is AppLoginOAuth oauth)
+                else if (userData?.AssociatedAppLogin is _AppLoginOAuth oauth)
                 {
                     // When no access token is returned, no Authorization header is added.
                     var accessToken = oauth.GetAccessToken(true);

@@ -41,30 +41,25 @@ namespace StubServers
             var operation = envelope.SelectSingleNode("/soap:Envelope/soap:Body/*", ns) as XmlElement;
 
             var body = new MemoryStream();
+            bool answered = false;
             using (var writer = XmlWriter.Create(body, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
             {
                 writer.WriteStartDocument();
                 writer.WriteStartElement("soap", "Envelope", SoapNamespace);
                 writer.WriteStartElement("soap", "Body", SoapNamespace);
-                bool answered = false;
                 if (operation != null && operation.NamespaceURI == ServiceNamespace)
                 {
                     writer.WriteStartElement(operation.LocalName + "Response", ServiceNamespace);
                     answered = Answer(operation.LocalName, operation, context.Request, writer);
-                    writer.WriteEndElement();
                 }
-                if (!answered)
-                {
-                    body.SetLength(0);
-                }
-                writer.Flush();
+                // Ends every element still open.
+                writer.WriteEndDocument();
             }
-            if (body.Length == 0)
+            if (!answered)
             {
                 WriteFault(context.Response, "soap:Client", "Operation not served: " + (operation == null ? "(none)" : "{" + operation.NamespaceURI + "}" + operation.LocalName));
                 return;
             }
-            // The writer was closed with the envelope open; closing it ended the open elements.
             context.Response.StatusCode = 200;
             context.Response.ContentType = "text/xml; charset=utf-8";
             context.Response.ContentLength64 = body.Length;

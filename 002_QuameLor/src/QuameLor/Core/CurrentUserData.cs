@@ -559,7 +559,7 @@ namespace QuameLor.Core
                 return;
             UserName = login.Username;
             Password = login.Password;
-            if (login as AppLoginOAuth != null)
+            if (login as _AppLoginOAuth != null)
             {
                 // Setting the type clears URL, so the override is applied afterwards. An OAuth
                 // login keeps only urlOverride, which may be null.

@@ -36,17 +36,7 @@ namespace App.Signing
 	public partial class SigningForm : FormWithWait
 	{
 		private int currentPageIndex;				// Only displays this page of the document, 0 when not in Single Page Mode 
-		public static PDFDocEx CurrentDocument;				// The current pdf document
 		private SignatureProperties activeSignature;		// Stored SignatureProperties for signing op
-		private SigningSession2 session;
-		public static DocumentCreator ActiveAreaTool;
-		private BackgroundWorker printWorker;
-		private BackgroundWorker loadWorker;
-		private BackgroundWorker refreshWorker;
-		private BackgroundWorker downloadWorker2;
-		private BackgroundWorker pageLoadWorker;
-		private BackgroundWorker annotationWorker;
-		private BackgroundWorkerEx backgroundTaskRunner;
 		public FormAnonymizeData AnonymizeData;																// Additional settings for SignPDF
 		public WebAPIData WebApiData;			// Additional data for WebAPI (batch signing)
 		private int pageTotal;		// Current page for printing

@@ -18,11 +18,6 @@ namespace App.Signing
 
     public partial class SigningForm : FormWithWait
     {
-        private BackgroundWorker compressWorker;
-        public WebAPIData WebApiData;
-        private IsdsClient exportState;
-        private SaveFileDialog saveDialog;
-        private ToolStripStatusLabel secondaryStatusLabel;
 
         public static bool ConformanceAccepted { get; set; }
 

@@ -16,9 +16,6 @@ namespace App.Signing
 {
     public partial class SigningForm : FormWithWait
     {
-        private SignatureProperties activeSignature;
-        public FormGetAreaData AreaDataForm;
-        public WebAPIData WebApiData;
         private void HandleAsicSignResult(ASiCSigning asicSigning, SignatureProperties signatureProperties)
         {
             WebAPISignData WebAPIData = asicSigning.InputObject as WebAPISignData;

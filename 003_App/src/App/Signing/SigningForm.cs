@@ -42,7 +42,6 @@ namespace App.Signing
         /// count was never cached.
         /// </summary>
         private int pageCountCache;
-        private int currentPageIndex;
 
         bool isAreaPending;
 
@@ -60,7 +59,6 @@ namespace App.Signing
         long fileSizeBytes;
 
 
-        SignatureProperties activeSignature;
 
         /// <summary>
         /// Allocated at construction, so the rectangle is non-null from the start and its
@@ -188,16 +186,13 @@ namespace App.Signing
 
         public QuameLor.Core.PELDERIA.FormGetAreaData AreaDataForm;
 
-        public QuameLor.Core.PELDERIA.FormAnonymizeData AnonymizeData;
 
-        public QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIData WebApiData;
 
         private QuameLor.Core.CustomUrlScheme.OutlookTask outlookTask;
         IsdsClient exportState;
         pdftron.PDF.PDFDraw pdfDrawer;
 
         pdftron.PDF.PageIterator pageIterator;
-        int pageTotal;
         string currentSignatureId;
         bool isPasswordRequired;
 
@@ -308,7 +303,6 @@ namespace App.Signing
         private System.Windows.Forms.ToolStripStatusLabel tokenStatusLabel;
         public System.Windows.Forms.ToolStripStatusLabel zoomStatusLabel;
         private System.Windows.Forms.RibbonPanel zoomPanel;
-        private System.Windows.Forms.ToolStripProgressBar progressBar2;
         private System.Windows.Forms.ToolStripStatusLabel messageStatusLabel;
         private System.Windows.Forms.RibbonButton rotateLeftButton;
         private System.Windows.Forms.RibbonButton rotateRightButton;
@@ -322,7 +316,6 @@ namespace App.Signing
         private System.Windows.Forms.SplitContainer mainSplitter;
         private System.Windows.Forms.ListView attachmentListView;
         private System.Windows.Forms.Label attachmentLabel;
-        private System.Windows.Forms.OpenFileDialog openFileDialog2;
         private System.Windows.Forms.SaveFileDialog saveDialog;
         private System.Windows.Forms.ColumnHeader nameColumn;
         private System.Windows.Forms.ColumnHeader sizeColumn;
@@ -402,7 +395,6 @@ namespace App.Signing
         private System.Windows.Forms.RibbonButton importDataButton;
         private System.Windows.Forms.RibbonButton resetDataButton;
         private System.Windows.Forms.RibbonOrbMenuItem orbExitItem;
-        private System.Windows.Forms.ToolStripStatusLabel statusLabel;
         private System.Windows.Forms.RibbonButton viewSourceButton;
         private System.Windows.Forms.RibbonPanel sourcePanel;
         private System.Windows.Forms.RibbonButton copySourceButton;
