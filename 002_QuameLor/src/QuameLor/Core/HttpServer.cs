@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 
 namespace QuameLor.Core
 {
-	using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
 	public class HttpServer
 	{
 		// Listener für die HTTP-Anfragen
@@ -92,7 +91,7 @@ namespace QuameLor.Core
 					else
 					{
 						// Empfangene Nachricht auslesen
-						string messageReceived = Encoding.UTF8.GetString(buffer, 0, result.Count);
+						string messageReceived = System.Text.Encoding.UTF8.GetString(buffer, 0, result.Count);
 						string response = MessageReceive.Invoke(messageReceived);
 
 						// Antwort an den Client zurücksenden

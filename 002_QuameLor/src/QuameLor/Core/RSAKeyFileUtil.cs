@@ -10,7 +10,6 @@
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     using Microsoft.Win32;
     using System;
     using System.Runtime.InteropServices;
@@ -167,7 +166,7 @@ namespace QuameLor.Core
             MD5CryptoServiceProvider p = new MD5CryptoServiceProvider();
 
             // Hash key container name.
-            byte[] pb = Encoding.ASCII.GetBytes(keyContainerName.ToLower() + "\0");
+            byte[] pb = System.Text.Encoding.ASCII.GetBytes(keyContainerName.ToLower() + "\0");
             byte[] hash = p.ComputeHash(pb);
 
             // Convert up to 4 DWORDs (in CryptoAPI byte order).

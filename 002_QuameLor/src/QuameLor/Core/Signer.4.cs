@@ -14,7 +14,6 @@ using System.Text;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// Responsible for creating signatures.
     /// </summary>
@@ -153,7 +152,7 @@ namespace QuameLor.Core
                         fs.Position = fs.Position - 5;
                         int bytesRead = fs.Read(buf, 0, buf.Length);
 
-                        string s = Encoding.UTF8.GetString(buf, 0, Math.Min(5, bytesRead));
+                        string s = System.Text.Encoding.UTF8.GetString(buf, 0, Math.Min(5, bytesRead));
                         if (s.Equals("%%EOF"))
                         {
                             Logger.Log($"{"%%EOF found at position"} {fs.Position - buf.Length} {"of"} {fs.Length}", Logger.Verbosity.DEFAULT);
@@ -308,7 +307,7 @@ namespace QuameLor.Core
                     int iStartOfString = pos - 4;
                     int iToRead = Math.Min(7, dataLen - iStartOfString);
 
-                    string s = Encoding.UTF8.GetString(data, iStartOfString, Math.Min(5, iToRead));
+                    string s = System.Text.Encoding.UTF8.GetString(data, iStartOfString, Math.Min(5, iToRead));
                     if (s.Equals("%%EOF"))
                     {
                         Logger.Log($"{"%%EOF found at position"} {iStartOfString} {"of"} {dataLen}", Logger.Verbosity.DEFAULT);

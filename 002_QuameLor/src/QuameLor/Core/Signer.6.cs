@@ -12,7 +12,6 @@ using QuameLor.Core.PELDERIA;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Signer
     {
         public FormCertRequest GenerateFormCertRequest(int nPKLen, Dictionary<string, string> attributes, string docId)
@@ -254,8 +253,8 @@ namespace QuameLor.Core
 
                     TElX509Certificate certificate = new TElX509Certificate();
                     // pre-load certificate using public key
-                    int ret1 = certificate.LoadFromBufferPEM(Encoding.UTF8.GetBytes(publicKeyInBase64), "");
-                    certificate.LoadKeyFromBuffer(Encoding.UTF8.GetBytes(privateKeyInBase64));
+                    int ret1 = certificate.LoadFromBufferPEM(System.Text.Encoding.UTF8.GetBytes(publicKeyInBase64), "");
+                    certificate.LoadKeyFromBuffer(System.Text.Encoding.UTF8.GetBytes(privateKeyInBase64));
 
                     int nOutBufferLen = 0;
                     int stringRetCode = certificate.SaveToBufferPFX(ref pfx, 0, ref nOutBufferLen, storedRequestPassword);

@@ -14,7 +14,6 @@ using SBX509;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         // Returns true if we are running as a low rights IE process
@@ -445,7 +444,7 @@ namespace QuameLor.Core
 
             string credential = string.Format("{0}:{1}", name, password);
 
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(credential));
+            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(credential));
         }
 
         /// <summary>

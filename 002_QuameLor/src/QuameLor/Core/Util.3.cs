@@ -15,7 +15,6 @@ using System.Xml.XPath;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         /// <summary>
@@ -46,7 +45,7 @@ namespace QuameLor.Core
                         bytesRead = responseStream.Read(buff, 0, buff.Length);
 
                         if (bytesRead > 0)
-                            sb.Append(Encoding.UTF8.GetString(buff, 0, bytesRead));
+                            sb.Append(System.Text.Encoding.UTF8.GetString(buff, 0, bytesRead));
                     }
                     while (bytesRead > 0);
                 }

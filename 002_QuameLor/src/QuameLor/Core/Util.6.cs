@@ -17,7 +17,6 @@ using nsoftware.SecureBlackbox;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         private static byte[] DeriveKey(byte[] dataToEncrypt, byte[] publicSalt, int iterationCount)
@@ -70,7 +69,7 @@ namespace QuameLor.Core
         [Obsolete("AES encryption is preferred")]
         public static string Encrypt3DESToCompoundString(string data, string salt, bool bInputInBase64)
         {
-            return Util.Encrypt3DESToCompoundString(data, Encoding.UTF8.GetBytes(!string.IsNullOrEmpty(salt) ? salt : Util.DefaultSalt), bInputInBase64, out RetCodes retCodes);
+            return Util.Encrypt3DESToCompoundString(data, System.Text.Encoding.UTF8.GetBytes(!string.IsNullOrEmpty(salt) ? salt : Util.DefaultSalt), bInputInBase64, out RetCodes retCodes);
         }
 
         [Obsolete("AES encryption is preferred")]
@@ -82,7 +81,7 @@ namespace QuameLor.Core
         [Obsolete("AES encryption is preferred")]
         public static string Encrypt3DESToCompoundString(string data, string salt, bool bInputInBase64, out RetCodes errorCode)
         {
-            return Util.Encrypt3DESToCompoundString(data, Encoding.UTF8.GetBytes(!string.IsNullOrEmpty(salt) ? salt : Util.DefaultSalt), bInputInBase64, out errorCode);
+            return Util.Encrypt3DESToCompoundString(data, System.Text.Encoding.UTF8.GetBytes(!string.IsNullOrEmpty(salt) ? salt : Util.DefaultSalt), bInputInBase64, out errorCode);
         }
 
         [Obsolete("AES encryption is preferred")]
@@ -96,7 +95,7 @@ namespace QuameLor.Core
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
-                byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : Encoding.UTF8.GetBytes(data);
+                byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
                 byte[] array = new  SHA256CryptoServiceProvider().ComputeHash(keyData ?? Util.DefaultKeyData);
                 Array.Resize<byte>(ref array, 24);
                 byte[] iv;
@@ -184,7 +183,7 @@ namespace QuameLor.Core
 
         public static string Decrypt3DESCompoundToString(string base64CompoundData, string salt, bool bOutputInBase64, bool bRethrowException = false)
         {
-            return Util.Decrypt3DESCompoundToString(base64CompoundData, Encoding.UTF8.GetBytes(!string.IsNullOrEmpty(salt) ? salt : Util.DefaultSalt), bOutputInBase64, bRethrowException, out RetCodes retCodes);
+            return Util.Decrypt3DESCompoundToString(base64CompoundData, System.Text.Encoding.UTF8.GetBytes(!string.IsNullOrEmpty(salt) ? salt : Util.DefaultSalt), bOutputInBase64, bRethrowException, out RetCodes retCodes);
         }
 
         public static string Decrypt3DESCompoundToString(string base64CompoundData, byte[] keyData, bool bOutputInBase64, bool bRethrowException = false)
@@ -201,7 +200,7 @@ namespace QuameLor.Core
                 {
                     return Convert.ToBase64String(array);
                 }
-                return Encoding.UTF8.GetString(array);
+                return System.Text.Encoding.UTF8.GetString(array);
             }
             catch (Exception ex)
             {
@@ -377,7 +376,7 @@ namespace QuameLor.Core
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
-                byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : Encoding.UTF8.GetBytes(data);
+                byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
                 byte[] iv;
                 byte[] array = Util.EncryptAES(data2, keyData, out iv, out errorCode);
                 if ((int)errorCode == 0)

@@ -20,7 +20,6 @@ using System.Windows.Forms;
 
 namespace QuameLor.Core
 {
-	using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
 	public partial class Util
 	{
 		/// <summary>
@@ -48,7 +47,7 @@ namespace QuameLor.Core
 				using (var stream = new WebClientEx(url) { Headers = { { Constants.HeaderTraceparent, $"{downloadTraceparent}" } } }.OpenRead(timeout))
 				{
 					Logger.Log("stream opened", Logger.Verbosity.DEFAULT);
-					var reader = new StreamReader(stream, Encoding.UTF8);
+					var reader = new StreamReader(stream, System.Text.Encoding.UTF8);
 					Logger.Log("stream reader created", Logger.Verbosity.DEFAULT);
 					String line;
 					String headline = reader.ReadLine();
@@ -181,7 +180,7 @@ namespace QuameLor.Core
 				using (var stream = new WebClientEx(url) { Headers = { { Constants.HeaderTraceparent, $"{Traceparent.GenerateNew()}" } } }.OpenRead(timeout))
 				{
 					Logger.Log("stream opened", Logger.Verbosity.DEFAULT);
-					var reader = new StreamReader(stream, Encoding.UTF8);
+					var reader = new StreamReader(stream, System.Text.Encoding.UTF8);
 					Logger.Log("stream reader created", Logger.Verbosity.DEFAULT);
 					String headline = reader.ReadLine();
 

@@ -29,7 +29,6 @@ using System.Threading;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
         #region Arithmetic Conversions
@@ -529,7 +528,7 @@ namespace QuameLor.Core
             {
                 // Only null input or malformed Base64 returns false. Invalid UTF-8 bytes are
                 // replaced with U+FFFD instead of failing.
-                result = Encoding.UTF8.GetString(Convert.FromBase64String(str));
+                result = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(str));
                 return true;
             }
             catch (Exception)
@@ -576,13 +575,13 @@ namespace QuameLor.Core
 
         /// <summary>
         /// Both writers must be flushed before ToArray, or buffered characters never reach the
-        /// MemoryStream. StreamWriter with Encoding.UTF8 writes a byte-order mark, so the bytes
+        /// MemoryStream. StreamWriter with System.Text.Encoding.UTF8 writes a byte-order mark, so the bytes
         /// start with EF BB BF. The StreamReader in DeserializeJsonFromBytes skips it.
         /// </summary>
         public static byte[] SerializeToJsonBytes(Object obj)
         {
             using (var ms = new MemoryStream())
-            using (var sr = new StreamWriter(ms, Encoding.UTF8))
+            using (var sr = new StreamWriter(ms, System.Text.Encoding.UTF8))
             using (var writer = new JsonTextWriter(sr))
             {
                 JsonSerializer serializer = new JsonSerializer();
@@ -597,7 +596,7 @@ namespace QuameLor.Core
         public static T DeserializeJsonFromBytes<T>(byte[] data)
         {
             using (var ms = new MemoryStream(data))
-            using (var sr = new StreamReader(ms, Encoding.UTF8))
+            using (var sr = new StreamReader(ms, System.Text.Encoding.UTF8))
             using (var reader = new JsonTextReader(sr))
             {
                 JsonSerializer serializer = new JsonSerializer();

@@ -6,6 +6,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Numerics;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Security.Principal;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
@@ -13,12 +17,30 @@ using System.Xml;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
+using Dalvavia.ADIdentity;
 
 namespace QuameLor.Core
 {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     public partial class Util
     {
+        // Fields that the joined members use (the older copy names them without declaring them).
+        /// <summary>Application data folder found by GetApplicationDataFolder.</summary>
+        private static string cc39d9b2b35ee93fa0f2bce57f5da1cfa;
+        /// <summary>eToken executable path found by GetETokenLocation.</summary>
+        private static string c2693c9dc24decdd37eb28c21176cf3c9;
+        /// <summary>Number of the last message box logged by LogMessageStart.</summary>
+        private static int c125362f38a50dc902c1bedc6e0e26db4;
+        /// <summary>Handler that may take over ShowMessage (returns true when it did).</summary>
+        private static ShowMessageHandler c93e7c582d8890295f17b75003d532662;
+        /// <summary>Timestamp of this signer session, made once by GetTempFileTimestamp.</summary>
+        private static string c7e2c991c3a062d258615b3fd202a3d99;
+        /// <summary>Whether GetTempFolder adds the application's own subfolder to the temp path.</summary>
+        public static bool UseTempFolderSignerPart = true;
+        /// <summary>Whether that subfolder is per session (with a timestamp).</summary>
+        public static bool UseTempFolderTimestamp = true;
+        /// <summary>Folder name of the per-user copy of installed data.</summary>
+        public static readonly string INSTALL_PATH_USER = Common.APP_NAME_SHORT;
+
         public static string ChangeExtension(string fileName, string newExtension)
         {
             string extension = "";
@@ -139,7 +161,7 @@ namespace QuameLor.Core
                 String retData = null;
                 using (Aes myAes = Aes.Create())
                 {
-                    myAes.Key = SHA256.Create().ComputeHash(keyData ?? Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
+                    myAes.Key = SHA256.Create().ComputeHash(keyData ?? System.Text.Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
                     myAes.IV = iv;
                     ICryptoTransform cryptoDecryptor = myAes.CreateDecryptor(myAes.Key, myAes.IV);
                     using (MemoryStream msDecrypt = new MemoryStream(encryptedBytes))
@@ -1491,7 +1513,7 @@ namespace QuameLor.Core
                         }
                     }
 
-                    File.WriteAllText(fileToWrite, text.ToString(), Encoding.UTF8);
+                    File.WriteAllText(fileToWrite, text.ToString(), System.Text.Encoding.UTF8);
                     text.Clear();
                     return fileToWrite;
                 }
@@ -1794,5 +1816,128 @@ namespace QuameLor.Core
         {
             return detailedMessage.ShowDialog(owner, showDetails, null);
         }
+        public static byte[] ComputeStreamHash(Stream stream, HashAlg alg)
+        {
+            if (stream == null) return null;
+
+            Logger.Log("ComputeStreamHash using hash " + alg.ToString() + " started", Logger.Verbosity.DEFAULT);
+
+            if (stream.Position > 0)
+            {
+                stream.Position = 0;
+            }
+            try
+            {
+                switch (alg)
+                {
+                    case HashAlg.MD5:
+                        return (new MD5Cng()).ComputeHash(stream);
+                    case HashAlg.SHA1:
+                        return (new SHA1Managed()).ComputeHash(stream);
+                    case HashAlg.SHA256:
+                        return (new SHA256Managed()).ComputeHash(stream);
+                    case HashAlg.SHA384:
+                        return (new SHA384Managed()).ComputeHash(stream);
+                    case HashAlg.SHA512:
+                        return (new SHA512Managed()).ComputeHash(stream);
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Exception: ComputeStreamHash: " + ex.ToString(), Logger.Verbosity.DEFAULT);
+                return null;
+            }
+            return null;
+        }
+
+
+        public static Byte[] DecryptAES(String base64CompoundData, Byte[] keyData, bool bRethrowException, out RetCodes errorCode)
+        {
+            Logger.Log("Entering Util.DecryptAES...", Logger.Verbosity.DEFAULT);
+            Logger.Indent(1);
+            errorCode = RetCodes.DecryptionError;
+
+            try
+            {
+                if (string.IsNullOrEmpty(base64CompoundData))
+                {
+                    Logger.Log("Invalid Parameter: Util.DecryptAES - data cannot be null", Logger.Verbosity.DEFAULT);
+                    errorCode = RetCodes.InvalidParameter;
+                    return null;
+                }
+
+                String[] splittedCompoundData = base64CompoundData.Split('|');
+                Byte[] encryptedBytes = Convert.FromBase64String(splittedCompoundData[0]);
+                Byte[] iv = splittedCompoundData.Length > 1 ? Convert.FromBase64String(splittedCompoundData[1]) : null;
+                if (null == iv)
+                {
+                    Logger.Log("Invalid Parameter: Util.DecryptAES - IV cannot be null", Logger.Verbosity.DEFAULT);
+                    errorCode = RetCodes.InvalidParameter;
+                    return null;
+                }
+                Byte[] decryptedBytes = null;
+                using (Aes myAes = Aes.Create())
+                {
+                    myAes.Key = SHA256.Create().ComputeHash(keyData ?? System.Text.Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
+                    myAes.IV = iv;
+                    ICryptoTransform cryptoDecryptor = myAes.CreateDecryptor(myAes.Key, myAes.IV);
+                    using (MemoryStream msDecrypt = new MemoryStream(encryptedBytes))
+                    using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, cryptoDecryptor, CryptoStreamMode.Read))
+                    {
+                        decryptedBytes = new Byte[encryptedBytes.Length];
+                        int bytes = csDecrypt.Read(decryptedBytes, 0, encryptedBytes.Length);
+                        Logger.Log(bytes + " read", Logger.Verbosity.DEFAULT);
+                        Array.Resize(ref decryptedBytes, bytes);
+                    }
+                }
+                errorCode = RetCodes.OK;
+                return decryptedBytes;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Exception: Util.DecryptAES: " + ex.ToString(), Logger.Verbosity.DEFAULT);
+                errorCode = RetCodes.DecryptionError;
+                if (bRethrowException)
+                {
+                    throw;
+                }
+                return null;
+            }
+            finally
+            {
+                Logger.Unindent(1);
+                Logger.Log("Returning from Util.DecryptAES with errorCode of " + errorCode + "...", Logger.Verbosity.DEFAULT);
+            }
+        }
+
+
+        /// <summary>
+        /// IsWow64Process is resolved at runtime rather than through a static import, so a kernel32
+        /// without that export yields null instead of a load failure.
+        /// </summary>
+        private static IsWow64ProcessDelegate GetIsWow64ProcessDelegate()
+        {
+            IntPtr handle = Native.LoadLibrary("kernel32");
+
+            if (handle != IntPtr.Zero)
+            {
+                IntPtr fnPtr = Native.GetProcAddress(handle, "IsWow64Process");
+
+                if (fnPtr != IntPtr.Zero)
+                {
+                    return (IsWow64ProcessDelegate)Marshal.GetDelegateForFunctionPointer(fnPtr, typeof(IsWow64ProcessDelegate));
+                }
+            }
+
+            return null;
+        }
+
+
+        delegate DialogResult dShowDetailedMessage(IWin32Window owner, string text, string title = null, string details = null, DetailedMessage.DMButtons buttons = DetailedMessage.DMButtons.OK, MessageBoxIcon icon = MessageBoxIcon.None, bool showDetails = false);
+
+        delegate DialogResult dShowDetailedMessage_2(IWin32Window owner, DetailedMessage detailedMessage, bool showDetails = false);
+
+
+        delegate DialogResult dShowMessage(IWin32Window owner, string text, string title = null, MessageBoxButtons buttons = MessageBoxButtons.OK, MessageBoxIcon icon = MessageBoxIcon.None, bool rightToLeft = false);
     }
 }

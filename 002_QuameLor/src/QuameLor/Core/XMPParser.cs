@@ -20,7 +20,6 @@ using M = QuameLor.Core.XMPBasicDescription;
 using N = QuameLor.Core.Logging.Logger.Verbosity;
 
 namespace QuameLor.Core {
-    using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
     /// <summary>
     /// This class parses the descriptive metadata packet into per-namespace descriptions and
     /// rebuilds it as a new metadata stream. CreateStream builds the stream, and WriteStream
@@ -156,7 +155,7 @@ namespace QuameLor.Core {
                         // Reading stops when Read returns 0. Only readIn bytes of each chunk are
                         // decoded.
                         while ((readIn = reader.Read(buffer)) != 0) {
-                            A xmlPart = Encoding.UTF8.GetString(buffer, 0, readIn);
+                            A xmlPart = System.Text.Encoding.UTF8.GetString(buffer, 0, readIn);
                             xmpBuilder.Append(xmlPart);
 
                             Array.Clear(buffer, 0, buffLen);
@@ -180,7 +179,7 @@ namespace QuameLor.Core {
         }
 
         public void ParseXMP(byte[] xmpData, int offset, long length) {
-            var xmpString = Encoding.UTF8.GetString(xmpData, offset, (int)xmpData.Length);
+            var xmpString = System.Text.Encoding.UTF8.GetString(xmpData, offset, (int)xmpData.Length);
 
             ParseXMP(xmpString);
         }
@@ -414,7 +413,7 @@ namespace QuameLor.Core {
                 // created, and any stream built by an earlier call is disposed and reset, so
                 // WriteStream then attaches nothing.
                 if (hasContent) {
-                    var xmpBytes = Encoding.UTF8.GetBytes(xmp);
+                    var xmpBytes = System.Text.Encoding.UTF8.GetBytes(xmp);
 
                     metadataStream = document.CreateIndirectStream(xmpBytes);
                     metadataStream.PutName(StringTable.Get(132358), StringTable.Get(132373));
