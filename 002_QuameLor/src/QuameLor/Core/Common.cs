@@ -11,7 +11,7 @@ using QuameLor.Core.Logging;
 
 namespace QuameLor.Core
 {
-    public class Common
+    public partial class Common
     {
         /// <summary>
         /// Timestamp-account addresses for each environment. GetAccInfoUrl and GetTSCountUrl choose

@@ -9,7 +9,7 @@ namespace QuameLor.Core
     /// static and static readonly fields are read at run time. After changing a public const,
     /// rebuild every assembly that uses it.
     /// </summary>
-    public static class Constants
+    public static partial class Constants
     {
         #region Common constants
 
@@ -106,7 +106,7 @@ namespace QuameLor.Core
             public static readonly Color SIGNATURE_INVALID = Color.Red;
         }
 
-        public static class Registry
+        public static partial class Registry
         {
             public const string HKCR = "HKEY_CLASSES_ROOT";
             public const string HKCC = "HKEY_CURRENT_CONFIG";

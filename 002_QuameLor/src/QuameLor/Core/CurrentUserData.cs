@@ -438,7 +438,7 @@ namespace QuameLor.Core
                     // company or 602ID.
                     DetermineLoginType();
 
-                    if (Util.GetCallingApp() == CallingApp.Scap)
+                    if (Util.GetCallingApp() == eCallingApp.eToken)
                     {
                         // we need to store image file in different location to not botter user by
                         // SCAPs deleted image

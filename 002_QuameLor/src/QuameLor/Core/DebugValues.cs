@@ -64,7 +64,7 @@ namespace QuameLor.Core
 
                 // The URL overrides are read only when a UserEnv value is present, even if it
                 // failed to parse. They come from the SIGNER key rather than rkCaller.
-                if (Util.GetCallingApp() == Util.ApplicationType.LISA)
+                if (Util.GetCallingApp() == eCallingApp.Signer)
                 {
                     PDFA_Url = (string)Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, DEBUG_VALUE_PDFA_URL, "", false);
                     if (!string.IsNullOrEmpty(PDFA_Url)) Logger.Log("PDFA URL: " + PDFA_Url, Logger.Verbosity.DEFAULT);
@@ -77,7 +77,7 @@ namespace QuameLor.Core
                 }
             }
 
-            if (Util.GetCallingApp() == Util.ApplicationType.LISA)
+            if (Util.GetCallingApp() == eCallingApp.Signer)
             {
                 var valueISDSEnv = (string)Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, DEBUG_VALUE_ISDS_ENV, "", false);
                 // An empty or missing value fails to parse and is not logged. Test is rejected, so

@@ -203,6 +203,14 @@ namespace QuameLor.Core
             return Process.GetCurrentProcess().ProcessName;
         }
 
+        /// <summary>
+        /// Reads a registry value; null when it is missing or cannot be read.
+        /// </summary>
+        public static object Registry_GetValue_Safe(string keyName, string valueName)
+        {
+            return Registry_GetValue_Safe(keyName, valueName, null, false);
+        }
+
         #endregion
 
         #region Pipes

@@ -348,23 +348,23 @@ namespace QuameLor.Core
                     return RegistrySettings.Debug.PDFA_Url;
                 }
             }
-            if (Common.RegSettings != null)
+            if (RegistrySettings.Loaded)
             {
                 if (RegistrySettings.IsDebugPre())
                 {
-                    return Constants.URL.DEFAULT_PDF_SERVICE_PRE;
+                    return Constants.URL.PdfaPreServiceUrl;
                 }
                 if (RegistrySettings.IsDebugDev())
                 {
-                    return Constants.URL.DEFAULT_PDF_SERVICE_DEV;
+                    return Constants.URL.PdfaDev2ServiceUrl;
                 }
                 else if (RegistrySettings.IsDebugTest())
                 {
-                    return Constants.URL.DEFAULT_PDF_SERVICE_TEST;
+                    return Constants.URL.PdfaTestServiceUrl;
                 }
             }
 
-            return Constants.URL.DEFAULT_PDF_SERVICE;
+            return Constants.URL.PdfaServiceUrl;
         }
 
 
@@ -378,23 +378,23 @@ namespace QuameLor.Core
                     return RegistrySettings.Debug.QWS_Url;
                 }
             }
-            if (Common.RegSettings != null)
+            if (RegistrySettings.Loaded)
             {
                 if (RegistrySettings.IsDebugPre())
                 {
-                    return Constants.URL.DEFAULT_ESIGN_QWS_URL_PRE;
+                    return Constants.URL.QwsPreServiceUrl;
                 }
                 if (RegistrySettings.IsDebugDev())
                 {
-                    return Constants.URL.DEFAULT_ESIGN_QWS_URL_DEV;
+                    return Constants.URL.QwsDev2ServiceUrl;
                 }
                 if (RegistrySettings.IsDebugTest())
                 {
-                    return Constants.URL.DEFAULT_ESIGN_QWS_URL_TEST;
+                    return Constants.URL.QwsTestServiceUrl;
                 }
             }
 
-            return Constants.URL.DEFAULT_ESIGN_QWS_URL;
+            return Constants.URL.QwsServiceUrl;
         }
 
 
@@ -411,19 +411,19 @@ namespace QuameLor.Core
                 // Pre wins over dev, and dev over test, when more than one debug mode is set.
                 if (RegistrySettings.IsDebugPre())
                 {
-                    return TranslateWSToTSA(Constants.URL.DEFAULT_PDF_SERVICE_PRE);
+                    return TranslateWSToTSA(Constants.URL.PdfaPreServiceUrl);
                 }
                 else if (RegistrySettings.IsDebugDev())
                 {
-                    return TranslateWSToTSA(Constants.URL.DEFAULT_PDF_SERVICE_DEV);
+                    return TranslateWSToTSA(Constants.URL.PdfaDev2ServiceUrl);
                 }
                 else if (RegistrySettings.IsDebugTest())
                 {
-                    return TranslateWSToTSA(Constants.URL.DEFAULT_PDF_SERVICE_TEST);
+                    return TranslateWSToTSA(Constants.URL.PdfaTestServiceUrl);
                 }
             }
 
-            return TranslateWSToTSA(Constants.URL.DEFAULT_PDF_SERVICE);
+            return TranslateWSToTSA(Constants.URL.PdfaServiceUrl);
         }
 
 
@@ -1487,7 +1487,7 @@ namespace QuameLor.Core
                 // nothing is written and null is returned.
                 if (String.IsNullOrWhiteSpace(fileToWrite))
                 {
-                    string folder = GetHomeFolder();
+                    string folder = GetHomeFolder(null);
 
                     fileToWrite = folder == null ? null : Path.Combine(folder, GUIConstants.RUNNING_PROCESSES_FILENAME);
                 }

@@ -367,7 +367,7 @@ namespace QuameLor.Core
                 }
 
                 // Consider settings, registry
-                string valHomeFolder = (callingApp == eCallingApp.eSigner) ? Settings.Default.HomeFolderSigner : Settings.Default.HomeFolderEToken;
+                string valHomeFolder = (callingApp == eCallingApp.Signer) ? Settings.Default.HomeFolderSigner : Settings.Default.HomeFolderEToken;
                 DirectoryInfo sa = null;
 
                 // A folder saved in settings wins over the standard locations unless it is already
@@ -426,7 +426,7 @@ namespace QuameLor.Core
                     {
                         try
                         {
-                            if (callingApp == eCallingApp.eSigner)
+                            if (callingApp == eCallingApp.Signer)
                             {
                                 Settings.Default.HomeFolderSigner = b74 ? String.Empty : candidate2;
                                 Settings.Default.Save();

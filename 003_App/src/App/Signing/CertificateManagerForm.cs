@@ -15,7 +15,8 @@ namespace App.Signing
     using D = HSMCertificate;
     using H = HSMWebServiceEx;
     using J = Constants.Colors;
-    using L = Logging.Logger;
+    using L = QuameLor.Core.Logging.Logger;
+    using Logging = QuameLor.Core.Logging;
     using N = PSPendingRequest;
 
     public partial class CertificateManagerForm : FormWithWait

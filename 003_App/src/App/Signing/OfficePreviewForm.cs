@@ -1,6 +1,4 @@
 using QuameLor.Core;
-using QuameLor.Core.ComplexOperations;
-using QuameLor.Core.Configuration;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
 using QuameLor.Core.Logging;
 using QuameLor.Core.SigningProfiles;

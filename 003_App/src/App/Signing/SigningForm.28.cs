@@ -358,6 +358,8 @@ namespace App.Signing
             RIBBON_TAB_VERIFY = 4,
             RIBBON_TAB_AUTHOR = 5,
             RIBBON_HIDE_ALL = 6,
+            RIBBON_TAB_SECURITY = 7,
+            RIBBON_TAB_FULLMODE_SECURITY = 8,
         }
 
         private enum AppCloseType : int

@@ -10,7 +10,7 @@ using SBPublicKeyCrypto;
 
 namespace App.Signing
 {
-    public class SigningProfileDialog : ProfileDialogBase
+    public partial class SigningProfileDialog : ProfileDialogBase
     {
         /// <summary>
         /// Gets the selected signing profile.

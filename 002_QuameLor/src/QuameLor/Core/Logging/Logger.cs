@@ -312,7 +312,7 @@ namespace QuameLor.Core.Logging
 
             String appDataHomePath = String.Empty;
             String appDataPath = String.Empty;
-            string homeFolder = Util.GetHomeFolder(null, true);
+            string homeFolder = Util.GetHomeFolder(null);
             // With no home folder, both home candidates stay empty, and IsLoggableFile rejects
             // empty paths.
             if (homeFolder != null)
@@ -666,6 +666,14 @@ namespace QuameLor.Core.Logging
         public static void Log(string format, Verbosity messageVerbosityLevel, params object[] args)
         {
             Log(args == null || args.Length == 0 ? format : string.Format(format, args), messageVerbosityLevel);
+        }
+
+        /// <summary>
+        /// Logs a composite format string filled with the given texts.
+        /// </summary>
+        public static void Log(string format, string[] args)
+        {
+            Log(format, Verbosity.DEFAULT, args);
         }
 
         /// <summary>

@@ -112,11 +112,29 @@ namespace QuameLor.Core.Pipes
                 mPipeStream.Connect(connTimeout); 
             }
             // Setting ReadMode is allowed only on a connected pipe, so it must come after Connect.
-            mPipeStream.ReadMode = System.IO.Pipes.PipeTransmissionMode.Message;
+            // Where message mode is not supported (Mono on Linux), the pipe stays in byte mode and
+            // each message is framed by its length, as the PipeServer there does.
+            bool framed = false;
+            try
+            {
+                mPipeStream.ReadMode = System.IO.Pipes.PipeTransmissionMode.Message;
+            }
+            catch (System.PlatformNotSupportedException)
+            {
+                framed = true;
+            }
             var messageBuffer = System.Text.Encoding.UTF8.GetBytes(messageCopy);
 
-            mPipeStream.Write(messageBuffer, 0, messageBuffer.Length);
-            mPipeStream.WaitForPipeDrain();
+            PipeServer.WriteMessage(mPipeStream, messageBuffer, framed);
+            // WaitForPipeDrain is not supported in byte mode there; a flush stands in for it.
+            if (framed)
+            {
+                mPipeStream.Flush();
+            }
+            else
+            {
+                mPipeStream.WaitForPipeDrain();
+            }
 
             if (!waitForResponse)
             {
@@ -127,13 +145,18 @@ namespace QuameLor.Core.Pipes
 
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
-                // The pipe is in message mode, so one reply is one message; it is read in 128-byte
-                // chunks until IsMessageComplete says the whole message has arrived.
+                // In message mode one reply is one message; it is read in 128-byte chunks until
+                // IsMessageComplete says the whole message has arrived. In byte mode the reply's
+                // length comes first, and chunks are read until that many bytes have arrived or
+                // the server has closed its end.
+                int remaining = framed ? PipeServer.ReadMessageLength(mPipeStream) : int.MaxValue;
+                int bRead;
                 do
                 {
-                    var bRead = mPipeStream.Read(replyBuffer, 0, replyBuffer.Length);
+                    bRead = (remaining > 0) ? mPipeStream.Read(replyBuffer, 0, System.Math.Min(remaining, replyBuffer.Length)) : 0;
                     ms.Write(replyBuffer, 0, bRead);
-                } while (!mPipeStream.IsMessageComplete);
+                    remaining -= bRead;
+                } while (framed ? bRead > 0 && remaining > 0 : !mPipeStream.IsMessageComplete);
 
                 // The reply is decoded only after all chunks are joined, because a multi-byte
                 // UTF-8 character may be split across two reads.

@@ -16,7 +16,8 @@ namespace QuameLor.Core.Pipes
 	using Encoding = System.Text.Encoding; // QuameLor.Core.Encoding is a namespace
 	/// <summary>
 	/// Named pipe server that serves one client at a time in message mode, on its own background
-	/// thread.
+	/// thread. Where message mode is not supported (Mono on Linux), the pipe is in byte mode and
+	/// each message is sent after its length (see WriteMessage).
 	/// </summary>
 	public class PipeServer
 	{
@@ -33,6 +34,8 @@ namespace QuameLor.Core.Pipes
 		private NamedPipeServerStream mNPServer;
 
 		private bool mQuietOnError = false;
+
+		private bool mFramed = false;
 
 		private double mMaxSecondsToWaitForFirstRequest = 0;
 
@@ -152,21 +155,45 @@ namespace QuameLor.Core.Pipes
 				try
 				{
 					PipeSecurity security = new PipeSecurity();
-					SecurityIdentifier identity;
-					using (WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent())
+					try
 					{
-						identity = currentIdentity.User;
+						SecurityIdentifier identity;
+						using (WindowsIdentity currentIdentity = WindowsIdentity.GetCurrent())
+						{
+							identity = currentIdentity.User;
+						}
+						// Only the current user may read and write; any network logon is denied, which
+						// keeps remote clients out.
+						PipeAccessRule rule = new PipeAccessRule(identity, PipeAccessRights.ReadWrite, AccessControlType.Allow);
+						security.AddAccessRule(rule);
+						SecurityIdentifier network = new SecurityIdentifier(WellKnownSidType.NetworkSid, null);
+						security.AddAccessRule(new PipeAccessRule(network, PipeAccessRights.FullControl, AccessControlType.Deny));
 					}
-					// Only the current user may read and write; any network logon is denied, which
-					// keeps remote clients out.
-					PipeAccessRule rule = new PipeAccessRule(identity, PipeAccessRights.ReadWrite, AccessControlType.Allow);
-					security.AddAccessRule(rule);
-					SecurityIdentifier network = new SecurityIdentifier(WellKnownSidType.NetworkSid, null);
-					security.AddAccessRule(new PipeAccessRule(network, PipeAccessRights.FullControl, AccessControlType.Deny));
+					catch (NotImplementedException)
+					{
+						// Mono has no Windows account of the current user, so the pipe is made
+						// without a PipeSecurity.
+						security = null;
+					}
 					// One instance only, so a second client cannot connect while one is being
 					// served.
-					mNPServer = new NamedPipeServerStream(mPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 2048, 2048, security);
-					Native.NPSetHandleState(mNPServer.SafePipeHandle);
+					try
+					{
+						mNPServer = new NamedPipeServerStream(mPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.Asynchronous, 2048, 2048, security);
+					}
+					catch (PlatformNotSupportedException)
+					{
+						// No message mode here (Mono on Linux, which takes no PipeSecurity either):
+						// byte mode, with each message framed by its length.
+						mFramed = true;
+						mNPServer = new NamedPipeServerStream(mPipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 2048, 2048, null);
+					}
+					// In byte mode (Mono on Linux) the pipe is no Windows named pipe, so it has no
+					// handle state to set.
+					if (!mFramed)
+					{
+						Native.NPSetHandleState(mNPServer.SafePipeHandle);
+					}
 					// A value of 0 turns the timeout off. For example, 30 seconds gives a 30000 ms
 					// timer that repeats until a request has been counted.
 					if (mMaxSecondsToWaitForFirstRequest > 0.001)
@@ -198,23 +225,28 @@ namespace QuameLor.Core.Pipes
 						}
 						mNPServer.EndWaitForConnection(task);
 						uint clientProcessID = GetNamedPipeClientProcID();
-						Process clientProc = Process.GetProcessById((int)clientProcessID);
+						// 0 when the lookup failed; Mono has no process 0 to look up.
+						Process clientProc = (clientProcessID != 0) ? Process.GetProcessById((int)clientProcessID) : null;
 						Logger.Log(string.Format("DEBUG: Client connected: pid = {0}/{1} for {2} ({3}).", clientProcessID, Util.StringValueOrNullStr(clientProc?.ProcessName), GetType().Name, GetTypeStr()), Logger.Verbosity.DEFAULT);
 						while (true)
 						{
 							// Reads chunks until the message is complete. A zero-byte read means
-							// the client closed its end.
+							// the client closed its end. In byte mode the message's length comes
+							// first, and no more than that is read, so the next message stays in
+							// the pipe.
+							int remaining = mFramed ? ReadMessageLength(mNPServer) : int.MaxValue;
 							do
 							{
-								bytesRead = mNPServer.Read(buffer, 0, 256);
+								bytesRead = (remaining > 0) ? mNPServer.Read(buffer, 0, Math.Min(remaining, 256)) : 0;
 								if (bytesRead > 0)
 								{
 									int charCount = decoder.GetCharCount(buffer, 0, bytesRead);
 									decoder.GetChars(buffer, 0, bytesRead, chars, 0);
 									sb.Append(chars, 0, charCount);
 								}
+								remaining -= bytesRead;
 							}
-							while (bytesRead > 0 && !mNPServer.IsMessageComplete);
+							while (bytesRead > 0 && (mFramed ? remaining > 0 : !mNPServer.IsMessageComplete));
 							// Drops any incomplete sequence so it does not leak into the next
 							// message.
 							decoder.Reset();
@@ -246,7 +278,7 @@ namespace QuameLor.Core.Pipes
 									byte[] respBytes = Encoding.UTF8.GetBytes(resp);
 									try
 									{
-										mNPServer.Write(respBytes, 0, respBytes.Length);
+										WriteMessage(mNPServer, respBytes, mFramed);
 									}
 									catch (Exception ex2)
 									{
@@ -259,7 +291,7 @@ namespace QuameLor.Core.Pipes
 									{
 										// An empty reply is sent as a single zero byte, so the
 										// client still gets one message back for its request.
-										mNPServer.WriteByte(0);
+										WriteMessage(mNPServer, new byte[1], mFramed);
 									}
 									catch (Exception)
 									{
@@ -372,6 +404,38 @@ namespace QuameLor.Core.Pipes
 			}
 			// 0 is returned when there is no pipe or the lookup fails.
 			return 0u;
+		}
+
+		/// <summary>
+		/// Writes one message. In byte mode (framed) its length goes first as 4 bytes, so the reader
+		/// knows where the message ends.
+		/// </summary>
+		internal static void WriteMessage(PipeStream pipe, byte[] bytes, bool framed)
+		{
+			if (framed)
+			{
+				pipe.Write(BitConverter.GetBytes(bytes.Length), 0, 4);
+			}
+			pipe.Write(bytes, 0, bytes.Length);
+		}
+
+		/// <summary>
+		/// Reads the 4-byte length that WriteMessage puts before a message in byte mode; 0 when the
+		/// other end has closed the pipe.
+		/// </summary>
+		internal static int ReadMessageLength(PipeStream pipe)
+		{
+			byte[] length = new byte[4];
+			for (int read = 0; read < 4;)
+			{
+				int n = pipe.Read(length, read, 4 - read);
+				if (n == 0)
+				{
+					return 0;
+				}
+				read += n;
+			}
+			return BitConverter.ToInt32(length, 0);
 		}
 
 		public static bool IsFailure(string respStr)

@@ -1,0 +1,1541 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using pdftron.PDF;
+using SBCustomCertStorage;
+using SBX509;
+using QuameLor.Core;
+using QuameLor.Core.ClassExtensions;
+using QuameLor.Core.CustomUrlScheme;
+using QuameLor.Core.CustomUrlScheme.WebAPI;
+using QuameLor.Core.DocumentModifications;
+using QuameLor.Core.HSM;
+using QuameLor.Core.Logging;
+using QuameLor.Core.SigningProfiles;
+using QuameLor.Core.Tuples;
+using static QuameLor.Core.Signer;
+using Resources = QuameLor.Core.Properties.Resources;
+using SignatureType = QuameLor.Core.SignatureType;
+
+namespace App.Signing
+{
+    /// <summary>
+    /// Members of the main window that its pieces call but that no piece defines: those that
+    /// DocumentSigning (the other version of this program) holds are joined here under this
+    /// program's names; the rest are written from their callers.
+    /// </summary>
+    public partial class SigningForm : FormWithWait
+    {
+        #region State
+
+        /// <summary>
+        /// Page of the area last selected in the viewer; -1 until an area is selected.
+        /// </summary>
+        private int areaSearchPage = -1;
+
+        /// <summary>
+        /// File name proposed when the document is saved or uploaded.
+        /// </summary>
+        private string defaultFileName;
+
+        /// <summary>
+        /// True while the open document was produced here (converted, compressed, signed, ...) and
+        /// has not been saved yet.
+        /// </summary>
+        public static bool IsFresh { get; set; }
+
+        /// <summary>
+        /// Set by GetSaveOptions when the open document carries areas whose catalog entries must
+        /// be erased on the next save.
+        /// </summary>
+        private static bool MetadataEraseNeeded;
+
+        /// <summary>
+        /// In the knowledge-base mode every action depends on the connection to the server, and
+        /// the local licence checks are replaced by connection checks.
+        /// </summary>
+        private bool ConnectionRequired => Common.SpecMode == SpecialMode.KB;
+
+        /// <summary>
+        /// A detached signature asks for its content file unless the program was started silently.
+        /// </summary>
+        private bool ShowDetailDialog => !AppSettings.IsSilentStart;
+
+        #endregion
+
+        #region Wait screen
+
+        private void ShowWait(string message, bool showCancel, Func<bool> onCancel) => BeginWaiting(message, showCancel, onCancel);
+
+        private void ShowWaitMessage(string message, bool showCancel, Func<bool> onCancel) => BeginWaiting(message, showCancel, onCancel);
+
+        private void ShowWaitIndicator(string message, bool showCancel, Func<bool> onCancel) => BeginWaiting(message, showCancel, onCancel);
+
+        private void HideWait() => EndWaiting();
+
+        private void HideWaitDialog() => EndWaiting();
+
+        private void HideWaitIndicator() => EndWaiting();
+
+        private void EndWait() => EndWaiting();
+
+        private void CloseWaitScreen() => EndWaiting();
+
+        private void HideSplitProgress() => EndWaiting();
+
+        /// <summary>
+        /// Shows the wait screen, or only changes its text when it is already shown.
+        /// </summary>
+        private void ToggleWaitScreen(string message)
+        {
+            if (IsWaiting())
+                UpdateWaitMessage(message);
+            else
+                BeginWaiting(message, false, null);
+        }
+
+        /// <summary>
+        /// Shows the wait screen and runs worker with argument; its completion handler ends the
+        /// wait through FinishFormWait.
+        /// </summary>
+        private void BeginFormWait(bool showCancel, BackgroundWorker worker, object argument)
+        {
+            worker.WorkerSupportsCancellation = showCancel;
+            BeginWaiting(null, showCancel, showCancel ? new Func<bool>(() => { worker.CancelAsync(); return true; }) : null);
+            worker.RunWorkerAsync(argument);
+        }
+
+        /// <summary>
+        /// Ends the wait started by BeginFormWait; with reload the open document is shown again.
+        /// Returns false when there was no wait to end.
+        /// </summary>
+        private bool FinishFormWait(bool hideWait, bool reload)
+        {
+            bool wasWaiting = IsWaiting();
+            if (hideWait)
+                EndWaiting();
+            if (reload)
+                ReloadDocument(true);
+            return wasWaiting;
+        }
+
+        #endregion
+
+        #region Web API request
+
+        /// <summary>
+        /// The request the window works for. A batch stands for its task being processed unless
+        /// returnTopOnly asks for the batch itself.
+        /// </summary>
+        private WebAPIData GetWebAPIData(bool returnTopOnly)
+        {
+            if (!returnTopOnly && WebApiData is WebAPIBatchData batch)
+                return batch.GetCurrentTaskData() ?? WebApiData;
+            return WebApiData;
+        }
+
+        private WebAPIData GetWebApiData(bool batchInitialization) => GetWebAPIData(batchInitialization);
+
+        private WebAPIData GetActiveWebApiData(bool returnTopOnly) => GetWebAPIData(returnTopOnly);
+
+        private WebAPIData GetActiveWebAPIData(bool returnTopOnly) => GetWebAPIData(returnTopOnly);
+
+        private WebAPIData GetWebAPIDataIfNotExpired(bool returnTopOnly) => GetWebAPIData(returnTopOnly);
+
+        private WebAPISigningData GetWebApiSigningData(bool returnTopOnly) => GetWebAPIData(returnTopOnly) as WebAPISigningData;
+
+        private WebAPISigningData GetSigningData(bool returnTopOnly) => GetWebAPIData(returnTopOnly) as WebAPISigningData;
+
+        /// <summary>
+        /// The batch task being processed, or null outside a batch.
+        /// </summary>
+        private WebAPIData GetActiveTask(bool returnTopOnly) => (WebApiData as WebAPIBatchData) != null ? GetWebAPIData(returnTopOnly) : null;
+
+        /// <summary>
+        /// Which messages the request lets the window show; without a request all are allowed.
+        /// </summary>
+        private InteractionSettings GetAttachmentData(bool returnTopOnly)
+        {
+            WebAPIData data = GetWebAPIData(returnTopOnly);
+            return new InteractionSettings(data == null || data.MessagesAllowed, data == null || data.WarningsAllowed, data == null || data.ErrorsAllowed);
+        }
+
+        private sealed class InteractionSettings
+        {
+            public bool MessagesAllowed { get; }
+            public bool WarningsAllowed { get; }
+            public bool ErrorsAllowed { get; }
+
+            public InteractionSettings(bool messagesAllowed, bool warningsAllowed, bool errorsAllowed)
+            {
+                MessagesAllowed = messagesAllowed;
+                WarningsAllowed = warningsAllowed;
+                ErrorsAllowed = errorsAllowed;
+            }
+        }
+
+        private string GetRequestedSignatureReason() => GetWebApiSigningData(false)?.Reason;
+
+        private string GetRequestedSignatureLocality() => GetWebApiSigningData(false)?.Locality;
+
+        private string GetPresetReason() => GetRequestedSignatureReason();
+
+        private string GetPresetLocation() => GetRequestedSignatureLocality();
+
+        private string GetReason() => GetRequestedSignatureReason();
+
+        private string GetLocality() => GetRequestedSignatureLocality();
+
+        /// <summary>
+        /// The certificate the request names (by id or subject), or null.
+        /// </summary>
+        private string GetRequestedCertificateId() => GetWebApiSigningData(false)?.SigningCertID;
+
+        private string GetRequestedCertificateSubject() => GetRequestedCertificateId();
+
+        /// <summary>
+        /// The chain of the certificate the request names, or null when none is found.
+        /// </summary>
+        private TElMemoryCertStorage GetRequestedCertificates() => GetWebApiSigningData(false)?.SigningCertChain;
+
+        private TElMemoryCertStorage FindRequestedCertificate() => GetRequestedCertificates();
+
+        /// <summary>
+        /// Whether the time-stamp box starts checked: a required or allowed time-stamp of the
+        /// request checks it, so the user sees what will be added.
+        /// </summary>
+        private bool GetTimeStampCheckBoxState()
+        {
+            WebAPISigningData data = GetWebApiSigningData(false);
+            return data != null && (data.TimeStampRequired || data.TimeStampAllowed);
+        }
+
+        private bool GetTimeStampRequested() => GetTimeStampCheckBoxState();
+
+        private bool IsTimestampRequested() => GetTimeStampCheckBoxState();
+
+        private bool IsTimeStampOffered() => GetTimeStampCheckBoxState();
+
+        /// <summary>
+        /// A missing requested certificate may be replaced by the user only when the request
+        /// allows it.
+        /// </summary>
+        private bool IsCertificateSubstitutionAllowed() => GetWebApiSigningData(false)?.SubstituteCertificateAllowed ?? false;
+
+        /// <summary>
+        /// True while the batch waits for the user's certificate in place of a missing one.
+        /// </summary>
+        private bool IsWaitingForSubstituteCertificate(WebAPIData data) => (GetWebAPIData(true) as WebAPIBatchData)?.IsWaitingForSubstituteCertificate() ?? false;
+
+        private bool IsCertificateSubstitution(WebAPIData data) => IsWaitingForSubstituteCertificate(data);
+
+        private bool IsCertificateSubstitutionRequested(WebAPIData data) => IsWaitingForSubstituteCertificate(data);
+
+        /// <summary>
+        /// The visual parameters (page, placement, size) the request gives for the signature, or
+        /// null when it leaves the placement to the user.
+        /// </summary>
+        private WebAPIVisualParams GetVisualParams(WebAPIVisualData data) => data?.Params;
+
+        private WebAPIVisualTextData GetVisualTextData() => (GetWebAPIData(false) as WebAPIVisualData)?.TextData;
+
+        /// <summary>
+        /// The local file of the signature image the request supplies, with its kind and name.
+        /// </summary>
+        private string GetVisualImagePath(WebAPIVisualData data, out WebAPIVisualData.eImageType imageType, out string imageName)
+        {
+            imageType = data?.ImageType ?? default(WebAPIVisualData.eImageType);
+            string path = data?.GetProcessedImageLocalFile();
+            imageName = string.IsNullOrEmpty(path) ? null : Util.ExtractFileName(path, true, "");
+            return path;
+        }
+
+        private string ResolveSignatureImage(WebAPIVisualData data, out WebAPIVisualData.eImageType imageType, out string imageError)
+        {
+            string path = GetVisualImagePath(data, out imageType, out string imageName);
+            imageError = (!string.IsNullOrEmpty(path) && !File.Exists(path)) ? string.Format(ErrorMessages2.Error_SignatureImage_NotFound, path) : null;
+            return imageError == null ? path : null;
+        }
+
+        /// <summary>
+        /// Position of the signature rectangle, in the units the request uses, for the first
+        /// signature of a batch.
+        /// </summary>
+        private Vector2 GetWebApiPosition(Rectangle rect, int page) => new Vector2(rect.Left, rect.Top);
+
+        /// <summary>
+        /// The secure-HTML id of the request's address, or null when the input is no such link.
+        /// </summary>
+        private string GetSecureHTMLUUIDFromURL()
+        {
+            string input = GetWebAPIData(true)?.Input;
+            if (string.IsNullOrEmpty(input) || !Uri.TryCreate(input, UriKind.Absolute, out Uri uri))
+                return null;
+            string id = System.Web.HttpUtility.ParseQueryString(uri.Query)["uuid"];
+            return string.IsNullOrWhiteSpace(id) ? null : id;
+        }
+
+        /// <summary>
+        /// Reports the outcome to the web page that started the window, when it still waits for
+        /// one.
+        /// </summary>
+        private void NotifyCUSWebPageAboutOutcome(string reason)
+        {
+            Logger.Log("NotifyCUSWebPageAboutOutcome: " + reason, Logger.Verbosity.INFO);
+            WebAPIData data = GetWebAPIData(true);
+            if (data == null)
+                return;
+            if (data.SigLogInfo != null && data.SigLogInfo.DetailedResult == WebAPIDetailedResult.OK && string.IsNullOrEmpty(data.SignedOutputFile))
+                data.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningCanceled;
+            data.WriteStatus();
+        }
+
+        /// <summary>
+        /// Debug trace of an unexpected state: written to the debug log only.
+        /// </summary>
+        private void DMessageBox(string message)
+        {
+            Logger.DebugLog(message);
+        }
+
+        /// <summary>
+        /// Logs a batch user in with the credentials the batch carries; true when the batch signs
+        /// with its confirmed profile without asking again.
+        /// </summary>
+        private bool DoBatchUserLogin(WebAPISigningData data)
+        {
+            if (!(GetWebAPIData(true) is WebAPIBatchData batch) || !batch.SigningConfirmed)
+                return false;
+            Logger.Log("Batch signing already confirmed by the user", Logger.Verbosity.INFO);
+            return true;
+        }
+
+        private void OnBatchProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            UpdateWaitMessage(ErrorMessages2.WebAPI_Downloading_BatchList + " " + e.ProgressPercentage + " %");
+        }
+
+        /// <summary>
+        /// The batch list is downloaded; processing goes on with its first task.
+        /// </summary>
+        private void OnBatchWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            HideWait();
+            if (e.Error != null || e.Result is Exception)
+            {
+                Exception ex = e.Error ?? (Exception)e.Result;
+                Logger.Log("Batch download failed: " + ex, Logger.Verbosity.INFO);
+                if (WebApiData == null || WebApiData.ErrorsAllowed)
+                    new DetailedMessageDlg(Resources.Error_CUS_External_LoadingPDF, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error).ShowDialog(this, false);
+                CloseWithResult(WebAPIDetailedResult.BatchFailedToProcess);
+                return;
+            }
+            if (e.Cancelled)
+            {
+                CloseWithResult(WebAPIDetailedResult.SigningCanceled);
+                return;
+            }
+            ProcessNextTask();
+        }
+
+        private bool CancelBatchDownload()
+        {
+            (WebApiData as WebAPIBatchData)?.CancelProcessing();
+            return true;
+        }
+
+        #endregion
+
+        #region Start-up, ribbon and status bar
+
+        /// <summary>
+        /// Collects the ribbon's buttons (RibbonButtonEvents switches them together while an area
+        /// is placed) and opens the first tab.
+        /// </summary>
+        private void InitializeRibbon()
+        {
+            ribbonButtonList.Clear();
+            foreach (RibbonTab tab in mainRibbon.Tabs)
+                foreach (RibbonPanel panel in tab.Panels)
+                    foreach (RibbonItem item in panel.Items)
+                        if (item is RibbonButton button)
+                            ribbonButtonList.Add(button);
+            if (mainRibbon.Tabs.Count > 0)
+                mainRibbon.ActiveTab = mainRibbon.Tabs[0];
+        }
+
+        /// <summary>
+        /// Enables the commands that need an open document only while one is open.
+        /// </summary>
+        private void UpdateRibbonState()
+        {
+            bool hasDocument = CurrentDocument != null;
+            foreach (RibbonPanel panel in new[] { viewPanel, printPanel, statusPanel, redactPanel, insertPanel, annotationToolsPanel })
+                panel.Enabled = hasDocument;
+            orbSaveItem.Enabled = orbExportItem.Enabled = orbPrintItem.Enabled = orbCloseItem.Enabled = closeButton.Enabled = hasDocument;
+            auditButton.Enabled = hasDocument;
+        }
+
+        private void RefreshMenuItemsEnableStatus() => UpdateRibbonState();
+
+        private void UpdateControls() => UpdateRibbonState();
+
+        /// <summary>
+        /// The optional tool strip of the viewer stays hidden; the ribbon holds its commands.
+        /// </summary>
+        private void InitializeToolbar()
+        {
+            ActiveAreaTool.ShowToolbar(false);
+            ShowZoom();
+        }
+
+        /// <summary>
+        /// Shows who is logged in and the account state on the status bar.
+        /// </summary>
+        private void UpdateStatusBar()
+        {
+            var user = Common.UserData;
+            if (user != null && !string.IsNullOrEmpty(user.UserName))
+            {
+                toolStripStatusLabel1.Text = user.UserName;
+                toolStripStatusLabel1.Visible = true;
+            }
+            else
+                toolStripStatusLabel1.Visible = false;
+            UpdatePageStatus();
+        }
+
+        /// <summary>
+        /// Page n/N on the status bar; hidden without a document.
+        /// </summary>
+        private void UpdatePageStatus()
+        {
+            if (CurrentDocument == null)
+            {
+                fileStatusLabel.Text = string.Empty;
+                return;
+            }
+            fileStatusLabel.Text = string.Format("{0} / {1}", currentPageIndex, pageCountCache);
+        }
+
+        private void SetStatusInfo()
+        {
+            statusLabel.Text = Util.StringValueOrNullStr(activeSignature?.CertStorage?.Count > 0 ? activeSignature.CertStorage.get_Certificates(0).GetCertDisplayName(1) : null);
+            statusLabel.Visible = activeSignature?.CertStorage?.Count > 0;
+        }
+
+        /// <summary>
+        /// Shows the connection state on the status bar after asking the server whether it
+        /// answers.
+        /// </summary>
+        private void RefreshOnlineStatus()
+        {
+            networkStatusLabel.Visible = true;
+            networkStatusLabel.Text = ErrorMessages2.Status_Connection_Checking;
+            Common.Connection.LastManualUpdateRequest = DateTime.Now;
+            var worker = new BackgroundWorker();
+            worker.DoWork += (s, e) =>
+            {
+                var request = (HttpWebRequest)WebRequest.Create(Common.GetAccInfoUrl());
+                request.Method = "HEAD";
+                request.Timeout = 10000;
+                try
+                {
+                    using (request.GetResponse())
+                        e.Result = true;
+                }
+                catch (WebException ex)
+                {
+                    // Any answer from the server, even an error status, means it is reachable.
+                    e.Result = ex.Response != null;
+                }
+            };
+            worker.RunWorkerCompleted += (s, e) =>
+            {
+                bool online = e.Error == null && e.Result is bool b && b;
+                if (online)
+                    Common.Connection.SetOnline();
+                else
+                    Common.Connection.SetOffline();
+                networkStatusLabel.Text = online ? ErrorMessages2.Status_Connection_Online : ErrorMessages2.Status_Connection_Offline;
+            };
+            worker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Opens what the command line asked for: a command (see CommandLineArgs) or the files
+        /// named.
+        /// </summary>
+        private void OpenRecentFiles(string[] paths)
+        {
+            if (paths == null || paths.Length == 0)
+                return;
+            string command = paths[0];
+            if (command.Equals(CommandLineArgs.Commands.SignPdfCommand, StringComparison.OrdinalIgnoreCase))
+            {
+                RunFromArguments(paths);
+            }
+            else if (command.Equals(CommandLineArgs.Commands.SignCommand, StringComparison.OrdinalIgnoreCase))
+            {
+                PrepareSigning(paths);
+            }
+            else if (command.Equals(CommandLineArgs.Commands.VerifyCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
+            {
+                OpenDocument(new VerificationParams() { FilePath = paths[1] }, false, false);
+            }
+            else if (command.Equals(CommandLineArgs.Commands.RunScriptCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
+            {
+                try
+                {
+                    printerState = CommandQueue.LoadFromFile(paths[1]);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log("Cannot load the operations file: " + ex, Logger.Verbosity.INFO);
+                    Util.InvokeDetailedMessage(this, string.Format(Resources.Error_OpenFile_Name_Exception, paths[1]), Util.CreateMsgBoxTitle(Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
+                    return;
+                }
+                HandleSelectedItem();
+            }
+            else
+            {
+                foreach (string path in paths.Where(File.Exists))
+                {
+                    if (!OpenDocument(path, path, null, true))
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The start screen: open button and the recently opened files.
+        /// </summary>
+        private void ShowStartScreen()
+        {
+            if (CurrentDocument != null)
+                return;
+            splashPanel.Visible = true;
+            splashPanel.BringToFront();
+        }
+
+        /// <summary>
+        /// Shows the start screen again (ribbon button), above the viewer.
+        /// </summary>
+        private void startScreenButton_Click(object sender, EventArgs e)
+        {
+            if (CurrentDocument != null && sender != null)
+            {
+                splashPanel.Visible = !splashPanel.Visible;
+                if (splashPanel.Visible)
+                    splashPanel.BringToFront();
+                return;
+            }
+            ShowStartScreen();
+        }
+
+        /// <summary>
+        /// The welcome panel in the middle of the empty window.
+        /// </summary>
+        private void ShowWelcomePanel()
+        {
+            documentPanel.Visible = CurrentDocument == null;
+            if (documentPanel.Visible)
+                documentPanel.BringToFront();
+        }
+
+        /// <summary>
+        /// Offers the login of the account service when its message asks for it.
+        /// </summary>
+        private void ShowLoginPrompt(string message)
+        {
+            if (string.IsNullOrEmpty(message))
+                return;
+            Util.ShowMessage(this, message, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        /// <summary>
+        /// Looks for a newer version in the background when the user allows it, and offers it.
+        /// </summary>
+        private void StartUpdateCheck()
+        {
+            if (!RegistrySettings.UpdateCheck)
+                return;
+            var worker = new BackgroundWorker();
+            worker.DoWork += (s, e) => e.Result = Util.GetNewVersionInfo(false, 5000);
+            worker.RunWorkerCompleted += (s, e) =>
+            {
+                if (e.Error == null && e.Result is NewVersionInfo info && !isClosing)
+                    new NewVersionDlg(info, RegistrySettings.UpdateCheckCheckboxEnabled).ShowDialog(this);
+            };
+            worker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Marks the pressed button checked and every other button of the list unchecked.
+        /// </summary>
+        private void RibbonButtonEvents(RibbonButton pressed, List<RibbonButton> buttons)
+        {
+            foreach (RibbonButton button in buttons)
+                button.Checked = button == pressed;
+        }
+
+        private void RestoreCreateButton()
+        {
+            foreach (RibbonButton button in ribbonButtonList)
+                button.Checked = false;
+            areaButton.Checked = false;
+        }
+
+        private void UpdateTitle()
+        {
+            string name = CurrentDocument == null ? null : (CurrentDocument.DisplayName ?? Util.ExtractFileName(CurrentDocument.GetPathToDisplay(), true, ""));
+            Text = string.IsNullOrEmpty(name) ? Common.APP_NAME_SHORT : Common.APP_NAME_SHORT + " - " + name;
+        }
+
+        private void showActionStatusBar(bool visible)
+        {
+            secondaryStatusStrip.Visible = visible;
+        }
+
+        /// <summary>
+        /// The viewer goes back to scrolling (pan) once an area mode ends.
+        /// </summary>
+        private void SetDocViewerToolStripPan()
+        {
+            if (ActiveAreaTool != null && CurrentAreaMode == DocumentCreator.AreaMode.NotSpecified)
+                ActiveAreaTool.SetAreaMode(DocumentCreator.AreaMode.NotSpecified);
+        }
+
+        private void SelectPan()
+        {
+            CurrentAreaMode = DocumentCreator.AreaMode.NotSpecified;
+            SetDocViewerToolStripPan();
+        }
+
+        /// <summary>
+        /// The status line under the accept panel tells what an area mode expects; it is cleared
+        /// whenever a panel changes.
+        /// </summary>
+        private void ShowClipBoardInfoPanel()
+        {
+            secondaryStatusLabel.Text = string.Empty;
+        }
+
+        private void ResetPanelAcceptButtons(bool enabled)
+        {
+            footerSettings.Enabled = stampSettings.Enabled = enabled;
+        }
+
+        /// <summary>
+        /// After a batch document is signed the panel offers the next one.
+        /// </summary>
+        private void ExternalSigning_ConfigureUIForBatchMode_PostSign(bool enabled)
+        {
+            thumbnailLabel.Visible = thumbnailSizeComboBox.Visible = false;
+            thumbnailSizeLabel.Text = ErrorMessages2.Message_Document_Signed;
+            footerSettings.Visible = stampSettings.Visible = enabled;
+            refreshThumbnailsButton.Visible = (GetWebAPIData(true) as WebAPIBatchData)?.TotalTaskCount > 1;
+        }
+
+        private void SigningProfileChanged_ExternalSigningPanel()
+        {
+            if (IsDisposed)
+                return;
+            BeginInvoke(new MethodInvoker(() => SigningProfilesManager.GetSigningProfilesAsync(this, false, false, false, null, ApplyProfiles)));
+        }
+
+        /// <summary>
+        /// Fills the profile list of the signing panel and shows the default profile on the status
+        /// bar.
+        /// </summary>
+        private void UpdateSigningProfiles(List<SigningProfile> profiles)
+        {
+            thumbnailSizeComboBox.Items.Clear();
+            if (profiles != null)
+                foreach (SigningProfile profile in profiles)
+                    thumbnailSizeComboBox.Items.Add(profile.Alias);
+            SigningProfile defaultProfile = SigningProfilesManager.GetDefaultSigningProfile(false);
+            if (defaultProfile != null)
+                thumbnailSizeComboBox.SelectedItem = defaultProfile.Alias;
+            thumbnailSizeComboBox.Enabled = footerSettings.Enabled = stampSettings.Enabled = true;
+            UpdateSigningProfileStatus(defaultProfile);
+        }
+
+        private void ApplySigningProfile(SigningProfile profile)
+        {
+            if (profile == null)
+                return;
+            statusLabel.Text = profile.Alias;
+            statusLabel.ToolTipText = profile.Certificate?.GetCertDisplayName(1);
+            statusLabel.Visible = true;
+        }
+
+        /// <summary>
+        /// Reloads the pending-task display of the activity tab when the task queue changes.
+        /// </summary>
+        private void UpdateActivityTab(object sender, EventArgs e)
+        {
+            if (IsDisposed)
+                return;
+            BeginInvoke(new MethodInvoker(UpdateStatusBar));
+        }
+
+        #endregion
+
+        #region Opening, closing and saving the document
+
+        /// <summary>
+        /// Shows document in the viewer as the window's document: asks for its password when it
+        /// has one (ResolveDocumentSecurity), replaces the document shown before and opens the tab
+        /// ribbon asks for. Returns false when the user cancels the password prompt or the
+        /// document cannot be shown.
+        /// </summary>
+        private bool LoadDocument(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired)
+        {
+            Logger.Log("LoadDocument(" + Util.StringValueOrNullStr(sourcePath) + ", reload=" + reloadAllowed + ", ribbon=" + ribbon + ")", Logger.Verbosity.INFO);
+            Logger.Indent();
+            try
+            {
+                if (document == null)
+                    return false;
+                if (!ResolveDocumentSecurity(document, sourcePath, out DocumentSecurity security))
+                {
+                    Logger.Log("Password prompt cancelled", Logger.Verbosity.INFO);
+                    return false;
+                }
+                Common.DocSecurity = security;
+
+                PDFDocEx previous = CurrentDocument;
+                CurrentDocument = document;
+                if (previous != null && previous != document)
+                {
+                    try
+                    {
+                        previous.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Log("Closing the previous document failed: " + ex.Message, Logger.Verbosity.INFO);
+                    }
+                }
+
+                pageCountCache = document.GetPageCount();
+                currentPageIndex = pageCountCache > 0 ? 1 : 0;
+                ActiveAreaTool.Config_Cache(document, false);
+                // A document newly opened from a file still has to have its PDF/A conformance
+                // accepted before it is changed; a document produced here keeps the state.
+                if (conformanceRequired)
+                    ConformanceAccepted = false;
+
+                splashPanel.Visible = false;
+                documentPanel.Visible = false;
+                mainRibbon.Visible = ribbon != ActiveRibbon.RIBBON_HIDE_ALL;
+                SelectRibbonTab(ribbon);
+                UpdateTitle();
+                UpdateRibbonState();
+                UpdatePageStatus();
+                ShowZoom();
+                return true;
+            }
+            finally
+            {
+                Logger.Unindent();
+            }
+        }
+
+        private bool LoadPdfDocument(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired) => LoadDocument(document, sourcePath, reloadAllowed, ribbon, conformanceRequired);
+
+        private bool OpenPdfDocument(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired) => LoadDocument(document, sourcePath, reloadAllowed, ribbon, conformanceRequired);
+
+        private bool OpenDocument(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired) => LoadDocument(document, sourcePath, reloadAllowed, ribbon, conformanceRequired);
+
+        private bool OpenSignedDocument(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired)
+        {
+            bool loaded = LoadDocument(document, sourcePath, reloadAllowed, ribbon, conformanceRequired);
+            if (loaded)
+                IsFresh = true;
+            return loaded;
+        }
+
+        private bool SelectCertificate(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired) => LoadDocument(document, sourcePath, reloadAllowed, ribbon, conformanceRequired);
+
+        private void UpdateInfo(PDFDocEx document, string sourcePath, bool reloadAllowed, ActiveRibbon ribbon, bool conformanceRequired) => LoadDocument(document, sourcePath, reloadAllowed, ribbon, conformanceRequired);
+
+        /// <summary>
+        /// Opens the ribbon tab that fits what was just done with the document.
+        /// </summary>
+        private void SelectRibbonTab(ActiveRibbon ribbon)
+        {
+            RibbonTab tab = null;
+            switch (ribbon)
+            {
+                case ActiveRibbon.RIBBON_TAB_VIEW:
+                case ActiveRibbon.RIBBON_TAB_VERIFY:
+                case ActiveRibbon.RIBBON_TAB_SECURITY:
+                case ActiveRibbon.RIBBON_TAB_FULLMODE_SECURITY:
+                    tab = homeTab;
+                    break;
+                case ActiveRibbon.RIBBON_TAB_PROCESS:
+                    tab = pagesTab;
+                    break;
+                case ActiveRibbon.RIBBON_TAB_CONVERSION:
+                    tab = toolsTab;
+                    break;
+                case ActiveRibbon.RIBBON_TAB_AUTHOR:
+                    tab = insertTab;
+                    break;
+            }
+            if (tab != null && mainRibbon.Tabs.Contains(tab))
+                mainRibbon.ActiveTab = tab;
+        }
+
+        /// <summary>
+        /// The file the user picks in the open dialog, or null.
+        /// </summary>
+        private string SelectFileToOpen()
+        {
+            openFileDialog.Title = ErrorMessages2.FileDialog_Title_Open_Sign;
+            openFileDialog.Filter = ErrorMessages2.FileDialog_PDFs + "|*.pdf|" + ErrorMessages2.FileDialog_All + "|*.*";
+            openFileDialog.Multiselect = false;
+            openFileDialog.FileName = string.Empty;
+            return openFileDialog.ShowDialog(this) == DialogResult.OK ? openFileDialog.FileName : null;
+        }
+
+        /// <summary>
+        /// Worker side of LoadDocumentAsync: reads the file into a document.
+        /// </summary>
+        private void OnLoadDocumentDoWork(object sender, DoWorkEventArgs e)
+        {
+            e.Result = ReadDocument((RibbonRequest)e.Argument);
+        }
+
+        private object ReadDocument(RibbonRequest request)
+        {
+            try
+            {
+                return new RibbonContext(new PDFDocEx(request.FilePath, request.FilePath, true), request);
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Loading " + request.FilePath + " failed: " + ex, Logger.Verbosity.INFO);
+                return new Pair<Exception, RibbonRequest>(ex, request);
+            }
+        }
+
+        /// <summary>
+        /// Shows the read document, or the reason it could not be read.
+        /// </summary>
+        private void OnLoadDocumentCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            HideWait();
+            if (e.Result is RibbonContext context)
+            {
+                if (context.Document.IsXFA())
+                {
+                    Util.ShowMessage(this, ErrorMessages2.Warning_XFA, Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    context.Document.Close();
+                    return;
+                }
+                IsFresh = false;
+                isCompressed = false;
+                if (!LoadDocument(context.Document, context.Ribbon.FilePath, false, context.Ribbon.RibbonToShow, true))
+                    context.Document.Close();
+                return;
+            }
+            Exception error = e.Error ?? (e.Result as Pair<Exception, RibbonRequest>)?.Param1;
+            string path = (e.Result as Pair<Exception, RibbonRequest>)?.Param2?.FilePath;
+            Util.InvokeDetailedMessage(this, string.Format(Resources.Error_OpenFile_Name_Exception, path), Util.CreateMsgBoxTitle(Resources.Error), error?.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
+        }
+
+        [Obsolete]
+        private void OnOpenDoWork(object sender, DoWorkEventArgs e)
+        {
+            e.Result = ReadDocument(new RibbonRequest(openFileDialog.FileName, ActiveRibbon.RIBBON_TAB_VIEW));
+        }
+
+        [Obsolete]
+        private void OnOpenCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            OnLoadDocumentCompleted(sender, e);
+        }
+
+        /// <summary>
+        /// Shows the open document again from its current state.
+        /// </summary>
+        private void RefreshDocument(bool keepPage, bool redraw, EventArgs e)
+        {
+            if (CurrentDocument == null)
+                return;
+            int page = currentPageIndex;
+            pageCountCache = CurrentDocument.GetPageCount();
+            ActiveAreaTool.Config_Cache(CurrentDocument, false);
+            if (keepPage && page > 0 && page <= pageCountCache)
+                ActiveAreaTool.SetCurrentPage(page);
+            if (redraw)
+                ActiveAreaTool.Invalidate();
+            UpdateTitle();
+            UpdatePageStatus();
+        }
+
+        private void RefreshView() => RefreshDocument(true, true, null);
+
+        private void RedrawDocument() => RefreshDocument(true, true, null);
+
+        private void RefreshDocumentState() => RefreshDocument(true, false, null);
+
+        private void RefreshThumbnails() => RefreshDocument(false, true, null);
+
+        /// <summary>
+        /// Shows the document again from the file it was opened from, dropping changes made only
+        /// in memory.
+        /// </summary>
+        private void ReloadDocument(bool keepPage)
+        {
+            if (CurrentDocument == null)
+                return;
+            if (CurrentDocument.CanUsePathFile())
+            {
+                try
+                {
+                    var reloaded = new PDFDocEx(CurrentDocument.Path, CurrentDocument.Source, false) { DisplayName = CurrentDocument.DisplayName };
+                    int page = currentPageIndex;
+                    if (LoadDocument(reloaded, reloaded.Source, true, ActiveRibbon.RIBBON_TAB_NOCHANGE, false) && keepPage && page <= pageCountCache)
+                        ActiveAreaTool.SetCurrentPage(page);
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log("Reloading the document failed: " + ex.Message, Logger.Verbosity.INFO);
+                }
+            }
+            RefreshDocument(keepPage, true, null);
+        }
+
+        /// <summary>
+        /// Redraws one page after its rotation changed. False when the page is not there.
+        /// </summary>
+        private bool ReloadPage(int pageIndex)
+        {
+            if (CurrentDocument == null || pageIndex < 1 || pageIndex > CurrentDocument.GetPageCount())
+                return false;
+            ActiveAreaTool.Config_Cache(CurrentDocument, false);
+            ActiveAreaTool.SetCurrentPage(pageIndex);
+            return true;
+        }
+
+        /// <summary>
+        /// Keeps the page list of the viewer from updating while the document is being written;
+        /// returns whether it was updating before.
+        /// </summary>
+        private bool UpdateAllTabsPageList(int timeoutMs, int pollMs)
+        {
+            bool wasEnabled = ActiveAreaTool.Enabled;
+            ActiveAreaTool.Enabled = false;
+            return wasEnabled;
+        }
+
+        private void EnableEventUpdatePageList()
+        {
+            ActiveAreaTool.Enabled = true;
+        }
+
+        /// <summary>
+        /// True when the open document has changes not saved yet.
+        /// </summary>
+        private bool IsDocumentModified(CancelEventArgs e)
+        {
+            return CurrentDocument != null && CurrentDocument.ContainsUnsavedModification(typeof(DocumentModification));
+        }
+
+        private static bool IsModified(CancelEventArgs e) => Instance != null && Instance.IsDocumentModified(e);
+
+        private bool IsDocumentSigned() => CurrentDocument != null && CurrentDocument.HasSignatures();
+
+        private bool HasSignatures() => IsDocumentSigned();
+
+        /// <summary>
+        /// Asks before a fresh or modified document is left; true when the user agrees.
+        /// </summary>
+        private bool ConfirmWarning(WarningType type)
+        {
+            if (CurrentDocument == null || (!IsFresh && !IsDocumentModified(null)))
+                return true;
+            string message;
+            switch (type)
+            {
+                case WarningType.BEFORE_CLOSE:
+                    message = IsFresh ? ErrorMessages2.Warning_DocumentFresh_Close : ErrorMessages2.Warning_DocumentModified_Close;
+                    break;
+                case WarningType.BEFORE_EXIT:
+                    message = IsFresh ? ErrorMessages2.Warning_DocumentFresh_Exit : ErrorMessages2.Warning_DocumentModified_Exit;
+                    break;
+                default:
+                    message = IsFresh ? ErrorMessages2.Warning_DocumentFresh_Open : ErrorMessages2.Warning_DocumentModified_Open;
+                    break;
+            }
+            return Util.ShowMessage(this, message, Resources.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.Yes;
+        }
+
+        private bool ConfirmDiscardChanges(WarningType type) => ConfirmWarning(type);
+
+        /// <summary>
+        /// Closes the document (button, script command). A script goes on with its next command.
+        /// </summary>
+        private void CloseDocument(object sender, EventArgs e)
+        {
+            bool fromScript = sender is XmlValueNode;
+            if (!fromScript && !ConfirmWarning(WarningType.BEFORE_CLOSE))
+                return;
+            CloseCurrentDocument();
+            if (fromScript)
+                HandleSelectedItem();
+        }
+
+        private void CloseDocument_Click(object sender, EventArgs e) => CloseDocument(sender, e);
+
+        private void CloseSignatureView() => CloseCurrentDocument();
+
+        private void CloseCurrentDocument()
+        {
+            if (CurrentDocument != null)
+            {
+                ActiveAreaTool.CloseDoc();
+                try
+                {
+                    CurrentDocument.Close();
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log("Closing the document failed: " + ex.Message, Logger.Verbosity.INFO);
+                }
+                CurrentDocument = null;
+            }
+            Common.DocSecurity = null;
+            IsFresh = false;
+            isCompressed = false;
+            pageCountCache = currentPageIndex = 0;
+            UpdateTitle();
+            UpdateRibbonState();
+            UpdatePageStatus();
+            ShowStartScreen();
+        }
+
+        /// <summary>
+        /// Ends the program: the window closes, which ends the message loop.
+        /// </summary>
+        private void CloseApplication()
+        {
+            Logger.Log("CloseApplication, close mode " + mCloseOptions, Logger.Verbosity.INFO);
+            isClosing = true;
+            Close();
+        }
+
+        /// <summary>
+        /// Leaves the program without asking about the document (exit command, failed start
+        /// check).
+        /// </summary>
+        private void ClearApp()
+        {
+            CloseCurrentDocument();
+            CloseApplication();
+        }
+
+        private void ExitAfterSign()
+        {
+            mCloseOptions = AppCloseType.AFTER_EXTERNAL_SIGN;
+            CloseApplication();
+        }
+
+        /// <summary>
+        /// Saves the document over its source or, when the user says so, under a new name. A
+        /// script's Save names the target file.
+        /// </summary>
+        private void SaveDocument(object sender, EventArgs e)
+        {
+            string path = (sender as XmlValueNode)?.Param;
+            string saved = string.IsNullOrWhiteSpace(path) ? ResolveSavePath() : PromptForSavePath(path);
+            AfterSave(sender, saved);
+        }
+
+        private void SaveDocumentAs(object sender, EventArgs e)
+        {
+            string saved = PromptForSavePath((sender as XmlValueNode)?.Param);
+            AfterSave(sender, saved);
+        }
+
+        private void AfterSave(object sender, string savedPath)
+        {
+            if (savedPath != null)
+            {
+                Logger.Log("Document saved to " + savedPath, Logger.Verbosity.INFO);
+                IsFresh = false;
+                UpdateTitle();
+            }
+            if (sender is XmlValueNode && savedPath != null)
+                HandleSelectedItem();
+        }
+
+        /// <summary>
+        /// Writes a document to targetPath: a copy of sourceFile when given, otherwise the open
+        /// document. quiet leaves failures to the caller without a message.
+        /// </summary>
+        private bool c1a0834aa10da5ac63a9722682dac74d3(string sourceFile, string targetPath, bool quiet = false)
+        {
+            try
+            {
+                if (!string.IsNullOrEmpty(sourceFile))
+                {
+                    Util.CopyFile(sourceFile, targetPath, true);
+                    return true;
+                }
+                return SaveToFile(targetPath, !quiet);
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Saving to " + targetPath + " failed: " + ex, Logger.Verbosity.INFO);
+                if (!quiet)
+                    Util.InvokeDetailedMessage(this, string.Format(Resources.Error_SaveToDestination_Extended, targetPath), Util.CreateMsgBoxTitle(Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The signature field of page, or null when the page has none.
+        /// </summary>
+        private pdftron.PDF.Annot cf789d86479d21f9886793c07a6ad32f0(int page)
+        {
+            Page pdfPage = CurrentDocument?.GetPage(page);
+            if (pdfPage == null)
+                return null;
+            for (int i = 0; i < pdfPage.GetNumAnnots(); i++)
+            {
+                pdftron.PDF.Annot annot = pdfPage.GetAnnot(i);
+                if (annot != null && annot.GetType() == pdftron.PDF.Annot.Type.e_Widget)
+                    return annot;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// True when the document carries signatures or was changed after it was opened.
+        /// </summary>
+        private bool cb624e723a6f720e5830c515d2a3aef52(PDFDocEx document)
+        {
+            return document.HasSignatures() || document.GetModificationsStack().Count > 0;
+        }
+
+        /// <summary>
+        /// The open document's bytes as they would be saved now.
+        /// </summary>
+        private byte[] GetDocumentData(PDFDocEx document, object state)
+        {
+            if (document == CurrentDocument)
+                return SaveToBytes();
+            return document.Save(GetSaveOptions(document, true));
+        }
+
+        /// <summary>
+        /// The file signed by the native signing library is written here.
+        /// </summary>
+        private string GetTempFile(bool log) => Util.GetTempFile_Signed(log, "pdf");
+
+        /// <summary>
+        /// A temporary copy of the open document for placing a signature area.
+        /// </summary>
+        private string GetTimeStampFile()
+        {
+            if (CurrentDocument == null)
+                return null;
+            string path = Util.GetTempFile_Backup(true);
+            try
+            {
+                if (CurrentDocument.CanUsePathFile())
+                    Util.CopyFile(CurrentDocument.Path, path, true);
+                else
+                    CurrentDocument.Save(path, GetSaveOptions(null, true));
+                return path;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Cannot write the working copy: " + ex.Message, Logger.Verbosity.INFO);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Saving the document removes its signatures when the PDF/A conversion will not keep
+        /// them; true when the user must be warned.
+        /// </summary>
+        private bool NoteWarnAboutDeletingSignaturesDuringConversion() => IsDocumentSigned();
+
+        /// <summary>
+        /// Writes the document for conversion: the open one, or one the user picks. Returns its
+        /// path, or null when cancelled.
+        /// </summary>
+        private string GetDocPathForExportAndUpdateFileTabWithPDFA(object sender, string preferredPath, bool askForFile, out string sourcePath, out string openPassword, out bool preserveSignatures, out long fileSize)
+        {
+            sourcePath = null;
+            openPassword = null;
+            preserveSignatures = true;
+            fileSize = 0;
+            string path = preferredPath;
+            if (string.IsNullOrEmpty(path))
+            {
+                if (!askForFile)
+                    return null;
+                openFileDialog2.Title = ErrorMessages2.FileDialog_Title_Select_Sign;
+                openFileDialog2.Filter = ErrorMessages2.FileDialog_All + "|*.*";
+                openFileDialog2.FileName = string.Empty;
+                openFileDialog2.Multiselect = false;
+                if (openFileDialog2.ShowDialog(this) != DialogResult.OK)
+                    return null;
+                path = openFileDialog2.FileName;
+            }
+            sourcePath = path;
+            fileSize = new FileInfo(path).Length;
+            string copy = Util.GetTempFile_Save(true);
+            Util.CopyFile(path, copy, true);
+            return copy;
+        }
+
+        /// <summary>
+        /// The user decides how the attachments of a PDF or ZFO are converted; false when the
+        /// conversion is cancelled.
+        /// </summary>
+        private bool RestrictionMissingAttachments(string docPath, AttachmentConversionDialog.eInputType inputType, ref QuameLor.LTDService.ConvertOptions options)
+        {
+            using (var dialog = new AttachmentConversionDialog(docPath, inputType))
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return false;
+                var settings = new QuameLor.LTDService.Attachments_Settings { ConversionHandling = dialog.AttHandling };
+                if (inputType == AttachmentConversionDialog.eInputType.PDF)
+                    (options.PDF ?? (options.PDF = new QuameLor.LTDService.PDF_options())).AttSettings = settings;
+                else
+                    (options.ZFO ?? (options.ZFO = new QuameLor.LTDService.ZFO_options())).AttSettings = settings;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Converts the exported document and opens the result, or signs it when the request
+        /// carries signing parameters.
+        /// </summary>
+        private void ExportAndSign(ConvertRequest request)
+        {
+            if (request.SigningParams != null)
+            {
+                Signit(request);
+                return;
+            }
+            if (request.Options != null && request.Options.AttachementList == null)
+                request.Options.AttachementList = new string[0];
+            saveFileWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            saveFileWorker.DoWork += InsertAttachmentsWorker;
+            saveFileWorker.RunWorkerCompleted += OnWorkerCompleted;
+            var cancel = new CancelState { Owner = this, CommandLine = request };
+            ShowWait(ErrorMessages2.Message_Wait_Converting, true, cancel.OnCancelRequested);
+            saveFileWorker.RunWorkerAsync(request);
+        }
+
+        /// <summary>
+        /// Signs the request's file: converted first when the request has conversion options.
+        /// </summary>
+        private void Signit(ConvertRequest request)
+        {
+            var completion = new SignCompletionState { Owner = this, Session = new SignatureContext { Request = request } };
+            if (request.Options == null)
+            {
+                PDFDocEx document = new PDFDocEx(request.InputFile, request.SourceFile, true);
+                completion.Session.Document = document;
+#pragma warning disable CS0612
+                RetrievePDF(document, null, request.SigningParams, completion.OnSignPdfCompleted);
+#pragma warning restore CS0612
+                return;
+            }
+            if (request.Options.AttachementList == null)
+                request.Options.AttachementList = new string[0];
+            var cancel = new CancelState { Owner = this, CommandLine = request };
+            saveFileWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            saveFileWorker.DoWork += InsertAttachmentsWorker;
+            saveFileWorker.RunWorkerCompleted += (sender, e) =>
+            {
+                completion.RefreshDisplay();
+                if (e.Cancelled || !(e.Result is PDFDocEx converted))
+                {
+                    if (request.CalledFromCommandLine)
+                    {
+                        mCloseOptions = AppCloseType.AFTER_EXTERNAL_SIGN;
+                        CloseApplication();
+                    }
+                    return;
+                }
+                completion.Session.Document = converted;
+#pragma warning disable CS0612
+                RetrievePDF(converted, null, request.SigningParams, completion.OnSignPdfCompleted);
+#pragma warning restore CS0612
+            };
+            ShowWait(ErrorMessages2.Message_Wait_Converting, true, cancel.OnCancelRequested);
+            saveFileWorker.RunWorkerAsync(request);
+        }
+
+        /// <summary>
+        /// Signs document as a PDF signature (certificate or profile chosen by the user).
+        /// </summary>
+        [Obsolete]
+        private void RetrievePDF(PDFDocEx document, TElMemoryCertStorage certificates, DocumentSigningParams signingParams, Action<SignPDFAsyncResult> callback)
+        {
+            _ = backgroundWorkerSignPDF_DoWork(signingParams, document, callback, certificates);
+        }
+
+        private void SignDocument(PDFDocEx document, TElMemoryCertStorage certificates, DocumentSigningParams signingParams, Action<SignPDFAsyncResult> callback)
+        {
+            if (document == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            _ = backgroundWorkerSignPDF_DoWork(signingParams, document, callback, certificates);
+        }
+
+        /// <summary>
+        /// Sign command of a script: signs the open document and goes on with the next command
+        /// once signing ends well.
+        /// </summary>
+        private void SignDocument(object sender, EventArgs e)
+        {
+            SignDocument(CurrentDocument, null, null, result =>
+            {
+                if (sender is XmlValueNode && result.Result == WebAPIDetailedResult.OK)
+                    HandleSelectedItem();
+            });
+        }
+
+        /// <summary>
+        /// Sign button: with a signature area just drawn the visible signature is made, otherwise
+        /// the document is signed after the certificate is chosen.
+        /// </summary>
+        private void OnSignClick(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            if (!ConnectionRequired && !AppSettings.CheckAccess(true, this))
+                return;
+            if (isAreaPending && activeSignature != null && activeSignature.CertStorage != null && activeSignature.CertStorage.Count > 0)
+            {
+                SignWithVisualSignature(null, null);
+                return;
+            }
+            SignDocument(CurrentDocument, null, null, null);
+        }
+
+        /// <summary>
+        /// Compresses the open document on the LTD service (button, script command).
+        /// </summary>
+        private void CompressDocument(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            if (compressWorker == null)
+            {
+                compressWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+                compressWorker.DoWork += CompressDocumentWork;
+                compressWorker.RunWorkerCompleted += CompressionCompleted;
+            }
+            if (compressWorker.IsBusy)
+                return;
+            ShowWait(null, true, TryCancelTask);
+            compressWorker.RunWorkerAsync(CurrentDocument);
+        }
+
+        /// <summary>
+        /// Makes the open document's text searchable with the LTD service's OCR (button, script
+        /// command).
+        /// </summary>
+        private void RunOcr(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            PDFDocEx source = CurrentDocument;
+            string input = Util.GetTempFile_Save(true);
+            try
+            {
+                if (source.CanUsePathFile())
+                    Util.CopyFile(source.Path, input, true);
+                else
+                    source.Save(input, GetSaveOptions(null, true));
+            }
+            catch (Exception ex)
+            {
+                Util.ShowMessage(this, string.Format(ErrorMessages2.Error_Save_Temporary, ex.Message), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            ocrWorker = new BackgroundWorker();
+            ocrWorker.DoWork += (s, args) =>
+            {
+                var options = new QuameLor.LTDService.ConvertOptions { EnableOCR = true, PdfFormat = AppSettings.DefaultPDFAVersion, AttachementList = new string[0] };
+                int result = AppSettings.WebPdfConverter.ConvertFile(input, source.DisplayName ?? Util.ExtractFileName(source.Source, true, ""), options, out string converted, out string messages, out string errors);
+                if (result != 0 || converted == null)
+                    throw new Exception(string.IsNullOrEmpty(errors) ? messages : errors);
+                args.Result = converted;
+            };
+            ocrWorker.RunWorkerCompleted += (s, args) =>
+            {
+                HideWait();
+                if (args.Error != null)
+                {
+                    Util.InvokeDetailedMessage(this, ErrorMessages2.Error_OCR, Resources.Error, args.Error.Message, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+                var document = new PDFDocEx((string)args.Result, source.Source, false) { DisplayName = source.DisplayName };
+                document.CopyAttributes(source);
+                document.AddModification(new OCRModification());
+                IsFresh = true;
+                if (OpenDocument(document, source.Source, false, ActiveRibbon.RIBBON_TAB_NOCHANGE, false) && sender is XmlValueNode)
+                    HandleSelectedItem();
+            };
+            ShowWait(ErrorMessages2.Message_Wait_Converting, false, null);
+            ocrWorker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Adds a document time-stamp with the TSA of the chosen time-stamp profile (button, script
+        /// command); a script goes on once it is added.
+        /// </summary>
+        private async void TimeStampDocument(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            if (await UpdateCustomTSAAsync(false) && sender is TimeStampCommand)
+                HandleSelectedItem();
+        }
+
+        /// <summary>
+        /// Checks (validateOnly) or uses the TSA of profile, or the default TSA without a profile,
+        /// to time-stamp the open document. False when there is no TSA or time-stamping failed.
+        /// </summary>
+        private bool UpdateCustomTSA(SigningProfile profile, bool validateOnly)
+        {
+            var properties = new SignatureProperties { AddTimestamp = true };
+            if (!string.IsNullOrWhiteSpace(profile?.TSA?.Url))
+            {
+                properties.TSAURL = profile.TSA.Url;
+                properties.TSAUsername = profile.TSA.User;
+                properties.TSAPassword = profile.TSA.Password;
+            }
+            else if (Common.DefaultTSA != null)
+            {
+                properties.TSAURL = Common.DefaultTSA.Url;
+                properties.TSAUsername = Common.DefaultTSA.User;
+                properties.TSAPassword = Common.DefaultTSA.Password;
+            }
+            if (string.IsNullOrWhiteSpace(properties.TSAURL))
+            {
+                Util.ShowMessage(this, profile == null ? ErrorMessages2.Error_TimeStamp_General : string.Format(ErrorMessages2.Error_TimeStamp_UsingProfile_URLNotSet, profile.Alias), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            if (validateOnly || CurrentDocument == null)
+                return true;
+
+            PDFDocEx source = CurrentDocument;
+            string input = Util.GetTempFile_ToSign(false, true, null, "pdf");
+            string output = Util.GetTempFile_Signed(true, "pdf");
+            Cursor = Cursors.WaitCursor;
+            try
+            {
+                if (source.CanUsePathFile())
+                    Util.CopyFile(source.Path, input, true);
+                else
+                    source.Save(input, GetSaveOptions(null, true));
+                string openPass = Common.DocSecurity?.OpenPass ?? string.Empty;
+                if (!Common.Signer.SignPDF_DLL_DocTimeStamp(input, openPass, properties, false, output))
+                {
+                    string text = Signer.GetErrorText();
+                    Util.InvokeDetailedMessage(this, ErrorMessages2.Error_TimeStamp_General, Resources.Error, text, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                    return false;
+                }
+                var document = new PDFDocEx(output, source.Source, false) { DisplayName = source.DisplayName };
+                document.CopyAttributes(source);
+                document.AddModification(new TimestampModification());
+                IsFresh = true;
+                bool opened = OpenDocument(document, source.Source, false, ActiveRibbon.RIBBON_TAB_NOCHANGE, false);
+                if (opened)
+                    Util.ShowMessage(this, ErrorMessages2.Message_TimeStamp_OK, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return opened;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Time-stamping failed: " + ex, Logger.Verbosity.INFO);
+                Util.InvokeDetailedMessage(this, ErrorMessages2.Error_TimeStamp_General, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            finally
+            {
+                Cursor = Cursors.Default;
+            }
+        }
+
+        /// <summary>
+        /// Time-stamps with the TSA of a time-stamp profile picked while signing.
+        /// </summary>
+        private void ApplyTimestampProfile(SigningProfile profile, bool showResult)
+        {
+            UpdateCustomTSA(profile, false);
+        }
+
+        /// <summary>
+        /// Runs the next command of the operations script, once no dialog is waiting.
+        /// </summary>
+        private Task RunPendingTaskAsync()
+        {
+            return Task.Run(() =>
+            {
+                while (IsHandleCreated && (bool)Invoke(new Func<bool>(IsWaiting)))
+                    System.Threading.Thread.Sleep(100);
+            }).ContinueWith(t => BeginInvoke(new MethodInvoker(HandleSelectedItem)));
+        }
+
+        /// <summary>
+        /// A network failure of a web-service worker: the user is told, and the worker's result
+        /// is the cached file to open when there is one.
+        /// </summary>
+        private object HandleWebException(WebException exception, object cachedResult, string title, string message, bool showDetails)
+        {
+            Logger.Log("Web service call failed: " + exception, Logger.Verbosity.INFO);
+            if (exception.Status == WebExceptionStatus.ConnectFailure || exception.Status == WebExceptionStatus.NameResolutionFailure || exception.Status == WebExceptionStatus.Timeout)
+                Invoke(new MethodInvoker(() => AppSettings.ReportNetworkError(this, title)));
+            else if (showDetails)
+                Util.InvokeDetailedMessage(this, message, title, exception.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+            else
+                Util.InvokeMessageBox(this, message, title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return cachedResult is bool ? null : cachedResult;
+        }
+
+        private sealed class DocumentDataException : Exception
+        {
+            public DocumentDataException(Exception inner) : base(inner.Message, inner)
+            {
+            }
+        }
+
+        #endregion
+    }
+}
