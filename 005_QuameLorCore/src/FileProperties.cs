@@ -1,4 +1,3 @@
-using Dalvavia.Utils;
 using System;
 using System.IO;
 using System.Security.Cryptography;

@@ -1,5 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
-using static QuameLor.Core.CustomUrlScheme;
+using QuameLor.Core.CustomUrlScheme;
 
 namespace QuameLor.Core
 {

@@ -15,7 +15,6 @@ using SBHashFunction;
 using QuameLor.Core.Logging;
 using QuameLor.Core.ASN1;
 using QuameLor.Core.ASN1.Model;
-using QuameLor.Core.PDF.Model;
 using static SBCryptoProvBuiltIn.__Global;
 
 using QuameLor.Core.PS;

@@ -6,7 +6,6 @@ using QuameLor.Core.PS;
 using SBArcZip;
 using QuameLor.Core.Logging;
 using Newtonsoft.Json;
-using QuameLor.Core.Communication;
 using SBArcBase;
 
 

@@ -588,5 +588,11 @@ namespace App.Signing {
                 return ResourceManager.GetString("WaitDlg_Message_ZFO_VerifyingSignatures", resourceCulture);
             }
         }
+        
+        internal static string Error_BTGenCert_PendingRequest {
+            get {
+                return ResourceManager.GetString("Error_BTGenCert_PendingRequest", resourceCulture);
+            }
+        }
     }
 }

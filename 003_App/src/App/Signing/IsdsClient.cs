@@ -371,7 +371,7 @@ namespace App.Signing
             System.Net.HttpWebRequest request = (System.Net.HttpWebRequest)
                 System.Net.WebRequest.Create(url);
             request.Method = StringTable.GetString2(36812);
-            request.ContentType = ((soapVersion == SoapVersion.SOAP11) ? StringTable.GetString2(317163) : StringTable.GetString2(318174));
+            request.ContentType = ((soapVersion == SoapVersion.Soap11) ? StringTable.GetString2(317163) : StringTable.GetString2(318174));
             if (string.IsNullOrEmpty(CredentialId))
             {
                 request.Headers.Add(StringTable.GetString2(317210) + AuthToken);

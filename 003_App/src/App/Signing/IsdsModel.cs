@@ -65,6 +65,20 @@ namespace QuameLor.ISDS
         DELIVERED,
         ACCEPTED
     }
+
+    /// <summary>
+    /// Status of an ISDS operation: its dmStatusCode ("0000" is success) and message.
+    /// </summary>
+    public class DmStatus
+    {
+        public string StatusCode;
+        public string StatusMessage;
+
+        public override string ToString()
+        {
+            return StatusCode + " " + StatusMessage;
+        }
+    }
 }
 
 namespace QuameLor.ISDS.Model
@@ -156,23 +170,9 @@ namespace QuameLor.ISDS.Model
     }
 
     /// <summary>
-    /// Status of an ISDS operation: its dmStatusCode ("0000" is success) and message.
-    /// </summary>
-    public class DmStatus
-    {
-        public string StatusCode;
-        public string StatusMessage;
-
-        public override string ToString()
-        {
-            return StatusCode + " " + StatusMessage;
-        }
-    }
-
-    /// <summary>
     /// The status of a list or download that is being filled locally (not yet from the service).
     /// </summary>
-    public class ActiveDownload : DmStatus
+    public class ActiveDownload : QuameLor.ISDS.DmStatus
     {
     }
 

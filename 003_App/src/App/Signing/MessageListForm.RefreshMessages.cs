@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using QuameLor;
 using QuameLor.Core;
 using QuameLor.ISDS.Model;

@@ -312,7 +312,7 @@ namespace App.Signing
 
                 // The name is a direction prefix plus the DmID of the form's selected item, not of
                 // the result, plus ".zfo".
-                form.saveDialog.FileName = ((result.Type == DataBoxList.RECEIVED)
+                form.saveDialog.FileName = ((result.Type == DataMessageType.RECEIVED)
                                         ? ErrorMessages.Downloaded_Message_Prefix_Received
                                         : ErrorMessages.Downloaded_Message_Prefix_Sent)
                                     + form.selectedItem.Envelope.DmID + ".zfo";

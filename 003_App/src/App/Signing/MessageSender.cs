@@ -145,7 +145,7 @@ namespace App.Signing
                         {
                             // ... write to file
                             // Filename depends on message delivery timestamp and message id. Other characters are invalid.
-                            string fileName = item.Envelope.GetFileName(true);
+                            string fileName = item.Envelope.GetFilePath(true);
                             // An empty name counts as a failure but adds no entry to Errors.
                             if (string.IsNullOrEmpty(fileName))
                             {

@@ -207,20 +207,22 @@ namespace App.Signing
         private TElMemoryCertStorage FindRequestedCertificate() => GetRequestedCertificates();
 
         /// <summary>
-        /// Whether the time-stamp box starts checked: a required or allowed time-stamp of the
-        /// request checks it, so the user sees what will be added.
+        /// The request's time-stamp wishes for the certificate dialog's time-stamp box (locked
+        /// when required); null without a request.
         /// </summary>
-        private bool GetTimeStampCheckBoxState()
+        private WebAPITimestampParams GetTimeStampCheckBoxState()
         {
             WebAPISigningData data = GetWebApiSigningData(false);
-            return data != null && (data.TimeStampRequired || data.TimeStampAllowed);
+            if (data == null)
+                return null;
+            return data.TSParams ?? new WebAPITimestampParams(null, null, null, data.TimeStampRequired, data.TimeStampAllowed);
         }
 
-        private bool GetTimeStampRequested() => GetTimeStampCheckBoxState();
+        private WebAPITimestampParams GetTimeStampRequested() => GetTimeStampCheckBoxState();
 
-        private bool IsTimestampRequested() => GetTimeStampCheckBoxState();
+        private WebAPITimestampParams IsTimestampRequested() => GetTimeStampCheckBoxState();
 
-        private bool IsTimeStampOffered() => GetTimeStampCheckBoxState();
+        private WebAPITimestampParams IsTimeStampOffered() => GetTimeStampCheckBoxState();
 
         /// <summary>
         /// A missing requested certificate may be replaced by the user only when the request
@@ -1116,7 +1118,7 @@ namespace App.Signing
             for (int i = 0; i < pdfPage.GetNumAnnots(); i++)
             {
                 pdftron.PDF.Annot annot = pdfPage.GetAnnot(i);
-                if (annot != null && annot.GetType() == pdftron.PDF.Annot.Type.e_Widget)
+                if (annot != null && annot.GetSDFObj()?.FindObj("Subtype")?.GetName() == "Widget")
                     return annot;
             }
             return null;
@@ -1534,6 +1536,1324 @@ namespace App.Signing
             public DocumentDataException(Exception inner) : base(inner.Message, inner)
             {
             }
+        }
+
+        #endregion
+
+        #region Areas in the viewer
+
+        /// <summary>
+        /// The selected area in page coordinates; null when requireArea is set and no area is
+        /// selected. clipToPage keeps it within the page's media box.
+        /// </summary>
+        private Rect GetSelectedRect(Page page, bool normalize, bool clipToPage, bool requireArea)
+        {
+            Rect area = ActiveAreaTool.GetValue();
+            if (page == null || area == null || (requireArea && !isAreaPending))
+                return null;
+            var rect = new Rect(area.x1, area.y1, area.x2, area.y2);
+            if (normalize || clipToPage)
+                rect.Normalize();
+            if (clipToPage)
+            {
+                Rect box = page.GetBox(Page.Box.e_media);
+                box.Normalize();
+                rect.Set(Math.Max(rect.x1, box.x1), Math.Max(rect.y1, box.y1), Math.Min(rect.x2, box.x2), Math.Min(rect.y2, box.y2));
+                if (rect.x2 <= rect.x1 || rect.y2 <= rect.y1)
+                    return null;
+            }
+            return rect;
+        }
+
+        private Rect GetSelectedAreaRect(Page page, bool normalize, bool clipToPage, bool requireArea) => GetSelectedRect(page, normalize, clipToPage, requireArea);
+
+        private Rect ConvertPreviewerControlRectToPDFRect_Redact(Page page, bool normalize, bool clipToPage, bool requireArea) => GetSelectedRect(page, normalize, clipToPage, requireArea);
+
+        /// <summary>
+        /// Forgets the selected area; removeFromViewer also takes it off the viewer.
+        /// </summary>
+        private void ClearAreaSelection(bool removeFromViewer, EventArgs e)
+        {
+            isAreaPending = false;
+            if (removeFromViewer)
+                ActiveAreaTool.RemoveArea();
+        }
+
+        /// <summary>
+        /// The viewer stops drawing areas.
+        /// </summary>
+        private void CleanupAreaTool()
+        {
+            ActiveAreaTool.SetAreaMode(DocumentCreator.AreaMode.NotSpecified);
+            ActiveAreaTool.UpdateCursor(DocumentCreator.AreaMode.NotSpecified);
+        }
+
+        private void EnableAreaTools(bool enabled)
+        {
+            areaButton.Enabled = redactButton.Enabled = insertTextButton.Enabled = insertImageButton.Enabled = enabled && CurrentDocument != null;
+        }
+
+        /// <summary>
+        /// Leaves the placing of a signature area without signing.
+        /// </summary>
+        private void CancelSignatureArea()
+        {
+            RestoreCreateButton();
+            ClearAreaSelection(true, null);
+            CurrentAreaMode = DocumentCreator.AreaMode.NotSpecified;
+            CleanupAreaTool();
+            HideAcceptPanel(true);
+        }
+
+        /// <summary>
+        /// Lets the user draw the signature area on the open document. False when the document
+        /// cannot take one.
+        /// </summary>
+        private bool CreateSignatureArea(object state)
+        {
+            if (CurrentDocument == null)
+                return false;
+            if (Common.DocSecurity != null && !Common.DocSecurity.CanModify())
+            {
+                new ReadOnlyNoticeDialog(false).ShowDialog(this);
+                return false;
+            }
+            ClearAreaSelection(true, null);
+            ActiveAreaTool.SetAreaMode(DocumentCreator.AreaMode.Signature);
+            return true;
+        }
+
+        /// <summary>
+        /// Signs at the rectangles of the visual signature parameter file, without placing an
+        /// area.
+        /// </summary>
+        private void ResetVisualRectangles(VisualSignatureParams visualParams, object state)
+        {
+            SignWithVisualSignature(null, visualParams);
+        }
+
+        private void ShowVisualSignatureTools(bool show)
+        {
+            if (show)
+                ApplyAreaModeLayout(DocumentCreator.AreaMode.Signature);
+            else
+                HideAcceptPanel(false);
+        }
+
+        /// <summary>
+        /// Starts placing the signature area for a web request: the user draws it (FormGetArea)
+        /// unless the document has empty signature fields to sign.
+        /// </summary>
+        private void BeginVisualSigning(ExternalVisualSignatureMode mode, bool noEmptyFields)
+        {
+            visualSignatureMode = mode;
+            if (!noEmptyFields)
+                return;
+            CurrentAreaMode = DocumentCreator.AreaMode.FormGetArea;
+            ActiveAreaTool.SetAreaMode(DocumentCreator.AreaMode.FormGetArea);
+            ActiveAreaTool.UpdateCursor(DocumentCreator.AreaMode.FormGetArea);
+        }
+
+        private ExternalVisualSignatureMode visualSignatureMode = ExternalVisualSignatureMode.COMPLETE;
+
+        /// <summary>
+        /// Places an image (chosen by the user) in the selected area.
+        /// </summary>
+        private void InsertImage(int pageNumber)
+        {
+            Rect rect = GetSelectedRect(CurrentDocument?.GetPage(pageNumber), true, true, true);
+            if (rect == null)
+            {
+                Util.ShowMessage(this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                ResetAreaMode();
+                return;
+            }
+            openFileDialog2.Title = ErrorMessages2.FileDialog_Title_Open_Sign;
+            openFileDialog2.Filter = "*.png;*.jpg;*.jpeg;*.bmp;*.gif|*.png;*.jpg;*.jpeg;*.bmp;*.gif";
+            openFileDialog2.FileName = string.Empty;
+            openFileDialog2.Multiselect = false;
+            if (openFileDialog2.ShowDialog(this) != DialogResult.OK)
+            {
+                ClearAreaSelection(true, null);
+                ResetAreaMode();
+                return;
+            }
+            var worker = new BackgroundWorker();
+            worker.DoWork += SealRemoteDocument;
+            worker.RunWorkerCompleted += OnRemoteSealFinished;
+            ShowWait(null, false, null);
+            worker.RunWorkerAsync(new SignatureAppearance(pageNumber, rect, openFileDialog2.FileName));
+        }
+
+        /// <summary>
+        /// Draws the appearance's image into its area on its page.
+        /// </summary>
+        private void AddSignatureImage(SignatureAppearance appearance)
+        {
+            Page page = CurrentDocument.GetPage(appearance.Page);
+            using (var builder = new ElementBuilder())
+            using (var writer = new ElementWriter())
+            {
+                var image = pdftron.PDF.Image.Create(CurrentDocument.GetSDFDoc(), appearance.ImageFile);
+                writer.Begin(page);
+                writer.WriteElement(builder.CreateImage(image, appearance.Area.x1, appearance.Area.y1, appearance.Area.Width(), appearance.Area.Height()));
+                writer.End();
+            }
+            CurrentDocument.AddModification(new ImageAnnotationModification());
+        }
+
+        /// <summary>
+        /// Writes text in the area of page, in the font chosen in the text dialog.
+        /// </summary>
+        private bool AddTextAnnotation(int pageNumber, Rect rect, string text, System.Drawing.Font font)
+        {
+            if (string.IsNullOrEmpty(text))
+                return false;
+            try
+            {
+                Page page = CurrentDocument.GetPage(pageNumber);
+                System.Drawing.Font textFont = font ?? SystemFonts.DefaultFont;
+                double size = textFont.SizeInPoints;
+                using (var builder = new ElementBuilder())
+                using (var writer = new ElementWriter())
+                {
+                    writer.Begin(page);
+                    Element begin = builder.CreateTextBegin(pdftron.PDF.Font.CreateCIDTrueTypeFont(CurrentDocument, textFont), size);
+                    writer.WriteElement(begin);
+                    bool first = true;
+                    foreach (string line in text.Replace("\r\n", "\n").Split('\n'))
+                    {
+                        Element run = builder.CreateUnicodeTextRun(line);
+                        if (first)
+                        {
+                            run.SetTextMatrix(1, 0, 0, 1, rect.x1, rect.y2 - size);
+                            first = false;
+                        }
+                        writer.WriteElement(run);
+                        writer.WriteElement(builder.CreateTextNewLine());
+                    }
+                    writer.WriteElement(builder.CreateTextEnd());
+                    writer.End();
+                }
+                CurrentDocument.AddModification(new AddTextModification());
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Adding text failed: " + ex, Logger.Verbosity.INFO);
+                Util.InvokeDetailedMessage(this, ErrorMessages2.Error_AddText, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Makes the changes written into the document visible; true when a document was there.
+        /// </summary>
+        private bool CommitChanges(bool refresh, bool markFresh, object state)
+        {
+            if (CurrentDocument == null)
+                return false;
+            if (markFresh)
+                IsFresh = true;
+            if (refresh)
+                RefreshDocument(true, true, null);
+            return true;
+        }
+
+        /// <summary>
+        /// Saves the selected area of page as an image the user names.
+        /// </summary>
+        private void EvaluateExport_IsAlreadyPrepared(int pageNumber, bool clearSelection)
+        {
+            Page page = CurrentDocument?.GetPage(pageNumber);
+            Rect rect = GetSelectedRect(page, true, true, true);
+            if (rect == null)
+            {
+                Util.ShowMessage(this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+            saveDialog.Title = ErrorMessages2.FileDialog_Title_SaveAs;
+            saveDialog.Filter = "PNG|*.png";
+            saveDialog.DefaultExt = "png";
+            saveDialog.FileName = Util.ExtractFileName(CurrentDocument.GetPathToDisplay(), false, "") + "_" + pageNumber + ".png";
+            if (saveDialog.ShowDialog(this) == DialogResult.OK)
+            {
+                using (var draw = new PDFDraw(150))
+                using (Bitmap pageImage = draw.GetBitmap(page))
+                {
+                    Rect box = page.GetBox(Page.Box.e_media);
+                    double scaleX = pageImage.Width / box.Width(), scaleY = pageImage.Height / box.Height();
+                    var area = Rectangle.Round(new RectangleF((float)((rect.x1 - box.x1) * scaleX), (float)((box.y2 - rect.y2) * scaleY), (float)(rect.Width() * scaleX), (float)(rect.Height() * scaleY)));
+                    area.Intersect(new Rectangle(0, 0, pageImage.Width, pageImage.Height));
+                    using (Bitmap part = pageImage.Clone(area, pageImage.PixelFormat))
+                        part.Save(saveDialog.FileName, System.Drawing.Imaging.ImageFormat.Png);
+                }
+            }
+            if (clearSelection)
+                ClearAreaSelection(true, null);
+            HideAcceptPanel(true);
+            ResetAreaMode();
+        }
+
+        /// <summary>
+        /// Copies the text in the selected area to the clipboard.
+        /// </summary>
+        private void EvaluateTextExtraction_IsAlreadyPrepared()
+        {
+            Page page = CurrentDocument?.GetPage(areaSearchPage);
+            Rect rect = GetSelectedRect(page, true, true, true);
+            if (rect == null)
+            {
+                Util.ShowMessage(this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+            using (var extractor = new TextExtractor())
+            {
+                extractor.Begin(page, rect);
+                string text = extractor.GetAsText();
+                if (!string.IsNullOrEmpty(text))
+                    Clipboard.SetText(text);
+            }
+            ClearAreaSelection(true, null);
+            HideAcceptPanel(true);
+            ResetAreaMode();
+        }
+
+        /// <summary>
+        /// Blacks out the selected area in a copy of the document on a worker; the copy's bytes go
+        /// to OnRedactionCompleted.
+        /// </summary>
+        private void EvaluateRedaction_IsAlreadyPrepared()
+        {
+            Page page = CurrentDocument?.GetPage(areaSearchPage);
+            Rect rect = GetSelectedRect(page, true, true, true);
+            if (rect == null)
+            {
+                Util.ShowMessage(this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+            byte[] data = SaveToBytes();
+            if (data == null)
+                return;
+            int pageNumber = areaSearchPage;
+            var area = new Rect(rect.x1, rect.y1, rect.x2, rect.y2);
+            pageLoadWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            pageLoadWorker.DoWork += (s, e) =>
+            {
+                try
+                {
+                    using (var copy = new PDFDocEx(data, data.Length, null, true))
+                    {
+                        var redactions = new List<Redactor.Redaction> { new Redactor.Redaction(pageNumber, area, false, string.Empty) };
+                        Redactor.Redact(copy, redactions, new Redactor.Appearance(), false, false);
+                        copy.AddModification(new RedactionModification());
+                        e.Result = copy.Save(pdftron.SDF.SDFDoc.SaveOptions.e_remove_unused);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    e.Result = ex;
+                }
+            };
+            pageLoadWorker.RunWorkerCompleted += OnRedactionCompleted;
+            ShowWait(null, true, CancelRedaction);
+            pageLoadWorker.RunWorkerAsync();
+        }
+
+        private void EvaluateFormAnonymize_IsAlreadyPrepared() => EvaluateRedaction_IsAlreadyPrepared();
+
+        /// <summary>
+        /// Hands the selected area back to the web page that asked for it, and closes.
+        /// </summary>
+        private void EvaluateFormData_IsAlreadyPrepared()
+        {
+            Rect rect = GetSelectedRect(CurrentDocument?.GetPage(areaSearchPage), true, true, true);
+            if (rect == null || AreaDataForm == null)
+            {
+                Util.ShowMessage(this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+            AreaDataForm.Page = areaSearchPage;
+            AreaDataForm.X1 = rect.x1;
+            AreaDataForm.Y1 = rect.y1;
+            AreaDataForm.X2 = rect.x2;
+            AreaDataForm.Y2 = rect.y2;
+            AreaDataForm.Result = CUSResult.OK;
+            DialogResult = DialogResult.Ignore;
+            Close();
+        }
+
+        #endregion
+
+        #region Signing
+
+        /// <summary>
+        /// Result of one signing run, handed from the signing step to the result handling.
+        /// </summary>
+        private sealed class SignOperation
+        {
+            public SignerErrorCode ResultCode = SignerErrorCode.GeneralError;
+            public string OverrideText;
+            public MessageBoxIcon ResultType = MessageBoxIcon.Information;
+            public DocumentSigningParams signingParams;
+            public SignatureProperties signatureProps;
+            public string DocumentResult;
+            public int StatusCode;
+            public string ErrorDetails;
+            public string SignedFilePath;
+
+            public DocumentSigningParams Parameters { get => signingParams; set => signingParams = value; }
+            public DocumentSigningParams SigningParams { get => signingParams; set => signingParams = value; }
+            public SignatureProperties SignatureProperties { get => signatureProps; set => signatureProps = value; }
+            public SignatureProperties Properties { get => signatureProps; set => signatureProps = value; }
+            public string ResultDetails { get => ErrorDetails; set => ErrorDetails = value; }
+        }
+
+        /// <summary>
+        /// Shows the outcome of a PDF signing and opens the signed document. Returns the result
+        /// reported to a web request.
+        /// </summary>
+        private WebAPIDetailedResult ShowSignOperationResult(SignOperation operation)
+        {
+            Cursor = Cursors.Default;
+            ActiveAreaTool.Enabled = true;
+            signatureLog?.EndSigning();
+            if (operation == null)
+            {
+                Util.ShowMessage(this, ErrorMessages2.Error_Sign_General, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return WebAPIDetailedResult.FailedToSignDocument;
+            }
+            if (operation.ResultCode == SignerErrorCode.Cancelled)
+                return WebAPIDetailedResult.SigningCanceled;
+            if (operation.ResultCode != SignerErrorCode.OK)
+            {
+                string details = operation.OverrideText ?? operation.ErrorDetails;
+                if (string.IsNullOrEmpty(details))
+                    Util.ShowMessage(this, ErrorMessages2.Error_Sign_General, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else
+                    Util.InvokeDetailedMessage(this, ErrorMessages2.Error_Sign_General, Resources.Error, details, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                return WebAPIDetailedResult.FailedToSignDocument;
+            }
+
+            string signedFile = operation.SignedFilePath ?? (RegistrySettings.GetForceSignPDF() ? GetTempFile(false) : null);
+            if (!string.IsNullOrEmpty(signedFile) && File.Exists(signedFile))
+            {
+                var signed = new PDFDocEx(signedFile, CurrentDocument?.Source ?? signedFile, false) { DisplayName = CurrentDocument?.DisplayName };
+                if (CurrentDocument != null)
+                    signed.CopyAttributes(CurrentDocument);
+                signed.AddModification(new SignModification());
+                OpenSignedDocument(signed, signed.Source, true, ActiveRibbon.RIBBON_TAB_NOCHANGE, false);
+            }
+            else if (CurrentDocument != null)
+            {
+                CurrentDocument.AddModification(new SignModification());
+                IsFresh = true;
+                RefreshDocument(true, true, null);
+            }
+            bool withTimestamp = operation.signatureProps != null && operation.signatureProps.AddTimestamp;
+            if (GetAttachmentData(false).MessagesAllowed)
+                Util.ShowMessage(this, withTimestamp ? ErrorMessages2.Message_Document_SignedWithTS : ErrorMessages2.Message_Document_Signed, ErrorMessages2.Message, MessageBoxButtons.OK, operation.ResultType);
+            return WebAPIDetailedResult.OK;
+        }
+
+        private void HandleSignResult(SignOperation operation, Action<SignPDFAsyncResult> callback)
+        {
+            WebAPIDetailedResult result = ShowSignOperationResult(operation);
+            callback?.Invoke(new SignPDFAsyncResult(result, false));
+        }
+
+        private void HandleSignResult(SignOperation operation, Action<WebAPIDetailedResult> callback)
+        {
+            callback?.Invoke(ShowSignOperationResult(operation));
+        }
+
+        private void ProcessSignOperation(SignOperation operation, Action<WebAPIDetailedResult> callback) => HandleSignResult(operation, callback);
+
+        /// <summary>
+        /// Outcome of signing an Office document: the signed file is saved where the user says
+        /// and the caller learns the result.
+        /// </summary>
+        private void FinishSigning(SignOperation operation, Action<WebAPIDetailedResult> resultHandler)
+        {
+            Cursor = Cursors.Default;
+            signatureLog?.EndSigning();
+            if (operation.ResultCode != SignerErrorCode.OK || string.IsNullOrEmpty(operation.DocumentResult))
+            {
+                if (operation.ResultCode == SignerErrorCode.Cancelled)
+                {
+                    resultHandler?.Invoke(WebAPIDetailedResult.SigningCanceled);
+                    return;
+                }
+                Util.InvokeDetailedMessage(this, ErrorMessages2.Error_Sign_General, Resources.Error, operation.ErrorDetails ?? Signer.GetErrorText(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                resultHandler?.Invoke(WebAPIDetailedResult.FailedToSignDocument);
+                return;
+            }
+            DocumentSigningParams parameters = operation.signingParams;
+            string target = parameters?.DefaultSavePath;
+            if (string.IsNullOrEmpty(target))
+            {
+                saveFileDialog.FileName = parameters?.DefaultFileName ?? Util.ExtractFileName(operation.DocumentResult, true, "");
+                saveFileDialog.Filter = ErrorMessages2.FileDialog_All + "|*.*";
+                if (saveFileDialog.ShowDialog(this) != DialogResult.OK)
+                {
+                    resultHandler?.Invoke(WebAPIDetailedResult.SaveDialogCanceled);
+                    return;
+                }
+                target = saveFileDialog.FileName;
+            }
+            Util.CopyFile(operation.DocumentResult, target, true);
+            Util.ShowMessage(this, (operation.signatureProps?.AddTimestamp ?? false) ? ErrorMessages2.Message_Document_SignedWithTS : ErrorMessages2.Message_Document_Signed, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            resultHandler?.Invoke(WebAPIDetailedResult.OK);
+        }
+
+        /// <summary>
+        /// Signs the Office file on the HSM in the background (it may take long); completed gets
+        /// the HTTP status of the service as its result.
+        /// </summary>
+        private void SignFileInBackground(string file, DocumentSigningParams parameters, SignatureProperties properties, string otp, RunWorkerCompletedEventHandler completed)
+        {
+            var worker = new BackgroundWorker();
+            worker.DoWork += (s, e) =>
+            {
+                Common.Signer.SignOfficeDocument(file, properties.CertStorage.get_Certificates(0), properties, out int status);
+                e.Result = status;
+            };
+            worker.RunWorkerCompleted += (s, e) =>
+            {
+                Cursor = Cursors.Default;
+                if (e.Error != null)
+                {
+                    Logger.Log("HSM signing failed: " + e.Error, Logger.Verbosity.INFO);
+                    Util.InvokeDetailedMessage(this, ErrorMessages2.Error_Sign_General, Resources.Error, e.Error.Message, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                    completed(s, new RunWorkerCompletedEventArgs(-1, null, false));
+                    return;
+                }
+                completed(s, e);
+            };
+            worker.RunWorkerAsync();
+        }
+
+        private void successHandler()
+        {
+            signatureLog?.EndSigning();
+            Util.ShowMessage(this, ErrorMessages2.Message_Document_Signed, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        private void failHandler()
+        {
+            signatureLog?.EndSigning();
+            Util.ShowMessage(this, ErrorMessages2.Error_Sign_General, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
+        /// <summary>
+        /// Signs the given file (Office or PDF) with the profile or certificate the user chooses.
+        /// </summary>
+        private void StartSigning(DocumentSigningParams parameters, Action<WebAPIDetailedResult> resultHandler)
+        {
+            if (AppSettings.IsPdfFile(parameters.InputFile))
+            {
+                var document = new PDFDocEx(parameters.InputFile, parameters.Source ?? parameters.InputFile, true);
+                SignDocument(document, null, parameters, result => resultHandler?.Invoke(result.Result));
+            }
+            else
+                SignDocument(parameters, resultHandler);
+        }
+
+        private void LogWebApiDone(WebAPIDetailedResult result) => FolderFilterCache.Instance.LogWebApiDone(result);
+
+        private void LogWebApiCancelled(WebAPIDetailedResult result) => FolderFilterCache.Instance.LogWebApiCancelled(result);
+
+        private void PrepareCmsFromFile(object sender, DoWorkEventArgs e) => FolderFilterCache.Instance.PrepareCmsFromFile(sender, e);
+
+        /// <summary>
+        /// The CMS of the file to sign is ready: the CAdES signing goes on with the chosen
+        /// certificate.
+        /// </summary>
+        private void OnSignWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            var workflow = new SigningWorkflow { owner = this, signData = null };
+            workflow.OnPrepareCMSCompleted(sender, e);
+        }
+
+        /// <summary>
+        /// Outcome of a CAdES signing: local runs are finished by FinishCadesSigning; a web
+        /// request records it and finishes its task.
+        /// </summary>
+        private void OnCAdESSigned(CAdESSigning signing, SignatureProperties properties)
+        {
+            if (!(signing?.InputObject is WebAPISignData signData))
+            {
+                FinishCadesSigning(signing, properties);
+                return;
+            }
+            HideWaitIndicator();
+            signData.SigLogInfo?.EndSigning();
+            if (signing.OutputException == null && !string.IsNullOrEmpty(signing.OutputFile))
+            {
+                signData.SignedOutputFile = signing.OutputFile;
+                if (signData.SigLogInfo != null)
+                {
+                    signData.SigLogInfo.UsedTS = properties != null && properties.AddTimestamp;
+                    signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.OK;
+                }
+            }
+            else if (signData.SigLogInfo != null && signData.SigLogInfo.DetailedResult == WebAPIDetailedResult.OK)
+            {
+                signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToSignDocument;
+                if (signData.ErrorsAllowed && signing.OutputException != null)
+                    Util.InvokeDetailedMessage(this, ErrorMessages2.Error_PrepareCMS, Resources.Error, signing.OutputException.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+            }
+            FinishSignTask(signData);
+        }
+
+        /// <summary>
+        /// The result of the native signing library, for visible signatures and empty fields.
+        /// </summary>
+        private void OnSignFinished(SignResultData result)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<SignResultData>(OnSignFinished), result);
+                return;
+            }
+            HideWait();
+            Cursor = Cursors.Default;
+            ActiveAreaTool.Enabled = true;
+            signatureLog?.EndSigning();
+            ShowSignResult(result);
+        }
+
+        /// <summary>
+        /// 0 means signed: the signed file is opened. A recoverable error lets the user try again;
+        /// other codes are shown as errors.
+        /// </summary>
+        private void ShowSignResult(SignResultData result)
+        {
+            ClearAreaSelection(true, null);
+            CurrentAreaMode = DocumentCreator.AreaMode.NotSpecified;
+            HideAcceptPanel(true);
+            var operation = new SignOperation
+            {
+                ResultCode = result != null && result.ResultCode == 0 ? SignerErrorCode.OK : (result != null && result.ResultCode == 15 ? SignerErrorCode.Cancelled : SignerErrorCode.GeneralError),
+                OverrideText = result?.SigningException?.ToString() ?? (result != null && result.ResultCode != 0 ? Signer.GetErrorText() : null),
+                SignedFilePath = result?.OutputFile,
+                signingParams = result?.InParams,
+                signatureProps = activeSignature,
+            };
+            if (result != null && result.RecoverableError)
+            {
+                footerSettings.Enabled = true;
+                return;
+            }
+            WebAPIDetailedResult outcome = ShowSignOperationResult(operation);
+            activeSignature = null;
+            WebAPIData data = GetWebAPIData(false);
+            if (data != null)
+            {
+                if (data.SigLogInfo != null)
+                    data.SigLogInfo.DetailedResult = outcome;
+                if (outcome == WebAPIDetailedResult.OK && CurrentDocument != null)
+                    data.SignedOutputFile = CurrentDocument.Path;
+                if (data is WebAPISignData || data is WebAPIVisualData)
+                    FinishSignTask(data as WebAPISignData ?? (WebAPISignData)null);
+            }
+        }
+
+        private void SetSignResultData(SignResultData result) => ShowSignResult(result);
+
+        /// <summary>
+        /// Drops what the previous signing run left, before a new run reports its result.
+        /// </summary>
+        private void ClearSignerResult()
+        {
+            activeSignature = null;
+            signatureLog?.Reset();
+        }
+
+        /// <summary>
+        /// The native signing runs in a separate process when the request requires it or the
+        /// isolation setting is on (forceIsolation asks for it too), never when the request
+        /// forbids it.
+        /// </summary>
+        private bool GetSignOptions(bool forceIsolation)
+        {
+            SignPDFIsolationMode? mode = GetWebApiSigningData(false)?.SignPDFIsolation;
+            if (mode == SignPDFIsolationMode.Required)
+                return true;
+            if (mode == SignPDFIsolationMode.Forbidden)
+                return false;
+            return forceIsolation || RegistrySettings.SignPDFIsolationSettings.Enabled;
+        }
+
+        /// <summary>
+        /// A certificate on a token or card may ask for its PIN while signing, so the user is told
+        /// to watch for dialogs.
+        /// </summary>
+        private string GetSigningWaitText(TElX509Certificate certificate)
+        {
+            return string.IsNullOrEmpty(certificate?.GetCryptoProviderName()) ? null : ErrorMessages2.Message_Wait_Sign_PayAttentionToDialogs;
+        }
+
+        /// <summary>
+        /// Signs file on the HSM service: asks for the one-time password and runs the signing in
+        /// the background; completed gets the SignOperation.
+        /// </summary>
+        private void SignWithNativeHsm(string file, DocumentSigningParams parameters, SignatureProperties properties, List<ParamEx> parametersEx, RunWorkerCompletedEventHandler completed)
+        {
+            if (Common.HSMService == null)
+                Common.HSMService = new HSMWebServiceEx(Common.UserData);
+            var pinDialog = new SealDlg(SealDlg.Options.Pin1, Resources.Seal_Title_HSM);
+            if (pinDialog.ShowDialog(this) != DialogResult.OK)
+            {
+                Cursor = Cursors.Default;
+                ActiveAreaTool.Enabled = true;
+                completed?.Invoke(this, new RunWorkerCompletedEventArgs(new SignOperation { ResultCode = SignerErrorCode.Cancelled, signingParams = parameters, signatureProps = properties }, null, false));
+                return;
+            }
+            var closure = new SigningWorkerClosure { Form = this, Completed = completed };
+            emailWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            emailWorker.DoWork += closure.DoSigningWork;
+            emailWorker.RunWorkerCompleted += closure.OnSigningWorkCompleted;
+            ShowWait(ErrorMessages2.Message_Wait_Sign_PayAttentionToDialogs, true, closure.CancelHsmSigning);
+            emailWorker.RunWorkerAsync(new object[] { file, parameters, properties, pinDialog.PIN, parametersEx });
+        }
+
+        private void signPDF_DLL(string file, DocumentSigningParams parameters, SignatureProperties properties, List<ParamEx> parametersEx, RunWorkerCompletedEventHandler completed) => SignWithNativeHsm(file, parameters, properties, parametersEx, completed);
+
+        /// <summary>
+        /// A signing profile with a Bluetooth (SBT) certificate cannot sign while Bluetooth
+        /// signing is off; the user is told and signing stops.
+        /// </summary>
+        private bool ShouldCancelBySBTInteraction()
+        {
+            SigningProfile profile = SigningProfilesManager.GetDefaultSigningProfile(false);
+            if (profile == null || !profile.UsesCertFromSBT() || RegistrySettings.BluetoothTokenEnabled)
+                return false;
+            Util.ShowMessage(this, ErrorMessages2.Warning_BluetoothSigningNotAvailable, ErrorMessages2.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            return true;
+        }
+
+        /// <summary>
+        /// ASiC container of the open document or chosen files (ribbon).
+        /// </summary>
+        private void SignAsicAsync(WebAPISignData.ASiCSignatureType type) => SignFile_ASiC(type);
+
+        private void SignASiC_Async_Completed(ASiCSigning signing, SignatureProperties properties) => HandleAsicSignResult(signing, properties);
+
+        /// <summary>
+        /// A sign task of a web request: its document is fetched and prepared on a worker;
+        /// ResultHandlerScope signs it.
+        /// </summary>
+        private void StartAsicSigning(WebAPISignData signData)
+        {
+            var scope = new ResultHandlerScope { form = this, signData = signData };
+            var worker = new BackgroundWorker();
+            worker.DoWork += FolderFilterCache.CachedWebApiSign ?? (FolderFilterCache.CachedWebApiSign = FolderFilterCache.Instance.WebApiSign);
+            worker.RunWorkerCompleted += scope.OnSigningCompleted;
+            ShowWait(ErrorMessages2.WebAPI_Downloading_Document, false, null);
+            worker.RunWorkerAsync(signData);
+        }
+
+        /// <summary>
+        /// A visual-signature task of a web request: the document is fetched on a worker and
+        /// WebApiSignState lets the user place the signature.
+        /// </summary>
+        private void StartVisualSigning(WebAPIVisualData visualData, ExternalVisualSignatureMode mode)
+        {
+            var worker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            var state = new WebApiSignState { Owner = this, mode = mode, Worker = worker, VisualData = visualData };
+            worker.DoWork += state.PrepareWorkerData;
+            worker.RunWorkerCompleted += state.HandleWorkerCompleted;
+            ShowWait(ErrorMessages2.WebAPI_Downloading_Document, true, state.RequestCancel);
+            worker.RunWorkerAsync(visualData);
+        }
+
+        /// <summary>
+        /// Signs the web request's document that needs no confirmation.
+        /// </summary>
+        private void SignWithoutConfirmation(object state)
+        {
+            var closure = new WebApiSignClosure { SignData = GetWebAPIData(false) as WebAPISignData, OwnerForm = this };
+            var parameters = new DocumentSigningParams(CurrentDocument.Path, closure.SignData?.Input);
+            SignDocument(CurrentDocument, GetRequestedCertificates(), parameters, closure.HandleSignResult);
+        }
+
+        /// <summary>
+        /// Signs the web request's document visibly where the request places the signature (or in
+        /// its empty signature field), without asking.
+        /// </summary>
+        private void SignWithoutDialog(object state)
+        {
+            var visualData = GetWebAPIData(false) as WebAPIVisualData;
+            VisualSignatureParams visualParams;
+            if (visualData != null && visualData.SignEmptyField && !Util.IsNullOrEmpty(visualData.EmptyFields))
+                visualParams = new VisualSignatureParams(visualData.EmptyFields[0]);
+            else
+            {
+                WebAPIVisualParams requestParams = GetVisualParams(visualData) ?? new WebAPIVisualParams();
+                visualParams = new VisualSignatureParams(requestParams, CurrentDocument.GetPage(Math.Max(1, requestParams.Page)));
+            }
+            SignWithVisualSignature(new DocumentSigningParams(CurrentDocument.Path, visualData?.Input), visualParams);
+        }
+
+        /// <summary>
+        /// CAdES signature of a web request's document.
+        /// </summary>
+        private void ProcessCosign(WebAPISignData signData)
+        {
+            var workflow = new SigningWorkflow { owner = this, signData = signData };
+            var worker = new BackgroundWorker();
+            worker.DoWork += FolderFilterCache.CachedPrepareCms ?? (FolderFilterCache.CachedPrepareCms = FolderFilterCache.Instance.PrepareCms);
+            worker.RunWorkerCompleted += workflow.OnPrepareCMSCompleted;
+            ShowWaitIndicator(null, false, null);
+            worker.RunWorkerAsync(new PrepareCMSInput(signData));
+        }
+
+        /// <summary>
+        /// An authentication request asks for a kind of signature this program does not make; the
+        /// request is answered as not supported.
+        /// </summary>
+        private void ProcessAuthentication(WebAPISignData signData)
+        {
+            Logger.Log("Authentication request is not supported: " + signData?.ID, Logger.Verbosity.INFO);
+            if (signData?.SigLogInfo != null)
+                signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NotSupported;
+            if (signData == null || signData.ErrorsAllowed)
+                Util.ShowMessage(this, string.Format(Resources.Error_CUS_External_Sign_UnknownFormat, signData?.InputFormatRaw), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            FinishSignTask(signData);
+        }
+
+        /// <summary>
+        /// ASiC container of a web request's document. Every early exit records a DetailedResult
+        /// and goes through HandleAsicSignResult. Joined from DocumentSigning
+        /// (SigningForm.SignASiCDocument).
+        /// </summary>
+        private async void ProcessApprobation(WebAPISignData signData)
+        {
+            SignatureProperties signatureProperties = new SignatureProperties { AddTimestamp = false };
+            List<ASiCSigning.ASiCInputFile> inputFiles = new List<ASiCSigning.ASiCInputFile>();
+            inputFiles.Add(new ASiCSigning.ASiCInputFile(signData.PreparedLocalDocument.Path));
+            WebAPISignData.ASiCSignatureType asicType = signData.ASiCType;
+            ASiCSigning signing = new ASiCSigning(inputFiles, (TElX509Certificate)null, (TElMemoryCertStorage)null, asicType);
+
+            signing.SetObject(signData);
+            if (signData.ASiCType == WebAPISignData.ASiCSignatureType.TimeStamp)
+            {
+                signatureProperties.AddTimestamp = true;
+            }
+            else
+            {
+                TElX509Certificate fileCert = null;
+
+                if (!string.IsNullOrEmpty(GetRequestedCertificateId()))
+                {
+                    TElMemoryCertStorage certStorage = GetRequestedCertificates();
+                    if (certStorage != null && certStorage.Count > 0)
+                    {
+                        fileCert = certStorage.get_Certificates(0);
+                    }
+
+                    if (fileCert == null)
+                    {
+                        if (signData == null || signData.ErrorsAllowed)
+                        {
+                            Util.ShowMessage(this, ErrorMessages2.Error_WebAPI_CertificateNotFound, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                        }
+                        signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CertificateNotFound;
+                        HandleAsicSignResult(signing, signatureProperties);
+                        return;
+                    }
+                }
+
+                if (fileCert != null)
+                {
+                    signing.SetCertificate(fileCert);
+                    signatureProperties.AddTimestamp = signData.TimeStampRequired || signData.TimeStampAllowed;
+                }
+                else
+                {
+                    ProfileSelectionResult val = await SelectSigningProfileAsync(new SigningProfileRestrictions
+                    {
+                        SBTCertsAllowed = false,
+                        WAPICertFilter = signData.CertificateFilter
+                    }, SignatureType.Signature, this);
+                    if (val.Result == DialogResult.OK)
+                    {
+                        SigningProfile selProfile = val.SelectedProfile;
+
+                        signing.SetCertificate(selProfile.Certificate);
+
+                        signatureProperties.AddTimestamp =
+                            signData.TimeStampRequired ||
+                            (signData.TimeStampAllowed && selProfile.AddTimeStamp);
+                    }
+                    else
+                    {
+                        CertDlg hSMCertDlg = new CertDlg(CertDlg.CertDlgOptions.DialogConfiguration.ChooseCertWithTimeStamp,
+                            signData?.CertificateFilter);
+
+                        if (signData != null)
+                        {
+                            hSMCertDlg.Options.SetTimeStampCheckBox(GetTimeStampCheckBoxState());
+                        }
+                        hSMCertDlg.Options.AllowNativeHSMCertificatesListing = true;
+                        if (hSMCertDlg.ShowDialog(this) != DialogResult.OK)
+                        {
+                            signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CertDialogCanceled;
+                            HandleAsicSignResult(signing, signatureProperties);
+                            return;
+                        }
+
+                        if (hSMCertDlg.selectedCert.IsFromNativeHSM())
+                        {
+                            SealDlg sealDlg = new SealDlg(SealDlg.Options.Pin1, Resources.Seal_Title_HSM);
+                            if (sealDlg.ShowDialog(this) != DialogResult.OK)
+                            {
+                                signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningCanceled;
+                                HandleAsicSignResult(signing, signatureProperties);
+                                return;
+                            }
+
+                            signing.SetHSMPIN(sealDlg.PIN);
+                        }
+
+                        signing.SetCertificate(hSMCertDlg.selectedCert);
+                        signatureProperties.AddTimestamp = hSMCertDlg.UseTimeStamp;
+                    }
+                }
+            }
+
+            ShowWaitIndicator(null, false, null);
+            signData.SigLogInfo.StartSigning();
+            Signer.SignASiC_Async(signing, signatureProperties, HandleAsicSignResult);
+        }
+
+        /// <summary>
+        /// CAdES signing of the open document or a chosen file (ribbon). Joined from
+        /// DocumentSigning (SigningForm.OnCadesMenuClick).
+        /// </summary>
+        private void OnCadesMenuClick(object sender, EventArgs e)
+        {
+            SignCades(WebAPISignData.e_CAdESType.Enveloping);
+        }
+
+        /// <summary>
+        /// Downloads the tasks of a web batch; the batch is handed to ProcessNextTask when done.
+        /// </summary>
+        private sealed class BatchWorkerState
+        {
+            internal void DownloadBatch(object sender, DoWorkEventArgs e)
+            {
+                var batch = (WebAPIBatchData)e.Argument;
+                var worker = (BackgroundWorker)sender;
+                int downloaded = 0;
+                if (worker.WorkerReportsProgress)
+                    batch.OnTaskDownloaded += (s, task) => worker.ReportProgress(Math.Min(100, ++downloaded * 100 / Math.Max(1, batch.TotalTaskCount)));
+                batch.Download();
+                e.Result = batch;
+            }
+        }
+
+        #endregion
+
+        #region Signing profiles
+
+        /// <summary>
+        /// Lets the user confirm or change the signing profile: only confirmed when it is the sole
+        /// profile, checked without asking when profiles sign immediately. Joined from
+        /// DocumentSigning (SigningForm.ShowSigningProfileDialogAsync).
+        /// </summary>
+        private static async Task<ProfileSelectionResult> SelectSigningProfile_Old(IWin32Window owner, string title, SigningProfile profile, SigningProfileRestrictions restrictions, SignatureType signatureType, SigningProfileDialog.DialogType dialogType)
+        {
+            Logger.Log(string.Format("Initial signing profile: {0}, dialogType: {1}", Util.StringValueOrNullStr(profile?.Alias), dialogType), Logger.Verbosity.INFO);
+            Logger.Indent(1);
+
+            SigningProfile selectedProfile = profile;
+            DialogResult dialogResult = DialogResult.Cancel;
+            try
+            {
+                SigningProfileRestrictions effectiveRestrictions = restrictions ?? new SigningProfileRestrictions();
+                if (RegistrySettings.ImmediateProfileSigning)
+                {
+                    Logger.Log("Using immediateProfileSigning option", Logger.Verbosity.INFO);
+                    dialogResult = await effectiveRestrictions.CheckSigningProfile(profile, signatureType, owner, false, null);
+                    return new ProfileSelectionResult(dialogResult, selectedProfile);
+                }
+
+                if (SigningProfilesManager.GetProfilesCount() == 1)
+                {
+                    dialogResult = Util.ShowMessage(owner, string.Format(ErrorMessages2.Message_Sign_UsingProfile, profile.Alias), Util.CreateMsgBoxTitle(title ?? ErrorMessages2.Message), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, false);
+                    if (dialogResult == DialogResult.OK)
+                    {
+                        dialogResult = await effectiveRestrictions.CheckSigningProfile(profile, signatureType, owner, false, null);
+                    }
+                    return new ProfileSelectionResult(dialogResult, selectedProfile);
+                }
+
+                int initialIndex = SigningProfilesManager.GetProfileIndex(profile);
+                dialogResult = DialogResult.Cancel;
+                SigningProfileDialog dialog = new SigningProfileDialog(owner, title, profile, effectiveRestrictions, signatureType, dialogType);
+                do
+                {
+                    dialogResult = dialog.ShowDialog(owner);
+                    if (dialogResult == DialogResult.OK)
+                    {
+                        Logger.Log("Selected signing profile: " + dialog.SelectedText + ", from inner dialogBox", Logger.Verbosity.INFO);
+                        if (dialog.SelectedIndex != initialIndex)
+                        {
+                            string text = dialog.SelectedText;
+                            selectedProfile = SigningProfilesManager.FindProfileWithAliasForCurrentUser(text);
+                            if (selectedProfile == null)
+                            {
+                                Util.ShowMessage(owner, string.Format(ErrorMessages2.Error_SelectedSigningProfileNotFound_Detail, dialog.SelectedText), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                            }
+                        }
+                    }
+                }
+                while (dialogResult == DialogResult.OK && selectedProfile == null);
+
+                return new ProfileSelectionResult(dialogResult, selectedProfile);
+            }
+            finally
+            {
+                Logger.Unindent(1);
+                Logger.Log(string.Format("Result: {0}, signing profile: {1}", dialogResult, Util.StringValueOrNullStr(selectedProfile?.Alias)), Logger.Verbosity.INFO);
+            }
+        }
+
+        private Task<ProfileSelectionResult> ConfirmSigningProfileAsync(IWin32Window owner, string title, SigningProfile profile, SigningProfileRestrictions restrictions, SignatureType signatureType, SigningProfileDialog.DialogType dialogType) => SelectSigningProfile_Old(owner, title, profile, restrictions, signatureType, dialogType);
+
+        private Task<ProfileSelectionResult> GetCertDlgResult(IWin32Window owner, string title, SigningProfile profile, SigningProfileRestrictions restrictions, SignatureType signatureType, SigningProfileDialog.DialogType dialogType) => SelectSigningProfile_Old(owner, title, profile, restrictions, signatureType, dialogType);
+
+        private Task<ProfileSelectionResult> ShowSigningProfileAsync(IWin32Window owner, string title, SigningProfile profile, SigningProfileRestrictions restrictions, SignatureType signatureType, SigningProfileDialog.DialogType dialogType) => SelectSigningProfile_Old(owner, title, profile, restrictions, signatureType, dialogType);
+
+        private Task<ProfileSelectionResult> ShowSigningProfileSelectionDlgIfNeeded(IWin32Window owner, string title, SigningProfile profile, SigningProfileRestrictions restrictions, SignatureType signatureType, SigningProfileDialog.DialogType dialogType) => SelectSigningProfile_Old(owner, title, profile, restrictions, signatureType, dialogType);
+
+        /// <summary>
+        /// The default signing profile, confirmed or changed by the user; Cancel without a default
+        /// profile. Joined from DocumentSigning (SigningForm.ShowDefaultSigningProfileDialogAsync).
+        /// </summary>
+        private static Task<ProfileSelectionResult> SelectSigningProfileAsync(SigningProfileRestrictions restrictions, SignatureType signatureType, IWin32Window owner) => SelectSigningProfile(owner, null, null, restrictions, signatureType, SigningProfileDialog.DialogType.Signature);
+
+        private Task<ProfileSelectionResult> PromptOrUseDefaultProfileAsync(SigningProfileRestrictions restrictions, SignatureType signatureType, IWin32Window owner) => SelectSigningProfileAsync(restrictions, signatureType, owner);
+
+        #endregion
+
+        #region Verification
+
+        /// <summary>
+        /// Verifies the signatures of inputDocument (read in the background) and shows them.
+        /// </summary>
+        private void ContinueVerification(VerificationParams verificationParams)
+        {
+            inputDocument = verificationParams ?? inputDocument;
+            StartVerification(null);
+        }
+
+        /// <summary>
+        /// Reads the signatures of inputDocument on a worker; onFinished runs after they are
+        /// shown.
+        /// </summary>
+        private void StartVerification(Action onFinished)
+        {
+            if (inputDocument == null)
+            {
+                onFinished?.Invoke();
+                return;
+            }
+            loadWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
+            loadWorker.DoWork += ReadSignaturesWork;
+            loadWorker.RunWorkerCompleted += new WorkerCompletedClosure { Owner = this, Continuation = onFinished }.OnWorkerCompleted;
+            ShowWait(ErrorMessages2.Message_Wait_VerifyingSignatures, true, CancelVerification);
+            loadWorker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Hands inputDocument to the verification its callback chose.
+        /// </summary>
+        private void InitiateVerifyButtonClick(object state)
+        {
+            if (inputDocument == null)
+                return;
+            if (inputDocument.Callback != null)
+                inputDocument.Callback(inputDocument);
+            else
+                ContinueVerification(inputDocument);
+        }
+
+        /// <summary>
+        /// Loads the bytes the verification reads, so the file is not held open.
+        /// </summary>
+        private void PrepareVerification(VerificationParams verificationParams)
+        {
+            verificationParams?.LoadStreamBytes(true);
+        }
+
+        /// <summary>
+        /// Leaves the verification of a request: its document stream is released.
+        /// </summary>
+        private void DisableLtdMode()
+        {
+            inputDocument?.Input_DocumentStream?.Dispose();
+            inputDocument = null;
+            UpdateRibbonState();
+        }
+
+        /// <summary>
+        /// The next file dialog of the verification starts in the folder just used.
+        /// </summary>
+        private void ConvertToRelative()
+        {
+            string folder = Path.GetDirectoryName(openFileDialog2.FileName);
+            if (!string.IsNullOrEmpty(folder))
+                openFileDialog2.InitialDirectory = folder;
+        }
+
+        private DialogResult ShowDetailedMessage(string text, string title, string details, DetailedMessageDlg.DMButtons buttons = DetailedMessageDlg.DMButtons.OK, MessageBoxIcon icon = MessageBoxIcon.Error)
+        {
+            return new DetailedMessageDlg(text, title, details, buttons, icon).ShowDialog(this);
+        }
+
+        /// <summary>
+        /// Shows the verification dialog with its overall result.
+        /// </summary>
+        private void ShowValidationResult(SignatureDialog dialog, object state)
+        {
+            if (dialog == null)
+                return;
+            if (dialog.Visible)
+                dialog.Activate();
+            else
+                dialog.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// The document was found valid: the dialog closes and the document is shown again.
+        /// </summary>
+        private void ProcessUnextractableResult(SignatureDialog dialog, object state)
+        {
+            dialog?.Close();
+            RefreshDocument(true, true, null);
+        }
+
+        /// <summary>
+        /// Reads the signatures of inputDocument again; true when they could be read.
+        /// </summary>
+        private async Task<bool> LoadSignaturesAsync(bool reload)
+        {
+            VerificationParams document = inputDocument;
+            if (document == null)
+                return false;
+            try
+            {
+                await Task.Run(() => document.LoadStreamBytes(reload));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Reading the signatures failed: " + ex.Message, Logger.Verbosity.INFO);
+                return false;
+            }
+        }
+
+        private void OnSignatureConfirmed(SignatureDialog dialog) => PendingProcessCompleted(dialog);
+
+        /// <summary>
+        /// Explains that verifying offline checks less than verifying on the server.
+        /// </summary>
+        private void OnSignatureDisclaimer(SignatureDialog dialog)
+        {
+            Util.ShowMessage(dialog, ErrorMessages2.SignaturesDlg_Disclaimer_Offline, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        /// <summary>
+        /// Names the selected signature's signer on the status bar.
+        /// </summary>
+        private void OnSignatureSelected(DocumentSignature signature)
+        {
+            secondaryStatusLabel.Text = signature == null ? string.Empty : signature.SignerCN + (string.IsNullOrEmpty(signature.Reason) ? string.Empty : " - " + signature.Reason);
+        }
+
+        #endregion
+
+        #region Login
+
+        /// <summary>
+        /// Checks the user's credentials against the account service in the background.
+        /// </summary>
+        private void VerifyUserLogin(string userName, string password)
+        {
+            if (string.IsNullOrEmpty(userName))
+                return;
+            var worker = new BackgroundWorker();
+            worker.DoWork += VerifyLoginAsync;
+            worker.RunWorkerCompleted += OnLoginVerified;
+            worker.RunWorkerAsync(new LoginCredentials(userName, password));
+        }
+
+        private void RefreshLogin() => VerifyUserLogin(Common.UserData?.UserName, Common.UserData?.Password);
+
+        /// <summary>
+        /// Forgets the logged-in user.
+        /// </summary>
+        private void LogOut()
+        {
+            Common.UserData?.Forget(false);
+            UpdateStatusBar();
+        }
+
+        /// <summary>
+        /// The user's account state changed (may run on a worker thread).
+        /// </summary>
+        private void UpdateLoginState()
+        {
+            if (IsDisposed)
+                return;
+            if (InvokeRequired)
+                BeginInvoke(new MethodInvoker(UpdateStatusBar));
+            else
+                UpdateStatusBar();
+        }
+
+        /// <summary>
+        /// Shows the login agent's answer; true when the login succeeded.
+        /// </summary>
+        private bool HandleLoginVerification(QuameLor.Core.Login.Agent.LoginVerificationResponse response)
+        {
+            if (response == null)
+                return false;
+            ShowLoginResponse(response);
+            return response.Status.Result == LoginResult.SUCCESS;
+        }
+
+        /// <summary>
+        /// After a login on a new device the user may mark the device as known; true when they do.
+        /// </summary>
+        private bool Question_LoginSuccess(out DetailedMessageDlg.DMButton pressedButton)
+        {
+            DialogResult answer = new DetailedMessageDlg(Util.RetrieveString("Question_LoginSuccess"), Util.RetrieveString("Success"), null, DetailedMessageDlg.DMButtons.YesNo, MessageBoxIcon.Question).ShowDialog(this);
+            pressedButton = DetailedMessageDlg.DMButton.OK;
+            return answer == DialogResult.Yes;
+        }
+
+        /// <summary>
+        /// After an automatic logon the window shows the user and the features of the account.
+        /// </summary>
+        private void ConfigureUIAfterLoginAndLicChecking(object sender, EventArgs e)
+        {
+            formsTab.Visible = AppSettings.IsEidasManagerEnabled();
+            UpdateStatusBar();
+            UpdateRibbonState();
+        }
+
+        /// <summary>
+        /// Names the certificate of the user's certificate store on the status bar.
+        /// </summary>
+        private void ShowCertificateInfo(string pfxPath)
+        {
+            if (string.IsNullOrEmpty(pfxPath) || !File.Exists(pfxPath))
+                return;
+            try
+            {
+                var certificates = new System.Security.Cryptography.X509Certificates.X509Certificate2Collection();
+                certificates.Import(pfxPath);
+                if (certificates.Count > 0)
+                    secondaryStatusLabel.Text = certificates[0].GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, false);
+            }
+            catch (Exception ex)
+            {
+                Logger.Log("Cannot read the certificate store: " + ex.Message, Logger.Verbosity.INFO);
+            }
+        }
+
+        private enum LoginAction
+        {
+            NONE,
+            LOGIN_SUCCESS_KNOWN,
+            LOGIN_SUCCESS_NEW_DEVICE,
+            LOGIN_SUCCESS_NEW,
+            MARK_KNOWN,
+        }
+
+        #endregion
+
+        #region Other
+
+        /// <summary>
+        /// The message shown after a seal: the signing library's error, or that the document was
+        /// signed.
+        /// </summary>
+        private string GetResultMessage()
+        {
+            return Signer.GetError() != 0 ? Signer.GetErrorText() : ErrorMessages2.Message_Document_Signed;
+        }
+
+        /// <summary>
+        /// Uploads the signed file to SharePoint (runs on a worker).
+        /// </summary>
+        private void UploadDocument(SharePointUpload.UploadOptions options)
+        {
+            new SharePointUpload(options).Upload();
+        }
+
+        /// <summary>
+        /// Matches a target path against the protected folders.
+        /// </summary>
+        private sealed class PrefixMatcher
+        {
+            public string Prefix;
+
+            internal bool MatchesPrefix(string folder)
+            {
+                return !string.IsNullOrEmpty(folder) && Prefix != null && Prefix.StartsWith(folder, StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
+        /// <summary>
+        /// A local ZFO whose signature was checked: its file, signed content and verification.
+        /// </summary>
+        private sealed class LocalZfoResult
+        {
+            public string FilePath { get; }
+            public Stream ZfoStream { get; }
+            public ZFOSignatureVerificationResult VerificationResult { get; }
+            public SignatureVerificationContext ZfoSignatureData { get; }
+
+            public LocalZfoResult(string filePath, Stream zfoStream, ZFOSignatureVerificationResult verificationResult, SignatureVerificationContext zfoSignatureData)
+            {
+                FilePath = filePath;
+                ZfoStream = zfoStream;
+                VerificationResult = verificationResult;
+                ZfoSignatureData = zfoSignatureData;
+            }
+        }
+
+        /// <summary>
+        /// Carries a PDF signing's parameters and result callback to its completion handlers.
+        /// </summary>
+        private sealed class SignCallbackContext
+        {
+            public DocumentSigningParams SigningParams;
+            public SigningForm Form;
+            public Action<SignPDFAsyncResult> Callback;
+
+            internal void OnSignCompleted(bool result, string signedFile, TElX509Certificate signingCertificate, object otherData)
+            {
+                Form.SignCompleted -= OnSignCompleted;
+                Callback?.Invoke(new SignPDFAsyncResult(result ? WebAPIDetailedResult.OK : WebAPIDetailedResult.FailedToSignDocument, false));
+            }
+
+            internal void OnWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+            {
+                Form.HandleSignResult(e.Result as SignOperation, Callback);
+            }
+        }
+
+        private sealed partial class SigningWorkflow
+        {
+            public SigningForm owner;
+
+            public WebAPISignData signData;
         }
 
         #endregion

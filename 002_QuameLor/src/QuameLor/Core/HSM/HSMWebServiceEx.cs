@@ -3,6 +3,7 @@ using QuameLor.Core.FormFlow;
 using QuameLor.Core.HSMService;
 using QuameLor.Core.Localization;
 using QuameLor.Core.Logging;
+using Logger = QuameLor.Core.Logging.Logger;
 using QuameLor.Core.PS;
 using Newtonsoft.Json;
 using SBCustomCertStorage;
@@ -151,7 +152,7 @@ namespace QuameLor.Core.HSM
                         if (Util.CheckUrlEnding_LTD(url, out endWithQWS) != false)
                         {
                             Logger.Log("Passed url address '" + url + "' is not valid HSM LansaTro url => it will be automatically translated to the valid url", Logger.Verbosity.DEFAULT);
-                            url = Util.TranslateWSToQWS(url, true);
+                            url = Util.TranslateWSToQWS(url);
                         }
                     }
 

@@ -149,11 +149,11 @@ namespace QuameLor.Core.Pipes
                 // IsMessageComplete says the whole message has arrived. In byte mode the reply's
                 // length comes first, and chunks are read until that many bytes have arrived or
                 // the server has closed its end.
-                int remaining = framed ? PipeServer.ReadMessageLength(mPipeStream) : int.MaxValue;
+                int remaining = framed ? PipeServer.ReadMessageLength(mPipeStream) : 0;
                 int bRead;
                 do
                 {
-                    bRead = (remaining > 0) ? mPipeStream.Read(replyBuffer, 0, System.Math.Min(remaining, replyBuffer.Length)) : 0;
+                    bRead = framed ? PipeServer.ReadFramed(mPipeStream, replyBuffer, 0, System.Math.Min(remaining, replyBuffer.Length)) : mPipeStream.Read(replyBuffer, 0, replyBuffer.Length);
                     ms.Write(replyBuffer, 0, bRead);
                     remaining -= bRead;
                 } while (framed ? bRead > 0 && remaining > 0 : !mPipeStream.IsMessageComplete);

@@ -234,10 +234,10 @@ namespace QuameLor.Core.Pipes
 							// the client closed its end. In byte mode the message's length comes
 							// first, and no more than that is read, so the next message stays in
 							// the pipe.
-							int remaining = mFramed ? ReadMessageLength(mNPServer) : int.MaxValue;
+							int remaining = mFramed ? ReadMessageLength(mNPServer) : 0;
 							do
 							{
-								bytesRead = (remaining > 0) ? mNPServer.Read(buffer, 0, Math.Min(remaining, 256)) : 0;
+								bytesRead = mFramed ? ReadFramed(mNPServer, buffer, 0, Math.Min(remaining, 256)) : mNPServer.Read(buffer, 0, 256);
 								if (bytesRead > 0)
 								{
 									int charCount = decoder.GetCharCount(buffer, 0, bytesRead);
@@ -428,7 +428,7 @@ namespace QuameLor.Core.Pipes
 			byte[] length = new byte[4];
 			for (int read = 0; read < 4;)
 			{
-				int n = pipe.Read(length, read, 4 - read);
+				int n = ReadFramed(pipe, length, read, 4 - read);
 				if (n == 0)
 				{
 					return 0;
@@ -436,6 +436,23 @@ namespace QuameLor.Core.Pipes
 				read += n;
 			}
 			return BitConverter.ToInt32(length, 0);
+		}
+
+		/// <summary>
+		/// Reads up to count bytes in byte mode; 0 when the other end has closed the pipe, also when
+		/// it closed with a reply unread, which resets the connection there (a broken pipe reads 0
+		/// on Windows too).
+		/// </summary>
+		internal static int ReadFramed(PipeStream pipe, byte[] buffer, int offset, int count)
+		{
+			try
+			{
+				return (count > 0) ? pipe.Read(buffer, offset, count) : 0;
+			}
+			catch (System.IO.IOException)
+			{
+				return 0;
+			}
 		}
 
 		public static bool IsFailure(string respStr)
