@@ -25,7 +25,7 @@ namespace QuameLor.Core
         {
             Util.ApplyProxy(request);
 
-            request.Headers.Add("User-Agent", Common.AppUserAgent);
+            ((HttpWebRequest)request).UserAgent = Common.AppUserAgent;
             request.Headers.Add("X-LTD-XRT", Util.GetLTDXRT());
             request.Headers.Add("X-LTD-LNG", Resources.WebArchive_Language);
             // The User-Agent header was just set to AppUserAgent, so the resulting UserAgent is

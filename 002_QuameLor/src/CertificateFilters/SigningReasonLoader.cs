@@ -141,7 +141,7 @@ namespace CertificateFilters
                 if (String.IsNullOrWhiteSpace(location) || ! File.Exists(location))
                 {
                     Logger.Log(Properties.Resources.T_signing_reasons_config_search_common_settings_local_file, QuameLor.Core.Logging.Logger.Verbosity.DEFAULT);
-                    String DOCS = QuameLor.Core.Util.GetHomeFolder(null, QuameLor.Core.Constants.BasedOnFolderID.DOCUMENTS);
+                    String DOCS = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
                     if (!String.IsNullOrWhiteSpace(DOCS))
                     {
                         String path = Path.Combine(DOCS, SigningReasonLoader.SettingsFileName);

@@ -1,6 +1,8 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Security.Principal;
+// the obfuscated big-integer type of the primality check is not in the tree; System.Numerics.BigInteger takes its place
+using cb5a8c2c3c133ac26ff3fb632f9fe11f7 = System.Numerics.BigInteger;
 
 using QuameLor.Core.ASN1;
 using QuameLor.Core.ASN1.Model;

@@ -734,7 +734,7 @@ namespace QuameLor.Core.SigningProfiles
             {
                 // The resolved certificate is discarded. The call is made only so that the profile
                 // itself resolves its certificate.
-                TElX509Certificate token = defaultSigningProfile.ResolveCertificate(false, null);
+                TElX509Certificate token = defaultSigningProfile.ResolveCertificate((error, detail) => false, null);
             }
             return defaultSigningProfile;
         }
@@ -838,7 +838,7 @@ namespace QuameLor.Core.SigningProfiles
                 }
                 else if (resolveCert)
                 {
-                    TElX509Certificate cert = profile.ResolveCertificate(false, null);
+                    TElX509Certificate cert = profile.ResolveCertificate((error, detail) => false, null);
                 }
                 return profile;
             }

@@ -1,5 +1,3 @@
-using NSoftware.ASiC;
-using NSoftwareAsice;
 using SBCustomCertStorage;
 using SBPortableCore;
 using SBProgress;
@@ -8,8 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 
-using CreateContainerParams = NSoftware.ASiC.CreateContainerParams;
-using sbasice = NSoftware.ASiC;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
 
 namespace QuameLor.Core
@@ -32,7 +28,7 @@ namespace QuameLor.Core
             // null list throws ArgumentNullException.
             this.InputFiles = new List<ASiCInputFile>(inFiles);
             // Exactly one file gives SINGLE. Zero or several files give COMBINED.
-            this.ASiCMode = this.InputFiles.Count == 1 ? WebAPISignData.AdvancedSignatureType.SINGLE : WebAPISignData.AdvancedSignatureType.COMBINED;
+            this.ASiCMode = this.InputFiles.Count == 1 ? WebAPISignData.AdvancedSignatureType.ASiC_S : WebAPISignData.AdvancedSignatureType.ASiC_E;
             // A null certificate leaves CertStorage null, and SigningCertificate then returns
             // null.
             this.SetCertificate(inCert);

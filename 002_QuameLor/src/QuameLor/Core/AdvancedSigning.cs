@@ -1,4 +1,3 @@
-using NSoftwareAsice;
 using SBCustomCertStorage;
 using SBX509;
 using System;

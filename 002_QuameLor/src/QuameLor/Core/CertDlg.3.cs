@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using SBCustomCertStorage;
+using QuameLor.Core.Cache;
 using SBX509;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Bluetooth.Model;

@@ -43,9 +43,9 @@ namespace QuameLor.Core
             // A null validator leaves every flag false, including CheckSuccessful.
             if (validator == null) return;
             Revoked = validator.Revoked;
-            CRLUsed = ((validator.UsedCRLs != null) && (validator.UsedCRLs.Count > 0));
+            CRLUsed = validator.CRLUsed;
             CRLError = validator.CRLError;
-            OCSPUsed = ((validator.UsedOCSPResponses != null) && (validator.UsedOCSPResponses.Count > 0));
+            OCSPUsed = validator.OCSPUsed;
             OCSPError = validator.OCSPError;
 
             CheckSuccessful = (!(CRLError || OCSPError));

@@ -173,7 +173,7 @@ namespace QuameLor.Core
                 }
             }
 
-            public static class Values
+            public static partial class Values
             {
                 public const string WSINTERVAL = "WSInterval";
                 public const string INSTALLDIR = "InstallDir";
@@ -212,7 +212,7 @@ namespace QuameLor.Core
                 internal const string SignatureReservedSpace = "SignatureReservedSpace";
                 internal const string NativeHwCertCheck = "NativeHWCertCheck";
 
-                public static class Signer
+                public static partial class Signer
                 {
                     internal const string SigImagePath = "SigImagePath";
                     internal const string TsaServiceUrl = "TSAServiceURL";

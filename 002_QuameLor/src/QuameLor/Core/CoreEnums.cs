@@ -237,5 +237,6 @@ namespace QuameLor.Core {
 	public enum eCallingApp {
 		Signer = 0,
 		eToken = 1,
+		_SIGNERLOGINAGENT = 2,
 	}
 }

@@ -40,7 +40,9 @@ namespace QuameLor.Core
             LoginCompany = 2,
             LoginSofa = 3,
             LoginFree = 4,
-            LoginOAuth = 5
+            LoginOAuth = 5,
+            LTDWSC_LoginAgent = 6,
+            LansaTroWSC_LoginAgent = 7
         };
 
         public static bool IsETokenAvailableFor602ID

@@ -3,7 +3,7 @@ namespace QuameLor.Core
 {
     using QuameLor.Core.Logging;
     
-    public static class ImagePathResolver
+    public static partial class ImagePathResolver
     {
         public static bool IsVisualizationTemplate(string str)
         {

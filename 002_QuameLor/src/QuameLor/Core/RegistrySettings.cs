@@ -9,8 +9,9 @@ namespace QuameLor.Core
     using QuameLor.Core.Logging;
     using QuameLor.Core.Properties;
     using Microsoft.Win32;
+    using WebAPI = QuameLor.Core.CustomUrlScheme.WebAPI;
 
-    public static class RegistrySettings
+    public static partial class RegistrySettings
     {
         private const eCallingApp mCallingApp = eCallingApp.Signer;
 
@@ -388,7 +389,7 @@ namespace QuameLor.Core
                 if (expandVariables)
                     result = result.Select(c => Environment.ExpandEnvironmentVariables(c)).ToList();
 
-                Logger.Log("Using ForbiddenSigningDirs " + string.Join(", ", result.GetQuotedValues()), Logger.Verbosity.DEFAULT);
+                Logger.Log("Using ForbiddenSigningDirs " + string.Join(", ", Util.GetQuotedValues(result)), Logger.Verbosity.DEFAULT);
 
                 return result;
             }

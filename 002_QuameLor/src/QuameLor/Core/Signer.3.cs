@@ -14,6 +14,7 @@ namespace QuameLor.Core
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using QuameLor.Core.Logging;
+    using Logger = QuameLor.Core.Logging.Logger;
     using QuameLor.Core.Isolation;
 
     public partial class Signer

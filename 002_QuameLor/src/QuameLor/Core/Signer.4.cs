@@ -4,9 +4,6 @@ using pdftron.PDF;
 using pdftron.SDF;
 using SBOffice;
 using SBX509;
-using Dalvavia.CMS.NET;
-using Dalvavia.Signing.NET;
-using Dalvavia.SignPDF.NET;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -91,7 +88,7 @@ namespace QuameLor.Core
                 // by FileMode.Create below while bytes are still being copied out. Reading and
                 // writing the same file would lose the content. The finally block always deletes
                 // this copy.
-                exceptionTempFile = Util.GetTempFile_ToFix(close: true);
+                exceptionTempFile = Util.GetTempFile_ToFix(true);
                 File.Copy(toPreprocessTemp, exceptionTempFile, true); //if an exception occurs we can return it unchanged                
                 using (FileStream fs = File.Open(exceptionTempFile, FileMode.Open, FileAccess.Read))
                 {
@@ -519,7 +516,7 @@ namespace QuameLor.Core
 
                     // On a failed signature, the temporary copy is deleted and an empty string is
                     // returned, so callers check for "" rather than null.
-                    result = Util.Delete(documentTemp);
+                    result = Util.Delete(documentTemp, false, true);
 
                     Logger.Unindent();
 

@@ -21,7 +21,6 @@ using SBXMLSig;
 using SBXMLTransform;
 using SBXMLUtils;
 using Dalvavia.Generators;
-using Dalvavia.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

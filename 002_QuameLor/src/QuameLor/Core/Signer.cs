@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using PDFNet;
 
 using System.Linq;
 
@@ -11,8 +10,8 @@ using Dalvavia;
 using System.Management;
 using Newtonsoft.Json;
 
-using Dalvavia.Batch;
 using QuameLor.Core.Logging;
+using Logger = QuameLor.Core.Logging.Logger;
 using SBHTTPSClient;
 using QuameLor.Core.Exceptions;
 using System.Security.Cryptography.X509Certificates;

@@ -8,7 +8,6 @@ using SBBaseClasses;
 using SBUtils;
 
 using SBX509;
-using Dalvavia.Generators.NET;
 using SBOffice;
 using SBOfficeSecurity;
 using System.Security.Cryptography.X509Certificates;
@@ -29,7 +28,6 @@ using SBXMLSec;
 using SBPublicKeyCrypto;
 using SBWinCertStorage;
 using SBXMLTransform;
-using A60 = Dalvavia.SignPDF.NET;
 using QuameLor.Core.Bluetooth.Model;
 using SBHashFunction;
 using CertificateFilters;

@@ -8,7 +8,7 @@ namespace QuameLor.Core
     using System.Xml;
     using QuameLor.Core;
     using QuameLor.Core.ClassExtensions;
-    using QuameLor.Core.Constants;
+    using static QuameLor.Core.Constants;
     using QuameLor.Core.Properties;
     using QuameLor.Core.Logging;
 
@@ -179,7 +179,7 @@ namespace QuameLor.Core
                 if (string.IsNullOrWhiteSpace(path) || !File.Exists(path))
                 {
                     Logger.Log("File from registry not exists or is null. Using local user folder...", Logger.Verbosity.DEFAULT);
-                    string homeFolder = Util.GetHomeFolder();
+                    string homeFolder = Util.GetHomeFolder(null);
                     if (!string.IsNullOrWhiteSpace(homeFolder))
                     {
                         string homePath = Path.Combine(homeFolder, ReasonsFileName);

@@ -1,6 +1,5 @@
 using QuameLor.Core.Logging;
 using Microsoft.Win32;
-using Dalvavia.SignPDF.NET;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -320,7 +320,7 @@ namespace QuameLor.Core
 			{
 				request.Method = method;
 			}
-			request.Headers.Add("User-Agent", Common.AppUserAgent);
+			request.UserAgent = Common.AppUserAgent;
 			request.Headers.Add(Constants.HeaderTraceparent, $"{traceparent ?? Traceparent.GenerateNew()}");
 			var proxyWebRequest = ApplyProxy(request);
 			return request;

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using SBUtils;
-using Dalvavia.Generators.NET;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +13,6 @@ using System.Management;
 using QuameLor.Core.Logging;
 using System.Drawing;
 using System.Diagnostics;
-using Dalvavia.Utils.NET;
 using SBX509;
 using System.Net.Http;
 using System.Security.Cryptography;

@@ -15,10 +15,6 @@ using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
 using QuameLor.Core.Tuples;
 using Microsoft.Win32;
-using Dalvavia.Filesystem;
-using Dalvavia.STARTCOM;
-using Dalvavia.UTIL7;
-using SBX509 = nsoftware.SecureBlackbox.SBX509;
 using static QuameLor.Core.Util;
 namespace QuameLor.Core
 {
@@ -196,7 +192,7 @@ namespace QuameLor.Core
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static async Task<Stream> GetServerResponseStreamAsync(string url)
         {
-			var wr = CreateHttpWebRequest(url, "POST", LTDGUI.USER_AGENT);
+			var wr = CreateHttpWebRequest(url, "POST");
             WebResponse response = await wr?.GetResponseAsync();
 
             // GetResponseAsync throws WebException for an error status, so only a successful

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Net.NetworkInformation;
-using Dalvavia.Gui.Controls;
 using System.Web;
 using System.Xml.Serialization;
 using System.Diagnostics.Eventing.Reader;
@@ -422,7 +421,7 @@ namespace QuameLor.Core
                     }
                     // Settings are written only when MoveTo reports success. A failed save is only
                     // logged, and candidate2 is returned either way.
-                    if (sa.MoveTo(candidate2, MoveOptions.None, onTargetFileExists))
+                    if (sa.MoveTo(candidate2, 0, onTargetFileExists))
                     {
                         try
                         {

@@ -20,10 +20,10 @@ using QuameLor.Core.Logging;
 using QuameLor.Core.BrowserExtensions;
 using QuameLor.Core.SigningProfiles;
 using QuameLor.Core.CustomUrlScheme;
-using QuameLor.Core.RepeatedTasks;
 namespace App.Signing {
 	public class Program {
 		internal static AppSettings Guard;
+		internal static AppSettings Defaults => Guard ?? new AppSettings(false);
 		public Program() {
 		}
 		private static IntPtr mutexHandle = IntPtr.Zero;
@@ -71,7 +71,7 @@ namespace App.Signing {
 				AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 				RegistrySettings.Load();
 				QuameLor.Core.Common.LogCertificateExclusionReason = RegistrySettings.GetLogCertificateExclusionReason();
-				if (RegistrySettings.IsPinCacheModeSet(ref ed) && ed == QuameLor.Core.CustomUrlScheme.WebAPI.ePinCacheMode.OPEN) {
+				if (RegistrySettings.IsPinCacheModeSet(out ed) && ed == QuameLor.Core.CustomUrlScheme.WebAPI.ePinCacheMode.OPEN) {
 					Logger.Log(StringTable.GetString2(169159), Logger.Verbosity.INFO);
 					AppSettings.OpenPinCache();
 				}
@@ -238,7 +238,7 @@ namespace App.Signing {
 									// window with empty args and only the parsed task. It is
 									// marked as add-in invoked, not browser invoked, and the
 									// finally block still runs after the return.
-									if (OutlookTask.TryParse(args[0], ref ee)) {
+									if (OutlookTask.TryParse(args[0], out ee)) {
 										Logger.Log(StringTable.GetString2(171461), Logger.Verbosity.INFO);
 										QuameLor.Core.Common.SetInvokedByOutlookAddIn();
 										Run(new string[] { }, ee);
@@ -362,7 +362,7 @@ namespace App.Signing {
 			// indentation.
 			Logger.Indent(1);
 			try {
-				string forceUiLang = RegistrySettings.GetForceUILangValue();
+				string forceUiLang = RegistrySettings.GetForceUILangValue(eCallingApp.Signer);
 				if (forceUiLang == null) {
 					return true;
 				}

@@ -8,7 +8,6 @@ using QuameLor.Core;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
-using QuameLor.Core.UI;
 using Logger = QuameLor.Core.Logging.Logger;
 
 namespace App.Signing
@@ -43,7 +42,7 @@ namespace App.Signing
 		{
 			// Only informational notices without buttons go to the status bar; false leaves other
 			// messages to the caller.
-			if (message.Icon == MessageBoxIcon.Asterisk && message.Buttons == ButtonsType.None)
+			if (message.Icon == MessageBoxIcon.Asterisk && message.Buttons == MessageBoxButtons.OK)
 			{
 				statusMessageHistory.Push(message);
 				alertIndicatorLabel.Visible = true;

@@ -16,7 +16,7 @@ namespace App.Signing
 	using QuameLor.Core.Login;
 	using QuameLor.Core.Login.Agent;
 	using QuameLor.Core.Login.Agent.Structs;
-	using QuameLor.Core.Signer;
+	using static QuameLor.Core.Signer;
 	using QuameLor.Core.SigningProfiles;
 	using QuameLor.Core.SignatureValidityResolvers.Results.Internal;
 	using QuameLor.Core.CustomUrlScheme;

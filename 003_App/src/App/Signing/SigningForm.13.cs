@@ -8,13 +8,9 @@ namespace App.Signing
     using QuameLor.Core;
     using QuameLor.Core.CustomUrlScheme;
     using QuameLor.Core.CustomUrlScheme.WebAPI;
-    using QuameLor.Core.ImageAnnots;
     using QuameLor.Core.Logging;
     using QuameLor.Core.Login.SecuStamp;
     using QuameLor.Core.Properties;
-    using QuameLor.Core.RibbonDetailedMessageDlgWarning;
-    using QuameLor.Core.RibbonWarnings;
-    using QuameLor.Core.Uploader;
 
     public partial class SigningForm : FormWithWait
     {

@@ -11,21 +11,11 @@ using System.Windows.Forms;
 using System.ComponentModel;
 
 using QuameLor.Core;
-using QuameLor.Core.Algorithms;
-using QuameLor.Core.CefCustomized;
-using QuameLor.Core.DependencyLoading;
 using QuameLor.Core.Logging;
-using QuameLor.Core.Pkcs11;
-using QuameLor.Core.SmartCard;
 using QuameLor.Core.CustomUrlScheme;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
-using QuameLor.Core.CustomUrlScheme.WebAPI.Datovka;
-using QuameLor.Core.CustomUrlScheme.WebAPI.Signer;
 using QuameLor.Core.SigningProfiles;
-using QuameLor.Core.ThirdPartySignature;
-using QuameLor.Core.TSQs;
 using QuameLor.Core.Tuples;
-using QuameLor.Core.XadesStandard;
 
 using Dalvavia.SignPDF.NET;
 using Dalvavia.SignPDF.NET.DocumentManagement;
@@ -73,7 +63,7 @@ namespace App.Signing
                     // LocalZfoVerificationResult leaves this handler without opening a dialog.
                     SigningForm.SignResultState resultState = new ();
                     resultState.parentState = this;
-                    if ((resultState.signResult = e.Result as LocalZfoVerificationResult) != null)
+                    if ((resultState.signResult = e.Result as LocalZfoResult) != null)
                     {
                         ownerForm.UpdateWaitMessage(
                             ErrorMessages2.Message_Wait_LocalZFO_Processing);
@@ -136,7 +126,7 @@ namespace App.Signing
         /// </summary>
         private sealed class SignResultState
         {
-            public LocalZfoVerificationResult signResult;
+            public LocalZfoResult signResult;
 
             public SigningForm.LocalZfoContext
             parentState;

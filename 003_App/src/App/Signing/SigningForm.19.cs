@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using QuameLor.Core;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Login.SecuStamp;
+using CompactMode = App.Signing.AppSettings.CompactMode;
 
 namespace App.Signing
 {

@@ -1,5 +1,5 @@
 using QuameLor.Core;
-using QuameLor.Core.CertDlg;
+using static QuameLor.Core.CertDlg;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
@@ -216,7 +216,7 @@ namespace App.Signing
                         {
                             if (documentOptions == null)
                             {
-                                documentOptions = new ViewerOptionsHolder.DocumentOptions();
+                                documentOptions = new SharePointUpload.UploadOptions();
                             }
                             try
                             {
@@ -239,7 +239,7 @@ namespace App.Signing
                         {
                             if (documentOptions == null)
                             {
-                                documentOptions = new ViewerOptionsHolder.DocumentOptions();
+                                documentOptions = new SharePointUpload.UploadOptions();
                             }
                             documentOptions.TargetFolder = aArgs[i = i + 1];
                             if (!string.IsNullOrWhiteSpace(documentOptions.TargetFolder))
@@ -319,7 +319,7 @@ namespace App.Signing
 
                 if (documentOptions == null)
                 {
-                    documentOptions = new ViewerOptionsHolder.DocumentOptions();
+                    documentOptions = new SharePointUpload.UploadOptions();
                 }
                 documentOptions.SourceFile = aPDFPath;
 
@@ -454,7 +454,7 @@ namespace App.Signing
                 ShowWait(ErrorMessages2.WebAPI_Uploading_Document, false, null);
                 if (documentOptions == null)
                 {
-                    documentOptions = new ViewerOptionsHolder.DocumentOptions();
+                    documentOptions = new SharePointUpload.UploadOptions();
                 }
                 // The dialog values, including the password, overwrite the options loaded from the
                 // command line.

@@ -5,10 +5,8 @@ namespace App.Signing
     using System.Threading.Tasks;
     using QuameLor;
     using QuameLor.Core;
-    using QuameLor.Core.FILM;
     using System.Runtime.CompilerServices;
     using SBX509;
-    using QuameLor.Core.Scanner;
     using static QuameLor.Core.CertDlg;
     using System.IO;
     using QuameLor.Core.SignLog;
@@ -23,7 +21,6 @@ namespace App.Signing
     using System.Security.Cryptography.Xml;
     using System.CodeDom;
     using QuameLor.Core.Bluetooth;
-    using QuameLor.Core.Security;
     using SBCustomCertStorage;
 
     public partial class SigningForm : FormWithWait
@@ -36,7 +33,7 @@ namespace App.Signing
         /// the signature area for a visible signature or signs right away and reports through
         /// Callback.
         /// </summary>
-        public async Task backgroundWorkerSignPDF_DoWork(DocumentSigningParams SigningParams, PdfDocumentSource Document, Action<SignPDFAsyncResult> Callback, TElMemoryCertStorage CertStorage)
+        public async Task backgroundWorkerSignPDF_DoWork(DocumentSigningParams SigningParams, PDFDocEx Document, Action<SignPDFAsyncResult> Callback, TElMemoryCertStorage CertStorage)
         {
             // The closure keeps the parameters, form and callback for the completion handlers that
             // run after this method returns.

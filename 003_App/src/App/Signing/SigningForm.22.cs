@@ -28,7 +28,7 @@ namespace App.Signing
         /// OnSignFinished after the catch runs only when an exception was caught, and it reports
         /// resultCode -1 with that exception.
         /// </summary>
-        private async void SignWithVisualSignature(SignInputParams signingParams, VisualSignatureParams visualParams)
+        private async void SignWithVisualSignature(DocumentSigningParams signingParams, VisualSignatureParams visualParams)
         {
             SigningProfile profile = null;
             DialogResult profileDialogResult = DialogResult.Cancel;

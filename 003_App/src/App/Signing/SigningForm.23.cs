@@ -1,7 +1,7 @@
 using QuameLor.Core;
 using QuameLor.Core.DocumentModifications;
 using QuameLor.Core.Properties;
-using QuameLor.Core.Signer;
+using static QuameLor.Core.Signer;
 using QuameLor.Core.SigningProfiles;
 using pdftron.PDF;
 using System;
@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Logger = QuameLor.Core.Logging.Logger;
 using RotationMode = QuameLor.RotationMode;
+using AreaModes = App.Signing.DocumentCreator;
 namespace App.Signing
 {
     public partial class SigningForm : QuameLor.Core.FormWithWait

@@ -8,6 +8,7 @@ using QuameLor.Core.SigningProfiles;
 using QuameLor.Core.DocumentModifications;
 using QuameLor.LTDService;
 using pdftron.SDF;
+using Logging = QuameLor.Core.Logging;
 
 namespace App.Signing
 {

@@ -11,6 +11,7 @@ using QuameLor.Core.CustomUrlScheme.WebAPI;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
 using QuameLor.Core.SignLog;
+using SignatureType = QuameLor.Core.SignLog.SignatureType;
 
 namespace App.Signing
 {

@@ -278,7 +278,7 @@ namespace App.Signing
     {
       // A fresh or modified document needs the user to confirm discarding it. If the user
       // declines, the current document stays open.
-      if ((this.IsFresh || this.IsDocumentModified((CancelEventArgs) null)) && !this.ConfirmDiscardChanges(SigningForm.WarningType.BEFORE_OPEN))
+      if ((IsFresh || this.IsDocumentModified((CancelEventArgs) null)) && !this.ConfirmDiscardChanges(SigningForm.WarningType.BEFORE_OPEN))
         return;
       string filename = this.SelectFileToOpen();
       if (string.IsNullOrEmpty(filename))
@@ -312,7 +312,7 @@ namespace App.Signing
       // request that actually starts.
       if (this.documentWorker.IsBusy)
         return;
-      this.ShowWait(ErrorMessages2.Message_Wait_LoadingDocument, false, (EventArgs) null);
+      this.ShowWait(ErrorMessages2.Message_Wait_LoadingDocument, false, null);
       this.documentWorker.RunWorkerAsync((object) new RibbonRequest(filePath, ribbon));
     }
 
@@ -339,7 +339,7 @@ namespace App.Signing
       }
       if (this.documentWorker.IsBusy)
         return;
-      this.ShowWait((string) null, false, (EventArgs) null);
+      this.ShowWait((string) null, false, null);
       this.documentWorker.RunWorkerAsync();
     }
   }

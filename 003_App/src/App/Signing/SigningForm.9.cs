@@ -1,4 +1,3 @@
-using QuameLor.PdfRedaction;
 using System;
 using System.Diagnostics;
 using System.Drawing;

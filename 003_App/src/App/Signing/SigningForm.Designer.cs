@@ -61,7 +61,7 @@ namespace App.Signing
             ActiveAreaTool.Dock = DockStyle.Fill;
             ActiveAreaTool.AreaChangedExHandler = OnAreaSelected;
             ActiveAreaTool.NoAreaHandler = FinishArea;
-            ActiveAreaTool.SetCurrentPageHandler(SetViewOffset, null);
+            ActiveAreaTool.SetCurrentPageHandler((current, previous, data) => SetViewOffset(current, ActiveAreaTool.GetPageCount(), data), null);
             mainSplitter.Panel2.Controls.Add(ActiveAreaTool);
         }
 

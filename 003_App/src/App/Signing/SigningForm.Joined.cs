@@ -144,7 +144,7 @@ namespace App.Signing
 
         private WebAPIData GetActiveWebApiData(bool returnTopOnly) => GetWebAPIData(returnTopOnly);
 
-        private WebAPIData GetActiveWebAPIData(bool returnTopOnly) => GetWebAPIData(returnTopOnly);
+        private WebAPISigningData GetActiveWebAPIData(bool returnTopOnly) => GetWebAPIData(returnTopOnly) as WebAPISigningData;
 
         private WebAPIData GetWebAPIDataIfNotExpired(bool returnTopOnly) => GetWebAPIData(returnTopOnly);
 
@@ -2066,13 +2066,49 @@ namespace App.Signing
         private void PrepareCmsFromFile(object sender, DoWorkEventArgs e) => FolderFilterCache.Instance.PrepareCmsFromFile(sender, e);
 
         /// <summary>
-        /// The CMS of the file to sign is ready: the CAdES signing goes on with the chosen
-        /// certificate.
+        /// The CMS of the file to sign is ready (SignCades): the certificate comes from the
+        /// signing profile or the certificate dialog, then the CAdES signature is made in the
+        /// background and FinishCadesSigning ends the run.
         /// </summary>
-        private void OnSignWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private async void OnSignWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            var workflow = new SigningWorkflow { owner = this, signData = null };
-            workflow.OnPrepareCMSCompleted(sender, e);
+            HideWait();
+            var prepared = e.Result as PrepareCMSOutput;
+            if (e.Error != null || prepared?.CMS == null)
+            {
+                Util.InvokeDetailedMessage(this, ErrorMessages2.Error_PrepareCMS, Resources.Error, e.Error?.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                FinishCadesSigning(null, null);
+                return;
+            }
+            var properties = new SignatureProperties();
+            var signing = new CAdESSigning(prepared, null);
+            ProfileSelectionResult choice = await SelectSigningProfileAsync(new SigningProfileRestrictions { SBTCertsAllowed = false, TimestampingProfileAllowed = false }, SignatureType.Signature, this);
+            if (choice.Result == DialogResult.OK)
+            {
+                SigningProfile profile = choice.SelectedProfile;
+                signing.SetCertificate(profile.Certificate);
+                properties.AddTimestamp = profile.AddTimeStamp;
+                if (profile.AddTimeStamp && !string.IsNullOrEmpty(profile.TSA?.Url) && SigningProfilesManager.CustomTSAAllowed)
+                {
+                    properties.TSAURL = profile.TSA.Url;
+                    properties.TSAUsername = profile.TSA.User;
+                    properties.TSAPassword = profile.TSA.Password;
+                }
+            }
+            else
+            {
+                var dialog = new CertDlg(CertDlg.CertDlgOptions.DialogConfiguration.ChooseCertWithTimeStamp);
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                {
+                    FinishCadesSigning(null, null);
+                    return;
+                }
+                signing.SetCertificate(dialog.selectedCert);
+                properties.AddTimestamp = dialog.UseTimeStamp;
+            }
+            ShowWait(null, false, null);
+            signatureLog.StartSigning();
+            Signer.SignCAdESAsync(signing, properties, FinishCadesSigning);
         }
 
         /// <summary>
@@ -2147,6 +2183,7 @@ namespace App.Signing
             }
             WebAPIDetailedResult outcome = ShowSignOperationResult(operation);
             activeSignature = null;
+            SignCompleted?.Invoke(outcome == WebAPIDetailedResult.OK, CurrentDocument?.Path, result?.SigningCertificate, null);
             WebAPIData data = GetWebAPIData(false);
             if (data != null)
             {
@@ -2154,8 +2191,15 @@ namespace App.Signing
                     data.SigLogInfo.DetailedResult = outcome;
                 if (outcome == WebAPIDetailedResult.OK && CurrentDocument != null)
                     data.SignedOutputFile = CurrentDocument.Path;
-                if (data is WebAPISignData || data is WebAPIVisualData)
-                    FinishSignTask(data as WebAPISignData ?? (WebAPISignData)null);
+                if (data is WebAPISignData signData)
+                    FinishSignTask(signData);
+                else if (data.IsPartOfBatch)
+                    data.FinishAsync(this, null, ReleaseBatchTask);
+                else
+                {
+                    DialogResult = DialogResult.Ignore;
+                    Close();
+                }
             }
         }
 
@@ -2854,6 +2898,54 @@ namespace App.Signing
             public SigningForm owner;
 
             public WebAPISignData signData;
+        }
+
+        #endregion
+
+        #region Batch processing
+
+        /// <summary>
+        /// Empties the viewer before the next document of a batch; clearArea also forgets the
+        /// selected area.
+        /// </summary>
+        private void ResetViewer(bool clearArea)
+        {
+            if (clearArea)
+                ClearAreaSelection(true, null);
+            CurrentAreaMode = DocumentCreator.AreaMode.NotSpecified;
+            if (CurrentDocument != null)
+            {
+                ActiveAreaTool.CloseDoc();
+                CurrentDocument.Close();
+                CurrentDocument = null;
+            }
+            Common.DocSecurity = null;
+            pageCountCache = currentPageIndex = 0;
+            UpdateTitle();
+            UpdatePageStatus();
+        }
+
+        /// <summary>
+        /// Hides the signing panel of the previous document and enables its buttons again.
+        /// </summary>
+        private void ResetSignaturePanel(bool hide)
+        {
+            if (hide)
+                sidebarPanel.Visible = false;
+            refreshThumbnailsButton.Visible = false;
+            ResetPanelAcceptButtons(true);
+        }
+
+        /// <summary>
+        /// Clears the notices of the previous run from the status bar; clearHistory also forgets
+        /// them.
+        /// </summary>
+        private void ResetChecklistIndicators(bool clearHistory)
+        {
+            alertIndicatorLabel.Visible = false;
+            secondaryStatusLabel.Text = string.Empty;
+            if (clearHistory)
+                statusMessageHistory.Clear();
         }
 
         #endregion

@@ -200,7 +200,7 @@ namespace App.Signing
         bool isNetworkBusy;
         double zoomFactor;
         PageViewMode SignCompleted;
-        ViewerOptionsHolder.DocumentOptions documentOptions;
+        SharePointUpload.UploadOptions documentOptions;
 
         bool isUploadComplete;
 

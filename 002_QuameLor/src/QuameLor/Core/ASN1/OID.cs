@@ -73,6 +73,10 @@ namespace QuameLor.Core.ASN1
         /// </summary>
         public const string UID = "0.9.2342.19200300.100.1.1";
         public const string DocumentSigning = "1.3.6.1.4.1.311.10.3.12";
+        // key purposes (extended key usage, RFC 5280): id-kp-clientAuth and id-kp-emailProtection,
+        // the purposes TElX509CertificateExtension.IsForClientAuthentication/IsForCiphering test
+        public const string AUTHENTICATION = "1.3.6.1.5.5.7.3.2";
+        public const string CIPHERING = "1.3.6.1.5.5.7.3.4";
 
         /// <summary>
         /// Attributes whose OCTET STRING content is itself parsed as ASN.1 (message digest, signing

@@ -681,7 +681,7 @@ namespace QuameLor.Core.BrowserExtensions
 
                         return bClose;
                     }
-                    if (code != RetCodes.Ok)
+                    if (code != RetCodes.OK)
                     {
                         result = Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), string.Format(Resources.Error_CUS_Fetch_Detail, code.ToString()), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                         WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(Resources.Error_CUS_Fetch_Detail + " " + code.ToString()));
@@ -718,7 +718,7 @@ namespace QuameLor.Core.BrowserExtensions
                     stream?.Dispose();
                 }
 
-                if (code != RetCodes.Ok)
+                if (code != RetCodes.OK)
                 {
                     // Write appropriate error message to console
                     if (code == RetCodes.UnsupportedRequest)

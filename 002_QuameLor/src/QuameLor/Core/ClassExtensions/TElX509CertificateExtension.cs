@@ -511,7 +511,7 @@ namespace QuameLor.Core.ClassExtensions
         /// <returns>Interop alias (maybe with or without HSM prefix) or if none, empty string. Note that null is never returned.</returns>
         /// <param name="cert">Cert.</param>
         /// <param name="keepHSMPrefix">If set to <c>true</c> keep hsm prefix.</param>
-        public static string GetNativeHSMAlias(this TElX509Certificate cert, bool keepHSMPrefix)
+        public static string GetNativeHSMAlias(this TElX509Certificate cert, bool keepHSMPrefix = false)
         {
             var pkcs11Label = cert.PKCS11Label;
 
@@ -684,7 +684,7 @@ namespace QuameLor.Core.ClassExtensions
 
 
                 // Skip leaves result null, which the pseudo-async callers report as not revoked.
-                if (RegistrySettings.DocumentSignatures.RevocationCheckMode == RegistrySettings.eRevocationCheckMode.Skip)
+                if (RegistrySettings.DocumentSignatures.RevocationCheckMode == RegistrySettings.eRevocationCheckMode.Disabled)
                 {
                     Logger.Log("TElX509Certificate.CheckRevocation: skipping per config");
                 }

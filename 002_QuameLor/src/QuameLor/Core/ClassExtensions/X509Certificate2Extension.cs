@@ -11,7 +11,7 @@ namespace QuameLor.Core.ClassExtensions
     /// Reads name parts, the qualified-certificate type, the key provider and the validity from
     /// certificates.
     /// </summary>
-    public static class X509Certificate2Extension
+    public static partial class X509Certificate2Extension
     {
         /// <summary>
         /// SimpleName is taken from the subject, or from the issuer when forIssuer is true.

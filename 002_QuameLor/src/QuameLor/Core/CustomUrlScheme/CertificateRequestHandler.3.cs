@@ -74,7 +74,7 @@ namespace QuameLor.Core.CustomUrlScheme
             string e;
             // A key-spec error from the provider is replaced by a localized message. Other errors
             // keep their own text.
-            if (ex.Message.Contains(SBConstants.SB_ERROR_CC_INCORRECT_KEYSPEC))
+            if (ex.Message.Contains(SBConstants.__Global.SB_ERROR_CC_INCORRECT_KEYSPEC))
               e = Properties.Resources.Error_FailedToAcquireKeyContext;
             else
               e = ex.Message;

@@ -43,10 +43,10 @@ namespace QuameLor.Core.CustomUrlScheme
             // it. Anything but OK falls back to the certificate dialog.
             DialogResult dr = DialogResult.Cancel;
 
-            SigningProfile profile = SigningProfilesManager.GetDefaultSigningProfile();
+            SigningProfile profile = SigningProfilesManager.GetDefaultSigningProfile(true);
             if (profile != null)
             {
-                if (profile.Type == SigningProfile.ProfileType.CERT)
+                if (profile.Type == SigningProfile.SigningProfileType.Signature)
                 {
                     dr = Util.ShowMessage(hwnd, string.Format(Resources.Prompt_FormChooseCert_UseProfile, profile.Alias), Util.CreateMsgBoxTitle(Resources.Request), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes
                         ? DialogResult.OK : DialogResult.Cancel;
@@ -116,7 +116,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 resCert = profile.Certificate;
                 resLoc = profile.Location;
                 resReason = profile.Reason;
-                resSigImagePath = ImagePathResolver.ResolveSignatureImagePath(profile.SignatureImageFile);
+                resSigImagePath = ImagePathResolver.ResolveSignatureImagePath(profile.SignatureImageFile, true);
                 res1 = DialogResult.OK;
             }
             else
@@ -125,7 +125,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 // A null data or a GetImage that is not true hides the tabs. Location and reason
                 // fields are likewise shown only when explicitly requested.
                 CertDlg.CertDlgOptions.DialogConfiguration image = data?.GetImage != true
-                    ? CertDlg.CertDlgOptions.DialogConfiguration.HideTabs
+                    ? CertDlg.CertDlgOptions.DialogConfiguration.ChooseCert
                         : CertDlg.CertDlgOptions.DialogConfiguration.DefaultData;
                 CertDlg.CertDlgOptions opts = new CertDlg.CertDlgOptions(image);
                 opts.Locality.Visible = opts.Locality.Enabled = data?.GetLocation == true;
@@ -268,10 +268,10 @@ namespace QuameLor.Core.CustomUrlScheme
             {
                 DialogResult dr = DialogResult.Cancel;
 
-                SigningProfile profile = SigningProfilesManager.GetDefaultSigningProfile();
+                SigningProfile profile = SigningProfilesManager.GetDefaultSigningProfile(true);
                 if (profile != null)
                 {
-                    if (profile.Type == SigningProfile.ProfileType.CERT)
+                    if (profile.Type == SigningProfile.SigningProfileType.Signature)
                     {
                         // Here the profile prompt uses OK/Cancel, so OK maps to dr directly with
                         // no Yes conversion.

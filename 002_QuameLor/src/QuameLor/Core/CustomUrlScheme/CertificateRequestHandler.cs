@@ -166,7 +166,7 @@ namespace QuameLor.Core.CustomUrlScheme
                             {
                                 //server
 
-                                newData.sUrl = Util.TranslateWSToTSA(Common.UserData.URL,true);
+                                newData.sUrl = Util.TranslateWSToTSA(Common.UserData.URL);
                                 Logger.Log($@"OK company url - server {newData.sUrl}", Logger.Verbosity.DEFAULT);
                             }
                             else

@@ -363,7 +363,7 @@ namespace QuameLor.Core.EncryptedFiles
                     // 1 uses key 4 and stores 3.
                     byte[] key = Util.GetKeyForVersion(version + keyOffset);
                     string encStr = key != null ?
-                        Util.EncryptAESToCompoundString(data, key, out RetCodes errorCode) :
+                        Util.EncryptAESToCompoundString(Convert.ToBase64String(data), key, true, false, out RetCodes errorCode) :
                         null;
 
                     if (encStr != null)
@@ -418,7 +418,7 @@ namespace QuameLor.Core.EncryptedFiles
                     }
 
                     // A failed move is only logged, and the temp file remains.
-                    if (fileExists && !Util.Move(dest, target))
+                    if (fileExists && !Util.Move(dest, target, 0))
                     {
                         Logger.Log("Error during moving file", Logger.Verbosity.DEFAULT);
                     }

@@ -47,6 +47,8 @@ namespace QuameLor.Core.HSMService {
 		EML = 16,
 		MSG = 17,
 		CERTIFICATE = 18,
+		ASICS = 19,
+		ASICE = 20,
 	}
 
 	[GeneratedCode("System.Web.Services", "4.8.9221.0")]

@@ -17,6 +17,8 @@ namespace QuameLor.Core.Isolation
 
     public class VerificationParams : _RequestParams
     {
+        public const string Name = Constants.SignPDFIsolation.PipeCommands.VerifyCommand;
+
         public string File;
         public string OpenPassword;
         public bool CheckValidityOnly = false;

@@ -195,6 +195,10 @@ namespace QuameLor.Core.Isolation
 	{
 		public SigningParams() { }
 
+		// command names the isolated service recognises (Constants.SignPDFIsolation.PipeCommands)
+		public const string Name = Constants.SignPDFIsolation.PipeCommands.SignCommand;
+		public const string NameTimestamp = Constants.SignPDFIsolation.PipeCommands.TimestampCommand;
+
 		//sign params
 		public string File { get; set; }
 		public string Password { get; set; }
@@ -208,6 +212,9 @@ namespace QuameLor.Core.Isolation
 
 	public class IsolationPipeClient : PipeClient
 	{
+		// command-line switch of the isolated service; the connection id follows it
+		public const string Argument = "/" + Constants.SignPDFIsolation.IsolationPipeName;
+
 		/// <summary>
 		/// The name must match the one built by IsolationPipeServer, and Encrypt must be set on
 		/// both sides.
@@ -266,6 +273,8 @@ namespace QuameLor.Core.Isolation
 	//service
 	public partial class IsolationPipeServer : PipeServer
 	{
+		public const string PipeCheckCommand = Constants.SignPDFIsolation.PipeCommands.PipeCheckCommand;
+
 		//Command handler and delegate
 		public delegate Response SignatureCommandHandler(SigningParams par);
 		public SignatureCommandHandler SignHandler = null;

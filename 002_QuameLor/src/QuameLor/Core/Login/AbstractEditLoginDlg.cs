@@ -463,7 +463,7 @@ namespace QuameLor.Core.Login
 			BackgroundWorker bg = new BackgroundWorker();
 			bg.DoWork += new DoWorkEventHandler(this.companyCheckWS_Work);
 			bg.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.companyCheckWS_Completed);
-			BeginWaiting(null, false, Resources.ConnectingToService);
+			BeginWaiting(Resources.ConnectingToService, false);
 			bg.RunWorkerAsync();
 		}
 

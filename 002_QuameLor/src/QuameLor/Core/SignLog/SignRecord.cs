@@ -2,7 +2,6 @@ using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
 using SBX509;
-using Dalvavia.Generators.NET;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -24,7 +24,7 @@ namespace QuameLor.Core.SigningProfiles
     /// reader accepts forms that ToXml writes differently and repairs bad dates. In those cases it
     /// sets NeedsResaving so the caller can write the profile back.
     /// </summary>
-    public class SigningProfile
+    public partial class SigningProfile
     {
         #region SigningProfile attributes
         /// <summary>
@@ -1248,7 +1248,7 @@ namespace QuameLor.Core.SigningProfiles
                                         DialogResult dr = Util.InvokeDetailedMessage(
                                             errorParentWindow,
                                             string.Format(Properties.Resources.Error_SigningProfile_ResolveCert_HSM, this.Alias),
-                                           Properties.Resources.Error, hsmresp);
+                                           Properties.Resources.Error, hsmresp, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
                                     }
                                 }
                             }
@@ -1268,7 +1268,7 @@ namespace QuameLor.Core.SigningProfiles
                                     DialogResult dr = Util.InvokeDetailedMessage(
                                         errorParentWindow,
                                         string.Format(Properties.Resources.Error_SigningProfile_ResolveCert_HSM, this.Alias),
-                                        Properties.Resources.Error, e.ToString());
+                                        Properties.Resources.Error, e.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
                                     return null;
                                 }
                                 else
@@ -1347,7 +1347,7 @@ namespace QuameLor.Core.SigningProfiles
                                     DialogResult dr = Util.InvokeDetailedMessage(
                                         errorParentWindow,
                                         string.Format(Properties.Resources.Error_SigningProfile_ResolveCert_SBT, this.Alias),
-                                        Properties.Resources.Error, e.ToString());
+                                        Properties.Resources.Error, e.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
                                     return null;
                                 }
                                 else
@@ -1485,7 +1485,7 @@ namespace QuameLor.Core.SigningProfiles
 
                 string id_RDN = Util.ReplaceInvalidPathCharacters(this.ID, '_');
 
-                var existingDirectory = new DirectoryInfo(Path.Combine(Util.GetHomeFolder(),$@"{Strings.s_APP_DIR}\{id_RDN}"));
+                var existingDirectory = new DirectoryInfo(Path.Combine(Util.GetHomeFolder(null),$@"{Strings.s_APP_DIR}\{id_RDN}"));
 
                 #region Log
                 Logger.Log($"{nameof(SigningProfile)}.{nameof(GetDataDirectory)}(): path resolved: \"{existingDirectory.FullName}\"");
@@ -1682,7 +1682,7 @@ namespace QuameLor.Core.SigningProfiles
                         if (fww != null)
                         {
                             fww.BeginWaiting(Properties.Resources.Message_Wait_SigningProfile_DownloadingImage,
-                                false, "");
+                                false, null);
                         }
 
                         var fileName = Path.Combine(dirData.FullName, GetHashFileFullname(OriginalSignatureImagePath));

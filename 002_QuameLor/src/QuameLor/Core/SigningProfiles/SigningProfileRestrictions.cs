@@ -1,4 +1,5 @@
 using QuameLor.Core.ClassExtensions;
+using QuameLor.Core.Cache;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
 using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
@@ -78,7 +79,7 @@ namespace QuameLor.Core.SigningProfiles
                 return retval;
             }
 
-            else if (signingProfile.Type == SigningProfile.SigningProfileType.Certificates)
+            else if (signingProfile.Type == SigningProfile.SigningProfileType.Signature)
             {
                 // With CertificateRequired off, every certificate check is skipped. The profile
                 // can still reach OK and trigger the image download.
@@ -214,7 +215,7 @@ namespace QuameLor.Core.SigningProfiles
                             // callers can build their own text.
                             if (showMessagePredicate == null || showMessagePredicate(CheckError, minKeyLength))
                                 Util.InvokeMessageBox(parentForm, string.Format(Resources.Error_CertKeyTooShort_Detail, minKeyLength), 
-                                    Resources.Error);
+                                    Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return retval;
                         }
                     }
@@ -302,14 +303,14 @@ namespace QuameLor.Core.SigningProfiles
             // The download happens only for a certificate profile that visualizes a signature
             // whose image is missing locally but available online. Download failures are not
             // caught here.
-            if (signingProfile.Type == SigningProfile.SigningProfileType.Certificates
+            if (signingProfile.Type == SigningProfile.SigningProfileType.Signature
                 && signatureType.HasFlag(SignatureType.VisualizedSignature)
                 && signingProfile.Visualize
                 && !signingProfile.SignatureImageFileExists()
                 && signingProfile.SignatureImageFileIsOnline())
             {
                 Logger.Log(Resources.Log_SigningProfile_VisualImage_DownloadWithProgress, Logger.Verbosity.DEFAULT);
-                await signingProfile.DownloadSignatureImageAsync(parentForm);
+                await signingProfile.DownloadSignatureImageAsync(parentForm, null);
             }
 
             // OK is reached only when every applicable check passed or the user agreed to

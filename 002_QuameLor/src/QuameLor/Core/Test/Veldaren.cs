@@ -102,7 +102,7 @@ namespace QuameLor.Core.Test
 
         public static void CheckRSAKey(System.Windows.Forms.IWin32Window owner)
         {
-            Util.Debug.DisplayReadyMessageBox();
+            Util.Debug.DisplayReadyMessageBox(owner);
             // Kontrola RSA klíče.
             string filename = string.Empty;
 

@@ -57,7 +57,7 @@ namespace QuameLor.Core.eToken
                     if (words.Length >= 2)
                     {
                         string decryptedParam = eTokenPipeServer.EncryptedParam.Decrypt(words[0], words[1], out retCode);
-                        if (retCode == RetCodes.RET_OK)
+                        if (retCode == RetCodes.OK)
                         {
                             return JsonConvert.DeserializeObject<eTokenHandshakeResponse>(decryptedParam);
                         }

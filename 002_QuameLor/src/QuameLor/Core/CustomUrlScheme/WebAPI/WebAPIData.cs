@@ -408,7 +408,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 httpRequest.Timeout = mTimeoutMS;
             }
             var webRequest = Util.ApplyProxy(httpRequest);
-            httpRequest.Headers.Add("User-Agent", Common.AppUserAgent);
+            httpRequest.UserAgent = Common.AppUserAgent;
             httpRequest.Headers.Add(WebAPIv2.WebAPIv2.XHEADER_REQUEST_ID, ID);
             httpRequest.Headers.Add("traceparent", Dalvavia.Generators.Traceparent.GenerateNew(false).ToString());
             AddHttpHeadersToCollection(httpRequest.Headers, httpHeaders);
@@ -1025,7 +1025,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
         private void LoadTimeoutFromRegistry()
             {
                 mTimeoutMS = Util.Registry_GetIntValue_Safe(
-                    eCallingApp.CallingApp_SignerU,
+                    eCallingApp.Signer,
                     Common.REGISTRY_SIGNERU_LTD_TIMEOUT,
                     (hklmValue) => hklmValue > 0,
                     out bool isHKCU);
