@@ -9,6 +9,11 @@ namespace QuameLor.Core
         private string? _statusMessage;
 
         /// <summary>
+        /// Status of a request that got no HTTP response at all (code 0).
+        /// </summary>
+        public static readonly HttpStatus HttpNotOkay = new HttpStatus(0, "No HTTP response");
+
+        /// <summary>
         /// Constructor.
         /// </summary>
         public HttpStatus() { }

@@ -187,9 +187,9 @@ namespace QuameLor.Core
 
     public string GetLocality() => this.sigRecord?.Location;
 
-    public SignatureType GetSignatureType()
+    public SignLog.SignatureType GetSignatureType()
     {
-      return this.sigRecord == null ? SignatureType.Default : this.sigRecord.SigType;
+      return this.sigRecord == null ? SignLog.SignatureType.Default : this.sigRecord.SigType;
     }
 
     public bool IsStandaloneTimeStamp()

@@ -17,7 +17,7 @@ using pdftron.SDF;
 
 namespace pdftron.PDF
 {
-    public class PDFDoc : IDisposable
+    public partial class PDFDoc : IDisposable
     {
         public enum InsertFlag
         {
@@ -163,6 +163,7 @@ namespace pdftron.PDF
             var handler = new SecurityHandler { IsOwner = owner };
             if (encrypt.Elements.ContainsKey("/P"))
                 handler.PermissionBits = encrypt.Elements.GetInteger("/P");
+            handler.Passwords = StdPasswordValues.Read(encrypt, doc.Internals.FirstDocumentID);
             return handler;
         }
 
@@ -185,6 +186,7 @@ namespace pdftron.PDF
         internal void MarkModified()
         {
             mModified = true;
+            mChangedSinceOpen = true;
         }
 
         public static implicit operator SDFDoc(PDFDoc doc)

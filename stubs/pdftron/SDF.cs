@@ -57,6 +57,13 @@ namespace pdftron.SDF
             return Owner.IsEncrypted();
         }
 
+        /// <summary>The file header of the document's PDF version, e.g. "%PDF-1.7".</summary>
+        public string GetHeader()
+        {
+            int version = Owner.NeedDoc().Version;
+            return "%PDF-" + (version / 10) + "." + (version % 10);
+        }
+
         public void Dispose()
         {
         }
@@ -376,6 +383,8 @@ namespace pdftron.SDF
         /// <summary>The /P bits (PDF 32000-1, table 22): all granted when nothing is set.</summary>
         internal int PermissionBits = -4;
         internal bool IsOwner = true;
+        /// <summary>The standard handler's values of the opened file (null for other handlers).</summary>
+        internal StdPasswordValues Passwords;
 
         internal static int Bit(Permission p)
         {
@@ -391,6 +400,15 @@ namespace pdftron.SDF
                 case Permission.e_print_high: return 1 << 11;
                 default: return 0;
             }
+        }
+
+        /// <summary>
+        /// The encryption algorithm of the opened file: 1 RC4 40-bit, 2 RC4 128-bit, 3 RC4 in crypt
+        /// filters, 4 AES-128, 5 AES-256; 0 when not known.
+        /// </summary>
+        public virtual int GetEncryptionAlgorithmID()
+        {
+            return Passwords?.AlgorithmID ?? 0;
         }
 
         /// <summary>The owner has every permission; a user has those the /P bits grant.</summary>
@@ -429,6 +447,18 @@ namespace pdftron.SDF
         public StdSecurityHandler(AlgorithmType algorithm)
         {
             Algorithm = algorithm;
+        }
+
+        /// <summary>The algorithm this handler encrypts with, numbered as for an opened file.</summary>
+        public override int GetEncryptionAlgorithmID()
+        {
+            switch (Algorithm)
+            {
+                case AlgorithmType.e_RC4_40: return 1;
+                case AlgorithmType.e_RC4_128: return 2;
+                case AlgorithmType.e_AES: return 4;
+                default: return 5;
+            }
         }
 
         public void ChangeUserPassword(string password)

@@ -6,7 +6,7 @@ namespace QuameLor.Core
     /// Static hooks the interface assigns; core code calls them without knowing the forms behind
     /// them.
     /// </summary>
-    public class Callbacks
+    public partial class Callbacks
     {
         /// <summary>
         /// Sends a hash to the connected phone for signing with the named certificate and its

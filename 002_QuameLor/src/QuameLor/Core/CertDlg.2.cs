@@ -73,21 +73,21 @@ namespace QuameLor.Core {
       if (!Options.ShowImportButton) buttonsPanel.Width += cancelButton.Width + cancelButton.Margin.Left + cancelButton.Margin.Right;
       if (!Options.ShowRefreshButton) buttonsPanel.Width += okButton.Width + okButton.Margin.Left + okButton.Margin.Right;
 
-      if (Options.CertType != CertDlgOptions.CertificateType.Any) {
+      if (Options.CertType != CertDlgOptions.CertificateType.All) {
         if (Options.CertType == CertDlgOptions.CertificateType.Public)
-          certTypeInfoLabel.Text = Options.AllowHSMCertificatesListing ? Properties.Resources.CertDlg_PublicOnly : Properties.Resources.CertDlg_PublicOnly_NoHSM;
+          certTypeInfoLabel.Text = Options.AllowNativeHSMCertificatesListing ? Properties.Resources.CertDlg_PublicOnly : Properties.Resources.CertDlg_PublicOnly_NoHSM;
         else if (Options.CertType == CertDlgOptions.CertificateType.QualifiedSigning)
-          certTypeInfoLabel.Text = Options.AllowHSMCertificatesListing ? Properties.Resources.CertDlg_QualifiedSigningOnly : Properties.Resources.CertDlg_QualifiedSigningOnly_NoHSM;
+          certTypeInfoLabel.Text = Options.AllowNativeHSMCertificatesListing ? Properties.Resources.CertDlg_QualifiedSigningOnly : Properties.Resources.CertDlg_QualifiedSigningOnly_NoHSM;
         else if (Options.CertType == CertDlgOptions.CertificateType.QualifiedSeal)
-          certTypeInfoLabel.Text = Options.AllowHSMCertificatesListing ? Properties.Resources.CertDlg_QualifiedSealsOnly : Properties.Resources.CertDlg_QualifiedSealsOnly_NoHSM;
+          certTypeInfoLabel.Text = Options.AllowNativeHSMCertificatesListing ? Properties.Resources.CertDlg_QualifiedSealsOnly : Properties.Resources.CertDlg_QualifiedSealsOnly_NoHSM;
         else
-          certTypeInfoLabel.Text = Options.AllowHSMCertificatesListing ? Properties.Resources.CertDlg_OnlySomeCertTypesShown : Properties.Resources.CertDlg_OnlySomeCertTypesShown_NoHSM;
+          certTypeInfoLabel.Text = Options.AllowNativeHSMCertificatesListing ? Properties.Resources.CertDlg_OnlySomeCertTypesShown : Properties.Resources.CertDlg_OnlySomeCertTypesShown_NoHSM;
       }
       // This uses the label width after its text is assigned above.
       hintLabel.Left = certTypeInfoLabel.Left + certTypeInfoLabel.Width + 5;
 
-      buttonsPanel.Visible = Options.CertType != CertDlgOptions.CertificateType.Any;
-      allCertsMenuItem.Visible = (Options.CertType == CertDlgOptions.CertificateType.Any);
+      buttonsPanel.Visible = Options.CertType != CertDlgOptions.CertificateType.All;
+      allCertsMenuItem.Visible = (Options.CertType == CertDlgOptions.CertificateType.All);
 
       if (signingProfile == null) {
         localityTextBox.Text = Options.Locality.Text;

@@ -296,14 +296,13 @@ namespace QuameLor.Core
                         return;
                     }
 
-                    Logger.Log("AutoUpdate Status = " + Common.eTokenStatus.Installed + "/" + Common.eTokenStatus.Inserted, Logger.Verbosity.DEFAULT);
+                    Logger.Log("AutoUpdate Status = " + Common.eTokenStatus.Installed + "/" + Common.eTokenStatus.Connected, Logger.Verbosity.DEFAULT);
 
                     eToken.eTokenStatus status = new eToken.eTokenChecker().Check();
                     // A valid PKCS#11 library counts as installed even when the checker reports
                     // otherwise.
                     if (LocalCertInfo.IsValidPKCS11Library(out string msg))
                     {
-                        status.Installed = true;
                         status.SetAsDescendant();
                     }
 
@@ -311,7 +310,7 @@ namespace QuameLor.Core
                     // before the timer stops.
                     if (status.Installed == true)
                     {
-                        Callbacks.OnDocumentManagerWaitChange.Invoke(false, true, Properties.Resources.Loading, " ");
+                        Callbacks.OnDocumentManagerWaitChange?.Invoke(false, true, Properties.Resources.Loading, " ");
                         StopTimer();
                         return;
                     }

@@ -26,7 +26,7 @@ namespace QuameLor.Core
         public void BuildChainForLocalCertificate(TElX509Certificate certificate)
         {
             Logger.Indent();
-            Logger.Log(String.Concat(CoreTexts.BUILDING_CERTIFICATE_CHAIN, ": ", (certificate != null) ? certificate.GetCertDisplayName(CertDisplayNameOptions.CommonNameAndOrg)
+            Logger.Log(String.Concat(CoreTexts.BUILDING_CERTIFICATE_CHAIN, ": ", (certificate != null) ? certificate.GetCertDisplayName(1, CertDisplayNameOptions.CommonNameAndOrg)
               : CoreTexts.UNKOWN_CERTIFICATE), Logger.Verbosity.DEFAULT);
 
             // The finally block always runs the Unindent that matches the Indent above, even after
@@ -54,7 +54,7 @@ namespace QuameLor.Core
 
                 // build the entire chain thanks to Windows storage
                 if (winCertStorage == null)
-                    winCertStorage = this.CreateWinCertStorage(true, true, true);
+                    winCertStorage = CreateWinCertStorage(true, true, true);
 
                 TElX509CertificateChain tmpChain = winCertStorage.BuildChain(certificate);
 
@@ -117,7 +117,7 @@ namespace QuameLor.Core
 
             // The store is recreated on every load, and BuildChainForLocalCertificate reuses it
             // because it only creates one when the field is null.
-            winCertStorage = this.CreateWinCertStorage(true, true, true);
+            winCertStorage = CreateWinCertStorage(true, true, true);
 
             // Load certs from Windows Certificate Storage
             string listHead = string.Format(CoreTexts.GETTING_CERTIFICATES, winCertStorage.Count);
@@ -143,7 +143,7 @@ namespace QuameLor.Core
                         // Cert is passed by ref, so the call may replace the instance that is
                         // shown and stored in the item's Tag.
                         var isSuitable = IsSuitableCertificate(ref Cert, pelderiaFilter, webApiFilter,
-                                                               Options.CertType, Options.CertSuitabilityOptions, out isValid);
+                                                               Options.CertType, Options.SuitabilityOptions, out isValid);
 
                         if (!isSuitable)
                         {
@@ -156,8 +156,8 @@ namespace QuameLor.Core
                         }
 
                         ListViewItem lvi = new ListViewItem(new String[] {
-                                                    Cert.GetCertDisplayName(CertDisplayNameOptions.CommonNameAndOrg),
-                                                    Cert.GetCertDisplayName(CertDisplayNameOptions.CommonName),
+                                                    Cert.GetCertDisplayName(1, CertDisplayNameOptions.CommonNameAndOrg),
+                                                    Cert.GetCertDisplayName(2, CertDisplayNameOptions.CommonName),
                                                     Cert.ValidFrom.ToLocalTime().ToShortDateString(),
                                                     Cert.ValidTo.ToLocalTime().ToShortDateString(),
                                                     Cert.GetFriendlyName(),
@@ -190,7 +190,7 @@ namespace QuameLor.Core
                         Logger.Log(
                             CoreTexts.SUBJECT_PREFIX + Cert.SubjectName.CommonName
                             + CoreTexts.ISSUER
-                            + Cert.GetCertDisplayName(CertDisplayNameOptions.CommonName)
+                            + Cert.GetCertDisplayName(2, CertDisplayNameOptions.CommonName)
                             + CoreTexts.VALIDITY_DATE_TO
                             + Cert.ValidTo.ToLocalTime().ToShortDateString()
                             + CoreTexts.PRIVATE_KEY_EXISTS

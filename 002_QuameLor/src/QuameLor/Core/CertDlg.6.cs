@@ -122,7 +122,7 @@ namespace QuameLor.Core
                         {
                             State.Context.FoundIndexes.Add(index);
                         }
-                        if (!IsSuitableCertificate(ref cert, owner.pelderiaFilter, owner.webApiFilter, owner.Options.CertType, owner.Options.CertSuitabilityOptions, out softCertsFound))
+                        if (!IsSuitableCertificate(ref cert, owner.pelderiaFilter, owner.webApiFilter, owner.Options.CertType, owner.Options.SuitabilityOptions, out softCertsFound))
                         {
                             // filteredCount grows only when the filter reports softCertsFound, not
                             // for every rejection.
@@ -296,7 +296,7 @@ namespace QuameLor.Core
                 {
                     if (!Worker.ProcessesSaved)
                     {
-                        string archfile = Util.SaveRunningProcessesList(new string[] { "dllhost.exe" });
+                        string archfile = Util.SaveRunningProcessesList(null);
                         if (archfile != null)
                         {
                             Logger.Log($"[NON-PLAN ARCHIVEFILE ID 10] Active emulator processes were saved in archive '{archfile}' cause of certificate enumeration {SessionId} timeout", Logger.Verbosity.DEFAULT);

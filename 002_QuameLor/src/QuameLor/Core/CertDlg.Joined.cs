@@ -29,12 +29,15 @@ namespace QuameLor.Core
 		/// </summary>
 		public class CertDlgOptions
 		{
+			// Flags: 002's callers combine the types with | and test them with HasFlag; All (no
+			// flag) lists every type.
+			[Flags]
 			public enum CertificateType
 			{
 				All,
 				Public,
 				QualifiedSigning,
-				QualifiedSeal
+				QualifiedSeal = 4
 			}
 
 			public enum DialogConfiguration

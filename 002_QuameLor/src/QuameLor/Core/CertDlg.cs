@@ -218,7 +218,7 @@ namespace QuameLor.Core
                 Options.AllowNativeHSMCertificatesListing = Options.AllowETokenCertificatesListing = wapiCertFilter.HSMAllowed;
                 // Show-all stays permitted only for a signature-only filter that also allows HSM.
                 // Any other combination turns it off.
-                if (wapiCertFilter.CertificateType != CertDlgOptions.CertDlgCertificateTypes.SignatureOnly || !wapiCertFilter.HSMAllowed)
+                if (wapiCertFilter.CertificateType != CertDlgOptions.CertificateType.All || !wapiCertFilter.HSMAllowed)
                 {
                     Logger.Log(CertificateFilters.StringTable.Get(19646), Logger.Verbosity.DEFAULT);
                     Options.AllowShowAll = false;
@@ -246,7 +246,7 @@ namespace QuameLor.Core
                 webApiFilter = wapiCF;
                 Options.CertType = wapiCF.CertificateType;
                 Options.AllowNativeHSMCertificatesListing = Options.AllowETokenCertificatesListing = wapiCF.HSMAllowed;
-                if (wapiCF.CertificateType != CertDlgOptions.CertDlgCertificateTypes.SignatureOnly || !wapiCF.HSMAllowed)
+                if (wapiCF.CertificateType != CertDlgOptions.CertificateType.All || !wapiCF.HSMAllowed)
                 {
                     Options.AllowShowAll = false;
                 }

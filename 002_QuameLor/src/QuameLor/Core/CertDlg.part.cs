@@ -1,4 +1,3 @@
-using Dalvavia.Generators.NET.Shared;
 using QuameLor.Core.ClassExtensions;
 using QuameLor.Core.CustomUrlScheme;
 using QuameLor.Core.CustomUrlScheme.WebAPI;
@@ -13,8 +12,6 @@ using nsoftware.SecureBlackbox;
 using nsoftware.SecureBlackbox.IdentityServices;
 using SBCustomCertStorage;
 using SBX509;
-using Dalvavia.SignPDF.NET;
-using Dalvavia.Utils.NET.Resources.PDF;
 using System;
 using System.Collections.Concurrent;
 using System.ComponentModel;
@@ -94,7 +91,7 @@ namespace QuameLor.Core
 
             // The selected type flags are ORed together. Passing any one selected type is enough,
             // and None turns the type check off.
-            if (certType != CertDlgOptions.CertificateType.None)
+            if (certType != CertDlgOptions.CertificateType.All)
             {
                 bool bValid = false;
                 if (certType.HasFlag(CertDlgOptions.CertificateType.Public) && cert.IsPublic())
@@ -193,21 +190,19 @@ namespace QuameLor.Core
                         var cert = Util.GetCloneCert(certStorage[i]);
                         if (cert == null)
                         { 
-                            if (state.CurrentIteration < certStorage.Count)
+                            if (i < certStorage.Count)
                                 return;
 
                             Logger.Log($"Done iterating and the certificate {id} was not found!");
                             return;
                         }
 
-                        if (IsSuitableCertificate(ref cert, null, null, CertDlgOptions.CertificateType.None, options, out bFilteredOut))
+                        if (IsSuitableCertificate(ref cert, null, null, CertDlgOptions.CertificateType.All, options, out bFilteredOut))
                         {
-                            var certId = asciiEncoding.GetBytes(cert.ID);
-                            // The ID matches only if it is the uppercase hex of the ASCII bytes of
-                            // cert.ID, with no separators. For example, an ID of "AB" becomes
-                            // bytes 0x41 0x42 and is compared as "4142". The comparison is
-                            // ordinal, so lowercase hex never matches.
-                            if (id.Equals(BitConverter.ToString(certId).Replace("-", "")))
+                            var certId = cert.CreateCertificateID();
+                            // The ID is the certificate's CreateCertificateID (what profiles
+                            // and web tasks store), compared ignoring case.
+                            if (id.Equals(certId, StringComparison.OrdinalIgnoreCase))
                                 certificateResult = cert;
                         }
                     });
@@ -526,10 +521,10 @@ namespace QuameLor.Core
                 VisualSignatureImage = signingProfile?.SignatureImageFile ?? string.Empty;
 
                 if (string.IsNullOrEmpty(VisualSignatureImage))
-                    VisualSignatureImage = AppCfg.Instance.SignatureImageFile;
+                    VisualSignatureImage = Common.GetCurrentUsersSigImagePath(false);
 
                 if (string.IsNullOrEmpty(VisualSignatureImage))
-                    VisualSignatureImage = BaseConfig.Instance.SignatureImageFile;
+                    VisualSignatureImage = Util.GetDefaultSignatureImageFileFromResources();
 
                 RefreshImageThumbnailInternal();
 
@@ -548,7 +543,7 @@ namespace QuameLor.Core
                 Image asset;
                 if ((asset = Image.FromStream(resourceStream)) != null)
                 {
-                    VisualSignatureImage = BaseConfig.Instance.SignatureImageFile;
+                    VisualSignatureImage = Util.GetDefaultSignatureImageFileFromResources();
                     // Images wider or taller than 128 are scaled to exactly 128x128 without
                     // keeping the aspect ratio. For example, a 256x64 image becomes 128x128.
                     if (asset.Width > 128 || asset.Height > 128)

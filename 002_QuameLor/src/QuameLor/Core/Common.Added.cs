@@ -20,6 +20,17 @@ namespace QuameLor.Core
         public const string USERTPL_TRIAL = "USERTPL_TRIAL";
 
         /// <summary>
+        /// Identifies this run of the program: 32 hex digits of a new GUID, made once per process.
+        /// </summary>
+        public static readonly string SessionID = System.Guid.NewGuid().ToString("N");
+
+        /// <summary>
+        /// Registry value (machine key first, then user key) with the timeout in milliseconds of
+        /// the Web API downloads and uploads.
+        /// </summary>
+        public const string REGISTRY_SIGNERU_LTD_TIMEOUT = "LTDTimeout";
+
+        /// <summary>
         /// Signature algorithms whose names the signing code compares.
         /// </summary>
         public enum Algos

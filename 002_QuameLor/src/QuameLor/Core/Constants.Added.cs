@@ -111,7 +111,81 @@ namespace QuameLor.Core
                 public const string SOFTWARE = "Software";
                 public const string mSigner = Subkeys.SIGNER;
             }
+
+            public static partial class Keys
+            {
+                /// <summary>
+                /// Names of the applications' own subkeys (the last part of Subkeys.SIGNER and
+                /// Subkeys.ETOKEN); they also name the environment variables that override an
+                /// application's home folder.
+                /// </summary>
+                public const string Signer = APP_NAME_SIGNER_LONG;
+                public const string eToken = "eToken";
+
+                public static partial class Machine
+                {
+                    /// <summary>
+                    /// Root names that Util.GetRegistryKey maps to the machine hive and to the
+                    /// current hardware profile.
+                    /// </summary>
+                    public const string ROOT = HKLM;
+                    public const string CONFIG = HKCC;
+                }
+
+                public static partial class User
+                {
+                    public const string ROOT = HKCU;
+                }
+
+                public static class Classes
+                {
+                    public const string ROOT = HKCR;
+                }
+            }
+
+            public static partial class Values
+            {
+                /// <summary>
+                /// Folder (environment variables allowed) under which the application keeps its
+                /// working folders, read from the machine key first, then the user key.
+                /// </summary>
+                public const string PARENT_APP_FOLDER = "ParentAppFolder";
+            }
         }
+
+        /// <summary>
+        /// File name endings with their dot, lower case (the file name is lowered before the
+        /// suffix test).
+        /// </summary>
+        public const string PDF_FILENAMEEXT = ".pdf";
+        public const string ZFO_FILENAMEEXT = ".zfo";
+
+        /// <summary>
+        /// Extensions without the dot, compared ignoring case: Office documents, and the
+        /// containers that hold signed content (ZFO, ASiC-E, ASiC-S, CMS, and a generic ZIP).
+        /// </summary>
+        public const string DOCX = "docx";
+        public const string DOCM = "docm";
+        public const string DOC = "doc";
+        public const string XLSX = "xlsx";
+        public const string XLSM = "xlsm";
+        public const string XLS = "xls";
+        public const string PPTX = "pptx";
+        public const string PPTM = "pptm";
+        public const string PPT = "ppt";
+        public const string ZFO = "zfo";
+        public const string ASICE = "asice";
+        public const string ASICS = "asics";
+        public const string CMS = "p7m";
+        public const string GEN = "zip";
+
+        /// <summary>
+        /// Value names of the proxy settings under an application's key are RegPathMinBase
+        /// followed by the item (no subkey); REG_PROXY is the encrypted proxy password, the value
+        /// RegistrySettings.Proxy reads as "ProxyPassword".
+        /// </summary>
+        public const string RegPathMinBase = "";
+        public const string REG_PROXY = "ProxyPassword";
     }
 
     /// <summary>

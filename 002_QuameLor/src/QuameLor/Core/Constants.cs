@@ -139,9 +139,9 @@ namespace QuameLor.Core
                 internal const string RunKeyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
             }
 
-            public static class Keys
+            public static partial class Keys
             {
-                public static class Machine
+                public static partial class Machine
                 {
                     /// <summary>
                     /// These are interpolated strings, so they are static readonly rather than
@@ -156,7 +156,7 @@ namespace QuameLor.Core
                     public static readonly string AUTOSTART = $@"{HKCU}\{Subkeys.RunKeyPath}";
                 }
 
-                public static class User
+                public static partial class User
                 {
                     /// <summary>
                     /// Same layout under HKEY_CURRENT_USER. SIGNER_KB below becomes

@@ -216,5 +216,67 @@ namespace QuameLor.Core
         public static extern bool WTSQuerySessionInformationW(IntPtr hServer, int SessionId, int WTSInfoClass, out IntPtr ppBuffer, out IntPtr pBytesReturned);
 
         #endregion
+
+        #region Final path of a file
+
+        private const uint FILE_READ_ATTRIBUTES = 0x0080;
+        private const uint FILE_SHARE_ALL = 0x00000001 | 0x00000002 | 0x00000004;
+        private const uint OPEN_EXISTING = 3;
+        private const uint FILE_FLAG_BACKUP_SEMANTICS = 0x02000000;
+
+        [DllImport("kernel32.dll", EntryPoint = "CreateFileW", SetLastError = true, CharSet = CharSet.Unicode)]
+        private static extern SafeFileHandle CreateFile(string lpFileName, uint dwDesiredAccess, uint dwShareMode, IntPtr lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, IntPtr hTemplateFile);
+
+        [DllImport("kernel32.dll", EntryPoint = "GetFinalPathNameByHandleW", SetLastError = true, CharSet = CharSet.Unicode)]
+        private static extern int GetFinalPathNameByHandle(SafeFileHandle hFile, StringBuilder lpszFilePath, int cchFilePath, uint dwFlags);
+
+        /// <summary>
+        /// Writes into target the path the file or folder really resolves to (links and junctions
+        /// followed) and returns its length. Returns 0 when it cannot be resolved or does not fit
+        /// into capacity characters; target is then not used.
+        /// </summary>
+        public static int GetTargetFromFile(string path, StringBuilder target, int capacity)
+        {
+            if (string.IsNullOrEmpty(path) || target == null || capacity <= 0)
+            {
+                return 0;
+            }
+            try
+            {
+                using (SafeFileHandle handle = CreateFile(path, FILE_READ_ATTRIBUTES, FILE_SHARE_ALL, IntPtr.Zero, OPEN_EXISTING, FILE_FLAG_BACKUP_SEMANTICS, IntPtr.Zero))
+                {
+                    if (handle.IsInvalid)
+                    {
+                        return 0;
+                    }
+                    target.EnsureCapacity(capacity);
+                    int length = GetFinalPathNameByHandle(handle, target, capacity, 0);
+                    if (length <= 0 || length >= capacity)
+                    {
+                        return 0;
+                    }
+                    // The result carries the \\?\ prefix of long paths; callers want the plain
+                    // form.
+                    string resolved = target.ToString(0, length);
+                    if (resolved.StartsWith(@"\\?\UNC\"))
+                    {
+                        resolved = @"\\" + resolved.Substring(8);
+                    }
+                    else if (resolved.StartsWith(@"\\?\"))
+                    {
+                        resolved = resolved.Substring(4);
+                    }
+                    target.Clear().Append(resolved);
+                    return resolved.Length;
+                }
+            }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+            {
+                // No kernel32 (e.g. not on Windows): the path stays as it is.
+                return 0;
+            }
+        }
+
+        #endregion
     }
 }

@@ -337,7 +337,7 @@ namespace QuameLor.Core
                     using (var REST = new SBX509.TElX509Certificate())
                     {
                         REST.LoadFromStream(certStream, 0);
-                        if (Util.Equals<byte>(REST.CertificateBinary, cl.CertificateBinary))
+                        if (Enumerable.SequenceEqual<byte>(REST.CertificateBinary, cl.CertificateBinary))
                             return true;
                     }
                 }

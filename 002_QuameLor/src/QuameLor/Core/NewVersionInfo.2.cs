@@ -1,5 +1,4 @@
 using QuameLor.Core.CustomUrlScheme;
-using Dalvavia.Utils;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

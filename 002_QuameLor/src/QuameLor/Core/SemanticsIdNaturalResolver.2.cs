@@ -6,7 +6,6 @@ using System.Diagnostics.CodeAnalysis;
 
 using nsoftware.SecureBlackbox;
 
-using Dalvavia.Utils.NET;
 
 
 

@@ -138,6 +138,20 @@ namespace QuameLor.Core
         /// </summary>
         public uint ReservedSpace;
 
+        /// <summary>
+        /// Legal regime the signature (or the empty signature field prepared for it) must meet.
+        /// None leaves the regime to the signing engine's defaults.
+        /// </summary>
+        public RegimeType Regime;
+
+        public enum RegimeType
+        {
+            None,
+            eIDAS,
+            eIDAS_11,
+            DigiGov
+        }
+
         #endregion // public members
 
         /// <summary>
@@ -196,6 +210,7 @@ namespace QuameLor.Core
             // Read from RegistrySettings on every Reset, so a changed setting reaches the next
             // reset instance.
             this.ReservedSpace = (uint)RegistrySettings.SignatureReservedSpace;
+            this.Regime = RegimeType.None;
         }
     }
 }

@@ -148,7 +148,7 @@ namespace QuameLor.Core
             {
                 // A null signature means failure: the length is 0 and the return value is -1. Any
                 // other result returns 0.
-                signature = c4ed697a4ba77c401321e3c01dc93975f.SignHashViaBluetooth(data as SignatureProperties, hash);
+                signature = Owner.SignHashViaBluetooth(data as SignatureProperties, hash);
                 signatureLength = (signature != null) ? signature.Length : 0;
                 return signature != null ? 0 : -1;
             }
@@ -156,7 +156,7 @@ namespace QuameLor.Core
             internal void OnRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs ea)
             {
                 // A null is passed when ea.Result is not a SignResultData.
-                c4e70dc20bfb964fa34e065f6a4c10e97?.Invoke(ea.Result as SignResultData);
+                FinishedHandler?.Invoke(ea.Result as SignResultData);
             }
         }
 

@@ -74,9 +74,9 @@ namespace QuameLor.Core
                             if (s.InputASiCType == WebAPISignData.ASiCSignatureType.Mixed)
                                 hsmDocType = s.ASiCMode == WebAPISignData.AdvancedSignatureType.ASiC_S ? DocType.ASICS : DocType.ASICE;
                             else if (s.InputASiCType == WebAPISignData.ASiCSignatureType.XAdES)
-                                hsmDocType = s.ASiCMode == WebAPISignData.AdvancedSignatureType.ASiC_S ? DocType.ASICSXADES : DocType.ASICEXADES;
+                                hsmDocType = s.ASiCMode == WebAPISignData.AdvancedSignatureType.ASiC_S ? DocType.ASiC_S_XAdES : DocType.ASiC_E_XAdES;
                             else
-                                hsmDocType = s.ASiCMode == WebAPISignData.AdvancedSignatureType.ASiC_S ? DocType.ASICSCADES : DocType.ASICE;
+                                hsmDocType = s.ASiCMode == WebAPISignData.AdvancedSignatureType.ASiC_S ? DocType.ASiC_S_CAdES : DocType.ASICE;
 
                             // The service client is created on first use and then shared through
                             // Common by all signing paths.
@@ -89,7 +89,7 @@ namespace QuameLor.Core
                             // The service is named after the first input's original path, not the
                             // temporary container.
                             int result = Common.HSMService.SealEx(Util.ExtractFileName(s.InputFiles[0].OriginalPath), System.IO.File.ReadAllBytes(containerWithAllFiles),
-                               hsmDocType, s.SigningCertificate.GetNativeHSMAlias(), s.InputPIN, null, SignatureType.DEFAULT, signatureProperties != null && signatureProperties.AddTimestamp, String.Empty, null,
+                               hsmDocType, s.SigningCertificate.GetNativeHSMAlias(false), s.InputPIN, null, HSMService.SignatureType.DEFAULT, signatureProperties != null && signatureProperties.AddTimestamp, String.Empty, null,
                                out sealData, out msg);
 
                             // A nonzero result is recorded on the job with the service message
@@ -239,14 +239,14 @@ namespace QuameLor.Core
                     // Precedence is HSM first, then EZAK, then the local certificate path.
                     if (s.SigningCertificate.IsFromNativeHSM())
                     {
-                        SignatureType hsmSignatureType;
+                        HSMService.SignatureType hsmSignatureType;
                         // Any type other than Detached or Enveloped is signed as ENCAPSULATE.
                         if (s.InputXAdESType == WebAPISignData.e_XAdESType.Detached)
-                            hsmSignatureType = SignatureType.DETACHED;
+                            hsmSignatureType = HSMService.SignatureType.DETACHED;
                         else if (s.InputXAdESType == WebAPISignData.e_XAdESType.Enveloped)
-                            hsmSignatureType = SignatureType.ENVELOPED;
+                            hsmSignatureType = HSMService.SignatureType.ENVELOPED;
                         else
-                            hsmSignatureType = SignatureType.ENCAPSULATE;
+                            hsmSignatureType = HSMService.SignatureType.ENCAPSULATE;
 
                         if (Common.HSMService == null)
                             Common.HSMService = new HSMWebServiceEx(Common.UserData);
@@ -255,7 +255,7 @@ namespace QuameLor.Core
                         string msg;
                         string proposedFilename = Util.ExtractFileName(s.InputFile);
 
-                        int result = Common.HSMService.SealEx(proposedFilename, System.IO.File.ReadAllBytes(s.InputFile), DocType.XML, s.SigningCertificate.GetNativeHSMAlias(), s.InputPIN, null, hsmSignatureType, Properties == null ? false : Properties.AddTimestamp, String.Empty, null, out sealData, out msg);
+                        int result = Common.HSMService.SealEx(proposedFilename, System.IO.File.ReadAllBytes(s.InputFile), DocType.XML, s.SigningCertificate.GetNativeHSMAlias(false), s.InputPIN, null, hsmSignatureType, Properties == null ? false : Properties.AddTimestamp, String.Empty, null, out sealData, out msg);
 
                         if (result == 0)
                         {
@@ -316,8 +316,8 @@ namespace QuameLor.Core
                         string msg;
 
                         Int32 result = Common.HSMService.SealEx(proposedFileName, System.IO.File.ReadAllBytes(s.CMSData.Input.InputFile),
-                           DocType.CMSPKCS7, s.SigningCertificate.GetNativeHSMAlias(), s.InputPIN,
-                           null, SignatureType.DEFAULT, Properties == null ? false : Properties.AddTimestamp, string.Empty, null,
+                           DocType.CMSPKCS7, s.SigningCertificate.GetNativeHSMAlias(false), s.InputPIN,
+                           null, HSMService.SignatureType.DEFAULT, Properties == null ? false : Properties.AddTimestamp, string.Empty, null,
                            out sealData, out msg);
 
                         if (result == 0)

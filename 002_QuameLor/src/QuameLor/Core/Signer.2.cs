@@ -30,7 +30,7 @@ namespace QuameLor.Core
             // 402, 404). Starting each attempt at 200 keeps a status left over from an earlier
             // call, including a recursive one, from steering this attempt's error handling.
             RetryCount = 200;
-            LastTSResponseAttributes = "";
+            LastTSResponseAttributes = null;
             TElPDFAdvancedPublicKeySecurityHandler secHandler = new TElPDFAdvancedPublicKeySecurityHandler();
             TElPDFDocument doc = new TElPDFDocument();
             doc.OnBeforeSign += AddSignatureDictionaries;
@@ -86,7 +86,7 @@ namespace QuameLor.Core
                     // The resource strings are format strings that receive the signature index as
                     // {0}.
                     signature.SignatureName = string.Format(
-                        sigProps.SigType == SignatureType.PAdES ? Core.Properties.Resources.Signature_Name_PAdES : Core.Properties.Resources.Signature_Name_Default,
+                        sigProps.SigType == SignLog.SignatureType.PAdES ? Core.Properties.Resources.Signature_Name_PAdES : Core.Properties.Resources.Signature_Name_Default,
                         sigIdx
                     );
 
@@ -315,7 +315,7 @@ namespace QuameLor.Core
 
                     // PAdES makes chain validation errors fail the signing. The default type
                     // ignores them.
-                    if (sigProps.SigType == SignatureType.PAdES)
+                    if (sigProps.SigType == SignLog.SignatureType.PAdES)
                     {
                         Logger.Log("Using PADES as is requested by server", Logger.Verbosity.DEFAULT);
                         secHandler.PAdESSignatureType = TSBPAdESSignatureType.pastEnhanced;

@@ -245,7 +245,7 @@ namespace QuameLor.Core
                 res = SignPDFIsolation.TryTimestamp(InputFile, DocPass, SigProps, isolatedSaveAs, out r);
                 Logger.Log(string.Format("res from \"TryTimestamp\": {0}", res), Logger.Verbosity.DEFAULT);
 
-                if (res == SignPDFIsolation.ResultCode.Valid)
+                if (res == SignPDFIsolation.ResultCode.Finished)
                 {
                     // A Valid code with a null response counts as neither success nor failure. It
                     // falls through to the in-process attempt below.
@@ -444,7 +444,7 @@ namespace QuameLor.Core
                 Logger.Log("SignPDF_DLL_Async()->RunWorkerCompleted");
                 if (onFinish != null)
                 {
-                    onFinish((string)e.Result);
+                    onFinish(CreateSignResult((string)e.Result, Cert, SigParams));
                 }
                 Logger.Log($"SignPDF_DLL_Async()->RunWorkerCompleted->onFinish => {LastSigningStatusCode}");
             };
@@ -510,7 +510,7 @@ namespace QuameLor.Core
                 Logger.Log("SignPDF_DLL_Async()->RunWorkerCompleted");
                 if (onFinish != null)
                 {
-                    onFinish((string)e.Result);
+                    onFinish(CreateSignResult((string)e.Result, Cert, SigParams));
                 }
                 Logger.Log($"SignPDF_DLL_Async()->RunWorkerCompleted->onFinish => {LastSigningStatusCode}");
             };
@@ -551,16 +551,16 @@ namespace QuameLor.Core
                 SignProps.Create.Params sProps = new SignProps.Create.Params(
                     isInvisible : true,
                     DocPass,
-                    TSA_Pass : SigProps.TSAPasswordC.DecryptAsString(),
+                    TSA_Pass : SigProps.TSAPassword,
                     TSA_URL : SigProps.TSAURL,
                     TSA_User : SigProps.TSAUsername,
-                    pages : SigProps.SignOnPage.ToString(),
+                    pages : SigProps.VisSignPage.ToString(),
                     signRegime
                 );
 
-                SignPDFIsolationBase.ResultCode code = SignPDFIsolation.TryModifyUsingSignProps(InputFile, sProps, out isolatedOutFile_);
+                SignPDFIsolation.ResultCode code = SignPDFIsolation.TryModifyUsingSignProps(InputFile, sProps, out isolatedOutFile_);
                 // Every code other than Valid maps to Error. No finer status is kept.
-                LastSigningStatusCode = code == SignPDFIsolation.ResultCode.Valid ? SigningStatusCode.NoWarnings : SigningStatusCode.Error;
+                LastSigningStatusCode = code == SignPDFIsolation.ResultCode.Finished ? SigningStatusCode.NoWarnings : SigningStatusCode.Error;
             }
             else
             {
@@ -572,7 +572,7 @@ namespace QuameLor.Core
             this.OutFileSigned = String.IsNullOrWhiteSpace(isolatedOutFile_) ? InputFile : isolatedOutFile_;
             if (onFinish != null)
             {
-                onFinish(this.OutFileSigned);
+                onFinish(CreateSignResult(this.OutFileSigned, null, null));
             }
         }
 
@@ -605,7 +605,7 @@ namespace QuameLor.Core
                 // is never opened for writing here.
                 if (doc.CanUsePathFile())
                 {
-                    Util.CopyFile(doc.Path, saveAs);
+                    Util.CopyFile(doc.Path, saveAs, true);
                 }
                 else
                 {

@@ -65,7 +65,7 @@ namespace QuameLor.Core
                 processor.Signature = signature;
                 // The handler is registered after Signature is assigned, so it sees the signature
                 // whose SigningTime was just set.
-                processor.OnBeforeSign += new SBCAdES.TSBCAdESBeforeSignEvent(ValidateSigningTime);
+                processor.OnBeforeSign += new SBCAdES.TSBCAdESBeforeSignEvent(Handlers.Callbacks2.ValidateSigningTime);
 
                 signature.DigestAlgorithm = sigProps.DigestAlgoritm;
 
@@ -134,7 +134,7 @@ namespace QuameLor.Core
             {
                 CAdESSigning cs = e.Argument as CAdESSigning;
 
-                cs.Input = Signer.SignCAdES(cs.Cms, cs.SignatureCertificate, sigProps);
+                new AsyncCAdESState { Properties = sigProps }.SignCAdESDocument(sender, e);
 
                 e.Result = cs;
             };
@@ -552,17 +552,17 @@ namespace QuameLor.Core
             {
                 var args = e.Argument as Pair<ASiCSigning, SignatureProperties>;
 
-                ASiCSigning cs = args.Item1;
-                SignatureProperties signProps = args.Item2;
+                ASiCSigning cs = args.Param1;
+                SignatureProperties signProps = args.Param2;
 
-                cs.Output = Signer.SignASiC(cs.Input, cs.ASiCType, cs.SignatureCertificate, signProps);
+                Handlers.Callbacks2.SignInBackground(sender, e);
 
                 e.Result = new Pair<ASiCSigning, SignatureProperties>(cs, signProps);
             };
             bw.RunWorkerCompleted += (object sender, RunWorkerCompletedEventArgs e) =>
             {
                 var param = e.Result as Pair<ASiCSigning, SignatureProperties>;
-                finishListener(param.Item1, param.Item2);
+                finishListener(param.Param1, param.Param2);
             };
 
             bw.RunWorkerAsync(new Pair<ASiCSigning, SignatureProperties>(asig, signatureProperties));

@@ -100,6 +100,37 @@ namespace QuameLor.Core
             mCallingApp = app;
         }
 
+        /// <summary>
+        /// Long and short names of the calling application: they name its folders under a parent
+        /// folder (ResolveWorkingFolder).
+        /// </summary>
+        public static string CallingAppNameLong => GetCallingApp() == eCallingApp.eToken ? Constants.APP_NAME_ETOKEN : Constants.APP_NAME_SIGNER_LONG;
+
+        public static string CallingAppNameShort => GetCallingApp() == eCallingApp.eToken ? Constants.APP_NAME_ETOKEN : Constants.APP_NAME_SIGNER_SHORT;
+
+        /// <summary>
+        /// Address of the version file of the calling application (first line the latest version,
+        /// then the change notes) on its product site.
+        /// </summary>
+        public static string VersionDownloadURL()
+        {
+            string site = GetCallingApp() == eCallingApp.eToken ? Constants.URL.ETOKEN : Constants.URL.SIGNER;
+            return site.TrimEnd('/') + "/version.txt";
+        }
+
+        /// <summary>
+        /// The empty string, for fields that start empty.
+        /// </summary>
+        public const string mEmpty = "";
+
+        /// <summary>
+        /// Moves the file with no move option set (see Move(string, string, MoveOptions)).
+        /// </summary>
+        public static bool Move(string srcFile, string destFile)
+        {
+            return Move(srcFile, destFile, 0);
+        }
+
         #endregion
 
         #region Paths and names

@@ -33,7 +33,7 @@ namespace QuameLor.Core
         {
             // Fits one line to the label size. The label always shows the full text box contents,
             // whatever was fitted.
-            Signer.AdjustedText amtext = Signer.AdjustOneLineTextToArea(tb_SignatureText.Text, null, lb_sign_text.Size, lb_sign_text.Size.Height, 6f);
+            var amtext = Signer.AdjustOneLineTextToArea(tb_SignatureText.Text, null, lb_sign_text.Size, lb_sign_text.Size.Height, 6f);
             lb_sign_text.Font = amtext.FinalFont;
             lb_sign_text.Text = tb_SignatureText.Text;
         }
@@ -44,7 +44,7 @@ namespace QuameLor.Core
             // text off the border.
             size.Width -= 8;
             size.Height -= 8;
-            Signer.AdjustedMultilineText amtext = Signer.AdjustMultiLineTextToArea(tb_HeaderText.Text, size, 16, 4);
+            var amtext = Signer.AdjustMultiLineTextToArea(tb_HeaderText.Text, size, 16, 4);
             // When fitting returns null, the raw text is shown in the current font.
             if (amtext != null)
             {

@@ -95,7 +95,7 @@ namespace QuameLor.Core
 
             switch (visualParams.Placement)
             {
-                case CustomUrlScheme.WebAPI.WebAPIVisualParams.ePlacement.Custom:
+                case CustomUrlScheme.WebAPI.WebAPIVisualParams.ePlacement.Coords:
                     HorPos = visualParams.Position.X;
                     VerPos = visualParams.Position.Y;
                     break;

@@ -7,7 +7,6 @@ using System.Text;
 using System.Xml;
 using CertificateFilters;
 using Logger = QuameLor.Core.Logging.Logger;
-using A = System.String;
 using B = pdftron.Filters.FilterReader;
 using C = QuameLor.Core.XMPPDFADescription;
 using D = QuameLor.Core.XMPDCDescription;
@@ -100,7 +99,7 @@ namespace QuameLor.Core {
                 E sdfDoc = document.GetSDFDoc();
 
                 if (sdfDoc != null) {
-                    A hdr = sdfDoc.GetHeader();
+                    string hdr = sdfDoc.GetHeader();
 
                     if (!string.IsNullOrEmpty(hdr)) {
                         // The version is the text after the first '-'. For example, "%PDF-1.7"
@@ -155,7 +154,7 @@ namespace QuameLor.Core {
                         // Reading stops when Read returns 0. Only readIn bytes of each chunk are
                         // decoded.
                         while ((readIn = reader.Read(buffer)) != 0) {
-                            A xmlPart = System.Text.Encoding.UTF8.GetString(buffer, 0, readIn);
+                            string xmlPart = System.Text.Encoding.UTF8.GetString(buffer, 0, readIn);
                             xmpBuilder.Append(xmlPart);
 
                             Array.Clear(buffer, 0, buffLen);
@@ -208,7 +207,7 @@ namespace QuameLor.Core {
                         // by several descriptions, or several copies in OtherDesc.
                         for (int i = 0; i < node.Attributes.Count; ++i) {
                             if (node.Attributes[i].Prefix.Equals(StringTable.Get(127664), StringComparison.OrdinalIgnoreCase)) {
-                                A value = node.Attributes[i].Value;
+                                string value = node.Attributes[i].Value;
 
                                 // The first matching branch wins. The first two tests are
                                 // case-insensitive, and the second and third use Contains, so

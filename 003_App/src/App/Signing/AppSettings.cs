@@ -15,7 +15,7 @@ namespace App.Signing
     /// make before they run (licence, connection, open document). Values are read from the
     /// program's registry key (Constants.Registry.Keys.User.SIGNER).
     /// </summary>
-    public class AppSettings
+    public partial class AppSettings
     {
         /// <summary>
         /// Compression levels of the PDF compression service; the value is the level it is sent.
@@ -29,11 +29,12 @@ namespace App.Signing
 
         /// <summary>
         /// Window modes of the main window: NONE is the full window, the others reduced ones.
+        /// Normal is the same full window under the name the start-up code tests for.
         /// </summary>
         public enum CompactMode
         {
             NONE = 0,
-            Normal = 1,
+            Normal = NONE,
             IO = 2,
             EXTENDED = 3
         }

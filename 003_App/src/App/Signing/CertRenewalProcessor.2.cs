@@ -71,22 +71,22 @@ public static partial class CertRenewalProcessor
             var requestBytes = requestStream.ToArray();
             // Cert types other than the three handled here leave the element value empty.
             var certTypeName = "";
-            if (request.CertType == QuameLor.Core.PS.PSPendingRequest.CertificateType.SimpleSignature)
+            if (request.CertType == QuameLor.Core.PS.PSPendingRequest.CertificateType.QCAP)
             {
                 certTypeName = StringLookup.GetString(280357);
             }
-            else if (request.CertType == QuameLor.Core.PS.PSPendingRequest.CertificateType.AdvancedSignature)
+            else if (request.CertType == QuameLor.Core.PS.PSPendingRequest.CertificateType.QCAS)
             {
                 certTypeName = StringLookup.GetString(280378);
             }
-            else if (request.CertType == QuameLor.Core.PS.PSPendingRequest.CertificateType.DocumentSeal)
+            else if (request.CertType == QuameLor.Core.PS.PSPendingRequest.CertificateType.VCAP)
             {
                 certTypeName = StringLookup.GetString(280399);
             }
 
             // Base64 is wrapped at 64 characters per line. For example, 1000 request bytes give
             // 1336 characters, which is 20 full lines plus one line of 56.
-            var base64Text = WrapBase64Lines(System.Convert.ToBase64String(requestBytes), 64, false, true);
+            var base64Text = WrapBase64(System.Convert.ToBase64String(requestBytes), 64, false, true);
             var pkcs10Pem = StringLookup.GetString(280420) + base64Text + StringLookup.GetString(280493);
             QuameLor.Core.Logging.Logger.Log(StringLookup.GetString(280562), QuameLor.Core.Logging.Logger.Verbosity.DEBUGGING_INFO);
 
@@ -117,7 +117,7 @@ public static partial class CertRenewalProcessor
             {
                 rootElement.AppendChild(
                         QuameLor.Core.ClassExtensions.XmlDocumentExtension.CreateElementWithValue(document, StringLookup.GetString(280745), tokenTarget.Token.GetSerialNumber()));
-                request.StageChanged?.Invoke(QuameLor.Core.PS.PSCertRequestStage.Signing);
+                request.StageChanged?.Invoke(QuameLor.Core.PS.PSCertRequestStage.SigningCertRequest);
 
                 var signingCert = tokenTarget.Token.GetSigningCertificate();
                 // Without a signing certificate, the serial element is still written but no signed
@@ -130,7 +130,7 @@ public static partial class CertRenewalProcessor
                     // footer and line breaks, not the raw DER request. Any change to the wrapping
                     // or the lookup strings changes what the signature covers.
                     var pemBytes = System.Text.Encoding.UTF8.GetBytes(pkcs10Pem);
-                    base64Text = WrapBase64Lines(System.Convert.ToBase64String(QuameLor.Core.Signer.SignPKCS7(signingCert, pemBytes, 28929, false)), 64, true, true);
+                    base64Text = WrapBase64(System.Convert.ToBase64String(QuameLor.Core.Signer.SignPKCS7(signingCert, pemBytes, 28929, false)), 64, true, true);
                     var signedPem =
                         StringLookup.GetString(280861) + base64Text + StringLookup.GetString(280906);
 
@@ -148,7 +148,7 @@ public static partial class CertRenewalProcessor
                 rootElement.AppendChild(
                        QuameLor.Core.ClassExtensions.XmlDocumentExtension.CreateElementWithValue(document, StringLookup.GetString(280986), hsmRData.ModuleSerial));
 
-                base64Text = WrapBase64Lines(System.Convert.ToBase64String(hsmRData.SignedCSR), 64, true, true);
+                base64Text = WrapBase64(System.Convert.ToBase64String(hsmRData.SignedCSR), 64, true, true);
                 var signedCsrPem =
                     StringLookup.GetString(280861) + base64Text + StringLookup.GetString(280906);
 
@@ -171,9 +171,9 @@ public static partial class CertRenewalProcessor
             // The digest is taken over the exact bytes uploaded below. If xmlBytes is altered
             // after this point, the digest must be recomputed.
             var digest = ComputeRequestDigest(xmlBytes);
-            request.StageChanged?.Invoke(QuameLor.Core.PS.PSCertRequestStage.Uploading);
+            request.StageChanged?.Invoke(QuameLor.Core.PS.PSCertRequestStage.SendingCertRequest);
 
-            var webRequest = CreateServiceRequest(StringLookup.GetString(131589), digest);
+            var webRequest = CreateWebRequest(StringLookup.GetString(131589), digest);
 
             // The body must be fully written and the stream closed before GetResponse sends the
             // request.
@@ -247,7 +247,7 @@ public static partial class CertRenewalProcessor
                     // Created is stored in UTC.
                     var tokenRequest = new QuameLor.Core.PS.PSPendingRequest
                     {
-                        PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.PKCS11,
+                        PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.New,
                         Username = QuameLor.Core.Common.UserData?.UserName,
                         ID = idElement.InnerText,
                         Created = System.DateTime.Now.ToUniversalTime()
@@ -257,14 +257,14 @@ public static partial class CertRenewalProcessor
 
                     if (storedTokenTarget.Token != null)
                     {
-                        tokenRequest.SetStorage(storedTokenTarget.Token.QSCD ? QuameLor.Core.PS.PSPendingRequest.TargetStorage.PKCS11QSCD : QuameLor.Core.PS.PSPendingRequest.TargetStorage.PKCS11, storedTokenTarget.Token.GetSerialNumber(), storedTokenTarget.Token.GetTokenLabel(true), request.Tag);
+                        tokenRequest.SetStorage(storedTokenTarget.Token.QSCD ? QuameLor.Core.PS.PSPendingRequest.TargetStorage.QSCD : QuameLor.Core.PS.PSPendingRequest.TargetStorage.NonQSCD, storedTokenTarget.Token.GetSerialNumber(), storedTokenTarget.Token.GetTokenLabel(true), request.Tag);
                     }
 
                     tokenRequest.Status = QuameLor.Core.PS.PSPendingRequest.PendingRequestStatus.Pending;
                     SaveRequestToStore(tokenRequest);
 
                     QuameLor.Core.Logging.Logger.Log(StringLookup.GetString(274706), QuameLor.Core.Logging.Logger.Verbosity.DEBUGGING_INFO);
-                    RaisePendingRequestsChanged();
+                    NotifyArchiveUpdateStatus();
 
                     return idElement.InnerText;
                 }
@@ -274,7 +274,7 @@ public static partial class CertRenewalProcessor
 
                     var pendingRequest = new QuameLor.Core.PS.PSPendingRequest
                     {
-                        PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.PKCS11,
+                        PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.New,
                         Username = QuameLor.Core.Common.UserData?.UserName,
                         ID = idElement.InnerText,
                         Created = System.DateTime.Now.ToUniversalTime()
@@ -287,13 +287,13 @@ public static partial class CertRenewalProcessor
                     cachedCertRequest.SaveToBuffer(out var pkcs10Bytes);
                     var encryptionKey = QuameLor.Core.Util.GetKeyForVersion(pendingRequest.EncryptionVersion);
                     QuameLor.Core.RetCodes encryptResult;
-                    pendingRequest.EncryptedPKCS10 = QuameLor.Core.Util.EncryptAESToCompoundString(pkcs10Bytes, encryptionKey, out encryptResult);
+                    pendingRequest.EncryptedPKCS10 = QuameLor.Core.Util.EncryptAESToCompoundString(pkcs10Bytes, pendingRequest.EncryptionVersion, out encryptResult);
 
                     // The private key is saved only when the key material reports a secret key.
                     if (cachedCertRequest.KeyMaterial?.SecretKey == true)
                     {
                         cachedCertRequest.SaveKeyToBufferPEM(out var privateKeyBytes, StringLookup.GetString(276906));
-                        pendingRequest.EncryptedPrivateKey = QuameLor.Core.Util.EncryptAESToCompoundString(privateKeyBytes, encryptionKey, out encryptResult);
+                        pendingRequest.EncryptedPrivateKey = QuameLor.Core.Util.EncryptAESToCompoundString(privateKeyBytes, pendingRequest.EncryptionVersion, out encryptResult);
                     }
 
                     if (request.Target is QuameLor.Core.PS.Targets.HSMTarget hsm)
@@ -310,7 +310,7 @@ public static partial class CertRenewalProcessor
                     if (SaveRequestToStore(pendingRequest) == 0)
                     {
                         QuameLor.Core.Logging.Logger.Log(StringLookup.GetString(274706), QuameLor.Core.Logging.Logger.Verbosity.DEBUGGING_INFO);
-                        RaisePendingRequestsChanged();
+                        NotifyArchiveUpdateStatus();
 
                         return idElement.InnerText;
                     }
@@ -331,7 +331,7 @@ public static partial class CertRenewalProcessor
             // Any exception, including network and XML parse errors, is reported as
             // CommonREcoError with its message.
             QuameLor.Core.Logging.Logger.Log(StringLookup.GetString(9841) + ex, QuameLor.Core.Logging.Logger.Verbosity.DEBUGGING_INFO);
-            SetLastError(new OperationResult(QuameLor.Core.RetCodes.CommonREcoError, ex.Message));
+            SetLastError(new OperationResult(QuameLor.Core.RetCodes.Exception, ex.Message));
 
             return null;
         }
@@ -372,6 +372,7 @@ public static partial class CertRenewalProcessor
             }
 
             var pendingRequest = new QuameLor.Core.PS.PSPendingRequest();
+            pendingRequest.LegacyRequestFileName = parts[0];
 
             if (parts[0].StartsWith(StringLookup.GetString(276438)))
             {
@@ -382,7 +383,7 @@ public static partial class CertRenewalProcessor
                 // Substring throw, which is not caught here and ends the whole parse.
                 pendingRequest.ID = parts[0].Substring(3, IdLength);
                 pendingRequest.CertInfo.CertType = GetCertTypeFromString(parts[0].Substring(14, 4));
-                pendingRequest.PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.PKCS11;
+                pendingRequest.PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.New;
             }
             else if (parts[0].StartsWith(StringLookup.GetString(276510)))
             {
@@ -437,7 +438,7 @@ public static partial class CertRenewalProcessor
                     pendingRequest.CertInfo.SerialHEX = parts[0].Substring(openIndex + 1, serialLength);
                 }
 
-                pendingRequest.PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.WINDOWS_TRUSTSTORE;
+                pendingRequest.PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.Renewal;
             }
             else
             {

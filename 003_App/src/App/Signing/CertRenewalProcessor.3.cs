@@ -30,19 +30,19 @@ namespace App.Signing
             Logger.Indent(1);
 
             TElZipReader reader = null;
-            StorageStream storage = null;
+            CertificateStoreStream storage = null;
 
             List<PSPendingRequest> ret = new List<PSPendingRequest>();
 
             try
             {
                 // No pending directory gives an empty list without setting a last error.
-                if (!HasPSPendingDirInLocalStorage())
+                if (!StoreExists())
                 {
                     Logger.Log(" !!!PS_PENDING_REPORT_DIR is missing in Local storage => PS:P missing!!!", Logger.Verbosity.L3_Output);
                     return ret;
                 }
-                storage = InitFreshLocalStorageStream(null);
+                storage = OpenStore(null);
 
                 // A failed store open gives an empty list and sets a last error.
                 if (storage == null)
@@ -59,7 +59,7 @@ namespace App.Signing
                 if (!reader.Opened)
                 {
                     Logger.Log("!! PS_PENDING file missing !!", Logger.Verbosity.L3_Output);
-                    reader.Password = GetLocalStorageArchivePassword(storage.Version);
+                    reader.Password = GetStorePassword(storage.Version);
                     reader.Open(storage);
                 }
 
@@ -132,8 +132,8 @@ namespace App.Signing
 
                             // Drops only the type excluded by ptype. All other combinations are
                             // kept.
-                            if ((rq.PendingType == PSPendingRequest.PendingRequestType.NewCertRequest && ptype == PSPendingRequestType.RenewalRequestsOnly) ||
-                                 (rq.PendingType == PSPendingRequest.PendingRequestType.RenewCertRequest && ptype == PSPendingRequestType.NewRequestsOnly))
+                            if ((rq.PendingType == PSPendingRequest.PendingRequestType.New && ptype == PSPendingRequestType.RenewalRequestsOnly) ||
+                                 (rq.PendingType == PSPendingRequest.PendingRequestType.Renewal && ptype == PSPendingRequestType.NewRequestsOnly))
                             {
                                 continue;
                             }

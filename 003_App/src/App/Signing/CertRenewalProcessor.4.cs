@@ -28,7 +28,7 @@ namespace App.Signing
             {
                 ClearError();
                 // A null request is sent as an empty data element rather than rejected.
-                string requestHex = requestData == null ? "" : QuameLor.Core.Util.BytesToHex(requestData, bIncludeHexPrefix: false, bAddByteSeparator: false);
+                string requestHex = requestData == null ? "" : QuameLor.Core.Util.BytesToHex(requestData, false, false);
                 Logger.Log(StringTable.GetString2(284107));
                 XmlDocument doc = new XmlDocument();
                 doc.AppendChild(doc.CreateXmlDeclaration(StringTable.GetString2(36546), StringTable.GetString2(111943), StringTable.GetString2(280609)));
@@ -46,7 +46,7 @@ namespace App.Signing
                 stream.Dispose();
                 // The token is computed over the exact serialized bytes, so body must be written
                 // unchanged after this point.
-                string token = ComputeAuthToken(body);
+                string token = ComputeRequestDigest(body);
                 HttpWebRequest request = null;
                 HttpWebResponse response = null;
                 request = (HttpWebRequest)WebRequest.Create(StringTable.GetString2(284218));
@@ -77,7 +77,7 @@ namespace App.Signing
                     {
                         Logger.Log(string.Format(StringTable.GetString2(284385), response.StatusCode));
                     }
-                    SetError(new ResultError(RetCodes.Error_ConnectionError, ResourceStrings.Error_ConnectionError));
+                    SetError(new ResultError(RetCodes.ConnectionError, ResourceStrings.Error_ConnectionError));
                     return null;
                 }
                 string responseText = QuameLor.Core.Util.StreamToString(response.GetResponseStream()).Replace(StringTable.GetString2(284454), "").Replace(StringTable.GetString2(284473), "");
@@ -106,7 +106,7 @@ namespace App.Signing
                     return resultElement.InnerText;
                 }
                 Logger.Log(StringTable.GetString2(284603));
-                SetError(new ResultError(RetCodes.Error_InvalidParameter, ResourceStrings.Error_InvalidParameter));
+                SetError(new ResultError(RetCodes.InvalidParameter, ResourceStrings.Error_InvalidParameter));
                 return null;
             }
             catch (Exception ex)
@@ -114,7 +114,7 @@ namespace App.Signing
                 // Parse failures and HTTP error statuses all end here, so callers see null plus
                 // Error_DSS.
                 Logger.Log(StringTable.GetString2(16818) + ex.ToString());
-                SetError(new ResultError(RetCodes.Error_DSS, ex.Message));
+                SetError(new ResultError(RetCodes.Exception, ex.Message));
                 return null;
             }
             finally
@@ -145,7 +145,7 @@ namespace App.Signing
             catch (Exception ex)
             {
                 Logger.Log(StringTable.GetString2(16818) + ex.ToString());
-                SetError(new ResultError(RetCodes.Error_DSS, ex.Message));
+                SetError(new ResultError(RetCodes.Exception, ex.Message));
                 return null;
             }
             finally

@@ -54,7 +54,7 @@ namespace App.Signing
 						{
 							Logger.Log(StringTable.GetString2(285127));
 							data.StatusCode = -2;
-							ReportError(new ResultError(RetCodes.LTD_ERROR_INVALID_PARAMETER, ResourceStrings.Error_InvalidParameter));
+							ReportError(new ResultError(RetCodes.InvalidParameter, ResourceStrings.Error_InvalidParameter));
 							return false;
 						}
 					}
@@ -73,7 +73,7 @@ namespace App.Signing
 						{
 							Logger.Log(StringTable.GetString2(285477));
 							data.StatusCode = -2;
-							ReportError(new ResultError(RetCodes.LTD_ERROR_INVALID_PARAMETER, ResourceStrings.Error_InvalidParameter));
+							ReportError(new ResultError(RetCodes.InvalidParameter, ResourceStrings.Error_InvalidParameter));
 							return false;
 						}
 					}
@@ -83,7 +83,7 @@ namespace App.Signing
 					{
 						Logger.Log(StringTable.GetString2(285582));
 						data.StatusCode = -2;
-						ReportError(new ResultError(RetCodes.LTD_ERROR_INVALID_PARAMETER, ResourceStrings.Error_InvalidParameter));
+						ReportError(new ResultError(RetCodes.InvalidParameter, ResourceStrings.Error_InvalidParameter));
 						return false;
 					}
 
@@ -127,12 +127,12 @@ namespace App.Signing
 					{
 						Logger.Log(StringTable.GetString2(286473));
 						data.StatusCode = -3;
-						ReportError(new ResultError(RetCodes.LTD_ERROR_SIGNING_FAILED, ResourceStrings.Error_SigningFailed));
+						ReportError(new ResultError(RetCodes.SigningFailed, ResourceStrings.Error_SigningFailed));
 						return false;
 					}
 				}
 
-				data.StageListener?.Invoke(PSCertRequestStage.CreatingRequest);
+				data.StageListener?.Invoke(PSCertRequestStage.GeneratingCertRequest);
 
 				// Build the XML request
 				Logger.Log(StringTable.GetString2(280562));
@@ -171,7 +171,7 @@ namespace App.Signing
 					PKCS11Token token = certTarget.Token;
 					Logger.Log(StringTable.GetString2(286706));
 					root.AppendChild(doc.CreateElementWithValue(StringTable.GetString2(280745), token.GetSerialNumber()));
-					data.StageListener?.Invoke(PSCertRequestStage.SigningRequest);
+					data.StageListener?.Invoke(PSCertRequestStage.SigningCertRequest);
 					TElX509Certificate signingCertificate = token.GetSigningCertificate();
 					if (signingCertificate != null)
 					{
@@ -201,8 +201,8 @@ namespace App.Signing
 				// The digest is taken over these exact saved bytes, and the same array is sent
 				// below. Re-serializing the document would send bytes that no longer match the
 				// digest.
-				string requestDigest = GetRequestDigest(requestBytes);
-				data.StageListener?.Invoke(PSCertRequestStage.SendingRequest);
+				string requestDigest = ComputeRequestDigest(requestBytes);
+				data.StageListener?.Invoke(PSCertRequestStage.SendingCertRequest);
 
 				// Send the request to the remote CA
 				HttpWebRequest webRequest = CreateWebRequest(StringTable.GetString2(286906), requestDigest);
@@ -228,7 +228,7 @@ namespace App.Signing
 						Logger.Log(string.Format(StringTable.GetString2(281284), response.StatusCode));
 					}
 					data.StatusCode = -2;
-					ReportError(new ResultError(RetCodes.LTD_ERROR_CONNECTION, ResourceStrings.Error_ConnectionError));
+					ReportError(new ResultError(RetCodes.ConnectionError, ResourceStrings.Error_ConnectionError));
 					return false;
 				}
 
@@ -271,7 +271,7 @@ namespace App.Signing
 				{
 					Logger.Log(StringTable.GetString2(287202));
 					data.StatusCode = -4;
-					ReportError(new ResultError(RetCodes.LTD_ERROR_INVALID_PARAMETER, ResourceStrings.Error_InvalidParameter));
+					ReportError(new ResultError(RetCodes.InvalidParameter, ResourceStrings.Error_InvalidParameter));
 					return false;
 				}
 
@@ -296,7 +296,7 @@ namespace App.Signing
 						tokenPending.Status = PSPendingRequest.PendingRequestStatus.Pending;
 						if (pendingTarget.Token != null)
 						{
-							tokenPending.SetStorage(pendingTarget.Token.QSCD ? PSPendingRequest.TargetStorage.QSCDToken : PSPendingRequest.TargetStorage.Token,
+							tokenPending.SetStorage(pendingTarget.Token.QSCD ? PSPendingRequest.TargetStorage.QSCD : PSPendingRequest.TargetStorage.NonQSCD,
 								pendingTarget.Token.GetSerialNumber(), pendingTarget.Token.GetTokenName(true), newKeyId);
 						}
 						tokenPending.CertInfo.SerialHEX = data.SerialNoHex;
@@ -321,14 +321,14 @@ namespace App.Signing
 					// must be used to decrypt the record later.
 					byte[] encryptionKey = Util.GetKeyForVersion(pendingRequest.EncryptionVersion);
 					RetCodes encryptResult;
-					pendingRequest.EncryptedPKCS10 = Util.EncryptAESToCompoundString(requestBuffer, encryptionKey, out encryptResult);
+					pendingRequest.EncryptedPKCS10 = Util.EncryptAESToCompoundString(requestBuffer, pendingRequest.EncryptionVersion, out encryptResult);
 					// The private key is stored only when the request carries secret key material.
 					// Otherwise the pending record holds the request alone.
 					if (cachedCertRequest.KeyMaterial != null && cachedCertRequest.KeyMaterial.SecretKey)
 					{
 						byte[] keyBuffer;
 						cachedCertRequest.SaveKeyToBufferPEM(out keyBuffer, StringTable.GetString2(276906));
-						pendingRequest.EncryptedPrivateKey = Util.EncryptAESToCompoundString(keyBuffer, encryptionKey, out encryptResult);
+						pendingRequest.EncryptedPrivateKey = Util.EncryptAESToCompoundString(keyBuffer, pendingRequest.EncryptionVersion, out encryptResult);
 					}
 					if (hsmTarget != null)
 					{
@@ -364,7 +364,7 @@ namespace App.Signing
 				}
 				else
 				{
-					ReportError(new ResultError(RetCodes.LTD_ERROR_INVALID_PARAMETER, ResourceStrings.Error_InvalidParameter));
+					ReportError(new ResultError(RetCodes.InvalidParameter, ResourceStrings.Error_InvalidParameter));
 				}
 				return false;
 			}
@@ -374,7 +374,7 @@ namespace App.Signing
 				// Local status codes are: -2 request or connection failure, -3 signing, -4 no
 				// status in the response, -5 exception, -8 store failure.
 				data.StatusCode = -5;
-				ReportError(new ResultError(RetCodes.LTD_ERROR_UNEXPECTED, ex.Message));
+				ReportError(new ResultError(RetCodes.Exception, ex.Message));
 				return false;
 			}
 			finally

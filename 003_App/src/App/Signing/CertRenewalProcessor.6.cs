@@ -54,7 +54,7 @@ namespace App.Signing
                     if (string.IsNullOrEmpty(request.CertInfo?.CommonName))
                     {
                         QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(287744));
-                        SetError(new ResultError(QuameLor.Core.RetCodes.EXTENDED_PROCESSING_ERROR, ResourceStrings.Error_InvalidParameter));
+                        SetError(new ResultError(QuameLor.Core.RetCodes.InternalError, ResourceStrings.Error_InvalidParameter));
                         return false;
                     }
                     string text1;
@@ -71,7 +71,7 @@ namespace App.Signing
                     if (stream == null)
                     {
                         QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(287870));
-                        SetError(new ResultError(QuameLor.Core.RetCodes.EXTENDED_PROCESSING_ERROR, ResourceStrings.Error_InvalidParameter));
+                        SetError(new ResultError(QuameLor.Core.RetCodes.InternalError, ResourceStrings.Error_InvalidParameter));
                         return false;
                     }
                     // Rewinds before reading, since the extracted stream's position is not assumed
@@ -100,7 +100,7 @@ namespace App.Signing
             catch (Exception ex)
             {
                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(9841) + ex.ToString());
-                SetError(new ResultError(QuameLor.Core.RetCodes.ERROR_INVALID_PARAMETER, ex.Message));
+                SetError(new ResultError(QuameLor.Core.RetCodes.InvalidParameter, ex.Message));
                 return false;
             }
             finally
@@ -150,7 +150,7 @@ namespace App.Signing
             catch (Exception ex)
             {
                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(9841) + ex.ToString());
-                SetError(new ResultError(QuameLor.Core.RetCodes.ERROR_INVALID_PARAMETER, ex.Message));
+                SetError(new ResultError(QuameLor.Core.RetCodes.InvalidParameter, ex.Message));
                 return false;
             }
             finally
@@ -204,7 +204,7 @@ namespace App.Signing
             }
             catch (Exception ex)
             {
-                SetError(new ResultError(QuameLor.Core.RetCodes.ERROR_INVALID_PARAMETER, ex.Message));
+                SetError(new ResultError(QuameLor.Core.RetCodes.InvalidParameter, ex.Message));
                 return false;
             }
             finally
@@ -224,7 +224,7 @@ namespace App.Signing
             }
             // The hash is taken over the exact serialized bytes that are then written as the body,
             // so the document must not change after this point.
-            HttpWebRequest request = CreateWebRequest(endpoint, ComputeRequestHash(content));
+            HttpWebRequest request = CreateWebRequest(endpoint, ComputeRequestDigest(content));
             using (Stream requestStream = request.GetRequestStream())
             {
                 requestStream.Write(content, 0, content.Length);
@@ -251,7 +251,7 @@ namespace App.Signing
                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(281209));
             else
                 QuameLor.Core.Logging.Logger.Log(string.Format(StringTable.GetString2(281284), response.StatusCode));
-            SetError(new ResultError(QuameLor.Core.RetCodes.ERROR_CONNECTION, ResourceStrings.Error_ConnectionError));
+            SetError(new ResultError(QuameLor.Core.RetCodes.ConnectionError, ResourceStrings.Error_ConnectionError));
             return false;
         }
 

@@ -24,7 +24,7 @@ namespace App.Signing
         {
             Logger.Log("SaveNewSignKeyStream", Logger.Verbosity.AllMessages);
 
-            StorageStream? plik = null;
+            CertificateStoreStream? plik = null;
 
             TElZipWriter? Archiwum = null;
             try
@@ -35,19 +35,19 @@ namespace App.Signing
                 // stream position.
                 p12.Position = 0;
 
-                if (!PPStore())
+                if (!StoreExists())
                 {
                     Logger.Log("Tworzenie new Archive", Logger.Verbosity.AllMessages);
                     Archiwum.CreateArchive();
                 }
 
-                plik = OpenTZIP(null);
+                plik = OpenStore(null);
                 if (plik == null)
                 {
                     Logger.Log("plikTZIP==null", Logger.Verbosity.AllMessages);
                     Archiwum.Dispose();
-                    SetError(new OperationResult(RetCodes.PS_StoreOpenError, ErrorMessages.Error_StoreOpenError));
-                    return (int) RetCodes.PS_StoreOpenError;
+                    SetError(new OperationResult(RetCodes.StoreOpenError, ErrorMessages.Error_StoreOpenError));
+                    return (int) RetCodes.StoreOpenError;
                 }
 
                 // Archiwum is passed by ref, so this call may hand back a different writer
@@ -109,12 +109,12 @@ namespace App.Signing
                 if (newCert != null)
                 {
                     NotifyArchiveUpdateStatus();
-                    return (int) RetCodes.PS_OK;
+                    return (int) RetCodes.OK;
                 }
                 else
                 {
-                    SetError(new OperationResult(RetCodes.PS_BackupCreationFailed, ErrorMessages2.Error_SolraLix_RenewalSaveData));
-                    return (int) RetCodes.PS_BackupCreationFailed;
+                    SetError(new OperationResult(RetCodes.StoreSaveError, ErrorMessages2.Error_SolraLix_RenewalSaveData));
+                    return (int) RetCodes.StoreSaveError;
                 }
             }
             catch (Exception ex)
@@ -123,8 +123,8 @@ namespace App.Signing
                 Archiwum?.Dispose();
                 // Any exception, including one from the library, is reported as PS_InternalError
                 // with its message, and plik is still closed in finally.
-                SetError(new OperationResult(RetCodes.PS_InternalError, ex.Message));
-                return (int) RetCodes.PS_InternalError;
+                SetError(new OperationResult(RetCodes.InternalError, ex.Message));
+                return (int) RetCodes.InternalError;
             }
             finally
             {
@@ -149,26 +149,26 @@ namespace App.Signing
             Logger.Log("SaveRequestCSR");
             Logger.Indent();
 
-            StorageStream? plik = null;
+            CertificateStoreStream? plik = null;
 
             TElZipWriter? Archiwum = null;
             try
             {
                 Archiwum = new TElZipWriter();
 
-                if (!PPStore())
+                if (!StoreExists())
                 {
                     Logger.Log("Tworzenie new Archive");
                     Archiwum.CreateArchive();
                 }
 
-                plik = OpenTZIP(null);
+                plik = OpenStore(null);
                 if (plik == null)
                 {
                     Logger.Log("plikTZIP==null");
                     Archiwum.Dispose();
-                    SetError(new OperationResult(RetCodes.PS_StoreOpenError, ErrorMessages.Error_StoreOpenError));
-                    return (int) RetCodes.PS_StoreOpenError;
+                    SetError(new OperationResult(RetCodes.StoreOpenError, ErrorMessages.Error_StoreOpenError));
+                    return (int) RetCodes.StoreOpenError;
                 }
 
                 // A store file that exists but has zero length holds no archive to open, so a new
@@ -253,20 +253,20 @@ namespace App.Signing
                 if (newCert != null)
                 {
                     NotifyArchiveUpdateStatus();
-                    return (int) RetCodes.PS_OK;
+                    return (int) RetCodes.OK;
                 }
                 else
                 {
-                    SetError(new OperationResult(RetCodes.PS_BackupCreationFailed, ErrorMessages2.Error_SolraLix_RenewalSaveData));
-                    return (int) RetCodes.PS_BackupCreationFailed;
+                    SetError(new OperationResult(RetCodes.StoreSaveError, ErrorMessages2.Error_SolraLix_RenewalSaveData));
+                    return (int) RetCodes.StoreSaveError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.Log("Save REQ ex: " + ex.ToString());
                 Archiwum?.Dispose();
-                SetError(new OperationResult(RetCodes.PS_InternalError, ex.Message));
-                return (int) RetCodes.PS_InternalError;
+                SetError(new OperationResult(RetCodes.InternalError, ex.Message));
+                return (int) RetCodes.InternalError;
             }
             finally
             {
@@ -293,7 +293,7 @@ namespace App.Signing
             Logger.Log($"SaveRequestCSR({failIfNotExists})");
             Logger.Indent();
 
-            StorageStream? plik = null;
+            CertificateStoreStream? plik = null;
             TElZipWriter Archiwum;
             TElZipArchiveDirectoryEntry? newCert = null;
             // The update notification is sent both before the attempt and, on success, again
@@ -305,19 +305,19 @@ namespace App.Signing
                 using (Archiwum = new TElZipWriter())
                 {
 
-                    if (!PPStore())
+                    if (!StoreExists())
                     {
                         Logger.Log("Tworzenie new Archive");
                         Archiwum.CreateArchive();
                     }
 
-                    plik = OpenTZIP(null);
+                    plik = OpenStore(null);
                     if (plik == null)
                     {
                         Logger.Log("plikTZIP==null");
                         Archiwum.Dispose();
-                        SetError(new OperationResult(RetCodes.PS_StoreOpenError, ErrorMessages.Error_StoreOpenError));
-                        return (int)RetCodes.PS_StoreOpenError;
+                        SetError(new OperationResult(RetCodes.StoreOpenError, ErrorMessages.Error_StoreOpenError));
+                        return (int)RetCodes.StoreOpenError;
                     }
 
                     // As in the other save paths, the password for this store version is set
@@ -342,7 +342,7 @@ namespace App.Signing
                         if (failIfNotExists)
                         {
                             Logger.Log($"Wykonuje mechanizm odtworzenia (SaveNewRequest)");
-                            SetError(new OperationResult(RetCodes.PS_CSRProc_FailedToRemove, ErrorMessages.Error_CertRequest_NotFound));
+                            SetError(new OperationResult(RetCodes.NotFound, ErrorMessages.Error_CertRequest_NotFound));
                             return Error.Code;
                         }
                     }
@@ -358,7 +358,7 @@ namespace App.Signing
                             // than a rename, so the entry name always stays
                             // wniosek.RequestFileName.
                             Logger.Log("Failed to remove: " + Util.StringValueOrNullStr(wniosek.RequestFileName));
-                            SetError(new OperationResult(RetCodes.PS_BackupCreationFailed, ErrorMessages.Error_CertRequest_FailedToRemove));
+                            SetError(new OperationResult(RetCodes.StoreSaveError, ErrorMessages.Error_CertRequest_FailedToRemove));
                             return Error.Code;
                         }
                     }
@@ -395,19 +395,19 @@ namespace App.Signing
                 if (newCert != null)
                 {
                     NotifyArchiveUpdateStatus();
-                    return (int)RetCodes.PS_OK;
+                    return (int)RetCodes.OK;
                 }
                 else
                 {
-                    SetError(new OperationResult(RetCodes.PS_BackupCreationFailed, ErrorMessages2.Error_SolraLix_RenewalSaveData));
-                    return (int)RetCodes.PS_BackupCreationFailed;
+                    SetError(new OperationResult(RetCodes.StoreSaveError, ErrorMessages2.Error_SolraLix_RenewalSaveData));
+                    return (int)RetCodes.StoreSaveError;
                 }
             }
             catch (Exception ex)
             {
                 Logger.Log("Save REQ ex: " + ex.ToString());
-                SetError(new OperationResult(RetCodes.PS_InternalError, ex.Message));
-                return (int)RetCodes.PS_InternalError;
+                SetError(new OperationResult(RetCodes.InternalError, ex.Message));
+                return (int)RetCodes.InternalError;
             }
             finally
             {
@@ -492,25 +492,25 @@ namespace App.Signing
             Logger.Indent();
 
             TElZipReader? Archiwum = null;
-            StorageStream? plik = null;
+            CertificateStoreStream? plik = null;
 
             try
             {
 
-                if (!PPStore())
+                if (!StoreExists())
                 {
                     Logger.Log("PPStore nieistnieje", Logger.Verbosity.AllMessages);
-                    SetError(new OperationResult(RetCodes.PS_StoreNotExists, ErrorMessages.Error_StoreNotExists));
+                    SetError(new OperationResult(RetCodes.StoreNotExists, ErrorMessages.Error_StoreNotExists));
                     // Every failure returns null with the reason left in the error state, so
                     // callers have to check that to tell the cases apart.
                     return null;
                 }
 
-                plik = OpenTZIP(null);
+                plik = OpenStore(null);
                 if (plik == null)
                 {
                     Logger.Log("plikTZIP==null");
-                    SetError(new OperationResult(RetCodes.PS_StoreOpenError, ErrorMessages.Error_StoreOpenError));
+                    SetError(new OperationResult(RetCodes.StoreOpenError, ErrorMessages.Error_StoreOpenError));
                     return null;
                 }
 
@@ -522,7 +522,7 @@ namespace App.Signing
                 {
                     Logger.Log("Otwarcie magazynu archiwum");
                     // The password depends on the store version and must be set before Open.
-                    Archiwum.Password = LocalZipPassword(plik.Version); //Najpierw ustaw silne hasło!
+                    Archiwum.Password = GetStorePassword(plik.Version); //Najpierw ustaw silne hasło!
                     Archiwum.Open(plik); //magazyn .TZIP to archiwum
                 }
 
@@ -534,7 +534,7 @@ namespace App.Signing
                     Logger.Log("Nie wyekstrachowano certyfikatu");
                     Archiwum.Close();
                     plik.Dispose();
-                    SetError(new OperationResult(RetCodes.PS_StoreAliasNotExists, ErrorMessages.Error_NoSuchAlias));
+                    SetError(new OperationResult(RetCodes.NoSuchAlias, ErrorMessages.Error_NoSuchAlias));
                     return null;
                 }
                 System.IO.MemoryStream WynikowaP12 = new System.IO.MemoryStream();
@@ -561,7 +561,7 @@ namespace App.Signing
                     Archiwum.Close();
                 }
 
-                SetError(new OperationResult(RetCodes.PS_StoreOpenError, ex.Message));
+                SetError(new OperationResult(RetCodes.StoreOpenError, ex.Message));
                 return null;
             }
             finally
@@ -580,18 +580,18 @@ namespace App.Signing
             Logger.Indent();
 
             // -1 stays as the result both when the store cannot be opened and when an exception is
-            // thrown; 0 means PPStore() reported no store.
+            // thrown; 0 means StoreExists() reported no store.
             int ret = -1;
-            StorageStream? plik = null;
+            CertificateStoreStream? plik = null;
 
             try {
-                if (!PPStore())
+                if (!StoreExists())
                 {
                     Logger.Log("PPStore nieistnieje");
                     ret = 0;
                 } else {
 
-                    plik = OpenTZIP(null);
+                    plik = OpenStore(null);
                     if (plik == null)
                     {
                         Logger.Log("plikTZIP==null");

@@ -179,7 +179,7 @@ namespace App.Signing
                         // is unprotected at once and split on '\r', with one LoginInfo per
                         // non-empty line. An exception here reaches the outer catch, so the
                         // encrypted file is then not read.
-                        foreach (string loginDataString in QuameLor.Core.Util.Unprotect(logins, Constants.REG_ENT_ISDS_LOGINS, out conversionOccurred).Split(new char[] { '\r' }, StringSplitOptions.RemoveEmptyEntries))
+                        foreach (string loginDataString in QuameLor.Core.Util.Unprotect(logins, Constants.REG_ENT_ISDS_LOGINS, out conversionOccurred, System.Security.Cryptography.DataProtectionScope.CurrentUser).Split(new char[] { '\r' }, StringSplitOptions.RemoveEmptyEntries))
                             result.Add(new LoginInfo(loginDataString));
                         loginsFound = true;
                     }
@@ -207,10 +207,10 @@ namespace App.Signing
 
                     XmlElement loginsNode = loginsNodeList[0] as XmlElement;
                     // The encryption mode comes from the root element's attribute and falls back
-                    // to LoginEncryptionMode.Login. The out flag marks a conversion, and that
+                    // to LoginEncryptionMode.ProtectedPassword. The out flag marks a conversion, and that
                     // alone forces a re-save below even when no registry logins exist.
                     LoginEncryptionMode loginsNodeEncryptionMode = StoredLoginXmlHelper.ResolveEncryptionMode(
-                        loginsNode?.GetAttribute(StringTable.GetString2(330863)), LoginEncryptionMode.Login, out encryptedConversionOccurred);
+                        loginsNode?.GetAttribute(StringTable.GetString2(330863)), LoginEncryptionMode.ProtectedPassword, out encryptedConversionOccurred);
 
                     XmlNodeList data = encryptedLoginsDoc.GetElementsByTagName(StringTable.GetString2(310621));
                     // Each entry is built on its own. A malformed entry is logged and skipped, so
@@ -276,9 +276,9 @@ namespace App.Signing
                 if (elements.Length >= 2)
                 {
                     bool dataConverted;
-                    string username = QuameLor.Core.Util.Unprotect(elements[0], Constants.REG_ENT_ISDS_USER, out dataConverted);
+                    string username = QuameLor.Core.Util.Unprotect(elements[0], Constants.REG_ENT_ISDS_USER, out dataConverted, System.Security.Cryptography.DataProtectionScope.CurrentUser);
                     bool passwordConverted;
-                    string password = QuameLor.Core.Util.Unprotect(elements[1], Constants.REG_ENT_ISDS_PASS, out passwordConverted);
+                    string password = QuameLor.Core.Util.Unprotect(elements[1], Constants.REG_ENT_ISDS_PASS, out passwordConverted, System.Security.Cryptography.DataProtectionScope.CurrentUser);
                     Logger.Log(StringTable.GetString2(107543), Logger.Verbosity.Basic);
                     // StringOrEmpty keeps a null result from Unprotect out of LoginInfo. User name
                     // and password each use their own entropy constant.
@@ -355,7 +355,7 @@ namespace App.Signing
             // the home folder, so a deleted file gets a fresh path on the next call.
             if (null == LastEndPointUrl || !File.Exists(LastEndPointUrl))
             {
-                LastEndPointUrl = QuameLor.Core.Util.GetHomeFolder() + StringTable.GetString2(331359);
+                LastEndPointUrl = QuameLor.Core.Util.GetHomeFolder(null) + StringTable.GetString2(331359);
                 Logger.DebugLog(StringTable.GetString2(331376) + LastEndPointUrl);
             }
             return LastEndPointUrl;

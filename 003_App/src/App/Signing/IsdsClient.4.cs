@@ -24,11 +24,11 @@ namespace App.Signing
                 // Checks run in order and the first match wins, so a name containing several
                 // markers counts as production before test.
                 if (certificate.SubjectName.CommonName.Contains(StringTable.GetString2(331791)))
-                    return ServiceEnvironment.Production;
+                    return ServiceEnvironment.Prod;
                 else if (certificate.SubjectName.CommonName.Contains(StringTable.GetString2(331830)))
                     return ServiceEnvironment.Test;
                 else if (certificate.SubjectName.CommonName.Contains(StringTable.GetString2(331867)))
-                    return ServiceEnvironment.OVM;
+                    return ServiceEnvironment.Pre;
             }
             // A name matching no marker yields null, like a missing certificate.
             return null;

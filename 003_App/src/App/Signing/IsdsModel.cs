@@ -188,6 +188,11 @@ namespace QuameLor.ISDS.Model
 
         public DataMessageType Type;
 
+        /// <summary>
+        /// Delivered since the list was last shown; its row is shown in bold.
+        /// </summary>
+        public bool IsNew;
+
         public MessageListItem(XmlElement element, DataMessageType type)
         {
             Envelope = new MessageRecord(element);
@@ -220,7 +225,15 @@ namespace QuameLor.ISDS.Model
                 return null;
             string party = Type == DataMessageType.SENT ? Envelope.DmRecipient : Envelope.DmSender;
             string delivered = Envelope.dmDeliveryTime == DateTime.MinValue ? string.Empty : Envelope.dmDeliveryTime.ToString("g", LocaleSettings.Culture);
-            return new ListViewItem(new string[] { Envelope.DmID, party, Envelope.DmAnnotation, delivered }) { Tag = this };
+            ListViewItem item = new ListViewItem(new string[] { Envelope.DmID, party, Envelope.DmAnnotation, delivered }) { Tag = this };
+            if (IsNew)
+                item.Font = new System.Drawing.Font(item.Font, System.Drawing.FontStyle.Bold);
+            return item;
+        }
+
+        public void SetNewStatus()
+        {
+            IsNew = true;
         }
 
         public ListViewItem CreateListViewItem()

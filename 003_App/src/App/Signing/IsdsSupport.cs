@@ -96,7 +96,8 @@ namespace App.Signing
 
         public DataMessageResponse(HttpWebResponse response, DataMessageType type, string messageId)
         {
-            Response = response;
+            // The reply is read here; Response stays null so that IsErrorStatus judges the
+            // dmStatus read from it (a kept Response counts as a failed call).
             Type = type;
             this.messageId = messageId;
             ReadMultipart(response, ReadSignature);

@@ -151,7 +151,7 @@ namespace App.Signing
             // This must use the same entropy constant and CurrentUser scope as ToXml. Otherwise
             // the stored password cannot be unprotected, and only the same Windows user can read
             // it.
-            Password = encryptionMode == LoginEncryptionMode.Entropy ?
+            Password = encryptionMode == LoginEncryptionMode.ProtectedPassword ?
                 Util.Unprotect(value, Encoding.UTF8.GetBytes(QuameLor.Core.Constants.REG_ENT_APPLOGINS), out _, DataProtectionScope.CurrentUser) : value;
         }
 
@@ -230,7 +230,7 @@ namespace App.Signing
             // In Entropy mode the stored text is the protected password. In other modes the
             // password is written in plain text.
             var passwordXmlNodeText = passwordNode.AppendChild(doc.CreateTextNode(
-                desiredEncryptionMode == LoginEncryptionMode.Entropy ? Util.Protect(Password, Constants.REG_ENT_APPLOGINS, DataProtectionScope.CurrentUser).StringOrEmpty() : Password.StringOrEmpty()));
+                desiredEncryptionMode == LoginEncryptionMode.ProtectedPassword ? Util.Protect(Password, Constants.REG_ENT_APPLOGINS, DataProtectionScope.CurrentUser).StringOrEmpty() : Password.StringOrEmpty()));
             var passwordXMLnode = ret.AppendChild(passwordNode);
 
             return ret; // root node

@@ -54,7 +54,7 @@ namespace App.Signing
 						if ((response = result as DataMessageResponse) != null)
 						{
 							// Overwrites any earlier download saved under the same name.
-							Util.Move(response.ZFOFile, filePath, MoveOptions.ReplaceExisting);
+							Util.Move(response.ZFOFile, filePath, (MoveOptions)0);
 						}
 						else
 						{
@@ -62,7 +62,7 @@ namespace App.Signing
 						}
 						Logger.Log(StringTable.GetString2(390183), Logger.Verbosity.INFO);
 						int index = result.Type == DataMessageType.RECEIVED ? Owner.ReceivedIndex : Owner.SentIndex;
-						MessageRecord message = Owner.ReceivedMessages.Messages[index].Message;
+						MessageRecord message = Owner.ReceivedMessages.Items[index].Message;
 						ForwardDialog dialog = new ForwardDialog(new MessageComposer(MessageComposer.ComposerParametersType.FORWARD, message, string.Concat(StringTable.GetString2(390242), message.DmAnnotation), new string[] { filePath }, true));
 						dialog.ShowDialog(Owner);
 						// Relogin returns early, so the closing log line is not written.
@@ -87,7 +87,7 @@ namespace App.Signing
 						Owner.Relogin(true);
 						return;
 					}
-					Owner.HandleRequestFailure();
+					Owner.ResetDetail();
 					Logger.Log(StringTable.GetString2(390251), Logger.Verbosity.INFO);
 					succeeded = false;
 					if (result != null)
@@ -109,7 +109,7 @@ namespace App.Signing
 					}
 					// The dialog shows the DmID of the currently selected message, not the
 					// result's messageId.
-					Util.ShowMessage(Owner, string.Format(ErrorMessages.Error_Forward_DownloadFailed, Owner.SelectedMessage.Message.DmID, errorMessage), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+					Util.ShowMessage(Owner, string.Format(ErrorMessages.Error_Forward_DownloadFailed, Owner.selectedItem.Message.DmID, errorMessage), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
 				}
 				Logger.Log(StringTable.GetString2(390314), Logger.Verbosity.INFO);
 			}
@@ -183,7 +183,7 @@ namespace App.Signing
 					if (record.Message?.Message?.Author == null)
 					{
 						Owner.UpdateWaitMessage(ErrorMessages.WaitDlg_Message_ZFO_GettingAuthor);
-						AuthorLookupResult lookup = MessageListForm.DataBoxService.GetAuthor(record.Message.Message.DmID);
+						AuthorLookupResult lookup = MessageListForm.DataBoxService.FindDataBoxInfo(record.Message.Message.DmID);
 						if (lookup.IsErrorStatus())
 						{
 							record.Message.Message.Author = lookup.Author;
@@ -271,7 +271,7 @@ namespace App.Signing
 			{
 				try
 				{
-					string folder = Path.Combine(MessageListForm.GetArchiveRootPath(), MessageListForm.DataBoxService.GetArchiveFolderName());
+					string folder = Path.Combine(MessageListForm.GetArchiveRootPath(), MessageListForm.DataBoxService.GetUserName());
 					string[] files = Directory.GetFiles(folder);
 					// The archive folder is removed only when it holds no files. Any error is
 					// ignored so that the reload still runs.
@@ -283,7 +283,7 @@ namespace App.Signing
 				catch (Exception)
 				{
 				}
-				await ReloadListAsync(DataBoxList.ARCHIVE);
+				await RefreshMessages(DataBoxList.ARCHIVE);
 			}
 		}
 

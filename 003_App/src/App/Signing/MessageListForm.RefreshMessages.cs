@@ -32,18 +32,18 @@ namespace App.Signing
             {
                 // The window starts at the delivery time of the last item in the current list, or
                 // falls back to Account when the list is empty or fails CheckIfValid.
-                var lastDeliveryDate = CheckIfValid(this.ReceivedMessages) ?
+                var lastDeliveryDate = HasItems(this.ReceivedMessages) ?
                     this.ReceivedMessages.Items[this.ReceivedMessages.Items.Count - 1].DmInfo.DmDeliveryTime :
                     this.Account;
                 // This is captured before ReceivedMessages is replaced, so it still holds the
                 // first delivery time of the old list. The loop below marks anything delivered
                 // later as new.
-                var firstNewDeliveryDate = CheckIfValid(this.ReceivedMessages) ? this.ReceivedMessages.Items[0].DmInfo.DmDeliveryTime : this.Account;
+                var firstNewDeliveryDate = HasItems(this.ReceivedMessages) ? this.ReceivedMessages.Items[0].DmInfo.DmDeliveryTime : this.Account;
 
                 // Every return below calls EndWaiting first, so the wait state never outlives this
                 // call.
                 this.BeginWaiting(ErrorMessages.Message_Wait_UpdatingReceivedMessagesList);
-                var result = await MessageListForm.DataBoxService.GetReceivedMessages(lastDeliveryDate, DateTime.Now, null, null, 0, IsdsClient.Context.PageSize2);
+                var result = await MessageListForm.DataBoxService.GetReceivedMessages(lastDeliveryDate, DateTime.Now, null, null, 0, IsdsClient.DefaultPageSize);
                 if (result == null)
                 {
                     this.EndWaiting();
@@ -57,7 +57,7 @@ namespace App.Signing
                 {
                     this.EndWaiting();
                     if (result.HasValidResponse())
-                        ShowLoginDialog(true);
+                        Relogin(true);
                     else
                         Util.ShowMessage(this, result.GetErrorMessage(false), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                     return;
@@ -65,7 +65,7 @@ namespace App.Signing
 
                 // A response that fails validation is only logged, and the old list stays on
                 // screen.
-                if (!CheckIfValid(result))
+                if (!HasItems(result))
                 {
                     this.EndWaiting();
                     Logger.Log(StringTable.GetString2(389280), Logger.Verbosity.Error);
@@ -82,7 +82,7 @@ namespace App.Signing
                 }
 
 
-                if (CheckIfValid(this.ReceivedMessages))
+                if (HasItems(this.ReceivedMessages))
                     this.ReceivedMessages.Items.Clear();
 
                 this.ReceivedMessages = result;
@@ -90,14 +90,14 @@ namespace App.Signing
                 // BeginUpdate stays paired with EndUpdate because all early returns happen before
                 // this point.
                 ReceivedListView.BeginUpdate();
-                ReceivedListView.Items.Clear();
+                ReceivedListView.MessageItems.ClearAll();
 
                 foreach (var databoxInfo in this.ReceivedMessages.Items)
                 {
                     if (databoxInfo.DmInfo.DmDeliveryTime.CompareTo(firstNewDeliveryDate) > 0)
                         databoxInfo.SetNewStatus();
 
-                    ReceivedListView.Items.Add(databoxInfo.CreateListViewItem());
+                    ReceivedListView.MessageItems.AddItem(databoxInfo.CreateListViewItem());
                 }
 
                 if (selectedDmIdReceived != null)
@@ -121,12 +121,12 @@ namespace App.Signing
             }
             else if (list == DataBoxList.SENT || (list == DataBoxList.AUTO && MessageTabs.SelectedTab == SentTab))
             {
-                var lastDeliveryDate = CheckIfValid(this.SentMessages) ?
+                var lastDeliveryDate = HasItems(this.SentMessages) ?
                        this.SentMessages.Items[this.SentMessages.Items.Count - 1].DmInfo.DmDeliveryTime :
                        this.Account;
 
                 this.BeginWaiting(ErrorMessages.Message_Wait_UpdatingSentMessagesList);
-                var result = await MessageListForm.DataBoxService.GetSentMessages(lastDeliveryDate, DateTime.Now, null, null, 0, IsdsClient.Context.PageSize2);
+                var result = await MessageListForm.DataBoxService.GetSentMessages(lastDeliveryDate, DateTime.Now, null, null, 0, IsdsClient.DefaultPageSize);
                 if (result == null)
                 {
                     this.EndWaiting();
@@ -138,13 +138,13 @@ namespace App.Signing
                 {
                     this.EndWaiting();
                     if (result.HasValidResponse())
-                        ShowLoginDialog(true);
+                        Relogin(true);
                     else
                         Util.ShowMessage(this, result.GetErrorMessage(false), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                     return;
                 }
 
-                if (!CheckIfValid(result))
+                if (!HasItems(result))
                 {
                     this.EndWaiting();
                     Logger.Log(StringTable.GetString2(389357), Logger.Verbosity.Error);
@@ -158,17 +158,17 @@ namespace App.Signing
                     selectedDmIdSent = selectedDataboxInfo.DmInfo.DmID;
                 }
 
-                if (CheckIfValid(this.SentMessages))
+                if (HasItems(this.SentMessages))
                     this.SentMessages.Items.Clear();
 
                 this.SentMessages = result;
 
 
                 SentListView.BeginUpdate();
-                SentListView.Items.Clear();
+                SentListView.MessageItems.ClearAll();
 
                 // Unlike the received list, sent messages are never marked as new.
-                SentListView.Items.AddRange(this.SentMessages.Items.Select(i => i.CreateListViewItem()).ToArray());
+                foreach (var sentItem in this.SentMessages.Items) SentListView.MessageItems.AddItem(sentItem.CreateListViewItem());
 
                 if (selectedDmIdSent != null)
                 {
@@ -197,7 +197,7 @@ namespace App.Signing
 
                     // Without a service, the empty user name makes Path.Combine return the target
                     // directory itself.
-                    workerArchive.RunWorkerAsync(System.IO.Path.Combine(GetTargetDirectory(), MessageListForm.DataBoxService == null ? "" : MessageListForm.DataBoxService.GetUserName()));
+                    workerArchive.RunWorkerAsync(System.IO.Path.Combine(GetArchiveRootPath(), MessageListForm.DataBoxService == null ? "" : MessageListForm.DataBoxService.GetUserName()));
                 }
             }
         }

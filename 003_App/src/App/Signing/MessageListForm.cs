@@ -41,7 +41,7 @@ namespace App.Signing
                 Logger.Log("Stahuji nově doručené datové zprávy.");
 
                 BeginWaiting(null, true, null);
-                var response = await DataBoxService.GetReceivedMessages(Account, from, null, null, 0, IsdsClient.Context.PageSize2 + 2);
+                var response = await DataBoxService.GetReceivedMessages(from, DateTime.Now, null, null, 0, IsdsClient.DefaultPageSize + 2);
 
                 if (response == null)
                 { // error
@@ -105,7 +105,7 @@ namespace App.Signing
                     // Two more items than PageSize2 are requested, but at most PageSize2 are
                     // added. With PageSize2 = 20, 22 fetched and no match, only the first 20 are
                     // added.
-                    int newCount = Math.Min(lastIndex - firstIndex, IsdsClient.Context.PageSize2);
+                    int newCount = Math.Min(lastIndex - firstIndex, IsdsClient.DefaultPageSize);
 
                     Logger.Log(string.Format("Přidávám {0} nových datových zpráv od pozice: {1}.", newCount, firstIndex));
 
@@ -140,7 +140,7 @@ namespace App.Signing
                     from = DateTime.Now;
 
                 BeginWaiting(null, true, null);
-                var response = await DataBoxService.GetSentMessages(Account, from, null, null, 0, IsdsClient.Context.PageSize2 + 2);
+                var response = await DataBoxService.GetSentMessages(from, DateTime.Now, null, null, 0, IsdsClient.DefaultPageSize + 2);
 
                 if (response == null)
                 { // error
@@ -194,7 +194,7 @@ namespace App.Signing
 
                 if (firstIndex < lastIndex)
                 {
-                    int newCount = Math.Min(lastIndex - firstIndex, IsdsClient.Context.PageSize2);
+                    int newCount = Math.Min(lastIndex - firstIndex, IsdsClient.DefaultPageSize);
 
                     Logger.Log(string.Format("Přidávám {0} nových datových zpráv od pozice: {1}.", newCount, firstIndex));
 
@@ -231,7 +231,7 @@ namespace App.Signing
 
             if (dialog.Success)
             {
-                await LoadMessages(DataBoxList.SENT);
+                await RefreshMessages(DataBoxList.SENT);
             }
         }
 
@@ -258,7 +258,7 @@ namespace App.Signing
                 if (ArchiveListView.MessageItems.Count == 0 || IsArchiveLoaded)
                 {
                     // load the archive list when the tab is shown for the first time
-                    await LoadMessages(DataBoxList.ARCHIVE);
+                    await RefreshMessages(DataBoxList.ARCHIVE);
                 }
                 else if (IsLoaded(RefreshTarget))
                 {
@@ -323,7 +323,7 @@ namespace App.Signing
                     {
                         if (result is DataMessageResponse against)
                         {
-                            bool OK = Util.Move(against.ZFOFile, form.saveDialog.FileName, MoveOptions.Overwrite); //The overwrite is already confirmed
+                            bool OK = Util.Move(against.ZFOFile, form.saveDialog.FileName, (MoveOptions)0); //The overwrite is already confirmed
                         }
                         else
                         {

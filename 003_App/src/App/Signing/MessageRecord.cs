@@ -28,6 +28,7 @@ namespace App.Signing
 
             // Status is read from an attribute, but ToXmlElement writes it as a child element.
             dmCaseState = xmlelem.GetAttribute("dmMessageStatus");
+            if (string.IsNullOrEmpty(dmCaseState)) dmCaseState = IsdsClient.GetElementText(xmlelem, "dmMessageStatus", "*");
 
             
             DmID = GetXmlInnerText(xmlelem, "dmID");
@@ -88,6 +89,9 @@ namespace App.Signing
             // DateTime.MinValue.
             DateTime.TryParseExact(GetXmlInnerText(xmlelem, "dmDeliveryTime"), "dd.MM.yyyy HH:mm:ss", LocaleSettings.INVARIANT_CULTURE, DateTimeStyles.AssumeLocal, out dmDeliveryTime);
             DateTime.TryParseExact(GetXmlInnerText(xmlelem, "dmAcceptanceTime"), "dd.MM.yyyy HH:mm:ss", LocaleSettings.INVARIANT_CULTURE, DateTimeStyles.AssumeLocal, out dmAcceptanceTime);
+            // Times of a service reply come as xs:dateTime.
+            if (dmDeliveryTime == DateTime.MinValue) DateTime.TryParse(GetXmlInnerText(xmlelem, "dmDeliveryTime"), LocaleSettings.INVARIANT_CULTURE, DateTimeStyles.None, out dmDeliveryTime);
+            if (dmAcceptanceTime == DateTime.MinValue) DateTime.TryParse(GetXmlInnerText(xmlelem, "dmAcceptanceTime"), LocaleSettings.INVARIANT_CULTURE, DateTimeStyles.None, out dmAcceptanceTime);
             // These three values come from attributes and are not written by ToXmlElement.
             bool.TryParse(xmlelem.GetAttribute("dmHasDeliveredFile"), out dmHasDeliveredFile);
             int.TryParse(xmlelem.GetAttribute("dmUief"), out dmUief);
@@ -176,7 +180,7 @@ namespace App.Signing
                 string finalName = String.Format("{0}-{1}-{2}.zfo", this.DmID, '@', annotation);
                 if (fullFilePath == true)
                 {
-                    string dir = MessageListForm.GetDirectory();
+                    string dir = MessageListForm.GetArchiveRootPath();
                     if (string.IsNullOrEmpty(dir))
                     {
                         Logger.Log("dir is NULL Cannot save on information is missing", Logger.Verbosity.ERROR);
@@ -184,7 +188,7 @@ namespace App.Signing
                     }
                     // With no DataBoxService, combining with an empty string yields dir itself, so
                     // the file goes straight into the base directory.
-                    string accountDir = Path.Combine(dir, MessageListForm.DataBoxService == null ? string.Empty : MessageListForm.DataBoxService.GetHostingOrganizationId());
+                    string accountDir = Path.Combine(dir, MessageListForm.DataBoxService == null ? string.Empty : MessageListForm.DataBoxService.GetUserName());
                     if (!Directory.Exists(accountDir))
                     {
                         var newDir = Directory.CreateDirectory(accountDir);
@@ -221,7 +225,7 @@ namespace App.Signing
         /// </summary>
         private string GetXmlInnerText(XmlElement xmlelem, string name, string valueDefault = null)
         {
-            return IsdsClient.GetElementText(xmlelem, name, ErrorMessages.NoInformation);
+            return IsdsClient.GetElementText(xmlelem, name, "*") ?? ErrorMessages.NoInformation;
         }
     }
 }

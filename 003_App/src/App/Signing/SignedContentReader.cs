@@ -131,7 +131,7 @@ namespace App.Signing
                             // Rewinds so the ASN.1 reader starts at the beginning of the file,
                             // wherever the caller left the position.
                             fileStream.Position = 0;
-                            verificationResult = ZFOSignatureVerificationResult.eNotVerified;
+                            verificationResult = ZFOSignatureVerificationResult.NotVerified;
                             return Asn1FileStream.FromFileStream(fileStream, Asn1FileStream.ReadMode.FillBuffer);
                         }
                         else
@@ -166,7 +166,7 @@ namespace App.Signing
 
             // Outputs are set before the try block, so the early return on a null stream yields
             // eNotVerified and a null context.
-            verificationResult = ZFOSignatureVerificationResult.eNotVerified;
+            verificationResult = ZFOSignatureVerificationResult.NotVerified;
             signingCertificateResult = null;
 
             try
@@ -209,12 +209,12 @@ namespace App.Signing
                 if (verificationStatus == 0)
                 {
                     Logger.Log(Constants.SIGNATURE_VALID_CS_2819, Logger.Verbosity.Verbose);
-                    verificationResult = ZFOSignatureVerificationResult.eValid;
+                    verificationResult = ZFOSignatureVerificationResult.Valid;
                 }
                 else
                 {
                     Logger.Log(string.Format(Constants.SIGNATURE_VERIFICATION_FAILED_WITH_CODE, verificationStatus), Logger.Verbosity.Verbose);
-                    verificationResult = ZFOSignatureVerificationResult.eInvalid;
+                    verificationResult = ZFOSignatureVerificationResult.Invalid;
                 }
 
                 // find latest signing certificate

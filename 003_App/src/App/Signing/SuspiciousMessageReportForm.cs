@@ -250,7 +250,7 @@ namespace App.Signing {
             } else {
                 // Any other result keeps the dialog open and shows the error class and message.
                 var dr = QuameLor.Core.Util.ShowMessage(this, 
-                    String.Format(ErrorMessages.Error_SuspMessageReport_Error, result.Status.errorClass + ": " + result.Status.message),
+                    String.Format(ErrorMessages.Error_SuspMessageReport_Error, result.Status.StatusCode + ": " + result.Status.StatusMessage),
                     ErrorMessages2.Error, MessageBoxButtons.OK,
                     MessageBoxIcon.Error, true);
             }

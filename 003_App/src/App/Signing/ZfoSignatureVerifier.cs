@@ -52,7 +52,7 @@ namespace App.Signing
 			Logger.Log(StringTable.GetString2(304181));
 			// Balanced by the Unindent in finally on every return path.
 			Logger.Indent();
-			ZFOSignatureVerificationResult result = ZFOSignatureVerificationResult.FAILURE;
+			ZFOSignatureVerificationResult result = ZFOSignatureVerificationResult.NotVerified;
 			byte[] contentDigest = null;
 			string digestAlgorithmOid = null;
 			byte[] signedAttributesDigest = null;
@@ -139,7 +139,7 @@ namespace App.Signing
 				if (contentDigest == null)
 				{
 					Logger.Log(StringTable.GetString2(304944));
-					result = ZFOSignatureVerificationResult.INVALID_SIGNATURE;
+					result = ZFOSignatureVerificationResult.Invalid;
 					return result;
 				}
 				certificateScope.CertificateSet = System.Linq.Enumerable.FirstOrDefault(objASN1SignedData.objects, Predicates.SignerInfoA0Filter ?? (Predicates.SignerInfoA0Filter = new System.Func<ASN1Object, bool>(Predicates.Instance.IsSignerInfoA0)));
@@ -188,7 +188,7 @@ namespace App.Signing
 							if (!digestAlgorithmsMatch)
 							{
 								Logger.Log(StringTable.GetString2(305603));
-								result = ZFOSignatureVerificationResult.INVALID_SIGNATURE;
+								result = ZFOSignatureVerificationResult.Invalid;
 								return result;
 							}
 						}
@@ -198,7 +198,7 @@ namespace App.Signing
 							if (!signatureAlgorithmsMatch)
 							{
 								Logger.Log(StringTable.GetString2(305829));
-								result = ZFOSignatureVerificationResult.INVALID_SIGNATURE;
+								result = ZFOSignatureVerificationResult.Invalid;
 								return result;
 							}
 						}
@@ -216,7 +216,7 @@ namespace App.Signing
 					if (digestMismatch)
 					{
 						Logger.Log(StringTable.GetString2(306067));
-						result = ZFOSignatureVerificationResult.INVALID_SIGNATURE;
+						result = ZFOSignatureVerificationResult.Invalid;
 						return result;
 					}
 					// Reads the whole element from its first byte, including tag and length,
@@ -273,7 +273,7 @@ namespace App.Signing
 				if (signerCertificate == null)
 				{
 					Logger.Log(StringTable.GetString2(306410));
-					result = ZFOSignatureVerificationResult.FAILURE;
+					result = ZFOSignatureVerificationResult.NotVerified;
 					return result;
 				}
 				Logger.Log(string.Format(StringTable.GetString2(306550), signerCertificate.SubjectName.CommonName, QuameLor.Core.Util.BytesToHex(signerCertificate.SerialNumber, true, false), signerCertificate.ValidTo));
@@ -358,7 +358,7 @@ namespace App.Signing
 				if (signatureOctet == null)
 				{
 					Logger.Log(StringTable.GetString2(307424));
-					result = ZFOSignatureVerificationResult.FAILURE;
+					result = ZFOSignatureVerificationResult.NotVerified;
 					return result;
 				}
 				fs.Position = (long)signatureOctet.DataGlobalOffset;
@@ -375,7 +375,7 @@ namespace App.Signing
 					HashFuncOID = signerInfo.SignatureAlgorithm?.ObjectIdentifier?.Bytes
 				};
 				SignatureAlgorithm signatureAlgorithm = signerInfo.SignatureAlgorithm;
-				if (signatureAlgorithm != null && signatureAlgorithm.SignatureScheme == SignatureAlgorithm.eSignatureScheme.RSAPSS)
+				if (signatureAlgorithm != null && signatureAlgorithm.SignatureScheme == SignatureAlgorithm.eSignatureScheme.RSA_PSS)
 				{
 					Logger.Log(StringTable.GetString2(307609));
 					SignatureAlgorithmParametersRSAPSS signatureAlgorithmParametersRSAPSS;
@@ -387,7 +387,7 @@ namespace App.Signing
 						if (!hashAlgorithmsMatch)
 						{
 							Logger.Log(StringTable.GetString2(307670));
-							result = ZFOSignatureVerificationResult.INVALID_SIGNATURE;
+							result = ZFOSignatureVerificationResult.Invalid;
 							return result;
 						}
 					}
@@ -435,7 +435,7 @@ namespace App.Signing
 				TSBPublicKeyVerificationResult keyVerificationResult = rsaCrypto.VerifyDetached(signedAttributesDigest, 0, signedAttributesDigest.Length, signatureValue, 0, signatureValue.Length);
 				Logger.Log(string.Format(StringTable.GetString2(308327), keyVerificationResult));
 				// Only a verification result of 0 counts as SUCCESS.
-				result = ((keyVerificationResult != 0) ? ZFOSignatureVerificationResult.INVALID_SIGNATURE : ZFOSignatureVerificationResult.SUCCESS);
+				result = ((keyVerificationResult != 0) ? ZFOSignatureVerificationResult.Invalid : ZFOSignatureVerificationResult.Valid);
 				// zfoData is set only on this path. Certificate is null when no timestamp
 				// certificate was found.
 				zfoData = new SignatureVerificationContext

@@ -1955,7 +1955,7 @@ namespace QuameLor.Core.ClassExtensions
                     // The statement info is parsed as DER and searched recursively for the
                     // natural-person OID. The first matching statement that contains it returns
                     // true.
-                    var ndObj = ASN1.ASN1Parser.GetObject(ref der, 0);
+                    var ndObj = ASN1.ASN1Parser.GetObject(ref der, 0, 0);
                     var srchResut = ndObj?.FindInnerObjectByOID("0.4.0.194121.2.2", true);
 
                     // NP / 0.4.0.194121.2.2 = found semantics identifier for natural person

@@ -34,5 +34,14 @@ namespace QuameLor.Core.ClassExtensions
         {
             request.Headers.Add("X-User-Lang", Properties.Resources.WebArchive_Language);
         }
+
+        /// <summary>
+        /// Sets the proxy of the program's proxy settings on the request (Util.ApplyProxy) and
+        /// returns it.
+        /// </summary>
+        public static WebRequest ApplyProxy(this WebRequest request)
+        {
+            return Util.ApplyProxy(request);
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace QuameLor.Core.Exceptions
     /// <summary>
     /// Ошибка, когда файл только для чтения
     /// </summary>
-    public class FileReadOnlyException : Exception
+    public partial class FileReadOnlyException : Exception
     {
         #region Fields
 

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 
 namespace QuameLor.Core.Isolation
 {
-	public static class SignPDFIsolation
+	public static partial class SignPDFIsolation
 	{
 		public enum ResultCode
 		{

@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using QuameLor.Core.Logging;
 
 namespace QuameLor.Core.Localization
 {
@@ -45,30 +43,5 @@ namespace QuameLor.Core.Localization
         public const string URN_NATIVE_HSM = "urn:native-hsm";
         /// <summary>Part of the issuer name of the certificates the signing service issues.</summary>
         public const string SIGNER_CA_ISSUER_NAME = "Signer CA";
-    }
-
-    /// <summary>
-    /// Logs the web service requests the library sends and the responses it receives.
-    /// </summary>
-    public static class WSRequestAgent
-    {
-        public static void WsRequestExecuting(WebRequest request)
-        {
-            if (request == null)
-            {
-                return;
-            }
-            Logger.Log($"WS request: {request.Method} {request.RequestUri}", Logger.Verbosity.DEFAULT);
-        }
-
-        public static void WsResponseReceived(WebRequest request, WebResponse response)
-        {
-            if (request == null)
-            {
-                return;
-            }
-            string status = (response as HttpWebResponse)?.StatusCode.ToString() ?? "pending";
-            Logger.Log($"WS response for {request.RequestUri}: {status}", Logger.Verbosity.DEFAULT);
-        }
     }
 }

@@ -408,5 +408,95 @@ namespace QuameLor.Core.Properties {
                 return ResourceManager.GetString("Error_ProfileWithHSMCertificateButRoleMissing", resourceCulture);
             }
         }
+
+        public static string WebAPICertFilter_ShowTheseCertificates {
+            get {
+                return ResourceManager.GetString("WebAPICertFilter_ShowTheseCertificates", resourceCulture);
+            }
+        }
+
+        public static string Error_CUS_Unsupported_Detail {
+            get {
+                return ResourceManager.GetString("Error_CUS_Unsupported_Detail", resourceCulture);
+            }
+        }
+
+        public static string Error_CUS_Verify_Detail {
+            get {
+                return ResourceManager.GetString("Error_CUS_Verify_Detail", resourceCulture);
+            }
+        }
+
+        public static string Error_CUS_Fetch_Detail_NA {
+            get {
+                return ResourceManager.GetString("Error_CUS_Fetch_Detail_NA", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutOnType {
+            get {
+                return ResourceManager.GetString("FilteredOutOnType", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredFrom {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredFrom", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredFromCN {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredFromCN", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredFromGN {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredFromGN", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredFromL {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredFromL", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredFromO {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredFromO", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredFromOU {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredFromOU", resourceCulture);
+            }
+        }
+
+        public static string FilteredOutRequiredSN {
+            get {
+                return ResourceManager.GetString("FilteredOutRequiredSN", resourceCulture);
+            }
+        }
+
+        public static string Error_ProviderException_Cancelled {
+            get {
+                return ResourceManager.GetString("Error_ProviderException_Cancelled", resourceCulture);
+            }
+        }
+
+        public static string Error_ProviderException_WrongPIN {
+            get {
+                return ResourceManager.GetString("Error_ProviderException_WrongPIN", resourceCulture);
+            }
+        }
+
+        public static string CUSSchemePrefix {
+            get {
+                return ResourceManager.GetString("CUSSchemePrefix", resourceCulture);
+            }
+        }
     }
 }

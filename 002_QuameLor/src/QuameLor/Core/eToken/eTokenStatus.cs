@@ -2,7 +2,7 @@ using System;
 
 namespace QuameLor.Core.eToken
 {
-    public class eTokenStatus
+    public partial class eTokenStatus
     {
         /// <summary>
         /// TimeStamp keeps its default DateTime.MinValue here, so GetAge measures from that value.

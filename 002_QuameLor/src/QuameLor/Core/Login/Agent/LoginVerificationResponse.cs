@@ -3,7 +3,7 @@ namespace QuameLor.Core.Login.Agent
     /// <summary>
     /// A Login Verification Response received from LoginAgent.
     /// </summary>
-    public class LoginVerificationResponse
+    public partial class LoginVerificationResponse
     {
 
         /// <summary>
