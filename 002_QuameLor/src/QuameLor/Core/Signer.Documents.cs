@@ -81,6 +81,86 @@ namespace QuameLor.Core
 
         #endregion
 
+        #region Removing signatures
+
+        /// <summary>
+        /// A copy of doc without its signatures (and their fields), in a new temporary file that
+        /// keeps doc's source and name. password opens an encrypted document: the user password
+        /// when isUserPassword, otherwise the owner password (tried as the user password when it
+        /// is not the owner's). Null when the signatures cannot be removed; the error text says why.
+        /// </summary>
+        public PDFDocEx RemoveSignatures(PDFDocEx doc, string password, bool isUserPassword)
+        {
+            if (doc == null)
+                return null;
+            Logger.Log("RemoveSignatures: " + Util.StringValueOrNullStr(doc.Path), Logger.Verbosity.DEFAULT);
+            Logger.Indent();
+            try
+            {
+                Util.CheckInitialized();
+                byte[] data = doc.CanUsePathFile() ? File.ReadAllBytes(doc.Path) : doc.Save(pdftron.SDF.SDFDoc.SaveOptions.e_incremental);
+
+                byte[] unsigned;
+                using (var stream = new MemoryStream())
+                {
+                    stream.Write(data, 0, data.Length);
+                    stream.Position = 0;
+                    using (var pdf = new TElPDFDocument())
+                    {
+                        pdf.EncryptionHandler = new TElPDFPasswordSecurityHandler();
+                        pdf.DecryptionMode = 2;
+                        TSBPDFDecryptionInfoNeededEvent unlock = sender =>
+                        {
+                            var handler = pdf.EncryptionHandler as TElPDFPasswordSecurityHandler;
+                            if (handler == null)
+                                return;
+                            if (isUserPassword)
+                            {
+                                handler.UserPassword = password ?? string.Empty;
+                                return;
+                            }
+                            handler.OwnerPassword = password ?? string.Empty;
+                            if (!handler.IsOwnerPasswordValid())
+                                handler.UserPassword = password ?? string.Empty;
+                        };
+                        pdf.OnDecryptionInfoNeeded += unlock;
+                        try
+                        {
+                            pdf.Open(stream);
+                            int count = pdf.SignatureCount;
+                            for (int i = count - 1; i >= 0; i--)
+                                pdf.RemoveSignature(i, 0);
+                            Logger.Log("Signatures removed: " + count, Logger.Verbosity.DEFAULT);
+                            pdf.Close(count > 0);
+                        }
+                        finally
+                        {
+                            pdf.OnDecryptionInfoNeeded -= unlock;
+                        }
+                    }
+                    unsigned = stream.ToArray();
+                }
+
+                string output = Util.GetTempFile(null, "pdf", true);
+                File.WriteAllBytes(output, unsigned);
+                var result = new PDFDocEx(output, doc.Source, false) { DisplayName = doc.DisplayName };
+                result.AddModification(new DocumentModifications.SignatureRemoveModification());
+                return result;
+            }
+            catch (Exception e)
+            {
+                Logger.Log("RemoveSignatures failed: " + e, Logger.Verbosity.DEFAULT);
+                SetErrorText(e.Message);
+                return null;
+            }
+            finally
+            {
+                Logger.Unindent();
+            }
+        }
+
+        #endregion
+
         #region Signed task packages
 
         /// <summary>

@@ -14,6 +14,8 @@ namespace QuameLor.Core
         /// folder.
         /// </summary>
         public const string FILENAME = "signature.xml";
+        /// <summary>The placement file's name, as messages about it name it.</summary>
+        public const string VIS_PARAM_FILE = FILENAME;
         private const string KEY_SIGNATURE = "signature";
         private const string KEY_PAGE = "page";
         private const string KEY_RECTANGLE = "rectangle";

@@ -32,8 +32,9 @@ namespace App.Signing
                 bool activated = NativeSetForegroundWindow(browser.MainWindowHandle);
                 Logger.Log("Browser request ended, browser window activated: " + activated, Logger.Verbosity.Normal);
             }
-            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException || ex is InvalidOperationException)
+            catch (Exception ex)
             {
+                // user32 missing, or the browser process no longer readable: the request still ends.
                 Logger.Log("Browser request ended, browser window not activated: " + ex.Message, Logger.Verbosity.Normal);
             }
         }

@@ -28,6 +28,7 @@ namespace App.Signing
 
         private readonly List<AttachmentItem> attachmentItems = new List<AttachmentItem>();
         private int pdfaPart;
+        private bool showingSelection;
 
         public SplitPagesDialog()
         {
@@ -113,14 +114,17 @@ namespace App.Signing
 
         private void OnSelectionChanged(object sender, EventArgs e)
         {
+            // Showing the type of the first selected file must not hand it on to the others.
+            showingSelection = true;
             if (fileListView.SelectedItems.Count > 0)
                 typeComboBox.SelectedItem = ((AttachmentItem)fileListView.SelectedItems[0].Tag).Type;
+            showingSelection = false;
             UpdateButtons();
         }
 
         private void OnTypeChanged(object sender, EventArgs e)
         {
-            if (!(typeComboBox.SelectedItem is AttachmentType type))
+            if (showingSelection || !(typeComboBox.SelectedItem is AttachmentType type))
                 return;
             foreach (ListViewItem listItem in GetSelected())
             {

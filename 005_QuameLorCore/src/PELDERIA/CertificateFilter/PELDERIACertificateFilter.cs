@@ -9,7 +9,7 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter
     /// Parses the whole filter once in the constructor into a single tree; Resolve then evaluates
     /// that tree for each certificate without re-reading the text.
     /// </summary>
-    public class PELDERIACertificateFilter
+    public partial class PELDERIACertificateFilter
     {
         private string m_filter;
         /// <summary>
