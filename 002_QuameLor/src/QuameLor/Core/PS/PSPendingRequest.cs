@@ -25,7 +25,8 @@ namespace QuameLor.Core.PS
         public enum PendingRequestType : int
         {
             New = 1, // Unknown is invalid
-            Renewal = 2
+            Renewal = 2,
+            PKCS11 = 3 // key found on a PKCS#11 token without its certificate
         }
 
         /// <summary>
