@@ -189,6 +189,23 @@ namespace QuameLor.Core
         }
 
         /// <summary>
+        /// Decrypts a CMS EnvelopedData message addressed to cert (DecryptCMS over streams);
+        /// output receives the content and outputLength its length. Returns the decryptor's
+        /// result, 0 when decrypted.
+        /// </summary>
+        public static int DecryptCMS(byte[] data, ref byte[] output, TElX509Certificate cert, ref int outputLength)
+        {
+            using (var encrypted = new MemoryStream(data ?? new byte[0], false))
+            using (var decrypted = new MemoryStream())
+            {
+                int result = DecryptCMS(encrypted, decrypted, cert);
+                output = decrypted.ToArray();
+                outputLength = output.Length;
+                return result;
+            }
+        }
+
+        /// <summary>
         /// The default texts of a visible signature made with cert: the header names the signer;
         /// the text gives the signing time, the reason and place from props, and the issuer.
         /// </summary>

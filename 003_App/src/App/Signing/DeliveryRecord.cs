@@ -33,13 +33,13 @@ namespace App.Signing
             }
 
             // Skipped without error when Message or its psm is null.
-            Message?.psm?.IsFixPDFPage(true);
+            Message?.Record?.IsFixPDFPage(true);
         }
 
         public string GetStatusText()
         {
-            if (Message?.psm != null)
-                return Message.psm.GetStatusText(Type);
+            if (Message?.Record != null)
+                return Message.Record.GetStatusText(Type);
 
             return string.Empty;
         }
@@ -47,13 +47,13 @@ namespace App.Signing
         /// <summary>
         /// A null callback is never invoked. Without psm the callback is still called, with null.
         /// </summary>
-        public void InvokeHandler(Callbacks2.CompletionHandler callback)
+        public void InvokeHandler(LocaleSettings.CompletionHandler callback)
         {
             if (callback == null)
                 return;
 
-            if (Message?.psm != null)
-                Message.psm.InvokeHandler(callback);
+            if (Message?.Record != null)
+                Message.Record.InvokeHandler(callback);
             else
                 callback(null);
         }

@@ -317,6 +317,39 @@ namespace App.Signing
         public ref DateTime AcceptanceTime => ref dmAcceptanceTime;
 
         /// <summary>
+        /// Called with the record once it has been handled.
+        /// </summary>
+        public delegate void CompletionHandler(LocaleSettings record);
+
+        /// <summary>
+        /// True for a record read from a signed message file (ZFO), whose content no longer
+        /// changes on the service.
+        /// </summary>
+        public bool IsFixed;
+
+        public void IsFixPDFPage(bool isFixed)
+        {
+            IsFixed = isFixed;
+        }
+
+        /// <summary>
+        /// The state of the message: the text of its last delivery event when it has one, else the
+        /// time it was accepted (a delivery record) or delivered, else its last event.
+        /// </summary>
+        public string GetStatusText(DataMessageType type)
+        {
+            if (Receipts != null && Receipts.Count > 0 && !string.IsNullOrEmpty(Receipts[Receipts.Count - 1].Description))
+                return Receipts[Receipts.Count - 1].Description;
+            DateTime time = type == DataMessageType.DELIVERY && dmAcceptanceTime != DateTime.MinValue ? dmAcceptanceTime : dmDeliveryTime;
+            return time != DateTime.MinValue ? time.ToString("g", Culture) : LastEventType.ToString();
+        }
+
+        public void InvokeHandler(CompletionHandler callback)
+        {
+            callback(this);
+        }
+
+        /// <summary>
         /// The last event, from the ISDS message status held in dmCaseState (or MessageStatus);
         /// UnknownEvent when neither is a known status.
         /// </summary>

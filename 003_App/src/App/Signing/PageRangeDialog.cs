@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -53,6 +54,7 @@ namespace App.Signing
         private const string FileNameAttribute = "dmFileDescr";
         private const string MimeTypeAttribute = "dmMimeType";
         private const string DeliveryResultElement = "dmDelivery";
+        private const string EnvelopeElement = "dmDm";
 
         private readonly string filePath;
         private readonly QuameLor.Core.ZFOSignatureVerificationResult verificationResult;
@@ -158,7 +160,20 @@ namespace App.Signing
             ParsedZfo parsed = new ParsedZfo();
             parsed.Record = new DeliveryRecord(root, ns == IsdsClient.IsdsDeliveryNs ? DeliveryResultElement : null, string.IsNullOrEmpty(ns) ? IsdsClient.IsdsMessageNs : ns);
             if (parsed.Record.Message == null)
-                throw new Error(ErrorMessages2.Error_ZFOParsing_Exception);
+            {
+                // The reply wrapper was not recognised: the envelope (dmDm) is read directly, with
+                // the delivery and acceptance times the message carries next to it.
+                XmlElement envelope = IsdsClient.FindFirstElement(root, EnvelopeElement, IsdsClient.IsdsV20Ns);
+                if (envelope == null)
+                    throw new Error(ErrorMessages2.Error_ZFOParsing_Exception);
+                parsed.Record.Message = new MessageHeader(envelope);
+                MessageRecord record = parsed.Record.Message.Record;
+                DateTime time;
+                if (DateTime.TryParse(IsdsClient.GetElementText(root, "dmDeliveryTime", ns), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time))
+                    record.dmDeliveryTime = time.ToLocalTime();
+                if (DateTime.TryParse(IsdsClient.GetElementText(root, "dmAcceptanceTime", ns), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out time))
+                    record.dmAcceptanceTime = time.ToLocalTime();
+            }
 
             foreach (XmlElement file in document.GetElementsByTagName(FileElement, IsdsClient.IsdsV20Ns))
             {

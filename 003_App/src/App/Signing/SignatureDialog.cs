@@ -173,15 +173,21 @@ namespace App.Signing
                 item.Tag = signature;
                 signaturesListView.Items.Add(item);
             }
+            detailsListView.Items.Clear();
+        }
+
+        /// <summary>
+        /// The first signature (the newest with expandLastSignature) is selected when the dialog
+        /// opens, after the caller has set its handlers.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
             if (signaturesListView.Items.Count > 0)
             {
                 int index = expandLastSignature ? signaturesListView.Items.Count - 1 : 0;
                 signaturesListView.Items[index].Selected = true;
                 signaturesListView.EnsureVisible(index);
-            }
-            else
-            {
-                detailsListView.Items.Clear();
             }
         }
 

@@ -33,7 +33,8 @@ namespace QuameLor.Core.Login.SecuStamp
       EXPIRED,
       TRIAL,
       EXPIRING_TRIAL,
-      EXPIRED_TRIAL
+      EXPIRED_TRIAL,
+      UPM_Signer_ADVANCED
     };
 
     /// <summary>

@@ -27,6 +27,9 @@ namespace QuameLor.Core.Bluetooth.Model {
 		UnsupportedClient = 21,
 		PinLimitReached = 22,
 		UnsupportedToken = 23,
+		RequestPending = 24,
+		AccessDenied = 25,
+		NotFound = 26,
 		/// <summary>
 		/// Other names for OK that callers use.
 		/// </summary>

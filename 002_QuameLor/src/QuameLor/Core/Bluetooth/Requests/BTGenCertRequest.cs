@@ -21,7 +21,8 @@ namespace QuameLor.Core.Bluetooth.Requests
             SIGNMASTER,
             PSQP,
             PSQS,
-            PSVP
+            PSVP,
+            BatchImportAPI
         }
 
         //MUST HAVE
