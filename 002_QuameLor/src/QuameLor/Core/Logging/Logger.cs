@@ -12,12 +12,12 @@ namespace QuameLor.Core.Logging
     /// <summary>
     /// <para>Helper class that allows us to store any logs that we need to output to a logging file.</para>
     /// </summary>
-    public class Logger
+    public partial class Logger
     {
         /// <summary>
         /// Logging file name.
         /// </summary>
-        private const string LogName = "LTDSigner.log";
+        internal const string LogName = "LTDSigner.log";
 
         /// <summary>
         /// Path to the stored log file.
