@@ -364,6 +364,22 @@ namespace SBX509
 
         public int SaveToBufferPFX(out byte[] Buffer, string Password) => SaveToBufferPFX(out Buffer, Password, 0, 0);
 
+        // Writes the certificate to a file in the given format: 1 DER, 2 PEM, 3 PFX (with its
+        // private key, protected by the password). A failure throws.
+        public void SaveToFile(string FileName, string Password, int Format)
+        {
+            byte[] data;
+            switch (Format)
+            {
+                case 1: data = CertificateBinary; break;
+                case 2: SaveToBufferPEM(out data, Password); break;
+                case 3: data = BuildPfx(Password); break;
+                default: throw new EElX509Error("Unsupported certificate file format " + Format, SB_X509_ERROR_INVALID_DATA);
+            }
+            if (data == null) throw new EElX509Error("The certificate is not loaded", SB_X509_ERROR_NO_CERTIFICATE);
+            File.WriteAllBytes(FileName, data);
+        }
+
         // --- fields ---
 
         public byte[] SerialNumber => Loaded ? Bc.SerialNumber.ToByteArray() : null;

@@ -9,5 +9,7 @@ namespace QuameLor {
 		SIGNING_PROFILE = 2,
 		WEBAPI = 3,
 		DEFAULT = 4,
+		// Tested for by the batch signing (BatchSignForm) and no copy has it.
+		Unknown = 5,
 	}
 }

@@ -18,7 +18,7 @@ namespace QuameLor.Core.SigningProfiles
     using System.Xml;
     using QuameLor.Core.Logging;
 
-    public class SigningProfilesManager
+    public partial class SigningProfilesManager
     {
         /// <summary>
         /// This is the size limit passed to Util.ReadStringFile for the profiles file (0xa000, that

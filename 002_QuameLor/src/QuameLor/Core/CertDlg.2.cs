@@ -38,7 +38,7 @@ namespace QuameLor.Core {
         } else {
           bool addTimeStamps = RegistrySettings.DocumentSignatures.AddTimeStampsEnabled
                                && Options.TimeStampCheckbox.Enabled
-                               && (!string.IsNullOrEmpty(Common.DefaultTSA?.Url) || Common.UserData.Type == CurrentUserData.LoginType.LoginFree);
+                               && (!string.IsNullOrEmpty(Common.DefaultTSA?.Url) || Common.UserData?.Type == CurrentUserData.LoginType.LoginFree);
 
           timeStampCheckBox.Enabled = addTimeStamps;
         }

@@ -148,6 +148,9 @@ namespace QuameLor.Core {
 		VELDAREN = 5,
 		ZENSAVIK = 6,
 		LANVORO = 7,
+		// Modes the signing program tests for (SigningProfileDialog, OfficePreviewForm) that no copy has.
+		NoCheck = 8,
+		DebugMode = 9,
 		// Names the older copy (005) gives to the same values; callers use them.
 		CTU = BRABEVO,
 		KB = LANVORO,

@@ -124,6 +124,12 @@ namespace QuameLor.Core
         public const string mEmpty = "";
 
         /// <summary>
+        /// Tag (Logging.Logger.tag) of the log lines about key expiration and the encrypted pipe
+        /// messages that carry it.
+        /// </summary>
+        public const string KEY_EXPIRATION_LOG_TAG = "KEYEXP";
+
+        /// <summary>
         /// Moves the file with no move option set (see Move(string, string, MoveOptions)).
         /// </summary>
         public static bool Move(string srcFile, string destFile)
@@ -334,9 +340,11 @@ namespace QuameLor.Core
 
         /// <summary>
         /// Decrypts what EncryptAESToCompoundString(byte[], int, ...) made: the key version is
-        /// the first byte of the cipher text.
+        /// the first byte of the cipher text. canReencrypt: the caller can have the data
+        /// encrypted and sent again, so a failure is thrown to it; otherwise a failure is only
+        /// reported in errorCode (null returned).
         /// </summary>
-        public static byte[] DecryptAESCompoundStringWithVersionDetection(string base64CompoundData, bool bRethrowException, out RetCodes errorCode)
+        public static byte[] DecryptAESCompoundStringWithVersionDetection(string base64CompoundData, bool canReencrypt, out RetCodes errorCode)
         {
             try
             {
@@ -361,13 +369,13 @@ namespace QuameLor.Core
                 byte[] enc = new byte[withVersion.Length - 1];
                 Array.Copy(withVersion, 1, enc, 0, enc.Length);
                 string rest = new CompoundString(enc, Convert.FromBase64String(parts[1])).ToString();
-                return DecryptAES(rest, key, bRethrowException, out errorCode);
+                return DecryptAES(rest, key, canReencrypt, out errorCode);
             }
             catch (Exception ex)
             {
                 Logger.Log("DecryptAESCompoundStringWithVersionDetection: " + ex, Logger.Verbosity.DEFAULT);
                 errorCode = RetCodes.DecryptionError;
-                if (bRethrowException)
+                if (canReencrypt)
                 {
                     throw;
                 }

@@ -38,7 +38,7 @@ namespace App.Signing
                 BSFType = Util.GetDocType_General(filePath);
                 // PDF is signed as it is and Office documents are signed in their own format;
                 // everything else goes through the conversion service first.
-                NeedsConversion = BSFType != DocTypeGeneral.PDF && BSFType != DocTypeGeneral.Office;
+                NeedsConversion = BSFType != DocTypeGeneral.PDF && BSFType != DocTypeGeneral.OFFICE;
                 Location = BSFType == DocTypeGeneral.PDF ? Common.PreviewPathLocation.R_ESignature : Common.PreviewPathLocation.R_Desktop;
             }
 
@@ -202,7 +202,7 @@ namespace App.Signing
         /// </summary>
         private bool ContainsRawOfficeFiles()
         {
-            return files.Any(file => file.BSFType == DocTypeGeneral.Office && !file.NeedsConversion);
+            return files.Any(file => file.BSFType == DocTypeGeneral.OFFICE && !file.NeedsConversion);
         }
 
         private void AddFiles(IEnumerable<string> paths)

@@ -224,7 +224,7 @@ namespace App.Signing
                                 // rest of the batch.
                                 if (owner.hsmPassword == null)
                                 {
-                                    Pair<DialogResult, string> sealDlgResult = Util.InvokeSealDlg(owner, SealDlg.Options.HSM, QuameLor.Core.Properties.Resources.Seal_Title_HSM);
+                                    Pair<DialogResult, string> sealDlgResult = Util.InvokeSealDlg(owner, SealDlg.Options.AllowEmptyPIN, QuameLor.Core.Properties.Resources.Seal_Title_HSM);
                                     if (sealDlgResult.Param1 == DialogResult.Cancel)
                                     {
                                         // Cancelling ends the whole batch. The return leaves
@@ -247,7 +247,7 @@ namespace App.Signing
                                     Common.HSMService = new QuameLor.Core.HSM.HSMWebServiceEx(Common.UserData);
                                 }
                                 job.SignLogInfo.StartSigning();
-                                int HSMSignErr = Common.HSMService.SealEx(Util.ExtractFileName(job.CurrentFile.FilePath, true, ""), File.ReadAllBytes(job.CurrentFile.FilePath), QuameLor.Core.HSM.HSMWebServiceEx.GetDocType_Detailed(job.CurrentFile.FilePath), QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetNativeHSMAlias(certificate, false), owner.hsmPassword, null, QuameLor.Core.HSMService.SignatureType.PDFDocument, f.AddTimestamp, string.Empty, null, out byte[] sealedContent, out string errorTxt);
+                                int HSMSignErr = Common.HSMService.SealEx(Util.ExtractFileName(job.CurrentFile.FilePath, true, ""), File.ReadAllBytes(job.CurrentFile.FilePath), QuameLor.Core.HSM.HSMWebServiceEx.GetDocType_Detailed(job.CurrentFile.FilePath), QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetNativeHSMAlias(certificate, false), owner.hsmPassword, null, QuameLor.Core.HSMService.SignatureType.DEFAULT, f.AddTimestamp, string.Empty, null, out byte[] sealedContent, out string errorTxt);
                                 job.SignLogInfo.EndSigning();
                                 if (HSMSignErr == 0)
                                 {
@@ -327,7 +327,7 @@ namespace App.Signing
                                     job.SignLogInfo.StartSigning();
                                     // A standalone-timestamp profile timestamps the PDF instead of
                                     // signing it, and its sign record is saved differently below.
-                                    if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimestamp)
+                                    if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp)
                                     {
                                         signedOriginalPath = Common.Signer.TimestampPDFFileFromBatch(job.CurrentFile.FilePath, f, false);
                                     }
@@ -339,7 +339,7 @@ namespace App.Signing
                                     job.SignLogInfo.EndSigning();
                                 }
                                 //Office
-                                else if (job.CurrentFile.BSFType == QuameLor.Core.DocTypeGeneral.Office)
+                                else if (job.CurrentFile.BSFType == QuameLor.Core.DocTypeGeneral.OFFICE)
                                 {
                                     job.SignLogInfo.StartSigning();
                                     // Office documents are signed with the first certificate in
@@ -352,14 +352,14 @@ namespace App.Signing
                                 else //unsupported doctype for signing
                                 {
                                     Logger.Log(StringTable.GetString2(385857), Logger.Verbosity.Normal);
-                                    job.SignLogInfo.DetailedResult = WebAPIDetailedResult.unsupported_mime_type;
+                                    job.SignLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
                                 }
                             }
                             //sign logging - log every sign operation
                             job.SignLogInfo.UsedTS = f.TimeStampAdded;
                             if (flag)
                             {
-                                if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimestamp)
+                                if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp)
                                 {
                                     job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord_StandaloneTimeStamp(originalFilePath, f, signedOriginalPath));
                                 }
@@ -381,7 +381,7 @@ namespace App.Signing
                             File.Copy(signedOriginalPath, tmpPath, true);
                             signedCount++;
                             job.SignLogInfo.SetOutputFile(tmpPath, null);
-                            job.SignLogInfo.DetailedResult = WebAPIDetailedResult.success;
+                            job.SignLogInfo.DetailedResult = WebAPIDetailedResult.OK;
                             owner.Invoke(new MethodInvoker(delegate
                             {
                                 job.SignLogInfo.EndSignLog();

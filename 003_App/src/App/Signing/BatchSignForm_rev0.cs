@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using QuameLor.Core.ClassExtensions;
 
 namespace App.Signing
 {
@@ -68,7 +69,7 @@ namespace App.Signing
                         // The certificate dialog mode follows the form mode. It is built before
                         // the profile choice because the Local profile branch also uses it to
                         // build the certificate chain.
-                        QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration dialogConfiguration = (form.isLongTermDocsMode ? QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.LongTermDocs : QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.LongTermArchive);
+                        QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration dialogConfiguration = (form.isLongTermDocsMode ? QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.Default : QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.DefaultWithoutVisualization);
                         certDialog = new QuameLor.Core.CertDlg(dialogConfiguration);
                         // If the list holds raw Office files, SBT certificates and timestamping
                         // profiles are not offered. HSM certificates are always allowed.
@@ -85,7 +86,7 @@ namespace App.Signing
                         // dialog asks for visualization. From here on it decides whether a visible
                         // signature is made.
                         isFinished = false;
-                        profileAwaiter = SigningForm.SelectSigningProfileAsync(restrictions, QuameLor.Core.SignatureType.LongTermDocs, form).GetAwaiter();
+                        profileAwaiter = SigningForm.SelectSigningProfileAsync(restrictions, QuameLor.Core.SignatureType.Signature, form).GetAwaiter();
                         // If the profile dialog has not finished yet, state 0 and the awaiter are
                         // stored and the method returns. The continuation re-enters through the
                         // branch below.
@@ -115,7 +116,7 @@ namespace App.Signing
                     // no profile, falls back to the plain certificate dialog.
                     if (selection.Result == DialogResult.OK && context.selectedProfile != null)
                     {
-                        if (context.selectedProfile.Type == QuameLor.Core.SigningProfiles.SigningProfile.SigningProfileType.Local)
+                        if (context.selectedProfile.Type == QuameLor.Core.SigningProfiles.SigningProfile.SigningProfileType.Signature)
                         {
                             context.certificate = context.selectedProfile.Certificate;
                             certDialog.BuildChainForLocalCertificate(context.certificate);
@@ -133,12 +134,12 @@ namespace App.Signing
 
                             context.signatureProperties.Reason = context.selectedProfile.Reason;
                             context.signatureProperties.Locality = context.selectedProfile.Location;
-                            context.signatureProperties.SigType = QuameLor.Core.SignLog.SignatureType.LongTermDocs;
+                            context.signatureProperties.SigType = QuameLor.Core.SignLog.SignatureType.PAdES;
                             if (context.selectedProfile.UsesCertFromSBT())
                             {
                                 context.signatureProperties.BluetoothCertInfo = new QuameLor.Core.Bluetooth.Model.BTCertificateInfo
                                 {
-                                    Alias = context.selectedProfile.Certificate.GetSBTAlias(),
+                                    Alias = context.selectedProfile.Certificate.GetSBTAlias(false),
                                     DeviceName = QuameLor.Core.Callbacks.OnBTGetDeviceName(),
                                     IssuerCN = context.selectedProfile.Certificate.GetCertDisplayName(1)
                                 };
@@ -163,11 +164,11 @@ namespace App.Signing
                                     // The image falls back in order: the profile's image, then the
                                     // user's own image, then the built-in image from resources. So
                                     // ImagePath is always set once UseImage is on.
-                                    string text = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile.SignatureImageFile);
+                                    string text = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile.SignatureImageFile, false);
                                     if (QuameLor.Core.Util.FileExistsSafe(text))
                                     {
                                         context.signatureProperties.ImagePath = text;
-                                        context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.FromProfile;
+                                        context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.SIGNING_PROFILE;
                                     }
                                     else
                                     {
@@ -184,13 +185,13 @@ namespace App.Signing
                                         {
                                             QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(387678), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                             context.signatureProperties.ImagePath = QuameLor.Core.Common.UserData.SigImagePath;
-                                            context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.UserDefined;
+                                            context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.SETTINGS;
                                         }
                                         else
                                         {
                                             QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(387767), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                             context.signatureProperties.ImagePath = QuameLor.Core.Util.GetDefaultSignatureImageFileFromResources();
-                                            context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.FromResources;
+                                            context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.DEFAULT;
                                         }
                                     }
                                 }
@@ -213,7 +214,7 @@ namespace App.Signing
                                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388160) + QuameLor.Core.Util.StringValueOrNullStr(context.selectedProfile.Text), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                             }
                         }
-                        else if (context.selectedProfile.Type == QuameLor.Core.SigningProfiles.SigningProfile.SigningProfileType.Remote)
+                        else if (context.selectedProfile.Type == QuameLor.Core.SigningProfiles.SigningProfile.SigningProfileType.StandaloneTimeStamp)
                         {
                             // A Remote profile always timestamps. No certificate or chain is set
                             // here, so context.certificate stays null. Profile types other than
@@ -249,7 +250,7 @@ namespace App.Signing
                             context.signatureProperties.AddTimestamp = certDialog.UseTimeStamp;
                             context.signatureProperties.Reason = certDialog.Reason;
                             context.signatureProperties.Locality = certDialog.Locality;
-                            context.signatureProperties.SigType = QuameLor.Core.SignLog.SignatureType.LongTermDocs;
+                            context.signatureProperties.SigType = QuameLor.Core.SignLog.SignatureType.PAdES;
                             context.signatureProperties.BluetoothCertInfo = certDialog.BluetoothCertInfo;
                         }
                     }
@@ -346,13 +347,13 @@ namespace App.Signing
                         {
                             // selectedProfile is null when the certificate dialog was used, hence
                             // the null-conditional access.
-                            string text2 = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile?.SignatureImageFile);
+                            string text2 = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile?.SignatureImageFile, false);
                             // The profile image is offered only if the profile path was taken with
                             // Visualize and UseImage set and the file exists. Otherwise the user's
                             // own image is offered.
                             bool flag = selection.Result == DialogResult.OK && context.selectedProfile != null && context.selectedProfile.Visualize && context.selectedProfile.UseImage && QuameLor.Core.Util.FileExistsSafe(text2);
                             string text3 = (flag ? text2 : QuameLor.Core.Common.UserData.SigImagePath);
-                            QuameLor.VisualSignatureImageOrigin visualSignatureImageOrigin = (flag ? QuameLor.VisualSignatureImageOrigin.FromProfile : QuameLor.VisualSignatureImageOrigin.UserDefined);
+                            QuameLor.VisualSignatureImageOrigin visualSignatureImageOrigin = (flag ? QuameLor.VisualSignatureImageOrigin.SIGNING_PROFILE : QuameLor.VisualSignatureImageOrigin.SETTINGS);
                             DialogResult dialogResult = QuameLor.Core.Util.CheckUserDefinedImage(form, text3, visualSignatureImageOrigin);
                             // Yes keeps the offered image and No switches to the built-in one. Any
                             // other answer leaves the image set earlier unchanged.
@@ -377,7 +378,7 @@ namespace App.Signing
                             {
                                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388829), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                 context.signatureProperties.ImagePath = QuameLor.Core.Util.GetDefaultSignatureImageFileFromResources();
-                                context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.FromResources;
+                                context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.DEFAULT;
                             }
                         }
 

@@ -50,7 +50,7 @@ namespace App.Signing
             try
             {
                 string errmsg;
-                int ret = c37509827648835e4abd766d85b5ff16d.ListCertsEx(string.Empty, null, out var hsmCertificates, true, out errmsg);
+                int ret = c37509827648835e4abd766d85b5ff16d.ListCertsEx(string.Empty, null, out List<D> hsmCertificates, true, out errmsg);
                 L.Log(string.Format(StringTable.GetString2(369114), ret, Util.StringValueOrNullStr(errmsg)), Logging.Logger.Verbosity.L0_Min);
                 if (ret == 0)
                 {
@@ -209,12 +209,12 @@ namespace App.Signing
                 c4d13a3b1fb278fc47ecead4759af6954++;
                 item.ForeColor = J.LVI_UNAVAILABLE;
             }
-            else if (cp.Status == D.CertStatus.CERT_STATUS_REVOKED)
+            else if (cp.Status == D.CertStatus.REVOKED)
             {
                 c83692b82cd7041a0135f0cdea2d3c5bb++;
                 item.ForeColor = System.Drawing.Color.Maroon;
             }
-            else if (cp.Status == D.CertStatus.CERT_STATUS_SUSPENDED)
+            else if (cp.Status == D.CertStatus.DISABLED)
             {
                 item.ForeColor = System.Drawing.Color.DarkOrange;
             }
@@ -362,7 +362,7 @@ namespace App.Signing
                         {
                             // The GUID of the live request must equal the token string stored in
                             // AdditionalData. Only the first match is used.
-                            dynReq = dynamicpsrequests.Where(cc => cc.GUID.Equals(token)).FirstOrDefault();
+                            dynReq = dynamicpsrequests.Where(cc => cc.ID.Equals(token)).FirstOrDefault();
 
                             if (dynReq != null)
                             {
@@ -439,7 +439,7 @@ namespace App.Signing
                         // Status requests show their ID, or the unknown text when blank. Renewal
                         // requests show a dash there and the certificate serial in the type
                         // column.
-                        if (psreq.PendingType == N.PendingRequestType.PSRenewalStatusRequest)
+                        if (psreq.PendingType == N.PendingRequestType.New)
                         {
                             item = new ListViewItem(new string[] { 
                             QuameLor.Core.Properties.Resources.SolraLix_RequestType_New, 

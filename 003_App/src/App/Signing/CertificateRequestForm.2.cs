@@ -22,7 +22,7 @@ namespace App.Signing
             // Manual purchase mode opens one purchase link; every other mode opens the other.
             var mode = Common.UserData.GetSignerSubscriptionPurchaseMode();
             Util.OpenLink(this,
-                mode == CurrentUserData.SignerSubcriptionPurchaseMode.Manual
+                mode == CurrentUserData.SignerSubcriptionPurchaseMode.INITIAL
                     ? StringTable.GetString2(51513)
                     : StringTable.GetString2(51572));
         }
@@ -216,7 +216,7 @@ namespace App.Signing
                             // The service's error description is appended only for AccessDenied
                             // and Error, and only when it is non-empty.
                             if (response.resultCode == BTResultCode.AccessDenied
-                            || response.resultCode == BTResultCode.Error)
+                            || response.resultCode == BTResultCode.Failed)
                         {
                             if (!string.IsNullOrEmpty(response.errorDescription))
                             {
@@ -291,7 +291,7 @@ namespace App.Signing
                     Logger.Log(StringTable.GetString2(68263)+reply.RequestState);
 
                     // If no state matches and StatusMsg is empty, nothing is shown.
-                    if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.Received))
+                    if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.RECEIVED))
                     {
                         var dr = Util.ShowMessage(this,
                             string.Format(
@@ -300,7 +300,7 @@ namespace App.Signing
                                 signMasterName), Resources.Message, MessageBoxButtons.OK,
                             MessageBoxIcon.Information, true);
                     }
-                    else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.Accepted))
+                    else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.ACCEPTED))
                     {
                         // Accepted with no certificate serial means no certificate has been issued
                         // yet. The user is notified and the accepted-request handling runs.
@@ -320,14 +320,14 @@ namespace App.Signing
                             ErrorMessages2.SignMaster_Request_Accepted_CertIssued;
                         return;
                     }
-                    else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.CertIssued))
+                    else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.CERT_ISSUED))
                     {
                         var dr = Util.ShowMessage(this,
                             string.Format(ErrorMessages2.Warning_SignMaster_Request_CertIssued,
                                 signMasterName, reply.CertSerial),
                             Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, false);
                     }
-                    else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.Rejected))
+                    else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.REJECTED))
                     {
                         var dr = Util.ShowMessage(this,
                             string.Format(Resources.Error_SignMaster_Request_Rejected,

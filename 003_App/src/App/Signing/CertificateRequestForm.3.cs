@@ -97,8 +97,8 @@ namespace App.Signing
                         // string: active if the trial role is currently held, expired otherwise.
                         // Without that string the previous status stays.
                         Common.UserData.AccountStatus = secu_response.HasRole(Common.USERTPL_TRIAL)
-                            ? CurrentUserData.eAccountStatus.active_trial
-                            : CurrentUserData.eAccountStatus.expired_trial;
+                            ? CurrentUserData.eAccountStatus.Trial
+                            : CurrentUserData.eAccountStatus.ExpiredTrial;
                     }
                 }
                 catch (Exception ex)
@@ -133,7 +133,7 @@ namespace App.Signing
                     {
                         if (Common.ProxySettings != null)
                         {
-                            if (Common.ProxySettings.Mode == ProxySettings.ProxyMode.Http || Common.ProxySettings.Mode == ProxySettings.ProxyMode.Socks)
+                            if (Common.ProxySettings.Mode == ProxySettings.ProxyMode.CUSTOM_PROXY || Common.ProxySettings.Mode == ProxySettings.ProxyMode.IE_PROXY)
                             {
                                 error = ErrorMessages.Error_Login_Cert_Proxy;
                             }
@@ -241,8 +241,8 @@ namespace App.Signing
                         // visualization, reason, location.
                         var item = new ListViewItem(new string[] {
                             Util.StringOrEmpty(signingprofile.Alias),
-                            signingprofile.Type != SigningProfile.SigningProfileType.Insurance
-                                ? Util.StringOrEmpty(signingprofile.Certificate?.GetCertDisplayName())
+                            signingprofile.Type != SigningProfile.SigningProfileType.StandaloneTimeStamp
+                                ? Util.StringOrEmpty(signingprofile.Certificate?.GetCertDisplayName(1))
                                 : Resources.Dash,
                             (signingprofile.AddTimeStamp ? Resources.CheckMark : Resources.Dash),
                             type,
@@ -258,7 +258,7 @@ namespace App.Signing
                         // check wins over the expiring one. Insurance profiles never show a
                         // certificate, so they are not flagged here.
                         if (signingprofile.Certificate == null
-                            && signingprofile.Type == SigningProfile.SigningProfileType.User)
+                            && signingprofile.Type == SigningProfile.SigningProfileType.Signature)
                         {
                             item.ForeColor = Color.Maroon;
                             // The new style is ORed in so a default profile keeps its bold.

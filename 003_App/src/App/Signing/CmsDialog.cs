@@ -26,7 +26,7 @@ namespace App.Signing
         {
             this.InitializeComponent();
             // Built once and reused for every certificate picker this form opens.
-            this.certDlgOptions = new CertDlg.CertDlgOptions(CertDlg.CertDlgOptions.DialogConfiguration.Sign | CertDlg.CertDlgOptions.DialogConfiguration.Encrypt);
+            this.certDlgOptions = new CertDlg.CertDlgOptions(CertDlg.CertDlgOptions.DialogConfiguration.ChooseCert);
         }
 
         private void buttonEncrypt_Click(object sender, EventArgs e)

@@ -169,16 +169,25 @@ namespace App.Signing
         }
 
         /// <summary>
-        /// Moves the area by the offset in screen pixels and reports it.
+        /// Moves the area by the offset in page points (y grows upward) and reports it.
         /// </summary>
-        public void MoveArea(int dx, int dy)
+        public void MoveArea(double dx, double dy)
         {
             if (area == null)
                 return;
-            double zoom = GetZoom() > 0 ? GetZoom() : 1;
-            area = new Rect(area.x1 + dx / zoom, area.y1 - dy / zoom, area.x2 + dx / zoom, area.y2 - dy / zoom);
+            area = new Rect(area.x1 + dx, area.y1 + dy, area.x2 + dx, area.y2 + dy);
             Invalidate();
             AreaChangedExHandler?.Invoke(areaMode, area, areaAnnot, areaPage);
+        }
+
+        /// <summary>
+        /// Redraws the viewer now (all: the whole control, else the invalidated part).
+        /// </summary>
+        public void Update(bool all)
+        {
+            if (all)
+                Invalidate();
+            Update();
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace App.Signing
 
                 // MIME type.
                 string extension = QuameLor.Core.Util.ExtractExtension( filePath, false ).ToLower();
-                string mimeType = QuameLor.Core.MimeTypeMap.GetMimeType( extension, QuameLor.Core.MimeTypeMap.Mode.Extended );
+                string mimeType = QuameLor.Core.MimeTypeMap.GetMimeType( extension, QuameLor.Core.MimeTypeMap.Mode.General );
 
                 // An extension with no known MIME type leaves Subject unset and the attachment
                 // invalid.

@@ -25,7 +25,7 @@ namespace App.Signing
         /// <summary>
         /// Stays none unless the signing workflow completes and reports a result.
         /// </summary>
-        private WebAPIDetailedResult _result = WebAPIDetailedResult.none;
+        private WebAPIDetailedResult _result = WebAPIDetailedResult.None;
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Panel panelViewer;
@@ -204,7 +204,7 @@ namespace App.Signing
                 // _result held at that moment.
                 SigningProfilesManager.GetSigningProfilesAsync(_quameLorForm, false, false, false, null, (profiles) => {
 
-                    _quameLorForm.InitializeDocumentSigningMethod_IShellExtensionLogic(_documentSigningParams, (result) => {
+                    _quameLorForm.SignDocument(_documentSigningParams, (result) => {
 
                         _result = result;
                     });

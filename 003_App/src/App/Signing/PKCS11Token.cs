@@ -172,10 +172,10 @@ namespace QuameLor.PKCS11.Tokens
                 var request = new PSPendingRequest
                 {
                     PendingType = PSPendingRequest.PendingRequestType.PKCS11,
-                    GUID = Util.BytesToHex(keyId, false, false),
+                    ID = Util.BytesToHex(keyId, false, false),
                     Created = DateTime.Now
                 };
-                request.SetStorage(QSCD ? PSPendingRequest.TargetStorage.QSCD : PSPendingRequest.TargetStorage.NonQSCD, serialNumber, GetTokenName(true), request.GUID);
+                request.SetStorage(QSCD ? PSPendingRequest.TargetStorage.QSCD : PSPendingRequest.TargetStorage.NonQSCD, serialNumber, GetTokenName(true), request.ID);
                 result.Add(request);
             }
             return result;

@@ -52,7 +52,7 @@ namespace App.Signing
                 {
                     // Úložiště se nepodařilo otevřít.
                     Logger.Log(StringTable.GetString2(278111), Logger.Verbosity.DEBUG);
-                    SetLastResult(new ResultError(RetCodes.PS_Error_StoreOpenError, ResourceStrings.Error_StoreOpenError));
+                    SetLastResult(new ResultError(RetCodes.StoreOpenError, ResourceStrings.Error_StoreOpenError));
                     return fileNames;
                 }
 
@@ -170,7 +170,7 @@ namespace App.Signing
             {
                 Logger.Log(StringTable.GetString2(9841) + ex.ToString(), Logger.Verbosity.DEBUG);
                 cachedCertRequest = null;
-                SetLastResult(new ResultError(RetCodes.PS_Error_Unknown, ex.Message));
+                SetLastResult(new ResultError(RetCodes.Exception, ex.Message));
                 return null;
             }
             finally
@@ -211,7 +211,7 @@ namespace App.Signing
             {
                 Logger.Log(StringTable.GetString2(9841) + ex.ToString(), Logger.Verbosity.DEBUG);
                 cachedCertRequest = null;
-                SetLastResult(new ResultError(RetCodes.PS_Error_Unknown, ex.Message));
+                SetLastResult(new ResultError(RetCodes.Exception, ex.Message));
                 return false;
             }
             finally
@@ -275,7 +275,7 @@ namespace App.Signing
             {
                 Logger.Log(StringTable.GetString2(9841) + ex.ToString(), Logger.Verbosity.DEBUG);
                 cachedCertRequest = null;
-                SetLastResult(new ResultError(RetCodes.PS_Error_Unknown, ex.Message));
+                SetLastResult(new ResultError(RetCodes.Exception, ex.Message));
                 return false;
             }
             finally
@@ -357,7 +357,7 @@ namespace App.Signing
             {
                 Logger.Log(StringTable.GetString2(9841) + ex.ToString(), Logger.Verbosity.DEBUG);
                 cachedCertRequest = null;
-                SetLastResult(new ResultError(RetCodes.PS_Error_Unknown, ex.Message));
+                SetLastResult(new ResultError(RetCodes.Exception, ex.Message));
                 return null;
             }
             finally
@@ -460,7 +460,7 @@ namespace App.Signing
             {
                 Logger.Log(StringTable.GetString2(9841) + ex.ToString(), Logger.Verbosity.DEBUG);
                 cachedCertRequest = null;
-                SetLastResult(new ResultError(RetCodes.PS_Error_Unknown, ex.Message));
+                SetLastResult(new ResultError(RetCodes.Exception, ex.Message));
                 return null;
             }
             finally

@@ -62,7 +62,7 @@ namespace App.Signing {
 			bool result2 = Util.Initialize(StringTable.GetString2(169082));
 			// Full logging starts only once the process id is known, so this is set up before the
 			// first Logger.Log call below.
-			Logger.InitPreLogBuffer(Logger.PreLogBufferOutputType.File);
+			Logger.InitPreLogBuffer(Logger.PreLogBufferOutputType.BeforeFirstFileRecord);
 			QuameLor.Core.Util.GetHomeFolder(null, (string folder, string filename) => {
 				Logger.Log(StringTable.GetString2(401483) + folder + StringTable.GetString2(401510) + filename + StringTable.GetString2(3478), Logger.Verbosity.INFO);
 				return false;
@@ -71,7 +71,7 @@ namespace App.Signing {
 				AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 				RegistrySettings.Load();
 				QuameLor.Core.Common.LogCertificateExclusionReason = RegistrySettings.GetLogCertificateExclusionReason();
-				if (RegistrySettings.IsPinCacheModeSet(out ed) && ed == QuameLor.Core.CustomUrlScheme.WebAPI.ePinCacheMode.OPEN) {
+				if (RegistrySettings.IsPinCacheModeSet(out ed) && ed == QuameLor.Core.CustomUrlScheme.WebAPI.ePinCacheMode.Persistent) {
 					Logger.Log(StringTable.GetString2(169159), Logger.Verbosity.INFO);
 					AppSettings.OpenPinCache();
 				}

@@ -111,7 +111,7 @@ namespace App.Signing
                 // A null signing is recorded as a cancellation and shows no message.
                 if (signing == null)
                 {
-                    signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.Cancelled;
+                    signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.SigningCanceled;
                     QuameLor.Core.Logging.Logger.Log("Could not create signature", QuameLor.Core.Logging.Logger.Verbosity.Full);
                     return;
                 }
@@ -126,19 +126,19 @@ namespace App.Signing
                     {
                         QuameLor.Core.Logging.Logger.Log("Signature prompt was cancelled", QuameLor.Core.Logging.Logger.Verbosity.Full);
                         errorDetails = QuameLor.Core.Properties.Resources.Error_Sign_Cancelled;
-                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.Cancelled;
+                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.SigningCanceled;
                     }
                     else if (QuameLor.Core.Util.IsProviderException_WrongPIN(signing.OutputException))
                     {
                         QuameLor.Core.Logging.Logger.Log("WrongPIN", QuameLor.Core.Logging.Logger.Verbosity.Full);
                         errorDetails = QuameLor.Core.Properties.Resources.Error_Sign_WrongPIN;
-                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.WSPin;
+                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.InvalidPIN;
                     }
                     else if (signing.OutputException is SBHTTPSClient.EElHTTPSConnectionShutdownError || signing.OutputException is SBHTTPSClient.EElHTTPSClientError)
                     {
                         QuameLor.Core.Logging.Logger.Log("CAdES signature failed, either because of an HTTPSClient error or TS", QuameLor.Core.Logging.Logger.Verbosity.Full);
                         errorDetails = ErrorMessages2.Error_CAdES_Failed_TS;
-                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.WSPrepareCMS;
+                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.FailedToSignDocument;
                     }
                     else if (signing.OutputException is SBCMS.EElCMSError)
                     {
@@ -150,18 +150,18 @@ namespace App.Signing
                         {
                             QuameLor.Core.Logging.Logger.Log("CAdES signature failed because the response from the TS server was invalid/unrecognised", QuameLor.Core.Logging.Logger.Verbosity.Full);
                             errorDetails = ErrorMessages2.Error_CAdES_Failed_TS_Data;
-                            signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.WSPrepareCMS;
+                            signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.FailedToSignDocument;
                         }
                         else
                         {
                             errorDetails = signing.OutputException.ToString();
-                            signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.WSPrepareCMS;
+                            signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.FailedToSignDocument;
                         }
                     }
                     else
                     {
                         errorDetails = signing.OutputException.ToString();
-                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.WSPrepareCMS;
+                        signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.FailedToSignDocument;
                     }
                     DialogResult messageResult = QuameLor.Core.Util.InvokeDetailedMessage(this, ErrorMessages2.Error_CAdES_Failed, QuameLor.Core.Properties.Resources.Error, errorDetails, QuameLor.Core.DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand, true);
                     return;
@@ -169,7 +169,7 @@ namespace App.Signing
                 if (signing.OutputFile == null)
                 {
                     QuameLor.Core.Logging.Logger.Log("No suitable output found, yet no exceptions occured", QuameLor.Core.Logging.Logger.Verbosity.Full);
-                    signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.WSPrepareCMS;
+                    signatureLog.DetailedResult = QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIDetailedResult.FailedToSignDocument;
                     QuameLor.Core.Util.InvokeMessageBox(this, ErrorMessages2.Error_CAdES_Failed, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
                 }
@@ -180,12 +180,12 @@ namespace App.Signing
                 Properties.AddTimestamp = signatureLog.UsedTS = (signatureProperties != null && signatureProperties.AddTimestamp);
                 // A detached CMS is recorded as a detached CMS signature, and everything else as
                 // PAdES.
-                Properties.SigType = (result.CMS != null && result.CMS.Detached) ? QuameLor.Core.SignLog.SignatureType.DetachedCMSSignature : QuameLor.Core.SignLog.SignatureType.PadesSignature;
+                Properties.SigType = (result.CMS != null && result.CMS.Detached) ? QuameLor.Core.SignLog.SignatureType.CAdES_detached : QuameLor.Core.SignLog.SignatureType.PAdES;
                 // For the open PDF, the record points at the document's own source rather than the
                 // temporary .pdfx copy.
                 QuameLor.Core.SignLog.SignRecord signRecord = QuameLor.Core.SignLog.SignRecord.SaveSignRecord(((result.Input.UsingCurrentPDF && CurrentDocument != null) ? CurrentDocument.Source : result.Input.InputFile), signing.SigningCertificate, Properties, signing.OutputFile);
                 signatureLog?.SetSignRecord(signRecord);
-                QuameLor.Core.Util.InvokeMessageBox(this, string.Format(Properties.AddTimestamp ? ErrorMessages2.Message_CAdES_TS_Successfull : ErrorMessages2.Message_CAdES_Successfull, QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetCertDisplayName(signing.SigningCertificate, 1, QuameLor.Core.CertDisplayNameOptions.None)), ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                QuameLor.Core.Util.InvokeMessageBox(this, string.Format(Properties.AddTimestamp ? ErrorMessages2.Message_CAdES_TS_Successfull : ErrorMessages2.Message_CAdES_Successfull, QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetCertDisplayName(signing.SigningCertificate, 1, QuameLor.Core.CertDisplayNameOptions.CommonName)), ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 if (saveDialog == null)
                     saveDialog = new SaveFileDialog();
                 saveDialog.FileName = QuameLor.Core.Util.ExtractFileName(QuameLor.Core.Util.AddSuffix(result.Input.ProposedSaveName, "_signed", false), false, "");
@@ -302,7 +302,7 @@ namespace App.Signing
                 return;
             }
            
-            SignAsicAsync(QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.ASiCS);
+            SignAsicAsync(QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.CAdES);
         }
 
         private void OnSignAsicType0Click(object sender, EventArgs e)
@@ -319,7 +319,7 @@ namespace App.Signing
                 return;
             }
              
-            SignAsicAsync(QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.ASiCE);
+            SignAsicAsync(QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.XAdES);
         }
 
         private void OnSignAsicType2Click(object sender, EventArgs e)
@@ -336,7 +336,7 @@ namespace App.Signing
                 return;
             }
               
-            SignAsicAsync(QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.ASiCSTimestamp);
+            SignAsicAsync(QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.TimeStamp);
         }
 
         private void OnNoOpClick(object sender, EventArgs e)

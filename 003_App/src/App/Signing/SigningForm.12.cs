@@ -107,7 +107,7 @@ namespace App.Signing
 						LTDServer.Instance.RefreshLoginState();
 						return;
 					}
-					DetailedMessageDlg.DMButton pressedButton = DetailedMessageDlg.DMButton.OK;
+					DialogResult pressedButton = DialogResult.OK;
 					// The question is asked only when the email service is on, no credentials were
 					// saved and the device is not already known. Answering it positively turns the
 					// action into MARK_KNOWN.
@@ -121,7 +121,7 @@ namespace App.Signing
 					string message = Util.RetrieveString(LoginResult.SUCCESS.ToString() + " - " + loginAction.ToString().Replace("MARK_KNOWN", "LOGIN_SUCCESS_KNOWN"));
 					// pressedButton starts as OK, so the success message also shows when no
 					// question was asked. The DNS flag is updated only on this path.
-					if (pressedButton == DetailedMessageDlg.DMButton.OK) {
+					if (pressedButton == DialogResult.OK) {
 						LTDServer.Instance.PublicDNSSupportForQualSigEval = loginResponse.PublicDNSSupportForQualSigEval;
 						Util.ShowMessage(this, message, Util.RetrieveString("Success"), MessageBoxButtons.OK, MessageBoxIcon.Information, false);
 					}
@@ -276,7 +276,7 @@ namespace App.Signing
 		/// </summary>
 		private bool CancelWithResult() {
 			Logger.Log("WebAPI Document uses the incorrect magic bytes.", Logger.Verbosity.NORMAL);
-			CloseWithResult(WebAPIDetailedResult.PAYLOAD_NOT_PDF_FORMAT);
+			CloseWithResult(WebAPIDetailedResult.UnknownInputFormat);
 			return true;				
 		}
 
@@ -327,8 +327,8 @@ namespace App.Signing
 				BackgroundWorker worker = new BackgroundWorker();
 				worker.DoWork += delegate(object sender, DoWorkEventArgs e) {
 					SigningProfile signingProfile = e.Argument as SigningProfile;
-					string summary = Util.GetSigningCertSummary(signingProfile.SigningCertificate, signingProfile.IsDSigProfile);
-					e.Result = summary;
+					signingProfile.ResolveCertificate((error, data) => false, null);
+					e.Result = signingProfile;
 				};
 				worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.OnProfileLoaded);
 				worker.RunWorkerAsync(profile);
@@ -514,7 +514,7 @@ namespace App.Signing
 		/// </summary>
 		private void SetCancelledDetail()
 		{
-			WebApiData.SigLogInfo.DetailedResult = WebAPIDetailedResult.PAYLOAD_NOT_PDF_FORMAT;
+			WebApiData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 		}
 
 		
@@ -590,7 +590,7 @@ namespace App.Signing
 				if (AnonymizeData != null) { //SignPDF
 					Logger.Log("WebAPI: Redact document stored. Done.", Logger.Verbosity.NORMAL);
 					AnonymizeData.Output = output;
-					AnonymizeData.Result = CUSResult.SAVED;
+					AnonymizeData.Result = CUSResult.OK;
 				}
 				// Setting DialogResult closes a modal form. Close also covers a form shown without
 				// ShowDialog.

@@ -67,7 +67,7 @@ namespace App.Signing
                         {
                             Logger.Log("LOGIN SUCCESSFUL.", Logger.Verbosity.IMPORTANT);
                             log_login_ok = true;
-                            Common.UserData.AccountStatus = CurrentUserData.eAccountStatus.PAID_ACTIVE;
+                            Common.UserData.AccountStatus = CurrentUserData.eAccountStatus.Full;
                         }
                         string curr_trial = parser.GetRoleValidityStr(StringTable.GetString2(164110));
                         if (!string.IsNullOrEmpty(curr_trial))
@@ -75,7 +75,7 @@ namespace App.Signing
                             trial_login_ok = true;
                             // This check runs after the paid-role check, so a non-empty trial
                             // validity replaces PAID_ACTIVE with TRIAL or TRIAL_EXPIRED.
-                            Common.UserData.AccountStatus = CurrentUserData.eAccountStatus.TRIAL;
+                            Common.UserData.AccountStatus = CurrentUserData.eAccountStatus.Trial;
                             try
                             {
                                 Common.UserData.TrialValidTo = DateTime.Parse(curr_trial);
@@ -83,7 +83,7 @@ namespace App.Signing
                                 // reports success while the stored status is TRIAL_EXPIRED.
                                 if (Common.UserData.TrialValidTo.CompareTo(DateTime.Now) < 0)
                                 {
-                                    Common.UserData.AccountStatus = CurrentUserData.eAccountStatus.TRIAL_EXPIRED;
+                                    Common.UserData.AccountStatus = CurrentUserData.eAccountStatus.ExpiredTrial;
                                     Logger.Log("Trial login failed, valid to: " + Common.UserData.TrialValidTo.ToLocalTime(), Logger.Verbosity.IMPORTANT);
                                 }
                                 else

@@ -183,7 +183,7 @@ namespace App.Signing
                 // CheckCAdESOrCreateNew.
                 if (input.WAPI is WebAPISignData)
                 {
-                    ((TElCMSMessage)output.CMS).Detached = ((input.WAPI as WebAPISignData).CAdESType == WebAPISignData.e_CAdESType.WithoutFiles);
+                    ((TElCMSMessage)output.CMS).Detached = ((input.WAPI as WebAPISignData).CAdESType == WebAPISignData.e_CAdESType.Detached);
                 }
                 args.Result = output;
             }
@@ -198,7 +198,7 @@ namespace App.Signing
                 SigningProfile profile = args.Argument as SigningProfile;
                 // Only profiles of type Profile have their certificate resolved. Other profiles
                 // and a null argument are passed through unchanged as the Result.
-                if (profile != null && profile.Type == SigningProfile.SigningProfileType.Profile)
+                if (profile != null && profile.Type == SigningProfile.SigningProfileType.Signature)
                 {
                     Logger.Log(StringTable.GetString2(391986), Logger.Verbosity.Error);
                     // The handler is created once and cached; it answers false for every profile

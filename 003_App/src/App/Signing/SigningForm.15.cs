@@ -17,8 +17,6 @@ using QuameLor.Core.CustomUrlScheme.WebAPI;
 using QuameLor.Core.SigningProfiles;
 using QuameLor.Core.Tuples;
 
-using Dalvavia.SignPDF.NET;
-using Dalvavia.SignPDF.NET.DocumentManagement;
 
 using HWND = System.IntPtr;
 using Properties = QuameLor.Core.Properties;
@@ -44,7 +42,7 @@ namespace App.Signing
                             Util.CreateErrorTitle(),
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Exclamation,
-                            showMoreButton: false);
+                            forceShow: false);
                 }
                 else if (e.Result is Exception error)
                 {
@@ -55,7 +53,7 @@ namespace App.Signing
                         Util.CreateErrorTitle(),
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Error,
-                        showMoreButton: false);
+                        forceShow: false);
                 }
                 else
                 {
@@ -105,14 +103,14 @@ namespace App.Signing
                                     DetailedMessageDlg.DMButtons.OK,
                                     MessageBoxIcon.Error).ShowDialog(
                                     ((IWin32Window)ownerForm),
-                                    throwEx: false);
+                                    openDetails: false);
                         }
                         finally
                         {
                             // The signature content is released on every path once LoadAsync
                             // returns. The ZFO stream is not disposed here, because the
                             // asynchronous load still uses it until OnSignError runs.
-                            resultState.signResult.ZfoSignatureData?.Content
+                            resultState.signResult.ZfoSignatureData?.CertStorage
                             ?.Dispose();
                         }
                     }
@@ -170,7 +168,7 @@ namespace App.Signing
                             Util.CreateMsgBoxTitle(Properties.Resources.Error),
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Error,
-                            showMoreButton: false);
+                            forceShow: false);
                 }
             }
         }
@@ -305,7 +303,7 @@ namespace App.Signing
                             DetailedMessageDlg.DMButtons.OK,
                             MessageBoxIcon.Error).ShowDialog(
                             ((IWin32Window)ownerForm),
-                            throwEx: true);
+                            openDetails: true);
                     SharePointUpload.UploadOptions failedOptions = failure.Param2;
                     // The upload dialog is reopened only for credential-based auth. Null options,
                     // from an argument that was not UploadOptions, skip the retry.
@@ -334,7 +332,7 @@ namespace App.Signing
                                     Properties.Resources.Warning,
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Warning,
-                                    showMoreButton: false);
+                                    forceShow: false);
                         }
                     }
 
@@ -353,7 +351,7 @@ namespace App.Signing
                             Properties.Resources.Message,
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Information,
-                            showMoreButton: false);
+                            forceShow: false);
                 }
 
                 // The input file is removed after every upload outcome. A failed delete is only

@@ -33,11 +33,11 @@ namespace App.Signing
 					if (scope.signData?.SigLogInfo != null) {
 						if (ex is WebAPIProcessingException)
 						{
-							scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ERR_PROCESSING;
+							scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToLoadDocument;
 						}
 						else
 						{
-							scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ERR_GENERAL;
+							scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
 						}
 					}
 					if (scope.signData != null && scope.signData.IsPartOfBatch)
@@ -46,7 +46,7 @@ namespace App.Signing
 						// Because of short-circuiting, no dialog appears when errors are not
 						// allowed, and the form closes. Any answer other than No continues the
 						// batch.
-						if (scope.signData.ErrorsAllowed && detailedMessageDlg.ShowDialog(form, retryOnFail: false) != DialogResult.No)
+						if (scope.signData.ErrorsAllowed && detailedMessageDlg.ShowDialog(form, openDetails: false) != DialogResult.No)
 						{
 							// The callback is created once and reused. Once FinishAsync completes,
 							// it releases the batch task and starts the next one.
@@ -59,7 +59,7 @@ namespace App.Signing
 					else {
 						if (scope.signData.ErrorsAllowed)
 						{
-							new DetailedMessageDlg(ex.Message, Util.CreateMsgBoxTitle(ErrorMessages2.Error), (scope.signData == null ? "" : Util.StringOrNullStr(scope.signData.Input)) + Environment.NewLine + Environment.NewLine + ex.InnerException, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(form, retryOnFail: false);
+							new DetailedMessageDlg(ex.Message, Util.CreateMsgBoxTitle(ErrorMessages2.Error), (scope.signData == null ? "" : Util.StringOrNullStr(scope.signData.Input)) + Environment.NewLine + Environment.NewLine + ex.InnerException, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(form, openDetails: false);
 						}
 						// A request outside a batch releases its data before the form closes.
 						scope.signData?.ReleaseData();
@@ -76,7 +76,7 @@ namespace App.Signing
 				WebAPIData activeData = null;
 				// Advanced request types skip document loading entirely, and the loaded result is
 				// ignored. A type not matched below returns without further processing.
-				if (scope.signData != null && scope.signData.AdvancedType != AdvancedSignatureType.NONE)
+				if (scope.signData != null && scope.signData.AdvancedType != AdvancedSignatureType.None)
 				{
 					activeData = form.GetActiveWebApiData(returnTopOnly: true);
 					if (activeData is WebAPIBatchData)
@@ -94,15 +94,15 @@ namespace App.Signing
 							form.Text = form.Text + " (" + (webAPIBatchData.GetCurrentTaskIndex() + 1) + "/" + webAPIBatchData.TotalTaskCount + ")";
 						}
 					}
-					if (scope.signData.AdvancedType == AdvancedSignatureType.COSIGN)
+					if (scope.signData.AdvancedType == AdvancedSignatureType.CAdES)
 					{
 						form.ProcessCosign(scope.signData);
 					}
-					else if (scope.signData.AdvancedType == AdvancedSignatureType.AUTHENTICATE)
+					else if (scope.signData.AdvancedType == AdvancedSignatureType.XAdES)
 					{
 						form.ProcessAuthentication(scope.signData);
 					}
-					else if (scope.signData.AdvancedType == AdvancedSignatureType.APPROBATION || scope.signData.AdvancedType == AdvancedSignatureType.AUTOMATIC)
+					else if (scope.signData.AdvancedType == AdvancedSignatureType.ASiC_E || scope.signData.AdvancedType == AdvancedSignatureType.ASiC_S)
 					{
 						form.ProcessApprobation(scope.signData);
 					}
@@ -121,7 +121,7 @@ namespace App.Signing
 						{
 							Util.ShowMessage(form, ErrorMessages2.Warning_XFA, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Warning), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						}
-						scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ERR_GENERAL;
+						scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
 						form.FinishSignTask(scope.signData);
 					}
 					else if (form.LoadPdfDocument(docEx, scope.signData?.Input, reloadAllowed: false, ActiveRibbon.RIBBON_HIDE_ALL, conformanceRequired: true) && form.pageCountCache > 0)
@@ -143,12 +143,12 @@ namespace App.Signing
 							// FORMAT_ONLY signs without confirmation. PER_FILE and PER_SIGNER skip
 							// the panel only after signing has been confirmed. All other cases
 							// show the panel.
-							if (webAPIBatchData2.ConfirmationMode == eBatchConfirmationMode.FORMAT_ONLY)
+							if (webAPIBatchData2.ConfirmationMode == eBatchConfirmationMode.None)
 							{
 								Logger.Log("Ignoring missing conformance for batch format only check." + Environment.NewLine);
 								form.SignWithoutConfirmation(null);
 							}
-							else if ((webAPIBatchData2.ConfirmationMode == eBatchConfirmationMode.PER_FILE || webAPIBatchData2.ConfirmationMode == eBatchConfirmationMode.PER_SIGNER) && webAPIBatchData2.SigningConfirmed)
+							else if ((webAPIBatchData2.ConfirmationMode == eBatchConfirmationMode.FirstOnly_AskUser || webAPIBatchData2.ConfirmationMode == eBatchConfirmationMode.FirstOnly_UseFirst) && webAPIBatchData2.SigningConfirmed)
 							{
 								Logger.Log("Ignoring missing conformance for confirmed batch or PDFs." + Environment.NewLine);
 								form.SignWithoutConfirmation(null);
@@ -170,7 +170,7 @@ namespace App.Signing
 						{
 							Util.ShowMessage(SigningForm.Instance, QuameLor.Core.Properties.Resources.Error_CUS_External_LoadingPDF, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						}
-						scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ERR_GENERAL;
+						scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
 						form.FinishSignTask(scope.signData);
 					}
 				}
@@ -194,7 +194,7 @@ namespace App.Signing
 					{
 						Logger.Log("Sign request not processed for request ID=[" + scope.signData.ID + "] unexpected data" + Environment.NewLine);
 					}
-					scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ERR_UNKNOWN_FORMAT;
+					scope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 					if (scope.signData == null || scope.signData.ErrorsAllowed)
 					{
 						DialogResult dialogResult = Util.ShowMessage(SigningForm.Instance, string.Format(QuameLor.Core.Properties.Resources.Error_CUS_External_Sign_UnknownFormat, scope.signData.InputFormatRaw), QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -239,7 +239,7 @@ namespace App.Signing
 				worker.CancelAsync();
 				if (resultScope.signData != null)
 				{
-					resultScope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ERR_GENERAL;
+					resultScope.signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
 					// The failure callback is created once and reused across cancellations.
 					resultScope.signData.FinishAsync(SigningForm.Instance, null, resultScope.onFailure ?? (resultScope.onFailure = resultScope.ReleaseCurrentBatchTask));
 				}
@@ -271,12 +271,12 @@ namespace App.Signing
 				}
 				// A cancelled document in an unconfirmed PER_FILE or PER_SIGNER batch closes the
 				// form with Ignore. FinishSignTask is not called in that case.
-				if (detailedResult == WebAPIDetailedResult.CANCELLED && signDataScope.signData.IsPartOfBatch)
+				if (detailedResult == WebAPIDetailedResult.SigningCanceled && signDataScope.signData.IsPartOfBatch)
 				{
 					WebAPIBatchData webAPIBatchData = signDataScope.resultScope.form.GetActiveWebApiData(returnTopOnly: true) as WebAPIBatchData;
 					if (webAPIBatchData != null)
 					{
-						if (webAPIBatchData.ConfirmationMode == eBatchConfirmationMode.PER_FILE || webAPIBatchData.ConfirmationMode == eBatchConfirmationMode.PER_SIGNER)
+						if (webAPIBatchData.ConfirmationMode == eBatchConfirmationMode.FirstOnly_AskUser || webAPIBatchData.ConfirmationMode == eBatchConfirmationMode.FirstOnly_UseFirst)
 						{
 							if (!webAPIBatchData.SigningConfirmed)
 							{

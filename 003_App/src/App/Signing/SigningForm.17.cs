@@ -39,7 +39,7 @@ namespace App.Signing
 					{
 						Util.ShowMessage(this.owner, ErrorMessages2.Error_PrepareCMS, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
 					}
-					webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningError;
+					webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToSignDocument;
 					this.owner.OnCAdESSigned(cAdESSigning, signatureProperties);
 					return;
 				}
@@ -54,7 +54,7 @@ namespace App.Signing
 					}
 					if (Util.ShowMessage(this.owner, string.Format(ErrorMessages2.Message_CAdES_AlreadySigned, text), Resources.Message, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, false) == DialogResult.No)
 					{
-						webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CanceledByUser;
+						webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningCanceled;
 						this.owner.OnCAdESSigned(cAdESSigning, signatureProperties);
 						return;
 					}
@@ -104,7 +104,7 @@ namespace App.Signing
 							webAPIBatchData.SetWaitingForSubstituteCertificate(true);
 						}
 					}
-					Logger.Log(StringTable.GetString2(393760) + tElX509Certificate.GetCertDisplayName(1, CertDisplayNameOptions.None), Logger.Verbosity.Normal);
+					Logger.Log(StringTable.GetString2(393760) + tElX509Certificate.GetCertDisplayName(1, CertDisplayNameOptions.CommonName), Logger.Verbosity.Normal);
 				}
 				if (tElX509Certificate != null)
 				{
@@ -119,7 +119,7 @@ namespace App.Signing
 					{
 						SBTCertsAllowed = false,
 						WAPICertFilter = webAPISignData.CertificateFilter
-					}, SignatureType.CAdES, this.owner);
+					}, SignatureType.Signature, this.owner);
 					if (signingProfileSelectResult.Result == DialogResult.OK)
 					{
 						SigningProfile selectedProfile = signingProfileSelectResult.SelectedProfile;
@@ -149,7 +149,7 @@ namespace App.Signing
 					else
 					{
 						// Manual selection is the fallback when no profile was chosen.
-						CertDlg certDlg = new CertDlg(CertDlg.CertDlgOptions.DialogConfiguration.SignatureSigning_CAdES, this.signData?.CertificateFilter);
+						CertDlg certDlg = new CertDlg(CertDlg.CertDlgOptions.DialogConfiguration.DefaultData, this.signData?.CertificateFilter);
 						if (this.signData != null)
 						{
 							certDlg.Options.SetTimeStampCheckBox(this.owner.GetTimeStampCheckBoxState());
@@ -160,7 +160,7 @@ namespace App.Signing
 						}
 						if (certDlg.ShowDialog(this.owner) != DialogResult.OK)
 						{
-							webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CertificateSelectionCanceled;
+							webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CertDialogCanceled;
 							// The request records CertificateSelectionCanceled, but the batch is
 							// terminated with CertificateNotFound.
 							WebAPIBatchData webAPIBatchData2 = this.owner.GetWebAPIData(true) as WebAPIBatchData;
@@ -195,10 +195,10 @@ namespace App.Signing
 				// CanceledByUser.
 				if (cAdESSigning.SigningCertificate != null && cAdESSigning.SigningCertificate.IsFromNativeHSM())
 				{
-					SealDlg sealDlg = new SealDlg(SealDlg.Options.Pin1, Resources.Seal_Title_HSM);
+					SealDlg sealDlg = new SealDlg(default(SealDlg.Options), Resources.Seal_Title_HSM);
 					if (sealDlg.ShowDialog() != DialogResult.OK)
 					{
-						webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CanceledByUser;
+						webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningCanceled;
 						this.owner.OnCAdESSigned(cAdESSigning, signatureProperties);
 						return;
 					}

@@ -70,8 +70,8 @@ namespace App.Signing
                         // WebAPIProcessingException maps to PROCESSING_ERROR and any other
                         // exception to GENERAL_ERROR.
                         lData.SigLogInfo.DetailedResult = lException is WebAPIProcessingException
-                            ? WebAPIDetailedResult.PROCESSING_ERROR
-                            : WebAPIDetailedResult.GENERAL_ERROR;
+                            ? WebAPIDetailedResult.FailedToLoadDocument
+                            : WebAPIDetailedResult.Unknown;
                     }
 
                     if (lData != null && lData.IsPartOfBatch)
@@ -132,7 +132,7 @@ namespace App.Signing
                     if (Util.ShowMessage(Instance, string.Format(Resources.Warning_CUS_External_Visual_OpenImage_Detail, lVisualData.ImageSource), Resources.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, false) == DialogResult.No)
                     {
                         Logger.Log(StringTable.GetString2(394456), Logger.Verbosity.Normal);
-                        Owner.AreaDataForm.Result = CUSResult.CANCELED;
+                        Owner.AreaDataForm.Result = CUSResult.CANCEL;
                         Owner.DialogResult = DialogResult.Ignore;
                         Owner.Close();
                         return;
@@ -216,7 +216,7 @@ namespace App.Signing
                     {
                         Logger.Log(StringTable.GetString2(394718), Logger.Verbosity.Normal);
                         lData = Owner.GetWebApiData(false);
-                        lData.SigLogInfo.DetailedResult = WebAPIDetailedResult.AREA_CANCELED_BY_USER;
+                        lData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningCanceled;
 
                         if (lData.IsPartOfBatch)
                         {
@@ -225,7 +225,7 @@ namespace App.Signing
                             // area closes the form without finishing this item. Otherwise the item
                             // is finished and the next task is started.
                             if (lBatch != null
-                                && (lBatch.ConfirmationMode == eBatchConfirmationMode.Once || lBatch.ConfirmationMode == eBatchConfirmationMode.OnceWithDetails)
+                                && (lBatch.ConfirmationMode == eBatchConfirmationMode.FirstOnly_AskUser || lBatch.ConfirmationMode == eBatchConfirmationMode.FirstOnly_UseFirst)
                                 && !lBatch.SigningConfirmed)
                             {
                                 Logger.Log(StringTable.GetString2(136347), Logger.Verbosity.Normal);
@@ -238,7 +238,7 @@ namespace App.Signing
                             return;
                         }
 
-                        Owner.AreaDataForm.Result = CUSResult.CANCELED;
+                        Owner.AreaDataForm.Result = CUSResult.CANCEL;
                         Owner.DialogResult = DialogResult.Ignore;
                         Owner.Close();
                         return;
@@ -271,14 +271,14 @@ namespace App.Signing
                 {
                     // Never signs every batch item unasked. Once and OnceWithDetails skip the
                     // dialog only after signing was confirmed once.
-                    if (lBatchData.ConfirmationMode == eBatchConfirmationMode.Never)
+                    if (lBatchData.ConfirmationMode == eBatchConfirmationMode.None)
                     {
                         Logger.Log(StringTable.GetString2(392850), Logger.Verbosity.Normal);
                         Owner.SignWithoutDialog(null);
                         return;
                     }
 
-                    if ((lBatchData.ConfirmationMode == eBatchConfirmationMode.Once || lBatchData.ConfirmationMode == eBatchConfirmationMode.OnceWithDetails)
+                    if ((lBatchData.ConfirmationMode == eBatchConfirmationMode.FirstOnly_AskUser || lBatchData.ConfirmationMode == eBatchConfirmationMode.FirstOnly_UseFirst)
                         && lBatchData.SigningConfirmed)
                     {
                         Logger.Log(StringTable.GetString2(392967), Logger.Verbosity.Normal);
@@ -316,7 +316,7 @@ namespace App.Signing
                 Worker.CancelAsync();
                 if (VisualData != null)
                 {
-                    VisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.GENERAL_ERROR;
+                    VisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
                     VisualData.FinishAsync(Instance, (string)null, OnCancelFinished ?? (OnCancelFinished = CompleteCancelWork));
                 }
                 return true;

@@ -62,7 +62,7 @@ namespace App.Signing
             lDocParams.ShowOfficePreview = false;
             lDocParams.DefaultFileName = Util.ExtractFileName(inputFilePath, true, "");
             lDocParams.DeleteInputWhenFinished = true;
-            CertDlgOptions lCertDlgOptions = new CertDlgOptions(DialogConfiguration.ExternalSigner_NoRemoving);
+            CertDlgOptions lCertDlgOptions = new CertDlgOptions(DialogConfiguration.Default);
             lCertDlgOptions.MakeTopMost = true;
             lCertDlgOptions.TimeStampCheckbox.Checked = false;
             lCertDlgOptions.AllowNativeHSMCertificatesListing = true;
@@ -324,7 +324,7 @@ namespace App.Signing
                 documentOptions.SourceFile = aPDFPath;
 
                 string lFormat = StringTable.GetString2(79925);
-                string lSignerName = aMatchingCert.GetCertDisplayName(1, CertDisplayNameOptions.None);
+                string lSignerName = aMatchingCert.GetCertDisplayName(1, CertDisplayNameOptions.CommonName);
                 TName lIssuer = aMatchingCert.IssuerName;
                 DateTimeOffset lValidTo;
                 string lMessage = string.Format(lFormat, lSignerName, lIssuer.CommonName);

@@ -68,7 +68,7 @@ namespace App.Signing
                 if (profile == null)
                 {
                     Util.InvokeMessageBox(this, String.Format(ErrorMessages2.Error_RequestedSigningProfileNotFound, SigningParams.RequestedSigningProfileId), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.SIGNING_PROFILE_NOT_FOUND, false));
+                    Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.CertificateNotFound, false));
                     return;
                 }
             }
@@ -105,18 +105,18 @@ namespace App.Signing
 
                     if (actuallySigning)
                     {
-                        var certDlgWithResult = await GetCertDlgResult(this, null, profile, restrictions, QuameLor.Core.SignatureType.IDP, SigningProfileDialog.DialogType.Signature);
+                        var certDlgWithResult = await GetCertDlgResult(this, null, profile, restrictions, QuameLor.Core.SignatureType.Signature, SigningProfileDialog.DialogType.Signature);
                         confirmSigrofileDialogResult = certDlgWithResult.Result;
                         profile = certDlgWithResult.SelectedProfile;
                     }
                     else
                     {
-                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.IDP, this);
+                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.Signature, this);
                         // Retry combined with a timestamp profile means the request cannot use it.
-                        if (confirmSigrofileDialogResult == DialogResult.Retry && profile.Type == SigningProfile.SigningProfileType.TIMESTAMP && !restrictions.TimestampingProfileAllowed)
+                        if (confirmSigrofileDialogResult == DialogResult.Retry && profile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp && !restrictions.TimestampingProfileAllowed)
                         {
                             Logger.Log("backgroundWorkerSignPDF_DoWork: timestamping profile is not allowed for this request", Logger.Verbosity.DEBUG);
-                            Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.TIMESTAMP_PROFILE_NOT_ALLOWED, true));
+                            Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.NotSupported, true));
                             return;
                         }
                     }
@@ -130,11 +130,11 @@ namespace App.Signing
 
                     if (!string.IsNullOrWhiteSpace(SigningParams?.RequestedSigningProfileId))
                     {
-                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.IDP, this);
+                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.Signature, this);
                     }
                     else
                     {
-                        var certDlgWithResult = await GetCertDlgResult(this, null, profile, restrictions, QuameLor.Core.SignatureType.IDP, SigningProfileDialog.DialogType.Signature);
+                        var certDlgWithResult = await GetCertDlgResult(this, null, profile, restrictions, QuameLor.Core.SignatureType.Signature, SigningProfileDialog.DialogType.Signature);
                         confirmSigrofileDialogResult = certDlgWithResult.Result;
                         profile = certDlgWithResult.SelectedProfile;
                     }
@@ -142,7 +142,7 @@ namespace App.Signing
 
                 // A confirmed timestamp profile only timestamps the document. No signature is
                 // created and the method ends here.
-                if (confirmSigrofileDialogResult == DialogResult.OK && profile.Type == SigningProfile.SigningProfileType.TIMESTAMP)
+                if (confirmSigrofileDialogResult == DialogResult.OK && profile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp)
                 {
                     Logger.Log("backgroundWorkerSignPDF_DoWork: timestamping document with profile '" + profile.Alias + "'", Logger.Verbosity.DEBUG);
                     ApplyTimestampProfile(profile, true);
@@ -170,7 +170,7 @@ namespace App.Signing
             {
                 //signing profile selected manually or by configuration, no complex signing UI is shown, we just sign with the profile
 
-                var imagePath = ImagePathResolver.ResolveSignatureImagePath(profile.SignatureImageFile);
+                var imagePath = ImagePathResolver.ResolveSignatureImagePath(profile.SignatureImageFile, false);
 
                 selectedCert = profile.Certificate;
                 // Retry re-checks the same certificate's private key.
@@ -212,7 +212,7 @@ namespace App.Signing
                 // string still overrides the profile's value.
                 this.activeSignature.Reason = signatureReason ?? profile.Reason;
                 this.activeSignature.Locality = signatureLocality ?? profile.Location;
-                this.activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.IDP;
+                this.activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.PAdES;
 
                 if (webApiData != null)
                 {
@@ -233,7 +233,7 @@ namespace App.Signing
                             if (Util.FileExistsSafe(imagePath))
                             {
                                 this.activeSignature.ImagePath = imagePath;
-                                this.activeSignature.ImageOrigin = VisualSignatureImageOrigin.FILM_PROFILE;
+                                this.activeSignature.ImageOrigin = VisualSignatureImageOrigin.SIGNING_PROFILE;
                             } else if (string.IsNullOrWhiteSpace(imagePath))
                             {
                                 Logger.Log("Selected signing profile requires visualization with signature image, but no image path is supplied: using default profile LTDN_DEFAULT_CERTSTORE_ONLY", Logger.Verbosity.DEBUG);
@@ -261,7 +261,7 @@ namespace App.Signing
                 if (profile.UsesCertFromSBT())
                 {
                     // A certificate taken from SBT is identified to the signer by its alias.
-                    this.activeSignature.BluetoothCertInfo = new BTCertificateInfo() { Alias = profile.Certificate.GetSBTAlias() };
+                    this.activeSignature.BluetoothCertInfo = new BTCertificateInfo() { Alias = profile.Certificate.GetSBTAlias(false) };
                 }
 
                 Logger.Log($"backgroundWorkerSignPDF_DoWork: selecting certificate successful, manually selected signing profile: {profile}", Logger.Verbosity.DEBUG);
@@ -324,7 +324,7 @@ namespace App.Signing
                     {
                         Logger.Log("backgroundWorkerSignPDF_DoWork: selecting certificate cancelled", Logger.Verbosity.DEBUG);
                         this.activeSignature = null;
-                        Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.USER_CANCEL, false));
+                        Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.CertDialogCanceled, false));
 
                         return;
                     }
@@ -337,8 +337,8 @@ namespace App.Signing
                     isSigned = certificateDialog.UseVisualization;
                     if (certificateDialog.UseVisualization)
                     {
-                        this.activeSignature.ImagePath = ImagePathResolver.ResolveSignatureImagePath(certificateDialog.VisualSignatureImage);
-                        this.activeSignature.ImageOrigin = VisualSignatureImageOrigin.FILM_MANUAL_SELECTION;
+                        this.activeSignature.ImagePath = ImagePathResolver.ResolveSignatureImagePath(certificateDialog.VisualSignatureImage, true);
+                        this.activeSignature.ImageOrigin = VisualSignatureImageOrigin.SETTINGS;
                     }
                     else
                     {
@@ -348,7 +348,7 @@ namespace App.Signing
                     this.activeSignature.CertStorage = this.certificateDialog.chainStorage;
                 }
 
-                this.activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.IDP;
+                this.activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.PAdES;
             }
 
             // Set timestamping info here
@@ -384,7 +384,7 @@ namespace App.Signing
 
                 // In whole-batch confirmation mode, the first signature's attributes are recorded
                 // only once. The null check keeps later documents from overwriting them.
-                if (wad.ConfirmationMode == eBatchConfirmationMode.CONFIRM_BEFORE_WHOLE_BATCH)
+                if (wad.ConfirmationMode == eBatchConfirmationMode.None)
                 {
                     if (wad.CFSOFirstSignatureAttributes == null)
                     {
@@ -444,7 +444,7 @@ namespace App.Signing
                     this.signPDF_DLL(Document.Path, SigningParams, this.activeSignature, null, new System.ComponentModel.RunWorkerCompletedEventHandler(Closure.OnWorkerCompleted));
                 } else
                 {
-                    SignerErrorCode resultCode = SignerErrorCode.SCE_OK;
+                    SignerErrorCode resultCode = SignerErrorCode.OK;
                     try
                     {
                         if (RegistrySettings.GetForceSignPDF())
@@ -475,14 +475,14 @@ namespace App.Signing
                             if (Common.DocSecurity != null)
                             {
                                 // NOT Adding encryption - it was added already
-                                Common.DocSecurity.Mode = eMode.NONE;
+                                Common.DocSecurity.Mode = eMode.Keep;
                             }
                             long sEvent = Common.Signer.SignPDF_DLL(tmpFile, openPass, this.activeSignature.CertStorage.get_Certificates(0), this.activeSignature, this.GetTempFile(false), null);
                             // Any non-zero event counts as a generic failure. The specific code is
                             // not kept.
                             if (sEvent != 0)
                             {
-                                resultCode = SignerErrorCode.SCE_OTHER_ERROR;
+                                resultCode = SignerErrorCode.GeneralError;
                             }
                         }
                         else
@@ -505,7 +505,7 @@ namespace App.Signing
                         {
                             ResultCode = resultCode,
                             OverrideText = Signer.GetErrorText(),
-                            ResultType = resultCode == SignerErrorCode.SCE_OK ?
+                            ResultType = resultCode == SignerErrorCode.OK ?
                             MessageBoxIcon.Information : MessageBoxIcon.Stop,
                             signingParams = SigningParams,
                             signatureProps = this.activeSignature,

@@ -68,8 +68,8 @@ namespace App.Signing
 
                     QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration dialogConfiguration =
                         webApiData is WebAPIVisualData
-                            ? QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.VisualData
-                            : QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.AllOptions;
+                            ? QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.PDFVisualWebAPI
+                            : QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.Default;
 
                     var certificateFilter =
                         webApiData?.CertificateFilter;
@@ -125,7 +125,7 @@ namespace App.Signing
 
                                 if (!substitute)
                                 {
-                                    webAPIBatchData?.RequestTermination(WebAPIDetailedResult.CertificateSubstitutionDismissed);
+                                    webAPIBatchData?.RequestTermination(WebAPIDetailedResult.CertDialogCanceled);
                                     OnSignFinished(new SignResultData
                                     {
                                         ResultCode = 16,
@@ -191,7 +191,7 @@ namespace App.Signing
                                     profile, SignatureType.Signature, this, false, null);
 
                                 if (profileDialogResult == DialogResult.Retry &&
-                                    profile.Type == SigningProfile.SigningProfileType.TSA &&
+                                    profile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp &&
                                     !restrictions.TimestampingProfileAllowed)
                                 {
                                     Logger.Log(StringTable.GetString2(396557), Logger.Verbosity.Verbose);
@@ -220,7 +220,7 @@ namespace App.Signing
 
                             var imagePath = GetVisualImagePath(webApiData as WebAPIVisualData, out imageType, out string imageName);
 
-                            if (imageType == WebAPIVisualData.eImageType.HandwrittenSignature)
+                            if (imageType == WebAPIVisualData.eImageType.None)
                             {
                                 // A handwritten-signature request turns the signature image off
                                 // entirely.
@@ -229,14 +229,14 @@ namespace App.Signing
                                 Logger.Log(StringTable.GetString2(396773), Logger.Verbosity.Verbose);
 
                                 activeSignature.UseImage = false;
-                                activeSignature.ImageOrigin = VisualSignatureImageOrigin.Spare;
+                                activeSignature.ImageOrigin = VisualSignatureImageOrigin.WEBAPI;
                             }
                             else if (!string.IsNullOrWhiteSpace(imagePath))
                             {
                                 if (File.Exists(imagePath))
                                 {
                                     activeSignature.ImagePath = imagePath;
-                                    activeSignature.ImageOrigin = VisualSignatureImageOrigin.Spare;
+                                    activeSignature.ImageOrigin = VisualSignatureImageOrigin.WEBAPI;
                                     // The request's image is fixed and the user cannot change it.
                                     // A missing file leaves the current image untouched.
                                     certDialog.Options.AllowImageChange = false;
@@ -292,7 +292,7 @@ namespace App.Signing
                         // means "not preset".
                         activeSignature.Reason = selectedProfileReason ?? profile.Reason;
                         activeSignature.Locality = selectedProfileLocation ?? profile.Location;
-                        activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.Signature;
+                        activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.PAdES;
                         if (activeSignature.UseImage)
                         {
                             // The profile image is used only when no image path was set earlier,
@@ -300,7 +300,7 @@ namespace App.Signing
                             if (string.IsNullOrEmpty(activeSignature.ImagePath))
                             {
                                 activeSignature.ImagePath = profileImagePath;
-                                activeSignature.ImageOrigin = VisualSignatureImageOrigin.UserProfile;
+                                activeSignature.ImageOrigin = VisualSignatureImageOrigin.SIGNING_PROFILE;
                             }
                         }
 
@@ -404,7 +404,7 @@ namespace App.Signing
                             activeSignature.Locality = Util.StringOrEmpty(selectedProfileLocation);
                         }
 
-                        activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.Signature;
+                        activeSignature.SigType = QuameLor.Core.SignLog.SignatureType.PAdES;
                     }
 
                     certDialog = null;
@@ -507,7 +507,7 @@ namespace App.Signing
                     // Attributes are recorded only once, from the first document signed in an
                     // all-signatures confirmation batch. Later documents find them non-null.
                     if (batchData.ConfirmationMode ==
-                        eBatchConfirmationMode.AllSignatures &&
+                        eBatchConfirmationMode.None &&
                         batchData.CFSOFirstSignatureAttributes == null)
                     {
                         batchData.CFSOFirstSignatureAttributes =
@@ -517,7 +517,7 @@ namespace App.Signing
 
                         batchData.CFSOFirstSignatureAttributes.SetVisualParams(new WebAPIVisualParams
                         {
-                            Placement = WebAPIVisualParams.ePlacement.Custom,
+                            Placement = WebAPIVisualParams.ePlacement.Coords,
                             Position = GetWebApiPosition(visualRect, areaSearchPage),
                             Size = new SizeD(signatureRect.Width(), signatureRect.Height()),
                             Page = areaSearchPage,
@@ -575,7 +575,7 @@ namespace App.Signing
                             Logger.Log(StringTable.GetString2(397000) + visualParams.ImagePath, Logger.Verbosity.Verbose);
 
                             activeSignature.ImagePath = visualParams.ImagePath;
-                            activeSignature.ImageOrigin = VisualSignatureImageOrigin.UserDefined;
+                            activeSignature.ImageOrigin = VisualSignatureImageOrigin.VISUAL_SIGNATURE_PARAMS;
 
                             selectedSignatureImageDialogResult = DialogResult.Yes;
                         }
@@ -584,14 +584,14 @@ namespace App.Signing
 
                 // A result of Yes or Cancel from this check skips the fallback block below, so a
                 // profile image is never replaced by the user's image.
-                if (selectedSignatureImageDialogResult == DialogResult.No && activeSignature.ImageOrigin == VisualSignatureImageOrigin.UserProfile)
+                if (selectedSignatureImageDialogResult == DialogResult.No && activeSignature.ImageOrigin == VisualSignatureImageOrigin.SIGNING_PROFILE)
                 {
-                    selectedSignatureImageDialogResult = Util.CheckUserDefinedImage(this, activeSignature.ImagePath, VisualSignatureImageOrigin.UserProfile);
+                    selectedSignatureImageDialogResult = Util.CheckUserDefinedImage(this, activeSignature.ImagePath, VisualSignatureImageOrigin.SIGNING_PROFILE);
                 }
 
                 if (selectedSignatureImageDialogResult == DialogResult.No && activeSignature.UseImage)
                 {
-                    selectedSignatureImageDialogResult = Util.CheckUserDefinedImage(this, Common.UserData.SigImagePath, VisualSignatureImageOrigin.Resources);
+                    selectedSignatureImageDialogResult = Util.CheckUserDefinedImage(this, Common.UserData.SigImagePath, VisualSignatureImageOrigin.SETTINGS);
                     if (selectedSignatureImageDialogResult == DialogResult.Yes)
                     {
                         Logger.Log(StringTable.GetString2(397067) + Util.StringValueOrNullStr(Common.UserData.SigImagePath), Logger.Verbosity.Verbose);
@@ -600,9 +600,9 @@ namespace App.Signing
 
                         // An image origin of Spare, set from a web request, is kept even when the
                         // user's image path is taken.
-                        if (activeSignature.ImageOrigin != VisualSignatureImageOrigin.Spare)
+                        if (activeSignature.ImageOrigin != VisualSignatureImageOrigin.WEBAPI)
                         {
-                            activeSignature.ImageOrigin = VisualSignatureImageOrigin.Resources;
+                            activeSignature.ImageOrigin = VisualSignatureImageOrigin.SETTINGS;
                         }
                     }
                     else if (selectedSignatureImageDialogResult == DialogResult.No)
@@ -621,7 +621,7 @@ namespace App.Signing
                             activeSignature.ImagePath = ActiveFilePath = Util.GetDefaultSignatureImageFileFromResources();
                         }
 
-                        activeSignature.ImageOrigin = VisualSignatureImageOrigin.DefaultResources;
+                        activeSignature.ImageOrigin = VisualSignatureImageOrigin.DEFAULT;
                     }
                     else if (selectedSignatureImageDialogResult == DialogResult.Cancel)
                     {

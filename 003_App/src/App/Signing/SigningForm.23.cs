@@ -101,7 +101,7 @@ namespace App.Signing
                 ConformanceAccepted = true;
                 // One modification is recorded per operation, not per page. It is recorded after
                 // the loop, including when the loop stopped early.
-                CurrentDocument.AddModification(new RotationModification((localRotationMode == RotationMode.RotationClockwise ? RotationModification.eDirection.eClockWise : RotationModification.eDirection.eCounterClockWise)));
+                CurrentDocument.AddModification(new RotationModification((localRotationMode == RotationMode.RotationClockwise ? RotationModification.eDirection.Right : RotationModification.eDirection.Left)));
             });
             // Because the worker is created on the UI thread, the completion handler runs there.
             // This lets it end the wait and refresh the menu state directly.
@@ -230,8 +230,8 @@ namespace App.Signing
 
                 // The signer works on a fresh copy of the backup file, not on the open document.
                 // The read-only flag is cleared before the copy is used.
-                string tmpTempSaveFile = Util.GetTempFile_Save(useCircularBuffer: true);
-                Util.CopyFile(Util.GetTempFile_Backup(useCircularBuffer: true), tmpTempSaveFile, true);
+                string tmpTempSaveFile = Util.GetTempFile_Save(log: true);
+                Util.CopyFile(Util.GetTempFile_Backup(log: true), tmpTempSaveFile, true);
                 bool CancelReadonlyAttribute = Util.SetReadOnly_Safe(tmpTempSaveFile, false, false);
 
                 SignatureProperties SigProps = new SignatureProperties()

@@ -29,7 +29,7 @@ namespace App.Signing
                 // They also feed the dialog created later.
                 if (parameters.CertDlgOptions == null)
                 {
-                    parameters.CertDlgOptions = new CertDlg.CertDlgOptions(CertDlg.CertDlgOptions.DialogConfiguration.CertificatesOnly);
+                    parameters.CertDlgOptions = new CertDlg.CertDlgOptions(CertDlg.CertDlgOptions.DialogConfiguration.ChooseCert);
                 }
 
                 // Reason and locality are offered only for PDF input.
@@ -51,7 +51,7 @@ namespace App.Signing
 
                 if (!string.IsNullOrEmpty(parameters?.RequestedSigningProfileId))
                 {
-                    selectedSigningProfile = SigningProfilesManager.GetSigningProfileWithID(parameters.RequestedSigningProfileId, true);
+                    selectedSigningProfile = SigningProfilesManager.GetSigningProfileWithID(parameters.RequestedSigningProfileId, true, true);
                     if (selectedSigningProfile == null)
                     {
                         Util.InvokeMessageBox(this, string.Format(ErrorMessages2.Error_RequestedSigningProfileNotFound, parameters.RequestedSigningProfileId), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -62,7 +62,7 @@ namespace App.Signing
                 {
                     // The default profile may be null, which leads straight to the certificate
                     // path.
-                    selectedSigningProfile = SigningProfilesManager.GetDefaultSigningProfile();
+                    selectedSigningProfile = SigningProfilesManager.GetDefaultSigningProfile(true);
                 }
 
                 // A profile is used only when no certificate was requested. If one was requested,
@@ -84,11 +84,11 @@ namespace App.Signing
                         // dialog may replace the default profile.
                         if (!string.IsNullOrWhiteSpace(parameters?.RequestedSigningProfileId))
                         {
-                            tspSigProfileCheckDlgResult = await restrictions.CheckSigningProfile(selectedSigningProfile, SignatureType.EvidenceRecord, this, false, null);
+                            tspSigProfileCheckDlgResult = await restrictions.CheckSigningProfile(selectedSigningProfile, SignatureType.Signature, this, false, null);
                         }
                         else
                         {
-                            var profileSelection = await ShowSigningProfileSelectionDlgIfNeeded(this, null, selectedSigningProfile, restrictions, SignatureType.EvidenceRecord, SigningProfileDialog.DialogType.Signature);
+                            var profileSelection = await ShowSigningProfileSelectionDlgIfNeeded(this, null, selectedSigningProfile, restrictions, SignatureType.Signature, SigningProfileDialog.DialogType.Signature);
                             tspSigProfileCheckDlgResult = profileSelection.Result;
                             selectedSigningProfile = profileSelection.SelectedProfile;
                         }
@@ -112,7 +112,7 @@ namespace App.Signing
                         {
                             // Any filter type other than PUBLIC is named as qualified in the
                             // message.
-                            var certType = webAPIParams.CertificateFilter.CertificateType == CertDlg.CertDlgOptions.CertificateType.PUBLIC ?
+                            var certType = webAPIParams.CertificateFilter.CertificateType == CertDlg.CertDlgOptions.CertificateType.Public ?
                                 Resources.CertFilter_Public_Plural :
                                 Resources.CertFilter_Qualified_Plural;
 
@@ -132,7 +132,7 @@ namespace App.Signing
                     SigningProfile.CertValidity validity = default;
                     // A true result means a validity warning was shown, and the profile is
                     // dropped.
-                    if (selectedSigningProfile.DisplayWarningIfCertificateNotValid(this, checkCRLSynchro: false, ref validity))
+                    if (selectedSigningProfile.DisplayWarningIfCertificateNotValid(this, canChooseOtherProfile: false, out validity))
                     {
                         tspSigProfileCheckDlgResult = DialogResult.Retry;
                     }
@@ -234,7 +234,7 @@ namespace App.Signing
                         if (certificateDialog.ShowDialog(this) != DialogResult.OK)
                         {
                             Logger.Log("Cancelled (cert dlg) 1", Logger.Verbosity.FileAndEventLog);
-                            errorHandler?.Invoke(WebAPIDetailedResult.OperationCancelledByUser);
+                            errorHandler?.Invoke(WebAPIDetailedResult.CertDialogCanceled);
                             return;
                         }
                         {
@@ -282,7 +282,7 @@ namespace App.Signing
                     // The first signature attributes are captured only once per batch, from the
                     // first document signed. Later documents reuse that chain, reason, locality
                     // and timestamp setting.
-                    if (batchData.ConfirmationMode == eBatchConfirmationMode.SignFirstCFSO)
+                    if (batchData.ConfirmationMode == eBatchConfirmationMode.None)
                     {
                         //Create the signature attributes that will be used later in the signing process
                         if (batchData.CFSOFirstSignatureAttributes == null)
@@ -324,18 +324,18 @@ namespace App.Signing
                                     case 200:
                                         successHandler();
                                         Logger.Log("Sign and log events finished", Logger.Verbosity.FileAndEventLog);
-                                        errorHandler?.Invoke(WebAPIDetailedResult.Success);
+                                        errorHandler?.Invoke(WebAPIDetailedResult.OK);
                                         break;
                                     // This code counts as success for the caller, but
                                     // successHandler is not run.
                                     case 123005: // logEvents cancelled
                                         Logger.Log("Sign and log events finished - log events cancelled", Logger.Verbosity.FileAndEventLog);
-                                        errorHandler?.Invoke(WebAPIDetailedResult.Success);
+                                        errorHandler?.Invoke(WebAPIDetailedResult.OK);
                                         break;
                                     default:
                                         failHandler();
                                         Logger.Log("Sign and log events failed", Logger.Verbosity.FileAndEventLog);
-                                        errorHandler?.Invoke(WebAPIDetailedResult.CouldntSignFile);
+                                        errorHandler?.Invoke(WebAPIDetailedResult.FailedToSignDocument);
                                         break;
                                 }
                             })
@@ -350,7 +350,7 @@ namespace App.Signing
                         {
                             result.DocumentResult = Common.Signer.SignOfficeDocument(parameters.InputFile, certToUse, signingArgs, out result.StatusCode);
                             Logger.Log($"Signing file successful, result = {result.StatusCode}", Logger.Verbosity.FileAndEventLog);
-                            result.ResultCode = SignerErrorCode.Success;
+                            result.ResultCode = SignerErrorCode.OK;
                         }
                         catch (Exception ex)
                         {
@@ -360,11 +360,11 @@ namespace App.Signing
                             // failure also carries the exception message.
                             if (QuameLor.Core.Signer.GetError() == 36)
                             {
-                                result.ResultCode = SignerErrorCode.UserCancelled;
+                                result.ResultCode = SignerErrorCode.Cancelled;
                             }
                             else
                             {
-                                result.ResultCode = SignerErrorCode.FileSigningFailed;
+                                result.ResultCode = SignerErrorCode.GeneralError;
                                 result.ResultDetails = ex.Message;
                             }
                         }

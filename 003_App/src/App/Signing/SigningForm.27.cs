@@ -163,7 +163,7 @@ namespace App.Signing
             {
                 if (SignData.ShouldTerminateBatch)
                 {
-                    OwnerForm.CloseWithResult(WebAPIDetailedResult.Canceled);
+                    OwnerForm.CloseWithResult(WebAPIDetailedResult.SigningCanceled);
                 }
                 else
                 {

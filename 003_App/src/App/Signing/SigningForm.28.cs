@@ -56,14 +56,14 @@ namespace App.Signing
                         // document is saved to the temp path.
                         if (CurrentDocument.CanUsePathFile())
                         {
-                            Util.CopyFile(CurrentDocument.Path, finalASiCTempFile);
+                            Util.CopyFile(CurrentDocument.Path, finalASiCTempFile, true);
                         }
                         else
                         {
                             CurrentDocument.Save(finalASiCTempFile, GetSaveOptions(CurrentDocument));
                         }
                         if (Common.DocSecurity != null)
-                            Common.DocSecurity.Mode = DocumentSecurity.eMode.NONE;
+                            Common.DocSecurity.Mode = DocumentSecurity.eMode.Keep;
 
                         inputFiles.Add(new ASiCInputFile(finalASiCTempFile, CurrentDocument.Source));
                         saveName = fileName;
@@ -113,13 +113,13 @@ namespace App.Signing
                 SBCustomCertStorage.TElMemoryCertStorage storage = null;
                 // ASiC_S is timestamp-only: selectedCert and storage stay null and a timestamp is
                 // always requested.
-                if (sigType == ASiCSignatureType.ASiC_S)
+                if (sigType == ASiCSignatureType.CAdES)
                 {
                     properties.AddTimestamp = true;
                     var profile = SigningProfilesManager.GetDefaultSigningProfile(false);
                     // The profile's TSA is offered only for an InternalCert default profile when
                     // custom TSAs are allowed, and used only after the user confirms.
-                    if (profile != null && profile.Type == SigningProfile.SigningProfileType.InternalCert && SigningProfilesManager.CustomTSAAllowed)
+                    if (profile != null && profile.Type == SigningProfile.SigningProfileType.Signature && SigningProfilesManager.CustomTSAAllowed)
                     {
                         if (Util.ShowMessage(this, string.Format(ErrorMessages2.Message_TimeStamp_UsingProfile, profile.Alias), Util.CreateMsgBoxTitle(ErrorMessages2.Message), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.OK)
                         {
@@ -147,7 +147,7 @@ namespace App.Signing
                     {
                         SBTCertsAllowed = false,
                         TimestampingProfileAllowed = false
-                    }, SignatureType.SIGNATURE_TYPE_PADES, this);
+                    }, SignatureType.Signature, this);
 
                     if (profileChoosen.Result == DialogResult.OK)
                     {
@@ -176,7 +176,7 @@ namespace App.Signing
                     {
                         // Reached when the profile prompt does not return OK; cancelling this
                         // dialog too ends signing.
-                        CertDlg dlg = new CertDlg(CertDlg.CertDlgOptions.DialogConfiguration.SigningMandatory);
+                        CertDlg dlg = new CertDlg(CertDlg.CertDlgOptions.DialogConfiguration.ChooseCert);
                         dlg.Options.AllowBluetoothCertificatesListing = false;
                         if (dlg.ShowDialog(this) != DialogResult.OK)
                         {
@@ -208,7 +208,7 @@ namespace App.Signing
             {
                 Logger.Log(string.Format(StringTable.GetString2(401337), sigType, ex));
                 signatureLog.EndSigning();
-                signatureLog.SetError((int)SignerErrorCode.S_GENERAL_ERROR, ex.Message);
+                signatureLog.SetError((int)SignerErrorCode.GeneralError, ex.Message);
                 DialogResult dr = new DetailedMessageDlg(ErrorMessages2.Error_ASiC_Failed, QuameLor.Core.Properties.Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(this, true);
                 return;
             }
@@ -270,11 +270,11 @@ namespace App.Signing
                 // name alone.
                 int ret = Common.HSMService.SealEx(sFilename, File.ReadAllBytes(docFilePath), QuameLor.Core.HSM.HSMWebServiceEx.GetDocType_Detailed(sFilename), 
                     selectedCert.GetNativeHSMAlias(), otp, Form, 
-                    QuameLor.Core.HSMService.SignatureType.PKCS7_SIGNATURE, result.Properties.AddTimestamp, string.Empty,
+                    QuameLor.Core.HSMService.SignatureType.ENCAPSULATE, result.Properties.AddTimestamp, string.Empty,
                     @params, out byte[] resultSealedDocument, out result.ErrorDetails);
                 // Every nonzero return from SealEx maps to the same general error; the service's
                 // own text stays in ErrorDetails.
-                result.ResultCode = ret == 0 ? SignerErrorCode.S_OK : SignerErrorCode.S_GENERAL_ERROR;
+                result.ResultCode = ret == 0 ? SignerErrorCode.OK : SignerErrorCode.GeneralError;
                 
                 // Cancellation is checked only after SealEx has returned, so a cancelled run still
                 // waits for the service, discards its answer, writes no file and leaves
@@ -285,7 +285,7 @@ namespace App.Signing
                     args.Cancel = true;
                     return;
                 }
-                if (result.ResultCode == SignerErrorCode.S_OK)
+                if (result.ResultCode == SignerErrorCode.OK)
                 {
                     // SignedFilePath comes from a second GetTempFile_ToSign(false) call, so that
                     // call must return the same path the bytes were just written to.

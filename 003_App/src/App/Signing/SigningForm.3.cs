@@ -82,7 +82,7 @@ namespace App.Signing
                     }
 
                     if (WebAPIData?.SigLogInfo != null)
-                        WebAPIData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SignLibraryErrorOccured;
+                        WebAPIData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToSignDocument;
 
                     return;
                 }
@@ -107,7 +107,7 @@ namespace App.Signing
                 {
                     string msg;
 
-                    if (asicSigning.InputASiCType == WebAPISignData.ASiCSignatureType.ASiCS_TimeStamp)    //  Standalone TS
+                    if (asicSigning.InputASiCType == WebAPISignData.ASiCSignatureType.TimeStamp)    //  Standalone TS
                     {
                         msg = ErrorMessages2.Message_ASiC_StandaloneTS_Successfull;
                     }
@@ -123,17 +123,17 @@ namespace App.Signing
                 activeSignature = new SignatureProperties { AddTimestamp = bUseTS };
 
                 // Any type other than ASiCE and ASiCS is recorded as a standalone timestamp.
-                if (asicSigning.InputASiCType == WebAPISignData.ASiCSignatureType.ASiCE)    //  ASiC-E
+                if (asicSigning.InputASiCType == WebAPISignData.ASiCSignatureType.XAdES)    //  ASiC-E
                 {
-                    activeSignature.SigType = SignatureType.ASiCE;
+                    activeSignature.SigType = SignatureType.ASiC_XAdES;
                 }
-                else if (asicSigning.InputASiCType == WebAPISignData.ASiCSignatureType.ASiCS)  //  ASiC-S
+                else if (asicSigning.InputASiCType == WebAPISignData.ASiCSignatureType.CAdES)  //  ASiC-S
                 {
-                    activeSignature.SigType = SignatureType.ASiCS;               
+                    activeSignature.SigType = SignatureType.ASiC_CAdES;               
                 }
                 else    //  Standalone TS
                 {
-                    activeSignature.SigType = SignatureType.ASiCS_TimeStamp;
+                    activeSignature.SigType = SignatureType.ASiC_timestamp;
                 }
 
                 // Without a sign log, the record is saved under an empty input file name.
@@ -155,7 +155,7 @@ namespace App.Signing
                 {
                     WebAPIData.SigLogInfo.EndSigning();
 
-                    WebAPIData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SignLibraryErrorOccured;
+                    WebAPIData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToSignDocument;
                 }
 
                 if (WebAPIData == null || WebAPIData.ErrorsAllowed)
@@ -228,7 +228,7 @@ namespace App.Signing
                                                          x.ToString(),
                                                          DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error).ShowDialog(this, false);
 
-                WebAPIData.SigLogInfo.DetailedResult = WebAPIDetailedResult.ToolError;
+                WebAPIData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
             }
         }
 
@@ -252,7 +252,7 @@ namespace App.Signing
                 {
                     Logger.Log("WebAPI was cancelled by user", Logger.Verbosity.Info);
 
-                    CloseWithResult(WebAPIDetailedResult.UserCanceled);
+                    CloseWithResult(WebAPIDetailedResult.SigningCanceled);
                     return;
                 }
 
@@ -271,7 +271,7 @@ namespace App.Signing
 
                 // A failure to obtain a task ends the batch with UserCanceled rather than an error
                 // code.
-                CloseWithResult(WebAPIDetailedResult.UserCanceled);
+                CloseWithResult(WebAPIDetailedResult.SigningCanceled);
                 return;
             }
 
@@ -303,7 +303,7 @@ namespace App.Signing
             {
                 if (string.IsNullOrEmpty(WebAPISignData.Input))
                 {
-                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.BadInputArguments;
+                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NoInputSpecified;
 
                     Logger.Log("Invalid command line parameters for ASiC-E signing.", Logger.Verbosity.Info);
 
@@ -313,7 +313,7 @@ namespace App.Signing
                                                            Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                     }
 
-                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.BadInputArguments;
+                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NoInputSpecified;
 
                     // Each rejected task is finished through FinishAsync with ProcessNextTask as
                     // the continuation, so the batch keeps going.
@@ -325,7 +325,7 @@ namespace App.Signing
                 // Only Unknown is rejected here. Any recognised format goes on to signing.
                 if (WebAPISignData.InputFormat == QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIData.IOFormat.Unknown)
                 {
-                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.InputOutputFormat;
+                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 
                     Logger.Log("Invalid input format of argument: " + WebAPISignData.InputFormat + ". Only IOFormat.File is supported.", Logger.Verbosity.Info);
 
@@ -336,7 +336,7 @@ namespace App.Signing
                                                            Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                     }
 
-                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.InputOutputFormat;
+                    WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 
                     WebAPISignData.FinishAsync(this, null, ProcessNextTask);
 
@@ -359,7 +359,7 @@ namespace App.Signing
                                                            Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                     }
 
-                    WebAPIVisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.BadInputArguments;
+                    WebAPIVisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NoInputSpecified;
 
                     WebAPIVisualData.FinishAsync(this, null, ProcessNextTask);
 
@@ -368,7 +368,7 @@ namespace App.Signing
 
                 // Visual signing accepts File alone. Every other format, known or not, ends as
                 // UnsupportedInputFormat.
-                if (WebAPIVisualData.InputFormat != QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIData.IOFormat.File)
+                if (WebAPIVisualData.InputFormat != QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIData.IOFormat.PDF)
                 {
                     Logger.Log("Invalid input format of argument: " + WebAPIVisualData.InputFormat, Logger.Verbosity.Info);
 
@@ -378,7 +378,7 @@ namespace App.Signing
                                                       Util.CreateMsgBoxTitle(Resources.Warning), MessageBoxButtons.OK, MessageBoxIcon.Warning, false);
                     }
 
-                    WebAPIVisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnsupportedInputFormat;
+                    WebAPIVisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 
                     WebAPIVisualData.FinishAsync(this, null, ProcessNextTask);
 

@@ -259,7 +259,7 @@ namespace App.Signing
         else
           sMsg = ErrorMessages2.Signatures_Error;
 
-        var result = new DetailedMessageDlg(sMsg, QuameLor.Core.Properties.Resources.Error, ex.Message, DetailedMessageDlg.DMButtons.OK_CANCEL_COPY, MessageBoxIcon.Error).ShowDialog(this);
+        var result = new DetailedMessageDlg(sMsg, QuameLor.Core.Properties.Resources.Error, ex.Message, DetailedMessageDlg.DMButtons.OKCancel, MessageBoxIcon.Error).ShowDialog(this);
         // In validation mode the signature view is closed after any error.
         if (expandLastSignature)
         {
@@ -281,7 +281,7 @@ namespace App.Signing
           if (string.IsNullOrEmpty(errorText))
             result = Util.ShowMessage(this, ErrorMessages2.Signatures_Error, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
           else
-            result = new DetailedMessageDlg(ErrorMessages2.Signatures_Error, QuameLor.Core.Properties.Resources.Error, errorText, DetailedMessageDlg.DMButtons.OK_CANCEL_COPY, MessageBoxIcon.Error).ShowDialog(this);
+            result = new DetailedMessageDlg(ErrorMessages2.Signatures_Error, QuameLor.Core.Properties.Resources.Error, errorText, DetailedMessageDlg.DMButtons.OKCancel, MessageBoxIcon.Error).ShowDialog(this);
 
           if (expandLastSignature)
           {
@@ -376,7 +376,7 @@ namespace App.Signing
             sErrorMessage = ErrorMessages2.Error_WebArchive_OutOfMemory;
           else
             sErrorMessage = string.Format(QuameLor.Core.Properties.Resources.Error_WebArchive_GetDataFromURL, sURL);
-          Util.InvokeDetailedMessage(this, sErrorMessage, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), exp.ToString());
+          Util.InvokeDetailedMessage(this, sErrorMessage, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), exp.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
         }
       }
       finally
@@ -422,7 +422,7 @@ namespace App.Signing
             else if (info.Number == 126)
               AppSettings.ReportNetworkError(this, QuameLor.Core.Properties.Resources.Error_Title_WebArchive);
             else
-              new DetailedMessageDlg(string.Format(QuameLor.Core.Properties.Resources.Error_WebArchive_GetDataFromURL, info.Url), QuameLor.Core.Properties.Resources.Error, info.Title, DetailedMessageDlg.DMButtons.OK_CANCEL_COPY, MessageBoxIcon.Error).ShowDialog(this);
+              new DetailedMessageDlg(string.Format(QuameLor.Core.Properties.Resources.Error_WebArchive_GetDataFromURL, info.Url), QuameLor.Core.Properties.Resources.Error, info.Title, DetailedMessageDlg.DMButtons.OKCancel, MessageBoxIcon.Error).ShowDialog(this);
           }
         }
       }

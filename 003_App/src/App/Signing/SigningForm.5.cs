@@ -215,7 +215,7 @@ namespace App.Signing
 						//Премахва електронните подписи.
 						try
 						{
-							using (TElPDFDocumentEx pdfDocument = new TElPDFDocumentEx(request.InputFile,request.Options?.Security?.OpenPasswordPlaintext))
+							using (TElPDFDocumentEx pdfDocument = new TElPDFDocumentEx(request.InputFile,request.Options?.Security?.OpenPasswordPlaintext, System.IO.FileAccess.ReadWrite))
 							{
 								pdfDocument.RemoveSignatures();
 								pdfDocument.Close(true);

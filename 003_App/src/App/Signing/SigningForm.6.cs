@@ -253,7 +253,7 @@ namespace App.Signing
         this.SetVisualSignatureAwareness(SigningForm.VisualSignatureAwareness.UNKNOWN);
         // EXTENDED compact mode opens the security tab. Every other mode opens the full-mode
         // security tab.
-        SigningForm.ActiveRibbon ribbon = AppSettings.GetCompactMode() == QuameLor.Core.Common.CompactModeType.EXTENDED ? SigningForm.ActiveRibbon.RIBBON_TAB_SECURITY : SigningForm.ActiveRibbon.RIBBON_TAB_FULLMODE_SECURITY;
+        SigningForm.ActiveRibbon ribbon = AppSettings.GetCompactMode() == AppSettings.CompactMode.EXTENDED ? SigningForm.ActiveRibbon.RIBBON_TAB_SECURITY : SigningForm.ActiveRibbon.RIBBON_TAB_FULLMODE_SECURITY;
         bool loaded = this.LoadDocument(pdfDocEx, originalFilePath, false, ribbon, true);
         Logger.Log("Done method.");
         return loaded;

@@ -176,19 +176,19 @@ namespace App.Signing
 						switch (handler.GetEncryptionAlgorithmID())
 						{
 							case 1:
-								retSec.encAlgorithm = PDFEncryptAlg.RC4_40;
+								retSec.encAlgorithm = PDFEncryptAlg.ENC_ALG_RC4_40;
 								break;
 							case 2:
-								retSec.encAlgorithm = PDFEncryptAlg.RC4_128;
+								retSec.encAlgorithm = PDFEncryptAlg.ENC_ALG_RC4_128;
 								break;
 							case 4:
-								retSec.encAlgorithm = PDFEncryptAlg.AES_128;
+								retSec.encAlgorithm = PDFEncryptAlg.ENC_ALG_AES_128;
 								break;
 							case 5:
-								retSec.encAlgorithm = PDFEncryptAlg.AES_256;
+								retSec.encAlgorithm = PDFEncryptAlg.ENC_ALG_AES_256;
 								break;
 							default:
-								retSec.encAlgorithm = PDFEncryptAlg.None;
+								retSec.encAlgorithm = PDFEncryptAlg.ENC_ALG_UNKNOWN;
 								break;
 						}
 						Logger.Log("   encAlgorithm = " + retSec.encAlgorithm);

@@ -221,7 +221,7 @@ namespace App.Signing {
             } catch (Exception e) {
                 Logger.Log("Exception in Validate(): " + e.ToString(), Logger.Verbosity.Normal);
                 DialogResult result = ShowDetailedMessage(ErrorMessages2.Error_Verify, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), e.ToString(),
-                    DetailedMessageDlg.DMButtons.Ok, MessageBoxIcon.Error);
+                    DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
 
                 // Any failure ends the logging scope. LTD mode is switched off only for a
                 // validated initTask, matching the early returns.
@@ -249,7 +249,7 @@ namespace App.Signing {
             docType == QuameLor.LTDService.DocType.ASiC_E_XAdES || docType == QuameLor.LTDService.DocType.ASiC_S_CAdES || docType == QuameLor.LTDService.DocType.XML602FORM;
 
         private void OnVerifyClicked(object sender, EventArgs e) {
-            Logger.Log(QuameLor.Core.Common.MENU_VALIDATE + " clicked!", Logger.Verbosity.Normal);
+            Logger.Log(nameof(OnVerifyClicked) + " clicked!", Logger.Verbosity.Normal);
             VerifyCore();
         }
 
@@ -305,7 +305,7 @@ namespace App.Signing {
                         }
                     } catch (Exception ex) {
                         DialogResult result = ShowDetailedMessage(QuameLor.Core.Properties.Resources.Error_OpenFile_Exception, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString(),
-                            DetailedMessageDlg.DMButtons.Ok, MessageBoxIcon.Error);
+                            DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
                         CancelSignatureArea();
                         return;
                     }

@@ -218,7 +218,7 @@ namespace App.Signing
 					{
 						// Closing the form while an area is being picked reports the request as
 						// cancelled by the user.
-						AreaDataForm.Result = QuameLor.Core.CustomUrlScheme.CUSResult.UserCancelled;
+						AreaDataForm.Result = QuameLor.Core.CustomUrlScheme.CUSResult.CANCEL;
 					}
 				}
 				else
@@ -270,14 +270,14 @@ namespace App.Signing
 		{
 			Logger.Log($"SigningTaskbar_Load", Logger.Verbosity.Full);
 
-			if (QuameLor.Core.Common.UserData.Type == QuameLor.Core.CurrentUserData.LoginType.Autoplogon)
+			if (QuameLor.Core.Common.UserData.Type == QuameLor.Core.CurrentUserData.LoginType.LTDWSC_LoginAgent)
 			{
 				ConfigureUIAfterLoginAndLicChecking(sender, e);
 				return;
 			}
 
-			if (QuameLor.Core.Common.UserData.Type == QuameLor.Core.CurrentUserData.LoginType.Basic ||
-			QuameLor.Core.Common.UserData.Type == QuameLor.Core.CurrentUserData.LoginType.Login_OAuth_AD)
+			if (QuameLor.Core.Common.UserData.Type == QuameLor.Core.CurrentUserData.LoginType.Login602ID ||
+			QuameLor.Core.Common.UserData.Type == QuameLor.Core.CurrentUserData.LoginType.LoginOAuth)
 			{
 				if (!AppSettings.SkipCertificateInfo)
 				{
@@ -500,7 +500,7 @@ namespace App.Signing
 						{
 							var batch = data as QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIBatchData;
 
-							if (batch.ConfirmationMode == QuameLor.Core.CustomUrlScheme.WebAPI.eBatchConfirmationMode.ProcessAndReturnDocuments)
+							if (batch.ConfirmationMode == QuameLor.Core.CustomUrlScheme.WebAPI.eBatchConfirmationMode.FirstOnly_AskUser)
 							{
 
 								// The current document is excluded from the count: a batch of 6

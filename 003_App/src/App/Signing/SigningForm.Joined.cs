@@ -17,6 +17,7 @@ using QuameLor.Core.CustomUrlScheme.WebAPI;
 using QuameLor.Core.DocumentModifications;
 using QuameLor.Core.HSM;
 using QuameLor.Core.Logging;
+using QuameLor.Core.Login.Agent.Structs;
 using QuameLor.Core.SigningProfiles;
 using QuameLor.Core.Tuples;
 using static QuameLor.Core.Signer;
@@ -2246,7 +2247,7 @@ namespace App.Signing
         {
             if (Common.HSMService == null)
                 Common.HSMService = new HSMWebServiceEx(Common.UserData);
-            var pinDialog = new SealDlg(SealDlg.Options.Pin1, Resources.Seal_Title_HSM);
+            var pinDialog = new SealDlg(default(SealDlg.Options), Resources.Seal_Title_HSM);
             if (pinDialog.ShowDialog(this) != DialogResult.OK)
             {
                 Cursor = Cursors.Default;
@@ -2450,7 +2451,7 @@ namespace App.Signing
 
                         if (hSMCertDlg.selectedCert.IsFromNativeHSM())
                         {
-                            SealDlg sealDlg = new SealDlg(SealDlg.Options.Pin1, Resources.Seal_Title_HSM);
+                            SealDlg sealDlg = new SealDlg(default(SealDlg.Options), Resources.Seal_Title_HSM);
                             if (sealDlg.ShowDialog(this) != DialogResult.OK)
                             {
                                 signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.SigningCanceled;
@@ -2773,10 +2774,10 @@ namespace App.Signing
         /// <summary>
         /// After a login on a new device the user may mark the device as known; true when they do.
         /// </summary>
-        private bool Question_LoginSuccess(out DetailedMessageDlg.DMButton pressedButton)
+        private bool Question_LoginSuccess(out DialogResult pressedButton)
         {
             DialogResult answer = new DetailedMessageDlg(Util.RetrieveString("Question_LoginSuccess"), Util.RetrieveString("Success"), null, DetailedMessageDlg.DMButtons.YesNo, MessageBoxIcon.Question).ShowDialog(this);
-            pressedButton = DetailedMessageDlg.DMButton.OK;
+            pressedButton = DialogResult.OK;
             return answer == DialogResult.Yes;
         }
 

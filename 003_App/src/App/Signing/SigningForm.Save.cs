@@ -253,7 +253,7 @@ namespace App.Signing
                 }
 
 
-                var protectedFolders = RegistrySettings.KB.GetProtectedSourceFolders();
+                var protectedFolders = RegistrySettings.KB.GetProtectedSourceFolders(true);
                 if (hasTargetPath)
                 {
                     if (!protectedFolders.Any(prefixMatcher.MatchesPrefix))
@@ -502,7 +502,7 @@ namespace App.Signing
             CurrentDocument.Save(path, saveOptions);
 
             if (QuameLor.Core.Common.DocSecurity != null)
-                QuameLor.Core.Common.DocSecurity.Mode = QuameLor.Core.DocumentSecurity.eMode.None;
+                QuameLor.Core.Common.DocSecurity.Mode = QuameLor.Core.DocumentSecurity.eMode.Keep;
             return true;
         }
 
@@ -527,7 +527,7 @@ namespace App.Signing
                 var data = CurrentDocument.Save(saveOptions);
 
                 if (QuameLor.Core.Common.DocSecurity != null)
-                    QuameLor.Core.Common.DocSecurity.Mode = QuameLor.Core.DocumentSecurity.eMode.None;
+                    QuameLor.Core.Common.DocSecurity.Mode = QuameLor.Core.DocumentSecurity.eMode.Keep;
 
                 Logger.Log(StringTable.GetString2(107543));
                 return data;

@@ -278,15 +278,15 @@ namespace App.Signing
                     string issue = null;
                     // Only these four errors produce a message. Any other Retry cause just
                     // re-enables the form.
-                    if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.CertificateSet)
+                    if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.CertificateNotSet)
                     {
                         issue = UiStrings.SigningProfileIssue_CertificateNotSet;
                     }
-                    else if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.CertificateFound)
+                    else if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.CertificateNotFoundOrExpired)
                     {
                         issue = UiStrings.SigningProfileIssue_CertificateNotFound;
                     }
-                    else if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.NotExpired)
+                    else if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.CertificateExpired)
                     {
                         // The certificate dates are shown in local time, using the resource date
                         // format.
@@ -294,7 +294,7 @@ namespace App.Signing
                         issue = String.Format(UiStrings.SigningProfileIssue_CertificateExpired,
                                             SelectedProfile.Certificate.SubjectName.CommonName, used);
                     }
-                    else if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.NotYetValid)
+                    else if (mSigningProfileRestrictions.CheckError == SigningProfileCheckError.CertificateNotYetValid)
                     {
                         string used = SelectedProfile.Certificate.ValidFrom.ToLocalTime().ToString(QuameLor.Core.Properties.Resources.Format_DateTime_atHM);
                         issue = String.Format(UiStrings.SigningProfileIssue_CertificateNotYetValid,

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace QuameLor.Core.ClassExtensions
 {
-    public static class StringExtension
+    public static partial class StringExtension
     {
         public static bool EqualsIgnoreCase(this string str, string what)
         {

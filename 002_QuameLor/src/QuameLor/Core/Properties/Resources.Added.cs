@@ -498,5 +498,11 @@ namespace QuameLor.Core.Properties {
                 return ResourceManager.GetString("CUSSchemePrefix", resourceCulture);
             }
         }
+
+        public static string Error_Quadavik_Start {
+            get {
+                return ResourceManager.GetString("Error_Quadavik_Start", resourceCulture);
+            }
+        }
     }
 }

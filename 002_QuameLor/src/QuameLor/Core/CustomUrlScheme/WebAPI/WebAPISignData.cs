@@ -76,7 +76,11 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
             /// <summary>
             /// TimeStampToken will be created and added into ASiC-S container. No signature will be performed.
             /// </summary>
-            TimeStamp
+            TimeStamp,
+            /// <summary>
+            /// The input holds signatures of more than one kind; the container follows the ASiC mode alone.
+            /// </summary>
+            Mixed
         }
 
         public enum AdvancedSignatureType
