@@ -275,7 +275,7 @@ namespace Security.Tests
         /// </summary>
         public static string ProjectOutput(string projectFolder)
         {
-            string testOutput = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
+            string testOutput = Path.GetDirectoryName(typeof(TestPaths).Assembly.Location);
             string configuration = Path.GetFileName(testOutput);
             string repository = Path.GetFullPath(Path.Combine(testOutput, "..", "..", "..", ".."));
             return Path.Combine(repository, projectFolder, "bin", configuration);

@@ -151,6 +151,11 @@ namespace QuameLor.Core {
 		// Modes the signing program tests for (SigningProfileDialog, OfficePreviewForm) that no copy has.
 		NoCheck = 8,
 		DebugMode = 9,
+		// Modes the signing program's main window tests for (Program, SigningForm) that no copy has.
+		CardApiTest = 10,
+		EGovernmentPortugal = 11,
+		CESInterface_Enabled = 12,
+		SPECV1 = 13,
 		// Names the older copy (005) gives to the same values; callers use them.
 		CTU = BRABEVO,
 		KB = LANVORO,

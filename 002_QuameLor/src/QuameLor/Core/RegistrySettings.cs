@@ -25,7 +25,7 @@ namespace QuameLor.Core
         public static bool CheckExpiringPSCerts = true;
         public static bool CheckExpiringPSCertsEnabled = true;
 
-        public static class UI
+        public static partial class UI
         {
             [Obsolete("Pri MessageStrip se nepouziva")]
             public static bool ConfirmSaving = true;

@@ -111,7 +111,7 @@ namespace App.Signing
                     }
                     else
                     {
-                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.Signature, this);
+                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.Signature, this, false);
                         // Retry combined with a timestamp profile means the request cannot use it.
                         if (confirmSigrofileDialogResult == DialogResult.Retry && profile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp && !restrictions.TimestampingProfileAllowed)
                         {
@@ -130,7 +130,7 @@ namespace App.Signing
 
                     if (!string.IsNullOrWhiteSpace(SigningParams?.RequestedSigningProfileId))
                     {
-                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.Signature, this);
+                        confirmSigrofileDialogResult = await restrictions.CheckSigningProfile(profile, QuameLor.Core.SignatureType.Signature, this, false);
                     }
                     else
                     {
