@@ -1,5 +1,6 @@
 // Stand-in for pdftron PDFNet's page-content writing (not served): Font, ElementBuilder,
-// ElementWriter, Element and GState as the code uses them to write lines of text onto new pages.
+// ElementWriter, Element and GState as the code uses them to write lines of text onto new pages
+// and to draw a picture (Image) into an area of a page.
 // The drawing is handed on to PDFsharp's XGraphics and XFont (Unicode text, the TrueType font
 // embedded); fonts are found among the machine's TrueType files when PDFsharp has no resolver.
 using System;
@@ -89,7 +90,8 @@ namespace pdftron.PDF
             TextBegin,
             TextRun,
             TextNewLine,
-            TextEnd
+            TextEnd,
+            Image
         }
 
         internal readonly Kind ElementKind;
@@ -98,6 +100,9 @@ namespace pdftron.PDF
         internal readonly double FontSize;
         internal readonly string Text;
         internal Matrix2D TextMatrix = new Matrix2D();
+        internal bool HasTextMatrix;
+        internal readonly Image Picture;
+        internal readonly Rect PictureArea;
 
         internal Element(Kind kind, GState state, Font font, double fontSize, string text)
         {
@@ -108,15 +113,27 @@ namespace pdftron.PDF
             Text = text;
         }
 
+        internal Element(Image picture, Rect area)
+        {
+            ElementKind = Kind.Image;
+            State = new GState();
+            Picture = picture;
+            PictureArea = area;
+        }
+
         public GState GetGState()
         {
             return State;
         }
 
-        /// <summary>The text matrix; its translation (h, v) is where the first line starts.</summary>
+        /// <summary>
+        /// The text matrix; its translation (h, v) is where the first line starts (of the block,
+        /// or, set on a run, where that run and the lines after it start).
+        /// </summary>
         public void SetTextMatrix(double a, double b, double c, double d, double h, double v)
         {
             TextMatrix = new Matrix2D(a, b, c, d, h, v);
+            HasTextMatrix = true;
         }
 
         public void Dispose()
@@ -160,6 +177,14 @@ namespace pdftron.PDF
             return new Element(Element.Kind.TextEnd, mState, mFont, mFontSize, null);
         }
 
+        /// <summary>The picture drawn into the area whose lower left corner is (x, y), in page space.</summary>
+        public Element CreateImage(Image img, double x, double y, double width, double height)
+        {
+            if (img == null)
+                throw new PDFNetException("CreateImage: no image");
+            return new Element(img, new Rect(x, y, x + width, y + height));
+        }
+
         public void Dispose()
         {
         }
@@ -172,7 +197,7 @@ namespace pdftron.PDF
         private XGraphics mGfx;
         private Element mBlock;
         private XFont mXFont;
-        private double mX, mY;
+        private double mX, mY, mLineX;
 
         public void Begin(Page page)
         {
@@ -190,12 +215,17 @@ namespace pdftron.PDF
                 case Element.Kind.TextBegin:
                     mBlock = element;
                     mXFont = element.Font?.ToXFont(element.FontSize);
-                    mX = element.TextMatrix.m_h;
+                    mX = mLineX = element.TextMatrix.m_h;
                     mY = element.TextMatrix.m_v;
                     break;
                 case Element.Kind.TextRun:
                     if (mBlock == null || mXFont == null)
                         throw new PDFNetException("ElementWriter: a text run outside a text block");
+                    if (element.HasTextMatrix)
+                    {
+                        mX = mLineX = element.TextMatrix.m_h;
+                        mY = element.TextMatrix.m_v;
+                    }
                     Rect box = mPage.GetMediaBox();
                     double x0 = Math.Min(box.x1, box.x2), yTop = Math.Max(box.y1, box.y2);
                     mGfx.DrawString(element.Text, mXFont, XBrushes.Black, mX - x0, yTop - mY, XStringFormats.BaseLineLeft);
@@ -203,13 +233,18 @@ namespace pdftron.PDF
                 case Element.Kind.TextNewLine:
                     if (mBlock != null)
                     {
-                        mX = mBlock.TextMatrix.m_h;
+                        mX = mLineX;
                         mY -= mBlock.GetGState().GetLeading();
                     }
                     break;
                 case Element.Kind.TextEnd:
                     mBlock = null;
                     mXFont = null;
+                    break;
+                case Element.Kind.Image:
+                    Rect media = mPage.GetMediaBox();
+                    Rect area = element.PictureArea;
+                    mGfx.DrawImage(element.Picture.XImage, area.x1 - Math.Min(media.x1, media.x2), Math.Max(media.y1, media.y2) - area.y2, area.Width(), area.Height());
                     break;
             }
             mPage.Doc.MarkModified();

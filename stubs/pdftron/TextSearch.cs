@@ -2,7 +2,7 @@
 // of the pages' content streams (read with PDFsharp's ContentReader) and reports where each match
 // stands as quads. Text is read from the string operands as single-byte codes and glyph widths are
 // estimated (half the font size a character), so positions are approximate and fonts whose codes
-// need a ToUnicode map are not read.
+// need a ToUnicode map are not read. The same reading serves TextExtractor and Redactor.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -174,7 +174,7 @@ namespace pdftron.PDF
         }
 
         /// <summary>A line of text on a page: its characters and where each one stands.</summary>
-        private sealed class TextLine
+        internal sealed class TextLine
         {
             public readonly StringBuilder Chars = new StringBuilder();
             public readonly List<double[]> Boxes = new List<double[]>();
@@ -202,10 +202,20 @@ namespace pdftron.PDF
 
             public static List<TextLine> Read(Page page)
             {
+                return Read(page, null, out CSequence content);
+            }
+
+            /// <summary>
+            /// Reads the lines of a page; <paramref name="onString"/>, when given, gets each shown
+            /// string with the box of each of its characters, and <paramref name="content"/> is the
+            /// page's content as read (null when it cannot be read).
+            /// </summary>
+            public static List<TextLine> Read(Page page, Action<CString, List<double[]>> onString, out CSequence content)
+            {
                 var lines = new List<TextLine>();
+                content = null;
                 if (page == null)
                     return lines;
-                CSequence content;
                 try
                 {
                     content = ContentReader.ReadContent(page.PdfPage);
@@ -216,7 +226,7 @@ namespace pdftron.PDF
                 }
                 var state = new State();
                 var stack = new Stack<Matrix2D>();
-                Walk(content, state, stack, lines);
+                Walk(content, state, stack, lines, onString);
                 lines.Sort((a, b) => b.Baseline.CompareTo(a.Baseline));
                 return lines;
             }
@@ -242,13 +252,13 @@ namespace pdftron.PDF
                 }
             }
 
-            private static void Walk(CSequence seq, State s, Stack<Matrix2D> stack, List<TextLine> lines)
+            private static void Walk(CSequence seq, State s, Stack<Matrix2D> stack, List<TextLine> lines, Action<CString, List<double[]>> onString)
             {
                 foreach (CObject obj in seq)
                 {
                     if (obj is CSequence inner && !(obj is CArray))
                     {
-                        Walk(inner, s, stack, lines);
+                        Walk(inner, s, stack, lines, onString);
                         continue;
                     }
                     if (!(obj is COperator op))
@@ -269,16 +279,16 @@ namespace pdftron.PDF
                         case "Td": NewLine(s, Num(a, 0), Num(a, 1)); break;
                         case "TD": s.Leading = -Num(a, 1); NewLine(s, Num(a, 0), Num(a, 1)); break;
                         case "T*": NewLine(s, 0, -s.Leading); break;
-                        case "Tj": Show(s, a.Count > 0 ? a[0] as CString : null, lines); break;
-                        case "'": NewLine(s, 0, -s.Leading); Show(s, a.Count > 0 ? a[0] as CString : null, lines); break;
-                        case "\"": NewLine(s, 0, -s.Leading); Show(s, a.Count > 2 ? a[2] as CString : null, lines); break;
+                        case "Tj": Show(s, a.Count > 0 ? a[0] as CString : null, lines, onString); break;
+                        case "'": NewLine(s, 0, -s.Leading); Show(s, a.Count > 0 ? a[0] as CString : null, lines, onString); break;
+                        case "\"": NewLine(s, 0, -s.Leading); Show(s, a.Count > 2 ? a[2] as CString : null, lines, onString); break;
                         case "TJ":
                             if (a.Count > 0 && a[0] is CArray parts)
                             {
                                 foreach (CObject part in parts)
                                 {
                                     if (part is CString str)
-                                        Show(s, str, lines);
+                                        Show(s, str, lines, onString);
                                     else if (part is CInteger || part is CReal)
                                     {
                                         double adjust = part is CInteger i ? i.Value : ((CReal)part).Value;
@@ -297,7 +307,7 @@ namespace pdftron.PDF
                 s.Tm = s.Tlm;
             }
 
-            private static void Show(State s, CString str, List<TextLine> lines)
+            private static void Show(State s, CString str, List<TextLine> lines, Action<CString, List<double[]>> onString)
             {
                 if (str == null || string.IsNullOrEmpty(str.Value))
                     return;
@@ -308,10 +318,18 @@ namespace pdftron.PDF
                 double height = Math.Abs(s.FontSize * scale);
                 TextLine line = LineAt(lines, oy, height);
                 double advance = s.FontSize * 0.5;
+                var charBoxes = new List<double[]>();
                 foreach (char ch in str.Value)
                 {
                     double x1 = 0, y1 = 0, x2 = advance, y2 = 0;
                     trm.Mult(ref x1, ref y1);
+                    if (ch == '\0')
+                    {
+                        // The high byte of a two-byte code (such as Identity-H) is no glyph of its
+                        // own: it takes no room and is not part of the line's text.
+                        charBoxes.Add(new[] { x1, oy - height * 0.2, x1, oy + height * 0.8 });
+                        continue;
+                    }
                     trm.Mult(ref x2, ref y2);
                     if (line.Boxes.Count > 0 && x1 - line.Boxes[line.Boxes.Count - 1][2] > advance * scale * 0.8)
                     {
@@ -321,9 +339,11 @@ namespace pdftron.PDF
                     }
                     line.Chars.Append(ch);
                     line.Boxes.Add(new[] { Math.Min(x1, x2), oy - height * 0.2, Math.Max(x1, x2), oy + height * 0.8 });
+                    charBoxes.Add(line.Boxes[line.Boxes.Count - 1]);
                     s.Tm = new Matrix2D(1, 0, 0, 1, advance, 0).Multiply(s.Tm);
                     trm = s.Tm.Multiply(s.Ctm);
                 }
+                onString?.Invoke(str, charBoxes);
             }
 
             private static TextLine LineAt(List<TextLine> lines, double baseline, double height)

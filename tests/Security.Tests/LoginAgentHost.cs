@@ -30,6 +30,7 @@ namespace Security.Tests
         private const string LoginCheckIntervalValue = "S291821";
 
         private readonly List<IDisposable> started = new List<IDisposable>();
+        private readonly List<string> pipeNames = new List<string> { Util.GetLoginAgentPipeName() };
 
         public string LtdUrl { get; }
         public string QwsUrl { get; }
@@ -61,6 +62,7 @@ namespace Security.Tests
                 if (loginCheckIntervalSeconds > 0)
                     registry.Set(LoginAgentMachineKey, LoginCheckIntervalValue, loginCheckIntervalSeconds);
 
+                started.Add(new PipeFiles(pipeNames));
                 var agent = new MonoProcess(Path.Combine(TestPaths.ProjectOutput("004_App"), "Signer.LoginAgent.exe"), "start");
                 started.Add(agent);
                 FirstHandshake = WaitForHandshake(agent);
@@ -75,16 +77,18 @@ namespace Security.Tests
         /// <summary>
         /// HELLO on the agent's handshake pipe, through the signing program's own client.
         /// </summary>
-        public static LoginAgentHandshakeResponse Handshake(string broadcastListenerID, int timeout = 5000)
+        public LoginAgentHandshakeResponse Handshake(string broadcastListenerID, int timeout = 5000)
         {
             using (var pipe = new LoginAgentHandshakePipeClient())
             {
                 string reply = pipe.SendHandshake(broadcastListenerID, timeout);
-                return Newtonsoft.Json.JsonConvert.DeserializeObject<LoginAgentHandshakeResponse>(reply);
+                var response = Newtonsoft.Json.JsonConvert.DeserializeObject<LoginAgentHandshakeResponse>(reply);
+                pipeNames.Add(response.CommnunicationPipeID);
+                return response;
             }
         }
 
-        private static LoginAgentHandshakeResponse WaitForHandshake(MonoProcess agent)
+        private LoginAgentHandshakeResponse WaitForHandshake(MonoProcess agent)
         {
             var deadline = DateTime.UtcNow.AddSeconds(60);
             while (true)
@@ -114,10 +118,31 @@ namespace Security.Tests
 
         public void Dispose()
         {
-            // The agent first, then the registry and the servers.
+            // The agent first, then its pipe files, the registry and the servers.
             for (int i = started.Count - 1; i >= 0; i--)
                 started[i].Dispose();
             started.Clear();
+        }
+
+        /// <summary>
+        /// The files of the agent's pipes, which Mono keeps as sockets in the temp folder: an agent
+        /// that is killed leaves them behind, so they are removed after it.
+        /// </summary>
+        private sealed class PipeFiles : IDisposable
+        {
+            private readonly List<string> names;
+
+            public PipeFiles(List<string> names) => this.names = names;
+
+            public void Dispose()
+            {
+                foreach (string name in names)
+                {
+                    string file = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + name);
+                    if (File.Exists(file))
+                        File.Delete(file);
+                }
+            }
         }
 
         /// <summary>

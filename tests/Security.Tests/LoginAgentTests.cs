@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using CertificateFilters;
 using Newtonsoft.Json;
@@ -32,7 +33,7 @@ namespace Security.Tests
         {
             using (var agent = new LoginAgentHost())
             {
-                LoginAgentHandshakeResponse response = LoginAgentHost.Handshake(null);
+                LoginAgentHandshakeResponse response = agent.Handshake(null);
 
                 Assert.Matches("^[A-Za-z0-9]{12}$", response.AgentID);
                 Assert.Equal(agent.FirstHandshake.AgentID, response.AgentID);
@@ -107,6 +108,10 @@ namespace Security.Tests
                     {
                         break;
                     }
+                    catch (IOException)
+                    {
+                        // Dropped while sending.
+                    }
                     Assert.True(DateTime.UtcNow < deadline, "the pipe still takes clients after GOODBYE");
                 }
             }
@@ -130,7 +135,7 @@ namespace Security.Tests
                 listener.StartOnBackground(false);
                 try
                 {
-                    LoginAgentHandshakeResponse handshake = LoginAgentHost.Handshake(listenerID);
+                    LoginAgentHandshakeResponse handshake = agent.Handshake(listenerID);
                     GetLoginData(handshake.CommnunicationPipeID);
 
                     Assert.True(received.Task.Wait(TimeSpan.FromSeconds(30)), "no refresh reached the listener");

@@ -28,7 +28,9 @@ namespace App
                 LTDInfo = ltd == null ? null : new WebServiceInfo { Url = ltd.ServiceUrl, Available = ltd.Available, VersionInfo = ltd.VersionInfo },
                 LansaTroInfo = lansaTro == null ? null : new WebServiceInfo { Url = lansaTro.ServiceUrl, Available = lansaTro.Available, VersionInfo = lansaTro.VersionInfo }
             };
-            string loginDataJson = JsonConvert.SerializeObject(response);
+            // Null members are left out: the program reads the user's login with LoginJsonConverter,
+            // which takes no login written as null.
+            string loginDataJson = JsonConvert.SerializeObject(response, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
 
             // Set when the fetched data differs from what the clients were last given.
             SetNewDataApplied(loginDataJson != _loadedLoginDataJson);

@@ -1,6 +1,7 @@
 // Members of Util that the signing program (App.Signing: Program, SigningForm) calls and that no
 // copy of Util has: how the browser started the program for native messaging, the installed
-// browser versions, resource texts looked up by name, and short notices on the status bar.
+// browser versions, resource texts looked up by name, the e-mail service switch, keeping the
+// login session's cookies, and short notices on the status bar.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

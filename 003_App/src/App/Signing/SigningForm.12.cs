@@ -77,7 +77,7 @@ namespace App.Signing
 					LTDServer.Instance.User.Email = loginResponse.Email;
 					// Username is filled from Email, not from a separate field of the response.
 					LTDServer.Instance.User.Username = loginResponse.Email;
-					LTDServer.Instance.LoginMethod = loginResponse.LoginMethod;
+					LTDServer.Instance.LoginMethod = loginResponse.LoginMethod.ToString();
 					//Set avatar for user
 					if (loginResponse.CSharpResult.HasValue && loginResponse.CSharpResult.Value && !string.IsNullOrEmpty(LTDServer.Instance.User.Email)) {
 						LTDServer.Instance.SetAvatar();

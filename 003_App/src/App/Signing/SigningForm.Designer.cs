@@ -14,6 +14,10 @@ namespace App.Signing
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel3;
 
+        // Ribbon commands that open the data boxes window (J29) and split the document (J14).
+        private System.Windows.Forms.RibbonButton dataBoxButton;
+        private System.Windows.Forms.RibbonButton splitButton;
+
         /// <summary>
         /// The main window. args are the command-line arguments left for the window (a file to
         /// open, or a command such as /signpdf followed by the file and its options); task is an
@@ -159,11 +163,13 @@ namespace App.Signing
             this.addAttachmentButton = new System.Windows.Forms.RibbonButton();
             this.emailButton = new System.Windows.Forms.RibbonButton();
             this.timestampRequestButton = new System.Windows.Forms.RibbonButton();
+            this.dataBoxButton = new System.Windows.Forms.RibbonButton();
             this.timestampCheckButton = new System.Windows.Forms.RibbonButton();
             this.timestampSettingsButton = new System.Windows.Forms.RibbonButton();
             this.insertPageButton = new System.Windows.Forms.RibbonButton();
             this.deletePageButton = new System.Windows.Forms.RibbonButton();
             this.rotatePageButton = new System.Windows.Forms.RibbonButton();
+            this.splitButton = new System.Windows.Forms.RibbonButton();
             this.deleteButton = new System.Windows.Forms.RibbonButton();
             this.redactButton = new System.Windows.Forms.RibbonButton();
             this.applyRedactionButton = new System.Windows.Forms.RibbonButton();
@@ -375,12 +381,12 @@ namespace App.Signing
             this.attachmentsPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.addAttachmentButton, this.emailButton });
             this.webServicePanel.Name = "webServicePanel";
             this.webServicePanel.Text = "webServicePanel";
-            this.webServicePanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.timestampRequestButton, this.timestampCheckButton, this.timestampSettingsButton });
+            this.webServicePanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.timestampRequestButton, this.timestampCheckButton, this.timestampSettingsButton, this.dataBoxButton });
             this.timestampPanel.Name = "timestampPanel";
             this.timestampPanel.Text = "timestampPanel";
             this.statusPanel.Name = "statusPanel";
             this.statusPanel.Text = "statusPanel";
-            this.statusPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.insertPageButton, this.deletePageButton, this.rotatePageButton, this.deleteButton });
+            this.statusPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.insertPageButton, this.deletePageButton, this.rotatePageButton, this.splitButton, this.deleteButton });
             this.zoomPanel.Name = "zoomPanel";
             this.zoomPanel.Text = "zoomPanel";
             this.redactPanel.Name = "redactPanel";
@@ -542,12 +548,16 @@ namespace App.Signing
             this.timestampCheckButton.Text = "timestampCheckButton";
             this.timestampSettingsButton.Name = "timestampSettingsButton";
             this.timestampSettingsButton.Text = "timestampSettingsButton";
+            this.dataBoxButton.Name = "dataBoxButton";
+            this.dataBoxButton.Text = "dataBoxButton";
             this.insertPageButton.Name = "insertPageButton";
             this.insertPageButton.Text = "insertPageButton";
             this.deletePageButton.Name = "deletePageButton";
             this.deletePageButton.Text = "deletePageButton";
             this.rotatePageButton.Name = "rotatePageButton";
             this.rotatePageButton.Text = "rotatePageButton";
+            this.splitButton.Name = "splitButton";
+            this.splitButton.Text = "splitButton";
             this.deleteButton.Name = "deleteButton";
             this.deleteButton.Text = "deleteButton";
             this.redactButton.Name = "redactButton";
@@ -664,6 +674,8 @@ namespace App.Signing
             this.auditButton.Click += new System.EventHandler(this.OnConformanceCheckClick);
             this.recentFileButton.Click += new System.EventHandler(this.startScreenButton_Click);
             this.closeButton.Click += new System.EventHandler(this.CloseDocument_Click);
+            this.dataBoxButton.Click += new System.EventHandler(this.OnDataBoxClick);
+            this.splitButton.Click += new System.EventHandler(this.OnSplitClick);
             //
             // dialogs
             //

@@ -1720,6 +1720,8 @@ namespace App.Signing
                 {
                     writer.Begin(page);
                     Element begin = builder.CreateTextBegin(pdftron.PDF.Font.CreateCIDTrueTypeFont(CurrentDocument, textFont), size);
+                    // Each new line moves down by the line height.
+                    begin.GetGState().SetLeading(textFont.GetHeight(72f));
                     writer.WriteElement(begin);
                     bool first = true;
                     foreach (string line in text.Replace("\r\n", "\n").Split('\n'))
@@ -2578,7 +2580,7 @@ namespace App.Signing
         /// The default signing profile, confirmed or changed by the user; Cancel without a default
         /// profile. Joined from DocumentSigning (SigningForm.ShowDefaultSigningProfileDialogAsync).
         /// </summary>
-        private static Task<ProfileSelectionResult> SelectSigningProfileAsync(SigningProfileRestrictions restrictions, SignatureType signatureType, IWin32Window owner) => SelectSigningProfile(owner, null, null, restrictions, signatureType, SigningProfileDialog.DialogType.Signature);
+        internal static Task<ProfileSelectionResult> SelectSigningProfileAsync(SigningProfileRestrictions restrictions, SignatureType signatureType, IWin32Window owner) => SelectSigningProfile(owner, null, null, restrictions, signatureType, SigningProfileDialog.DialogType.Signature);
 
         private Task<ProfileSelectionResult> PromptOrUseDefaultProfileAsync(SigningProfileRestrictions restrictions, SignatureType signatureType, IWin32Window owner) => SelectSigningProfileAsync(restrictions, signatureType, owner);
 
@@ -2823,6 +2825,37 @@ namespace App.Signing
         #endregion
 
         #region Other
+
+        /// <summary>
+        /// Opens the data boxes window (received, sent and archived ISDS messages), or brings the
+        /// one already open to the front.
+        /// </summary>
+        private void OnDataBoxClick(object sender, EventArgs e)
+        {
+            if (viewState == null || viewState.IsDisposed)
+                viewState = new MessageListForm();
+            viewState.Show(this);
+            viewState.Activate();
+        }
+
+        /// <summary>
+        /// Splits the document after the current page into the two files the user names; the
+        /// split runs on a worker (SplitWorkerClosure).
+        /// </summary>
+        private void OnSplitClick(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null || currentPageIndex < 1 || currentPageIndex >= pageCountCache)
+                return;
+            SplitOperations.SplitRequest request = SplitOperations.AskForSplit(this, CurrentDocument.Source, currentPageIndex, pageCountCache, IsDocumentSigned());
+            if (request == null)
+                return;
+            var closure = new SplitWorkerClosure { OwnerForm = this, ShouldRemoveSignatures = request.RemoveFirstPartSignatures };
+            var worker = new BackgroundWorker();
+            worker.DoWork += closure.SplitDocument;
+            worker.RunWorkerCompleted += closure.SplitCompleted;
+            ShowWait(null, false, null);
+            worker.RunWorkerAsync(request);
+        }
 
         /// <summary>
         /// The message shown after a seal: the signing library's error, or that the document was

@@ -268,9 +268,9 @@ namespace QuameLor.Core.Login.Agent {
 
                     Logger.Log("Agent response retrieved, decripting...", Logger.Verbosity.DEFAULT);
 
-                    // The reply is an encrypted compound string. It is decrypted to bytes and
-                    // deserialized as JSON, and the detected version is discarded.
-                    return Util.DeserializeJsonFromBytes<LoginVerificationResponse>(Util.DecryptAESCompoundStringWithVersionDetection(rest, true, out _));
+                    // The agent's reply is encrypted, and the pipe client (Encrypt is set on it)
+                    // has already decrypted it: rest is the JSON of the login data.
+                    return JsonConvert.DeserializeObject<LoginVerificationResponse>(rest);
                 }
             } catch (Exception ex) {
                 Logger.Log($"Could not load login details via agent ({nameof(LoadLogin)}): {ex}", Logger.Verbosity.DEFAULT);
