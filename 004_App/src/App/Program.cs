@@ -35,8 +35,8 @@ namespace App
         [STAThread]
         private static void Main(string[] args)
         {
-            // The list also counts this process. Startup stops once two processes of the same user
-            // are already recorded and a third one is found.
+            // The list also counts this process. Startup stops once one process of the same user is
+            // already recorded and a second one is found.
             var currentUser = Process.GetCurrentProcess()?.GetUser();
             string processName = Path.GetFileNameWithoutExtension(Application.ExecutablePath);
             var sameUserProcesses = new List<Process>();
@@ -49,7 +49,7 @@ namespace App
                     continue;
                 if (!processUser.EqualsIgnoreCase(currentUser))
                     continue;
-                if (sameUserProcesses.Count > 1)
+                if (sameUserProcesses.Count > 0)
                     return;
                 sameUserProcesses.Add(processes[i]);
             }
