@@ -26,7 +26,6 @@ using QuameLor.Core.Tsl;
 using QuameLor.Core.Tuples;
 using QuameLor.Core.XML;
 using QuameLor.Core.XPS;
-using PDFNet;
 using Dalvavia.Utils.NET;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
