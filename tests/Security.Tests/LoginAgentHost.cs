@@ -242,7 +242,7 @@ namespace Security.Tests
         /// MONO_REGISTRY_PATH or /etc/mono/registry) and put back as they were on Dispose: earlier
         /// values restored, new values and new keys removed.
         /// </summary>
-        private sealed class RegistryValues : IDisposable
+        internal sealed class RegistryValues : IDisposable
         {
             private readonly List<Action> undo = new List<Action>();
 
