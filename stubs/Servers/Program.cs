@@ -19,6 +19,7 @@ namespace StubServers
             {
                 { LtdService.PathName, new LtdService() },
                 { QwsService.PathName, new QwsService() },
+                { TsaService.PathName, new TsaService() },
             };
 
         private static int Main(string[] args)

@@ -148,7 +148,7 @@ namespace Security.Tests
         /// <summary>
         /// The stand-in LTD/QWS servers (stubs/Servers) on a free port of 127.0.0.1.
         /// </summary>
-        private sealed class StandInServers : IDisposable
+        internal sealed class StandInServers : IDisposable
         {
             private readonly MonoProcess process;
 

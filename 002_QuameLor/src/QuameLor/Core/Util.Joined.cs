@@ -1436,6 +1436,11 @@ namespace QuameLor.Core
                 // the mapping, so keep both sides when renaming.
                 return SpecialMode.KB;
             }
+            else if (value.EqualsIgnoreCase(nameof(SpecialMode.CardApiTest)))
+            {
+                // The card API test window (Program's card test switch) runs only in this mode.
+                return SpecialMode.CardApiTest;
+            }
             else
             {
                 Logger.Log("ERROR could not parse '" + StringValueOrNullStr(value) + "' as SpecialMode! Returning ...NONE", Logger.Verbosity.DEFAULT);

@@ -175,6 +175,7 @@ namespace App.Signing
 		/// </summary>
 		private void OnRenewalCheckCompleted(object sender, RunWorkerCompletedEventArgs e) {
 			Cursor = Cursors.Default;
+			progressBar2.Visible = false;
 			if (e.Result != null)
 			{
 				try

@@ -447,6 +447,7 @@ namespace App.Signing
         private void OnFormShown(object sender, EventArgs args)
         {
             this.ClearStatusMessage();
+            StartAccountServices();
         }
 
         private void ClearStatusText()

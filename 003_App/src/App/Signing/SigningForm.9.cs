@@ -204,6 +204,7 @@ namespace App.Signing
 		{
 			MyCRLAgeInfo.Clear();
 			QuameLor.Core.Usb.SmartCardWatcher.Dispose();
+			StopAccountServices();
 			FileChangeNotifier.TaskQueueStateChanged -= UpdateActivityTab;
 
 			if (AppSettings.GetCompactMode() == AppSettings.CompactMode.IO)

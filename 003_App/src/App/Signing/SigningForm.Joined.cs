@@ -1036,7 +1036,12 @@ namespace App.Signing
         {
             Logger.Log("CloseApplication, close mode " + mCloseOptions, Logger.Verbosity.INFO);
             isClosing = true;
-            Close();
+            // Queued behind the running handler: a maximized window closed inside its own Load
+            // (script Exit, close modes) is otherwise disposed while Mono is still showing it.
+            if (IsHandleCreated)
+                BeginInvoke(new MethodInvoker(Close));
+            else
+                Close();
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
-// Setting that Util.ResolveWorkingFolder reads and that neither copy of Settings (002 nor 005)
-// declares.
+// Settings that neither copy of Settings (002 nor 005) declares: the one Util.ResolveWorkingFolder
+// reads, and the one Signer_Core_HSMService_HSMWebService reads under a hidden name.
 namespace QuameLor.Core.Properties {
 
     internal sealed partial class Settings {
@@ -14,6 +14,20 @@ namespace QuameLor.Core.Properties {
         public string PtprotDocumentsFolder {
             get {
                 return ((string)(this["PtprotDocumentsFolder"]));
+            }
+        }
+
+        /// <summary>
+        /// The address of the QWS/HSM service: Signer_Core_HSMService_HSMWebService reads it under
+        /// its hidden name, so it is declared under that name's placeholder.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://hsm.example/default.asmx")]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public string S198310 {
+            get {
+                return ((string)(this["S198310"]));
             }
         }
     }

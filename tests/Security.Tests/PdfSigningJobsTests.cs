@@ -1,0 +1,374 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using App.Signing;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Tsp;
+using Org.BouncyCastle.X509.Store;
+using PdfSharp.Pdf;
+using Xunit;
+using BcCertificate = Org.BouncyCastle.X509.X509Certificate;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// PDF signing jobs of the signing program, run from its own start (ProgramHost) by calling the
+    /// handlers its buttons are wired to: J3 sign a PDF with a certificate chosen in CertDlg.
+    /// </summary>
+    public class PdfSigningJobsTests : IDisposable
+    {
+        /// <summary>
+        /// The user logged in to an account (what the login sets, J25): signing asks for one.
+        /// </summary>
+        private static void LogIn()
+        {
+            QuameLor.Core.Common.UserData = new QuameLor.Core.CurrentUserData("signing-user", "signing-password", "http://127.0.0.1:9/ws/ltd.asmx");
+        }
+
+        public void Dispose()
+        {
+            QuameLor.Core.Common.UserData = null;
+        }
+
+        /// <summary>
+        /// J3: Sign (ribbon) on an open PDF, the test certificate chosen in the certificate dialog,
+        /// no visible signature: the document the program shows afterwards carries a PAdES
+        /// signature whose CMS verifies over its ByteRange with the test certificate.
+        /// </summary>
+        [Fact]
+        public void SignButtonSignsOpenPdfWithCertificateChosenInCertDlg()
+        {
+            using (var files = new TempFiles())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 " + Guid.NewGuid().ToString("N")))
+            {
+                string pdf = files.NewPdf(2);
+                string signedPath = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    LogIn();
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => SigningForm.CurrentDocument != null && SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed document", messages);
+                    }
+                    signedPath = SigningForm.CurrentDocument.Path;
+                }, 300);
+
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(File.ReadAllBytes(signedPath)).Single();
+                Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Driving the program's windows from a test running on its UI thread.
+    /// </summary>
+    internal static class Ui
+    {
+        /// <summary>
+        /// Runs the UI's messages until done holds; fails after timeoutSeconds naming what was
+        /// awaited, the open windows and the messages shown.
+        /// </summary>
+        public static void PumpUntil(Func<bool> done, int timeoutSeconds, string what, List<string> messages = null)
+        {
+            DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+            while (!done())
+            {
+                if (DateTime.UtcNow > deadline)
+                    throw new TimeoutException("Waited " + timeoutSeconds + " s for " + what + "; open: "
+                        + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'"))
+                        + (messages == null ? "" : "; messages: " + string.Join(" | ", messages)));
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// Calls a handler (private method) of the form as its button does.
+        /// </summary>
+        public static object Invoke(object target, string method, params object[] args)
+        {
+            MethodInfo info = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Single(m => m.Name == method && m.GetParameters().Length == args.Length);
+            try
+            {
+                return info.Invoke(target, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
+
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>
+        /// In the certificate dialog, once its list is loaded: selects the certificate of that
+        /// subject and presses the select button.
+        /// </summary>
+        public static bool ChooseCertificate(QuameLor.Core.CertDlg dialog, string subject)
+        {
+            ListView list = Field<ListView>(dialog, "certListView");
+            string name = subject.Substring(3);
+            ListViewItem item = list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text.Contains(name)));
+            if (item == null)
+                return false;
+            item.Selected = true;
+            list.FocusedItem = item;
+            Field<Button>(dialog, "selectButton").PerformClick();
+            return true;
+        }
+
+        /// <summary>
+        /// While it lives, answers the program's modal windows: each window of a type given to On
+        /// is handed to its action (until the action returns true); message boxes are recorded and
+        /// closed.
+        /// </summary>
+        internal sealed class DialogDriver : IDisposable
+        {
+            private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            private readonly Dictionary<Type, Func<Form, bool>> actions = new Dictionary<Type, Func<Form, bool>>();
+            private readonly HashSet<Form> done = new HashSet<Form>();
+            private readonly List<string> messages;
+
+            public DialogDriver(List<string> messages)
+            {
+                this.messages = messages;
+                timer.Tick += OnTick;
+                timer.Start();
+            }
+
+            public void On<T>(Func<T, bool> action) where T : Form
+            {
+                actions[typeof(T)] = form => action((T)form);
+            }
+
+            private void OnTick(object sender, EventArgs e)
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (done.Contains(form) || !form.Visible)
+                        continue;
+                    if (actions.TryGetValue(form.GetType(), out Func<Form, bool> action))
+                    {
+                        if (action(form))
+                            done.Add(form);
+                    }
+                    else if (form.GetType().Name == "MessageBoxForm" || form is QuameLor.Core.DetailedMessageDlg)
+                    {
+                        done.Add(form);
+                        messages.Add(form.GetType().Name + ": " + Describe(form));
+                        form.Close();
+                    }
+                }
+            }
+
+            private static string Describe(Control control)
+            {
+                var texts = new List<string>();
+                if (!string.IsNullOrEmpty(control.Text))
+                    texts.Add(control.Text);
+                foreach (Control child in control.Controls)
+                    texts.Add(Describe(child));
+                return string.Join(" / ", texts.Where(t => t.Length > 0));
+            }
+
+            public void Dispose()
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A test certificate with its RSA key made by BouncyCastle, put into the user's certificate
+    /// store (CurrentUser\My; under Mono the certificate under ~/.config/.mono/certs, its key in the
+    /// key container Mono looks it up by) and removed from there again on Dispose.
+    /// </summary>
+    internal sealed class StoreCertificate : IDisposable
+    {
+        public string Subject { get; }
+        public BcCertificate Certificate { get; }
+        public AsymmetricKeyParameter PrivateKey { get; }
+        private readonly string container;
+
+        public StoreCertificate(string subject)
+        {
+            Subject = subject;
+            var random = new SecureRandom();
+            var keys = new RsaKeyPairGenerator();
+            keys.Init(new KeyGenerationParameters(random, 2048));
+            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+            PrivateKey = pair.Private;
+            var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+            generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+            generator.SetIssuerDN(new X509Name(subject));
+            generator.SetSubjectDN(new X509Name(subject));
+            generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
+            generator.SetPublicKey(pair.Public);
+            generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
+            Certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
+
+            // Mono finds a stored certificate's key in the container named by the hex digits of the
+            // certificate's hash (its to-be-signed part, SHA-256 as it is signed with).
+            container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", Certificate.GetTbsCertificate())).Replace("-", "");
+            using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+            {
+                rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+                rsa.PersistKeyInCsp = true;
+            }
+            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(new X509Certificate2(Certificate.GetEncoded()));
+            }
+        }
+
+        public void Dispose()
+        {
+            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                var native = new X509Certificate2(Certificate.GetEncoded());
+                foreach (X509Certificate2 stored in store.Certificates.Find(X509FindType.FindByThumbprint, native.Thumbprint, false))
+                    store.Remove(stored);
+            }
+            using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+            {
+                rsa.PersistKeyInCsp = false;
+                rsa.Clear();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Temporary input files of a test, deleted on Dispose.
+    /// </summary>
+    internal sealed class TempFiles : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "PdfSigningJobsTests-" + Guid.NewGuid().ToString("N"));
+
+        public TempFiles() => Directory.CreateDirectory(folder);
+
+        public string Folder => folder;
+
+        /// <summary>
+        /// A PDF of that many blank A4 pages, made with PDFsharp.
+        /// </summary>
+        public string NewPdf(int pages, string name = "document.pdf")
+        {
+            string path = Path.Combine(folder, name);
+            using (var document = new PdfDocument())
+            {
+                for (int i = 0; i < pages; i++)
+                    document.AddPage();
+                document.Save(path);
+            }
+            return path;
+        }
+
+        public string NewFile(string name, byte[] content)
+        {
+            string path = Path.Combine(folder, name);
+            File.WriteAllBytes(path, content);
+            return path;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(folder, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+    }
+
+    /// <summary>
+    /// Reading a signed PDF's signatures as a verifier does: each signature dictionary's
+    /// /ByteRange and /Contents, the CMS checked over the bytes the range covers.
+    /// </summary>
+    internal static class Pdf
+    {
+        internal sealed class SignatureInfo
+        {
+            public BcCertificate Signer;
+            public CmsSignedData Cms;
+            public SignerInformation SignerInfo;
+            public string SubFilter;
+            public long[] ByteRange;
+        }
+
+        private static readonly Regex ByteRangePattern = new Regex(@"/ByteRange\s*\[\s*(\d+)\s+(\d+)\s+(\d+)\s+(\d+)\s*\]");
+
+        public static bool HasSignature(string path)
+        {
+            try
+            {
+                return File.Exists(path) && ByteRangePattern.IsMatch(Encoding.GetEncoding("ISO-8859-1").GetString(File.ReadAllBytes(path)));
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Every signature of the file, each verified: its range covers the whole file except the
+        /// /Contents hex string, and its CMS (detached) verifies over those bytes.
+        /// </summary>
+        public static List<SignatureInfo> VerifySignatures(byte[] file)
+        {
+            string text = Encoding.GetEncoding("ISO-8859-1").GetString(file);
+            var result = new List<SignatureInfo>();
+            foreach (Match match in ByteRangePattern.Matches(text))
+            {
+                long[] range = Enumerable.Range(1, 4).Select(i => long.Parse(match.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal(0, range[0]);
+                Assert.Equal(file.Length, range[2] + range[3]);
+                Assert.Equal('<', text[(int)range[1]]);
+                Assert.Equal('>', text[(int)range[2] - 1]);
+                string hex = text.Substring((int)range[1] + 1, (int)(range[2] - range[1] - 2)).TrimEnd('0');
+                if (hex.Length % 2 == 1)
+                    hex += "0";
+                byte[] cmsBytes = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
+
+                byte[] signedBytes = new byte[range[1] + range[3]];
+                Buffer.BlockCopy(file, 0, signedBytes, 0, (int)range[1]);
+                Buffer.BlockCopy(file, (int)range[2], signedBytes, (int)range[1], (int)range[3]);
+
+                var cms = new CmsSignedData(new CmsProcessableByteArray(signedBytes), cmsBytes);
+                SignerInformation signer = cms.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+                BcCertificate certificate = cms.GetCertificates().EnumerateMatches(signer.SignerID).Cast<BcCertificate>().First();
+                Assert.True(signer.Verify(certificate), "The CMS signature does not verify over the ByteRange");
+
+                int dictionaryStart = text.LastIndexOf("<<", match.Index, StringComparison.Ordinal);
+                Match subFilter = new Regex(@"/SubFilter\s*/([A-Za-z0-9.]+)").Match(text, dictionaryStart);
+                result.Add(new SignatureInfo { Signer = certificate, Cms = cms, SignerInfo = signer, SubFilter = subFilter.Success ? subFilter.Groups[1].Value : null, ByteRange = range });
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using App.Signing;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// Runs the signing program in this process through its own start, App.Signing.Program.Main,
+    /// on an STA thread, with the Visual C++ runtime registered as an installer registers it (Mono's
+    /// registry, restored after). When the main window is shown, the test's callback runs with it
+    /// on the UI thread; then the program's forms are closed so that Main returns.
+    /// </summary>
+    internal static class ProgramHost
+    {
+        /// <summary>
+        /// Where the Visual C++ redistributable records its installation (RuntimeChecker reads it).
+        /// </summary>
+        private const string RuntimeKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\VisualStudio\14.0\VC\Runtimes\";
+
+        /// <summary>
+        /// The login agent switch (RegistrySettings.LoginAgent.GetEnabled: the placeholder of its
+        /// hidden name). The program asks the agent when its window is shown and starts one when
+        /// none answers; only the tests of that job (loginAgent) let it.
+        /// </summary>
+        private const string LoginAgentKey = @"HKEY_LOCAL_MACHINE\Software\Dalvavia\Long-Term Docs Signer\LoginAgent";
+
+        public static void Run(string[] args, Action<SigningForm> onShown, int timeoutSeconds = 60, bool loginAgent = false)
+        {
+            MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            Exception error = null;
+            bool shown = false;
+            var thread = new Thread(() =>
+            {
+                using (var registry = new LoginAgentHost.RegistryValues())
+                using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                {
+                    registry.Set(RuntimeKey + (Environment.Is64BitProcess ? "x64" : "x86"), "Installed", 1);
+                    registry.Set(LoginAgentKey, "S291806", loginAgent ? 1 : 0);
+                    DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+                    timer.Tick += (sender, e) =>
+                    {
+                        SigningForm form = Application.OpenForms.OfType<SigningForm>().FirstOrDefault(f => f.Visible);
+                        if (form == null && DateTime.UtcNow < deadline)
+                            return;
+                        timer.Stop();
+                        try
+                        {
+                            if (form == null)
+                                throw new TimeoutException("The main window was not shown within " + timeoutSeconds + " s; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
+                            shown = true;
+                            onShown(form);
+                        }
+                        catch (Exception ex)
+                        {
+                            error = ex;
+                        }
+                        finally
+                        {
+                            foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                                open.Close();
+                        }
+                    };
+                    timer.Start();
+                    try
+                    {
+                        main.Invoke(null, new object[] { args });
+                    }
+                    catch (TargetInvocationException ex)
+                    {
+                        error = error ?? ex.InnerException;
+                    }
+                    finally
+                    {
+                        // The program's window keeps its document in a static field that only the
+                        // end of its process clears; the next start here begins without one, too.
+                        SigningForm.CurrentDocument?.Close();
+                        SigningForm.CurrentDocument = null;
+                    }
+                }
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            if (!thread.Join(TimeSpan.FromSeconds(timeoutSeconds + 30)))
+                throw new TimeoutException("Program.Main did not return after its forms were closed.");
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+            if (!shown)
+                throw new InvalidOperationException("Program.Main returned without showing the main window.");
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Security.Tests
+{
+    /// <summary>
+    /// The signing program (003_App) started through its own Program.Main (job J1).
+    /// </summary>
+    public class SigningProgramTests
+    {
+        /// <summary>
+        /// J1: with no arguments the main window comes up with its ribbon tabs and the start screen.
+        /// </summary>
+        [Fact]
+        public void MainWindowShowsRibbonAndStartScreen()
+        {
+            ProgramHost.Run(new string[0], form =>
+            {
+                var ribbon = (Ribbon)form.Controls.Find("mainRibbon", true).Single();
+                Assert.True(ribbon.Visible);
+                Assert.NotEmpty(ribbon.Tabs);
+                Assert.Contains(ribbon.ActiveTab, ribbon.Tabs);
+
+                Control startScreen = form.Controls.Find("splashPanel", true).Single();
+                Assert.True(startScreen.Visible);
+                Assert.True(startScreen.Controls.Find("splashOpenButton", true).Single().Visible);
+            });
+        }
+
+        /// <summary>
+        /// J1 with a PDF file in the arguments: the main window opens it (title and page status name
+        /// it, the start screen is gone); the ribbon's Close button brings the start screen back.
+        /// </summary>
+        [Fact]
+        public void PdfInArgumentsIsOpened()
+        {
+            string pdf = Path.Combine(Path.GetTempPath(), "J1-" + Guid.NewGuid().ToString("N") + ".pdf");
+            using (var document = new PdfSharp.Pdf.PdfDocument())
+            {
+                document.AddPage();
+                document.AddPage();
+                document.Save(pdf);
+            }
+            try
+            {
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    // Util.ExtractFileName splits Windows paths only: under Mono the title shows the whole path.
+                    Assert.Contains(" - ", form.Text);
+                    Assert.EndsWith(Path.GetFileName(pdf), form.Text);
+                    var status = (StatusStrip)form.Controls.Find("statusStrip", true).Single();
+                    Assert.Equal("1 / 2", status.Items.Find("fileStatusLabel", false).Single().Text);
+                    Control startScreen = form.Controls.Find("splashPanel", true).Single();
+                    Assert.False(startScreen.Visible);
+
+                    var ribbon = (Ribbon)form.Controls.Find("mainRibbon", true).Single();
+                    ribbon.Tabs.SelectMany(tab => tab.Panels).SelectMany(panel => panel.Items).Single(item => item.Name == "closeButton").PerformClick();
+                    Assert.True(startScreen.Visible);
+                    Assert.DoesNotContain(Path.GetFileName(pdf), form.Text);
+                });
+            }
+            finally
+            {
+                File.Delete(pdf);
+            }
+        }
+    }
+}
