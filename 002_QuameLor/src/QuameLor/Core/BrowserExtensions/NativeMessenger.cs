@@ -265,6 +265,11 @@ namespace QuameLor.Core.BrowserExtensions
                             return path;
                         }
                         Logger.Log("Missing required path in received JSON data", Logger.Verbosity.DEFAULT);
+                        // A browser frames every message as JSON: a request without a link
+                        // ({"request":"connect"}) is the request itself, as the older copy reads it.
+                        string request = (string)jData["request"];
+                        if (!string.IsNullOrEmpty(request))
+                            return request;
                     }
                 }
             }
