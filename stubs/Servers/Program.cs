@@ -20,6 +20,7 @@ namespace StubServers
                 { LtdService.PathName, new LtdService() },
                 { QwsService.PathName, new QwsService() },
                 { TsaService.PathName, new TsaService() },
+                { PortalService.PathName, new PortalService() },
             };
 
         private static int Main(string[] args)

@@ -272,7 +272,9 @@ namespace StubServers
 
             public Task<byte[]> GetSignatureAsync(Stream stream)
             {
-                // Read by hand: PDFsharp's range stream cannot seek, which Stream.CopyTo tries.
+                // Read by hand from its start: PDFsharp's range stream comes positioned at its end
+                // and throws on CanSeek, which Stream.CopyTo asks.
+                stream.Position = 0;
                 var content = new MemoryStream();
                 var buffer = new byte[81920];
                 int read;

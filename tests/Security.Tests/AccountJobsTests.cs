@@ -1,14 +1,26 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using App.Signing;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
 using QuameLor.Core;
+using QuameLor.Core.HSM;
 using QuameLor.Core.Login.Agent;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Security.Tests
 {
@@ -82,10 +94,261 @@ namespace Security.Tests
                     Assert.Equal("jane.doe@example.test", LTDServer.Instance.User.Email);
                     Assert.Equal("Jane Doe", LTDServer.Instance.User.FullName);
                     Assert.True(LTDServer.Instance.IsLoginSaved);
-                    Assert.Contains(Util.RetrieveString("SUCCESS - LOGIN_SUCCESS_KNOWN"), messages.Single());
+                    Assert.StartsWith("MessageBoxForm: " + Util.RetrieveString("Success"), messages.Single());
                 }
             });
             LTDServer.Instance.OfflineMode = wasOffline;
+        }
+
+        /// <summary>
+        /// J26 and J27: a certificate of the user's store expiring within the warning period is
+        /// found by the program's periodic expiry check; the user answers the warning with Yes and
+        /// the certificate manager opens, listing it (marked as close to expiry) together with the
+        /// certificates of the user's HSM, which the QWS service lists.
+        /// </summary>
+        [Fact]
+        public void ExpiringCertificateWarningOpensManagerWithStoreAndHsmCertificates()
+        {
+            string subject = "CN=AccountJobsTests J26 " + Guid.NewGuid().ToString("N");
+            ExpiringStoreCertificate certificate = null;
+            var rows = new List<ListViewItem>();
+            var messages = new List<string>();
+            using (var servers = new LoginAgentHost.StandInServers())
+            {
+                try
+                {
+                    ProgramHost.Run(new string[0], form =>
+                    {
+                        // The check at start found nothing; the certificate comes now and the next
+                        // check (the timer's) finds it.
+                        Ui.PumpUntil(() => !Ui.Field<BackgroundWorker>(form, "refreshWorker").IsBusy, 30, "the expiry check at start");
+                        certificate = new ExpiringStoreCertificate(subject, DateTime.UtcNow.AddDays(10));
+                        // The user of a company account whose signing service is the QWS stand-in.
+                        Common.UserData = new CurrentUserData("hsm-user", "hsm-password", servers.BaseUrl + "qws/default.asmx");
+                        using (new AnswerDriver()
+                            .On("MessageBoxForm", dialog => { messages.Add(dialog.Text); dialog.DialogResult = DialogResult.Yes; return true; })
+                            .On("CertificateManagerForm", dialog =>
+                            {
+                                ListView list = Ui.Field<ListView>(dialog, "certificatesListView");
+                                if (!list.Items.Cast<ListViewItem>().Any(i => ((CertificateProxy)i.Tag).GetCertificate() is HSMCertificate))
+                                    return false;
+                                rows.AddRange(list.Items.Cast<ListViewItem>());
+                                dialog.Close();
+                                return true;
+                            }))
+                        {
+                            Ui.Invoke(form, "OnWorkerPollTimer", null, null);
+                            Ui.PumpUntil(() => rows.Count > 0, 60, "the certificate manager's list", messages);
+                        }
+                    });
+                }
+                finally
+                {
+                    certificate?.Dispose();
+                    Common.UserData = null;
+                    Common.HSMService = null;
+                }
+            }
+
+            Assert.Equal(new[] { QuameLor.Core.Properties.Resources.Warning }, messages);
+            ListViewItem expiring = rows.Single(r => r.Text.StartsWith(subject.Substring(3)));
+            Assert.Equal(Constants.Colors.LVI_CLOSEEXPIRATION, expiring.ForeColor);
+            ListViewItem hsm = rows.Single(r => ((CertificateProxy)r.Tag).GetCertificate() is HSMCertificate);
+            Assert.StartsWith("QWS stand-in seal", hsm.Text);
+        }
+
+        /// <summary>
+        /// J26 rules of the expiry check: only certificates with their key that expire within the
+        /// warning period (30 days unless set) count, soonest first; one with a later certificate
+        /// of the same holder and issuer, or with a pending renewal request, counts as renewed and
+        /// is left out when renewed ones are excluded.
+        /// </summary>
+        [Fact]
+        public void ExpiryCheckTakesKeyedCertificatesInThePeriodAndLeavesRenewedOnesOut()
+        {
+            Util.Initialize("Security.Tests");
+            var storage = new SBCustomCertStorage.TElMemoryCertStorage();
+            storage.Add(StorageCertificate("CN=Expiring soon", DateTime.UtcNow.AddDays(10), true));
+            storage.Add(StorageCertificate("CN=Expiring first", DateTime.UtcNow.AddDays(4), true));
+            storage.Add(StorageCertificate("CN=Expiring later", DateTime.UtcNow.AddDays(60), true));
+            storage.Add(StorageCertificate("CN=Expired", DateTime.UtcNow.AddDays(-1), true));
+            storage.Add(StorageCertificate("CN=Without key", DateTime.UtcNow.AddDays(5), false));
+            storage.Add(StorageCertificate("CN=Renewed", DateTime.UtcNow.AddDays(3), true));
+            storage.Add(StorageCertificate("CN=Renewed", DateTime.UtcNow.AddDays(300), true));
+            var pending = new List<QuameLor.Core.PS.PSPendingRequest>();
+
+            List<QuameLor.Core.PS.PSRenewalData> all = CertRenewalProcessor.RunExpirationCheck(ExpirationCheckOptions.None, storage, pending);
+            Assert.Equal(new[] { "Renewed", "Expiring first", "Expiring soon" }, all.Select(r => r.SubjectCN));
+            Assert.Equal(new[] { true, false, false }, all.Select(r => r.AlreadyRenewed));
+
+            var request = new QuameLor.Core.PS.PSPendingRequest { PendingType = QuameLor.Core.PS.PSPendingRequest.PendingRequestType.Renewal };
+            request.CertInfo.SerialHEX = all.Single(r => r.SubjectCN == "Expiring soon").SerialNoHex;
+            pending.Add(request);
+            List<QuameLor.Core.PS.PSRenewalData> toRenew = CertRenewalProcessor.RunExpirationCheck(ExpirationCheckOptions.ExcludeAlreadyRenewedCertificates, storage, pending);
+            Assert.Equal(new[] { "Expiring first" }, toRenew.Select(r => r.SubjectCN));
+            Assert.InRange(toRenew.Single().ExpDays, 3, 4);
+        }
+
+        /// <summary>
+        /// A self-signed certificate valid until notAfter, with its private key (loaded from a
+        /// PKCS#12) or without.
+        /// </summary>
+        private static SBX509.TElX509Certificate StorageCertificate(string subject, DateTime notAfter, bool withKey)
+        {
+            var random = new SecureRandom();
+            var keys = new RsaKeyPairGenerator();
+            keys.Init(new KeyGenerationParameters(random, 1024));
+            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+            var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+            generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+            generator.SetIssuerDN(new X509Name(subject));
+            generator.SetSubjectDN(new X509Name(subject));
+            generator.SetNotBefore(notAfter.AddYears(-1));
+            generator.SetNotAfter(notAfter);
+            generator.SetPublicKey(pair.Public);
+            Org.BouncyCastle.X509.X509Certificate certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
+            var result = new SBX509.TElX509Certificate();
+            if (!withKey)
+            {
+                result.LoadFromBuffer(certificate.GetEncoded());
+                return result;
+            }
+            var pkcs12 = new Org.BouncyCastle.Pkcs.Pkcs12StoreBuilder().Build();
+            pkcs12.SetKeyEntry("key", new Org.BouncyCastle.Pkcs.AsymmetricKeyEntry(pair.Private), new[] { new Org.BouncyCastle.Pkcs.X509CertificateEntry(certificate) });
+            using (var buffer = new MemoryStream())
+            {
+                pkcs12.Save(buffer, "test".ToCharArray(), random);
+                result.LoadFromBufferPFX(buffer.ToArray(), "test");
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// J32: the CMS test window encrypts its input to the certificate chosen in the
+        /// certificate dialog (a CMS EnvelopedData for that recipient, shown in Base64) and
+        /// decrypts it back with the same certificate's key.
+        /// </summary>
+        [Fact]
+        public void CmsDialogEncryptsToChosenCertificateAndDecryptsBack()
+        {
+            string subject = "CN=AccountJobsTests J32 " + Guid.NewGuid().ToString("N");
+            const string text = "Příliš žluťoučký kůň: CMS test";
+            using (var certificate = new ExpiringStoreCertificate(subject, DateTime.UtcNow.AddYears(1)))
+            {
+                string encrypted = null, decrypted = null, errors = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new string[0], form =>
+                {
+                    using (var dialog = new CmsDialog())
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.On<CertDlg>(certDlg => Ui.ChooseCertificate(certDlg, subject));
+                        dialog.Show(form);
+                        var input = Ui.Field<TextBox>(dialog, "textBoxInput");
+                        var result = Ui.Field<TextBox>(dialog, "textBoxResult");
+                        input.Text = text;
+                        Ui.Invoke(dialog, "buttonEncrypt_Click", null, EventArgs.Empty);
+                        encrypted = result.Text;
+                        input.Text = encrypted;
+                        Ui.Invoke(dialog, "buttonDecryptText_Click", null, EventArgs.Empty);
+                        decrypted = result.Text;
+                        errors = Ui.Field<TextBox>(dialog, "textBoxError").Text;
+                    }
+                });
+
+                Assert.Equal(string.Empty, errors);
+                var enveloped = new Org.BouncyCastle.Cms.CmsEnvelopedData(Convert.FromBase64String(encrypted));
+                var recipient = (Org.BouncyCastle.Cms.KeyTransRecipientInformation)enveloped.GetRecipientInfos().GetRecipients().Cast<object>().Single();
+                Assert.Equal(new BigInteger(certificate.Certificate.GetSerialNumberString(), 16), recipient.RecipientID.SerialNumber);
+                Assert.Equal(text, decrypted);
+            }
+        }
+
+        /// <summary>
+        /// While it lives, hands each window of the program that is shown and whose type has that
+        /// name to its action, until the action returns true.
+        /// </summary>
+        private sealed class AnswerDriver : IDisposable
+        {
+            private readonly Timer timer = new Timer { Interval = 200 };
+            private readonly Dictionary<string, Func<Form, bool>> actions = new Dictionary<string, Func<Form, bool>>();
+            private readonly HashSet<Form> done = new HashSet<Form>();
+
+            public AnswerDriver()
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        if (form.Visible && !done.Contains(form) && actions.TryGetValue(form.GetType().Name, out Func<Form, bool> action) && action(form))
+                            done.Add(form);
+                    }
+                };
+                timer.Start();
+            }
+
+            public AnswerDriver On(string typeName, Func<Form, bool> action)
+            {
+                actions[typeName] = action;
+                return this;
+            }
+
+            public void Dispose() => timer.Dispose();
+        }
+
+        /// <summary>
+        /// A certificate valid until notAfter with its RSA key made by BouncyCastle, in the user's
+        /// certificate store (CurrentUser\My; under Mono its key in the container named by the
+        /// hex SHA-256 of the certificate's to-be-signed part), removed again on Dispose.
+        /// </summary>
+        internal sealed class ExpiringStoreCertificate : IDisposable
+        {
+            private readonly string container;
+
+            public X509Certificate2 Certificate { get; }
+
+            public ExpiringStoreCertificate(string subject, DateTime notAfter)
+            {
+                var random = new SecureRandom();
+                var keys = new RsaKeyPairGenerator();
+                keys.Init(new KeyGenerationParameters(random, 2048));
+                AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+                var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+                generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+                generator.SetIssuerDN(new X509Name(subject));
+                generator.SetSubjectDN(new X509Name(subject));
+                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+                generator.SetNotAfter(notAfter);
+                generator.SetPublicKey(pair.Public);
+                Org.BouncyCastle.X509.X509Certificate certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
+                container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", certificate.GetTbsCertificate())).Replace("-", "");
+                using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                {
+                    rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+                    rsa.PersistKeyInCsp = true;
+                }
+                Certificate = new X509Certificate2(certificate.GetEncoded());
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Add(Certificate);
+                }
+            }
+
+            public void Dispose()
+            {
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    foreach (X509Certificate2 stored in store.Certificates.Find(X509FindType.FindByThumbprint, Certificate.Thumbprint, false))
+                        store.Remove(stored);
+                }
+                using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                {
+                    rsa.PersistKeyInCsp = false;
+                    rsa.Clear();
+                }
+            }
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace Security.Tests
                     Application.ThreadException += (s2, e2) => Console.WriteLine("DBG3 " + e2.Exception);
                     Invoke(form, "OnOpenClick", null, EventArgs.Empty);
                     try { PumpUntil(() => SigningForm.CurrentDocument != null, "the document to open", 15); }
-                    catch (TimeoutException) { var w = (System.ComponentModel.BackgroundWorker)Field(form, "documentWorker"); Console.WriteLine("DBG2 worker " + (w == null ? "null" : w.IsBusy.ToString())); throw; }
+                    catch (TimeoutException) { var w = (System.ComponentModel.BackgroundWorker)Field(form, "documentWorker"); Console.WriteLine("DBG2 worker " + (w == null ? "null" : w.IsBusy.ToString()) + " file=" + ((OpenFileDialog)Field(form, "openFileDialog")).FileName); throw; }
                 }
 
                 Assert.Empty(passwords);

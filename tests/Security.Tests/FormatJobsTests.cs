@@ -137,7 +137,7 @@ namespace Security.Tests
         /// <summary>
         /// Pumps the UI thread until done() holds, answering dialogs meanwhile.
         /// </summary>
-        public void RunUntil(Func<bool> done, int timeoutSeconds = 60)
+        public void RunUntil(Func<bool> done, int timeoutSeconds = 30)
         {
             DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 })

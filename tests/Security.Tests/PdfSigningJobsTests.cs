@@ -153,6 +153,7 @@ namespace Security.Tests
             private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
             private readonly Dictionary<Type, Func<Form, bool>> actions = new Dictionary<Type, Func<Form, bool>>();
             private readonly HashSet<Form> done = new HashSet<Form>();
+            private readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
             private readonly List<string> messages;
 
             public DialogDriver(List<string> messages)
@@ -173,10 +174,21 @@ namespace Security.Tests
                 {
                     if (done.Contains(form) || !form.Visible)
                         continue;
+                    if (!seen.ContainsKey(form))
+                        seen[form] = DateTime.UtcNow;
                     if (actions.TryGetValue(form.GetType(), out Func<Form, bool> action))
                     {
                         if (action(form))
+                        {
                             done.Add(form);
+                        }
+                        else if (DateTime.UtcNow - seen[form] > TimeSpan.FromSeconds(30))
+                        {
+                            // The window never came to the state the action waits for.
+                            done.Add(form);
+                            messages.Add("not answered, closed: " + form.GetType().Name + ": " + Describe(form));
+                            form.Close();
+                        }
                     }
                     else if (form.GetType().Name == "MessageBoxForm" || form is QuameLor.Core.DetailedMessageDlg)
                     {
@@ -192,6 +204,8 @@ namespace Security.Tests
                 var texts = new List<string>();
                 if (!string.IsNullOrEmpty(control.Text))
                     texts.Add(control.Text);
+                if (control is ListView list)
+                    texts.AddRange(list.Items.Cast<ListViewItem>().Select(i => "[" + string.Join(", ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(t => t.Text)) + "]"));
                 foreach (Control child in control.Controls)
                     texts.Add(Describe(child));
                 return string.Join(" / ", texts.Where(t => t.Length > 0));

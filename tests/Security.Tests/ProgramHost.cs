@@ -33,7 +33,7 @@ namespace Security.Tests
             MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
             bool shown = false;
-            var thread = new Thread(() =>
+            ManualResetEventSlim finished = UiThread.Post(() =>
             {
                 using (var registry = new LoginAgentHost.RegistryValues())
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
@@ -82,15 +82,57 @@ namespace Security.Tests
                     }
                 }
             });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            if (!thread.Join(TimeSpan.FromSeconds(timeoutSeconds + 30)))
+            if (!finished.Wait(TimeSpan.FromSeconds(timeoutSeconds + 30)))
                 throw new TimeoutException("Program.Main did not return after its forms were closed.");
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
             if (!shown)
                 throw new InvalidOperationException("Program.Main returned without showing the main window.");
+        }
+
+        /// <summary>
+        /// The one STA thread the program's runs take turns on. Mono's WinForms posts every
+        /// BackgroundWorker completion (WindowsFormsSynchronizationContext) to a control made on
+        /// the first UI thread of the process, so a run on a later thread would never see one.
+        /// </summary>
+        private static class UiThread
+        {
+            private static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+            private static Thread thread;
+
+            /// <summary>
+            /// Queues body; the event is set when it has run.
+            /// </summary>
+            public static ManualResetEventSlim Post(Action body)
+            {
+                var finished = new ManualResetEventSlim();
+                lock (work)
+                {
+                    if (thread == null)
+                    {
+                        thread = new Thread(() =>
+                        {
+                            foreach (Action next in work.GetConsumingEnumerable())
+                                next();
+                        });
+                        thread.IsBackground = true;
+                        thread.SetApartmentState(ApartmentState.STA);
+                        thread.Start();
+                    }
+                }
+                work.Add(() =>
+                {
+                    try
+                    {
+                        body();
+                    }
+                    finally
+                    {
+                        finished.Set();
+                    }
+                });
+                return finished;
+            }
         }
     }
 }

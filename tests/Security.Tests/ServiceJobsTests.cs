@@ -10,6 +10,8 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using App.Signing;
+using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Cms;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.X509;
 using PdfSharp.Drawing;
@@ -32,6 +34,11 @@ namespace Security.Tests
     /// </summary>
     public class ServiceJobsTests : IDisposable
     {
+        /// <summary>
+        /// Seconds a run of the program may take: longer than any one wait for the program.
+        /// </summary>
+        private const int Timeout = 180;
+
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ServiceJobsTests-" + Guid.NewGuid().ToString("N"));
 
         public ServiceJobsTests()
@@ -81,7 +88,7 @@ namespace Security.Tests
                     Assert.Single(messages);
                     Assert.NotEqual(pdf, SigningForm.CurrentDocument.Path);
                     VerifyPdfSignature(File.ReadAllBytes(SigningForm.CurrentDocument.Path), certificate.CertificateBinary);
-                });
+                }, Timeout);
             }
         }
 
@@ -104,7 +111,7 @@ namespace Security.Tests
                     SignPDFAsyncResult result = null;
                     using (new Dialogs()
                         .On("SealDlg", dialog => Dialogs.EnterPin(dialog, "0" + servers.HsmPin))
-                        .On("DetailedMessageDlg", dialog => details.Add(Dialogs.CloseDetailed(dialog))))
+                        .On("DetailedMessage", dialog => details.Add(Dialogs.CloseDetailed(dialog))))
                     {
                         var _ = form.backgroundWorkerSignPDF_DoWork(null, SigningForm.CurrentDocument, r => result = r, Storage(certificate));
                         PumpUntil(() => result != null, "the seal");
@@ -113,7 +120,7 @@ namespace Security.Tests
                     Assert.Equal(WebAPIDetailedResult.FailedToSignDocument, result.Result);
                     Assert.Contains(details, d => d.Contains("Wrong PIN"));
                     Assert.Same(opened, SigningForm.CurrentDocument);
-                });
+                }, Timeout);
             }
         }
 
@@ -173,7 +180,8 @@ namespace Security.Tests
             byte[] signed = pdf.Skip(r[0]).Take(r[1]).Concat(pdf.Skip(r[2]).Take(r[3])).ToArray();
             string hex = text.Substring(r[0] + r[1] + 1, r[2] - r[0] - r[1] - 2);
             byte[] contents = Enumerable.Range(0, hex.Length / 2).Select(i => byte.Parse(hex.Substring(2 * i, 2), NumberStyles.HexNumber)).ToArray();
-            var cms = new CmsSignedData(new CmsProcessableByteArray(signed), contents);
+            // The placeholder is longer than the CMS: the zeros after it are not read.
+            var cms = new CmsSignedData(new CmsProcessableByteArray(signed), ContentInfo.GetInstance(new Asn1InputStream(contents).ReadObject()));
             SignerInformation signer = cms.GetSignerInfos().GetSigners().Single();
             Assert.True(signer.Verify(new X509CertificateParser().ReadCertificate(certificateDer)), "The CMS does not verify with the certificate");
         }
@@ -274,7 +282,7 @@ namespace Security.Tests
             }
 
             /// <summary>
-            /// DetailedMessageDlg: its message and details, closed with OK.
+            /// DetailedMessageDlg's form: its message and details, closed with OK.
             /// </summary>
             public static string CloseDetailed(Form dialog)
             {

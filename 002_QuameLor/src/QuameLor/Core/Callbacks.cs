@@ -63,5 +63,13 @@ namespace QuameLor.Core
         public static BTGetDeviceNameHandler OnBTGetDeviceName;
 
         public static BTSignHashHandler OnBTSignHash;
+
+        /// <summary>
+        /// Runs a Web API task (sign, visual signature, batch) that came with a custom link, over
+        /// owner; the task is done (its result reported) when the returned task ends.
+        /// </summary>
+        public delegate System.Threading.Tasks.Task WebAPITaskHandler(CustomUrlScheme.WebAPI.WebAPITask task, IWin32Window owner);
+
+        public static WebAPITaskHandler OnWebAPITask;
     }
 }

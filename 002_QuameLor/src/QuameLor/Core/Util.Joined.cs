@@ -1061,7 +1061,10 @@ namespace QuameLor.Core
 
             // Only the first argument is inspected, using a culture-sensitive, case-sensitive
             // prefix match on the UNC-style prefix.
-            return args[0].StartsWith(@"\\IHE") || args[0].StartsWith(@"\\CIP");
+            // A link of the program's custom URL scheme (call-signer:...), which the browser hands
+            // over as the first argument, is one too.
+            return args[0].StartsWith(@"\\IHE") || args[0].StartsWith(@"\\CIP")
+                || args[0].StartsWith(Constants.SCHEME_CALL_SIGNER + ":", StringComparison.OrdinalIgnoreCase);
         }
 
 

@@ -246,6 +246,8 @@ namespace App.Signing {
 									}
 
 									QuameLor.Core.Common.SetInvokedByBrowser();
+									// A Web API task of the link runs in a signing window.
+									QuameLor.Core.Callbacks.OnWebAPITask = SigningForm.RunWebApiTask;
 									Application.Run(new NativeMessagingForm(NativeMessagingForm.Mode.CUS, args, parent, null));
 								}
 								else

@@ -181,11 +181,12 @@ namespace App.Signing
         {
             if (WebAPIData != null)
             {
-                // Batch tasks finish asynchronously with ProcessNextTask as the continuation.
-                // Returning here keeps the form open for the rest of the batch.
+                // Batch tasks finish asynchronously; the continuation releases the task (unless the
+                // batch is to end) and goes on. Returning here keeps the form open for the rest of
+                // the batch.
                 if (WebAPIData.IsPartOfBatch)
                 {
-                    WebAPIData.FinishAsync(this, null, ProcessNextTask);
+                    WebAPIData.FinishAsync(this, null, HandleBatchResult);
                     return;
                 }
             }
@@ -315,9 +316,9 @@ namespace App.Signing
 
                     WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NoInputSpecified;
 
-                    // Each rejected task is finished through FinishAsync with ProcessNextTask as
+                    // Each rejected task is finished through FinishAsync with ReleaseBatchTask as
                     // the continuation, so the batch keeps going.
-                    WebAPISignData.FinishAsync(this, null, ProcessNextTask);
+                    WebAPISignData.FinishAsync(this, null, ReleaseBatchTask);
 
                     return;
                 }
@@ -338,7 +339,7 @@ namespace App.Signing
 
                     WebAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 
-                    WebAPISignData.FinishAsync(this, null, ProcessNextTask);
+                    WebAPISignData.FinishAsync(this, null, ReleaseBatchTask);
 
                     return;
                 }
@@ -361,7 +362,7 @@ namespace App.Signing
 
                     WebAPIVisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NoInputSpecified;
 
-                    WebAPIVisualData.FinishAsync(this, null, ProcessNextTask);
+                    WebAPIVisualData.FinishAsync(this, null, ReleaseBatchTask);
 
                     return;
                 }
@@ -380,7 +381,7 @@ namespace App.Signing
 
                     WebAPIVisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.UnknownInputFormat;
 
-                    WebAPIVisualData.FinishAsync(this, null, ProcessNextTask);
+                    WebAPIVisualData.FinishAsync(this, null, ReleaseBatchTask);
 
                     return;
                 }

@@ -34,6 +34,7 @@ namespace App.Signing
             ribbonButtonList = new List<RibbonButton>();
             passwordDialog = new PasswordDlg(PasswordDlg.PasswordDlgMode.Document);
             outlookTask = task as QuameLor.Core.CustomUrlScheme.OutlookTask;
+            WebApiData = (task as QuameLor.Core.CustomUrlScheme.WebAPI.WebAPITask)?.Data;
 
             InitializeViewer();
 

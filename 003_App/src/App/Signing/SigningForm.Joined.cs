@@ -353,6 +353,48 @@ namespace App.Signing
             return true;
         }
 
+        /// <summary>
+        /// Runs a Web API task that came with a custom link (Callbacks.OnWebAPITask) in a signing
+        /// window of its own over owner. Once the window closes, a batch reports its overall
+        /// result, a single task hands over its signed document and result.
+        /// </summary>
+        internal static async Task RunWebApiTask(WebAPITask task, IWin32Window owner)
+        {
+            using (var form = new SigningForm(new[] { WebAPITask.PREFIX }, task))
+                form.ShowDialog(owner);
+            if (task.Data is WebAPIBatchData batch)
+            {
+                batch.GetOverallResult();
+                batch.WriteStatus();
+            }
+            else if (task.Data != null)
+            {
+                await task.Data.Finish(owner);
+            }
+        }
+
+        /// <summary>
+        /// Starts the window's Web API task: a batch downloads its task list first; a sign or
+        /// visual signature task fetches its document.
+        /// </summary>
+        private void StartWebApiTask()
+        {
+            mCloseOptions = AppCloseType.WEBAPI;
+            if (WebApiData is WebAPIBatchData batch)
+            {
+                StartBatchWorker(batch);
+            }
+            else if (WebApiData is WebAPIVisualData visual)
+            {
+                AreaDataForm = new QuameLor.Core.PELDERIA.FormGetAreaData() { WebAPI_Path = visual.Input };
+                StartVisualSigning(visual, ExternalVisualSignatureMode.COMPLETE);
+            }
+            else if (WebApiData is WebAPISignData sign)
+            {
+                StartAsicSigning(sign);
+            }
+        }
+
         #endregion
 
         #region Start-up, ribbon and status bar
@@ -491,6 +533,10 @@ namespace App.Signing
             else if (command.Equals(CommandLineArgs.Commands.VerifyCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
             {
                 OpenDocument(new VerificationParams() { FilePath = paths[1] }, false, false);
+            }
+            else if (command.Equals(WebAPITask.PREFIX) && WebApiData != null)
+            {
+                StartWebApiTask();
             }
             else if (command.Equals(CommandLineArgs.Commands.RunScriptCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
             {
@@ -2501,7 +2547,8 @@ namespace App.Signing
                 int downloaded = 0;
                 if (worker.WorkerReportsProgress)
                     batch.OnTaskDownloaded += (s, task) => worker.ReportProgress(Math.Min(100, ++downloaded * 100 / Math.Max(1, batch.TotalTaskCount)));
-                batch.Download();
+                // A batch's own Download does nothing: its task list is read by DownloadInput.
+                batch.DownloadInput();
                 e.Result = batch;
             }
         }

@@ -57,7 +57,7 @@ namespace QuameLor.Core.BrowserExtensions
             try
             {
                 if (mMode == Mode.CUS)
-                    ProcessCustomUrl(mArgs.Length > 0 ? mArgs[0] : null);
+                    await ProcessCustomUrl(mArgs.Length > 0 ? mArgs[0] : null);
                 else
                     await NativeMessenger.ProcessNativeMessaging(Owner2, mOrigin, null);
             }
@@ -72,10 +72,11 @@ namespace QuameLor.Core.BrowserExtensions
         }
 
         /// <summary>
-        /// A link to a PELDERIA task is fetched, verified and answered to the form's own URL. Any
-        /// other task kind is not handled in this mode and is reported as unsupported.
+        /// A link to a PELDERIA task is fetched, verified and answered to the form's own URL; a Web
+        /// API task is run by the signing program (Callbacks.OnWebAPITask). Any other task kind is
+        /// not handled in this mode and is reported as unsupported.
         /// </summary>
-        private void ProcessCustomUrl(string link)
+        private async System.Threading.Tasks.Task ProcessCustomUrl(string link)
         {
             if (string.IsNullOrEmpty(link))
             {
@@ -84,6 +85,11 @@ namespace QuameLor.Core.BrowserExtensions
             }
 
             CUSTask task = CertificateRequestHandler.Parse(link, true);
+            if (task is CustomUrlScheme.WebAPI.WebAPITask webApiTask && Callbacks.OnWebAPITask != null)
+            {
+                await Callbacks.OnWebAPITask(webApiTask, Owner2);
+                return;
+            }
             var pelderia = task as PELDERIATask;
             if (pelderia == null)
             {

@@ -48,6 +48,10 @@ namespace QuameLor.Core.CustomUrlScheme
                 // Both prefixes are removed wherever they appear in the unescaped text, not only
                 // at the start, and the match is case-sensitive.
                 string encodedXML = Uri.UnescapeDataString(cus).Replace(Resources.CUSSchemePrefix, "").Replace(RegistrySettings.CUSsignScheme + ":", "");
+                // The scheme of a task link (PELDERIATask.SCHEME_CUS, as NativeMessenger accepts
+                // it) goes too when the resource prefix did not remove it.
+                if (encodedXML.StartsWith(PELDERIATask.SCHEME_CUS + "://", StringComparison.OrdinalIgnoreCase))
+                    encodedXML = encodedXML.Substring(PELDERIATask.SCHEME_CUS.Length + 3);
 
                 // Only one trailing slash is removed, so the payload reaches the Base64 decode
                 // without it.

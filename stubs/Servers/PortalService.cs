@@ -1,0 +1,154 @@
+// Stand-in for the web portal that hands the signing program its tasks (custom links, browser
+// native messaging, Web API) and takes back what the program sends. One path name; the query
+// says what is asked:
+//   ?doc=NAME        GET: the document stored under NAME; PUT/POST: stores the body under NAME
+//                    (the portal's documents, and the signed results the program uploads)
+//   ?status=ID       GET: the status stored for task ID; POST: stores the body as its status
+//   ?batch=A,B&type=T&cert=ID&tsa=URL   GET: a Web API batch of sign tasks, one for each document
+//                    named, each with its input (?doc=A), its output (?doc=A.T) and status receiver
+//                    (?status=A) on this portal, and when given: the advanced signature type T
+//                    (e.g. cades), the signing certificate ID and the timestamp authority to use
+//   ?package=ID&op=OP           GET: the task package of a PELDERIA task: the form operation OP
+//                    (e.g. plugininfo) for document ID
+//   ?requests        GET: the requests served so far, one line each ("METHOD path?query")
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Xml;
+
+namespace StubServers
+{
+    internal sealed class PortalService : IStubService
+    {
+        internal const string PathName = "portal.ashx";
+
+        private readonly ConcurrentDictionary<string, byte[]> documents = new ConcurrentDictionary<string, byte[]>(StringComparer.Ordinal);
+        private readonly ConcurrentDictionary<string, string> statuses = new ConcurrentDictionary<string, string>(StringComparer.Ordinal);
+        private readonly ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
+
+        public void Handle(HttpListenerContext context)
+        {
+            HttpListenerRequest request = context.Request;
+            string method = request.HttpMethod.ToUpperInvariant();
+            var query = request.QueryString;
+            if (query["requests"] == null)
+                requests.Enqueue(method + " " + request.Url.PathAndQuery);
+
+            if (query["doc"] != null)
+            {
+                if (method == "GET")
+                {
+                    if (documents.TryGetValue(query["doc"], out byte[] stored))
+                        Write(context, "application/octet-stream", stored);
+                    else
+                        context.Response.StatusCode = 404;
+                }
+                else
+                {
+                    documents[query["doc"]] = ReadBody(request);
+                    context.Response.StatusCode = 200;
+                }
+            }
+            else if (query["status"] != null)
+            {
+                if (method == "GET")
+                {
+                    if (statuses.TryGetValue(query["status"], out string status))
+                        Write(context, "text/plain", Encoding.UTF8.GetBytes(status));
+                    else
+                        context.Response.StatusCode = 404;
+                }
+                else
+                {
+                    statuses[query["status"]] = Encoding.UTF8.GetString(ReadBody(request));
+                    context.Response.StatusCode = 200;
+                }
+            }
+            else if (query["batch"] != null && method == "GET")
+            {
+                Write(context, "application/xml", Encoding.UTF8.GetBytes(Batch(Address(request), query["batch"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), query["type"], query["cert"], query["tsa"])));
+            }
+            else if (query["package"] != null && method == "GET")
+            {
+                Write(context, "application/xml", Encoding.UTF8.GetBytes(Package(query["op"] ?? "checkapp", query["package"])));
+            }
+            else if (query["requests"] != null && method == "GET")
+            {
+                Write(context, "text/plain", Encoding.UTF8.GetBytes(string.Join("\n", requests)));
+            }
+            else
+            {
+                context.Response.StatusCode = 400;
+            }
+        }
+
+        /// <summary>
+        /// This portal's own address as the client reached it (http://host:port/.../portal.ashx).
+        /// </summary>
+        private static string Address(HttpListenerRequest request)
+        {
+            return request.Url.GetLeftPart(UriPartial.Path);
+        }
+
+        private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+
+        /// <summary>
+        /// The batch of sign tasks: input, output and status receiver of each named document.
+        /// </summary>
+        private static string Batch(string portal, IEnumerable<string> names, string type, string certificateId, string tsa)
+        {
+            var xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><batch>");
+            foreach (string name in names)
+            {
+                string escaped = Uri.EscapeDataString(name);
+                string output = string.IsNullOrEmpty(type) ? escaped + ".signed" : escaped + "." + Uri.EscapeDataString(type);
+                xml.Append("<task type=\"sign\">");
+                xml.Append("<input type=\"url\">").Append(Base64(portal + "?doc=" + escaped)).Append("</input>");
+                xml.Append("<Output type=\"url\">").Append(Base64(portal + "?doc=" + output)).Append("</Output>");
+                xml.Append("<StatusReceiver type=\"url\">").Append(Base64(portal + "?status=" + escaped)).Append("</StatusReceiver>");
+                if (!string.IsNullOrEmpty(type))
+                    xml.Append("<advanced type=\"").Append(SecurityElementEscape(type)).Append("\"/>");
+                if (!string.IsNullOrEmpty(certificateId))
+                    xml.Append("<certificate id=\"").Append(SecurityElementEscape(certificateId)).Append("\"/>");
+                if (!string.IsNullOrEmpty(tsa))
+                    xml.Append("<timestamp url=\"").Append(SecurityElementEscape(tsa)).Append("\" required=\"true\"/>");
+                xml.Append("</task>");
+            }
+            return xml.Append("</batch>").ToString();
+        }
+
+        /// <summary>
+        /// A PELDERIA task package: the form operation's element for the document.
+        /// </summary>
+        private static string Package(string operation, string documentId)
+        {
+            var document = new XmlDocument();
+            XmlElement root = document.CreateElement(XmlConvert.EncodeLocalName(operation));
+            root.SetAttribute("docId", documentId);
+            document.AppendChild(root);
+            return document.OuterXml;
+        }
+
+        private static string SecurityElementEscape(string text) => System.Security.SecurityElement.Escape(text);
+
+        private static byte[] ReadBody(HttpListenerRequest request)
+        {
+            using (var body = new MemoryStream())
+            {
+                request.InputStream.CopyTo(body);
+                return body.ToArray();
+            }
+        }
+
+        private static void Write(HttpListenerContext context, string contentType, byte[] data)
+        {
+            context.Response.StatusCode = 200;
+            context.Response.ContentType = contentType;
+            context.Response.ContentLength64 = data.Length;
+            context.Response.OutputStream.Write(data, 0, data.Length);
+        }
+    }
+}
