@@ -9,7 +9,9 @@
 //                    (?status=A) on this portal, and when given: the advanced signature type T
 //                    (e.g. cades), the signing certificate ID and the timestamp authority to use
 //   ?package=ID&op=OP           GET: the task package of a PELDERIA task: the form operation OP
-//                    (e.g. plugininfo) for document ID
+//                    (e.g. plugininfo) for document ID, as CMS SignedData holding the XML, signed
+//                    with the portal's certificate (self-signed, CN=127.0.0.1, the host it serves
+//                    on; made at start and printed as "Portal certificate: " and its Base64)
 //   ?requests        GET: the requests served so far, one line each ("METHOD path?query")
 using System;
 using System.Collections.Concurrent;
@@ -18,6 +20,15 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Xml;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities.Collections;
+using Org.BouncyCastle.X509;
 
 namespace StubServers
 {
@@ -28,13 +39,36 @@ namespace StubServers
         private readonly ConcurrentDictionary<string, byte[]> documents = new ConcurrentDictionary<string, byte[]>(StringComparer.Ordinal);
         private readonly ConcurrentDictionary<string, string> statuses = new ConcurrentDictionary<string, string>(StringComparer.Ordinal);
         private readonly ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
+        private readonly AsymmetricKeyParameter key;
+        private readonly X509Certificate certificate;
+
+        public PortalService()
+        {
+            var random = new SecureRandom();
+            var keys = new RsaKeyPairGenerator();
+            keys.Init(new KeyGenerationParameters(random, 2048));
+            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+            key = pair.Private;
+
+            var name = new X509Name("CN=127.0.0.1, O=StubServers portal");
+            var generator = new X509V3CertificateGenerator();
+            generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+            generator.SetIssuerDN(name);
+            generator.SetSubjectDN(name);
+            generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
+            generator.SetPublicKey(pair.Public);
+            certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", key, random));
+            Console.WriteLine("Portal certificate: " + Convert.ToBase64String(certificate.GetEncoded()));
+        }
 
         public void Handle(HttpListenerContext context)
         {
             HttpListenerRequest request = context.Request;
             string method = request.HttpMethod.ToUpperInvariant();
             var query = request.QueryString;
-            if (query["requests"] == null)
+            bool listing = request.Url.Query == "?requests";
+            if (!listing)
                 requests.Enqueue(method + " " + request.Url.PathAndQuery);
 
             if (query["doc"] != null)
@@ -73,9 +107,9 @@ namespace StubServers
             }
             else if (query["package"] != null && method == "GET")
             {
-                Write(context, "application/xml", Encoding.UTF8.GetBytes(Package(query["op"] ?? "checkapp", query["package"])));
+                Write(context, "application/pkcs7-mime", Sign(Encoding.UTF8.GetBytes(Package(query["op"] ?? "checkapp", query["package"]))));
             }
-            else if (query["requests"] != null && method == "GET")
+            else if (listing && method == "GET")
             {
                 Write(context, "text/plain", Encoding.UTF8.GetBytes(string.Join("\n", requests)));
             }
@@ -130,6 +164,18 @@ namespace StubServers
             root.SetAttribute("docId", documentId);
             document.AppendChild(root);
             return document.OuterXml;
+        }
+
+        /// <summary>
+        /// The content in CMS SignedData (encapsulated), signed with the portal's certificate,
+        /// which it carries.
+        /// </summary>
+        private byte[] Sign(byte[] content)
+        {
+            var generator = new CmsSignedDataGenerator();
+            generator.AddSigner(key, certificate, CmsSignedGenerator.DigestSha256);
+            generator.AddCertificates(CollectionUtilities.CreateStore(new List<X509Certificate> { certificate }));
+            return generator.Generate(new CmsProcessableByteArray(content), true).GetEncoded();
         }
 
         private static string SecurityElementEscape(string text) => System.Security.SecurityElement.Escape(text);

@@ -370,7 +370,41 @@ namespace pdftron.PDF
 
         public Obj GetRoot()
         {
-            return new Obj(NeedDoc().Internals.Catalog, this);
+            // Before its security handler is initialized, an encrypted document's object structure
+            // can still be read (its strings and streams stay encrypted).
+            return new Obj((Doc ?? LockedView()).Internals.Catalog, this);
+        }
+
+        private PdfDocument mLockedView;
+
+        /// <summary>
+        /// The object structure of a document still waiting for its password: PDFsharp asks for the
+        /// password of any file whose trailer names /Encrypt, so a copy with the key renamed is read.
+        /// </summary>
+        private PdfDocument LockedView()
+        {
+            if (mLockedView == null)
+            {
+                byte[] copy = (byte[])mSource.Clone();
+                byte[] key = System.Text.Encoding.ASCII.GetBytes("/Encrypt");
+                for (int i = 0; i + key.Length <= copy.Length; i++)
+                {
+                    int k = 0;
+                    while (k < key.Length && copy[i + k] == key[k])
+                        k++;
+                    if (k == key.Length)
+                        copy[i + k - 1] = (byte)'x';
+                }
+                try
+                {
+                    mLockedView = PdfReader.Open(new MemoryStream(copy, false), PdfDocumentOpenMode.InformationOnly);
+                }
+                catch (Exception ex)
+                {
+                    throw new PDFNetException("The document is password protected; initialize its security handler first", ex);
+                }
+            }
+            return mLockedView;
         }
 
         /// <summary>A trailer dictionary holding the document's /Root and /Info.</summary>

@@ -242,7 +242,8 @@ namespace Security.Tests
                     using (var dialog = new CmsDialog())
                     using (var driver = new Ui.DialogDriver(messages))
                     {
-                        driver.On<CertDlg>(certDlg => Ui.ChooseCertificate(certDlg, subject));
+                        DateTime giveUp = DateTime.UtcNow.AddSeconds(20);
+                        driver.On<CertDlg>(certDlg => { if (Ui.ChooseCertificate(certDlg, subject)) return true; if (DateTime.UtcNow < giveUp) return false; messages.Add("DEBUG " + string.Join(" | ", Ui.Field<ListView>(certDlg, "certListView").Items.Cast<ListViewItem>().Select(i => string.Join(",", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))))); certDlg.Close(); throw new Exception(string.Join(";", messages)); });
                         dialog.Show(form);
                         var input = Ui.Field<TextBox>(dialog, "textBoxInput");
                         var result = Ui.Field<TextBox>(dialog, "textBoxResult");

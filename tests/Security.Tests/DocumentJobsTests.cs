@@ -57,10 +57,8 @@ namespace Security.Tests
                     .On("PasswordDlg", dialog => DialogAnswers.EnterPassword(dialog, passwords.Dequeue()))
                     .On("MessageBoxForm", dialog => errors.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
                 {
-                    Application.ThreadException += (s2, e2) => Console.WriteLine("DBG3 " + e2.Exception);
                     Invoke(form, "OnOpenClick", null, EventArgs.Empty);
-                    try { PumpUntil(() => SigningForm.CurrentDocument != null, "the document to open", 15); }
-                    catch (TimeoutException) { var w = (System.ComponentModel.BackgroundWorker)Field(form, "documentWorker"); Console.WriteLine("DBG2 worker " + (w == null ? "null" : w.IsBusy.ToString()) + " file=" + ((OpenFileDialog)Field(form, "openFileDialog")).FileName); throw; }
+                    PumpUntil(() => SigningForm.CurrentDocument != null, "the document to open");
                 }
 
                 Assert.Empty(passwords);
@@ -170,7 +168,6 @@ namespace Security.Tests
             {
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    Console.WriteLine("DBG " + dialog.GetType().FullName + " v=" + dialog.Visible + " m=" + dialog.Modal + " s=" + seen.Contains(dialog));
                     if (!dialog.Visible || !dialog.Modal || seen.Contains(dialog))
                         continue;
                     seen.Add(dialog);

@@ -45,8 +45,7 @@ namespace Security.Tests
                     .OnFileDialog(output);
                 ProgramHost.Run(new string[0], form =>
                 {
-                    Click(form, "highlightButton");
-                    dialogs.RunUntil(() => dialogs.Shown.Any(s => s.Contains("Message_CAdES_Saved")));
+                    dialogs.Run(() => Click(form, "highlightButton"), () => dialogs.Shown.Any(s => s.Contains("Message_CAdES_Saved")));
                 });
 
                 var cms = new SignedCms();
@@ -135,15 +134,17 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// Pumps the UI thread until done() holds, answering dialogs meanwhile.
+        /// Runs action (a click), then pumps the UI thread until done() holds, answering dialogs
+        /// meanwhile (also those the action itself shows).
         /// </summary>
-        public void RunUntil(Func<bool> done, int timeoutSeconds = 30)
+        public void Run(Action action, Func<bool> done, int timeoutSeconds = 30)
         {
             DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
             using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
             {
                 timer.Tick += (sender, e) => Answer();
                 timer.Start();
+                action();
                 while (!done())
                 {
                     if (DateTime.UtcNow > deadline)

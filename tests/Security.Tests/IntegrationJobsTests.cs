@@ -4,12 +4,22 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Net;
 using System.Runtime.ExceptionServices;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using App.Signing;
 using Newtonsoft.Json.Linq;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
@@ -133,6 +143,132 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// J21: a task link in a native message (the portal's document id, its package on the
+        /// portal) is fetched, its signature checked (the portal's certificate, trusted by the
+        /// user, issued to the portal's host) and its form operation answered to the browser.
+        /// </summary>
+        [Fact]
+        public void NativeMessagingTaskLinkIsFetchedFromThePortalAndAnswered()
+        {
+            using (var portal = new Portal())
+            using (var signer = new SignerProcess(ChromeArguments))
+            {
+                signer.WriteMessage(new JObject { ["request"] = "task", ["dl"] = portal.TaskLink("42", "plugininfo") }.ToString(Newtonsoft.Json.Formatting.None));
+                JObject reply = signer.ReadMessage();
+                Assert.Equal("task", (string)reply["response"]);
+                Assert.Equal("42", (string)reply["docId"]);
+                Assert.Contains("<pluginInfo NAME=\"" + QuameLor.Core.Common.APP_NAME_SHORT + "\"", (string)reply["result"]);
+                Assert.Contains("GET /portal.ashx?package=42&op=plugininfo", portal.Requests());
+                Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(30)));
+            }
+        }
+
+        /// <summary>
+        /// J20: a Web API batch link from the portal (the custom URL scheme the browser hands the
+        /// program) has every document of the portal's batch list CAdES-signed with the requested
+        /// certificate and timestamped, uploads each signature and each task's status, then the
+        /// batch's overall status, and ends.
+        /// </summary>
+        [Fact]
+        public void WebApiBatchSignsEveryDocumentAndReportsToThePortal()
+        {
+            using (var portal = new Portal())
+            using (var certificate = new SigningCertificate("Web API Signer"))
+            using (var registry = RuntimeRegistered())
+            using (var folder = new TempFolder())
+            {
+                var documents = new Dictionary<string, byte[]>
+                {
+                    ["a.pdf"] = File.ReadAllBytes(folder.CreatePdf("a.pdf", 1)),
+                    ["b.pdf"] = File.ReadAllBytes(folder.CreatePdf("b.pdf", 2)),
+                };
+                foreach (var document in documents)
+                    portal.Put(document.Key, document.Value);
+
+                string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&cert=" + certificate.Certificate.Thumbprint + "&tsa=" + Uri.EscapeDataString(portal.TsaUrl);
+                using (var signer = new SignerProcess(WebApiLink("batch", batch, portal.Address + "?status=batch")))
+                    Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(180)), "The batch did not end.");
+
+                foreach (var document in documents)
+                {
+                    var cms = new SignedCms();
+                    cms.Decode(portal.Document(document.Key + ".cades"));
+                    cms.CheckSignature(true);
+                    Assert.Equal(document.Value, cms.ContentInfo.Content);
+                    SignerInfo signerInfo = cms.SignerInfos.Cast<SignerInfo>().Single();
+                    Assert.Equal(certificate.Certificate.Thumbprint, signerInfo.Certificate.Thumbprint);
+                    // The timestamp token of the portal's timestamp authority (id-aa-signatureTimeStampToken).
+                    Assert.Contains(signerInfo.UnsignedAttributes.Cast<CryptographicAttributeObject>(), a => a.Oid.Value == "1.2.840.113549.1.9.16.2.14");
+                    Assert.Equal("None", portal.Status(document.Key));
+                }
+                Assert.Equal("BatchResultDone", portal.Status("batch"));
+            }
+        }
+
+        /// <summary>
+        /// J20 rule: in a batch that runs without a window (NoGUI), a requested certificate the
+        /// user does not have ends the batch at its first task, which and the batch report
+        /// CertificateNotFound; the later documents are left alone.
+        /// </summary>
+        [Fact]
+        public void WebApiBatchWithAnUnknownCertificateEndsAtItsFirstTask()
+        {
+            using (var portal = new Portal())
+            using (var registry = RuntimeRegistered())
+            using (var folder = new TempFolder())
+            {
+                portal.Put("a.pdf", File.ReadAllBytes(folder.CreatePdf("a.pdf", 1)));
+                portal.Put("b.pdf", File.ReadAllBytes(folder.CreatePdf("b.pdf", 1)));
+
+                string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&cert=" + new string('0', 40);
+                using (var signer = new SignerProcess(WebApiLink("batch", batch, portal.Address + "?status=batch", "<NoGUI/>")))
+                    Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(120)), "The batch did not end.");
+
+                Assert.Equal("CertificateNotFound", portal.Status("a.pdf"));
+                Assert.Equal("CertificateNotFound", portal.Status("batch"));
+                Assert.Null(portal.Document("a.pdf.cades"));
+                Assert.DoesNotContain("GET /portal.ashx?doc=b.pdf", portal.Requests());
+            }
+        }
+
+        /// <summary>
+        /// J22: the program started with a custom link (as the browser starts it for the link's
+        /// scheme) fetches the portal's task package and checks it, then ends.
+        /// </summary>
+        [Fact]
+        public void CustomLinkFetchesAndChecksThePortalsTaskPackage()
+        {
+            using (var portal = new Portal())
+            using (var registry = RuntimeRegistered())
+            {
+                using (var signer = new SignerProcess(portal.TaskLink("7", "checkapp")))
+                    Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(90)), "The program did not end after the link's task.");
+                Assert.Contains("GET /portal.ashx?package=7&op=checkapp", portal.Requests());
+            }
+        }
+
+        /// <summary>
+        /// J22: an Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
+        /// program marks the start as the add-in's and opens its main window with the parsed task
+        /// rather than taking the link for a file.
+        /// </summary>
+        [Fact]
+        public void OutlookTaskLinkOpensTheMainWindowForTheAddIn()
+        {
+            string message = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"msgId\":\"AAMkAGI2\",\"name\":\"contract.pdf\",\"size\":1024,\"contentType\":\"application/pdf\"}"));
+            string link = "call-signer://outlooktask/?message=" + Uri.EscapeDataString(message) + "&uploadAs=signed.pdf";
+            ProgramHost.Run(new[] { link }, form =>
+            {
+                Assert.True(QuameLor.Core.Common.WasInvokedByOutlookAddIn());
+                var task = (QuameLor.Core.CustomUrlScheme.OutlookTask)typeof(SigningForm).GetField("outlookTask", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.Equal("AAMkAGI2", task.MessageId);
+                Assert.Equal("contract.pdf", task.AttachmentName);
+                Assert.Equal("signed.pdf", task.UploadAs);
+                Assert.True(form.Controls.Find("splashPanel", true).Single().Visible);
+            });
+        }
+
+        /// <summary>
         /// J23: the repeated tasks switch runs the task after the count (here an operations
         /// script) that many times, each run a program of its own, and ends when they have.
         /// </summary>
@@ -230,6 +366,21 @@ namespace Security.Tests
             using (PdfDocument document = PdfReader.Open(pdf, PdfDocumentOpenMode.Import))
                 return document.PageCount;
         }
+
+        /// <summary>
+        /// A Web API link of the custom URL scheme: the task element (type, input URL, status
+        /// receiver, more elements) in Base64 after the scheme.
+        /// </summary>
+        private static string WebApiLink(string type, string input, string statusReceiver, string more = "")
+        {
+            string task = "<browserWebAPIcmdPackage type=\"" + type + "\">"
+                + "<input type=\"url\">" + Base64(input) + "</input>"
+                + "<StatusReceiver type=\"url\">" + Base64(statusReceiver) + "</StatusReceiver>"
+                + more + "</browserWebAPIcmdPackage>";
+            return "call-signer://" + Base64(task);
+        }
+
+        private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 
         /// <summary>
         /// The Visual C++ runtime registered as its installer registers it (the program refuses to
@@ -381,6 +532,195 @@ namespace Security.Tests
                     // Already ended.
                 }
                 process.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The stand-in servers (stubs/Servers) on a free port with their portal: its certificate
+        /// is trusted by the user (the current user's root store) for the test, as a user trusts
+        /// their portal.
+        /// </summary>
+        private sealed class Portal : IDisposable
+        {
+            private readonly Process process;
+            private readonly StringBuilder output = new StringBuilder();
+            private readonly X509Certificate2 certificate;
+
+            public string BaseUrl { get; }
+
+            public string Address => BaseUrl + "portal.ashx";
+
+            public string TsaUrl => BaseUrl + "pdf.asmx";
+
+            public Portal()
+            {
+                int port = LoginAgentHost.FreePort();
+                BaseUrl = "http://127.0.0.1:" + port + "/";
+                string exe = System.IO.Path.Combine(TestPaths.ProjectOutput("stubs/Servers"), "StubServers.exe");
+                process = new Process
+                {
+                    StartInfo = new ProcessStartInfo("mono", "\"" + exe + "\" " + port)
+                    {
+                        UseShellExecute = false,
+                        RedirectStandardOutput = true,
+                        RedirectStandardError = true,
+                    },
+                };
+                process.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+                process.ErrorDataReceived += (sender, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+                process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+                DateTime deadline = DateTime.UtcNow.AddSeconds(60);
+                string text;
+                while (!(text = Output).Contains("listening on") && !process.HasExited && DateTime.UtcNow < deadline)
+                    Thread.Sleep(100);
+                const string prefix = "Portal certificate: ";
+                string line = text.Split('\n').FirstOrDefault(l => l.StartsWith(prefix, StringComparison.Ordinal));
+                if (!text.Contains("listening on") || line == null)
+                {
+                    Dispose();
+                    throw new InvalidOperationException("The stand-in servers did not start:" + Environment.NewLine + text);
+                }
+                certificate = new X509Certificate2(Convert.FromBase64String(line.Substring(prefix.Length).Trim()));
+                using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Add(certificate);
+                }
+            }
+
+            private string Output
+            {
+                get { lock (output) return output.ToString(); }
+            }
+
+            /// <summary>
+            /// A task link of the custom URL scheme: the portal's package of the form operation
+            /// for the document, in Base64 after the scheme.
+            /// </summary>
+            public string TaskLink(string documentId, string operation)
+            {
+                string package = System.Security.SecurityElement.Escape(Address + "?package=" + documentId + "&op=" + operation);
+                return "call-signer://" + Base64("<signString type=\"" + operation + "\"><data><url>" + package + "</url><task>" + documentId + "</task></data></signString>");
+            }
+
+            public void Put(string name, byte[] data)
+            {
+                using (var client = new WebClient())
+                    client.UploadData(Address + "?doc=" + Uri.EscapeDataString(name), "PUT", data);
+            }
+
+            /// <summary>The document stored under name, null when there is none.</summary>
+            public byte[] Document(string name) => Get("doc=" + Uri.EscapeDataString(name));
+
+            public string Status(string id)
+            {
+                byte[] status = Get("status=" + Uri.EscapeDataString(id));
+                return status == null ? null : Encoding.UTF8.GetString(status);
+            }
+
+            /// <summary>The requests the portal served, "METHOD path?query" each.</summary>
+            public string[] Requests() => Encoding.UTF8.GetString(Get("requests")).Split('\n');
+
+            private byte[] Get(string query)
+            {
+                using (var client = new WebClient())
+                {
+                    try
+                    {
+                        return client.DownloadData(Address + "?" + query);
+                    }
+                    catch (WebException ex) when ((ex.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.NotFound)
+                    {
+                        return null;
+                    }
+                }
+            }
+
+            public void Dispose()
+            {
+                if (certificate != null)
+                {
+                    using (var store = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+                    {
+                        store.Open(OpenFlags.ReadWrite);
+                        store.Remove(certificate);
+                    }
+                }
+                try
+                {
+                    if (!process.HasExited)
+                    {
+                        process.Kill();
+                        process.WaitForExit(10000);
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // Already ended.
+                }
+                process.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// A self-signed RSA signing certificate (BouncyCastle) valid for two years, so that the
+        /// program's expiry check leaves it be, in the current user's MY store with its private key
+        /// (Mono keeps the key in the container named by the hex SHA-256 of the certificate's
+        /// to-be-signed part). Removed with its key on Dispose.
+        /// </summary>
+        private sealed class SigningCertificate : IDisposable
+        {
+            private readonly CspParameters container;
+
+            public X509Certificate2 Certificate { get; }
+
+            public SigningCertificate(string commonName)
+            {
+                var keys = new RsaKeyPairGenerator();
+                keys.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(new SecureRandom(), 2048));
+                var pair = keys.GenerateKeyPair();
+                var name = new X509Name("CN=" + commonName + ", O=Security Tests");
+                var generator = new X509V3CertificateGenerator();
+                generator.SetSerialNumber(Org.BouncyCastle.Math.BigInteger.ValueOf(DateTime.UtcNow.Ticks));
+                generator.SetIssuerDN(name);
+                generator.SetSubjectDN(name);
+                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+                generator.SetNotAfter(DateTime.UtcNow.AddYears(2));
+                generator.SetPublicKey(pair.Public);
+                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
+                var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
+
+                byte[] hash;
+                using (var sha = SHA256.Create())
+                    hash = sha.ComputeHash(certificate.GetTbsCertificate());
+                container = new CspParameters { KeyContainerName = BitConverter.ToString(hash).Replace("-", "") };
+                using (var rsa = new RSACryptoServiceProvider(container))
+                {
+                    rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+                    rsa.PersistKeyInCsp = true;
+                }
+                Certificate = new X509Certificate2(certificate.GetEncoded());
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Add(Certificate);
+                }
+            }
+
+            public void Dispose()
+            {
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Remove(Certificate);
+                }
+                using (var rsa = new RSACryptoServiceProvider(container))
+                {
+                    rsa.PersistKeyInCsp = false;
+                    rsa.Clear();
+                }
             }
         }
 

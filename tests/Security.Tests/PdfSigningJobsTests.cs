@@ -247,6 +247,8 @@ namespace Security.Tests
             generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
             generator.SetPublicKey(pair.Public);
             generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
+            // id-kp-documentSigning (RFC 9336): the certificate dialog lists signing certificates only.
+            generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
             Certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
 
             // Mono finds a stored certificate's key in the container named by the hex digits of the

@@ -33,7 +33,7 @@ namespace Security.Tests
             MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
             bool shown = false;
-            ManualResetEventSlim finished = UiThread.Post(() =>
+            System.Threading.Tasks.Task finished = UiThread.Post(() =>
             {
                 using (var registry = new LoginAgentHost.RegistryValues())
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
@@ -41,8 +41,16 @@ namespace Security.Tests
                     registry.Set(RuntimeKey + (Environment.Is64BitProcess ? "x64" : "x86"), "Installed", 1);
                     registry.Set(LoginAgentKey, "S291806", loginAgent ? 1 : 0);
                     DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+                    bool closing = false;
                     timer.Tick += (sender, e) =>
                     {
+                        if (closing)
+                        {
+                            // What the program shows while it ends (an error dialog of Main, a
+                            // prompt) is closed too, the topmost first, until Main returns.
+                            Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
+                            return;
+                        }
                         SigningForm form = Application.OpenForms.OfType<SigningForm>().FirstOrDefault(f => f.Visible);
                         if (form == null && DateTime.UtcNow < deadline)
                             return;
@@ -60,8 +68,9 @@ namespace Security.Tests
                         }
                         finally
                         {
-                            foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
-                                open.Close();
+                            closing = true;
+                            CloseOpenForms();
+                            timer.Start();
                         }
                     };
                     timer.Start();
@@ -90,6 +99,12 @@ namespace Security.Tests
                 throw new InvalidOperationException("Program.Main returned without showing the main window.");
         }
 
+        private static void CloseOpenForms()
+        {
+            foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                open.Close();
+        }
+
         /// <summary>
         /// The one STA thread the program's runs take turns on. Mono's WinForms posts every
         /// BackgroundWorker completion (WindowsFormsSynchronizationContext) to a control made on
@@ -101,11 +116,11 @@ namespace Security.Tests
             private static Thread thread;
 
             /// <summary>
-            /// Queues body; the event is set when it has run.
+            /// Queues body; the task ends when it has run (faulted when it threw).
             /// </summary>
-            public static ManualResetEventSlim Post(Action body)
+            public static System.Threading.Tasks.Task Post(Action body)
             {
-                var finished = new ManualResetEventSlim();
+                var finished = new System.Threading.Tasks.TaskCompletionSource<bool>();
                 lock (work)
                 {
                     if (thread == null)
@@ -125,13 +140,14 @@ namespace Security.Tests
                     try
                     {
                         body();
+                        finished.SetResult(true);
                     }
-                    finally
+                    catch (Exception ex)
                     {
-                        finished.Set();
+                        finished.SetException(ex);
                     }
                 });
-                return finished;
+                return finished.Task;
             }
         }
     }

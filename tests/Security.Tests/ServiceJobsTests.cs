@@ -124,6 +124,71 @@ namespace Security.Tests
             }
         }
 
+        /// <summary>
+        /// J12: the open PDF is converted to PDF/A on the LTD service (format chosen in the
+        /// conversion options): the converted document replaces it in the viewer, a PDF/A with
+        /// the pages and title of the original.
+        /// </summary>
+        [Fact]
+        public void ConvertOpenPdfToPdfAOnTheLtdService()
+        {
+            string pdf = WriteTextPdf("report.pdf", "Quarterly report", 2);
+            using (var servers = new StandInServers())
+            using (new LtdAddress(servers.LtdUrl))
+            {
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    PumpUntil(() => SigningForm.CurrentDocument != null, "the document to open");
+                    PDFDocEx opened = SigningForm.CurrentDocument;
+                    LogIn(servers);
+                    using (new Dialogs().On("ConvertOptionsDialog", dialog => Dialogs.ChooseFormat(dialog, QuameLor.LTDService.PdfFormat.PDF_A_2b)))
+                    {
+                        Invoke(form, "StartConversion", form, false);
+                        PumpUntil(() => SigningForm.CurrentDocument != opened, "the converted document");
+                    }
+
+                    using (PdfDocument converted = PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(Bytes(SigningForm.CurrentDocument)), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                    {
+                        Assert.Equal(2, converted.PageCount);
+                        Assert.Equal("Quarterly report", converted.Info.Title);
+                        Assert.Contains("pdfaid:part", Encoding.UTF8.GetString(((PdfDictionary)converted.Internals.Catalog.Elements.GetReference("/Metadata").Value).Stream.UnfilteredValue));
+                    }
+                }, Timeout);
+            }
+        }
+
+        /// <summary>
+        /// J12: a web page converted to PDF on the LTD service opens as a new document holding
+        /// the page's title and text.
+        /// </summary>
+        [Fact]
+        public void ConvertWebPageOpensItsText()
+        {
+            using (var servers = new StandInServers())
+            using (new LtdAddress(servers.LtdUrl))
+            using (var page = new WebPage("<html><head><title>Opening hours</title></head><body><h1>Opening hours</h1><p>Monday to Friday 8 to 16</p><script>var hidden = 1;</script></body></html>"))
+            {
+                ProgramHost.Run(new string[0], form =>
+                {
+                    LogIn(servers);
+                    var worker = new System.ComponentModel.BackgroundWorker { WorkerSupportsCancellation = true };
+                    worker.DoWork += (System.ComponentModel.DoWorkEventHandler)Delegate.CreateDelegate(typeof(System.ComponentModel.DoWorkEventHandler), form, "ConvertWebPageWork");
+                    worker.RunWorkerCompleted += (System.ComponentModel.RunWorkerCompletedEventHandler)Delegate.CreateDelegate(typeof(System.ComponentModel.RunWorkerCompletedEventHandler), form, "WebPageConverted");
+                    using (new Dialogs())
+                    {
+                        worker.RunWorkerAsync(page.Url);
+                        PumpUntil(() => SigningForm.CurrentDocument != null, "the converted page");
+                    }
+
+                    using (PdfDocument converted = PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(Bytes(SigningForm.CurrentDocument)), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                    {
+                        string text = string.Join("\n", converted.Pages.Cast<PdfPage>().SelectMany(PageText));
+                        Assert.Equal("Opening hours\nOpening hours\nMonday to Friday 8 to 16", text);
+                    }
+                }, Timeout);
+            }
+        }
+
         // ---- outside state the jobs rest on ----
 
         /// <summary>
@@ -133,11 +198,19 @@ namespace Security.Tests
         /// </summary>
         private static TElX509Certificate LogInAndGetHsmCertificate(StandInServers servers)
         {
-            Common.UserData = new CurrentUserData("seal-user", "seal-password", servers.QwsUrl);
+            LogIn(servers);
             Common.HSMService = new HSMWebServiceEx(Common.UserData);
             TElX509Certificate certificate = Common.HSMService.GetCertWithAlias(servers.HsmAlias, out string error);
             Assert.True(certificate != null, "HSM certificate not listed: " + error);
             return certificate;
+        }
+
+        /// <summary>
+        /// A logged-in user (J25): the program's conversions and seals are for logged-in users only.
+        /// </summary>
+        private static void LogIn(StandInServers servers)
+        {
+            Common.UserData = new CurrentUserData("seal-user", "seal-password", servers.QwsUrl);
         }
 
         private static TElMemoryCertStorage Storage(TElX509Certificate certificate)
@@ -150,20 +223,67 @@ namespace Security.Tests
         // ---- inputs and results ----
 
         /// <summary>
-        /// A one-page PDF with a line of text.
+        /// A PDF of pages with a grey bar, the text as its title.
         /// </summary>
-        private string WriteTextPdf(string name, string text)
+        private string WriteTextPdf(string name, string text, int pages = 1)
         {
             string path = Path.Combine(folder, name);
             using (var document = new PdfDocument())
             {
-                PdfPage page = document.AddPage();
-                using (XGraphics graphics = XGraphics.FromPdfPage(page))
-                    graphics.DrawRectangle(XBrushes.LightGray, 50, 50, 200, 20);
+                for (int i = 0; i < pages; i++)
+                {
+                    using (XGraphics graphics = XGraphics.FromPdfPage(document.AddPage()))
+                        graphics.DrawRectangle(XBrushes.LightGray, 50, 50 + 30 * i, 200, 20);
+                }
                 document.Info.Title = text;
                 document.Save(path);
             }
             return path;
+        }
+
+        /// <summary>
+        /// The document's bytes as the viewer holds them.
+        /// </summary>
+        private byte[] Bytes(PDFDocEx document)
+        {
+            string path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".pdf");
+            document.Save(path);
+            return File.ReadAllBytes(path);
+        }
+
+        /// <summary>
+        /// The strings the page shows (its text operators), one a line of text.
+        /// </summary>
+        private static IEnumerable<string> PageText(PdfPage page)
+        {
+            var strings = new List<string>();
+            Collect(PdfSharp.Pdf.Content.ContentReader.ReadContent(page), strings);
+            return strings;
+        }
+
+        private static void Collect(PdfSharp.Pdf.Content.Objects.CObject content, List<string> strings)
+        {
+            if (content is PdfSharp.Pdf.Content.Objects.COperator op && (op.OpCode.Name == "Tj" || op.OpCode.Name == "TJ"))
+            {
+                var line = new StringBuilder();
+                foreach (PdfSharp.Pdf.Content.Objects.CObject operand in op.Operands)
+                    AppendStrings(operand, line);
+                strings.Add(line.ToString());
+            }
+            else if (content is PdfSharp.Pdf.Content.Objects.CSequence sequence)
+            {
+                foreach (PdfSharp.Pdf.Content.Objects.CObject item in sequence)
+                    Collect(item, strings);
+            }
+        }
+
+        private static void AppendStrings(PdfSharp.Pdf.Content.Objects.CObject operand, StringBuilder line)
+        {
+            if (operand is PdfSharp.Pdf.Content.Objects.CString text)
+                line.Append(text.Value);
+            else if (operand is PdfSharp.Pdf.Content.Objects.CSequence array)
+                foreach (PdfSharp.Pdf.Content.Objects.CObject item in array)
+                    AppendStrings(item, line);
         }
 
         /// <summary>
@@ -187,6 +307,22 @@ namespace Security.Tests
         }
 
         // ---- driving the program ----
+
+        private static object Invoke(object target, string method, params object[] args)
+        {
+            MethodInfo info = target.GetType()
+                .GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Single(m => m.Name == method && m.GetParameters().Length == args.Length);
+            try
+            {
+                return info.Invoke(info.IsStatic ? null : target, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
 
         /// <summary>
         /// Runs the UI thread's messages (background workers' completions, dialogs) until
@@ -242,7 +378,7 @@ namespace Security.Tests
                     }
                     else
                     {
-                        unexpected.Add(dialog.GetType().Name + " '" + dialog.Text + "': " + MessageText(dialog));
+                        unexpected.Add(dialog.GetType().Name + " '" + dialog.Text + "': " + MessageText(dialog) + " " + Texts(dialog));
                         dialog.DialogResult = DialogResult.Cancel;
                     }
                 }
@@ -286,9 +422,21 @@ namespace Security.Tests
             /// </summary>
             public static string CloseDetailed(Form dialog)
             {
-                string text = string.Join(Environment.NewLine, All(dialog).OfType<TextBoxBase>().Select(t => t.Text).Concat(All(dialog).OfType<Label>().Select(l => l.Text)));
+                string text = Texts(dialog);
                 dialog.DialogResult = DialogResult.OK;
                 return text;
+            }
+
+            private static string Texts(Form dialog) =>
+                string.Join(Environment.NewLine, All(dialog).OfType<TextBoxBase>().Select(t => t.Text).Concat(All(dialog).OfType<Label>().Select(l => l.Text)));
+
+            /// <summary>
+            /// ConvertOptionsDialog: the PDF/A format picked, then OK.
+            /// </summary>
+            public static void ChooseFormat(Form dialog, QuameLor.LTDService.PdfFormat format)
+            {
+                ((ComboBox)Named(dialog, "formatComboBox")).SelectedItem = format;
+                ((Button)Named(dialog, "okButton")).PerformClick();
             }
 
             private static string MessageText(Form dialog)
@@ -296,6 +444,77 @@ namespace Security.Tests
                 FieldInfo field = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 return field?.GetValue(dialog) as string ?? dialog.Text;
             }
+        }
+
+        /// <summary>
+        /// The LTD service's address in the program's settings (Signer.exe.config:
+        /// QuameLor.Properties.Settings, Long_Term_Docs_Signer_LTDService_LTDWebService), put back
+        /// after the test. The program makes its LTD client once a process
+        /// (AppSettings.WebPdfConverter); the client of an earlier run here is dropped, as a new
+        /// start of the program begins without one.
+        /// </summary>
+        private sealed class LtdAddress : IDisposable
+        {
+            private const string Name = "Long_Term_Docs_Signer_LTDService_LTDWebService";
+            private readonly System.Configuration.SettingsBase settings;
+            private readonly object previous;
+
+            public LtdAddress(string url)
+            {
+                Type type = typeof(Program).Assembly.GetType("QuameLor.Properties.Settings", true);
+                settings = (System.Configuration.SettingsBase)type.GetProperty("Default", BindingFlags.Public | BindingFlags.Static).GetValue(null);
+                previous = settings[Name];
+                settings[Name] = url;
+                DropClient();
+            }
+
+            public void Dispose()
+            {
+                settings[Name] = previous;
+                DropClient();
+            }
+
+            private static void DropClient()
+            {
+                typeof(AppSettings).GetField("webPdfConverter", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+
+        /// <summary>
+        /// A web page served on a free port of 127.0.0.1 while the test runs.
+        /// </summary>
+        private sealed class WebPage : IDisposable
+        {
+            private readonly System.Net.HttpListener listener = new System.Net.HttpListener();
+
+            public string Url { get; }
+
+            public WebPage(string html)
+            {
+                Url = "http://127.0.0.1:" + LoginAgentHost.FreePort().ToString(CultureInfo.InvariantCulture) + "/hours.html";
+                listener.Prefixes.Add(Url.Substring(0, Url.LastIndexOf('/') + 1));
+                listener.Start();
+                byte[] body = Encoding.UTF8.GetBytes(html);
+                new Thread(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        try
+                        {
+                            System.Net.HttpListenerContext context = listener.GetContext();
+                            context.Response.ContentType = "text/html; charset=utf-8";
+                            context.Response.OutputStream.Write(body, 0, body.Length);
+                            context.Response.Close();
+                        }
+                        catch (Exception)
+                        {
+                            // Stopped.
+                        }
+                    }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Dispose() => listener.Close();
         }
 
         /// <summary>

@@ -364,7 +364,9 @@ namespace App.Signing
                 form.ShowDialog(owner);
             if (task.Data is WebAPIBatchData batch)
             {
-                batch.GetOverallResult();
+                // A batch ended on a task's request keeps the result it ended with.
+                if (!batch.TerminationRequested)
+                    batch.GetOverallResult();
                 batch.WriteStatus();
             }
             else if (task.Data != null)

@@ -475,7 +475,9 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
         public async Task Upload(byte[] data, Dictionary<string, string> httpHeaders = null)
         {
-            HttpWebRequest request = Util.CreateHttpWebRequest(Output);
+            // The document goes in the request's body, which a GET (the default) cannot carry; it
+            // is posted, as the status is (WriteStatus).
+            HttpWebRequest request = Util.CreateHttpWebRequest(Output, WebRequestMethods.Http.Post);
             if(mTimeoutMS > 0)
             {
                 
