@@ -4,10 +4,11 @@
 //   ?doc=NAME        GET: the document stored under NAME; PUT/POST: stores the body under NAME
 //                    (the portal's documents, and the signed results the program uploads)
 //   ?status=ID       GET: the status stored for task ID; POST: stores the body as its status
-//   ?batch=A,B&type=T&cert=ID&tsa=URL   GET: a Web API batch of sign tasks, one for each document
-//                    named, each with its input (?doc=A), its output (?doc=A.T) and status receiver
-//                    (?status=A) on this portal, and when given: the advanced signature type T
-//                    (e.g. cades), the signing certificate ID and the timestamp authority to use
+//   ?batch=A,B&type=T&cert=ID&tsa=URL&format=F   GET: a Web API batch of sign tasks, one for each
+//                    document named, each with its input (?doc=A), its output (?doc=A.T) and status
+//                    receiver (?status=A) on this portal, and when given: the advanced signature
+//                    type T (e.g. cades), the signing certificate ID, the timestamp authority to use
+//                    and the documents' content type F
 //   ?package=ID&op=OP           GET: the task package of a PELDERIA task: the form operation OP
 //                    (e.g. plugininfo) for document ID, as CMS SignedData holding the XML, signed
 //                    with the portal's certificate (self-signed, CN=127.0.0.1, the host it serves
@@ -103,7 +104,7 @@ namespace StubServers
             }
             else if (query["batch"] != null && method == "GET")
             {
-                Write(context, "application/xml", Encoding.UTF8.GetBytes(Batch(Address(request), query["batch"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), query["type"], query["cert"], query["tsa"])));
+                Write(context, "application/xml", Encoding.UTF8.GetBytes(Batch(Address(request), query["batch"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), query["type"], query["cert"], query["tsa"], query["format"])));
             }
             else if (query["package"] != null && method == "GET")
             {
@@ -132,7 +133,7 @@ namespace StubServers
         /// <summary>
         /// The batch of sign tasks: input, output and status receiver of each named document.
         /// </summary>
-        private static string Batch(string portal, IEnumerable<string> names, string type, string certificateId, string tsa)
+        private static string Batch(string portal, IEnumerable<string> names, string type, string certificateId, string tsa, string format)
         {
             var xml = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?><batch>");
             foreach (string name in names)
@@ -140,7 +141,10 @@ namespace StubServers
                 string escaped = Uri.EscapeDataString(name);
                 string output = string.IsNullOrEmpty(type) ? escaped + ".signed" : escaped + "." + Uri.EscapeDataString(type);
                 xml.Append("<task type=\"sign\">");
-                xml.Append("<input type=\"url\">").Append(Base64(portal + "?doc=" + escaped)).Append("</input>");
+                xml.Append("<input type=\"url\"");
+                if (!string.IsNullOrEmpty(format))
+                    xml.Append(" contentType=\"").Append(SecurityElementEscape(format)).Append("\"");
+                xml.Append(">").Append(Base64(portal + "?doc=" + escaped)).Append("</input>");
                 xml.Append("<Output type=\"url\">").Append(Base64(portal + "?doc=" + output)).Append("</Output>");
                 xml.Append("<StatusReceiver type=\"url\">").Append(Base64(portal + "?status=" + escaped)).Append("</StatusReceiver>");
                 if (!string.IsNullOrEmpty(type))

@@ -236,14 +236,11 @@ namespace Security.Tests
             using (var certificate = new ExpiringStoreCertificate(subject, DateTime.UtcNow.AddYears(1)))
             {
                 string encrypted = null, decrypted = null, errors = null;
-                var messages = new List<string>();
                 ProgramHost.Run(new string[0], form =>
                 {
                     using (var dialog = new CmsDialog())
-                    using (var driver = new Ui.DialogDriver(messages))
+                    using (new AnswerDriver().On("CertDlg", certDlg => ChooseCertificate(certDlg, subject)))
                     {
-                        DateTime giveUp = DateTime.UtcNow.AddSeconds(20);
-                        driver.On<CertDlg>(certDlg => { if (Ui.ChooseCertificate(certDlg, subject)) return true; if (DateTime.UtcNow < giveUp) return false; messages.Add("DEBUG " + string.Join(" | ", Ui.Field<ListView>(certDlg, "certListView").Items.Cast<ListViewItem>().Select(i => string.Join(",", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))))); certDlg.Close(); throw new Exception(string.Join(";", messages)); });
                         dialog.Show(form);
                         var input = Ui.Field<TextBox>(dialog, "textBoxInput");
                         var result = Ui.Field<TextBox>(dialog, "textBoxResult");
@@ -266,14 +263,57 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// J33: with the eToken's persistent PIN cache mode set, the program opens the PIN cache at
+        /// start with the machine's settings: enabled, its lifetime held to the 60-minute maximum
+        /// (no extra lifetime allowed).
+        /// </summary>
+        [Fact]
+        public void PersistentPinCacheOpensAtStartWithMachineSettings()
+        {
+            const string eTokenMachineKey = @"HKEY_LOCAL_MACHINE\Software\Dalvavia\eToken";
+            using (var registry = new LoginAgentHost.RegistryValues())
+            {
+                registry.Set(eTokenMachineKey, "PinCacheMode", (int)QuameLor.Core.CustomUrlScheme.WebAPI.ePinCacheMode.Persistent);
+                // CacheEnable and CacheLifeTime: the placeholders of their hidden names (Lng.ITEM).
+                registry.Set(eTokenMachineKey, "S15443", 1);
+                registry.Set(eTokenMachineKey, "S15472", 90);
+                PinCacheSettings cache = null;
+                ProgramHost.Run(new string[0], form => cache = AppSettings.PinCache);
+
+                Assert.NotNull(cache);
+                Assert.True(cache.Enabled);
+                Assert.True(cache.FromHKLM);
+                Assert.Equal(60, cache.LifeTime);
+            }
+        }
+
+        /// <summary>
+        /// In the certificate dialog, once its list is loaded: selects the certificate of that
+        /// subject and presses the select button.
+        /// </summary>
+        private static bool ChooseCertificate(Form dialog, string subject)
+        {
+            ListView list = Ui.Field<ListView>(dialog, "certListView");
+            ListViewItem item = list.Items.Cast<ListViewItem>().FirstOrDefault(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text.Contains(subject.Substring(3))));
+            if (item == null)
+                return false;
+            item.Selected = true;
+            list.FocusedItem = item;
+            Ui.Field<Button>(dialog, "selectButton").PerformClick();
+            return true;
+        }
+
+        /// <summary>
         /// While it lives, hands each window of the program that is shown and whose type has that
-        /// name to its action, until the action returns true.
+        /// name to its action, until the action returns true (a window it cannot answer within
+        /// 30 s is closed).
         /// </summary>
         private sealed class AnswerDriver : IDisposable
         {
             private readonly Timer timer = new Timer { Interval = 200 };
             private readonly Dictionary<string, Func<Form, bool>> actions = new Dictionary<string, Func<Form, bool>>();
             private readonly HashSet<Form> done = new HashSet<Form>();
+            private readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
 
             public AnswerDriver()
             {
@@ -281,8 +321,18 @@ namespace Security.Tests
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        if (form.Visible && !done.Contains(form) && actions.TryGetValue(form.GetType().Name, out Func<Form, bool> action) && action(form))
+                        if (!form.Visible || done.Contains(form) || !actions.TryGetValue(form.GetType().Name, out Func<Form, bool> action))
+                            continue;
+                        if (action(form))
                             done.Add(form);
+                        else if (!seen.ContainsKey(form))
+                            seen[form] = DateTime.UtcNow;
+                        else if (DateTime.UtcNow - seen[form] > TimeSpan.FromSeconds(30))
+                        {
+                            // Not answerable (the test then fails on what did not happen).
+                            done.Add(form);
+                            form.Close();
+                        }
                     }
                 };
                 timer.Start();
@@ -298,7 +348,8 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// A certificate valid until notAfter with its RSA key made by BouncyCastle, in the user's
+        /// A certificate for signing and encryption, valid until notAfter, with its RSA key made by
+        /// BouncyCastle, in the user's
         /// certificate store (CurrentUser\My; under Mono its key in the container named by the
         /// hex SHA-256 of the certificate's to-be-signed part), removed again on Dispose.
         /// </summary>
@@ -321,6 +372,9 @@ namespace Security.Tests
                 generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
                 generator.SetNotAfter(notAfter);
                 generator.SetPublicKey(pair.Public);
+                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
+                // id-kp-documentSigning (RFC 9336), which the certificate dialog asks for.
+                generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
                 Org.BouncyCastle.X509.X509Certificate certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
                 container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", certificate.GetTbsCertificate())).Replace("-", "");
                 using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))

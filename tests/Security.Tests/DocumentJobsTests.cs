@@ -69,6 +69,8 @@ namespace Security.Tests
                 Assert.Equal("user-pw", Common.DocSecurity.OpenPass);
                 Assert.Equal("user-pw", Common.DocSecurity.UserPass);
                 Assert.False(((Control)form.Controls.Find("splashPanel", true).Single()).Visible);
+                Console.WriteLine("DBG asserts ok");
+                var t = new Timer { Interval = 500 }; t.Tick += (a, b) => Console.WriteLine("DBG open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "' " + f.Visible))); t.Start();
             });
         }
 

@@ -157,6 +157,7 @@ namespace Security.Tests
 
         private void Answer()
         {
+            Console.Error.WriteLine("TRACE open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().FullName + "[" + f.Visible + "," + f.Modal + "] " + f.Text)));
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal && !handled.Contains(f)).ToList())
             {
                 if (steps.Count > 0 && steps.Peek()(form))

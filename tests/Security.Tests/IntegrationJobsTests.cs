@@ -14,12 +14,6 @@ using System.Threading;
 using System.Windows.Forms;
 using App.Signing;
 using Newtonsoft.Json.Linq;
-using Org.BouncyCastle.Asn1.X509;
-using Org.BouncyCastle.Crypto.Generators;
-using Org.BouncyCastle.Crypto.Operators;
-using Org.BouncyCastle.Crypto.Parameters;
-using Org.BouncyCastle.Security;
-using Org.BouncyCastle.X509;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using Xunit;
@@ -62,6 +56,46 @@ namespace Security.Tests
 
                 Assert.Equal(3, PageCount(output));
                 Assert.True(File.Exists(input));
+            }
+        }
+
+        /// <summary>
+        /// J19: a script's Sign signs the opened PDF with the certificate the user picks in the
+        /// certificate dialog, and its SaveAs then writes the signed document: its PAdES
+        /// signature's CMS verifies over its ByteRange with that certificate.
+        /// </summary>
+        [Fact]
+        public void OperationsScriptSignsThePdfAndSavesTheSignedDocument()
+        {
+            using (var folder = new TempFolder())
+            using (var registry = RuntimeRegistered())
+            using (var certificate = new StoreCertificate("CN=Operations script signer " + Guid.NewGuid().ToString("N")))
+            {
+                string input = folder.CreatePdf("in.pdf", 2);
+                string output = folder.Path("signed.pdf");
+                string script = folder.Write("ops.xml", Operations("<Open>" + input + "</Open>", "<Sign/>", "<SaveAs>" + output + "</SaveAs>"));
+                var messages = new List<string>();
+                // Signing asks for a logged-in account (what the login sets, J25).
+                QuameLor.Core.Common.UserData = new QuameLor.Core.CurrentUserData("script-user", "script-password", "http://127.0.0.1:9/ws/ltd.asmx");
+                try
+                {
+                    // The script runs as the window loads: the certificate dialog and the program's
+                    // messages are answered as they come, until the signed document is saved.
+                    Assert.True(RunMain<SigningForm>(new[] { "/runscript", script }, form =>
+                    {
+                        var driver = new Ui.DialogDriver(messages);
+                        form.FormClosed += (sender, e) => driver.Dispose();
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                    }, 180, () => File.Exists(output) && Pdf.HasSignature(output)), string.Join(" | ", messages));
+                }
+                finally
+                {
+                    QuameLor.Core.Common.UserData = null;
+                }
+
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(File.ReadAllBytes(output)).Single();
+                Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+                Assert.Equal(2, PageCount(output));
             }
         }
 
@@ -173,7 +207,7 @@ namespace Security.Tests
         public void WebApiBatchSignsEveryDocumentAndReportsToThePortal()
         {
             using (var portal = new Portal())
-            using (var certificate = new SigningCertificate("Web API Signer"))
+            using (var certificate = new StoreCertificate("CN=Web API Signer " + Guid.NewGuid().ToString("N")))
             using (var registry = RuntimeRegistered())
             using (var folder = new TempFolder())
             {
@@ -185,7 +219,7 @@ namespace Security.Tests
                 foreach (var document in documents)
                     portal.Put(document.Key, document.Value);
 
-                string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&cert=" + certificate.Certificate.Thumbprint + "&tsa=" + Uri.EscapeDataString(portal.TsaUrl);
+                string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&cert=" + Thumbprint(certificate) + "&tsa=" + Uri.EscapeDataString(portal.TsaUrl);
                 using (var signer = new SignerProcess(WebApiLink("batch", batch, portal.Address + "?status=batch")))
                     Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(180)), "The batch did not end.");
 
@@ -196,7 +230,7 @@ namespace Security.Tests
                     cms.CheckSignature(true);
                     Assert.Equal(document.Value, cms.ContentInfo.Content);
                     SignerInfo signerInfo = cms.SignerInfos.Cast<SignerInfo>().Single();
-                    Assert.Equal(certificate.Certificate.Thumbprint, signerInfo.Certificate.Thumbprint);
+                    Assert.Equal(Thumbprint(certificate), signerInfo.Certificate.Thumbprint);
                     // The timestamp token of the portal's timestamp authority (id-aa-signatureTimeStampToken).
                     Assert.Contains(signerInfo.UnsignedAttributes.Cast<CryptographicAttributeObject>(), a => a.Oid.Value == "1.2.840.113549.1.9.16.2.14");
                     Assert.Equal("None", portal.Status(document.Key));
@@ -206,28 +240,31 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J20 rule: in a batch that runs without a window (NoGUI), a requested certificate the
-        /// user does not have ends the batch at its first task, which and the batch report
-        /// CertificateNotFound; the later documents are left alone.
+        /// J20 rule: in a batch that runs without a window (NoGUI), documents of a content type the
+        /// program does not know are reported as such one by one and the batch goes on to its end,
+        /// which it reports as done with errors; nothing is signed.
         /// </summary>
         [Fact]
-        public void WebApiBatchWithAnUnknownCertificateEndsAtItsFirstTask()
+        public void WebApiBatchReportsDocumentsOfAnUnknownTypeAndGoesOn()
         {
             using (var portal = new Portal())
+            using (var certificate = new StoreCertificate("CN=Web API Signer " + Guid.NewGuid().ToString("N")))
             using (var registry = RuntimeRegistered())
             using (var folder = new TempFolder())
             {
                 portal.Put("a.pdf", File.ReadAllBytes(folder.CreatePdf("a.pdf", 1)));
                 portal.Put("b.pdf", File.ReadAllBytes(folder.CreatePdf("b.pdf", 1)));
 
-                string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&cert=" + new string('0', 40);
+                string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&format=spreadsheet&cert=" + Thumbprint(certificate);
                 using (var signer = new SignerProcess(WebApiLink("batch", batch, portal.Address + "?status=batch", "<NoGUI/>")))
                     Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(120)), "The batch did not end.");
 
-                Assert.Equal("CertificateNotFound", portal.Status("a.pdf"));
-                Assert.Equal("CertificateNotFound", portal.Status("batch"));
-                Assert.Null(portal.Document("a.pdf.cades"));
-                Assert.DoesNotContain("GET /portal.ashx?doc=b.pdf", portal.Requests());
+                foreach (string name in new[] { "a.pdf", "b.pdf" })
+                {
+                    Assert.Equal("UnknownInputFormat", portal.Status(name));
+                    Assert.Null(portal.Document(name + ".cades"));
+                }
+                Assert.Equal("BatchResultDoneWithErrors", portal.Status("batch"));
             }
         }
 
@@ -382,6 +419,8 @@ namespace Security.Tests
 
         private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
 
+        private static string Thumbprint(StoreCertificate certificate) => new X509Certificate2(certificate.Certificate.GetEncoded()).Thumbprint;
+
         /// <summary>
         /// The Visual C++ runtime registered as its installer registers it (the program refuses to
         /// show its main window without it); restored on Dispose.
@@ -395,10 +434,11 @@ namespace Security.Tests
 
         /// <summary>
         /// Runs App.Signing.Program.Main in this process on an STA thread; when a visible form of
-        /// type T is shown, onShown runs with it on the UI thread, then every open form is closed.
-        /// False when Main returned without showing one (or none came within the timeout).
+        /// type T is shown, onShown runs with it on the UI thread and returns at once; once until
+        /// holds (at once without one) every open form is closed so that Main returns. False when
+        /// Main returned without showing such a form (or none came within the timeout).
         /// </summary>
-        private static bool RunMain<T>(string[] args, Action<T> onShown, int timeoutSeconds = 60) where T : Form
+        private static bool RunMain<T>(string[] args, Action<T> onShown, int timeoutSeconds = 60, Func<bool> until = null) where T : Form
         {
             MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
@@ -410,27 +450,30 @@ namespace Security.Tests
                     DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
                     timer.Tick += (sender, e) =>
                     {
-                        T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                        if (form == null && DateTime.UtcNow < deadline)
-                            return;
-                        timer.Stop();
                         try
                         {
-                            if (form != null)
+                            if (!shown)
                             {
-                                shown = true;
-                                onShown(form);
+                                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                                if (form != null)
+                                {
+                                    shown = true;
+                                    onShown(form);
+                                }
                             }
+                            bool done = shown && (until == null || until());
+                            if (!done && DateTime.UtcNow < deadline)
+                                return;
+                            if (shown && !done)
+                                throw new TimeoutException("The program's work did not end within " + timeoutSeconds + " s; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
                         }
                         catch (Exception ex)
                         {
                             error = ex;
                         }
-                        finally
-                        {
-                            foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
-                                open.Close();
-                        }
+                        timer.Stop();
+                        foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                            open.Close();
                     };
                     timer.Start();
                     try
@@ -661,66 +704,6 @@ namespace Security.Tests
                     // Already ended.
                 }
                 process.Dispose();
-            }
-        }
-
-        /// <summary>
-        /// A self-signed RSA signing certificate (BouncyCastle) valid for two years, so that the
-        /// program's expiry check leaves it be, in the current user's MY store with its private key
-        /// (Mono keeps the key in the container named by the hex SHA-256 of the certificate's
-        /// to-be-signed part). Removed with its key on Dispose.
-        /// </summary>
-        private sealed class SigningCertificate : IDisposable
-        {
-            private readonly CspParameters container;
-
-            public X509Certificate2 Certificate { get; }
-
-            public SigningCertificate(string commonName)
-            {
-                var keys = new RsaKeyPairGenerator();
-                keys.Init(new Org.BouncyCastle.Crypto.KeyGenerationParameters(new SecureRandom(), 2048));
-                var pair = keys.GenerateKeyPair();
-                var name = new X509Name("CN=" + commonName + ", O=Security Tests");
-                var generator = new X509V3CertificateGenerator();
-                generator.SetSerialNumber(Org.BouncyCastle.Math.BigInteger.ValueOf(DateTime.UtcNow.Ticks));
-                generator.SetIssuerDN(name);
-                generator.SetSubjectDN(name);
-                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-                generator.SetNotAfter(DateTime.UtcNow.AddYears(2));
-                generator.SetPublicKey(pair.Public);
-                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
-                var certificate = generator.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private));
-
-                byte[] hash;
-                using (var sha = SHA256.Create())
-                    hash = sha.ComputeHash(certificate.GetTbsCertificate());
-                container = new CspParameters { KeyContainerName = BitConverter.ToString(hash).Replace("-", "") };
-                using (var rsa = new RSACryptoServiceProvider(container))
-                {
-                    rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
-                    rsa.PersistKeyInCsp = true;
-                }
-                Certificate = new X509Certificate2(certificate.GetEncoded());
-                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-                {
-                    store.Open(OpenFlags.ReadWrite);
-                    store.Add(Certificate);
-                }
-            }
-
-            public void Dispose()
-            {
-                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-                {
-                    store.Open(OpenFlags.ReadWrite);
-                    store.Remove(Certificate);
-                }
-                using (var rsa = new RSACryptoServiceProvider(container))
-                {
-                    rsa.PersistKeyInCsp = false;
-                    rsa.Clear();
-                }
             }
         }
 

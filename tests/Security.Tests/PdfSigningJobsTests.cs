@@ -67,7 +67,7 @@ namespace Security.Tests
                     LogIn();
                     using (var driver = new Ui.DialogDriver(messages))
                     {
-                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject, false, false));
                         Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
                         Ui.PumpUntil(() => SigningForm.CurrentDocument != null && SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed document", messages);
                     }
@@ -128,9 +128,9 @@ namespace Security.Tests
 
         /// <summary>
         /// In the certificate dialog, once its list is loaded: selects the certificate of that
-        /// subject and presses the select button.
+        /// subject, sets the visible-signature and timestamp boxes and presses the select button.
         /// </summary>
-        public static bool ChooseCertificate(QuameLor.Core.CertDlg dialog, string subject)
+        public static bool ChooseCertificate(QuameLor.Core.CertDlg dialog, string subject, bool visible = false, bool timestamp = false)
         {
             ListView list = Field<ListView>(dialog, "certListView");
             string name = subject.Substring(3);
@@ -139,6 +139,9 @@ namespace Security.Tests
                 return false;
             item.Selected = true;
             list.FocusedItem = item;
+            // (named after their resources: the visualization box is useTimestampCheckBox)
+            Field<CheckBox>(dialog, "useTimestampCheckBox").Checked = visible;
+            Field<CheckBox>(dialog, "timeStampCheckBox").Checked = timestamp;
             Field<Button>(dialog, "selectButton").PerformClick();
             return true;
         }
@@ -154,6 +157,7 @@ namespace Security.Tests
             private readonly Dictionary<Type, Func<Form, bool>> actions = new Dictionary<Type, Func<Form, bool>>();
             private readonly HashSet<Form> done = new HashSet<Form>();
             private readonly Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+            private readonly HashSet<Form> pending = new HashSet<Form>();
             private readonly List<string> messages;
 
             public DialogDriver(List<string> messages)
@@ -178,11 +182,20 @@ namespace Security.Tests
                         seen[form] = DateTime.UtcNow;
                     if (actions.TryGetValue(form.GetType(), out Func<Form, bool> action))
                     {
-                        if (action(form))
+                        if (pending.Contains(form))
+                            continue;
+                        if (DateTime.UtcNow - seen[form] <= TimeSpan.FromSeconds(30))
                         {
-                            done.Add(form);
+                            // Run after this tick: the action may open further modal windows.
+                            pending.Add(form);
+                            form.BeginInvoke((Action)(() =>
+                            {
+                                if (action(form))
+                                    done.Add(form);
+                                pending.Remove(form);
+                            }));
                         }
-                        else if (DateTime.UtcNow - seen[form] > TimeSpan.FromSeconds(30))
+                        else
                         {
                             // The window never came to the state the action waits for.
                             done.Add(form);
