@@ -1,8 +1,9 @@
 // Stand-in for the LTD (long-term docs / PDF) web service, ltd.asmx, namespace
 // http://dalvavia.com/longtermdocs/: the operations the login agent calls (GetVersionInfo) and the
 // conversions the signing program calls (LtdConverter): ConvertFileEx (a PDF is rewritten, as
-// PDF/A when asked; plain text, HTML and images become a PDF of that text or image) and
-// ConvertWebPage (the page at the URL is fetched and its text written into a PDF). The PDFs are
+// PDF/A when asked; plain text, HTML and images become a PDF of that text or image),
+// ConvertWebPage (the page at the URL is fetched and its text written into a PDF) and CompressPDF
+// (the PDF written again with its content streams compressed). The PDFs are
 // made with PDFsharp, the text in a font of the machine's font folders.
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,9 @@ namespace StubServers
                     return true;
                 case "ConvertWebPage":
                     ConvertWebPage(request, response);
+                    return true;
+                case "CompressPDF":
+                    CompressPdf(request, response);
                     return true;
             }
             return false;
@@ -128,6 +132,47 @@ namespace StubServers
         }
 
         /// <summary>
+        /// Compresses the PDF (opened with its open password, when given): its content streams
+        /// flate-encoded at the level asked (1 fastest .. 3 best) and its unused objects dropped.
+        /// </summary>
+        private void CompressPdf(XmlElement request, XmlWriter response)
+        {
+            byte[] output = null;
+            string error = null;
+            try
+            {
+                byte[] input = Convert.FromBase64String(Child(request, "Input") ?? string.Empty);
+                int level = int.Parse(Child(request, "Level") ?? "2", CultureInfo.InvariantCulture);
+                string password = Child(request, "OpenPassword");
+                if (!StartsWith(input, "%PDF"))
+                    throw new InvalidDataException("The input is not a PDF");
+                using (var source = new MemoryStream(input))
+                using (PdfDocument document = string.IsNullOrEmpty(password) ? PdfReader.Open(source, PdfDocumentOpenMode.Modify) : PdfReader.Open(source, password, PdfDocumentOpenMode.Modify))
+                using (var compressed = new MemoryStream())
+                {
+                    document.Options.NoCompression = false;
+                    document.Options.CompressContentStreams = true;
+                    document.Options.FlateEncodeMode = level <= 1 ? PdfFlateEncodeMode.BestSpeed : level >= 3 ? PdfFlateEncodeMode.BestCompression : PdfFlateEncodeMode.Default;
+                    foreach (PdfPage page in document.Pages)
+                        for (int i = 0; i < page.Contents.Elements.Count; i++)
+                            page.Contents.Elements.GetDictionary(i)?.Stream?.Zip();
+                    document.Save(compressed, false);
+                    output = compressed.ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                error = "Compression failed: " + ex.Message;
+            }
+            response.WriteElementString("CompressPDFResult", ServiceNamespace, (error == null ? 0 : 1).ToString(CultureInfo.InvariantCulture));
+            if (output != null)
+                response.WriteElementString("Output", ServiceNamespace, Convert.ToBase64String(output));
+            response.WriteElementString("Report", ServiceNamespace, output == null ? string.Empty : string.Format(CultureInfo.InvariantCulture, "{0} -> {1} bytes", Convert.FromBase64String(Child(request, "Input")).Length, output.Length));
+            if (error != null)
+                response.WriteElementString("ErrorMessage", ServiceNamespace, error);
+        }
+
+        /// <summary>
         /// The PDF written anew, as PDF/A when asked; its attachments dropped when asked.
         /// </summary>
         private static byte[] RewritePdf(byte[] input, string password, bool pdfA, bool dropAttachments)
@@ -137,6 +182,9 @@ namespace StubServers
             {
                 if (dropAttachments)
                     document.Internals.Catalog.Names?.Elements.Remove("/EmbeddedFiles");
+                // PDFsharp writes PDF/A metadata only for a document that has none yet.
+                if (pdfA)
+                    document.Internals.Catalog.Elements.Remove("/Metadata");
                 return Save(document, pdfA);
             }
         }

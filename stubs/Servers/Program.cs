@@ -1,6 +1,7 @@
 // Stand-in for the servers the code calls (LTD/PDF service, QWS/TSP service, ...): one HttpListener on
 // 127.0.0.1 that hands each request to the service whose file name ends the request path
-// (e.g. /ws/ltd.asmx -> the LTD service). Usage: StubServers.exe [port]   (default 8765)
+// (e.g. /ws/ltd.asmx -> the LTD service), or else to the service whose name is the path's first
+// segment (e.g. /sharepoint/... -> the SharePoint site). Usage: StubServers.exe [port]   (default 8765)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +13,8 @@ namespace StubServers
     internal static class Program
     {
         /// <summary>
-        /// The services, keyed by the last segment of their path (case-insensitive).
+        /// The services, keyed by the last segment of their path, or by the first for a site that
+        /// answers a whole tree of paths (case-insensitive).
         /// </summary>
         private static readonly Dictionary<string, IStubService> Services =
             new Dictionary<string, IStubService>(StringComparer.OrdinalIgnoreCase)
@@ -20,6 +22,7 @@ namespace StubServers
                 { LtdService.PathName, new LtdService() },
                 { QwsService.PathName, new QwsService() },
                 { TsaService.PathName, new TsaService() },
+                { SharePointService.PathName, new SharePointService() },
                 { PortalService.PathName, new PortalService() },
             };
 
@@ -67,7 +70,7 @@ namespace StubServers
             {
                 string path = context.Request.Url.AbsolutePath;
                 string name = path.Substring(path.LastIndexOf('/') + 1);
-                if (Services.TryGetValue(name, out IStubService service))
+                if (Services.TryGetValue(name, out IStubService service) || Services.TryGetValue(path.Split('/')[1], out service))
                 {
                     service.Handle(context);
                 }

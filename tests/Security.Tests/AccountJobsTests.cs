@@ -26,7 +26,8 @@ namespace Security.Tests
 {
     /// <summary>
     /// Account and certificate jobs of the signing program, run from its own start (ProgramHost):
-    /// J25 login through the login agent.
+    /// J25 login through the login agent, J26 certificate expiry check, J27 certificate manager
+    /// (store and HSM certificates), J32 CMS encrypt/decrypt test window, J33 eToken PIN cache.
     /// </summary>
     public class AccountJobsTests
     {
@@ -349,9 +350,9 @@ namespace Security.Tests
 
         /// <summary>
         /// A certificate for signing and encryption, valid until notAfter, with its RSA key made by
-        /// BouncyCastle, in the user's
-        /// certificate store (CurrentUser\My; under Mono its key in the container named by the
-        /// hex SHA-256 of the certificate's to-be-signed part), removed again on Dispose.
+        /// BouncyCastle, in the user's certificate store (CurrentUser\My; under Mono its key in the
+        /// container named by the hex SHA-256 of the certificate's to-be-signed part), removed
+        /// again on Dispose.
         /// </summary>
         internal sealed class ExpiringStoreCertificate : IDisposable
         {
@@ -436,9 +437,9 @@ namespace Security.Tests
                         if (int.Parse(fields[1]) == self && File.ReadAllText(Path.Combine(dir, "cmdline")).Contains("Signer.LoginAgent.exe"))
                             started.Add(pid);
                     }
-                    catch (IOException)
+                    catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                     {
-                        // Ended meanwhile.
+                        // Ended meanwhile, or not readable.
                     }
                 }
                 return started;

@@ -69,8 +69,6 @@ namespace Security.Tests
                 Assert.Equal("user-pw", Common.DocSecurity.OpenPass);
                 Assert.Equal("user-pw", Common.DocSecurity.UserPass);
                 Assert.False(((Control)form.Controls.Find("splashPanel", true).Single()).Visible);
-                Console.WriteLine("DBG asserts ok");
-                var t = new Timer { Interval = 500 }; t.Tick += (a, b) => Console.WriteLine("DBG open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "' " + f.Visible))); t.Start();
             });
         }
 
@@ -168,6 +166,9 @@ namespace Security.Tests
 
             private void OnTick(object sender, EventArgs e)
             {
+                // A dialog shown again (the same form, e.g. the password prompt after a wrong
+                // password) is answered again.
+                seen.RemoveWhere(f => !f.Visible);
                 foreach (Form dialog in Application.OpenForms.Cast<Form>().ToList())
                 {
                     if (!dialog.Visible || !dialog.Modal || seen.Contains(dialog))

@@ -86,7 +86,7 @@ namespace Security.Tests
                         var driver = new Ui.DialogDriver(messages);
                         form.FormClosed += (sender, e) => driver.Dispose();
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
-                    }, 180, () => File.Exists(output) && Pdf.HasSignature(output)), string.Join(" | ", messages));
+                    }, 120, () => File.Exists(output) && Pdf.HasSignature(output)), string.Join(" | ", messages));
                 }
                 finally
                 {

@@ -48,6 +48,100 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// J10: Timestamp (ribbon) on an open PDF, the program's TSA being the stand-in authority
+        /// (registry value TSA): the document shown afterwards carries a document timestamp
+        /// (ETSI.RFC3161) whose token is the authority's, verifies against its certificate and
+        /// stamps the SHA-256 of the bytes its ByteRange covers.
+        /// </summary>
+        [Fact]
+        public void TimestampButtonAddsDocumentTimestampFromTheConfiguredTsa()
+        {
+            using (var files = new TempFiles())
+            using (var servers = new StandInServers())
+            using (var registry = new LoginAgentHost.RegistryValues())
+            {
+                registry.Set(SignerUserKey, "TSA", servers.TsaUrl);
+                string pdf = files.NewPdf(1);
+                byte[] stamped = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        Ui.Invoke(form, "TimeStampDocument", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 60, "the timestamped document", messages);
+                    }
+                    stamped = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
+                }, 300);
+
+                Pdf.Contents contents = Pdf.ReadContents(stamped).Single();
+                Assert.Equal("ETSI.RFC3161", contents.SubFilter);
+                var token = new TimeStampToken(new CmsSignedData(contents.Value));
+                token.Validate(servers.TsaCertificate);
+                Assert.Equal(DigestUtilities.CalculateDigest("SHA-256", contents.SignedBytes), token.TimeStampInfo.GetMessageImprintDigest());
+            }
+        }
+
+        /// <summary>
+        /// J13: attachments added to the open PDF (the attachment dialog, a file chosen in the
+        /// open-file dialog) and the envelope signed: the document shown after adding carries the
+        /// file embedded, and after Sign with the test certificate its signature verifies over a
+        /// ByteRange that covers the embedded file.
+        /// </summary>
+        [Fact]
+        public void AttachmentsAddedToOpenPdfAndTheEnvelopeSigned()
+        {
+            using (var files = new TempFiles())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J13 " + Guid.NewGuid().ToString("N")))
+            {
+                string pdf = files.NewPdf(1);
+                byte[] content = Encoding.UTF8.GetBytes("Annex to the contract " + Guid.NewGuid());
+                string annex = files.NewFile("annex.txt", content);
+                byte[] envelope = null, signed = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    LogIn();
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.On<SplitPagesDialog>(dialog =>
+                        {
+                            if (dialog.AttachmentItems.Count == 0)
+                            {
+                                Ui.Field<Button>(dialog, "addButton").PerformClick();
+                                return false;
+                            }
+                            Ui.Field<Button>(dialog, "okButton").PerformClick();
+                            return true;
+                        });
+                        driver.OnFileDialog(annex);
+                        var adding = (System.Threading.Tasks.Task)Ui.Invoke(form, "SignSigningDocumentsAndEnvelopeAsync");
+                        Ui.PumpUntil(() => adding.IsCompleted, 60, "the attachments to be added", messages);
+                        Assert.NotEqual(pdf, SigningForm.CurrentDocument.Path);
+                        envelope = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
+
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed envelope", messages);
+                    }
+                    signed = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
+                }, 300);
+
+                Assert.Equal(content, Pdf.EmbeddedFile(envelope, "annex.txt"));
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
+                Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+                Assert.Equal(content, Pdf.EmbeddedFile(signed, "annex.txt"));
+            }
+        }
+
+        /// <summary>
+        /// The signing program's settings of the user (HKCU), where it reads its TSA.
+        /// </summary>
+        internal const string SignerUserKey = @"HKEY_CURRENT_USER\Software\Dalvavia\Long-Term Docs Signer";
+
+        /// <summary>
         /// J3: Sign (ribbon) on an open PDF, the test certificate chosen in the certificate dialog,
         /// no visible signature: the document the program shows afterwards carries a PAdES
         /// signature whose CMS verifies over its ByteRange with the test certificate.
@@ -59,7 +153,7 @@ namespace Security.Tests
             using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 " + Guid.NewGuid().ToString("N")))
             {
                 string pdf = files.NewPdf(2);
-                string signedPath = null;
+                byte[] signed = null;
                 var messages = new List<string>();
                 ProgramHost.Run(new[] { pdf }, form =>
                 {
@@ -71,11 +165,59 @@ namespace Security.Tests
                         Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
                         Ui.PumpUntil(() => SigningForm.CurrentDocument != null && SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed document", messages);
                     }
-                    signedPath = SigningForm.CurrentDocument.Path;
+                    // (read now: the program deletes its temporary files when it ends)
+                    signed = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
                 }, 300);
 
-                Pdf.SignatureInfo signature = Pdf.VerifySignatures(File.ReadAllBytes(signedPath)).Single();
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
                 Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+                Assert.Contains(messages, m => m.Contains("Message_Document_Signed"));
+            }
+        }
+
+        /// <summary>
+        /// J3 visible, with a timestamp: in the certificate dialog the visible signature and the
+        /// timestamp are kept on, the signature area is drawn with the mouse on the page, and the
+        /// document is signed there: the signature verifies, its field has the drawn place and an
+        /// appearance, and its CMS carries a signature timestamp from the program's TSA (the
+        /// registry value TSA, the stand-in authority) over the signature value.
+        /// </summary>
+        [Fact]
+        public void VisibleSignatureInDrawnAreaWithTimestampFromTheConfiguredTsa()
+        {
+            using (var files = new TempFiles())
+            using (var servers = new StandInServers())
+            using (var registry = new LoginAgentHost.RegistryValues())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 visible " + Guid.NewGuid().ToString("N")))
+            {
+                registry.Set(SignerUserKey, "TSA", servers.TsaUrl);
+                string pdf = files.NewPdf(1);
+                byte[] signed = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    LogIn();
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject, true, true));
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => Ui.Field<DocumentCreator.AreaMode>(form, "CurrentAreaMode") == DocumentCreator.AreaMode.Signature, 30, "the signature area mode", messages);
+                        Ui.DragArea(SigningForm.ActiveAreaTool, 1, 100, 100, 300, 160);
+                        Ui.PumpUntil(() => SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed document", messages);
+                    }
+                    signed = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
+                }, 300);
+
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
+                Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+                double[] rect = Pdf.SignatureFieldRect(signed);
+                Assert.InRange(rect[2] - rect[0], 150, 250);
+                Assert.InRange(rect[3] - rect[1], 40, 80);
+                TimeStampToken token = Pdf.SignatureTimeStamp(signature);
+                token.Validate(servers.TsaCertificate);
+                Assert.Equal(DigestUtilities.CalculateDigest("SHA-256", signature.SignerInfo.GetSignature()), token.TimeStampInfo.GetMessageImprintDigest());
+                Assert.Contains(messages, m => m.Contains("Message_Document_SignedWithTS"));
             }
         }
     }
@@ -121,9 +263,30 @@ namespace Security.Tests
             }
         }
 
+        /// <summary>
+        /// Draws an area on the viewer with the mouse, as a user drags it: from (x1, y1) to
+        /// (x2, y2) in page points (origin bottom left) of that page.
+        /// </summary>
+        public static void DragArea(DocumentCreator viewer, int page, double x1, double y1, double x2, double y2)
+        {
+            viewer.SetCurrentPage(page);
+            viewer.ConvPagePtToScreenPt(ref x1, ref y1, page);
+            viewer.ConvPagePtToScreenPt(ref x2, ref y2, page);
+            Invoke(viewer, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, (int)x1, (int)y1, 0));
+            Invoke(viewer, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, (int)((x1 + x2) / 2), (int)((y1 + y2) / 2), 0));
+            Invoke(viewer, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, (int)x2, (int)y2, 0));
+            Invoke(viewer, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, (int)x2, (int)y2, 0));
+        }
+
         public static T Field<T>(object target, string name)
         {
-            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (field != null)
+                    return (T)field.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
         }
 
         /// <summary>
@@ -172,6 +335,21 @@ namespace Security.Tests
                 actions[typeof(T)] = form => action((T)form);
             }
 
+            /// <summary>
+            /// Answers the (Mono) open-file dialog: the path typed as the file name, then Open.
+            /// </summary>
+            public void OnFileDialog(string path)
+            {
+                Type dialogForm = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
+                actions[dialogForm] = form =>
+                {
+                    var owner = (FileDialog)dialogForm.GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                    Field<ComboBox>(owner, "fileNameComboBox").Text = path;
+                    typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, new object[] { null, EventArgs.Empty });
+                    return true;
+                };
+            }
+
             private void OnTick(object sender, EventArgs e)
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
@@ -217,6 +395,10 @@ namespace Security.Tests
                 var texts = new List<string>();
                 if (!string.IsNullOrEmpty(control.Text))
                     texts.Add(control.Text);
+                // Mono's message box draws its text itself.
+                FieldInfo message = control.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (message != null)
+                    texts.Add((string)message.GetValue(control));
                 if (control is ListView list)
                     texts.AddRange(list.Items.Cast<ListViewItem>().Select(i => "[" + string.Join(", ", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(t => t.Text)) + "]"));
                 foreach (Control child in control.Controls)
@@ -352,6 +534,78 @@ namespace Security.Tests
 
         private static readonly Regex ByteRangePattern = new Regex(@"/ByteRange\s*\[\s*(\d+)\s+(\d+)\s+(\d+)\s+(\d+)\s*\]");
 
+        /// <summary>
+        /// The /Rect of the (first) signature field's widget: x1, y1, x2, y2.
+        /// </summary>
+        public static double[] SignatureFieldRect(byte[] file)
+        {
+            using (var document = PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(file), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+            {
+                PdfArray fields = document.Internals.Catalog.Elements.GetDictionary("/AcroForm").Elements.GetArray("/Fields");
+                foreach (PdfItem item in fields.Elements)
+                {
+                    var field = (PdfDictionary)((PdfSharp.Pdf.Advanced.PdfReference)item).Value;
+                    if (field.Elements.GetName("/FT") != "/Sig")
+                        continue;
+                    PdfDictionary widget = field.Elements.ContainsKey("/Rect") ? field : (PdfDictionary)((PdfSharp.Pdf.Advanced.PdfReference)field.Elements.GetArray("/Kids").Elements[0]).Value;
+                    Assert.True(widget.Elements.ContainsKey("/AP"), "The signature field has no appearance");
+                    PdfArray rect = widget.Elements.GetArray("/Rect");
+                    return Enumerable.Range(0, 4).Select(i => rect.Elements.GetReal(i)).ToArray();
+                }
+            }
+            throw new InvalidOperationException("No signature field");
+        }
+
+        /// <summary>
+        /// The content of the file embedded under that name (the document's /EmbeddedFiles name
+        /// tree, /F or /UF of its file specification).
+        /// </summary>
+        public static byte[] EmbeddedFile(byte[] file, string name)
+        {
+            using (var document = PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(file), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+            {
+                PdfDictionary names = document.Internals.Catalog.Elements.GetDictionary("/Names");
+                PdfDictionary tree = names?.Elements.GetDictionary("/EmbeddedFiles");
+                Assert.True(tree != null, "The document has no embedded files");
+                foreach (PdfDictionary spec in FileSpecs(tree))
+                {
+                    string specName = spec.Elements.GetString("/UF");
+                    if (string.IsNullOrEmpty(specName))
+                        specName = spec.Elements.GetString("/F");
+                    if (specName != name)
+                        continue;
+                    PdfDictionary stream = spec.Elements.GetDictionary("/EF").Elements.GetDictionary("/F");
+                    byte[] value = stream.Stream.Value;
+                    return stream.Stream.TryUncompress() ? stream.Stream.Value : value;
+                }
+            }
+            throw new InvalidOperationException("No embedded file " + name);
+        }
+
+        private static IEnumerable<PdfDictionary> FileSpecs(PdfDictionary node)
+        {
+            PdfArray pairs = node.Elements.GetArray("/Names");
+            if (pairs != null)
+                for (int i = 1; i < pairs.Elements.Count; i += 2)
+                    yield return (PdfDictionary)(pairs.Elements[i] is PdfSharp.Pdf.Advanced.PdfReference r ? r.Value : pairs.Elements[i]);
+            PdfArray kids = node.Elements.GetArray("/Kids");
+            if (kids != null)
+                foreach (PdfItem kid in kids.Elements)
+                    foreach (PdfDictionary spec in FileSpecs((PdfDictionary)((PdfSharp.Pdf.Advanced.PdfReference)kid).Value))
+                        yield return spec;
+        }
+
+        /// <summary>
+        /// The signature timestamp token (unsigned attribute id-aa-signatureTimeStampToken) of a
+        /// signature.
+        /// </summary>
+        public static TimeStampToken SignatureTimeStamp(SignatureInfo signature)
+        {
+            Org.BouncyCastle.Asn1.Cms.Attribute attribute = signature.SignerInfo.UnsignedAttributes?[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken];
+            Assert.True(attribute != null, "The signature carries no timestamp");
+            return new TimeStampToken(new CmsSignedData(attribute.AttrValues[0].GetEncoded()));
+        }
+
         public static bool HasSignature(string path)
         {
             try
@@ -365,13 +619,25 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// Every signature of the file, each verified: its range covers the whole file except the
-        /// /Contents hex string, and its CMS (detached) verifies over those bytes.
+        /// A signature dictionary's /Contents value, the bytes its /ByteRange covers and its
+        /// /SubFilter.
         /// </summary>
-        public static List<SignatureInfo> VerifySignatures(byte[] file)
+        internal sealed class Contents
+        {
+            public byte[] Value;
+            public byte[] SignedBytes;
+            public string SubFilter;
+            public long[] ByteRange;
+        }
+
+        /// <summary>
+        /// Every signature dictionary of the file (in file order), each range checked: it covers
+        /// the whole file except the /Contents hex string.
+        /// </summary>
+        public static List<Contents> ReadContents(byte[] file)
         {
             string text = Encoding.GetEncoding("ISO-8859-1").GetString(file);
-            var result = new List<SignatureInfo>();
+            var result = new List<Contents>();
             foreach (Match match in ByteRangePattern.Matches(text))
             {
                 long[] range = Enumerable.Range(1, 4).Select(i => long.Parse(match.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
@@ -382,22 +648,115 @@ namespace Security.Tests
                 string hex = text.Substring((int)range[1] + 1, (int)(range[2] - range[1] - 2)).TrimEnd('0');
                 if (hex.Length % 2 == 1)
                     hex += "0";
-                byte[] cmsBytes = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
+                byte[] value = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
 
                 byte[] signedBytes = new byte[range[1] + range[3]];
                 Buffer.BlockCopy(file, 0, signedBytes, 0, (int)range[1]);
                 Buffer.BlockCopy(file, (int)range[2], signedBytes, (int)range[1], (int)range[3]);
 
-                var cms = new CmsSignedData(new CmsProcessableByteArray(signedBytes), cmsBytes);
+                int dictionaryStart = text.LastIndexOf("<<", match.Index, StringComparison.Ordinal);
+                Match subFilter = new Regex(@"/SubFilter\s*/([A-Za-z0-9.]+)").Match(text, dictionaryStart);
+                result.Add(new Contents { Value = value, SignedBytes = signedBytes, SubFilter = subFilter.Success ? subFilter.Groups[1].Value : null, ByteRange = range });
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Every signature of the file, each verified: its range covers the whole file except the
+        /// /Contents hex string, and its CMS (detached) verifies over those bytes.
+        /// </summary>
+        public static List<SignatureInfo> VerifySignatures(byte[] file)
+        {
+            var result = new List<SignatureInfo>();
+            foreach (Contents contents in ReadContents(file))
+            {
+                var cms = new CmsSignedData(new CmsProcessableByteArray(contents.SignedBytes), contents.Value);
                 SignerInformation signer = cms.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
                 BcCertificate certificate = cms.GetCertificates().EnumerateMatches(signer.SignerID).Cast<BcCertificate>().First();
                 Assert.True(signer.Verify(certificate), "The CMS signature does not verify over the ByteRange");
-
-                int dictionaryStart = text.LastIndexOf("<<", match.Index, StringComparison.Ordinal);
-                Match subFilter = new Regex(@"/SubFilter\s*/([A-Za-z0-9.]+)").Match(text, dictionaryStart);
-                result.Add(new SignatureInfo { Signer = certificate, Cms = cms, SignerInfo = signer, SubFilter = subFilter.Success ? subFilter.Groups[1].Value : null, ByteRange = range });
+                result.Add(new SignatureInfo { Signer = certificate, Cms = cms, SignerInfo = signer, SubFilter = contents.SubFilter, ByteRange = contents.ByteRange });
             }
             return result;
+        }
+    }
+
+    /// <summary>
+    /// The stand-in servers (stubs/Servers) on a free port of 127.0.0.1, with the certificate of
+    /// their timestamp authority (printed at start); stopped on Dispose.
+    /// </summary>
+    internal sealed class StandInServers : IDisposable
+    {
+        private readonly Process process;
+        private readonly StringBuilder output = new StringBuilder();
+
+        public string BaseUrl { get; }
+
+        /// <summary>
+        /// The timestamp authority (TsaService): the address the program derives from its LTD
+        /// service address, ending in pdf.asmx.
+        /// </summary>
+        public string TsaUrl => BaseUrl + "ws/pdf.asmx";
+
+        public BcCertificate TsaCertificate { get; }
+
+        public StandInServers()
+        {
+            int port = LoginAgentHost.FreePort();
+            BaseUrl = "http://127.0.0.1:" + port.ToString(CultureInfo.InvariantCulture) + "/";
+            string exe = Path.Combine(TestPaths.ProjectOutput("stubs/Servers"), "StubServers.exe");
+            process = new Process
+            {
+                StartInfo = new ProcessStartInfo("mono", "\"" + exe + "\" " + port.ToString(CultureInfo.InvariantCulture))
+                {
+                    UseShellExecute = false,
+                    WorkingDirectory = Path.GetDirectoryName(exe),
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true,
+                },
+            };
+            process.OutputDataReceived += OnData;
+            process.ErrorDataReceived += OnData;
+            process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            DateTime deadline = DateTime.UtcNow.AddSeconds(30);
+            while (!Output.Contains("listening on") && !process.HasExited && DateTime.UtcNow < deadline)
+                Thread.Sleep(100);
+            Match tsa = Regex.Match(Output, "TSA certificate: ([A-Za-z0-9+/=]+)");
+            if (!Output.Contains("listening on") || !tsa.Success)
+            {
+                Dispose();
+                throw new InvalidOperationException("The stand-in servers did not start:" + Environment.NewLine + Output);
+            }
+            TsaCertificate = new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(Convert.FromBase64String(tsa.Groups[1].Value));
+        }
+
+        public string Output
+        {
+            get { lock (output) return output.ToString(); }
+        }
+
+        private void OnData(object sender, DataReceivedEventArgs e)
+        {
+            if (e.Data != null)
+                lock (output) output.AppendLine(e.Data);
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!process.HasExited)
+                {
+                    process.Kill();
+                    process.WaitForExit(10000);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                // Already ended.
+            }
+            process.Dispose();
         }
     }
 }

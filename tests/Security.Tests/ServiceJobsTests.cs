@@ -242,10 +242,12 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// The document's bytes as the viewer holds them.
+        /// The document's bytes: its file, or as the viewer holds it when it was read from memory.
         /// </summary>
         private byte[] Bytes(PDFDocEx document)
         {
+            if (document.Path != null)
+                return File.ReadAllBytes(document.Path);
             string path = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".pdf");
             document.Save(path);
             return File.ReadAllBytes(path);

@@ -71,6 +71,7 @@ namespace App.Signing {
 				AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
 				RegistrySettings.Load();
 				QuameLor.Core.Common.Signer = new QuameLor.Core.Signer();
+				Defaults.RestoreDefaultTsa();
 				QuameLor.Core.Common.LogCertificateExclusionReason = RegistrySettings.GetLogCertificateExclusionReason();
 				if (RegistrySettings.IsPinCacheModeSet(out ed) && ed == QuameLor.Core.CustomUrlScheme.WebAPI.ePinCacheMode.Persistent) {
 					Logger.Log(StringTable.GetString2(169159), Logger.Verbosity.INFO);

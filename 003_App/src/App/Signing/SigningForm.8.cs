@@ -314,7 +314,7 @@ namespace App.Signing {
 
             // Area mode is entered only from Nothing, so a repeat click while placing an area does
             // nothing.
-            if (CurrentAreaMode == DocumentCreator.AreaMode.Nothing) {
+            if (CurrentAreaMode == DocumentCreator.AreaMode.Nothing || CurrentAreaMode == DocumentCreator.AreaMode.NotSpecified || CurrentAreaMode == DocumentCreator.AreaMode.SelectTextByArea) {
 
                 // The XMP PDF/A part is a string. For part "3" images are set to NoTransparency,
                 // and sessionContext is created on first use.

@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using QuameLor.Core;
 using QuameLor.Core.Login.Agent;
@@ -55,6 +54,8 @@ namespace App.Signing
         {
             autoSaveTimer?.Stop();
             autoSaveTimer?.Dispose();
+            if (!RegistrySettings.LoginAgent.GetEnabled())
+                return;
             LTDServer.Instance.LoginStateChanged -= HandleLoginStateChanged;
             LoginAgentClient.SetLoginBroadcastCallback(null);
             LoginAgentClient.Goodbye();

@@ -18,6 +18,10 @@ namespace App.Signing
         private System.Windows.Forms.RibbonButton dataBoxButton;
         private System.Windows.Forms.RibbonButton splitButton;
 
+        // Ribbon commands of the zoom dialog (J14) and the PDF compression (J15).
+        private System.Windows.Forms.RibbonButton zoomButton;
+        private System.Windows.Forms.RibbonButton compressButton;
+
         /// <summary>
         /// The main window. args are the command-line arguments left for the window (a file to
         /// open, or a command such as /signpdf followed by the file and its options); task is an
@@ -238,6 +242,9 @@ namespace App.Signing
             this.openFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.openFileDialog2 = new System.Windows.Forms.OpenFileDialog();
             this.saveFileDialog = new System.Windows.Forms.SaveFileDialog();
+            this.printDialog = new System.Windows.Forms.PrintDialog();
+            this.zoomButton = new System.Windows.Forms.RibbonButton();
+            this.compressButton = new System.Windows.Forms.RibbonButton();
             this.saveDialog = new System.Windows.Forms.SaveFileDialog();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
@@ -390,6 +397,7 @@ namespace App.Signing
             this.statusPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.insertPageButton, this.deletePageButton, this.rotatePageButton, this.splitButton, this.deleteButton });
             this.zoomPanel.Name = "zoomPanel";
             this.zoomPanel.Text = "zoomPanel";
+            this.zoomPanel.Items.Add(this.zoomButton);
             this.redactPanel.Name = "redactPanel";
             this.redactPanel.Text = "redactPanel";
             this.redactPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.redactButton, this.applyRedactionButton, this.clearRedactionButton });
@@ -406,7 +414,7 @@ namespace App.Signing
             this.fieldPropertiesPanel.Text = "fieldPropertiesPanel";
             this.toolsPanel.Name = "toolsPanel";
             this.toolsPanel.Text = "toolsPanel";
-            this.toolsPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.findButton, this.searchButton, this.exportButton, this.exportImageButton, this.exportTextButton });
+            this.toolsPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.findButton, this.searchButton, this.exportButton, this.exportImageButton, this.exportTextButton, this.compressButton });
             this.auditPanel.Name = "auditPanel";
             this.auditPanel.Text = "auditPanel";
             this.auditPanel.Items.Add(this.auditButton);
@@ -677,6 +685,16 @@ namespace App.Signing
             this.closeButton.Click += new System.EventHandler(this.CloseDocument_Click);
             this.dataBoxButton.Click += new System.EventHandler(this.OnDataBoxClick);
             this.splitButton.Click += new System.EventHandler(this.OnSplitClick);
+            this.zoomButton.Name = "zoomButton";
+            this.zoomButton.Text = "zoomButton";
+            this.compressButton.Name = "compressButton";
+            this.compressButton.Text = "compressButton";
+            this.rotatePageButton.Click += new System.EventHandler(this.OnRotatePagesClick);
+            this.deletePageButton.Click += new System.EventHandler(this.OnRemovePagesClick);
+            this.zoomButton.Click += new System.EventHandler(this.OnZoomClick);
+            this.compressButton.Click += new System.EventHandler(this.CompressDocument);
+            this.orbPrintItem.Click += new System.EventHandler(this.OnPrintClick);
+            this.printButton.Click += new System.EventHandler(this.OnPrintClick);
             //
             // dialogs
             //

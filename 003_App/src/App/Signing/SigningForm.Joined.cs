@@ -1150,6 +1150,13 @@ namespace App.Signing
                     Util.CopyFile(sourceFile, targetPath, true);
                     return true;
                 }
+                // A document unchanged since it was opened (e.g. just signed) is written as its own
+                // file, as the program copies it elsewhere: a rewrite would break its signatures.
+                if (CurrentDocument != null && CurrentDocument.CanUsePathFile())
+                {
+                    Util.CopyFile(CurrentDocument.Path, targetPath, true);
+                    return true;
+                }
                 return SaveToFile(targetPath, !quiet);
             }
             catch (Exception ex)
