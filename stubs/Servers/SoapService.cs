@@ -69,7 +69,7 @@ namespace StubServers
         /// <summary>
         /// The user name of the request's Basic authorization header, or null without one.
         /// </summary>
-        protected static string GetBasicUser(HttpListenerRequest request)
+        internal static string GetBasicUser(HttpListenerRequest request)
         {
             string header = request.Headers["Authorization"];
             if (header == null || !header.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))

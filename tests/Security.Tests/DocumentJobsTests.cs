@@ -72,29 +72,276 @@ namespace Security.Tests
             });
         }
 
-        // ---- inputs ----
+        /// <summary>
+        /// J14: the page tools on an open 4-page PDF: rotate pages turns every page a quarter
+        /// turn, remove pages takes the range picked in its dialog, the zoom dialog sets the
+        /// viewer's zoom; the document saved as a new file has what the tools did.
+        /// </summary>
+        [Fact]
+        public void PageToolsRotateRemoveZoomAndSaveAs()
+        {
+            string path = WritePdf("pages.pdf", 4);
+            string saved = Path.Combine(folder, "pages-edited.pdf");
+            var messages = new List<string>();
+
+            ProgramHost.Run(new string[0], form =>
+            {
+                OpenInProgram(form, path);
+                using (new DialogAnswers()
+                    .On("RemovePagesDialog", dialog =>
+                    {
+                        ((RadioButton)Field(dialog, "m_radio_custom_pages")).Checked = true;
+                        ((NumericUpDown)Field(dialog, "m_numeric_start")).Value = 2;
+                        ((NumericUpDown)Field(dialog, "m_numeric_end")).Value = 3;
+                        ((Button)Field(dialog, "m_btn_ok")).PerformClick();
+                    })
+                    .On("ZoomDialog", dialog =>
+                    {
+                        ((NumericUpDown)Field(dialog, "m_numeric_zoom")).Value = 150;
+                        ((Button)Field(dialog, "m_btn_ok")).PerformClick();
+                    })
+                    .On("DialogForm", dialog => DialogAnswers.ChooseFile(dialog, saved))
+                    .On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
+                {
+                    Click(form, "rotatePageButton");
+                    PumpUntil(() => SigningForm.CurrentDocument.GetPage(4).GetRotation() == pdftron.PDF.Page.Rotate.e_90 && !Busy(form), "the pages to turn");
+                    Click(form, "deletePageButton");
+                    Assert.Equal(2, SigningForm.CurrentDocument.GetPageCount());
+                    Click(form, "zoomButton");
+                    Assert.Equal(1.5, ((pdftron.PDF.PDFViewCtrl)Field(form, "ActiveAreaTool")).GetZoom(), 3);
+                    Click(form, "orbExportItem");
+                }
+            });
+
+            Assert.Equal(new[] { "Message_Remove_OK" }, messages);
+            using (PdfDocument result = PdfReader.Open(saved, PdfDocumentOpenMode.Import))
+            {
+                Assert.Equal(2, result.PageCount);
+                Assert.All(result.Pages.Cast<PdfPage>(), page => Assert.Equal(90, page.Rotate));
+            }
+        }
 
         /// <summary>
-        /// A PDF of blank A4 pages, encrypted when a user password is given.
+        /// J14: split at the current page (the first) writes the first page and the rest into the
+        /// two files the split dialog names.
         /// </summary>
-        private string WritePdf(string name, int pages, string userPassword = null, string ownerPassword = null)
+        [Fact]
+        public void SplitWritesBothParts()
+        {
+            string path = WritePdf("split.pdf", 3);
+            var messages = new List<string>();
+
+            ProgramHost.Run(new string[0], form =>
+            {
+                OpenInProgram(form, path);
+                using (new DialogAnswers()
+                    .On("SplitDialog", dialog => ((Button)dialog.Controls.Find("okButton", true).FirstOrDefault() ?? dialog.Controls.OfType<Button>().First(b => b.DialogResult != DialogResult.Cancel)).PerformClick())
+                    .On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
+                {
+                    Click(form, "splitButton");
+                    PumpUntil(() => messages.Count > 0, "the split to end");
+                }
+            });
+
+            Assert.Equal(new[] { "Message_Split_Success" }, messages);
+            using (PdfDocument first = PdfReader.Open(Path.Combine(folder, "split_1.pdf"), PdfDocumentOpenMode.Import))
+            using (PdfDocument second = PdfReader.Open(Path.Combine(folder, "split_2.pdf"), PdfDocumentOpenMode.Import))
+            {
+                Assert.Equal(1, first.PageCount);
+                Assert.Equal(2, second.PageCount);
+            }
+        }
+
+        /// <summary>
+        /// J15: Compress sends the open document to the LTD service (the stand-in on 127.0.0.1,
+        /// the program pointed at it by its service address setting), reports the reduction and
+        /// shows the compressed document in place of the original.
+        /// </summary>
+        [Fact]
+        public void CompressReplacesTheDocumentWithTheServicesSmallerCopy()
+        {
+            string path = WritePdf("big.pdf", 2, drawing: true);
+            long original = new FileInfo(path).Length;
+            var messages = new List<string>();
+
+            using (var servers = new StandInServers())
+            {
+                PointLtdServiceAt(servers.BaseUrl + "ltd/ltd.asmx");
+                ProgramHost.Run(new string[0], form =>
+                {
+                    OpenInProgram(form, path);
+                    using (new DialogAnswers().On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
+                    {
+                        Click(form, "compressButton");
+                        PumpUntil(() => (bool)Field(form, "isCompressed"), "the compressed document");
+                    }
+                    byte[] shown = (byte[])Invoke(form, "GetDocumentData", SigningForm.CurrentDocument, null);
+                    Assert.True(shown.Length < original / 2, shown.Length + " of " + original + " bytes");
+                    Assert.Equal(2, SigningForm.CurrentDocument.GetPageCount());
+                });
+                Assert.Contains("POST /ltd/ltd.asmx -> 200", servers.Output);
+            }
+            Assert.Equal(new[] { "Message_Compressed" }, messages);
+        }
+
+        /// <summary>
+        /// J17: in the KB mode a document opened from a protected folder is saved into the safe
+        /// folder (both set in the registry), its source left as it was.
+        /// </summary>
+        [Fact]
+        public void SaveOfADocumentFromAProtectedFolderGoesToTheSafeFolder()
+        {
+            string protectedFolder = Path.Combine(folder, "protected");
+            string safeFolder = Path.Combine(folder, "safe");
+            Directory.CreateDirectory(protectedFolder);
+            string path = WritePdf(Path.Combine("protected", "contract.pdf"), 2);
+            byte[] source = File.ReadAllBytes(path);
+
+            using (var registry = new LoginAgentHost.RegistryValues())
+            {
+                registry.Set(SignerUserKey, "SpecMode", "TelroTix");
+                registry.Set(SignerMachineKey + @"\KB", "ForbiddenSigningDirs", protectedFolder);
+                registry.Set(SignerMachineKey + @"\KB", "DefaultSaveFolder", safeFolder);
+                ProgramHost.Run(new string[0], form =>
+                {
+                    OpenInProgram(form, path);
+                    using (new DialogAnswers().On("MessageBoxForm", dialog => DialogAnswers.CloseMessageBox(dialog, DialogResult.OK)))
+                    {
+                        Click(form, "rotatePageButton");
+                        PumpUntil(() => !Busy(form), "the pages to turn");
+                        Click(form, "orbSaveItem");
+                    }
+                });
+            }
+
+            Assert.Equal(source, File.ReadAllBytes(path));
+            using (PdfDocument saved = PdfReader.Open(Path.Combine(safeFolder, "contract.pdf"), PdfDocumentOpenMode.Import))
+            {
+                Assert.Equal(2, saved.PageCount);
+                Assert.Equal(90, saved.Pages[0].Rotate);
+            }
+        }
+
+        /// <summary>
+        /// J17 print: a document whose permissions forbid printing is refused before the print
+        /// dialog; a printable one gets the print dialog set to its page range and is handed to
+        /// the PrintDocument. (Mono here has no printer installed: printing then ends with the
+        /// program's print error.)
+        /// </summary>
+        [Fact]
+        public void PrintRefusesAProtectedDocumentAndHandsAnOpenOneToThePrinter()
+        {
+            string locked = WritePdf("noprint.pdf", 1, "", "owner-pw", document => document.SecuritySettings.PermitPrint = false);
+            string open = WritePdf("print.pdf", 3);
+            var messages = new List<string>();
+            int dialogs = 0;
+            int maximumPage = 0;
+
+            ProgramHost.Run(new string[0], form =>
+            {
+                using (new DialogAnswers()
+                    .On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK)))
+                    .On("DialogForm", dialog =>
+                    {
+                        dialogs++;
+                        maximumPage = ((PrintDialog)Field(form, "printDialog")).PrinterSettings.MaximumPage;
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    }))
+                {
+                    OpenInProgram(form, locked);
+                    Click(form, "orbPrintItem");
+                    Assert.Equal(0, dialogs);
+                    Assert.Equal(new[] { "Error_Protected_Print" }, messages);
+
+                    OpenInProgram(form, open);
+                    Click(form, "orbPrintItem");
+                }
+            });
+
+            Assert.Equal(1, dialogs);
+            Assert.Equal(3, maximumPage);
+            Assert.Equal(new[] { "Error_Protected_Print", "Error_Print" }, messages);
+        }
+
+        // ---- inputs ----
+
+        private const string SignerUserKey = @"HKEY_CURRENT_USER\Software\Dalvavia\Long-Term Docs Signer";
+        private const string SignerMachineKey = @"HKEY_LOCAL_MACHINE\Software\Dalvavia\Long-Term Docs Signer";
+
+        /// <summary>
+        /// A PDF of A4 pages (blank, or with uncompressed drawings), encrypted when a user
+        /// password is given.
+        /// </summary>
+        private string WritePdf(string name, int pages, string userPassword = null, string ownerPassword = null, Action<PdfDocument> configure = null, bool drawing = false)
         {
             string path = Path.Combine(folder, name);
             using (var document = new PdfDocument())
             {
+                document.Options.NoCompression = drawing;
+                document.Options.CompressContentStreams = !drawing;
                 for (int i = 0; i < pages; i++)
-                    document.AddPage();
+                {
+                    PdfPage page = document.AddPage();
+                    if (!drawing)
+                        continue;
+                    using (var graphics = PdfSharp.Drawing.XGraphics.FromPdfPage(page))
+                        for (int line = 0; line < 2000; line++)
+                            graphics.DrawLine(PdfSharp.Drawing.XPens.Black, 10, 10 + line % 800, 500, 10 + line % 800);
+                }
                 if (userPassword != null)
                 {
                     document.SecuritySettings.UserPassword = userPassword;
                     document.SecuritySettings.OwnerPassword = ownerPassword;
                 }
+                configure?.Invoke(document);
                 document.Save(path);
             }
             return path;
         }
 
+        /// <summary>
+        /// The program's LTD service address (its setting Long_Term_Docs_Signer_LTDService_LTDWebService),
+        /// set for this process.
+        /// </summary>
+        private static void PointLtdServiceAt(string url)
+        {
+            Type settings = typeof(SigningForm).Assembly.GetType("QuameLor.Properties.Settings");
+            var instance = (System.Configuration.ApplicationSettingsBase)settings.GetProperty("Default").GetValue(null);
+            instance["Long_Term_Docs_Signer_LTDService_LTDWebService"] = url;
+            var converter = (System.Web.Services.Protocols.SoapHttpClientProtocol)typeof(SigningForm).Assembly.GetType("App.Signing.AppSettings").GetProperty("WebPdfConverter").GetValue(null);
+            converter.Url = url;
+        }
+
         // ---- driving the program ----
+
+        /// <summary>
+        /// Open (orb menu) with the file picked in the open dialog; waits for the document.
+        /// </summary>
+        private static void OpenInProgram(SigningForm form, string path)
+        {
+            PDFDocEx before = SigningForm.CurrentDocument;
+            using (new DialogAnswers().On("DialogForm", dialog => DialogAnswers.ChooseFile(dialog, path)))
+            {
+                Invoke(form, "OnOpenClick", null, EventArgs.Empty);
+                PumpUntil(() => SigningForm.CurrentDocument != null && SigningForm.CurrentDocument != before && !Busy(form), "the document to open");
+            }
+        }
+
+        /// <summary>
+        /// A click on the ribbon item (or orb menu item) of that name.
+        /// </summary>
+        private static void Click(SigningForm form, string item)
+        {
+            ((RibbonItem)Field(form, item)).PerformClick();
+        }
+
+        /// <summary>
+        /// True while the window shows its wait screen (a worker is running).
+        /// </summary>
+        private static bool Busy(SigningForm form)
+        {
+            return Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "WaitDlg");
+        }
 
         private static object Invoke(object target, string method, params object[] args)
         {
@@ -136,6 +383,64 @@ namespace Security.Tests
                     throw new TimeoutException("Waited in vain for " + what + "; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// The stand-in servers (stubs/Servers) on a free port of 127.0.0.1, their output kept.
+        /// </summary>
+        private sealed class StandInServers : IDisposable
+        {
+            private readonly System.Diagnostics.Process process;
+            private readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+
+            public string BaseUrl { get; }
+
+            public StandInServers()
+            {
+                int port = LoginAgentHost.FreePort();
+                BaseUrl = "http://127.0.0.1:" + port + "/";
+                string exe = Path.Combine(TestPaths.ProjectOutput("stubs/Servers"), "StubServers.exe");
+                process = new System.Diagnostics.Process
+                {
+                    StartInfo = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" " + port)
+                    {
+                        UseShellExecute = false,
+                        WorkingDirectory = Path.GetDirectoryName(exe),
+                        RedirectStandardOutput = true,
+                        RedirectStandardError = true,
+                    },
+                };
+                process.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+                process.ErrorDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+                process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+                DateTime deadline = DateTime.UtcNow.AddSeconds(30);
+                while (!Output.Contains("listening on"))
+                {
+                    if (process.HasExited || DateTime.UtcNow > deadline)
+                    {
+                        Dispose();
+                        throw new InvalidOperationException("The stand-in servers did not start: " + Output);
+                    }
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+
+            public string Output
+            {
+                get { lock (output) return output.ToString(); }
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited)
+                {
+                    process.Kill();
+                    process.WaitForExit(10000);
+                }
+                process.Dispose();
             }
         }
 

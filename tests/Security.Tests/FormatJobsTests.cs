@@ -6,7 +6,9 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
+using System.Security.Cryptography.Xml;
 using System.Text;
+using System.Xml;
 using System.Windows.Forms;
 using App.Signing;
 using Xunit;
@@ -18,8 +20,21 @@ namespace Security.Tests
     /// program is started through its Main (ProgramHost), its ribbon buttons are clicked and its
     /// dialogs are answered as a user answers them (Ui.DialogDriver, FileDialogAnswers).
     /// </summary>
-    public class FormatJobsTests
+    public class FormatJobsTests : IDisposable
     {
+        /// <summary>
+        /// The user logged in to an account (what the login sets, J25): signing asks for one.
+        /// </summary>
+        public FormatJobsTests()
+        {
+            QuameLor.Core.Common.UserData = new QuameLor.Core.CurrentUserData("format-user", "format-password", "http://127.0.0.1:9/ws/ltd.asmx");
+        }
+
+        public void Dispose()
+        {
+            QuameLor.Core.Common.UserData = null;
+        }
+
         /// <summary>
         /// J5: CAdES (ribbon) of a chosen file: the saved .p7s holds the file and a signature of
         /// the chosen certificate that verifies; a changed byte of the content makes it fail.
@@ -27,7 +42,7 @@ namespace Security.Tests
         [Fact]
         public void CadesOfAFileSavesACmsThatVerifies()
         {
-            using (var certificate = new StoreCertificate("CN=J5 CAdES Signer, O=Security Tests"))
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests J5 " + Guid.NewGuid().ToString("N")))
             using (var files = new TempFiles())
             {
                 byte[] content = Encoding.UTF8.GetBytes("J5 content " + Guid.NewGuid());
@@ -57,6 +72,51 @@ namespace Security.Tests
                 changed.Decode(tampered);
                 Assert.Throws<CryptographicException>(() => changed.CheckSignature(true));
             }
+        }
+
+        /// <summary>
+        /// J6: XAdES (ribbon) of a chosen XML file: the saved signature (detached, the type a
+        /// request without its own gets) references the file, verifies with SignedXml over it
+        /// with the chosen certificate, and fails once the file changes.
+        /// </summary>
+        [Fact]
+        public void XadesOfAnXmlFileSavesASignatureThatVerifies()
+        {
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests J6 " + Guid.NewGuid().ToString("N")))
+            using (var files = new TempFiles())
+            {
+                string input = files.NewFile("order.xml", Encoding.UTF8.GetBytes("<order id=\"J6\"><item>" + Guid.NewGuid() + "</item></order>"));
+                string output = Path.Combine(files.Folder, "order_signature.xml");
+                var messages = new List<string>();
+                ProgramHost.Run(new string[0], form =>
+                {
+                    using (var driver = new Ui.DialogDriver(messages))
+                    using (new FileDialogAnswers(input, output))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                        Click(form, "commentButton");
+                        Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_XAdES_Detached_Saved")), 60, "the XAdES signature saved", messages);
+                    }
+                });
+
+                var certificateOfTest = new X509Certificate2(certificate.Certificate.GetEncoded());
+                Assert.True(CheckXmlSignature(output, certificateOfTest));
+                File.AppendAllText(input, " ");
+                Assert.False(CheckXmlSignature(output, certificateOfTest));
+            }
+        }
+
+        /// <summary>
+        /// The XML signature of the file (ds:Signature its root) checked by SignedXml with the
+        /// certificate, references outside the file resolved beside it.
+        /// </summary>
+        private static bool CheckXmlSignature(string file, X509Certificate2 certificate)
+        {
+            var document = new XmlDocument { PreserveWhitespace = true };
+            document.Load(file);
+            var signature = new SignedXml(document) { Resolver = new XmlUrlResolver() };
+            signature.LoadXml(document.DocumentElement);
+            return signature.CheckSignature(certificate, true);
         }
 
         private static void Click(SigningForm form, string button)

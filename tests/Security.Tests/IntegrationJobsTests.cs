@@ -445,8 +445,16 @@ namespace Security.Tests
             bool shown = false;
             var thread = new Thread(() =>
             {
+                // Mono's WindowsFormsSynchronizationContext posts through one control made on the
+                // first UI thread of the process, which an earlier run has ended: this thread gets
+                // a context of its own, so that the program's background workers report back here.
+                bool autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
+                WindowsFormsSynchronizationContext.AutoInstall = false;
+                using (var marshal = new Control())
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
                 {
+                    marshal.CreateControl();
+                    SynchronizationContext.SetSynchronizationContext(new UiThreadContext(marshal));
                     DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
                     timer.Tick += (sender, e) =>
                     {
@@ -484,6 +492,10 @@ namespace Security.Tests
                     {
                         error = error ?? ex.InnerException;
                     }
+                    finally
+                    {
+                        WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
+                    }
                 }
             });
             thread.IsBackground = true;
@@ -494,6 +506,22 @@ namespace Security.Tests
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
             return shown;
+        }
+
+        /// <summary>
+        /// Runs posted work on the UI thread that made the control.
+        /// </summary>
+        private sealed class UiThreadContext : SynchronizationContext
+        {
+            private readonly Control control;
+
+            public UiThreadContext(Control control) => this.control = control;
+
+            public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
+
+            public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
+
+            public override SynchronizationContext CreateCopy() => this;
         }
 
         /// <summary>

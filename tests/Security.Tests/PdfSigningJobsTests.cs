@@ -23,6 +23,7 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509.Store;
 using PdfSharp.Pdf;
+using QuameLor.Core;
 using Xunit;
 using BcCertificate = Org.BouncyCastle.X509.X509Certificate;
 
@@ -133,6 +134,132 @@ namespace Security.Tests
                 Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
                 Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
                 Assert.Equal(content, Pdf.EmbeddedFile(signed, "annex.txt"));
+            }
+        }
+
+        /// <summary>
+        /// J4: the signature area of a visible batch signature, placed where the program places it
+        /// (the batch preview of a PDF, Design): in the area designer the area is drawn on page 2
+        /// with the mouse and its size typed in the size dialog (5 x 2.5 cm); the preview then
+        /// hands over that page and an absolute area of that size whose top left corner is where
+        /// the drag started.
+        /// </summary>
+        [Fact]
+        public void SignatureAreaDrawnInAreaDesignerAndSizedInRectSizeDialog()
+        {
+            using (var files = new TempFiles())
+            {
+                string pdf = files.NewPdf(2);
+                BatchSignPreviewForm preview = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new string[0], form =>
+                {
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        bool designed = false;
+                        driver.On<BatchSignPreviewForm>(dialog =>
+                        {
+                            if (dialog.VisualizationArea != null)
+                            {
+                                Ui.Field<Button>(dialog, "okButton").PerformClick();
+                                return true;
+                            }
+                            Button design = Ui.Field<Button>(dialog, "designButton");
+                            if (!designed && design.Enabled)
+                            {
+                                designed = true;
+                                design.PerformClick();
+                            }
+                            return false;
+                        });
+                        driver.On<AreaDesignerForm>(designer =>
+                        {
+                            if (!Ui.Field<Button>(designer, "mButton_DrawArea").Enabled)
+                                return false;
+                            Ui.Field<Button>(designer, "mButton_DrawArea").PerformClick();
+                            Ui.DragArea(Ui.Field<DocumentCreator>(designer, "mVisualizationViewer"), 2, 300, 560, 400, 500);
+                            Ui.Invoke(designer, "_Label_AreaWidth_Click", null, EventArgs.Empty);
+                            Ui.Field<Button>(designer, "_Button_OK").PerformClick();
+                            return true;
+                        });
+                        driver.On<RectSizeDialog>(dialog =>
+                        {
+                            Ui.Field<NumericUpDown>(dialog, "widthUpDown").Value = 5.0m;
+                            Ui.Field<NumericUpDown>(dialog, "heightUpDown").Value = 2.5m;
+                            Ui.Field<Button>(dialog, "okButton").PerformClick();
+                            return true;
+                        });
+                        preview = new BatchSignPreviewForm(new BatchSignForm.BatchFile(pdf));
+                        Assert.Equal(DialogResult.OK, preview.ShowDialog(form));
+                    }
+                }, 300);
+
+                Assert.True(preview.UsesAreaSelection);
+                Assert.Equal(2, preview.AreaPage);
+                var area = Assert.IsType<QuameLor.Visualization.AbsoluteVisualizationArea>(preview.VisualizationArea);
+                Assert.Equal(PDFDocEx.CentimetersToPagePoints(5.0), area.Width, 1);
+                Assert.Equal(PDFDocEx.CentimetersToPagePoints(2.5), area.Height, 1);
+                Assert.InRange(area.X, 298, 302);
+                Assert.InRange(area.Y + area.Height, 558, 562);
+            }
+        }
+
+        /// <summary>
+        /// J3 rules and failures: Sign with no account logged in is refused with the
+        /// subscription message before any certificate is asked for; a signature timestamp the
+        /// TSA does not serve (HTTP 404) fails the signing with the TSA-not-found reason, and a
+        /// document timestamp with no authority answering (J10) fails with the timestamp error;
+        /// each time the open document stays as it was.
+        /// </summary>
+        [Fact]
+        public void SigningIsRefusedWithoutAccountAndFailsWhenTheTsaDoesNotAnswer()
+        {
+            using (var files = new TempFiles())
+            using (var servers = new StandInServers())
+            using (var registry = new LoginAgentHost.RegistryValues())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests failures " + Guid.NewGuid().ToString("N")))
+            {
+                // A path the stand-in servers do not serve: the TSA answers 404.
+                registry.Set(SignerUserKey, "TSA", servers.BaseUrl + "ws/missing.asmx");
+                string pdf = files.NewPdf(1);
+                var refused = new List<string>();
+                var failedSignature = new List<string>();
+                var failedTimestamp = new List<string>();
+                bool certificateAsked = false;
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    using (var driver = new Ui.DialogDriver(refused))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => certificateAsked = true);
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => refused.Count > 0, 30, "the refusal", refused);
+                    }
+                    Assert.False(certificateAsked);
+
+                    LogIn();
+                    using (var driver = new Ui.DialogDriver(failedSignature))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject, false, true));
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => failedSignature.Count > 0, 90, "the signing error", failedSignature);
+                    }
+                    Assert.Equal(pdf, SigningForm.CurrentDocument.Path);
+
+                    using (var driver = new Ui.DialogDriver(failedTimestamp))
+                    {
+                        // No authority at all: the stand-in servers are stopped.
+                        servers.Dispose();
+                        Ui.Invoke(form, "TimeStampDocument", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => failedTimestamp.Count > 0, 60, "the timestamp error", failedTimestamp);
+                    }
+                    Assert.Equal(pdf, SigningForm.CurrentDocument.Path);
+                }, 300);
+
+                Assert.Contains("NoSubs_Title_Expired", Assert.Single(refused));
+                Assert.Contains("Error_Sign_TSANotFound", Assert.Single(failedSignature));
+                Assert.Contains("Error_TimeStamp_General", Assert.Single(failedTimestamp));
+                Assert.False(Pdf.HasSignature(pdf));
             }
         }
 
@@ -567,19 +694,21 @@ namespace Security.Tests
                 PdfDictionary names = document.Internals.Catalog.Elements.GetDictionary("/Names");
                 PdfDictionary tree = names?.Elements.GetDictionary("/EmbeddedFiles");
                 Assert.True(tree != null, "The document has no embedded files");
+                var found = new List<string>();
                 foreach (PdfDictionary spec in FileSpecs(tree))
                 {
                     string specName = spec.Elements.GetString("/UF");
                     if (string.IsNullOrEmpty(specName))
                         specName = spec.Elements.GetString("/F");
+                    found.Add(specName);
                     if (specName != name)
                         continue;
                     PdfDictionary stream = spec.Elements.GetDictionary("/EF").Elements.GetDictionary("/F");
                     byte[] value = stream.Stream.Value;
                     return stream.Stream.TryUncompress() ? stream.Stream.Value : value;
                 }
+                throw new InvalidOperationException("No embedded file " + name + "; embedded: " + string.Join(", ", found));
             }
-            throw new InvalidOperationException("No embedded file " + name);
         }
 
         private static IEnumerable<PdfDictionary> FileSpecs(PdfDictionary node)

@@ -39,6 +39,8 @@ namespace Security.Tests
         /// </summary>
         private const int Timeout = 180;
 
+        private const string SignerUserKey = @"HKEY_CURRENT_USER\Software\Dalvavia\Long-Term Docs Signer";
+
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ServiceJobsTests-" + Guid.NewGuid().ToString("N"));
 
         public ServiceJobsTests()
@@ -189,6 +191,82 @@ namespace Security.Tests
             }
         }
 
+        /// <summary>
+        /// J18: in the e-government mode the signed file goes to the SharePoint folder of the
+        /// upload options: the bytes arrive in the library under the input's name, with the signer
+        /// column the program sets and the uploading user as author, and the user is told.
+        /// </summary>
+        [Fact]
+        public void SignedFileIsUploadedToSharePoint()
+        {
+            string input = WriteTextPdf("application.pdf", "Application");
+            string signed = WriteTextPdf("application-signed.pdf", "Application, signed");
+            using (var servers = new StandInServers())
+            using (var registry = new LoginAgentHost.RegistryValues())
+            {
+                registry.Set(SignerUserKey, "SpecMode", "EGovernmentPortugal");
+                string options = WriteUploadOptions(servers, servers.BaseUrl + "sharepoint/Shared Documents");
+                ProgramHost.Run(new[] { input }, form =>
+                {
+                    TElX509Certificate signer = LogInAndGetHsmCertificate(servers);
+                    LoadUploadOptions(form, options);
+                    var messages = new List<string>();
+                    using (new Dialogs().On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK))))
+                    {
+                        Invoke(form, "OnCertificateSelected", true, signed, signer, null);
+                        PumpUntil(() => messages.Count > 0, "the upload");
+                    }
+
+                    Assert.Equal(File.ReadAllBytes(signed), servers.Get("sharepoint/Shared%20Documents/application.pdf"));
+                    var columns = Newtonsoft.Json.Linq.JObject.Parse(Encoding.UTF8.GetString(servers.Get("sharepoint/_api/web/GetFileByServerRelativeUrl('%2Fsharepoint%2FShared%20Documents%2Fapplication.pdf')/ListItemAllFields")));
+                    Assert.Equal("clerk", (string)columns["Author"]);
+                    Assert.Contains(columns.Properties(), column => ((string)column.Value).Contains(signer.SubjectName.CommonName));
+                    Assert.False(File.Exists(input));
+                }, Timeout);
+            }
+        }
+
+        /// <summary>
+        /// J18: an upload to a folder the site does not have fails; with credentials the upload
+        /// dialog comes back with the options' folder and user, and the folder the user enters
+        /// there receives the file.
+        /// </summary>
+        [Fact]
+        public void UploadToAMissingFolderAsksAgainAndUploadsWhereTheUserSays()
+        {
+            string input = WriteTextPdf("application.pdf", "Application");
+            string signed = WriteTextPdf("application-signed.pdf", "Application, signed");
+            using (var servers = new StandInServers())
+            using (var registry = new LoginAgentHost.RegistryValues())
+            {
+                registry.Set(SignerUserKey, "SpecMode", "EGovernmentPortugal");
+                string missing = servers.BaseUrl + "sharepoint/Shared Documents/Archive/";
+                string options = WriteUploadOptions(servers, missing);
+                ProgramHost.Run(new[] { input }, form =>
+                {
+                    TElX509Certificate signer = LogInAndGetHsmCertificate(servers);
+                    LoadUploadOptions(form, options);
+                    var errors = new List<string>();
+                    var asked = new List<string>();
+                    var messages = new List<string>();
+                    using (new Dialogs()
+                        .On("DetailedMessage", dialog => errors.Add(Dialogs.CloseDetailed(dialog)))
+                        .On("SharePointUploadDialog", dialog => asked.Add(Dialogs.ChangeFolder(dialog, servers.BaseUrl + "sharepoint/Shared Documents/")))
+                        .On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK))))
+                    {
+                        Invoke(form, "OnCertificateSelected", true, signed, signer, null);
+                        PumpUntil(() => messages.Count > 0, "the second upload");
+                    }
+
+                    Assert.Single(errors);
+                    Assert.Contains("Error_SharePoint_NoParentFolder", errors[0]);
+                    Assert.Equal(new[] { missing + " clerk application.pdf" }, asked);
+                    Assert.Equal(File.ReadAllBytes(signed), servers.Get("sharepoint/Shared%20Documents/application.pdf"));
+                    Assert.Null(servers.TryGet("sharepoint/Shared%20Documents/Archive/application.pdf"));
+                }, Timeout);
+            }
+        }
+
         // ---- outside state the jobs rest on ----
 
         /// <summary>
@@ -211,6 +289,29 @@ namespace Security.Tests
         private static void LogIn(StandInServers servers)
         {
             Common.UserData = new CurrentUserData("seal-user", "seal-password", servers.QwsUrl);
+        }
+
+        /// <summary>
+        /// The SharePoint options file the upload takes (-SharePointOptions): the user "clerk", the
+        /// stand-in site and the target folder.
+        /// </summary>
+        private string WriteUploadOptions(StandInServers servers, string targetFolder)
+        {
+            string path = Path.Combine(folder, "sharepoint.xml");
+            File.WriteAllText(path, "<SharePointOptions><AuthMode>Credentials</AuthMode><Login>clerk</Login><Password>clerk-password</Password>"
+                + "<SiteUrl>" + servers.BaseUrl + "sharepoint</SiteUrl><TargetFolder>" + targetFolder + "</TargetFolder></SharePointOptions>");
+            return path;
+        }
+
+        /// <summary>
+        /// The upload options of the window, read from the options file as the sign command's
+        /// -SharePointOptions switch reads them (PrepareSigning).
+        /// </summary>
+        private static void LoadUploadOptions(SigningForm form, string path)
+        {
+            var options = new SharePointUpload.UploadOptions();
+            options.Load(path);
+            typeof(SigningForm).GetField("documentOptions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, options);
         }
 
         private static TElMemoryCertStorage Storage(TElX509Certificate certificate)
@@ -441,6 +542,18 @@ namespace Security.Tests
                 ((Button)Named(dialog, "okButton")).PerformClick();
             }
 
+            /// <summary>
+            /// SharePointUploadDialog: what it was opened with ("folder user file"), then the
+            /// folder changed and OK.
+            /// </summary>
+            public static string ChangeFolder(Form dialog, string folderUrl)
+            {
+                string shown = Named(dialog, "folderTextBox").Text + " " + Named(dialog, "userTextBox").Text + " " + Named(dialog, "fileNameTextBox").Text;
+                Named(dialog, "folderTextBox").Text = folderUrl;
+                ((Button)Named(dialog, "okButton")).PerformClick();
+                return shown;
+            }
+
             private static string MessageText(Form dialog)
             {
                 FieldInfo field = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -571,6 +684,31 @@ namespace Security.Tests
             {
                 get { lock (output) return output.ToString(); }
             }
+
+            /// <summary>
+            /// GET of a path of the servers as the SharePoint user "clerk".
+            /// </summary>
+            public byte[] Get(string path)
+            {
+                using (var client = new System.Net.WebClient { Credentials = new System.Net.NetworkCredential("clerk", "clerk-password") })
+                    return client.DownloadData(BaseUrl + path);
+            }
+
+            /// <summary>
+            /// As Get; null when the server has nothing there (404).
+            /// </summary>
+            public byte[] TryGet(string path)
+            {
+                try
+                {
+                    return Get(path);
+                }
+                catch (System.Net.WebException ex) when ((ex.Response as System.Net.HttpWebResponse)?.StatusCode == System.Net.HttpStatusCode.NotFound)
+                {
+                    return null;
+                }
+            }
+
 
             private void OnData(object sender, DataReceivedEventArgs e)
             {

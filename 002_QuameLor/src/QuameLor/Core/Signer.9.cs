@@ -147,6 +147,19 @@ namespace QuameLor.Core
         }
 
         /// <summary>
+        /// The XML is signed on a worker thread (XAdESSigningWorker); finishListener gets the
+        /// signing with its output file or exception, on the thread that called this.
+        /// </summary>
+        public static void SignXAdESAsync(XAdESSigning xsig, SignatureProperties sigProps, Action<XAdESSigning, SignatureProperties> finishListener)
+        {
+            var worker = new XAdESSigningWorker { Properties = sigProps, Completed = finishListener };
+            BackgroundWorker bw = new BackgroundWorker();
+            bw.DoWork += worker.SignXAdES;
+            bw.RunWorkerCompleted += worker.OnXAdESCompleted;
+            bw.RunWorkerAsync(xsig);
+        }
+
+        /// <summary>
         /// Provede vytvoření sifnace CMS ze vstupního souboru
         /// </summary>
         /// <param name="file">Cesta k souboru</param>

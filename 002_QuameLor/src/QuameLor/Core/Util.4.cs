@@ -179,9 +179,9 @@ namespace QuameLor.Core
       }
       else
       {        //local path
-        // Only backslash counts as a separator. With none, LastIndexOf gives -1 and the whole path
-        // is kept.
-        int num1 = path.LastIndexOf('\\');
+        // Backslash and the system's separator ('/' under Mono) count. With none, LastIndexOfAny
+        // gives -1 and the whole path is kept.
+        int num1 = path.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar });
         fileName = path.Substring(num1 + 1);
       }
 

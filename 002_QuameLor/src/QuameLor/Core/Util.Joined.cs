@@ -1444,6 +1444,11 @@ namespace QuameLor.Core
                 // The card API test window (Program's card test switch) runs only in this mode.
                 return SpecialMode.CardApiTest;
             }
+            else if (value.EqualsIgnoreCase(nameof(SpecialMode.EGovernmentPortugal)))
+            {
+                // Signed files go on to SharePoint (SigningForm.OnCertificateSelected) only in this mode.
+                return SpecialMode.EGovernmentPortugal;
+            }
             else
             {
                 Logger.Log("ERROR could not parse '" + StringValueOrNullStr(value) + "' as SpecialMode! Returning ...NONE", Logger.Verbosity.DEFAULT);

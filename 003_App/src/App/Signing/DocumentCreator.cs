@@ -16,7 +16,8 @@ namespace App.Signing
     public class DocumentCreator : PDFViewCtrl
     {
         /// <summary>
-        /// What an area is drawn for. Nothing and NotSpecified draw no area.
+        /// What an area is drawn for. Nothing draws no area; NotSpecified draws one for no given
+        /// purpose (the area designer's, or one drawn before Sign).
         /// </summary>
         public enum AreaMode
         {
@@ -229,7 +230,7 @@ namespace App.Signing
         {
             base.OnMouseDown(e);
             Focus();
-            if (e.Button != MouseButtons.Left || areaMode == AreaMode.Nothing || areaMode == AreaMode.NotSpecified || GetDoc() == null)
+            if (e.Button != MouseButtons.Left || areaMode == AreaMode.Nothing || GetDoc() == null)
                 return;
             dragStart = e.Location;
             dragRectangle = new Rectangle(e.Location, Size.Empty);

@@ -113,7 +113,7 @@ namespace App.Signing
                 SBCustomCertStorage.TElMemoryCertStorage storage = null;
                 // ASiC_S is timestamp-only: selectedCert and storage stay null and a timestamp is
                 // always requested.
-                if (sigType == ASiCSignatureType.CAdES)
+                if (sigType == ASiCSignatureType.TimeStamp)
                 {
                     properties.AddTimestamp = true;
                     var profile = SigningProfilesManager.GetDefaultSigningProfile(false);

@@ -674,6 +674,7 @@ namespace App.Signing
             this.signButton.Click += new System.EventHandler(this.OnSignClick);
             this.verifyButton.Click += new System.EventHandler(this.OnVerifyClicked);
             this.timestampButton.Click += new System.EventHandler(this.TimeStampDocument);
+            this.commentButton.Click += new System.EventHandler(this.OnXadesMenuClick);
             this.highlightButton.Click += new System.EventHandler(this.OnCadesMenuClick);
             this.stampButton.Click += new System.EventHandler(this.OnSignAsicType0Click);
             this.strikeButton.Click += new System.EventHandler(this.OnSignAsicType1Click);

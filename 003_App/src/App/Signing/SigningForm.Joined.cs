@@ -2345,8 +2345,6 @@ namespace App.Signing
         /// </summary>
         private void SignAsicAsync(WebAPISignData.ASiCSignatureType type) => SignFile_ASiC(type);
 
-        private void SignASiC_Async_Completed(ASiCSigning signing, SignatureProperties properties) => HandleAsicSignResult(signing, properties);
-
         /// <summary>
         /// A sign task of a web request: its document is fetched and prepared on a worker;
         /// ResultHandlerScope signs it.
@@ -2417,18 +2415,9 @@ namespace App.Signing
         }
 
         /// <summary>
-        /// An authentication request asks for a kind of signature this program does not make; the
-        /// request is answered as not supported.
+        /// XAdES signature of a web request's document (SignXades).
         /// </summary>
-        private void ProcessAuthentication(WebAPISignData signData)
-        {
-            Logger.Log("Authentication request is not supported: " + signData?.ID, Logger.Verbosity.INFO);
-            if (signData?.SigLogInfo != null)
-                signData.SigLogInfo.DetailedResult = WebAPIDetailedResult.NotSupported;
-            if (signData == null || signData.ErrorsAllowed)
-                Util.ShowMessage(this, string.Format(Resources.Error_CUS_External_Sign_UnknownFormat, signData?.InputFormatRaw), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
-            FinishSignTask(signData);
-        }
+        private void ProcessAuthentication(WebAPISignData signData) => SignXades(signData);
 
         /// <summary>
         /// ASiC container of a web request's document. Every early exit records a DetailedResult
