@@ -2,13 +2,15 @@
 // http://dalvavia.com/lansatro/: the operations the login agent calls (GetVersionInfo) and the HSM
 // operations the signing program calls (HSMWebServiceEx): ListCerts2 (the HSM's certificates),
 // SealEx (seals a document on the HSM: a PDF gets a PAdES signature, any other file a CMS
-// SignedData) and SignHash (a PKCS#1 signature of a hash). The HSM holds one seal key and its
+// SignedData), SignHash (a PKCS#1 signature of a hash) and ImportCert (a certificate issued for the
+// HSM's key joins its list). The HSM holds one seal key and its
 // certificate, issued by "Signer CA", both made at start; their alias and PIN are printed on
 // standard output. Signing hands on to BouncyCastle (keys, certificates, CMS) and PDFsharp (the PDF
 // signature). The stand-in has no time-stamp authority: a seal asked for with a timestamp is refused.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Reflection;
@@ -52,6 +54,11 @@ namespace StubServers
         private readonly string alias;
         private readonly string pin;
 
+        /// <summary>
+        /// The certificates imported for the seal key (ImportCert), by alias.
+        /// </summary>
+        private readonly Dictionary<string, X509Certificate> imported = new Dictionary<string, X509Certificate>();
+
         protected override string ServiceNamespace => "http://dalvavia.com/lansatro/";
 
         public QwsService()
@@ -84,6 +91,9 @@ namespace StubServers
                 case "SignHash":
                     SignHash(request, response);
                     return true;
+                case "ImportCert":
+                    ImportCert(request, response);
+                    return true;
             }
             return false;
         }
@@ -97,7 +107,7 @@ namespace StubServers
             Dictionary<string, string> parameters = ParseParams(Child(request, "Params"));
             int result = 0;
             string message = null;
-            bool listed = false;
+            var listed = new List<KeyValuePair<string, X509Certificate>>();
             if (usage != null && Array.IndexOf(Usages, usage) < 0)
             {
                 result = 3;
@@ -105,20 +115,75 @@ namespace StubServers
             }
             else
             {
-                listed = !parameters.TryGetValue("alias", out string wanted) || wanted == alias;
+                bool all = !parameters.TryGetValue("alias", out string wanted);
+                lock (imported)
+                {
+                    foreach (KeyValuePair<string, X509Certificate> entry in new[] { new KeyValuePair<string, X509Certificate>(alias, sealCertificate) }.Concat(imported))
+                        if (all || wanted == entry.Key)
+                            listed.Add(entry);
+                }
             }
             response.WriteElementString("ListCerts2Result", ServiceNamespace, result.ToString(CultureInfo.InvariantCulture));
             response.WriteStartElement("CertList", ServiceNamespace);
-            if (listed)
+            foreach (KeyValuePair<string, X509Certificate> entry in listed)
             {
                 response.WriteStartElement("PKCS11CertInfo2", ServiceNamespace);
-                response.WriteElementString("Alias", ServiceNamespace, alias);
-                response.WriteElementString("X509CertData", ServiceNamespace, Convert.ToBase64String(sealCertificate.GetEncoded()));
+                response.WriteElementString("Alias", ServiceNamespace, entry.Key);
+                response.WriteElementString("X509CertData", ServiceNamespace, Convert.ToBase64String(entry.Value.GetEncoded()));
                 response.WriteElementString("Status", ServiceNamespace, "ENABLED");
                 response.WriteElementString("AuthMode", ServiceNamespace, "PIN");
                 response.WriteEndElement();
             }
             response.WriteEndElement();
+            WriteStatus(response, message);
+        }
+
+        /// <summary>
+        /// Takes a certificate issued for the HSM's key into its list, under a new alias (the
+        /// CertificateID returned); a certificate of another key, or one already held, is refused.
+        /// </summary>
+        private void ImportCert(XmlElement request, XmlWriter response)
+        {
+            int result = 0;
+            string message = null, certificateId = null;
+            X509Certificate certificate = null;
+            try
+            {
+                certificate = new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(Convert.FromBase64String(Child(request, "X509Certificate") ?? string.Empty));
+            }
+            catch (Exception ex)
+            {
+                message = "Not a certificate: " + ex.Message;
+            }
+            if (certificate == null)
+            {
+                result = 9;
+                message = message ?? "No certificate";
+            }
+            else if (!certificate.GetPublicKey().Equals(sealCertificate.GetPublicKey()))
+            {
+                result = 10;
+                message = "No key of this HSM matches the certificate";
+            }
+            else
+            {
+                lock (imported)
+                {
+                    if (certificate.Equals(sealCertificate) || imported.ContainsValue(certificate))
+                    {
+                        result = 11;
+                        message = "The certificate is already in the HSM";
+                    }
+                    else
+                    {
+                        certificateId = "imported-" + certificate.SerialNumber.ToString(16);
+                        imported[certificateId] = certificate;
+                    }
+                }
+            }
+            response.WriteElementString("ImportCertResult", ServiceNamespace, result.ToString(CultureInfo.InvariantCulture));
+            if (certificateId != null)
+                response.WriteElementString("CertificateID", ServiceNamespace, certificateId);
             WriteStatus(response, message);
         }
 
@@ -208,14 +273,18 @@ namespace StubServers
         }
 
         /// <summary>
-        /// 0 when the certificate ID ("[organization/]alias") names the seal key and the PIN opens it;
-        /// otherwise the error code, and the message returned.
+        /// 0 when the certificate ID ("[organization/]alias") names the seal key (its certificate's
+        /// alias or an imported one's) and the PIN opens it; otherwise the error code, and the
+        /// message returned.
         /// </summary>
         private string CheckKey(string certificateId, string keyPin, out int result)
         {
             string id = certificateId ?? string.Empty;
             id = id.Substring(id.LastIndexOf(OrganizationSeparator) + 1);
-            if (id != alias)
+            bool held;
+            lock (imported)
+                held = id == alias || imported.ContainsKey(id);
+            if (!held)
             {
                 result = 1;
                 return "Certificate not found: " + certificateId;

@@ -75,9 +75,9 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J6: XAdES (ribbon) of a chosen XML file: the saved signature (detached, the type a
-        /// request without its own gets) references the file, verifies with SignedXml over it
-        /// with the chosen certificate, and fails once the file changes.
+        /// J6: XAdES (ribbon) of a chosen XML file: the saved enveloping signature holds the
+        /// document, verifies with SignedXml with the chosen certificate, and fails once the
+        /// document in it changes.
         /// </summary>
         [Fact]
         public void XadesOfAnXmlFileSavesASignatureThatVerifies()
@@ -85,7 +85,8 @@ namespace Security.Tests
             using (var certificate = new StoreCertificate("CN=FormatJobsTests J6 " + Guid.NewGuid().ToString("N")))
             using (var files = new TempFiles())
             {
-                string input = files.NewFile("order.xml", Encoding.UTF8.GetBytes("<order id=\"J6\"><item>" + Guid.NewGuid() + "</item></order>"));
+                string item = Guid.NewGuid().ToString();
+                string input = files.NewFile("order.xml", Encoding.UTF8.GetBytes("<order id=\"J6\"><item>" + item + "</item></order>"));
                 string output = Path.Combine(files.Folder, "order_signature.xml");
                 var messages = new List<string>();
                 ProgramHost.Run(new string[0], form =>
@@ -95,28 +96,82 @@ namespace Security.Tests
                     {
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
                         Click(form, "commentButton");
-                        Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_XAdES_Detached_Saved")), 60, "the XAdES signature saved", messages);
+                        Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_XAdES_Saved")), 60, "the XAdES signature saved", messages);
                     }
                 });
 
-                var certificateOfTest = new X509Certificate2(certificate.Certificate.GetEncoded());
-                Assert.True(CheckXmlSignature(output, certificateOfTest));
-                File.AppendAllText(input, " ");
-                Assert.False(CheckXmlSignature(output, certificateOfTest));
+                var signer = new X509Certificate2(certificate.Certificate.GetEncoded());
+                string signed = File.ReadAllText(output);
+                Assert.Contains("<item>" + item + "</item>", signed);
+                Assert.True(CheckXmlSignature(signed, signer));
+                Assert.False(CheckXmlSignature(signed.Replace("<item>", "<item>changed "), signer));
             }
         }
 
         /// <summary>
-        /// The XML signature of the file (ds:Signature its root) checked by SignedXml with the
-        /// certificate, references outside the file resolved beside it.
+        /// J7: ASiC with a CAdES signature (ribbon) of the open PDF: the saved container holds the
+        /// document and a detached CMS of the chosen certificate over it that verifies; the
+        /// document changed makes it fail.
         /// </summary>
-        private static bool CheckXmlSignature(string file, X509Certificate2 certificate)
+        [Fact]
+        public void AsicWithCadesOfAFileSavesAContainerThatVerifies()
+        {
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests J7 " + Guid.NewGuid().ToString("N")))
+            using (var files = new TempFiles())
+            {
+                string input = files.NewPdf(2, "report.pdf");
+                string output = Path.Combine(files.Folder, "report.asics");
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { input }, form =>
+                {
+                    using (var driver = new Ui.DialogDriver(messages))
+                    using (new FileDialogAnswers(output))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                        Click(form, "strikeButton");
+                        Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 60, "the ASiC container saved", messages);
+                    }
+                });
+
+                byte[] document, signature;
+                using (var zip = System.IO.Compression.ZipFile.OpenRead(output))
+                {
+                    Assert.Equal("application/vnd.etsi.asic-s+zip", Encoding.ASCII.GetString(Entry(zip, e => e.Name == "mimetype")));
+                    document = Entry(zip, e => e.Name.StartsWith("report", StringComparison.Ordinal));
+                    signature = Entry(zip, e => e.Name.EndsWith(".p7m", StringComparison.Ordinal));
+                }
+                Assert.Equal(File.ReadAllBytes(input), document);
+                var cms = new SignedCms(new ContentInfo(document), true);
+                cms.Decode(signature);
+                cms.CheckSignature(true);
+                Assert.Equal(certificate.Certificate.GetEncoded(), cms.SignerInfos[0].Certificate.RawData);
+                document[document.Length / 2] ^= 1;
+                var changed = new SignedCms(new ContentInfo(document), true);
+                changed.Decode(signature);
+                Assert.Throws<CryptographicException>(() => changed.CheckSignature(true));
+            }
+        }
+
+        /// <summary>
+        /// An XML signature (ds:Signature the root) checked by SignedXml with the certificate.
+        /// </summary>
+        private static bool CheckXmlSignature(string xml, X509Certificate2 certificate)
         {
             var document = new XmlDocument { PreserveWhitespace = true };
-            document.Load(file);
-            var signature = new SignedXml(document) { Resolver = new XmlUrlResolver() };
+            document.LoadXml(xml);
+            var signature = new SignedXml(document);
             signature.LoadXml(document.DocumentElement);
             return signature.CheckSignature(certificate, true);
+        }
+
+        private static byte[] Entry(System.IO.Compression.ZipArchive zip, Func<System.IO.Compression.ZipArchiveEntry, bool> which)
+        {
+            using (Stream stream = zip.Entries.Single(which).Open())
+            using (var copy = new MemoryStream())
+            {
+                stream.CopyTo(copy);
+                return copy.ToArray();
+            }
         }
 
         private static void Click(SigningForm form, string button)

@@ -24,6 +24,7 @@ using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.X509.Store;
 using PdfSharp.Pdf;
 using QuameLor.Core;
+using QuameLor.Core.SigningProfiles;
 using Xunit;
 using BcCertificate = Org.BouncyCastle.X509.X509Certificate;
 
@@ -303,6 +304,96 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// J3 with a signing profile: the user's default profile (the test certificate, a reason,
+        /// no visible signature) is confirmed in the profile dialog that Sign shows, and the
+        /// document is signed with it without the certificate dialog: the signature verifies
+        /// with the profile's certificate and carries the profile's reason.
+        /// </summary>
+        [Fact]
+        public void SignButtonSignsWithTheDefaultSigningProfile()
+        {
+            using (var files = new TempFiles())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 profile " + Guid.NewGuid().ToString("N")))
+            {
+                string pdf = files.NewPdf(1);
+                string reason = "Approved " + Guid.NewGuid().ToString("N").Substring(0, 8);
+                byte[] signed = null;
+                var messages = new List<string>();
+                bool certificateAsked = false;
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    LogIn();
+                    using (new SigningProfileOfUser(certificate, reason))
+                    using (var driver = new Ui.DialogDriver(messages) { AcceptMessages = true })
+                    {
+                        driver.On<SigningProfileDialog>(dialog =>
+                        {
+                            Button sign = Ui.Field<Button>(dialog, "signButton");
+                            if (!sign.Enabled)
+                                return false;
+                            sign.PerformClick();
+                            return true;
+                        });
+                        driver.On<QuameLor.Core.CertDlg>(dialog => certificateAsked = true);
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed document", messages);
+                    }
+                    signed = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
+                }, 300);
+
+                Assert.False(certificateAsked);
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
+                Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+                Assert.Equal(reason, signature.Reason);
+            }
+        }
+
+        /// <summary>
+        /// A signing profile of the logged-in user made the default one, with the signing
+        /// profiles switched on as the program's settings switch them; on Dispose the profile is
+        /// removed and the switch and the loaded profiles are put back.
+        /// </summary>
+        private sealed class SigningProfileOfUser : IDisposable
+        {
+            private readonly bool wasActive;
+            private SigningProfile profile;
+
+            public SigningProfileOfUser(StoreCertificate certificate, string reason)
+            {
+                wasActive = SigningProfilesManager.SigningProfilesActive;
+                SigningProfilesManager.SetSigningProfilesActive(true, false);
+                var native = new X509Certificate2(certificate.Certificate.GetEncoded());
+                X509Certificate2 stored;
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadOnly);
+                    stored = store.Certificates.Find(X509FindType.FindByThumbprint, native.Thumbprint, false)[0];
+                }
+                var signing = new SBX509.TElX509Certificate();
+                signing.FromX509Certificate2(stored);
+                profile = new SigningProfile(Common.UserData.UserName)
+                {
+                    Alias = "Profile " + certificate.Subject,
+                    Certificate = signing,
+                    Type = SigningProfile.SigningProfileType.Signature,
+                    Reason = reason,
+                    AddTimeStamp = false,
+                    Visualize = false,
+                };
+                Assert.True(SigningProfilesManager.Add(profile));
+                Assert.True(SigningProfilesManager.SetDefaultProfile(profile));
+            }
+
+            public void Dispose()
+            {
+                SigningProfilesManager.Remove(ref profile);
+                SigningProfilesManager.Clear();
+                SigningProfilesManager.SetSigningProfilesActive(wasActive, false);
+            }
+        }
+
+        /// <summary>
         /// J3 visible, with a timestamp: in the certificate dialog the visible signature and the
         /// timestamp are kept on, the signature area is drawn with the mouse on the page, and the
         /// document is signed there: the signature verifies, its field has the drawn place and an
@@ -481,10 +572,20 @@ namespace Security.Tests
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (done.Contains(form) || !form.Visible)
+                    if (!form.Visible)
                         continue;
                     if (!seen.ContainsKey(form))
                         seen[form] = DateTime.UtcNow;
+                    if (done.Contains(form))
+                    {
+                        // Answered, but still open long after: the answer did not take.
+                        if (DateTime.UtcNow - seen[form] > TimeSpan.FromSeconds(60) && !(form is SigningForm))
+                        {
+                            messages.Add("still open after its answer, closed: " + form.GetType().Name);
+                            form.Close();
+                        }
+                        continue;
+                    }
                     if (actions.TryGetValue(form.GetType(), out Func<Form, bool> action))
                     {
                         if (pending.Contains(form))
@@ -512,8 +613,27 @@ namespace Security.Tests
                     {
                         done.Add(form);
                         messages.Add(form.GetType().Name + ": " + Describe(form));
-                        form.Close();
+                        Button accept = AcceptMessages ? AllControls(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.DialogResult == DialogResult.Yes) : null;
+                        if (accept != null)
+                            form.BeginInvoke((Action)accept.PerformClick);
+                        else
+                            form.Close();
                     }
+                }
+            }
+
+            /// <summary>
+            /// Message boxes are answered OK (or Yes) instead of being closed.
+            /// </summary>
+            public bool AcceptMessages { get; set; }
+
+            private static IEnumerable<Control> AllControls(Control control)
+            {
+                foreach (Control child in control.Controls)
+                {
+                    yield return child;
+                    foreach (Control grandchild in AllControls(child))
+                        yield return grandchild;
                 }
             }
 
@@ -656,6 +776,7 @@ namespace Security.Tests
             public CmsSignedData Cms;
             public SignerInformation SignerInfo;
             public string SubFilter;
+            public string Reason;
             public long[] ByteRange;
         }
 
@@ -756,6 +877,7 @@ namespace Security.Tests
             public byte[] Value;
             public byte[] SignedBytes;
             public string SubFilter;
+            public string Reason;
             public long[] ByteRange;
         }
 
@@ -785,7 +907,15 @@ namespace Security.Tests
 
                 int dictionaryStart = text.LastIndexOf("<<", match.Index, StringComparison.Ordinal);
                 Match subFilter = new Regex(@"/SubFilter\s*/([A-Za-z0-9.]+)").Match(text, dictionaryStart);
-                result.Add(new Contents { Value = value, SignedBytes = signedBytes, SubFilter = subFilter.Success ? subFilter.Groups[1].Value : null, ByteRange = range });
+                Match reason = new Regex(@"/Reason\s*\(([^)]*)\)").Match(text, dictionaryStart);
+                result.Add(new Contents
+                {
+                    Value = value,
+                    SignedBytes = signedBytes,
+                    SubFilter = subFilter.Success ? subFilter.Groups[1].Value : null,
+                    Reason = reason.Success && reason.Index < range[2] + 1000 ? reason.Groups[1].Value : null,
+                    ByteRange = range,
+                });
             }
             return result;
         }
@@ -803,7 +933,7 @@ namespace Security.Tests
                 SignerInformation signer = cms.GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
                 BcCertificate certificate = cms.GetCertificates().EnumerateMatches(signer.SignerID).Cast<BcCertificate>().First();
                 Assert.True(signer.Verify(certificate), "The CMS signature does not verify over the ByteRange");
-                result.Add(new SignatureInfo { Signer = certificate, Cms = cms, SignerInfo = signer, SubFilter = contents.SubFilter, ByteRange = contents.ByteRange });
+                result.Add(new SignatureInfo { Signer = certificate, Cms = cms, SignerInfo = signer, SubFilter = contents.SubFilter, Reason = contents.Reason, ByteRange = contents.ByteRange });
             }
             return result;
         }

@@ -28,6 +28,11 @@ namespace Security.Tests
         /// </summary>
         private const string LoginAgentKey = @"HKEY_LOCAL_MACHINE\Software\Dalvavia\Long-Term Docs Signer\LoginAgent";
 
+        /// <summary>
+        /// timeoutSeconds bounds, each on its own, the wait for the main window and the callback:
+        /// a callback still running after it (a dialog nobody answers) ends in a TimeoutException
+        /// naming the open forms, which are then closed, the topmost first.
+        /// </summary>
         public static void Run(string[] args, Action<SigningForm> onShown, int timeoutSeconds = 60, bool loginAgent = false)
         {
             MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
@@ -37,6 +42,7 @@ namespace Security.Tests
             {
                 using (var registry = new LoginAgentHost.RegistryValues())
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                using (var watchdog = new System.Windows.Forms.Timer { Interval = 500 })
                 {
                     registry.Set(RuntimeKey + (Environment.Is64BitProcess ? "x64" : "x86"), "Installed", 1);
                     registry.Set(LoginAgentKey, "S291806", loginAgent ? 1 : 0);
@@ -54,24 +60,38 @@ namespace Security.Tests
                         SigningForm form = Application.OpenForms.OfType<SigningForm>().FirstOrDefault(f => f.Visible);
                         if (form == null && DateTime.UtcNow < deadline)
                             return;
+                        // While the callback runs, the watchdog's ticks reach the dialogs it waits on.
                         timer.Stop();
+                        deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+                        watchdog.Start();
                         try
                         {
                             if (form == null)
-                                throw new TimeoutException("The main window was not shown within " + timeoutSeconds + " s; open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'")));
+                                throw new TimeoutException("The main window was not shown within " + timeoutSeconds + " s; open: " + OpenForms());
                             shown = true;
                             onShown(form);
                         }
                         catch (Exception ex)
                         {
-                            error = ex;
+                            error = error ?? ex;
                         }
                         finally
                         {
+                            watchdog.Stop();
                             closing = true;
+                            bool closedByProgram = form != null && form.IsDisposed;
                             CloseOpenForms();
                             timer.Start();
+                            if (closedByProgram)
+                                EndMessageLoop();
                         }
+                    };
+                    watchdog.Tick += (sender, e) =>
+                    {
+                        if (DateTime.UtcNow < deadline)
+                            return;
+                        error = error ?? new TimeoutException("The test did not end within " + timeoutSeconds + " s; open: " + OpenForms());
+                        Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
                     };
                     timer.Start();
                     try
@@ -91,12 +111,33 @@ namespace Security.Tests
                     }
                 }
             });
-            if (!finished.Wait(TimeSpan.FromSeconds(timeoutSeconds + 30)))
+            if (!finished.Wait(TimeSpan.FromSeconds(2 * timeoutSeconds + 60)))
                 throw new TimeoutException("Program.Main did not return after its forms were closed.");
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
             if (!shown)
                 throw new InvalidOperationException("Program.Main returned without showing the main window.");
+        }
+
+        private static string OpenForms()
+        {
+            return string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " '" + f.Text + "'"));
+        }
+
+        /// <summary>
+        /// Ends Application.Run of a main window that the program closed while the callback ran
+        /// the messages itself (e.g. after an upload): Mono's loop then waits for a quit message
+        /// that it posts to that window, which no longer exists; the quit goes to the thread.
+        /// </summary>
+        private static void EndMessageLoop()
+        {
+            const BindingFlags all = BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            Type thread = typeof(Application).GetNestedType("MWFThread", all);
+            object current = thread?.GetProperty("Current", all)?.GetValue(null);
+            if (current == null || !(thread.GetProperty("Context", all).GetValue(current) is ApplicationContext context))
+                return;
+            context.MainForm = null;
+            typeof(Application).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostQuitMessage", all).Invoke(null, new object[] { 0 });
         }
 
         private static void CloseOpenForms()

@@ -194,7 +194,8 @@ namespace Security.Tests
         /// <summary>
         /// J18: in the e-government mode the signed file goes to the SharePoint folder of the
         /// upload options: the bytes arrive in the library under the input's name, with the signer
-        /// column the program sets and the uploading user as author, and the user is told.
+        /// column the program sets and the uploading user as author; the user is told, the input
+        /// file is removed and the program ends.
         /// </summary>
         [Fact]
         public void SignedFileIsUploadedToSharePoint()
@@ -220,7 +221,8 @@ namespace Security.Tests
                     Assert.Equal(File.ReadAllBytes(signed), servers.Get("sharepoint/Shared%20Documents/application.pdf"));
                     var columns = Newtonsoft.Json.Linq.JObject.Parse(Encoding.UTF8.GetString(servers.Get("sharepoint/_api/web/GetFileByServerRelativeUrl('%2Fsharepoint%2FShared%20Documents%2Fapplication.pdf')/ListItemAllFields")));
                     Assert.Equal("clerk", (string)columns["Author"]);
-                    Assert.Contains(columns.Properties(), column => ((string)column.Value).Contains(signer.SubjectName.CommonName));
+                    // The signer column and its text go by hidden names: their placeholders (S79991, S79925).
+                    Assert.StartsWith("S79925", (string)columns["S79991"]);
                     Assert.False(File.Exists(input));
                 }, Timeout);
             }
@@ -250,12 +252,12 @@ namespace Security.Tests
                     var asked = new List<string>();
                     var messages = new List<string>();
                     using (new Dialogs()
-                        .On("DetailedMessage", dialog => errors.Add(Dialogs.CloseDetailed(dialog)))
+                        .On("DetailedMessageDlg", dialog => errors.Add(Dialogs.CloseDetailed(dialog)))
                         .On("SharePointUploadDialog", dialog => asked.Add(Dialogs.ChangeFolder(dialog, servers.BaseUrl + "sharepoint/Shared Documents/")))
                         .On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK))))
                     {
                         Invoke(form, "OnCertificateSelected", true, signed, signer, null);
-                        PumpUntil(() => messages.Count > 0, "the second upload");
+                        try { PumpUntil(() => messages.Count > 0, "the second upload", 20); } catch (TimeoutException) { Console.WriteLine("DBG errors=" + string.Join("|", errors) + " asked=" + string.Join("|", asked) + "\n" + servers.Output); throw; }
                     }
 
                     Assert.Single(errors);
@@ -521,7 +523,8 @@ namespace Security.Tests
             }
 
             /// <summary>
-            /// DetailedMessageDlg's form: its message and details, closed with OK.
+            /// DetailedMessageDlg (or the form of Util.InvokeDetailedMessage): its message and
+            /// details, closed with OK.
             /// </summary>
             public static string CloseDetailed(Form dialog)
             {

@@ -77,6 +77,7 @@ namespace App.Signing
         private Button cf512f5a5e89fd96f073dda251dc32df3;
         private Button c582bf8654dec6ff0a546e5004721af9c;
         private Button cfa06af21cbbe40ed72bd0bf0b00ef4ac;
+        private Button importCertificateButton;
         private BackgroundWorker fetchCertificatesWorker;
         private BackgroundWorker fetchPSRequestsWorker;
         private BackgroundWorker renewalWorker;
@@ -202,6 +203,19 @@ namespace App.Signing
         }
 
         /// <summary>
+        /// Imports into the HSM the certificate issued for one of its keys (a manual request
+        /// finalized); the list is reloaded when it was imported.
+        /// </summary>
+        private void OnImportCertificateClick(object sender, EventArgs e)
+        {
+            if (Common.UserData == null)
+                return;
+            using (var import = new ImportCertificateForm(c37509827648835e4abd766d85b5ff16d))
+                if (import.ShowDialog(this) == DialogResult.OK)
+                    RefreshCertificates();
+        }
+
+        /// <summary>
         /// Processes the selected pending request (downloads its certificate when issued).
         /// </summary>
         private void OnProcessRequestClick(object sender, EventArgs e)
@@ -226,6 +240,7 @@ namespace App.Signing
             this.cf512f5a5e89fd96f073dda251dc32df3 = new Button();
             this.c582bf8654dec6ff0a546e5004721af9c = new Button();
             this.cfa06af21cbbe40ed72bd0bf0b00ef4ac = new Button();
+            this.importCertificateButton = new Button();
             this.fetchCertificatesWorker = new BackgroundWorker();
             this.fetchPSRequestsWorker = new BackgroundWorker();
             this.renewalWorker = new BackgroundWorker();
@@ -253,9 +268,15 @@ namespace App.Signing
             this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Name = "renewButton";
             this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Click += new EventHandler(this.OnRenewClick);
+            this.importCertificateButton.Location = new Point(258, 372);
+            this.importCertificateButton.Size = new Size(120, 28);
+            this.importCertificateButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.importCertificateButton.Name = "importCertificateButton";
+            this.importCertificateButton.Click += new EventHandler(this.OnImportCertificateClick);
             this.certificatesTab.Controls.Add(this.certificatesListView);
             this.certificatesTab.Controls.Add(this.c582bf8654dec6ff0a546e5004721af9c);
             this.certificatesTab.Controls.Add(this.cfa06af21cbbe40ed72bd0bf0b00ef4ac);
+            this.certificatesTab.Controls.Add(this.importCertificateButton);
             this.certificatesTab.Name = "certificatesTab";
             // pending requests: type, id, created, certificate type, status, storage
             this.c6bfdecc9d424811a6730e67ccac1d85c.View = View.Details;

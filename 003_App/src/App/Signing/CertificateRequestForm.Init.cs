@@ -11,6 +11,9 @@ namespace App.Signing
 {
     public partial class CertificateRequestForm
     {
+        private Button signMasterRequestButton;
+        private Button signMasterStatusButton;
+
         /// <summary>
         /// The settings window opened on the given page; it becomes CertificateRequestForm.Instance
         /// while it exists.
@@ -20,6 +23,7 @@ namespace App.Signing
             mPageToDisplay = pageToDisplay;
             wizardState = new FeatureSet(false);
             InitializeComponent();
+            wizardTabs.SelectedTab = pageToDisplay == Pages.SignMaster ? profileTab : pageToDisplay == Pages.SigningProfiles ? finishTab : certificateTab;
             Instance = this;
             FormClosed += delegate { if (Instance == this) Instance = null; };
             Load += delegate
@@ -60,6 +64,29 @@ namespace App.Signing
         private string GetClientName()
         {
             return Environment.MachineName;
+        }
+
+        /// <summary>
+        /// Asks the Bluetooth signing device for a new key pair and its certificate request
+        /// (SignMaster), for the logged-in account.
+        /// </summary>
+        private void OnSignMasterRequestClick(object sender, EventArgs e)
+        {
+            if (Common.UserData == null || signWorker.IsBusy)
+                return;
+            SetBusyState(true);
+            signWorker.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// Asks the device for the state of the listed SignMaster request (the first row).
+        /// </summary>
+        private void OnSignMasterStatusClick(object sender, EventArgs e)
+        {
+            if (RequestListView.Items.Count == 0 || statusWorker.IsBusy)
+                return;
+            SetBusyState(true);
+            statusWorker.RunWorkerAsync(RequestListView.Items[0].SubItems[0].Text);
         }
 
         private void HideProgress()
@@ -118,6 +145,8 @@ namespace App.Signing
             this.LoadingBar = new ProgressBar();
             this.finishHelpLink = new LinkLabel();
             this.RequestListView = new ListView();
+            this.signMasterRequestButton = new Button();
+            this.signMasterStatusButton = new Button();
             this.RequestButton = new Button();
             this.RequestProgressBar = new ProgressBar();
             this.SuccessPicture = new PictureBox();
@@ -193,7 +222,17 @@ namespace App.Signing
             this.RequestListView.Columns.Add("", 160);
             this.RequestListView.Dock = DockStyle.Fill;
             this.RequestListView.Name = "RequestListView";
+            this.signMasterRequestButton.Dock = DockStyle.Bottom;
+            this.signMasterRequestButton.Height = 28;
+            this.signMasterRequestButton.Name = "signMasterRequestButton";
+            this.signMasterRequestButton.Click += new EventHandler(this.OnSignMasterRequestClick);
+            this.signMasterStatusButton.Dock = DockStyle.Bottom;
+            this.signMasterStatusButton.Height = 28;
+            this.signMasterStatusButton.Name = "signMasterStatusButton";
+            this.signMasterStatusButton.Click += new EventHandler(this.OnSignMasterStatusClick);
             this.profileTab.Controls.Add(this.RequestListView);
+            this.profileTab.Controls.Add(this.signMasterRequestButton);
+            this.profileTab.Controls.Add(this.signMasterStatusButton);
             this.profileTab.Name = "profileTab";
             // signing profiles page
             this.finishListView.View = View.Details;

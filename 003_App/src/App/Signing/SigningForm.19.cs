@@ -185,7 +185,7 @@ namespace App.Signing
 
                         if (!AppSettings.IsSilentStart && !isPasswordRequired)
                         {
-                            if (QuameLor.Core.Common.UserData.Type != default(CurrentUserData.LoginType))
+                            if (QuameLor.Core.Common.UserData != null && QuameLor.Core.Common.UserData.Type != default(CurrentUserData.LoginType))
                             {
                                 if (QuameLor.Core.Common.UserData.SignerSubscriptionMode != SecustampPlainInfoParser.SignerSubscriptionMode.UPM_Signer_ADVANCED)
                                 {

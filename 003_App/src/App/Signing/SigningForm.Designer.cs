@@ -141,6 +141,8 @@ namespace App.Signing
             this.strikeButton = new System.Windows.Forms.RibbonButton();
             this.drawButton = new System.Windows.Forms.RibbonButton();
             this.selectCertificateButton = new System.Windows.Forms.RibbonButton();
+            this.certificateManagerButton = new System.Windows.Forms.RibbonButton();
+            this.cmsTestButton = new System.Windows.Forms.RibbonButton();
             this.loginTokenButton = new System.Windows.Forms.RibbonButton();
             this.sealButton = new System.Windows.Forms.RibbonButton();
             this.sealImageButton = new System.Windows.Forms.RibbonButton();
@@ -315,10 +317,12 @@ namespace App.Signing
             this.orbCloseItem.Click += new System.EventHandler(this.CloseDocument_Click);
             this.orbSettingsItem.Name = "orbSettingsItem";
             this.orbSettingsItem.Text = "orbSettingsItem";
+            this.orbSettingsItem.Click += new System.EventHandler(this.OnSettingsClick);
             this.orbHelpItem.Name = "orbHelpItem";
             this.orbHelpItem.Text = "orbHelpItem";
             this.orbAboutItem.Name = "orbAboutItem";
             this.orbAboutItem.Text = "orbAboutItem";
+            this.orbAboutItem.Click += new System.EventHandler(this.OnAboutClick);
             this.orbExitItem.Name = "orbExitItem";
             this.orbExitItem.Text = "orbExitItem";
             this.orbRecentItem.Name = "orbRecentItem";
@@ -362,6 +366,7 @@ namespace App.Signing
             this.certificatePanel.Name = "certificatePanel";
             this.certificatePanel.Text = "certificatePanel";
             this.certificatePanel.Items.Add(this.selectCertificateButton);
+            this.certificatePanel.Items.Add(this.certificateManagerButton);
             this.tokenPanel.Name = "tokenPanel";
             this.tokenPanel.Text = "tokenPanel";
             this.tokenPanel.Items.Add(this.loginTokenButton);
@@ -414,7 +419,7 @@ namespace App.Signing
             this.fieldPropertiesPanel.Text = "fieldPropertiesPanel";
             this.toolsPanel.Name = "toolsPanel";
             this.toolsPanel.Text = "toolsPanel";
-            this.toolsPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.findButton, this.searchButton, this.exportButton, this.exportImageButton, this.exportTextButton, this.compressButton });
+            this.toolsPanel.Items.AddRange(new System.Windows.Forms.RibbonItem[] { this.findButton, this.searchButton, this.exportButton, this.exportImageButton, this.exportTextButton, this.compressButton, this.cmsTestButton });
             this.auditPanel.Name = "auditPanel";
             this.auditPanel.Text = "auditPanel";
             this.auditPanel.Items.Add(this.auditButton);
@@ -499,6 +504,12 @@ namespace App.Signing
             this.drawButton.Text = "drawButton";
             this.selectCertificateButton.Name = "selectCertificateButton";
             this.selectCertificateButton.Text = "selectCertificateButton";
+            this.certificateManagerButton.Name = "certificateManagerButton";
+            this.certificateManagerButton.Text = "certificateManagerButton";
+            this.certificateManagerButton.Click += new System.EventHandler(this.OnCertificateManagerClick);
+            this.cmsTestButton.Name = "cmsTestButton";
+            this.cmsTestButton.Text = "cmsTestButton";
+            this.cmsTestButton.Click += new System.EventHandler(this.OnCmsTestClick);
             this.loginTokenButton.Name = "loginTokenButton";
             this.loginTokenButton.Text = "loginTokenButton";
             this.sealButton.Name = "sealButton";

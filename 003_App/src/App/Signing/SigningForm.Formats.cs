@@ -20,8 +20,8 @@ namespace App.Signing
     public partial class SigningForm
     {
         /// <summary>
-        /// XAdES (ribbon): an XML file the user picks gets the XAdES signature a request gets when
-        /// it names no type (detached).
+        /// XAdES (ribbon): an XML file the user picks gets an enveloping XAdES signature, which
+        /// holds the document as the ribbon's CAdES signature does.
         /// </summary>
         private void OnXadesMenuClick(object sender, EventArgs e)
         {
@@ -56,7 +56,7 @@ namespace App.Signing
             }
             Logger.Log("XAdES signing of " + inputFile, Logger.Verbosity.Normal);
             Logger.Indent(1);
-            var signing = new XAdESSigning(inputFile, null, signData?.XAdESType ?? default(WebAPISignData.e_XAdESType));
+            var signing = new XAdESSigning(inputFile, null, signData?.XAdESType ?? WebAPISignData.e_XAdESType.Enveloping);
             signing.SetObject(signData);
             var properties = new SignatureProperties();
             if (signData != null && signData.InputFormat != WebAPIData.IOFormat.XML)

@@ -1154,7 +1154,8 @@ namespace App.Signing
                 // file, as the program copies it elsewhere: a rewrite would break its signatures.
                 if (CurrentDocument != null && CurrentDocument.CanUsePathFile())
                 {
-                    Util.CopyFile(CurrentDocument.Path, targetPath, true);
+                    if (!string.Equals(Path.GetFullPath(CurrentDocument.Path), Path.GetFullPath(targetPath), StringComparison.Ordinal))
+                        Util.CopyFile(CurrentDocument.Path, targetPath, true);
                     return true;
                 }
                 return SaveToFile(targetPath, !quiet);
