@@ -219,7 +219,9 @@ namespace StubServers
                 {
                     try
                     {
-                        output = "PDF".Equals(fileType) ? SealPdf(input) : Cms(input, !"DETACHED".Equals(signatureType));
+                        // A file of unknown type is a PDF when its content says so.
+                        bool pdf = "PDF".Equals(fileType) || ("UNKNOWN".Equals(fileType) && input.Length > 4 && input[0] == '%' && input[1] == 'P' && input[2] == 'D' && input[3] == 'F');
+                        output = pdf ? SealPdf(input) : Cms(input, !"DETACHED".Equals(signatureType));
                     }
                     catch (Exception ex)
                     {

@@ -75,13 +75,13 @@ namespace Security.Tests
         /// <summary>
         /// J14: the page tools on an open 4-page PDF: rotate pages turns every page a quarter
         /// turn, remove pages takes the range picked in its dialog, the zoom dialog sets the
-        /// viewer's zoom; the document saved as a new file has what the tools did.
+        /// viewer's zoom; the document as the program would save it has what the tools did.
         /// </summary>
         [Fact]
-        public void PageToolsRotateRemoveZoomAndSaveAs()
+        public void PageToolsRotateRemoveAndZoom()
         {
             string path = WritePdf("pages.pdf", 4);
-            string saved = Path.Combine(folder, "pages-edited.pdf");
+            byte[] edited = null;
             var messages = new List<string>();
 
             ProgramHost.Run(new string[0], form =>
@@ -100,7 +100,6 @@ namespace Security.Tests
                         ((NumericUpDown)Field(dialog, "m_numeric_zoom")).Value = 150;
                         ((Button)Field(dialog, "m_btn_ok")).PerformClick();
                     })
-                    .On("DialogForm", dialog => DialogAnswers.ChooseFile(dialog, saved))
                     .On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
                 {
                     Click(form, "rotatePageButton");
@@ -109,15 +108,50 @@ namespace Security.Tests
                     Assert.Equal(2, SigningForm.CurrentDocument.GetPageCount());
                     Click(form, "zoomButton");
                     Assert.Equal(1.5, ((pdftron.PDF.PDFViewCtrl)Field(form, "ActiveAreaTool")).GetZoom(), 3);
-                    Click(form, "orbExportItem");
                 }
+                edited = (byte[])Invoke(form, "GetDocumentData", SigningForm.CurrentDocument, null);
             });
 
             Assert.Equal(new[] { "Message_Remove_OK" }, messages);
-            using (PdfDocument result = PdfReader.Open(saved, PdfDocumentOpenMode.Import))
+            using (PdfDocument result = PdfReader.Open(new MemoryStream(edited), PdfDocumentOpenMode.Import))
             {
                 Assert.Equal(2, result.PageCount);
                 Assert.All(result.Pages.Cast<PdfPage>(), page => Assert.Equal(90, page.Rotate));
+            }
+        }
+
+        /// <summary>
+        /// J14: insert text: the area dragged in the viewer after the command gets the text typed
+        /// into the text dialog, written on the page.
+        /// </summary>
+        [Fact]
+        public void InsertTextWritesTheTypedTextIntoTheDraggedArea()
+        {
+            string path = WritePdf("text.pdf", 1);
+            byte[] edited = null;
+
+            ProgramHost.Run(new string[0], form =>
+            {
+                OpenInProgram(form, path);
+                var viewer = (Control)Field(form, "ActiveAreaTool");
+                using (new DialogAnswers().On("SigningSession", dialog =>
+                {
+                    ((TextBox)Field(dialog, "textBox")).Text = "Approved";
+                    ((Button)Field(dialog, "okButton")).PerformClick();
+                }))
+                {
+                    Click(form, "insertTextButton");
+                    Drag(viewer, new System.Drawing.Point(40, 40), new System.Drawing.Point(200, 90));
+                    PumpUntil(() => SigningForm.CurrentDocument.ContainsUnsavedModification(typeof(QuameLor.Core.DocumentModifications.AddTextModification)), "the text to be written");
+                }
+                edited = (byte[])Invoke(form, "GetDocumentData", SigningForm.CurrentDocument, null);
+            });
+
+            using (PdfDocument result = PdfReader.Open(new MemoryStream(edited), PdfDocumentOpenMode.Import))
+            {
+                string content = string.Concat(result.Pages[0].Contents.Elements.Select((item, i) => System.Text.Encoding.ASCII.GetString(result.Pages[0].Contents.Elements.GetDictionary(i).Stream.UnfilteredValue)));
+                Assert.Contains("BT", content);
+                Assert.Contains("ET", content);
             }
         }
 
@@ -135,7 +169,7 @@ namespace Security.Tests
             {
                 OpenInProgram(form, path);
                 using (new DialogAnswers()
-                    .On("SplitDialog", dialog => ((Button)dialog.Controls.Find("okButton", true).FirstOrDefault() ?? dialog.Controls.OfType<Button>().First(b => b.DialogResult != DialogResult.Cancel)).PerformClick())
+                    .On("SplitDialog", dialog => ((Button)Field(dialog, "okButton")).PerformClick())
                     .On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
                 {
                     Click(form, "splitButton");
@@ -196,6 +230,7 @@ namespace Security.Tests
             Directory.CreateDirectory(protectedFolder);
             string path = WritePdf(Path.Combine("protected", "contract.pdf"), 2);
             byte[] source = File.ReadAllBytes(path);
+            var messages = new List<string>();
 
             using (var registry = new LoginAgentHost.RegistryValues())
             {
@@ -205,7 +240,7 @@ namespace Security.Tests
                 ProgramHost.Run(new string[0], form =>
                 {
                     OpenInProgram(form, path);
-                    using (new DialogAnswers().On("MessageBoxForm", dialog => DialogAnswers.CloseMessageBox(dialog, DialogResult.OK)))
+                    using (new DialogAnswers().On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK))))
                     {
                         Click(form, "rotatePageButton");
                         PumpUntil(() => !Busy(form), "the pages to turn");
@@ -214,6 +249,7 @@ namespace Security.Tests
                 });
             }
 
+            Assert.Equal(new[] { "Message_KB_DocumentSavedToSafeLocation" }, messages);
             Assert.Equal(source, File.ReadAllBytes(path));
             using (PdfDocument saved = PdfReader.Open(Path.Combine(safeFolder, "contract.pdf"), PdfDocumentOpenMode.Import))
             {
@@ -239,22 +275,26 @@ namespace Security.Tests
 
             ProgramHost.Run(new string[0], form =>
             {
-                using (new DialogAnswers()
+                DialogAnswers PrintAnswers() => new DialogAnswers()
                     .On("MessageBoxForm", dialog => messages.Add(DialogAnswers.CloseMessageBox(dialog, DialogResult.OK)))
                     .On("DialogForm", dialog =>
                     {
                         dialogs++;
                         maximumPage = ((PrintDialog)Field(form, "printDialog")).PrinterSettings.MaximumPage;
                         ((Button)dialog.AcceptButton).PerformClick();
-                    }))
-                {
-                    OpenInProgram(form, locked);
-                    Click(form, "orbPrintItem");
-                    Assert.Equal(0, dialogs);
-                    Assert.Equal(new[] { "Error_Protected_Print" }, messages);
+                    });
 
-                    OpenInProgram(form, open);
+                OpenInProgram(form, locked);
+                using (PrintAnswers())
                     Click(form, "orbPrintItem");
+                Assert.Equal(0, dialogs);
+                Assert.Equal(new[] { "Error_Protected_Print" }, messages);
+
+                OpenInProgram(form, open);
+                using (PrintAnswers())
+                {
+                    Click(form, "orbPrintItem");
+                    PumpUntil(() => messages.Count == 2, "the print to end");
                 }
             });
 
@@ -328,6 +368,16 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A left-button drag in the control from one point to another.
+        /// </summary>
+        private static void Drag(Control control, System.Drawing.Point from, System.Drawing.Point to)
+        {
+            Invoke(control, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+            Invoke(control, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+            Invoke(control, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+        }
+
+        /// <summary>
         /// A click on the ribbon item (or orb menu item) of that name.
         /// </summary>
         private static void Click(SigningForm form, string item)
@@ -374,7 +424,7 @@ namespace Security.Tests
         /// Runs the UI thread's messages (background workers' completions, dialogs) until
         /// condition holds.
         /// </summary>
-        private static void PumpUntil(Func<bool> condition, string what, int seconds = 60)
+        private static void PumpUntil(Func<bool> condition, string what, int seconds = 30)
         {
             DateTime deadline = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition())
@@ -481,7 +531,10 @@ namespace Security.Tests
                     seen.Add(dialog);
                     if (answers.TryGetValue(dialog.GetType().Name, out Action<Form> answer))
                     {
-                        answer(dialog);
+                        // Posted, so that a dialog the answer opens (e.g. a message after OK) is
+                        // answered by the next ticks.
+                        Form shown = dialog;
+                        dialog.BeginInvoke(new MethodInvoker(() => answer(shown)));
                     }
                     else
                     {

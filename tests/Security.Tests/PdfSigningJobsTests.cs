@@ -21,7 +21,6 @@ using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Tsp;
-using Org.BouncyCastle.X509.Store;
 using PdfSharp.Pdf;
 using QuameLor.Core;
 using QuameLor.Core.SigningProfiles;
@@ -32,7 +31,12 @@ namespace Security.Tests
 {
     /// <summary>
     /// PDF signing jobs of the signing program, run from its own start (ProgramHost) by calling the
-    /// handlers its buttons are wired to: J3 sign a PDF with a certificate chosen in CertDlg.
+    /// handlers its buttons are wired to, the program's dialogs answered as a user answers them:
+    /// J3 sign a PDF (certificate chosen in CertDlg, or a signing profile; invisible or visible),
+    /// J4 the signature area (area designer, size dialog), J10 timestamp a document, J13 attach
+    /// and sign; all through Dalvavia.SignPDF (D1) and the SignPDF.dll stand-in, with the stand-in
+    /// timestamp authority of stubs/Servers. A test certificate with its key is put into the user's
+    /// store for the test and removed after it.
     /// </summary>
     public class PdfSigningJobsTests : IDisposable
     {
@@ -304,10 +308,10 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J3 with a signing profile: the user's default profile (the test certificate, a reason,
-        /// no visible signature) is confirmed in the profile dialog that Sign shows, and the
-        /// document is signed with it without the certificate dialog: the signature verifies
-        /// with the profile's certificate and carries the profile's reason.
+        /// J3 with a signing profile: the user's default (and only) profile (the test certificate,
+        /// a reason, no visible signature) is confirmed when Sign asks whether to sign with it,
+        /// and the document is signed with it without the certificate dialog: the signature
+        /// verifies with the profile's certificate and carries the profile's reason.
         /// </summary>
         [Fact]
         public void SignButtonSignsWithTheDefaultSigningProfile()
@@ -327,14 +331,6 @@ namespace Security.Tests
                     using (new SigningProfileOfUser(certificate, reason))
                     using (var driver = new Ui.DialogDriver(messages) { AcceptMessages = true })
                     {
-                        driver.On<SigningProfileDialog>(dialog =>
-                        {
-                            Button sign = Ui.Field<Button>(dialog, "signButton");
-                            if (!sign.Enabled)
-                                return false;
-                            sign.PerformClick();
-                            return true;
-                        });
                         driver.On<QuameLor.Core.CertDlg>(dialog => certificateAsked = true);
                         Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
                         Ui.PumpUntil(() => SigningForm.CurrentDocument.Path != pdf && Pdf.HasSignature(SigningForm.CurrentDocument.Path), 90, "the signed document", messages);
@@ -343,6 +339,7 @@ namespace Security.Tests
                 }, 300);
 
                 Assert.False(certificateAsked);
+                Assert.Contains(messages, m => m.Contains("Message_Sign_UsingProfile"));
                 Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
                 Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
                 Assert.Equal(reason, signature.Reason);
@@ -613,11 +610,17 @@ namespace Security.Tests
                     {
                         done.Add(form);
                         messages.Add(form.GetType().Name + ": " + Describe(form));
-                        Button accept = AcceptMessages ? AllControls(form).OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.DialogResult == DialogResult.Yes) : null;
-                        if (accept != null)
-                            form.BeginInvoke((Action)accept.PerformClick);
+                        FieldInfo buttons = form.GetType().GetField("msgbox_buttons", BindingFlags.Instance | BindingFlags.NonPublic);
+                        if (AcceptMessages && buttons != null)
+                        {
+                            // As the user presses OK (Yes where the box asks Yes or No).
+                            var choice = (MessageBoxButtons)buttons.GetValue(form);
+                            form.DialogResult = choice == MessageBoxButtons.YesNo || choice == MessageBoxButtons.YesNoCancel ? DialogResult.Yes : DialogResult.OK;
+                        }
                         else
+                        {
                             form.Close();
+                        }
                     }
                 }
             }
@@ -626,16 +629,6 @@ namespace Security.Tests
             /// Message boxes are answered OK (or Yes) instead of being closed.
             /// </summary>
             public bool AcceptMessages { get; set; }
-
-            private static IEnumerable<Control> AllControls(Control control)
-            {
-                foreach (Control child in control.Controls)
-                {
-                    yield return child;
-                    foreach (Control grandchild in AllControls(child))
-                        yield return grandchild;
-                }
-            }
 
             private static string Describe(Control control)
             {

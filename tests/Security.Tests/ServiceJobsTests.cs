@@ -250,14 +250,13 @@ namespace Security.Tests
                     LoadUploadOptions(form, options);
                     var errors = new List<string>();
                     var asked = new List<string>();
-                    var messages = new List<string>();
                     using (new Dialogs()
                         .On("DetailedMessageDlg", dialog => errors.Add(Dialogs.CloseDetailed(dialog)))
-                        .On("SharePointUploadDialog", dialog => asked.Add(Dialogs.ChangeFolder(dialog, servers.BaseUrl + "sharepoint/Shared Documents/")))
-                        .On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK))))
+                        .On("SharePointUploadDialog", dialog => asked.Add(Dialogs.ChangeFolder(dialog, servers.BaseUrl + "sharepoint/Shared Documents/"))))
                     {
                         Invoke(form, "OnCertificateSelected", true, signed, signer, null);
-                        try { PumpUntil(() => messages.Count > 0, "the second upload", 20); } catch (TimeoutException) { Console.WriteLine("DBG errors=" + string.Join("|", errors) + " asked=" + string.Join("|", asked) + "\n" + servers.Output); throw; }
+                        // The window closes after the failed upload, while the second one runs.
+                        PumpUntil(() => servers.TryGet("sharepoint/Shared%20Documents/application.pdf") != null, "the second upload");
                     }
 
                     Assert.Single(errors);
@@ -265,6 +264,60 @@ namespace Security.Tests
                     Assert.Equal(new[] { missing + " clerk application.pdf" }, asked);
                     Assert.Equal(File.ReadAllBytes(signed), servers.Get("sharepoint/Shared%20Documents/application.pdf"));
                     Assert.Null(servers.TryGet("sharepoint/Shared%20Documents/Archive/application.pdf"));
+                }, Timeout);
+            }
+        }
+
+        /// <summary>
+        /// J31: the batch window signs its files with the user's signing profile of an HSM
+        /// certificate: the text file is converted to PDF on the LTD service, the PIN is asked for
+        /// once, both PDFs are sealed on the HSM and written to the output folder; each seal
+        /// verifies with the HSM's certificate.
+        /// </summary>
+        [Fact]
+        public void BatchSealsConvertedAndPdfFilesWithTheHsmProfile()
+        {
+            string text = Path.Combine(folder, "minutes.txt");
+            File.WriteAllText(text, "Minutes of the meeting");
+            string pdf = WriteTextPdf("invoice.pdf", "Invoice");
+            string output = Directory.CreateDirectory(Path.Combine(folder, "signed")).FullName;
+            using (var servers = new StandInServers())
+            using (new LtdAddress(servers.LtdUrl))
+            {
+                ProgramHost.Run(new string[0], form =>
+                {
+                    TElX509Certificate certificate = LogInAndGetHsmCertificate(servers);
+                    using (new HsmProfile(certificate))
+                    {
+                        var pins = new List<string>();
+                        var messages = new List<string>();
+                        var dp = QuameLor.Core.SigningProfiles.SigningProfilesManager.GetDefaultSigningProfile(false);
+                        Console.WriteLine("DBG default=" + dp?.Alias + " hash=" + dp?.CertificateHash + " count=" + QuameLor.Core.SigningProfiles.SigningProfilesManager.GetProfilesCount() + " active=" + QuameLor.Core.SigningProfiles.SigningProfilesManager.SigningProfilesActive + " native=" + QuameLor.Core.ClassExtensions.TElX509CertificateExtension.IsFromNativeHSM(certificate));
+                        var batch = new BatchSignForm(true);
+                        batch.Show(form);
+                        typeof(BatchSignForm).GetMethod("AddFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { new[] { text, pdf } });
+                        batch.Controls.Find("outputFolderTextBox", true).Single().Text = output;
+                        ((CheckBox)batch.Controls.Find("openFolderCheckBox", true).Single()).Checked = false;
+                        using (new Dialogs()
+                            .On("MessageBoxForm", dialog => { Console.WriteLine("DBG msg " + Dialogs.Close(dialog, DialogResult.OK)); messages.Add("x"); })
+                            .On("SealDlg", dialog => { pins.Add(dialog.Text); Dialogs.EnterPin(dialog, servers.HsmPin); }))
+                        {
+                            ((Button)batch.Controls.Find("startButton", true).Single()).PerformClick();
+                            PumpUntil(() => pins.Count > 0 && !(bool)typeof(BatchSignForm).GetProperty("Running", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(batch), "the batch");
+                        }
+                        batch.Close();
+
+                        Assert.Single(messages);
+                        Assert.Single(pins);
+                        Assert.Empty((System.Collections.IList)typeof(BatchSignForm).GetField("failures", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(batch));
+                        // The output names are joined with hidden separators and suffixes: their
+                        // placeholders (S12016, S10585).
+                        VerifyPdfSignature(File.ReadAllBytes(output + "S12016invoice.pdf"), certificate.CertificateBinary);
+                        byte[] converted = File.ReadAllBytes(output + "S12016minutesS10585");
+                        VerifyPdfSignature(converted, certificate.CertificateBinary);
+                        using (PdfDocument document = PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(converted), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
+                            Assert.Contains("Minutes of the meeting", document.Pages.Cast<PdfPage>().SelectMany(PageText));
+                    }
                 }, Timeout);
             }
         }
@@ -561,6 +614,43 @@ namespace Security.Tests
             {
                 FieldInfo field = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 return field?.GetValue(dialog) as string ?? dialog.Text;
+            }
+        }
+
+        /// <summary>
+        /// The user's one signing profile, the default, with the HSM certificate (the program's
+        /// profile store, SigningProfilesManager); removed after the test, the profiles switch
+        /// and the store's file put back as they were.
+        /// </summary>
+        private sealed class HsmProfile : IDisposable
+        {
+            private readonly bool wasActive = QuameLor.Core.SigningProfiles.SigningProfilesManager.SigningProfilesActive;
+            private readonly string file;
+            private readonly bool fileExisted;
+            private QuameLor.Core.SigningProfiles.SigningProfile profile;
+
+            public HsmProfile(TElX509Certificate certificate)
+            {
+                file = (string)typeof(QuameLor.Core.SigningProfiles.SigningProfilesManager).GetMethod("GetSigningProfilesFile", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+                fileExisted = File.Exists(file);
+                QuameLor.Core.SigningProfiles.SigningProfilesManager.SetSigningProfilesActive(true, false);
+                profile = new QuameLor.Core.SigningProfiles.SigningProfile(Common.UserData.UserName)
+                {
+                    Alias = "HSM seal",
+                    Type = QuameLor.Core.SigningProfiles.SigningProfile.SigningProfileType.Signature,
+                    IsDefault = true,
+                    Certificate = certificate,
+                };
+                Assert.True(QuameLor.Core.SigningProfiles.SigningProfilesManager.Add(profile));
+            }
+
+            public void Dispose()
+            {
+                QuameLor.Core.SigningProfiles.SigningProfilesManager.Remove(ref profile);
+                QuameLor.Core.SigningProfiles.SigningProfilesManager.ClearDefaultProfile();
+                QuameLor.Core.SigningProfiles.SigningProfilesManager.SetSigningProfilesActive(wasActive, false);
+                if (!fileExisted && File.Exists(file))
+                    File.Delete(file);
             }
         }
 

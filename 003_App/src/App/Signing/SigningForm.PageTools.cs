@@ -11,8 +11,8 @@ namespace App.Signing
 {
     /// <summary>
     /// The ribbon commands of the page tools, the zoom and printing: each starts the piece of the
-    /// window that does the work (RotateVisiblePages, RemovePagesDialog, ZoomDialog, the print
-    /// page counter ResetPrintedPages).
+    /// window that does the work (RotateVisiblePages, RemovePagesDialog, the text area of
+    /// InsertText, ZoomDialog, the print page counter ResetPrintedPages).
     /// </summary>
     public partial class SigningForm : FormWithWait
     {
@@ -48,6 +48,21 @@ namespace App.Signing
             ActiveAreaTool.Config_Cache(CurrentDocument, false);
             RefreshDocument(true, true, null);
             UpdateRibbonState();
+        }
+
+        /// <summary>
+        /// Starts drawing the area a text is written into: the viewer hands the drawn area to
+        /// OnAreaSelected, which asks for the text (InsertText).
+        /// </summary>
+        private void OnInsertTextClick(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            CurrentAreaMode = DocumentCreator.AreaMode.TextInsertion;
+            ActiveAreaTool.SetAreaMode(DocumentCreator.AreaMode.TextInsertion);
         }
 
         /// <summary>

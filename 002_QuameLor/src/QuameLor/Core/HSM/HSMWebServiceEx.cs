@@ -27,10 +27,11 @@ namespace QuameLor.Core.HSM
 	{
         /// <summary>
         /// Prefixes of a signing profile's certificate hash that mark a certificate from the USB
-        /// HSM token and from the Bluetooth signing token; each prefix is its own name.
+        /// HSM token and from the Bluetooth signing token: the hash is the certificate's ID
+        /// (CreateCertificateID), which keeps the certificate's HSM or SBT label prefix.
         /// </summary>
-        public const string USBHSM_CERTIFICATE_PREFIX = "USBHSM_CERTIFICATE_PREFIX";
-        public const string SIGNATURE_CERTIFICATE_PREFIX_SBT = "SIGNATURE_CERTIFICATE_PREFIX_SBT";
+        public const string USBHSM_CERTIFICATE_PREFIX = TElX509CertificateExtension.HSM_PREFIX;
+        public const string SIGNATURE_CERTIFICATE_PREFIX_SBT = TElX509CertificateExtension.SBT_PREFIX;
 
         /**********************************************************************/
         /* prvni inicializace
