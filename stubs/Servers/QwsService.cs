@@ -6,7 +6,8 @@
 // HSM's key joins its list). The HSM holds one seal key and its
 // certificate, issued by "Signer CA", both made at start; their alias and PIN are printed on
 // standard output. Signing hands on to BouncyCastle (keys, certificates, CMS) and PDFsharp (the PDF
-// signature). The stand-in has no time-stamp authority: a seal asked for with a timestamp is refused.
+// signature). A seal asked for with a timestamp (no AddTimestamp=No) gets a signature time-stamp
+// token from the time-stamp authority of the same server (TsaService).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +18,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml;
 using Org.BouncyCastle.Asn1;
+using Org.BouncyCastle.Asn1.Pkcs;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Crypto;
@@ -26,6 +28,7 @@ using Org.BouncyCastle.Crypto.Operators;
 using Org.BouncyCastle.Crypto.Signers;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Tsp;
 using Org.BouncyCastle.Utilities.Collections;
 using PdfSharp.Pdf.IO;
 using PdfSharp.Pdf.Signatures;
@@ -86,7 +89,7 @@ namespace StubServers
                     ListCerts2(request, response);
                     return true;
                 case "SealEx":
-                    SealEx(request, response);
+                    SealEx(request, httpRequest, response);
                     return true;
                 case "SignHash":
                     SignHash(request, response);
@@ -190,7 +193,7 @@ namespace StubServers
         /// <summary>
         /// Seals the document with the key the certificate ID names, once its PIN is right.
         /// </summary>
-        private void SealEx(XmlElement request, XmlWriter response)
+        private void SealEx(XmlElement request, HttpListenerRequest httpRequest, XmlWriter response)
         {
             byte[] output = null;
             string message = CheckKey(Child(request, "CertificateID"), Child(request, "PrivateKeyPIN"), out int result);
@@ -200,12 +203,9 @@ namespace StubServers
                 byte[] input = Convert.FromBase64String(Child(request, "Input") ?? string.Empty);
                 string fileType = Child(request, "FileType");
                 string signatureType = Child(request, "SignatureType");
-                if (!parameters.TryGetValue("AddTimestamp", out string addTimestamp) || !"No".Equals(addTimestamp, StringComparison.OrdinalIgnoreCase))
-                {
-                    result = 5;
-                    message = "No time-stamp authority: seal without a timestamp (AddTimestamp=No)";
-                }
-                else if (input.Length == 0)
+                string tsaUrl = parameters.TryGetValue("AddTimestamp", out string addTimestamp) && "No".Equals(addTimestamp, StringComparison.OrdinalIgnoreCase)
+                    ? null : httpRequest.Url.GetLeftPart(UriPartial.Authority) + "/ws/" + TsaService.PathName;
+                if (input.Length == 0)
                 {
                     result = 6;
                     message = "No input";
@@ -221,7 +221,7 @@ namespace StubServers
                     {
                         // A file of unknown type is a PDF when its content says so.
                         bool pdf = "PDF".Equals(fileType) || ("UNKNOWN".Equals(fileType) && input.Length > 4 && input[0] == '%' && input[1] == 'P' && input[2] == 'D' && input[3] == 'F');
-                        output = pdf ? SealPdf(input) : Cms(input, !"DETACHED".Equals(signatureType));
+                        output = pdf ? SealPdf(input, tsaUrl) : Cms(input, !"DETACHED".Equals(signatureType), tsaUrl);
                     }
                     catch (Exception ex)
                     {
@@ -301,27 +301,64 @@ namespace StubServers
         }
 
         /// <summary>
-        /// CMS SignedData of the content by the seal key, the content inside it or detached.
+        /// CMS SignedData of the content by the seal key, the content inside it or detached; with a
+        /// TSA address, its signature time-stamped there.
         /// </summary>
-        private byte[] Cms(byte[] content, bool encapsulate)
+        private byte[] Cms(byte[] content, bool encapsulate, string tsaUrl)
         {
             var generator = new CmsSignedDataGenerator();
             generator.AddSigner(sealKey, sealCertificate, CmsSignedGenerator.DigestSha256);
             generator.AddCertificates(CollectionUtilities.CreateStore(new List<X509Certificate> { sealCertificate, caCertificate }));
-            return generator.Generate(new CmsProcessableByteArray(content), encapsulate).GetEncoded(Asn1Encodable.Der);
+            CmsSignedData signed = generator.Generate(new CmsProcessableByteArray(content), encapsulate);
+            if (tsaUrl != null)
+            {
+                var signers = new List<SignerInformation>();
+                foreach (SignerInformation signer in signed.GetSignerInfos().GetSigners())
+                {
+                    var token = new Org.BouncyCastle.Asn1.Cms.Attribute(PkcsObjectIdentifiers.IdAASignatureTimeStampToken, new DerSet(Asn1Object.FromByteArray(Timestamp(signer.GetSignature(), tsaUrl))));
+                    signers.Add(SignerInformation.ReplaceUnsignedAttributes(signer, new Org.BouncyCastle.Asn1.Cms.AttributeTable(new Asn1EncodableVector(token))));
+                }
+                signed = CmsSignedData.ReplaceSigners(signed, new SignerInformationStore(signers));
+            }
+            return signed.GetEncoded(Asn1Encodable.Der);
+        }
+
+        /// <summary>
+        /// The time-stamp token (RFC 3161) of the TSA at tsaUrl over the SHA-256 of data.
+        /// </summary>
+        private byte[] Timestamp(byte[] data, string tsaUrl)
+        {
+            var generator = new TimeStampRequestGenerator();
+            generator.SetCertReq(true);
+            TimeStampRequest query = generator.Generate(TspAlgorithms.Sha256, DigestUtilities.CalculateDigest("SHA-256", data), new BigInteger(64, random));
+            byte[] body = query.GetEncoded();
+            var http = (HttpWebRequest)WebRequest.Create(tsaUrl);
+            http.Method = "POST";
+            http.ContentType = "application/timestamp-query";
+            http.ContentLength = body.Length;
+            using (Stream stream = http.GetRequestStream())
+                stream.Write(body, 0, body.Length);
+            var reply = new MemoryStream();
+            using (WebResponse answer = http.GetResponse())
+                answer.GetResponseStream().CopyTo(reply);
+            var response = new TimeStampResponse(reply.ToArray());
+            response.Validate(query);
+            if (response.TimeStampToken == null)
+                throw new InvalidOperationException("The time-stamp authority refused: " + response.GetStatusString());
+            return response.TimeStampToken.GetEncoded();
         }
 
         /// <summary>
         /// The PDF with a PAdES signature (detached CMS over the ByteRange) by the seal key.
         /// </summary>
-        private byte[] SealPdf(byte[] input)
+        private byte[] SealPdf(byte[] input, string tsaUrl)
         {
             using (var source = new MemoryStream(input))
             using (var document = PdfReader.Open(source, PdfDocumentOpenMode.Modify))
             using (var output = new MemoryStream())
             {
                 var options = new DigitalSignatureOptions { Reason = "Seal", Location = "QWS stand-in", AppName = "QWS stand-in" };
-                DigitalSignatureHandler.ForDocument(document, new CmsSigner(this), options);
+                DigitalSignatureHandler.ForDocument(document, new CmsSigner(this, tsaUrl), options);
                 document.Save(output);
                 return output.ToArray();
             }
@@ -333,13 +370,19 @@ namespace StubServers
         private sealed class CmsSigner : IDigitalSigner
         {
             private readonly QwsService hsm;
+            private readonly string tsaUrl;
 
-            public CmsSigner(QwsService hsm) => this.hsm = hsm;
+            public CmsSigner(QwsService hsm, string tsaUrl)
+            {
+                this.hsm = hsm;
+                this.tsaUrl = tsaUrl;
+            }
 
             public string CertificateName => hsm.sealCertificate.SubjectDN.ToString();
 
-            // The size of a CMS of this key over any content, with room for its varying parts.
-            public Task<int> GetSignatureSizeAsync() => Task.FromResult(hsm.Cms(new byte[0], false).Length + 256);
+            // The size of a CMS of this key over any content, with room for its varying parts and
+            // a time-stamp token.
+            public Task<int> GetSignatureSizeAsync() => Task.FromResult(hsm.Cms(new byte[0], false, null).Length + (tsaUrl == null ? 256 : 8192));
 
             public Task<byte[]> GetSignatureAsync(Stream stream)
             {
@@ -351,7 +394,7 @@ namespace StubServers
                 int read;
                 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                     content.Write(buffer, 0, read);
-                return Task.FromResult(hsm.Cms(content.ToArray(), false));
+                return Task.FromResult(hsm.Cms(content.ToArray(), false, tsaUrl));
             }
         }
 

@@ -270,9 +270,9 @@ namespace Security.Tests
 
         /// <summary>
         /// J31: the batch window signs its files with the user's signing profile of an HSM
-        /// certificate: the text file is converted to PDF on the LTD service, the PIN is asked for
-        /// once, both PDFs are sealed on the HSM and written to the output folder; each seal
-        /// verifies with the HSM's certificate.
+        /// certificate and a timestamp: the text file is converted to PDF on the LTD service, the
+        /// PIN is asked for once, both PDFs are sealed on the HSM and written to the output folder;
+        /// each seal verifies with the HSM's certificate and carries the TSA's token.
         /// </summary>
         [Fact]
         public void BatchSealsConvertedAndPdfFilesWithTheHsmProfile()
@@ -291,15 +291,13 @@ namespace Security.Tests
                     {
                         var pins = new List<string>();
                         var messages = new List<string>();
-                        var dp = QuameLor.Core.SigningProfiles.SigningProfilesManager.GetDefaultSigningProfile(false);
-                        Console.WriteLine("DBG default=" + dp?.Alias + " hash=" + dp?.CertificateHash + " count=" + QuameLor.Core.SigningProfiles.SigningProfilesManager.GetProfilesCount() + " active=" + QuameLor.Core.SigningProfiles.SigningProfilesManager.SigningProfilesActive + " native=" + QuameLor.Core.ClassExtensions.TElX509CertificateExtension.IsFromNativeHSM(certificate));
                         var batch = new BatchSignForm(true);
                         batch.Show(form);
                         typeof(BatchSignForm).GetMethod("AddFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { new[] { text, pdf } });
                         batch.Controls.Find("outputFolderTextBox", true).Single().Text = output;
                         ((CheckBox)batch.Controls.Find("openFolderCheckBox", true).Single()).Checked = false;
                         using (new Dialogs()
-                            .On("MessageBoxForm", dialog => { Console.WriteLine("DBG msg " + Dialogs.Close(dialog, DialogResult.OK)); messages.Add("x"); })
+                            .On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK)))
                             .On("SealDlg", dialog => { pins.Add(dialog.Text); Dialogs.EnterPin(dialog, servers.HsmPin); }))
                         {
                             ((Button)batch.Controls.Find("startButton", true).Single()).PerformClick();
@@ -312,9 +310,9 @@ namespace Security.Tests
                         Assert.Empty((System.Collections.IList)typeof(BatchSignForm).GetField("failures", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(batch));
                         // The output names are joined with hidden separators and suffixes: their
                         // placeholders (S12016, S10585).
-                        VerifyPdfSignature(File.ReadAllBytes(output + "S12016invoice.pdf"), certificate.CertificateBinary);
+                        VerifySignatureTimestamp(VerifyPdfSignature(File.ReadAllBytes(output + "S12016invoice.pdf"), certificate.CertificateBinary), servers);
                         byte[] converted = File.ReadAllBytes(output + "S12016minutesS10585");
-                        VerifyPdfSignature(converted, certificate.CertificateBinary);
+                        VerifySignatureTimestamp(VerifyPdfSignature(converted, certificate.CertificateBinary), servers);
                         using (PdfDocument document = PdfSharp.Pdf.IO.PdfReader.Open(new MemoryStream(converted), PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import))
                             Assert.Contains("Minutes of the meeting", document.Pages.Cast<PdfPage>().SelectMany(PageText));
                     }
@@ -339,11 +337,16 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// A logged-in user (J25): the program's conversions and seals are for logged-in users only.
+        /// A logged-in user (J25) of a company account with remote signing on the stand-in QWS
+        /// service: the program's conversions and seals are for logged-in users only.
         /// </summary>
         private static void LogIn(StandInServers servers)
         {
-            Common.UserData = new CurrentUserData("seal-user", "seal-password", servers.QwsUrl);
+            Common.UserData = new CurrentUserData("seal-user", "seal-password", servers.QwsUrl)
+            {
+                RemoteSigningAvailable = true,
+                RemoteSigningURL = servers.QwsUrl,
+            };
         }
 
         /// <summary>
@@ -446,9 +449,9 @@ namespace Security.Tests
 
         /// <summary>
         /// The last signature of the PDF: its CMS verifies over the bytes its ByteRange names,
-        /// with the given certificate.
+        /// with the given certificate; its signer is returned.
         /// </summary>
-        private static void VerifyPdfSignature(byte[] pdf, byte[] certificateDer)
+        private static SignerInformation VerifyPdfSignature(byte[] pdf, byte[] certificateDer)
         {
             string text = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
             Match range = Regex.Matches(text, @"/ByteRange\s*\[\s*(\d+)\s+(\d+)\s+(\d+)\s+(\d+)\s*\]").Cast<Match>().LastOrDefault();
@@ -462,6 +465,20 @@ namespace Security.Tests
             var cms = new CmsSignedData(new CmsProcessableByteArray(signed), ContentInfo.GetInstance(new Asn1InputStream(contents).ReadObject()));
             SignerInformation signer = cms.GetSignerInfos().GetSigners().Single();
             Assert.True(signer.Verify(new X509CertificateParser().ReadCertificate(certificateDer)), "The CMS does not verify with the certificate");
+            return signer;
+        }
+
+        /// <summary>
+        /// The signature's time-stamp token (unsigned attribute) is the stand-in TSA's, over the
+        /// SHA-256 of the signature value.
+        /// </summary>
+        private static void VerifySignatureTimestamp(SignerInformation signer, StandInServers servers)
+        {
+            Org.BouncyCastle.Asn1.Cms.Attribute attribute = signer.UnsignedAttributes?[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken];
+            Assert.True(attribute != null, "The signature has no time-stamp token");
+            var token = new Org.BouncyCastle.Tsp.TimeStampToken(new CmsSignedData(attribute.AttrValues[0].GetEncoded()));
+            token.Validate(new X509CertificateParser().ReadCertificate(Convert.FromBase64String(servers.TsaCertificate)));
+            Assert.Equal(System.Security.Cryptography.SHA256.Create().ComputeHash(signer.GetSignature()), token.TimeStampInfo.GetMessageImprintDigest());
         }
 
         // ---- driving the program ----
@@ -618,7 +635,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// The user's one signing profile, the default, with the HSM certificate (the program's
+        /// The user's one signing profile, the default, with the HSM certificate and a timestamp (the program's
         /// profile store, SigningProfilesManager); removed after the test, the profiles switch
         /// and the store's file put back as they were.
         /// </summary>
@@ -639,6 +656,7 @@ namespace Security.Tests
                     Alias = "HSM seal",
                     Type = QuameLor.Core.SigningProfiles.SigningProfile.SigningProfileType.Signature,
                     IsDefault = true,
+                    AddTimeStamp = true,
                     Certificate = certificate,
                 };
                 Assert.True(QuameLor.Core.SigningProfiles.SigningProfilesManager.Add(profile));
@@ -739,6 +757,11 @@ namespace Security.Tests
             public string LtdUrl => BaseUrl + "ws/ltd.asmx";
             public string HsmAlias { get; }
             public string HsmPin { get; }
+
+            /// <summary>
+            /// The stand-in TSA's certificate (Base64), as it prints it at start.
+            /// </summary>
+            public string TsaCertificate => Regex.Match(Output, @"TSA certificate: (\S+)").Groups[1].Value;
 
             public StandInServers()
             {

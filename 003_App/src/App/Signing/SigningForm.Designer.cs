@@ -705,6 +705,7 @@ namespace App.Signing
             this.deletePageButton.Click += new System.EventHandler(this.OnRemovePagesClick);
             this.zoomButton.Click += new System.EventHandler(this.OnZoomClick);
             this.insertTextButton.Click += new System.EventHandler(this.OnInsertTextClick);
+            this.insertImageButton.Click += new System.EventHandler(this.OnInsertImageClick);
             this.compressButton.Click += new System.EventHandler(this.CompressDocument);
             this.orbPrintItem.Click += new System.EventHandler(this.OnPrintClick);
             this.printButton.Click += new System.EventHandler(this.OnPrintClick);

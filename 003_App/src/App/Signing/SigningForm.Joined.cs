@@ -532,6 +532,17 @@ namespace App.Signing
             {
                 PrepareSigning(paths);
             }
+            else if (command.Equals(CommandLineArgs.Commands.SignOfficeCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
+            {
+                // The Office document is shown in its preview, whose Yes button signs it
+                // (SignDocument); the signed copy goes to the path after the file, when one is given.
+                var parameters = new DocumentSigningParams(inputFilePath, inputFilePath) { DefaultFileName = Util.ExtractFileName(inputFilePath, true, ""), DefaultSavePath = paths.Length > 2 ? paths[2] : null };
+                if (signatureLog == null)
+                    signatureLog = new WSSignatureLogInfo();
+                signatureLog.SetInputFile(inputFilePath, null);
+                documentState = new OfficePreviewForm(this, parameters);
+                documentState.Show(this);
+            }
             else if (command.Equals(CommandLineArgs.Commands.VerifyCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
             {
                 OpenDocument(new VerificationParams() { FilePath = paths[1] }, false, false);

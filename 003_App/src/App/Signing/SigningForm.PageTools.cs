@@ -66,6 +66,21 @@ namespace App.Signing
         }
 
         /// <summary>
+        /// Starts drawing the area an image is placed into: the viewer hands the drawn area to
+        /// OnAreaSelected, which asks for the image file (InsertImage).
+        /// </summary>
+        private void OnInsertImageClick(object sender, EventArgs e)
+        {
+            if (CurrentDocument == null)
+            {
+                AppSettings.ShowNoDocumentWarning(this);
+                return;
+            }
+            CurrentAreaMode = DocumentCreator.AreaMode.ImageAnnotation;
+            ActiveAreaTool.SetAreaMode(DocumentCreator.AreaMode.ImageAnnotation);
+        }
+
+        /// <summary>
         /// Sets the zoom the user types (ZoomDialog, in percent).
         /// </summary>
         private void OnZoomClick(object sender, EventArgs e)
