@@ -230,6 +230,43 @@ namespace Security.Tests
             }
         }
 
+        /// <summary>
+        /// J17 rule: a reversed page range in the removal dialog is refused with an error, the
+        /// dialog stays open for another range, and cancelling it keeps every page.
+        /// </summary>
+        [Fact]
+        public void RemoveDialogRefusesAReversedRangeAndKeepsThePages()
+        {
+            using (var files = new TempFiles())
+            {
+                string pdf = files.NewPdf(3);
+                var messages = new List<string>();
+                bool stayedOpen = false;
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.On<RemovePagesDialog>(dialog =>
+                        {
+                            Ui.Field<RadioButton>(dialog, "m_radio_custom_pages").Checked = true;
+                            Ui.Field<NumericUpDown>(dialog, "m_numeric_start").Value = 3;
+                            Ui.Field<NumericUpDown>(dialog, "m_numeric_end").Value = 2;
+                            Ui.Field<Button>(dialog, "m_btn_ok").PerformClick();
+                            stayedOpen = dialog.Visible && messages.Count == 1;
+                            dialog.DialogResult = DialogResult.Cancel;
+                            return true;
+                        });
+                        ((RibbonItem)Ui.Field<object>(form, "deletePageButton")).PerformClick();
+                    }
+                    Assert.Equal(3, SigningForm.CurrentDocument.GetPageCount());
+                }, 120);
+
+                Assert.True(stayedOpen, "The dialog closed on a reversed range");
+                Assert.Contains("Error_Remove_BadInterval", messages.Single());
+            }
+        }
+
         // ---- inputs ----
 
         /// <summary>

@@ -212,6 +212,7 @@ namespace Security.Tests
 
         private void OnTick(object sender, EventArgs e)
         {
+            Console.Error.WriteLine("TRACE " + paths.Count + ": " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + "/" + f.Visible + "/" + answered.Contains(f))));
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !answered.Contains(f)).ToList())
             {
                 if (!(form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form) is FileDialog dialog) || paths.Count == 0)

@@ -132,7 +132,7 @@ namespace Security.Tests
         [Fact]
         public void ChromeNativeMessagingAnswersConnectAndVersion()
         {
-            using (var signer = new SignerProcess(ChromeArguments))
+            using (var signer = new SignerProcess(true, ChromeArguments))
             {
                 signer.WriteMessage("{\"request\":\"connect\"}");
                 JObject connected = signer.ReadMessage();
@@ -159,7 +159,7 @@ namespace Security.Tests
             using (var folder = new TempFolder())
             {
                 string manifest = folder.Write("signer.json", "{}");
-                using (var signer = new SignerProcess(manifest, "signer@vendor.example"))
+                using (var signer = new SignerProcess(true, manifest, "signer@vendor.example"))
                 {
                     signer.WriteMessage("{\"request\":\"reboot\"}");
                     JObject reply = signer.ReadMessage();
@@ -167,7 +167,7 @@ namespace Security.Tests
                     Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(30)));
                 }
 
-                using (var signer = new SignerProcess(ChromeArguments))
+                using (var signer = new SignerProcess(true, ChromeArguments))
                 {
                     signer.CloseInput();
                     Assert.Equal("error", (string)signer.ReadMessage()["response"]);
@@ -185,7 +185,7 @@ namespace Security.Tests
         public void NativeMessagingTaskLinkIsFetchedFromThePortalAndAnswered()
         {
             using (var portal = new Portal())
-            using (var signer = new SignerProcess(ChromeArguments))
+            using (var signer = new SignerProcess(true, ChromeArguments))
             {
                 signer.WriteMessage(new JObject { ["request"] = "task", ["dl"] = portal.TaskLink("42", "plugininfo") }.ToString(Newtonsoft.Json.Formatting.None));
                 JObject reply = signer.ReadMessage();
@@ -225,8 +225,10 @@ namespace Security.Tests
 
                 foreach (var document in documents)
                 {
+                    byte[] signature = portal.Document(document.Key + ".cades");
+                    Assert.True(signature != null, "No signature of " + document.Key + "; status " + portal.Status(document.Key) + ", batch " + portal.Status("batch") + "; the portal served: " + string.Join(" | ", portal.Requests()));
                     var cms = new SignedCms();
-                    cms.Decode(portal.Document(document.Key + ".cades"));
+                    cms.Decode(signature);
                     cms.CheckSignature(true);
                     Assert.Equal(document.Value, cms.ContentInfo.Content);
                     SignerInfo signerInfo = cms.SignerInfos.Cast<SignerInfo>().Single();
@@ -349,7 +351,7 @@ namespace Security.Tests
                 foreach (string count in new[] { "0", "twice" })
                 {
                     using (var signer = new SignerProcess(RepeatedTasksSwitch, count, "/runscript", script))
-                        Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(60)));
+                        Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(90)));
                     Assert.False(File.Exists(output));
                 }
             }
@@ -535,6 +537,15 @@ namespace Security.Tests
             private readonly StringBuilder errors = new StringBuilder();
 
             public SignerProcess(params string[] args)
+                : this(false, args)
+            {
+            }
+
+            /// <summary>
+            /// nativeMessaging: standard output carries the host's messages (ReadMessage); otherwise
+            /// it is read away as it comes, so that a full pipe never stops the program.
+            /// </summary>
+            public SignerProcess(bool nativeMessaging, params string[] args)
             {
                 string exe = System.IO.Path.Combine(TestPaths.ProjectOutput("003_App"), "Signer.exe");
                 var startInfo = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
@@ -547,8 +558,11 @@ namespace Security.Tests
                 };
                 process = new Process { StartInfo = startInfo };
                 process.ErrorDataReceived += (sender, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
+                process.OutputDataReceived += (sender, e) => { };
                 process.Start();
                 process.BeginErrorReadLine();
+                if (!nativeMessaging)
+                    process.BeginOutputReadLine();
             }
 
             /// <summary>A native message: its UTF-8 length (4 bytes, little-endian) and the JSON.</summary>

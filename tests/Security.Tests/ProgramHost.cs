@@ -43,7 +43,9 @@ namespace Security.Tests
                 using (var registry = new LoginAgentHost.RegistryValues())
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
                 using (var watchdog = new System.Windows.Forms.Timer { Interval = 500 })
+                using (var wake = new Control())
                 {
+                    wake.CreateControl();
                     registry.Set(RuntimeKey + (Environment.Is64BitProcess ? "x64" : "x86"), "Installed", 1);
                     registry.Set(LoginAgentKey, "S291806", loginAgent ? 1 : 0);
                     DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
@@ -92,6 +94,9 @@ namespace Security.Tests
                             return;
                         error = error ?? new TimeoutException("The test did not end within " + timeoutSeconds + " s; open: " + OpenForms());
                         Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
+                        // Mono's modal loop looks at its dialog's result only when a message comes
+                        // (a timer's tick is none).
+                        wake.BeginInvoke(new Action(() => { }));
                     };
                     timer.Start();
                     try

@@ -145,7 +145,7 @@ namespace Security.Tests
                     LogIn(servers);
                     using (new Dialogs().On("ConvertOptionsDialog", dialog => Dialogs.ChooseFormat(dialog, QuameLor.LTDService.PdfFormat.PDF_A_2b)))
                     {
-                        Invoke(form, "StartConversion", form, false);
+                        Click(form, "convertButton");
                         PumpUntil(() => SigningForm.CurrentDocument != opened, "the converted document");
                     }
 
@@ -173,12 +173,9 @@ namespace Security.Tests
                 ProgramHost.Run(new string[0], form =>
                 {
                     LogIn(servers);
-                    var worker = new System.ComponentModel.BackgroundWorker { WorkerSupportsCancellation = true };
-                    worker.DoWork += (System.ComponentModel.DoWorkEventHandler)Delegate.CreateDelegate(typeof(System.ComponentModel.DoWorkEventHandler), form, "ConvertWebPageWork");
-                    worker.RunWorkerCompleted += (System.ComponentModel.RunWorkerCompletedEventHandler)Delegate.CreateDelegate(typeof(System.ComponentModel.RunWorkerCompletedEventHandler), form, "WebPageConverted");
-                    using (new Dialogs())
+                    using (new Dialogs().On("UrlInputForm", dialog => Dialogs.EnterUrl(dialog, page.Url)))
                     {
-                        worker.RunWorkerAsync(page.Url);
+                        Click(form, "webPageButton");
                         PumpUntil(() => SigningForm.CurrentDocument != null, "the converted page");
                     }
 
@@ -231,7 +228,7 @@ namespace Security.Tests
         /// <summary>
         /// J18: an upload to a folder the site does not have fails; with credentials the upload
         /// dialog comes back with the options' folder and user, and the folder the user enters
-        /// there receives the file.
+        /// there receives the file; the user is told of that upload.
         /// </summary>
         [Fact]
         public void UploadToAMissingFolderAsksAgainAndUploadsWhereTheUserSays()
@@ -250,17 +247,19 @@ namespace Security.Tests
                     LoadUploadOptions(form, options);
                     var errors = new List<string>();
                     var asked = new List<string>();
+                    var messages = new List<string>();
                     using (new Dialogs()
                         .On("DetailedMessageDlg", dialog => errors.Add(Dialogs.CloseDetailed(dialog)))
-                        .On("SharePointUploadDialog", dialog => asked.Add(Dialogs.ChangeFolder(dialog, servers.BaseUrl + "sharepoint/Shared Documents/"))))
+                        .On("SharePointUploadDialog", dialog => asked.Add(Dialogs.ChangeFolder(dialog, servers.BaseUrl + "sharepoint/Shared Documents/")))
+                        .On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK))))
                     {
                         Invoke(form, "OnCertificateSelected", true, signed, signer, null);
-                        // The window closes after the failed upload, while the second one runs.
-                        PumpUntil(() => servers.TryGet("sharepoint/Shared%20Documents/application.pdf") != null, "the second upload");
+                        PumpUntil(() => messages.Count > 0, "the second upload");
                     }
 
                     Assert.Single(errors);
                     Assert.Contains("Error_SharePoint_NoParentFolder", errors[0]);
+                    Assert.Contains("Message_SharePoint_FileUploaded", Assert.Single(messages));
                     Assert.Equal(new[] { missing + " clerk application.pdf" }, asked);
                     Assert.Equal(File.ReadAllBytes(signed), servers.Get("sharepoint/Shared%20Documents/application.pdf"));
                     Assert.Null(servers.TryGet("sharepoint/Shared%20Documents/Archive/application.pdf"));
@@ -291,19 +290,14 @@ namespace Security.Tests
                     {
                         var pins = new List<string>();
                         var messages = new List<string>();
-                        var batch = new BatchSignForm(true);
-                        batch.Show(form);
-                        typeof(BatchSignForm).GetMethod("AddFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(batch, new object[] { new[] { text, pdf } });
-                        batch.Controls.Find("outputFolderTextBox", true).Single().Text = output;
-                        ((CheckBox)batch.Controls.Find("openFolderCheckBox", true).Single()).Checked = false;
+                        BatchSignForm batch = null;
                         using (new Dialogs()
+                            .On("BatchSignForm", dialog => RunBatch(batch = (BatchSignForm)dialog, new[] { text, pdf }, output, () => pins.Count > 0))
                             .On("MessageBoxForm", dialog => messages.Add(Dialogs.Close(dialog, DialogResult.OK)))
                             .On("SealDlg", dialog => { pins.Add(dialog.Text); Dialogs.EnterPin(dialog, servers.HsmPin); }))
                         {
-                            ((Button)batch.Controls.Find("startButton", true).Single()).PerformClick();
-                            PumpUntil(() => pins.Count > 0 && !(bool)typeof(BatchSignForm).GetProperty("Running", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(batch), "the batch");
+                            Click(form, "batchSignButton");
                         }
-                        batch.Close();
 
                         Assert.Single(messages);
                         Assert.Single(pins);
@@ -483,6 +477,36 @@ namespace Security.Tests
 
         // ---- driving the program ----
 
+        /// <summary>
+        /// A click on the ribbon button of the main window.
+        /// </summary>
+        private static void Click(SigningForm form, string button) =>
+            ((RibbonItem)typeof(SigningForm).GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
+
+        /// <summary>
+        /// In the batch window (posted, so that the dialogs of the batch are answered): the files
+        /// added, the output folder set and not opened after, Start pressed; once the batch has
+        /// started and ended, the window is closed.
+        /// </summary>
+        private static void RunBatch(Form window, string[] files, string output, Func<bool> started)
+        {
+            window.BeginInvoke((Action)(() =>
+            {
+                try
+                {
+                    typeof(BatchSignForm).GetMethod("AddFiles", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { files });
+                    window.Controls.Find("outputFolderTextBox", true).Single().Text = output;
+                    ((CheckBox)window.Controls.Find("openFolderCheckBox", true).Single()).Checked = false;
+                    ((Button)window.Controls.Find("startButton", true).Single()).PerformClick();
+                    PumpUntil(() => started() && !(bool)typeof(BatchSignForm).GetProperty("Running", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window), "the batch");
+                }
+                finally
+                {
+                    window.Close();
+                }
+            }));
+        }
+
         private static object Invoke(object target, string method, params object[] args)
         {
             MethodInfo info = target.GetType()
@@ -578,6 +602,15 @@ namespace Security.Tests
             }
 
             private static Control Named(Form dialog, string name) => All(dialog).Single(c => c.Name == name);
+
+            /// <summary>
+            /// UrlInputForm: the address typed, then OK.
+            /// </summary>
+            public static void EnterUrl(Form dialog, string url)
+            {
+                Named(dialog, "textBoxURL").Text = url;
+                ((Button)Named(dialog, "buttonOK")).PerformClick();
+            }
 
             public static void EnterPin(Form dialog, string pin)
             {

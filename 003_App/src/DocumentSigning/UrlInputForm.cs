@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using QuameLor.Core;
 
-namespace DocumentSigning
+namespace App.Signing
 {
 	public class UrlInputForm : System.Windows.Forms.Form
 	{
@@ -41,8 +41,8 @@ namespace DocumentSigning
 				Close();
 			} catch( System.UriFormatException) {
 				Util.ShowMessage( this,
-					UiMessages.Error_WebArchive_InvalidURL,
-					UiMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
+					ErrorMessages2.Error_WebArchive_InvalidURL,
+					ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
 			}
 		}
 

@@ -310,6 +310,9 @@ namespace App.Signing
                     if (failedOptions != null && failedOptions.AuthMode == SharePointAuthMode.Credentials)
                     {
                         ownerForm.ShowUploadDialog();
+                        // A retry now running ends in this handler again, which then closes.
+                        if (ownerForm.convertWorker.IsBusy)
+                            return;
                     }
                 }
                 else

@@ -247,6 +247,9 @@ namespace App.Signing
             this.printDialog = new System.Windows.Forms.PrintDialog();
             this.zoomButton = new System.Windows.Forms.RibbonButton();
             this.compressButton = new System.Windows.Forms.RibbonButton();
+            this.convertButton = new System.Windows.Forms.RibbonButton();
+            this.webPageButton = new System.Windows.Forms.RibbonButton();
+            this.batchSignButton = new System.Windows.Forms.RibbonButton();
             this.saveDialog = new System.Windows.Forms.SaveFileDialog();
             this.statusStrip = new System.Windows.Forms.StatusStrip();
             this.statusLabel = new System.Windows.Forms.ToolStripStatusLabel();
@@ -707,6 +710,18 @@ namespace App.Signing
             this.insertTextButton.Click += new System.EventHandler(this.OnInsertTextClick);
             this.insertImageButton.Click += new System.EventHandler(this.OnInsertImageClick);
             this.compressButton.Click += new System.EventHandler(this.CompressDocument);
+            this.convertButton.Name = "convertButton";
+            this.convertButton.Text = "convertButton";
+            this.webPageButton.Name = "webPageButton";
+            this.webPageButton.Text = "webPageButton";
+            this.batchSignButton.Name = "batchSignButton";
+            this.batchSignButton.Text = "batchSignButton";
+            this.toolsPanel.Items.Add(this.convertButton);
+            this.toolsPanel.Items.Add(this.webPageButton);
+            this.signPanel.Items.Add(this.batchSignButton);
+            this.convertButton.Click += new System.EventHandler(this.OnConvertClick);
+            this.webPageButton.Click += new System.EventHandler(this.OnConvertWebPageClick);
+            this.batchSignButton.Click += new System.EventHandler(this.OnBatchSignClick);
             this.orbPrintItem.Click += new System.EventHandler(this.OnPrintClick);
             this.printButton.Click += new System.EventHandler(this.OnPrintClick);
             //
