@@ -10,7 +10,8 @@
 //                    type T (e.g. cades), the signing certificate ID, the timestamp authority to use
 //                    and the documents' content type F
 //   ?package=ID&op=OP           GET: the task package of a PELDERIA task: the form operation OP
-//                    (e.g. plugininfo) for document ID, as CMS SignedData holding the XML, signed
+//                    (e.g. plugininfo) for document ID, with the document stored under ID as its
+//                    PDFFile (Base64) when there is one, as CMS SignedData holding the XML, signed
 //                    with the portal's certificate (self-signed, CN=127.0.0.1, the host it serves
 //                    on; made at start and printed as "Portal certificate: " and its Base64)
 //   ?requests        GET: the requests served so far, one line each ("METHOD path?query")
@@ -159,13 +160,16 @@ namespace StubServers
         }
 
         /// <summary>
-        /// A PELDERIA task package: the form operation's element for the document.
+        /// A PELDERIA task package: the form operation's element for the document, with the
+        /// document's data (PDFFile) when the portal holds it.
         /// </summary>
-        private static string Package(string operation, string documentId)
+        private string Package(string operation, string documentId)
         {
             var document = new XmlDocument();
             XmlElement root = document.CreateElement(XmlConvert.EncodeLocalName(operation));
             root.SetAttribute("docId", documentId);
+            if (documents.TryGetValue(documentId, out byte[] data))
+                root.AppendChild(document.CreateElement("PDFFile")).InnerText = Convert.ToBase64String(data);
             document.AppendChild(root);
             return document.OuterXml;
         }

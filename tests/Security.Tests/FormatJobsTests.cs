@@ -129,7 +129,7 @@ namespace Security.Tests
                     {
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
                         Click(form, "strikeButton");
-                        Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 60, "the ASiC container saved", messages);
+                        try { Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 20, "the ASiC container saved", messages); } catch (Exception ex) { Console.Error.WriteLine("TRACE " + ex.Message); throw; }
                     }
                 });
 
@@ -224,6 +224,7 @@ namespace Security.Tests
                     const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
                     typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                    Console.Error.WriteLine("TRACE answered " + path + " -> " + form.DialogResult + " " + form.Visible + " " + dialog.FileName);
                 }));
             }
         }

@@ -109,10 +109,14 @@ namespace Security.Tests
                     }
                     finally
                     {
-                        // The program's window keeps its document in a static field that only the
-                        // end of its process clears; the next start here begins without one, too.
+                        // Windows still open when Main returns end with the process.
+                        CloseOpenForms();
+                        // The program's window keeps its document (and whether it is a new, unsaved
+                        // one) in static fields that only the end of its process clears; the next
+                        // start here begins without one, too.
                         SigningForm.CurrentDocument?.Close();
                         SigningForm.CurrentDocument = null;
+                        SigningForm.IsFresh = false;
                     }
                 }
             });

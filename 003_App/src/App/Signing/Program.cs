@@ -103,6 +103,9 @@ namespace App.Signing {
 				ApplyForcedUiLanguage();
 				StoredLoginManager.WatchForFileChanges();
 				SigningProfilesManager.WatchForFileChanges();
+				// The anonymize and get-area form operations of a portal (custom link or browser) run in a signing window.
+				QuameLor.Core.Callbacks.OnFormAnonymizeData = SigningForm.RunAnonymizeTask;
+				QuameLor.Core.Callbacks.OnFormGetAreaData = SigningForm.RunGetAreaTask;
 				Logger.Log(StringTable.GetString2(169434), Logger.Verbosity.INFO);
 				// Dispatch order: card test, repeated tasks, Chromium, Firefox, Edge, custom link,
 				// then a normal run. The first literal is compared ignoring case; the

@@ -770,6 +770,7 @@ namespace App.Signing
             this.redactTool.Name = "redactTool";
             this.redactTool.Size = new System.Drawing.Size(80, 28);
             this.redactTool.Top = 6;
+            this.redactTool.Click += new System.EventHandler(this.OnAcceptAreaClick);
             this.welcomeLabel.Name = "welcomeLabel";
             this.welcomeLabel.AutoSize = true;
             this.welcomeLabel.Top = 12;

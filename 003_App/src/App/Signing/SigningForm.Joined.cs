@@ -551,6 +551,14 @@ namespace App.Signing
             {
                 StartWebApiTask();
             }
+            else if (command.Equals(CommandLineArgs.Commands.AnonymizeCommand, StringComparison.OrdinalIgnoreCase) && AnonymizeData != null)
+            {
+                StartFormAreaTask(AnonymizeData.PDFData, DocumentCreator.AreaMode.FormAnonymize);
+            }
+            else if (command.Equals(CommandLineArgs.Commands.VisualCommand, StringComparison.OrdinalIgnoreCase) && AreaDataForm != null)
+            {
+                StartFormAreaTask(AreaDataForm.PDFData, DocumentCreator.AreaMode.FormGetArea);
+            }
             else if (command.Equals(CommandLineArgs.Commands.RunScriptCommand, StringComparison.OrdinalIgnoreCase) && paths.Length > 1)
             {
                 try
