@@ -690,6 +690,9 @@ namespace SBPDF
 
         internal void RaiseBeforeSign(TElPDFSignature sig) => OnBeforeSign?.Invoke(this, sig);
 
+        /// <summary>The file as it was opened (the bytes an existing signature's ByteRange covers).</summary>
+        internal byte[] OpenedBytes => _bytes;
+
         private byte[] SavePdf()
         {
             using (var ms = new MemoryStream())
@@ -753,6 +756,10 @@ namespace SBPDF
                     Page = page < 0 ? 0 : page,
                     Invisible = rect.Width == 0 || rect.Height == 0,
                 };
+                // Public-key signatures get their handler, which checks the signature (Validate).
+                string filter = value.Elements.GetName("/Filter");
+                if (filter != null && filter != "/" && value.Elements.ContainsKey("/ByteRange"))
+                    sig.Handler = new TElPDFPublicKeySecurityHandler { Document = this, SignatureValue = value };
                 sig.WidgetProps.OffsetX = Math.Min(rect.X1, rect.X2);
                 sig.WidgetProps.OffsetY = Math.Min(rect.Y1, rect.Y2);
                 sig.WidgetProps.Width = rect.Width;

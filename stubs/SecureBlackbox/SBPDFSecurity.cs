@@ -1,7 +1,8 @@
 // Stand-in for SecureBlackbox unit SBPDFSecurity (not served): PDF security handlers - the password
 // handler (passwords checked by PDFsharp) and the public-key handler that makes the CMS signature of a
 // PDF signature, detached over the ByteRange, with BouncyCastle (signed attributes, RFC 3161 timestamp
-// token) and the signing certificate's key (.NET key, BouncyCastle key or a remote signer).
+// token) and the signing certificate's key (.NET key, BouncyCastle key or a remote signer), and that
+// checks a signature read from a document (Validate: its CMS over the ByteRange, with BouncyCastle).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -131,6 +132,70 @@ namespace SBPDFSecurity
             return CmsSignatureBuilder.Build(content, encapsulate, signer, extra, digestName,
                 OmitSigningTimeAttribute ? (DateTime?)null : signingTime, AddSigningCertificateAttribute,
                 RemoteSigningMode ? RemoteSign : (Func<byte[], string, byte[]>)null, TSPClient);
+        }
+
+        /// <summary>The signature dictionary of a signature read from the document (checked by Validate).</summary>
+        internal PdfSharp.Pdf.PdfDictionary SignatureValue { get; set; }
+
+        /// <summary>
+        /// Checks a signature read from the document: the CMS in /Contents over the bytes /ByteRange
+        /// covers (for adbe.pkcs7.sha1 their SHA-1 digest is the signed content), every signer with
+        /// its certificate from the CMS. The CMS certificates, the signer's first, go into
+        /// CertStorage. False when the signature does not verify or cannot be read.
+        /// </summary>
+        public bool Validate()
+        {
+            byte[] file = Document?.OpenedBytes;
+            PdfSharp.Pdf.PdfArray range = SignatureValue?.Elements.GetArray("/ByteRange");
+            if (file == null || range == null || range.Elements.Count != 4)
+                return false;
+            long start2 = range.Elements.GetInteger(2), length1 = range.Elements.GetInteger(1), length2 = range.Elements.GetInteger(3);
+            if (range.Elements.GetInteger(0) != 0 || length1 < 1 || start2 + length2 > file.Length || start2 <= length1)
+                return false;
+            var signed = new byte[length1 + length2];
+            Buffer.BlockCopy(file, 0, signed, 0, (int)length1);
+            Buffer.BlockCopy(file, (int)start2, signed, (int)length1, (int)length2);
+            // /Contents is the hex string between the two ranges (its padding zeros after the CMS).
+            string hex = System.Text.Encoding.ASCII.GetString(file, (int)length1 + 1, (int)(start2 - length1 - 2));
+            try
+            {
+                var cms = new CmsSignedData(Org.BouncyCastle.Utilities.Encoders.Hex.Decode(hex.Length % 2 == 0 ? hex : hex + "0"));
+                byte[] content = null;
+                if (cms.SignedContent != null)
+                    using (var buffer = new MemoryStream())
+                    {
+                        cms.SignedContent.Write(buffer);
+                        content = buffer.ToArray();
+                    }
+                if (content == null)
+                    cms = new CmsSignedData(new CmsProcessableByteArray(signed), cms.GetEncoded());
+                else if (!Org.BouncyCastle.Utilities.Arrays.AreEqual(content, DigestUtilities.CalculateDigest("SHA-1", signed)))
+                    return false;
+                var certificates = new List<BcCertificate>(cms.GetCertificates().EnumerateMatches(null));
+                var storage = new TElMemoryCertStorage();
+                bool valid = false;
+                foreach (SignerInformation signer in cms.GetSignerInfos().GetSigners())
+                {
+                    BcCertificate certificate = certificates.Find(c => signer.SignerID.Match(c));
+                    if (certificate == null || !signer.Verify(certificate))
+                        return false;
+                    certificates.Remove(certificate);
+                    certificates.Insert(0, certificate);
+                    valid = true;
+                }
+                foreach (BcCertificate certificate in certificates)
+                {
+                    var cert = new TElX509Certificate();
+                    cert.LoadFromBuffer(certificate.GetEncoded());
+                    storage.Add(cert, false);
+                }
+                CertStorage = storage;
+                return valid;
+            }
+            catch (Exception e) when (e is CmsException || e is IOException || e is ArgumentException || e is InvalidOperationException || e is FormatException || e is SecurityUtilityException)
+            {
+                return false;
+            }
         }
 
         private byte[] RemoteSign(byte[] hash, string digestName)

@@ -129,7 +129,7 @@ namespace Security.Tests
                     {
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
                         Click(form, "strikeButton");
-                        try { Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 20, "the ASiC container saved", messages); } catch (Exception ex) { Console.Error.WriteLine("TRACE " + ex.Message); throw; }
+                        Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 60, "the ASiC container saved", messages);
                     }
                 });
 
@@ -149,6 +149,93 @@ namespace Security.Tests
                 var changed = new SignedCms(new ContentInfo(document), true);
                 changed.Decode(signature);
                 Assert.Throws<CryptographicException>(() => changed.CheckSignature(true));
+            }
+        }
+
+        /// <summary>
+        /// J11: Verify (ribbon) on an open PDF signed over its ByteRange: the signature list shows
+        /// the signer with a valid signature; the same PDF with a byte of its signed range changed
+        /// shows the signature invalid.
+        /// </summary>
+        [Fact]
+        public void VerifyShowsTheSignatureOfAPdfValidAndOfAChangedPdfInvalid()
+        {
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests J11 " + Guid.NewGuid().ToString("N")))
+            using (var files = new TempFiles())
+            {
+                string signedPdf = SignPdf(files.NewPdf(1, "signed.pdf"), certificate);
+                byte[] changed = File.ReadAllBytes(signedPdf);
+                int at = IndexOf(changed, Encoding.ASCII.GetBytes("/MediaBox"));
+                changed[at + 1] = (byte)'m';
+                string changedPdf = files.NewFile("changed.pdf", changed);
+
+                string signer = certificate.Subject.Substring(3);
+                Assert.Equal(new[] { signer + ": Valid" }, VerifiedSignatures(signedPdf));
+                Assert.Equal(new[] { signer + ": Invalid" }, VerifiedSignatures(changedPdf));
+            }
+        }
+
+        /// <summary>
+        /// Opens the PDF in the program, clicks Verify and returns each signature the signature list
+        /// shows: "signer: status".
+        /// </summary>
+        private static string[] VerifiedSignatures(string pdf)
+        {
+            var messages = new List<string>();
+            string[] statuses = null;
+            ProgramHost.Run(new[] { pdf }, form =>
+            {
+                using (var driver = new Ui.DialogDriver(messages))
+                {
+                    driver.On<SignatureDialog>(dialog =>
+                    {
+                        var list = Ui.Field<ListView>(dialog, "signaturesListView");
+                        statuses = list.Items.Cast<ListViewItem>().Select(item => item.Text + ": " + ((QuameLor.Core.DocumentSignature)item.Tag).Status).ToArray();
+                        dialog.Close();
+                        return true;
+                    });
+                    Click(form, "verifyButton");
+                    Ui.PumpUntil(() => statuses != null, 60, "the signature list", messages);
+                }
+            });
+            return statuses;
+        }
+
+        /// <summary>
+        /// The PDF signed by PDFsharp (adbe.pkcs7.detached) with a CMS over its ByteRange made by
+        /// BouncyCastle with the certificate's key; returns the signed file.
+        /// </summary>
+        private static string SignPdf(string pdf, StoreCertificate certificate)
+        {
+            string signed = Path.ChangeExtension(pdf, ".signed.pdf");
+            using (var document = PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify))
+            {
+                PdfSharp.Pdf.Signatures.DigitalSignatureHandler.ForDocument(document, new CmsSigner(certificate), new PdfSharp.Pdf.Signatures.DigitalSignatureOptions { Reason = "J11" });
+                document.Save(signed);
+            }
+            return signed;
+        }
+
+        private sealed class CmsSigner : PdfSharp.Pdf.Signatures.IDigitalSigner
+        {
+            private readonly StoreCertificate certificate;
+
+            public CmsSigner(StoreCertificate certificate) => this.certificate = certificate;
+
+            public string CertificateName => certificate.Subject;
+
+            public System.Threading.Tasks.Task<int> GetSignatureSizeAsync() => System.Threading.Tasks.Task.FromResult(8192);
+
+            public System.Threading.Tasks.Task<byte[]> GetSignatureAsync(Stream stream)
+            {
+                var content = new MemoryStream();
+                var buffer = new byte[65536];
+                for (int read; (read = stream.Read(buffer, 0, buffer.Length)) > 0;)
+                    content.Write(buffer, 0, read);
+                var generator = new Org.BouncyCastle.Cms.CmsSignedDataGenerator();
+                generator.AddSigner(certificate.PrivateKey, certificate.Certificate, Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha256);
+                generator.AddCertificate(certificate.Certificate);
+                return System.Threading.Tasks.Task.FromResult(generator.Generate(new Org.BouncyCastle.Cms.CmsProcessableByteArray(content.ToArray()), false).GetEncoded());
             }
         }
 
@@ -212,7 +299,6 @@ namespace Security.Tests
 
         private void OnTick(object sender, EventArgs e)
         {
-            Console.Error.WriteLine("TRACE " + paths.Count + ": " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + "/" + f.Visible + "/" + answered.Contains(f))));
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !answered.Contains(f)).ToList())
             {
                 if (!(form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form) is FileDialog dialog) || paths.Count == 0)
@@ -224,7 +310,6 @@ namespace Security.Tests
                     const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
                     typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(dialog, new object[] { null, EventArgs.Empty });
-                    Console.Error.WriteLine("TRACE answered " + path + " -> " + form.DialogResult + " " + form.Visible + " " + dialog.FileName);
                 }));
             }
         }

@@ -16,6 +16,8 @@ namespace Security.Tests
     /// </summary>
     internal static class ProgramHost
     {
+        private static bool stuck;
+
         /// <summary>
         /// Where the Visual C++ redistributable records its installation (RuntimeChecker reads it).
         /// </summary>
@@ -35,6 +37,9 @@ namespace Security.Tests
         /// </summary>
         public static void Run(string[] args, Action<SigningForm> onShown, int timeoutSeconds = 60, bool loginAgent = false)
         {
+            // A run that never returned still holds the one UI thread: the later runs fail at once.
+            if (stuck)
+                throw new InvalidOperationException("An earlier run of Program.Main did not return; the UI thread is still held.");
             MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
             bool shown = false;
@@ -121,7 +126,10 @@ namespace Security.Tests
                 }
             });
             if (!finished.Wait(TimeSpan.FromSeconds(2 * timeoutSeconds + 60)))
+            {
+                stuck = true;
                 throw new TimeoutException("Program.Main did not return after its forms were closed.");
+            }
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
             if (!shown)

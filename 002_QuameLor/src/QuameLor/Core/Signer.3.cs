@@ -525,8 +525,8 @@ namespace QuameLor.Core
         {
             string isolatedOutFile_ = null;
             // Only the eIDAS, eIDAS_11 and DigiGov regimes go through the isolated SignProps path.
-            // Any other regime, or null SigProps, leaves the file untouched and
-            // LastSigningStatusCode unchanged.
+            // Any other regime, or null SigProps, adds the field in this process (SignPDF's
+            // PDF_SIGN_EMPTY mode) at SigProps' page, rectangle and field name.
             if (SigProps != null &&
                 (SigProps.Regime == SignatureProperties.RegimeType.eIDAS ||
                  SigProps.Regime == SignatureProperties.RegimeType.eIDAS_11 ||
@@ -565,6 +565,12 @@ namespace QuameLor.Core
             else
             {
                 Logger.Log($"SignPDF_DLL_CreateEmptyField_Async()->SignatureProperties.Regime: {(SigProps != null ? SigProps.Regime.ToString() : "\"SigProps\" not provided")}");
+                await BeginSignPDFFromStdInAsync_InSameThread(InputFile, DocPass, SigProps, result =>
+                {
+                    LastSigningStatusCode = result != null && result.ResultCode == 0 ? SigningStatusCode.NoWarnings : SigningStatusCode.Error;
+                    if (LastSigningStatusCode == SigningStatusCode.NoWarnings)
+                        isolatedOutFile_ = Util.GetTempFile_ToSign(false, true, null, "signed.pdf");
+                });
             }
 
             // When isolation produced no file, even after an error, the caller receives the

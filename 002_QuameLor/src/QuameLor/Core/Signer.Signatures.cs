@@ -8,6 +8,7 @@ using System.Xml;
 using QuameLor.Core.Isolation;
 using SBPDF;
 using SBPDFSecurity;
+using QuameLor.Core.SignatureValidityResolvers;
 using SBX509;
 using Logger = QuameLor.Core.Logging.Logger;
 
@@ -64,6 +65,14 @@ namespace QuameLor.Core
                             signature.SetVisualized(!pdfSignature.Invisible);
                             if (pdfSignature.SigningTime != default(DateTime))
                                 signature.SetUTCDateTime(pdfSignature.SigningTime.ToUniversalTime(), DocumentSignature.eTimeSource.ComputerTime);
+                            // A public-key signature is checked (its CMS over the signed ranges)
+                            // and named after its signing certificate.
+                            if (pdfSignature.Handler is TElPDFPublicKeySecurityHandler handler)
+                            {
+                                signature.SetStatus(handler.Validate() ? ValidationResult.eStatus.Valid : ValidationResult.eStatus.Invalid);
+                                if (handler.CertStorage != null && handler.CertStorage.Count > 0)
+                                    SetCertificate(signature, handler.CertStorage.get_Certificates(0).CertificateBinary);
+                            }
                             signatures.Add(signature);
                         }
                     }
@@ -175,6 +184,21 @@ namespace QuameLor.Core
         }
 
         /// <summary>
+        /// The signer's names, issuer, serial number and certificate (DER) of a signature.
+        /// </summary>
+        private static void SetCertificate(DocumentSignature signature, byte[] der)
+        {
+            var cert = new TElX509Certificate();
+            cert.LoadFromBuffer(der);
+            signature.SetSigner(cert.SubjectName.CommonName);
+            signature.SetIssuer(cert.IssuerName.CommonName);
+            signature.SetSignerOrganization(cert.SubjectName.Organization);
+            if (cert.SerialNumber != null)
+                signature.SetSerialNo(BitConverter.ToString(cert.SerialNumber).Replace("-", string.Empty));
+            signature.SetX509(der);
+        }
+
+        /// <summary>
         /// What an XML signature states: the first certificate of its KeyInfo, and the XAdES
         /// signing time or the Office signature time.
         /// </summary>
@@ -185,17 +209,7 @@ namespace QuameLor.Core
 
             XmlElement certificateElement = signatureElement.GetElementsByTagName("X509Certificate", XmlDSigNamespace).OfType<XmlElement>().FirstOrDefault();
             if (certificateElement != null)
-            {
-                var cert = new TElX509Certificate();
-                byte[] der = Convert.FromBase64String(certificateElement.InnerText.Trim());
-                cert.LoadFromBuffer(der);
-                signature.SetSigner(cert.SubjectName.CommonName);
-                signature.SetIssuer(cert.IssuerName.CommonName);
-                signature.SetSignerOrganization(cert.SubjectName.Organization);
-                if (cert.SerialNumber != null)
-                    signature.SetSerialNo(BitConverter.ToString(cert.SerialNumber).Replace("-", string.Empty));
-                signature.SetX509(der);
-            }
+                SetCertificate(signature, Convert.FromBase64String(certificateElement.InnerText.Trim()));
 
             string time = signatureElement.GetElementsByTagName("SigningTime", XAdESNamespace).OfType<XmlElement>().FirstOrDefault()?.InnerText
                 ?? signatureElement.GetElementsByTagName("Value", OfficeSignatureTimeNamespace).OfType<XmlElement>().FirstOrDefault()?.InnerText;

@@ -143,11 +143,11 @@ namespace App.Signing
         }
 
         /// <summary>
-        /// Starts drawing a new (empty) signature field.
+        /// The drawn area becomes a new (empty) signature field: it stays (to be confirmed, moved
+        /// or drawn again) and the tool stays on signature fields.
         /// </summary>
         public void BeginSignatureField()
         {
-            RemoveArea();
             SetAreaMode(AreaMode.SignatureField);
         }
 

@@ -709,6 +709,7 @@ namespace App.Signing
             this.zoomButton.Click += new System.EventHandler(this.OnZoomClick);
             this.insertTextButton.Click += new System.EventHandler(this.OnInsertTextClick);
             this.insertImageButton.Click += new System.EventHandler(this.OnInsertImageClick);
+            this.areaButton.Click += new System.EventHandler(this.OnSignatureFieldClick);
             this.compressButton.Click += new System.EventHandler(this.CompressDocument);
             this.convertButton.Name = "convertButton";
             this.convertButton.Text = "convertButton";

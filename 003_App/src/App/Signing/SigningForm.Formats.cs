@@ -254,7 +254,8 @@ namespace App.Signing
                     Util.ShowMessage(this, string.Format(timestamp ? ErrorMessages2.Message_ASiC_TS_Successfull : ErrorMessages2.Message_ASiC_Successfull, signing.SigningCertificate.GetCertDisplayName(1)), ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information, false);
                 }
                 string extension = Util.ExtractExtension(signing.OutputFile, true);
-                string saved = SaveSignedFile(signing.OutputFile, signing.InputProposedSaveName + extension, extension.TrimStart('.'), ErrorMessages2.FileDialog_Containers + "|*" + extension, ErrorMessages2.Request_ASiC_DiscardSigned);
+                string folder = Util.ExtractPath(signing.GetOriginalPaths()[0]);
+                string saved = SaveSignedFile(signing.OutputFile, System.IO.Path.Combine(folder, signing.InputProposedSaveName + extension), extension.TrimStart('.'), ErrorMessages2.FileDialog_Containers + "|*" + extension, ErrorMessages2.Request_ASiC_DiscardSigned);
                 if (saved == null)
                 {
                     signatureLog.SetOutputFile(signing.OutputFile, "");
@@ -274,7 +275,8 @@ namespace App.Signing
         }
 
         /// <summary>
-        /// Asks where to save a signed file (proposedName in the save dialog) and copies it there;
+        /// Asks where to save a signed file (proposedName, a path, offered in the save dialog) and
+        /// copies it there;
         /// a failed copy is reported and asked again. Cancelling asks whether to discard the signed
         /// file: null then, otherwise the dialog opens again. Returns the saved path.
         /// </summary>
