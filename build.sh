@@ -4,6 +4,8 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
+# Mono's file dialogs open in the desktop folder and refuse a missing one.
+mkdir -p "$HOME/Desktop"
 dotnet build Security.sln -c Release -nologo -v:q -clp:NoSummary || exit 1
 runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 log=$(mktemp)

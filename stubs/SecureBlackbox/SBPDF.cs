@@ -758,7 +758,7 @@ namespace SBPDF
                 };
                 // Public-key signatures get their handler, which checks the signature (Validate).
                 string filter = value.Elements.GetName("/Filter");
-                if (filter != null && filter != "/" && value.Elements.ContainsKey("/ByteRange"))
+                if (!string.IsNullOrEmpty(filter) && value.Elements.ContainsKey("/ByteRange"))
                     sig.Handler = new TElPDFPublicKeySecurityHandler { Document = this, SignatureValue = value };
                 sig.WidgetProps.OffsetX = Math.Min(rect.X1, rect.X2);
                 sig.WidgetProps.OffsetY = Math.Min(rect.Y1, rect.Y2);

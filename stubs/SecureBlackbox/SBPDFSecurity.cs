@@ -155,11 +155,13 @@ namespace SBPDFSecurity
             var signed = new byte[length1 + length2];
             Buffer.BlockCopy(file, 0, signed, 0, (int)length1);
             Buffer.BlockCopy(file, (int)start2, signed, (int)length1, (int)length2);
-            // /Contents is the hex string between the two ranges (its padding zeros after the CMS).
+            // /Contents is the hex string between the two ranges (its padding zeros after the CMS,
+            // which the first ASN.1 object read leaves out).
             string hex = System.Text.Encoding.ASCII.GetString(file, (int)length1 + 1, (int)(start2 - length1 - 2));
             try
             {
-                var cms = new CmsSignedData(Org.BouncyCastle.Utilities.Encoders.Hex.Decode(hex.Length % 2 == 0 ? hex : hex + "0"));
+                var info = Org.BouncyCastle.Asn1.Cms.ContentInfo.GetInstance(new Asn1InputStream(Org.BouncyCastle.Utilities.Encoders.Hex.Decode(hex.Length % 2 == 0 ? hex : hex + "0")).ReadObject());
+                var cms = new CmsSignedData(info);
                 byte[] content = null;
                 if (cms.SignedContent != null)
                     using (var buffer = new MemoryStream())
@@ -168,21 +170,20 @@ namespace SBPDFSecurity
                         content = buffer.ToArray();
                     }
                 if (content == null)
-                    cms = new CmsSignedData(new CmsProcessableByteArray(signed), cms.GetEncoded());
-                else if (!Org.BouncyCastle.Utilities.Arrays.AreEqual(content, DigestUtilities.CalculateDigest("SHA-1", signed)))
-                    return false;
+                    cms = new CmsSignedData(new CmsProcessableByteArray(signed), info);
                 var certificates = new List<BcCertificate>(cms.GetCertificates().EnumerateMatches(null));
-                var storage = new TElMemoryCertStorage();
-                bool valid = false;
-                foreach (SignerInformation signer in cms.GetSignerInfos().GetSigners())
+                var signers = new List<SignerInformation>(cms.GetSignerInfos().GetSigners());
+                // The certificates go into CertStorage before the check: a signature that fails
+                // still names its signer.
+                foreach (SignerInformation signer in signers)
                 {
                     BcCertificate certificate = certificates.Find(c => signer.SignerID.Match(c));
-                    if (certificate == null || !signer.Verify(certificate))
+                    if (certificate == null)
                         return false;
                     certificates.Remove(certificate);
                     certificates.Insert(0, certificate);
-                    valid = true;
                 }
+                var storage = new TElMemoryCertStorage();
                 foreach (BcCertificate certificate in certificates)
                 {
                     var cert = new TElX509Certificate();
@@ -190,9 +191,12 @@ namespace SBPDFSecurity
                     storage.Add(cert, false);
                 }
                 CertStorage = storage;
-                return valid;
+                if (signers.Count == 0 || content != null && !Org.BouncyCastle.Utilities.Arrays.AreEqual(content, DigestUtilities.CalculateDigest("SHA-1", signed)))
+                    return false;
+                // A signer whose digest or signature does not match makes Verify false or throw.
+                return signers.TrueForAll(signer => signer.Verify(certificates.Find(c => signer.SignerID.Match(c))));
             }
-            catch (Exception e) when (e is CmsException || e is IOException || e is ArgumentException || e is InvalidOperationException || e is FormatException || e is SecurityUtilityException)
+            catch (Exception e) when (e is CmsException || e is IOException || e is ArgumentException || e is InvalidOperationException || e is FormatException || e is SecurityUtilityException || e is Org.BouncyCastle.Security.Certificates.CertificateException)
             {
                 return false;
             }

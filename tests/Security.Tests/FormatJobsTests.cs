@@ -165,8 +165,7 @@ namespace Security.Tests
             {
                 string signedPdf = SignPdf(files.NewPdf(1, "signed.pdf"), certificate);
                 byte[] changed = File.ReadAllBytes(signedPdf);
-                int at = IndexOf(changed, Encoding.ASCII.GetBytes("/MediaBox"));
-                changed[at + 1] = (byte)'m';
+                changed[IndexOf(changed, Encoding.ASCII.GetBytes("/Reason(J11)")) + 10] = (byte)'2';
                 string changedPdf = files.NewFile("changed.pdf", changed);
 
                 string signer = certificate.Subject.Substring(3);
@@ -228,14 +227,13 @@ namespace Security.Tests
 
             public System.Threading.Tasks.Task<byte[]> GetSignatureAsync(Stream stream)
             {
-                var content = new MemoryStream();
-                var buffer = new byte[65536];
-                for (int read; (read = stream.Read(buffer, 0, buffer.Length)) > 0;)
-                    content.Write(buffer, 0, read);
+                // PDFsharp's ranged stream reads the whole ByteRange in one read of its length.
+                var content = new byte[stream.Length];
+                stream.Read(content, 0, content.Length);
                 var generator = new Org.BouncyCastle.Cms.CmsSignedDataGenerator();
                 generator.AddSigner(certificate.PrivateKey, certificate.Certificate, Org.BouncyCastle.Cms.CmsSignedGenerator.DigestSha256);
                 generator.AddCertificate(certificate.Certificate);
-                return System.Threading.Tasks.Task.FromResult(generator.Generate(new Org.BouncyCastle.Cms.CmsProcessableByteArray(content.ToArray()), false).GetEncoded());
+                return System.Threading.Tasks.Task.FromResult(generator.Generate(new Org.BouncyCastle.Cms.CmsProcessableByteArray(content), false).GetEncoded());
             }
         }
 

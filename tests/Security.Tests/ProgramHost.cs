@@ -116,6 +116,9 @@ namespace Security.Tests
                     {
                         // Windows still open when Main returns end with the process.
                         CloseOpenForms();
+                        // A quit message that EndMessageLoop posted after the loop had ended on its
+                        // own would end the next run's loop at once: it is taken off the queue here.
+                        Application.DoEvents();
                         // The program's window keeps its document (and whether it is a new, unsaved
                         // one) in static fields that only the end of its process clears; the next
                         // start here begins without one, too.

@@ -75,7 +75,13 @@ namespace App.Signing
             public FilteredItemCollection(FilterableListView listView) : base(listView)
             {
                 allItems = new List<ListViewItem>();
+                owner = listView;
             }
+
+            // The displayed rows are the owner's Items (Mono keeps a second collection's items apart from them).
+            private readonly ListView owner;
+
+            public new int Count => owner.Items.Count;
 
             /// <summary>
             /// Adds a ListViewItem value to the custom items collection.
@@ -89,7 +95,7 @@ namespace App.Signing
                 allItems.Add(rListViewItem);
                 if (MatchesFilter(rListViewItem))
                 {
-                    base.Add(rListViewItem);
+                    owner.Items.Add(rListViewItem);
                 }
             }
 
@@ -99,7 +105,7 @@ namespace App.Signing
             public void ClearAll()
             {
                 allItems.Clear();
-                base.Clear();
+                owner.Items.Clear();
             }
 
             /// <summary>
@@ -163,7 +169,7 @@ namespace App.Signing
                 {
                     return;
                 }
-                base.Clear();
+                owner.Items.Clear();
                 filterText = filter;
                 filterColumns = columns;
                 this.showNotApplicable = showNotApplicable;
@@ -171,7 +177,7 @@ namespace App.Signing
                 {
                     if (MatchesFilter(rListViewItem))
                     {
-                        base.Add(rListViewItem);
+                        owner.Items.Add(rListViewItem);
                     }
                 }
             }

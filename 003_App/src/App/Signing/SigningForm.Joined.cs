@@ -577,6 +577,16 @@ namespace App.Signing
             {
                 foreach (string path in paths.Where(File.Exists))
                 {
+                    // A data message (ZFO) is verified and shown in its viewer by the local-ZFO worker.
+                    if (path.EndsWith(".zfo", StringComparison.OrdinalIgnoreCase))
+                    {
+                        var zfoWorker = new BackgroundWorker();
+                        zfoWorker.DoWork += LoadLocalZfo;
+                        zfoWorker.RunWorkerCompleted += OnLocalZfoLoaded;
+                        ShowWait(ErrorMessages2.Message_Wait_LocalZFO_Analysing, false, null);
+                        zfoWorker.RunWorkerAsync(path);
+                        break;
+                    }
                     if (!OpenDocument(path, path, null, true))
                         break;
                 }
