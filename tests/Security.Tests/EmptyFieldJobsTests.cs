@@ -36,10 +36,10 @@ namespace Security.Tests
                     Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
                     using (new Ui.DialogDriver(messages) { AcceptMessages = true })
                     {
-                        AddField(form, pdf, messages);
+                        AddField(form, messages);
                         Ui.Field<RibbonItem>(form, "orbSaveItem").PerformClick();
                     }
-                }, 300);
+                }, 120);
 
                 List<Field> fields = Fields(File.ReadAllBytes(pdf));
                 Field field = Assert.Single(fields);
@@ -74,11 +74,16 @@ namespace Security.Tests
                     using (var driver = new Ui.DialogDriver(messages) { AcceptMessages = true })
                     {
                         var names = new Queue<string>(new[] { "", "Signature1", "Approval" });
-                        // The same dialog is shown again after the warning: answered each time it shows.
+                        // The same dialog is shown again after the warning (its DialogResult still
+                        // OK from before): answered once each time it shows.
+                        var answered = new Dictionary<TextInputDialog, bool>();
                         driver.On<TextInputDialog>(dialog =>
                         {
-                            if (dialog.DialogResult != DialogResult.None)
+                            if (!answered.ContainsKey(dialog))
+                                dialog.VisibleChanged += (sender, e) => answered[dialog] = false;
+                            else if (answered[dialog])
                                 return false;
+                            answered[dialog] = true;
                             TextBox input = Ui.Field<TextBox>(dialog, "inputTextBox");
                             suggested.Add(input.Text);
                             string name = names.Dequeue();
@@ -87,12 +92,11 @@ namespace Security.Tests
                             Ui.Field<Button>(dialog, "okButton").PerformClick();
                             return false;
                         });
-                        AddField(form, pdf, messages);
-                        string first = SigningForm.CurrentDocument.Path;
-                        AddField(form, first, messages);
+                        AddField(form, messages);
+                        AddField(form, messages);
                     }
                     result = File.ReadAllBytes(SigningForm.CurrentDocument.Path);
-                }, 300);
+                }, 120);
 
                 Assert.Equal(3, suggested.Count);
                 Assert.Equal(new[] { "Signature1", "Signature2" }, suggested.Take(2));
@@ -105,15 +109,17 @@ namespace Security.Tests
 
         /// <summary>
         /// Area button, the area dragged from (100, 100) to (300, 160) on the last page, confirm;
-        /// waits until the window shows the document the field was added to.
+        /// waits until the window shows the document the field was added to (a new document,
+        /// from the same working file the second time).
         /// </summary>
-        private static void AddField(SigningForm form, string shown, List<string> messages)
+        private static void AddField(SigningForm form, List<string> messages)
         {
+            object shown = SigningForm.CurrentDocument;
             Ui.Field<RibbonItem>(form, "areaButton").PerformClick();
             Assert.Equal(DocumentCreator.AreaMode.SignatureField, Ui.Field<DocumentCreator.AreaMode>(form, "CurrentAreaMode"));
             Ui.DragArea(SigningForm.ActiveAreaTool, SigningForm.CurrentDocument.GetPageCount(), 100, 100, 300, 160);
             Ui.Field<FlatButton>(form, "redactTool").PerformClick();
-            Ui.PumpUntil(() => SigningForm.CurrentDocument.Path != shown, 60, "the document with the new field", messages);
+            Ui.PumpUntil(() => SigningForm.CurrentDocument != shown, 60, "the document with the new field", messages);
         }
 
         private sealed class Field

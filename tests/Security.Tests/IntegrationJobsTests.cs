@@ -77,19 +77,22 @@ namespace Security.Tests
                 var messages = new List<string>();
                 // Signing asks for a logged-in account (what the login sets, J25).
                 QuameLor.Core.Common.UserData = new QuameLor.Core.CurrentUserData("script-user", "script-password", "http://127.0.0.1:9/ws/ltd.asmx");
+                Ui.DialogDriver driver = null;
                 try
                 {
                     // The script runs as the window loads: the certificate dialog and the program's
                     // messages are answered as they come, until the signed document is saved.
                     Assert.True(RunMain<SigningForm>(new[] { "/runscript", script }, form =>
                     {
-                        var driver = new Ui.DialogDriver(messages);
-                        form.FormClosed += (sender, e) => driver.Dispose();
+                        driver = new Ui.DialogDriver(messages);
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
                     }, 120, () => File.Exists(output) && Pdf.HasSignature(output)), string.Join(" | ", messages));
                 }
                 finally
                 {
+                    // Mono fires every WinForms timer from whichever UI loop runs: the driver's
+                    // must not answer the dialogs of the runs that follow.
+                    driver?.Dispose();
                     QuameLor.Core.Common.UserData = null;
                 }
 
@@ -497,6 +500,12 @@ namespace Security.Tests
                     finally
                     {
                         WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
+                        // The document a run leaves in the window's static fields is closed, as
+                        // ProgramHost closes it: the next start begins without one.
+                        SigningForm.CurrentDocument?.Close();
+                        SigningForm.CurrentDocument = null;
+                        SigningForm.IsFresh = false;
+                        QuameLor.Core.Common.Connection = new QuameLor.Core.Common.ConnectionInfo();
                     }
                 }
             });

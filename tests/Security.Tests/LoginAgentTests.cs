@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
 using System.Threading.Tasks;
+using System.Windows.Forms;
 using CertificateFilters;
 using Newtonsoft.Json;
 using QuameLor.Core.Login.Agent;
@@ -11,10 +16,101 @@ namespace Security.Tests
 {
     /// <summary>
     /// The login agent (004_App) run as a user runs it, pointed at the stand-in LTD/QWS servers,
-    /// and asked over its pipes by the signing program's own clients (jobs L2-L4).
+    /// and asked over its pipes by the signing program's own clients (jobs L2-L4); its start (L1)
+    /// is run in this process.
     /// </summary>
     public class LoginAgentTests
     {
+        /// <summary>
+        /// L1: the agent's own start (AgentInfo.Main "start", in this process) shows its window
+        /// with the tray icon, whose menu holds About and Quit: About shows the agent's title,
+        /// version and copyright; Quit ends the agent, Main returns and its handshake pipe is gone.
+        /// </summary>
+        [Fact]
+        public void StartShowsTrayMenuAndQuitEndsAgent()
+        {
+            QuameLor.Core.Util.Initialize("Security.Tests");
+            Assembly agent = typeof(App.MainForm).Assembly;
+            MethodInfo main = agent.GetType("App.AgentInfo").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            var texts = new ResourceManager("QuameLor.Core.Languages.language", agent);
+            string pipeFile = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + QuameLor.Core.Util.GetLoginAgentPipeName());
+            var messages = new List<string>();
+            string[] menu = null;
+            bool trayShown = false, listening = false, aboutEnabledAfter = false, quitEnded = false;
+            Exception error = null;
+
+            // On the UI thread of the signing program's runs (ProgramHost): Mono's WinForms posts
+            // through a control made on the process's first UI thread.
+            Task run = ProgramHost.UiThread.Post(() =>
+            {
+                using (var dialogs = new Ui.DialogDriver(messages) { AcceptMessages = true })
+                using (var timer = new Timer { Interval = 100 })
+                {
+                    DateTime deadline = DateTime.UtcNow.AddSeconds(20);
+                    timer.Tick += (sender, e) =>
+                    {
+                        App.MainForm form = Application.OpenForms.OfType<App.MainForm>().FirstOrDefault();
+                        if (form == null && DateTime.UtcNow < deadline)
+                            return;
+                        timer.Stop();
+                        if (form == null)
+                        {
+                            error = new TimeoutException("The agent's window was not shown within 20 s.");
+                            return;
+                        }
+                        try
+                        {
+                            NotifyIcon tray = Ui.Field<NotifyIcon>(form, "notifyIcon");
+                            trayShown = tray.Visible && tray.Icon != null;
+                            listening = File.Exists(pipeFile);
+                            ToolStripItemCollection items = tray.ContextMenuStrip.Items;
+                            menu = items.Cast<ToolStripItem>().Select(i => i is ToolStripSeparator ? "-" : i.Text).ToArray();
+                            // The about box is answered by the dialog driver.
+                            items[0].PerformClick();
+                            aboutEnabledAfter = items[0].Enabled;
+                            items[items.Count - 1].PerformClick();
+                            quitEnded = form.IsDisposed;
+                        }
+                        catch (Exception ex)
+                        {
+                            error = ex;
+                        }
+                        finally
+                        {
+                            if (!form.IsDisposed)
+                                form.Close();
+                        }
+                    };
+                    timer.Start();
+                    try
+                    {
+                        main.Invoke(null, new object[] { new[] { "start" } });
+                    }
+                    catch (TargetInvocationException ex)
+                    {
+                        error = error ?? ex.InnerException;
+                    }
+                    // Quit's Close and Application.Exit each post a quit message: the one left
+                    // over would end the next run's loop at once.
+                    Application.DoEvents();
+                }
+            });
+            Assert.True(run.Wait(TimeSpan.FromSeconds(30)), "AgentInfo.Main did not return");
+            if (error != null)
+                throw new Exception("The agent's run failed", error);
+
+            Assert.True(trayShown);
+            Assert.True(listening);
+            Assert.Equal(new[] { texts.GetString("ctxMenu_About"), "-", texts.GetString("ctxMenu_Quit") }, menu);
+            string about = Assert.Single(messages);
+            Assert.Contains(texts.GetString("ctxMenu_About"), about);
+            Assert.Contains(agent.GetCustomAttribute<AssemblyTitleAttribute>().Title + " v.", about);
+            Assert.Contains(agent.GetCustomAttribute<AssemblyCopyrightAttribute>().Copyright, about);
+            Assert.True(aboutEnabledAfter);
+            Assert.True(quitEnded);
+            Assert.False(File.Exists(pipeFile));
+        }
+
         private static LoginVerificationResponse GetLoginData(string pipeID, int timeout = 5000)
         {
             using (var pipe = new LoginAgentCommunicationPipeClient(pipeID))

@@ -55,13 +55,24 @@ namespace Security.Tests
                     registry.Set(LoginAgentKey, "S291806", loginAgent ? 1 : 0);
                     DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
                     bool closing = false;
+                    DateTime closed = DateTime.MaxValue;
                     timer.Tick += (sender, e) =>
                     {
                         if (closing)
                         {
                             // What the program shows while it ends (an error dialog of Main, a
                             // prompt) is closed too, the topmost first, until Main returns.
-                            Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
+                            Form open = Application.OpenForms.Cast<Form>().LastOrDefault();
+                            if (open != null)
+                                open.Close();
+                            else if (DateTime.UtcNow - closed > TimeSpan.FromSeconds(1))
+                            {
+                                // All closed and Main still runs: the window was closed while a
+                                // modal loop ran below the callback (a message box shown before
+                                // it), which took the quit.
+                                closed = DateTime.MaxValue;
+                                EndMessageLoop();
+                            }
                             return;
                         }
                         SigningForm form = Application.OpenForms.OfType<SigningForm>().FirstOrDefault(f => f.Visible);
@@ -86,6 +97,7 @@ namespace Security.Tests
                         {
                             watchdog.Stop();
                             closing = true;
+                            closed = DateTime.UtcNow;
                             bool closedByProgram = form != null && form.IsDisposed;
                             CloseOpenForms();
                             timer.Start();
@@ -116,15 +128,16 @@ namespace Security.Tests
                     {
                         // Windows still open when Main returns end with the process.
                         CloseOpenForms();
-                        // A quit message that EndMessageLoop posted after the loop had ended on its
-                        // own would end the next run's loop at once: it is taken off the queue here.
+                        // A quit message left over (EndMessageLoop's, after the window's own) would
+                        // end the next run's loop at once: it is taken off the queue here.
                         Application.DoEvents();
-                        // The program's window keeps its document (and whether it is a new, unsaved
-                        // one) in static fields that only the end of its process clears; the next
-                        // start here begins without one, too.
+                        // The program keeps its document (and whether it is a new, unsaved one) and
+                        // whether it went offline in static fields that only the end of its process
+                        // clears; the next start here begins without them, too.
                         SigningForm.CurrentDocument?.Close();
                         SigningForm.CurrentDocument = null;
                         SigningForm.IsFresh = false;
+                        QuameLor.Core.Common.Connection = new QuameLor.Core.Common.ConnectionInfo();
                     }
                 }
             });
@@ -171,7 +184,7 @@ namespace Security.Tests
         /// BackgroundWorker completion (WindowsFormsSynchronizationContext) to a control made on
         /// the first UI thread of the process, so a run on a later thread would never see one.
         /// </summary>
-        private static class UiThread
+        internal static class UiThread
         {
             private static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
             private static Thread thread;

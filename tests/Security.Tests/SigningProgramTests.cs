@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -19,6 +21,7 @@ namespace Security.Tests
         {
             ProgramHost.Run(new string[0], form =>
             {
+                AwaitStartCheck(form);
                 var ribbon = (Ribbon)form.Controls.Find("mainRibbon", true).Single();
                 Assert.True(ribbon.Visible);
                 Assert.NotEmpty(ribbon.Tabs);
@@ -48,6 +51,7 @@ namespace Security.Tests
             {
                 ProgramHost.Run(new[] { pdf }, form =>
                 {
+                    AwaitStartCheck(form);
                     // Util.ExtractFileName splits Windows paths only: under Mono the title shows the whole path.
                     Assert.Contains(" - ", form.Text);
                     Assert.EndsWith(Path.GetFileName(pdf), form.Text);
@@ -66,6 +70,18 @@ namespace Security.Tests
             {
                 File.Delete(pdf);
             }
+        }
+
+        /// <summary>
+        /// Waits for the certificate expiry check the shown window starts (J26); the warning it
+        /// shows when a certificate of the user's store expires soon is closed without opening
+        /// the certificate manager, as a user answers No.
+        /// </summary>
+        private static void AwaitStartCheck(App.Signing.SigningForm form)
+        {
+            using (new Ui.DialogDriver(new List<string>()))
+                Ui.PumpUntil(() => Ui.Field<System.Timers.Timer>(form, "autoSaveTimer") != null
+                    && !Ui.Field<BackgroundWorker>(form, "refreshWorker").IsBusy, 30, "the expiry check at start");
         }
     }
 }
