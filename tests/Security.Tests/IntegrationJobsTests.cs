@@ -438,28 +438,23 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// Runs App.Signing.Program.Main in this process on an STA thread; when a visible form of
-        /// type T is shown, onShown runs with it on the UI thread and returns at once; once until
-        /// holds (at once without one) every open form is closed so that Main returns. False when
-        /// Main returned without showing such a form (or none came within the timeout).
+        /// Runs App.Signing.Program.Main in this process on the UI thread of ProgramHost's runs;
+        /// when a visible form of type T is shown, onShown runs with it on the UI thread and
+        /// returns at once; once until holds (at once without one) every open form is closed so
+        /// that Main returns. False when Main returned without showing such a form (or none came
+        /// within the timeout).
         /// </summary>
         private static bool RunMain<T>(string[] args, Action<T> onShown, int timeoutSeconds = 60, Func<bool> until = null) where T : Form
         {
             MethodInfo main = typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
             bool shown = false;
-            var thread = new Thread(() =>
+            // Mono's WinForms posts every BackgroundWorker completion through one control made on
+            // the first UI thread of the process: all runs share that thread.
+            System.Threading.Tasks.Task finished = ProgramHost.UiThread.Post(() =>
             {
-                // Mono's WindowsFormsSynchronizationContext posts through one control made on the
-                // first UI thread of the process, which an earlier run has ended: this thread gets
-                // a context of its own, so that the program's background workers report back here.
-                bool autoInstall = WindowsFormsSynchronizationContext.AutoInstall;
-                WindowsFormsSynchronizationContext.AutoInstall = false;
-                using (var marshal = new Control())
                 using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
                 {
-                    marshal.CreateControl();
-                    SynchronizationContext.SetSynchronizationContext(new UiThreadContext(marshal));
                     DateTime deadline = DateTime.UtcNow.AddSeconds(timeoutSeconds);
                     timer.Tick += (sender, e) =>
                     {
@@ -499,9 +494,10 @@ namespace Security.Tests
                     }
                     finally
                     {
-                        WindowsFormsSynchronizationContext.AutoInstall = autoInstall;
-                        // The document a run leaves in the window's static fields is closed, as
-                        // ProgramHost closes it: the next start begins without one.
+                        // A quit message left over would end the next run's loop at once; the
+                        // document a run leaves in the window's static fields is closed, and the
+                        // connection state renewed, as ProgramHost does: the next start begins anew.
+                        Application.DoEvents();
                         SigningForm.CurrentDocument?.Close();
                         SigningForm.CurrentDocument = null;
                         SigningForm.IsFresh = false;
@@ -509,30 +505,11 @@ namespace Security.Tests
                     }
                 }
             });
-            thread.IsBackground = true;
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            if (!thread.Join(TimeSpan.FromSeconds(timeoutSeconds + 30)))
+            if (!finished.Wait(TimeSpan.FromSeconds(timeoutSeconds + 30)))
                 throw new TimeoutException("Program.Main did not return after its forms were closed.");
             if (error != null)
                 ExceptionDispatchInfo.Capture(error).Throw();
             return shown;
-        }
-
-        /// <summary>
-        /// Runs posted work on the UI thread that made the control.
-        /// </summary>
-        private sealed class UiThreadContext : SynchronizationContext
-        {
-            private readonly Control control;
-
-            public UiThreadContext(Control control) => this.control = control;
-
-            public override void Post(SendOrPostCallback d, object state) => control.BeginInvoke(d, state);
-
-            public override void Send(SendOrPostCallback d, object state) => control.Invoke(d, state);
-
-            public override SynchronizationContext CreateCopy() => this;
         }
 
         /// <summary>
