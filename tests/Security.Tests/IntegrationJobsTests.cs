@@ -245,6 +245,39 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// J20: a single Web API sign task (no advanced type: the PDF's external signing) that
+        /// runs without a window (NoGUI) has the portal's PDF signed with the requested
+        /// certificate and timestamped, the signed PDF uploaded to the task's output and its
+        /// status reported once the window closes, and the program ends.
+        /// </summary>
+        [Fact]
+        public void WebApiSignTaskSignsThePdfAndReportsToThePortal()
+        {
+            using (var portal = new Portal())
+            using (var certificate = new StoreCertificate("CN=Web API Signer " + Guid.NewGuid().ToString("N")))
+            using (var registry = RuntimeRegistered())
+            using (var folder = new TempFolder())
+            {
+                portal.Put("a.pdf", File.ReadAllBytes(folder.CreatePdf("a.pdf", 2)));
+
+                string more = "<Output type=\"url\">" + Base64(portal.Address + "?doc=a.pdf.signed") + "</Output>"
+                    + "<certificate id=\"" + Thumbprint(certificate) + "\"/>"
+                    + "<timestamp url=\"" + System.Security.SecurityElement.Escape(portal.TsaUrl) + "\" required=\"true\"/><NoGUI/>";
+                using (var signer = new SignerProcess(WebApiLink("sign", portal.Address + "?doc=a.pdf", portal.Address + "?status=a.pdf", more)))
+                    Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(60)), "The sign task did not end.");
+
+                byte[] signed = portal.Document("a.pdf.signed");
+                Assert.True(signed != null, "No signed PDF; status " + portal.Status("a.pdf") + "; the portal served: " + string.Join(" | ", portal.Requests()));
+                Pdf.SignatureInfo signature = Pdf.VerifySignatures(signed).Single();
+                Assert.Equal(certificate.Certificate.SerialNumber, signature.Signer.SerialNumber);
+                string output = folder.Path("signed.pdf");
+                File.WriteAllBytes(output, signed);
+                Assert.Equal(2, PageCount(output));
+                Assert.Equal("None", portal.Status("a.pdf"));
+            }
+        }
+
+        /// <summary>
         /// J20 rule: in a batch that runs without a window (NoGUI), documents of a content type the
         /// program does not know are reported as such one by one and the batch goes on to its end,
         /// which it reports as done with errors; nothing is signed.

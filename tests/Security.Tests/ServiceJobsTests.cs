@@ -160,6 +160,52 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// J12: converting an open PDF that carries an attachment asks how its attachments are
+        /// converted (for a PDF, not whether to leave them out); the user keeps them unconverted and
+        /// the PDF/A that replaces the document in the viewer holds the attachment as it was.
+        /// </summary>
+        [Fact]
+        public void ConvertPdfWithAttachmentAsksHowAndKeepsTheAttachment()
+        {
+            string pdf = Path.Combine(folder, "claim.pdf");
+            using (var document = new PdfDocument())
+            {
+                document.AddPage();
+                document.AddEmbeddedFile("receipt.txt", new MemoryStream(Encoding.ASCII.GetBytes("Receipt 42")));
+                document.Save(pdf);
+            }
+            bool? ignoreOffered = null;
+            using (var servers = new StandInServers())
+            using (new LtdAddress(servers.LtdUrl))
+            {
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    PumpUntil(() => SigningForm.CurrentDocument != null, "the document to open");
+                    PDFDocEx opened = SigningForm.CurrentDocument;
+                    LogIn(servers);
+                    using (new Dialogs()
+                        .On("ConvertOptionsDialog", dialog => Dialogs.ChooseFormat(dialog, QuameLor.LTDService.PdfFormat.PDF_A_2b))
+                        .On("AttachmentConversionDialog", dialog =>
+                        {
+                            ignoreOffered = Ui.Field<RadioButton>(dialog, "ignoreAttachmentsRadioButton").Visible;
+                            Ui.Field<RadioButton>(dialog, "attachWithoutConversionRadioButton").Checked = true;
+                            Ui.Field<Button>(dialog, "okButton").PerformClick();
+                        }))
+                    {
+                        Click(form, "convertButton");
+                        PumpUntil(() => SigningForm.CurrentDocument != opened, "the converted document");
+                    }
+
+                    PDFResolvedAttachment attachment = SigningForm.CurrentDocument.GetAttachments().Single();
+                    Assert.Equal("receipt.txt", attachment.Name);
+                    Assert.Equal("Receipt 42".Length, attachment.Size);
+                    Assert.Contains("pdfaid:part", Encoding.UTF8.GetString(Bytes(SigningForm.CurrentDocument)));
+                }, Timeout);
+            }
+            Assert.False(ignoreOffered);
+        }
+
+        /// <summary>
         /// J12: a web page converted to PDF on the LTD service opens as a new document holding
         /// the page's title and text.
         /// </summary>

@@ -463,7 +463,9 @@ namespace App.Signing
                             // possible and otherwise saved from the in-memory document.
                             if (Document.CanUsePathFile())
                             {
-                                Util.CopyFile(Document.Path, tmpFile, true);
+                                // A document opened from this temporary file (a Web API task's) is already the copy.
+                                if (!string.Equals(Document.Path, tmpFile, StringComparison.OrdinalIgnoreCase))
+                                    Util.CopyFile(Document.Path, tmpFile, true);
                             }
                             else
                             {

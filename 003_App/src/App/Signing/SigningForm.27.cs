@@ -146,6 +146,9 @@ namespace App.Signing
                     return;
                 }
                 SignData.SigLogInfo.DetailedResult = result.Result;
+                // The signed document is the one the window now shows; Finish uploads it.
+                if (result.Result == WebAPIDetailedResult.OK && CurrentDocument != null)
+                    SignData.SignedOutputFile = CurrentDocument.Path;
                 OwnerForm.showActionStatusBar(false);
                 if (SignData.IsPartOfBatch)
                 {
