@@ -362,32 +362,43 @@ namespace Security.Tests
 
             public ExpiringStoreCertificate(string subject, DateTime notAfter)
             {
-                var random = new SecureRandom();
-                var keys = new RsaKeyPairGenerator();
-                keys.Init(new KeyGenerationParameters(random, 2048));
-                AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
-                var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
-                generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
-                generator.SetIssuerDN(new X509Name(subject));
-                generator.SetSubjectDN(new X509Name(subject));
-                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-                generator.SetNotAfter(notAfter);
-                generator.SetPublicKey(pair.Public);
-                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
-                // id-kp-documentSigning (RFC 9336), which the certificate dialog asks for.
-                generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
-                Org.BouncyCastle.X509.X509Certificate certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
-                container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", certificate.GetTbsCertificate())).Replace("-", "");
-                using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                // As StoreCertificate: a certificate whose key Mono's store does not find is made again.
+                for (int attempt = 0; ; attempt++)
                 {
-                    rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
-                    rsa.PersistKeyInCsp = true;
-                }
-                Certificate = new X509Certificate2(certificate.GetEncoded());
-                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-                {
-                    store.Open(OpenFlags.ReadWrite);
-                    store.Add(Certificate);
+                    var random = new SecureRandom();
+                    var keys = new RsaKeyPairGenerator();
+                    keys.Init(new KeyGenerationParameters(random, 2048));
+                    AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+                    var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+                    generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+                    generator.SetIssuerDN(new X509Name(subject));
+                    generator.SetSubjectDN(new X509Name(subject));
+                    generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+                    generator.SetNotAfter(notAfter);
+                    generator.SetPublicKey(pair.Public);
+                    generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
+                    // id-kp-documentSigning (RFC 9336), which the certificate dialog asks for.
+                    generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
+                    Org.BouncyCastle.X509.X509Certificate certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
+                    container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", certificate.GetTbsCertificate())).Replace("-", "");
+                    using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                    {
+                        rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+                        rsa.PersistKeyInCsp = true;
+                    }
+                    Certificate = new X509Certificate2(certificate.GetEncoded());
+                    using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                    {
+                        store.Open(OpenFlags.ReadWrite);
+                        store.Add(Certificate);
+                    }
+                    using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                    {
+                        store.Open(OpenFlags.ReadOnly);
+                        if (attempt == 9 || store.Certificates.Find(X509FindType.FindByThumbprint, Certificate.Thumbprint, false).Cast<X509Certificate2>().All(stored => stored.HasPrivateKey))
+                            return;
+                    }
+                    Dispose();
                 }
             }
 

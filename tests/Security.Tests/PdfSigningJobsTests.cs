@@ -669,35 +669,48 @@ namespace Security.Tests
         public StoreCertificate(string subject)
         {
             Subject = subject;
-            var random = new SecureRandom();
-            var keys = new RsaKeyPairGenerator();
-            keys.Init(new KeyGenerationParameters(random, 2048));
-            AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
-            PrivateKey = pair.Private;
-            var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
-            generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
-            generator.SetIssuerDN(new X509Name(subject));
-            generator.SetSubjectDN(new X509Name(subject));
-            generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
-            generator.SetPublicKey(pair.Public);
-            generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
-            // id-kp-documentSigning (RFC 9336): the certificate dialog lists signing certificates only.
-            generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
-            Certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
+            // Now and then Mono's store does not find the key of a certificate just added: that
+            // certificate is removed and another key and certificate are made.
+            for (int attempt = 0; ; attempt++)
+            {
+                var random = new SecureRandom();
+                var keys = new RsaKeyPairGenerator();
+                keys.Init(new KeyGenerationParameters(random, 2048));
+                AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
+                PrivateKey = pair.Private;
+                var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
+                generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
+                generator.SetIssuerDN(new X509Name(subject));
+                generator.SetSubjectDN(new X509Name(subject));
+                generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+                generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
+                generator.SetPublicKey(pair.Public);
+                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
+                // id-kp-documentSigning (RFC 9336): the certificate dialog lists signing certificates only.
+                generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
+                Certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
 
-            // Mono finds a stored certificate's key in the container named by the hex digits of the
-            // certificate's hash (its to-be-signed part, SHA-256 as it is signed with).
-            container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", Certificate.GetTbsCertificate())).Replace("-", "");
-            using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
-            {
-                rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
-                rsa.PersistKeyInCsp = true;
-            }
-            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-            {
-                store.Open(OpenFlags.ReadWrite);
-                store.Add(new X509Certificate2(Certificate.GetEncoded()));
+                // Mono finds a stored certificate's key in the container named by the hex digits of the
+                // certificate's hash (its to-be-signed part, SHA-256 as it is signed with).
+                container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", Certificate.GetTbsCertificate())).Replace("-", "");
+                using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
+                {
+                    rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
+                    rsa.PersistKeyInCsp = true;
+                }
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadWrite);
+                    store.Add(new X509Certificate2(Certificate.GetEncoded()));
+                }
+                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+                {
+                    store.Open(OpenFlags.ReadOnly);
+                    string thumbprint = new X509Certificate2(Certificate.GetEncoded()).Thumbprint;
+                    if (attempt == 9 || store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint, false).Cast<X509Certificate2>().All(stored => stored.HasPrivateKey))
+                        return;
+                }
+                Dispose();
             }
         }
 
