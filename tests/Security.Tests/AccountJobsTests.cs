@@ -349,73 +349,22 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// A certificate for signing and encryption, valid until notAfter, with its RSA key made by
-        /// BouncyCastle, in the user's certificate store (CurrentUser\My; under Mono its key in the
-        /// container named by the hex SHA-256 of the certificate's to-be-signed part), removed
-        /// again on Dispose.
+        /// A StoreCertificate for signing and encryption, valid until notAfter, removed again on
+        /// Dispose; Certificate is its .NET form.
         /// </summary>
         internal sealed class ExpiringStoreCertificate : IDisposable
         {
-            private readonly string container;
+            private readonly StoreCertificate stored;
 
             public X509Certificate2 Certificate { get; }
 
             public ExpiringStoreCertificate(string subject, DateTime notAfter)
             {
-                // As StoreCertificate: a certificate whose key Mono's store does not find is made again.
-                for (int attempt = 0; ; attempt++)
-                {
-                    var random = new SecureRandom();
-                    var keys = new RsaKeyPairGenerator();
-                    keys.Init(new KeyGenerationParameters(random, 2048));
-                    AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
-                    var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
-                    generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
-                    generator.SetIssuerDN(new X509Name(subject));
-                    generator.SetSubjectDN(new X509Name(subject));
-                    generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-                    generator.SetNotAfter(notAfter);
-                    generator.SetPublicKey(pair.Public);
-                    generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment));
-                    // id-kp-documentSigning (RFC 9336), which the certificate dialog asks for.
-                    generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
-                    Org.BouncyCastle.X509.X509Certificate certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));
-                    container = BitConverter.ToString(DigestUtilities.CalculateDigest("SHA-256", certificate.GetTbsCertificate())).Replace("-", "");
-                    using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
-                    {
-                        rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
-                        rsa.PersistKeyInCsp = true;
-                    }
-                    Certificate = new X509Certificate2(certificate.GetEncoded());
-                    using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-                    {
-                        store.Open(OpenFlags.ReadWrite);
-                        store.Add(Certificate);
-                    }
-                    using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-                    {
-                        store.Open(OpenFlags.ReadOnly);
-                        if (attempt == 9 || store.Certificates.Find(X509FindType.FindByThumbprint, Certificate.Thumbprint, false).Cast<X509Certificate2>().All(stored => stored.HasPrivateKey))
-                            return;
-                    }
-                    Dispose();
-                }
+                stored = new StoreCertificate(subject, notAfter, KeyUsage.DigitalSignature | KeyUsage.KeyEncipherment);
+                Certificate = new X509Certificate2(stored.Certificate.GetEncoded());
             }
 
-            public void Dispose()
-            {
-                using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
-                {
-                    store.Open(OpenFlags.ReadWrite);
-                    foreach (X509Certificate2 stored in store.Certificates.Find(X509FindType.FindByThumbprint, Certificate.Thumbprint, false))
-                        store.Remove(stored);
-                }
-                using (var rsa = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container }))
-                {
-                    rsa.PersistKeyInCsp = false;
-                    rsa.Clear();
-                }
-            }
+            public void Dispose() => stored.Dispose();
         }
 
         /// <summary>

@@ -527,14 +527,7 @@ namespace Security.Tests
                     }
                     finally
                     {
-                        // A quit message left over would end the next run's loop at once; the
-                        // document a run leaves in the window's static fields is closed, and the
-                        // connection state renewed, as ProgramHost does: the next start begins anew.
-                        Application.DoEvents();
-                        SigningForm.CurrentDocument?.Close();
-                        SigningForm.CurrentDocument = null;
-                        SigningForm.IsFresh = false;
-                        QuameLor.Core.Common.Connection = new QuameLor.Core.Common.ConnectionInfo();
+                        ProgramHost.EndRun();
                     }
                 }
             });

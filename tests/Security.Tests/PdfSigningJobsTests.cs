@@ -666,7 +666,11 @@ namespace Security.Tests
         public AsymmetricKeyParameter PrivateKey { get; }
         private readonly string container;
 
-        public StoreCertificate(string subject)
+        /// <summary>
+        /// Valid from yesterday until notAfter (a year from now when null), for the key usage
+        /// given (digital signature and non-repudiation when null).
+        /// </summary>
+        public StoreCertificate(string subject, DateTime? notAfter = null, int? keyUsage = null)
         {
             Subject = subject;
             // Now and then Mono's store does not find the key of a certificate just added: that
@@ -683,9 +687,9 @@ namespace Security.Tests
                 generator.SetIssuerDN(new X509Name(subject));
                 generator.SetSubjectDN(new X509Name(subject));
                 generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-                generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
+                generator.SetNotAfter(notAfter ?? DateTime.UtcNow.AddYears(1));
                 generator.SetPublicKey(pair.Public);
-                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
+                generator.AddExtension(X509Extensions.KeyUsage, true, new KeyUsage(keyUsage ?? KeyUsage.DigitalSignature | KeyUsage.NonRepudiation));
                 // id-kp-documentSigning (RFC 9336): the certificate dialog lists signing certificates only.
                 generator.AddExtension(X509Extensions.ExtendedKeyUsage, false, new ExtendedKeyUsage(new List<Org.BouncyCastle.Asn1.DerObjectIdentifier> { new Org.BouncyCastle.Asn1.DerObjectIdentifier("1.3.6.1.5.5.7.3.36") }));
                 Certificate = generator.Generate(new Asn1SignatureFactory("SHA256WithRSA", pair.Private, random));

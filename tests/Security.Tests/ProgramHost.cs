@@ -128,16 +128,7 @@ namespace Security.Tests
                     {
                         // Windows still open when Main returns end with the process.
                         CloseOpenForms();
-                        // A quit message left over (EndMessageLoop's, after the window's own) would
-                        // end the next run's loop at once: it is taken off the queue here.
-                        Application.DoEvents();
-                        // The program keeps its document (and whether it is a new, unsaved one) and
-                        // whether it went offline in static fields that only the end of its process
-                        // clears; the next start here begins without them, too.
-                        SigningForm.CurrentDocument?.Close();
-                        SigningForm.CurrentDocument = null;
-                        SigningForm.IsFresh = false;
-                        QuameLor.Core.Common.Connection = new QuameLor.Core.Common.ConnectionInfo();
+                        EndRun();
                     }
                 }
             });
@@ -150,6 +141,21 @@ namespace Security.Tests
                 ExceptionDispatchInfo.Capture(error).Throw();
             if (!shown)
                 throw new InvalidOperationException("Program.Main returned without showing the main window.");
+        }
+
+        /// <summary>
+        /// What the end of the program's process would clear, on the UI thread after Main has
+        /// returned: a quit message left over (EndMessageLoop's, after the window's own) would end
+        /// the next run's loop at once; the program keeps its document (and whether it is a new,
+        /// unsaved one) and whether it went offline in static fields. The next start begins anew.
+        /// </summary>
+        internal static void EndRun()
+        {
+            Application.DoEvents();
+            SigningForm.CurrentDocument?.Close();
+            SigningForm.CurrentDocument = null;
+            SigningForm.IsFresh = false;
+            QuameLor.Core.Common.Connection = new QuameLor.Core.Common.ConnectionInfo();
         }
 
         private static string OpenForms()
