@@ -1,4 +1,5 @@
 using QuameLor.Core;
+using QuameLor.Core.Logging;
 using SBX509;
 using System;
 using System.Collections.Generic;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using SBX509;
 using SBWinCertStorage;
 using QuameLor.Core;
+using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
 
 namespace DocumentSigning {
