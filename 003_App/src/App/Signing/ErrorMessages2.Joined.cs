@@ -278,6 +278,12 @@ namespace App.Signing {
             }
         }
         
+        internal static string Error_AuthorizationRequired {
+            get {
+                return ResourceManager.GetString("Error_AuthorizationRequired", resourceCulture);
+            }
+        }
+        
         internal static string NoSourceFile {
             get {
                 return ResourceManager.GetString("NoSourceFile", resourceCulture);
