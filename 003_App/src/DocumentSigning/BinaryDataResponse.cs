@@ -56,10 +56,10 @@ namespace DocumentSigning
                     {
                         // A decode failure is only logged with the exception text; parsing returns
                         // normally and Payload keeps its earlier value.
-                        QuameLor.Core.Logger.Log(
+                        QuameLor.Core.Logging.Logger.Log(
                             MessageStrings.Get(
                                 208425) + ex.ToString(),
-                            QuameLor.Core.Logger.Verbosity.DebugSimple);
+                            QuameLor.Core.Logging.Logger.Verbosity.DebugSimple);
                     }
                 }
             }

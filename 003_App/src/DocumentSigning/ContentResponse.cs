@@ -56,10 +56,10 @@ namespace DocumentSigning
                     {
                         // Logs the same message id as the decode failure in SingleEntryResponse;
                         // Content keeps its earlier value.
-                        QuameLor.Core.Logger.Log(
+                        QuameLor.Core.Logging.Logger.Log(
                             MessageStrings.Get(
                                 208560) + ex.ToString(),
-                            QuameLor.Core.Logger.Verbosity.DebugSimple);
+                            QuameLor.Core.Logging.Logger.Verbosity.DebugSimple);
                     }
                 }
             }

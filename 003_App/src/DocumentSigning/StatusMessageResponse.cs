@@ -54,17 +54,17 @@ namespace DocumentSigning
                     // message itself never reaches the log.
                     if (!string.IsNullOrWhiteSpace(Message))
                     {
-                        QuameLor.Core.Logger.Log(
+                        QuameLor.Core.Logging.Logger.Log(
                             MessageStrings.Get(
                                 208259),
-                            QuameLor.Core.Logger.Verbosity.DebugSimple);
+                            QuameLor.Core.Logging.Logger.Verbosity.DebugSimple);
                     }
                     else
                     {
-                        QuameLor.Core.Logger.Log(
+                        QuameLor.Core.Logging.Logger.Log(
                             MessageStrings.Get(
                                 208308),
-                            QuameLor.Core.Logger.Verbosity.DebugSimple);
+                            QuameLor.Core.Logging.Logger.Verbosity.DebugSimple);
                     }
                 }
             }
