@@ -23,7 +23,7 @@ namespace DocumentSigning
             string html = MessageStrings.GetString(71197).Replace(MessageStrings.GetString(71411), reportTitle);
             // A non-success result or a nonzero error code both count as failure, so a Success
             // result with an error code still gets the error wording.
-            if ((report.Result != QuameLor.LTDService.PDFAConformanceResult.Success) ||
+            if ((report.Result != (int)QuameLor.LTDService.ConvertPdfResult.PRN_CR_SUCCESS) ||
                 (report.ErrorCode != 0))
             {
                 // A null Issues array counts as zero, and then no issue block is added.

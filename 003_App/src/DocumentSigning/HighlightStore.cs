@@ -30,7 +30,7 @@ namespace DocumentSigning
 
         private string GetFilePath()
         {
-            return Path.Combine(QuameLor.Core.Util.GetHomeFolder(), "hgl.hgl");
+            return Path.Combine(QuameLor.Core.Util.GetHomeFolder(null), "hgl.hgl");
         }
 
         private void Load()
@@ -66,7 +66,7 @@ namespace DocumentSigning
             }
             catch (Exception e)
             {
-                QuameLor.Core.Logger.Log(string.Format(MessageStrings.c08f9929d101551add6612a6850e54c32(306807), e), QuameLor.Core.Logger.Verbosity.ERROR);
+                QuameLor.Core.Logging.Logger.Log(string.Format(MessageStrings.c08f9929d101551add6612a6850e54c32(306807), e), QuameLor.Core.Logging.Logger.Verbosity.ERROR);
             }
         }
 
@@ -106,7 +106,7 @@ namespace DocumentSigning
             }
             catch (Exception e)
             {
-                QuameLor.Core.Logger.Log(string.Format(MessageStrings.c08f9929d101551add6612a6850e54c32(306910), e), QuameLor.Core.Logger.Verbosity.ERROR);
+                QuameLor.Core.Logging.Logger.Log(string.Format(MessageStrings.c08f9929d101551add6612a6850e54c32(306910), e), QuameLor.Core.Logging.Logger.Verbosity.ERROR);
             }
         }
 

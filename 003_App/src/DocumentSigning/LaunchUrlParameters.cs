@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using QuameLor.Core.Properties;
-using Net.Pkcs11Interop.HighLevelAPI;
 
 namespace DocumentSigning
 {
@@ -42,7 +41,7 @@ namespace DocumentSigning
             }
             catch (Exception ex)
             {
-                QuameLor.Core.Logger.Log("Error parsing ltd url: " + ex.ToString(), QuameLor.Core.Logger.Verbosity.Error);
+                QuameLor.Core.Logging.Logger.Log("Error parsing ltd url: " + ex.ToString(), QuameLor.Core.Logging.Logger.Verbosity.Error);
             }
         }
 

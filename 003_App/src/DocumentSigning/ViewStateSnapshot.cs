@@ -1,4 +1,6 @@
 using System;
+// SigningView is the program's document viewer, App.Signing.DocumentCreator.
+using SigningView = App.Signing.DocumentCreator;
 
 namespace DocumentSigning
 {
@@ -96,7 +98,7 @@ namespace DocumentSigning
 			}
 			catch (Exception ex)
 			{
-				global::QuameLor.Core.Logger.Log(MessageStrings.c08f9929d101551add6612a6850e54c32(71028) + ex.Message);
+				global::QuameLor.Core.Logging.Logger.Log(MessageStrings.c08f9929d101551add6612a6850e54c32(71028) + ex.Message);
 			}
 		}
 	}

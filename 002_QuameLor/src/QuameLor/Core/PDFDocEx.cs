@@ -348,5 +348,47 @@ namespace QuameLor.Core
                 Logger.Log("PDF/A-" + mPDFAPart + " conformance possibly breached", Logger.Verbosity.DEFAULT);
             mPDFAConformancePossiblyBreached = true;
         }
+
+        // ---- URL actions ----
+
+        /// <summary>The user's decisions on the document's URL actions: URL -> denied.</summary>
+        private readonly Dictionary<string, bool> mUrlActionDecisions = new Dictionary<string, bool>();
+
+        /// <summary>
+        /// The URLs of the document's link actions (the URI actions of the links on its pages),
+        /// each with whether opening it is denied (false until denied by SetUrlActionDecision);
+        /// null when the document has none.
+        /// </summary>
+        public Dictionary<string, bool> GetUrlActionDecisions()
+        {
+            Dictionary<string, bool> decisions = null;
+            for (int pageNum = 1; pageNum <= GetPageCount(); pageNum++)
+            {
+                Page page = GetPage(pageNum);
+                for (int i = 0; i < page.GetNumAnnots(); i++)
+                {
+                    Obj annot = page.GetAnnot(i)?.GetSDFObj();
+                    Obj subtype = annot?.FindObj("Subtype");
+                    Obj action = annot?.FindObj("A");
+                    if (subtype == null || !subtype.IsName() || subtype.GetName() != "Link" || action == null || !action.IsDict())
+                        continue;
+                    Obj kind = action.FindObj("S");
+                    Obj uri = action.FindObj("URI");
+                    if (kind == null || !kind.IsName() || kind.GetName() != "URI" || uri == null)
+                        continue;
+                    string url = uri.GetAsPDFText();
+                    if (decisions == null)
+                        decisions = new Dictionary<string, bool>();
+                    decisions[url] = mUrlActionDecisions.TryGetValue(url, out bool denied) && denied;
+                }
+            }
+            return decisions;
+        }
+
+        /// <summary>Records whether opening the URL of the document's link actions is denied.</summary>
+        public void SetUrlActionDecision(string url, bool denied)
+        {
+            mUrlActionDecisions[url] = denied;
+        }
     }
 }
