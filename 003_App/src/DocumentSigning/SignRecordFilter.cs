@@ -133,33 +133,33 @@ namespace DocumentSigning
 
 				// Once any family is selected, a record of unknown type never matches. A type not
 				// listed below passes this check unchanged.
-				if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.Unknown)
+				if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.Default)
 					return false;
 
 				// ASiC containers count only under the ASiC flag, whatever family they wrap. With
 				// PAdES | ASiC selected, both Pades and PadesASiC records match, but
 				// XadesEnveloped does not.
-				if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.CadesASiC
-				    || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XadesASiC
-				    || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.PadesASiC)
+				if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.ASiC_CAdES
+				    || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.ASiC_XAdES
+				    || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.ASiC_timestamp)
 				{
 					if (!SignatureType.HasFlag(GeneralSignatureType.ASiC))
 						return false;
 				}
-				else if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.Pades)
+				else if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.PAdES)
 				{
 					if (!SignatureType.HasFlag(GeneralSignatureType.PAdES))
 						return false;
 				}
 				else if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.CAdES
-				         || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.CAdESNS)
+				         || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.CAdES_detached)
 				{
 					if (!SignatureType.HasFlag(GeneralSignatureType.CAdES))
 						return false;
 				}
-				else if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XadesEnveloped
-				         || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XadesEnveloping
-				         || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XadesDetached)
+				else if (signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XAdES_enveloped
+				         || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XAdES_enveloping
+				         || signRecord.SigType == QuameLor.Core.SignLog.SignatureType.XAdES_detached)
 				{
 					if (!SignatureType.HasFlag(GeneralSignatureType.XAdES))
 						return false;

@@ -113,6 +113,7 @@ namespace QuameLor.Core.SignLog
             NonQualifiedHWToken = 0b1000,
             HSM = 0b10000,
             TSA = 0b100000,
+            Unspecified = 0,
         }
 
         public KeyStorageType SigningCertStorageType = KeyStorageType.Windows;
