@@ -8,42 +8,6 @@ namespace DocumentSigning {
     // with the /str option, or rebuild your VS project.
     internal partial class UiMessages {
         
-        internal static string Document_DefaultName {
-            get {
-                return ResourceManager.GetString("Document_DefaultName", resourceCulture);
-            }
-        }
-        
-        internal static string DocumentLinks_Allowed {
-            get {
-                return ResourceManager.GetString("DocumentLinks_Allowed", resourceCulture);
-            }
-        }
-        
-        internal static string DocumentLinks_Denied {
-            get {
-                return ResourceManager.GetString("DocumentLinks_Denied", resourceCulture);
-            }
-        }
-        
-        internal static string DocumentLinks_Menu_Allow {
-            get {
-                return ResourceManager.GetString("DocumentLinks_Menu_Allow", resourceCulture);
-            }
-        }
-        
-        internal static string DocumentLinks_Menu_Deny {
-            get {
-                return ResourceManager.GetString("DocumentLinks_Menu_Deny", resourceCulture);
-            }
-        }
-        
-        internal static string DocumentLinks_SaveChangesError {
-            get {
-                return ResourceManager.GetString("DocumentLinks_SaveChangesError", resourceCulture);
-            }
-        }
-        
         internal static string Error_CannotSign_MissingPrivateKey {
             get {
                 return ResourceManager.GetString(global::DocumentSigning.MessageStrings.Get(239843), resourceCulture);

@@ -504,5 +504,17 @@ namespace QuameLor.Core.Properties {
                 return ResourceManager.GetString("Error_Quadavik_Start", resourceCulture);
             }
         }
+
+        public static string Reason_Certificate_Lacks_KeyUsage {
+            get {
+                return ResourceManager.GetString("Reason_Certificate_Lacks_KeyUsage", resourceCulture);
+            }
+        }
+
+        public static string Reason_Certificate_Lacks_DataEncipherment_And_KeyEncipherment {
+            get {
+                return ResourceManager.GetString("Reason_Certificate_Lacks_DataEncipherment_And_KeyEncipherment", resourceCulture);
+            }
+        }
     }
 }
