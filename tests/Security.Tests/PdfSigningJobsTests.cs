@@ -906,10 +906,12 @@ namespace Security.Tests
                 Assert.Equal(file.Length, range[2] + range[3]);
                 Assert.Equal('<', text[(int)range[1]]);
                 Assert.Equal('>', text[(int)range[2] - 1]);
-                string hex = text.Substring((int)range[1] + 1, (int)(range[2] - range[1] - 2)).TrimEnd('0');
-                if (hex.Length % 2 == 1)
-                    hex += "0";
-                byte[] value = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
+                string hex = text.Substring((int)range[1] + 1, (int)(range[2] - range[1] - 2));
+                byte[] padded = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
+                // The CMS is as long as its DER header says (it may itself end in zero bytes); the rest is padding.
+                int lengthBytes = padded[1] < 0x80 ? 0 : padded[1] & 0x7F;
+                int length = lengthBytes == 0 ? padded[1] : Enumerable.Range(2, lengthBytes).Aggregate(0, (n, i) => (n << 8) | padded[i]);
+                byte[] value = padded.Take(2 + lengthBytes + length).ToArray();
 
                 byte[] signedBytes = new byte[range[1] + range[3]];
                 Buffer.BlockCopy(file, 0, signedBytes, 0, (int)range[1]);
