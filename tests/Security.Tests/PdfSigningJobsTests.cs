@@ -702,16 +702,16 @@ namespace Security.Tests
                     rsa.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)pair.Private));
                     rsa.PersistKeyInCsp = true;
                 }
+                var added = new X509Certificate2(Certificate.GetEncoded());
                 using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
                 {
                     store.Open(OpenFlags.ReadWrite);
-                    store.Add(new X509Certificate2(Certificate.GetEncoded()));
+                    store.Add(added);
                 }
                 using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
                 {
                     store.Open(OpenFlags.ReadOnly);
-                    string thumbprint = new X509Certificate2(Certificate.GetEncoded()).Thumbprint;
-                    if (attempt == 9 || store.Certificates.Find(X509FindType.FindByThumbprint, thumbprint, false).Cast<X509Certificate2>().All(stored => stored.HasPrivateKey))
+                    if (attempt == 9 || store.Certificates.Find(X509FindType.FindByThumbprint, added.Thumbprint, false).Cast<X509Certificate2>().All(stored => stored.HasPrivateKey))
                         return;
                 }
                 Dispose();
@@ -909,9 +909,9 @@ namespace Security.Tests
                 string hex = text.Substring((int)range[1] + 1, (int)(range[2] - range[1] - 2));
                 byte[] padded = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(2 * i, 2), 16)).ToArray();
                 // The CMS is as long as its DER header says (it may itself end in zero bytes); the rest is padding.
-                int lengthBytes = padded[1] < 0x80 ? 0 : padded[1] & 0x7F;
-                int length = lengthBytes == 0 ? padded[1] : Enumerable.Range(2, lengthBytes).Aggregate(0, (n, i) => (n << 8) | padded[i]);
-                byte[] value = padded.Take(2 + lengthBytes + length).ToArray();
+                int index = 1;
+                int length = Dalvavia.ASN1.ReadLength(padded, ref index);
+                byte[] value = padded.Take(index + length).ToArray();
 
                 byte[] signedBytes = new byte[range[1] + range[3]];
                 Buffer.BlockCopy(file, 0, signedBytes, 0, (int)range[1]);
