@@ -31,7 +31,7 @@ namespace QuameLor.Core.ASN1
 				}
 				else
 				{
-					int index_pm = s.Length - 1 - 5;
+					int index_pm = s.Length - 5;
 					char pm = s[index_pm];
 					if (pm == '-' || pm == '+')
 					{
@@ -40,10 +40,10 @@ namespace QuameLor.Core.ASN1
 						{
 							try
 							{
-								// The sign stays in the hour part, so "+0530" gives hour 5 and
-								// minutes 30.
+								// The sign applies to hours and minutes, so "+0530" gives hour 5 and
+								// minutes 30, and "-0330" hour -3 and minutes -30.
 								hour = int.Parse(timeZone.Substring(0, 3));
-								minutes = int.Parse(timeZone.Substring(3));
+								minutes = int.Parse(timeZone[0] + timeZone.Substring(3));
 							}
 							catch (Exception e)
 							{
@@ -64,16 +64,16 @@ namespace QuameLor.Core.ASN1
 				Logger.Log($"ASN1GeneralizedTime: {Util.StringValueOrNullStr(s)}");
 
 				//YYYYMMDDhhmmss
-				var dateTime = DateTime.ParseExact(s, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+				var dateTime = DateTime.ParseExact(s, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 
 				if (ms != null)
 				{
 					// Fraction digits are scaled to milliseconds: "5" gives 500, "25" gives 250,
 					// and "123" stays 123.
-					int.TryParse(ms, out var min);
-					if (min > 0 && min < 10)
+					int.TryParse(ms.Length > 3 ? ms.Substring(0, 3) : ms, out var min);
+					if (ms.Length == 1)
 						min *= 100;
-					else if (min > 0 && min < 100)
+					else if (ms.Length == 2)
 						min *= 10;
 					dateTime = dateTime.AddMilliseconds(min);
 				}
