@@ -23,9 +23,9 @@ namespace QuameLor.Core.ASN1
 
 		public static byte[] CreateRawFromDateTime(DateTime dt)
 		{
-			// The value is written exactly as given, with no time zone conversion and no "Z"
+			// The value is written exactly as given, with no time zone conversion, followed by a "Z"
 			// suffix.
-			byte[] timeBytes = System.Text.Encoding.ASCII.GetBytes(dt.ToString("yyMMddHHmmss"));
+			byte[] timeBytes = System.Text.Encoding.ASCII.GetBytes(dt.ToString("yyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture) + "Z");
 			List<byte> retData = new List<byte> { ASN1Tag.OBJ_UTCTIME };
 
 			retData.AddRange(ASN1Object.GetLengthBytes(timeBytes.Length));
@@ -66,12 +66,12 @@ namespace QuameLor.Core.ASN1
 				// MinValue, and MinValue is returned.
 				if (str.Length == 10)
 				{
-					dt = DateTime.ParseExact(str, "yyMMddHHmm", System.Globalization.CultureInfo.CurrentCulture);
+					dt = DateTime.ParseExact(str, "yyMMddHHmm", System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				else if (str.Length == 12)
 				{
-					dt = DateTime.ParseExact(str, "yyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
+					dt = DateTime.ParseExact(str, "yyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 				}
 
 				// valid
