@@ -20,7 +20,7 @@ namespace QuameLor.Core.ASN1.Classes
                 ASN1Sequence seq;
 
                 if ((seq = x as ASN1Sequence) != null)
-                    return "1.3.6.1.5.5.7.2.4".Equals(seq.OIDStr);
+                    return "1.2.840.113549.1.9.52".Equals(seq.OIDStr);
 
                 return false;
             }) as ASN1Sequence;
