@@ -40,6 +40,7 @@ namespace QuameLor.Core.ASN1.Classes
                         if (nextObject as ASN1ObjectIdentifier != null)
                         {
                             contentInfoOID = (nextObject as ASN1ObjectIdentifier).OIDStr;
+                            ContentInfoOID = contentInfoOID;
                             // ContentInfo becomes a TSTInfo only for this OID and holds the raw
                             // ASN1Object for any other. If the object is not an ASN1A0Attribute,
                             // TSTInfo receives null and keeps its defaults.
