@@ -187,12 +187,12 @@ namespace QuameLor.Core.ASN1.Model
                 mBytes.AddRange(bytes);
             }
 
-            // One length byte below 128, otherwise two. This matches GetLengthBytes for 128 to
-            // 255, e.g. 200 is written as 0x81 0xC8.
+            // One length byte below 128, otherwise as many as GetLengthBytes writes, e.g. 200 is
+            // written as 0x81 0xC8.
             if (InnerLength < 128)
                 LengthBytes = 1;
             else
-                LengthBytes = 2;
+                LengthBytes = GetLengthBytes(InnerLength).Length;
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace QuameLor.Core.ASN1.Model
             if (InnerLength < 128)
                 LengthBytes = 1;
             else
-                LengthBytes = 2;
+                LengthBytes = GetLengthBytes(InnerLength).Length;
         }
 
         public byte[] getEncoded()
@@ -403,6 +403,16 @@ namespace QuameLor.Core.ASN1.Model
                 return;
             }
 
+            if (length == OBJ_LENGTH_INDEFINITE)
+            {
+                LengthBytes = 1;
+                InnerLength = -1;
+                return;
+            }
+
+            if (length > OBJ_LENGTH_FOURBYTES_AHEAD)
+                throw new ArgumentException($"Length marker is invalid at {Offset}: {length}");
+
             // Any other value is taken as the length itself, with one length byte. Short-form
             // lengths are 0x01 to 0x7F.
             LengthBytes = 1;
@@ -553,8 +563,9 @@ namespace QuameLor.Core.ASN1.Model
             sb.Clear();
 
             // Children are printed two levels deeper, indented with underscores.
-            foreach (var c in objects)
-                c.Print(level + 2, log, "_");
+            if (objects != null)
+                foreach (var c in objects)
+                    c.Print(level + 2, log, "_");
         }
 
         /// <summary>
