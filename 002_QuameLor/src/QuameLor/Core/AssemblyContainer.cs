@@ -41,13 +41,26 @@ namespace QuameLor.Core
                 AssemblyName = assembly.GetName();
                 // The assembly must carry a GuidAttribute; with none, indexing the empty array
                 // throws.
-                var guidAttribute =
+                var guidAttribute = ReflectionOnly ? null :
                     assembly.GetCustomAttributes(typeof(GuidAttribute), true)[0] as GuidAttribute;
+                var guidValue = guidAttribute != null ? guidAttribute.Value : null;
+                if (ReflectionOnly)
+                {
+                    foreach (var data in CustomAttributeData.GetCustomAttributes(assembly))
+                    {
+                        if (data.Constructor.DeclaringType != null &&
+                            data.Constructor.DeclaringType.FullName == typeof(GuidAttribute).FullName &&
+                            data.ConstructorArguments.Count > 0)
+                        {
+                            guidValue = data.ConstructorArguments[0].Value as string;
+                        }
+                    }
+                }
 
                 // This code runs on the copy inside the container domain, so its property sets
                 // never reach the caller's instance. Results go through domain data instead.
                 Container.SetData(nameof(AssemblyName), assembly != null ? assembly.GetName() : null);
-                Container.SetData(nameof(GUID), guidAttribute != null ? guidAttribute.Value : null);
+                Container.SetData(nameof(GUID), guidValue);
             }
         }
 
