@@ -46,7 +46,7 @@ namespace QuameLor.Core.Bluetooth.Model {
                 return;
             }
             try {
-                Alias = (string)item.Tag;
+                Alias = item.Tag is BTCertificateInfo ? ((BTCertificateInfo)item.Tag).Alias : (string)item.Tag;
                 SubjectCN = item.SubItems[0].Text;
                 IssuerCN = item.SubItems[1].Text;
                 DateTime.TryParse(item.SubItems[2].Text, out ValidFrom);
