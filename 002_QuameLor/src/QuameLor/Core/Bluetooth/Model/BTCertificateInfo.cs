@@ -41,7 +41,7 @@ namespace QuameLor.Core.Bluetooth.Model
 
 		/// <summary>
 		/// Subject, issuer and validity come from the first four sub items, the alias from Tag,
-		/// which must hold a string. Any exception is swallowed and leaves the defaults.
+		/// which holds a string or a BTCertificateInfo. Any exception is swallowed and leaves the defaults.
 		/// </summary>
 		public BTCertificateInfo(ListViewItem item)
 		{
@@ -50,7 +50,8 @@ namespace QuameLor.Core.Bluetooth.Model
 
 			try
 			{
-				this.Alias = (string)item.Tag;
+				BTCertificateInfo tagged = item.Tag as BTCertificateInfo;
+				this.Alias = tagged != null ? tagged.Alias : (string)item.Tag;
 				this.SubjectCN = item.SubItems[0].Text;
 				this.IssuerCN = item.SubItems[1].Text;
 				bool parseFrom = DateTime.TryParse(item.SubItems[2].Text, out this.ValidFrom);
