@@ -21,9 +21,9 @@ namespace QuameLor.Core.Bluetooth.Requests
 		public override string getXML()
 		{
 			string xmlTemplate = "<{0}><Ticket>{1}</Ticket><RequestId>{2}</RequestId><Alias>{3}</Alias><Password>{4}</Password></{0}>";
-			// Nulls become empty elements, so all three elements are always sent. Values are
-			// inserted verbatim, so they must not contain XML markup characters.
-			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), (null == mReqId ? "" : mReqId), (null == mAlias ? "" : mAlias), (null == mPassword ? "" : mPassword));
+			// Nulls become empty elements, so all three elements are always sent. Alias and
+			// password are escaped, so XML markup characters in them are sent as text.
+			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), (null == mReqId ? "" : mReqId), (null == mAlias ? "" : System.Security.SecurityElement.Escape(mAlias)), (null == mPassword ? "" : System.Security.SecurityElement.Escape(mPassword)));
 		}
 	}
 }
