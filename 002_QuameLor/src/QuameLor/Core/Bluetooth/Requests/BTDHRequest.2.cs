@@ -45,7 +45,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 
 			#endregion
 			// Bob carries the client public key. It is Base64 encoded, as are p and g.
-			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), Convert.ToBase64String(p), Convert.ToBase64String(g), Convert.ToBase64String(ClientPublicKey));
+			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), p == null ? string.Empty : Convert.ToBase64String(p), g == null ? string.Empty : Convert.ToBase64String(g), Convert.ToBase64String(ClientPublicKey));
 		}
 	}
 }
