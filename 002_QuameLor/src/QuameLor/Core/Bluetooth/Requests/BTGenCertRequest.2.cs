@@ -1,6 +1,7 @@
 namespace QuameLor.Core.Bluetooth.Requests
 {
 	using System;
+	using System.Security;
 	using Core.Bluetooth.Model;
 	using Core.PS;
 	using static Core.PS.PSPendingRequest;
@@ -105,22 +106,22 @@ namespace QuameLor.Core.Bluetooth.Requests
 			// element.
 			if (!string.IsNullOrEmpty(mName))
 			{
-				xmlTemplate += string.Format("{0}{1}{2}", "<Name>", mName, "</Name>");
+				xmlTemplate += string.Format("{0}{1}{2}", "<Name>", SecurityElement.Escape(mName), "</Name>");
 			}
 
 			if (!string.IsNullOrEmpty(mEmail))
 			{
-				xmlTemplate += string.Format("{0}{1}{2}", "<Email>", mEmail, "</Email>");
+				xmlTemplate += string.Format("{0}{1}{2}", "<Email>", SecurityElement.Escape(mEmail), "</Email>");
 			}
 
 			if (!string.IsNullOrEmpty(mLogin))
 			{
-				xmlTemplate += string.Format("{0}{1}{2}", "<Login>", mLogin, "</Login>");
+				xmlTemplate += string.Format("{0}{1}{2}", "<Login>", SecurityElement.Escape(mLogin), "</Login>");
 			}
 
 			if (!string.IsNullOrEmpty(mPassword))
 			{
-				xmlTemplate += string.Format("{0}{1}{2}", "<Password>", mPassword, "</Password>");
+				xmlTemplate += string.Format("{0}{1}{2}", "<Password>", SecurityElement.Escape(mPassword), "</Password>");
 			}
 
 			// Environment differs from the others: only null omits it, so an empty string is sent
@@ -132,12 +133,12 @@ namespace QuameLor.Core.Bluetooth.Requests
 
 			if (!string.IsNullOrEmpty(mSaveWithAlias))
 			{
-				xmlTemplate += string.Format("{0}{1}{2}", "<Alias>", mSaveWithAlias, "</Alias>");
+				xmlTemplate += string.Format("{0}{1}{2}", "<Alias>", SecurityElement.Escape(mSaveWithAlias), "</Alias>");
 			}
 
 			if (!string.IsNullOrEmpty(mSaveWithPass))
 			{
-				xmlTemplate += string.Format("{0}{1}{2}", "<StorePassword>", mSaveWithPass, "</StorePassword>");
+				xmlTemplate += string.Format("{0}{1}{2}", "<StorePassword>", SecurityElement.Escape(mSaveWithPass), "</StorePassword>");
 			}
 
 			xmlTemplate += string.Format("</{0}>", rootNodeName);
