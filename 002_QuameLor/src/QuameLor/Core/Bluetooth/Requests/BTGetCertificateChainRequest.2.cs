@@ -21,7 +21,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 										<Alias>{2}</Alias>
 									</{0}>";
 			// A null alias is formatted as an empty Alias element.
-			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), mAlias);
+			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), System.Security.SecurityElement.Escape(mAlias));
 		}
 	}
 }
