@@ -38,7 +38,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 
 			// The field is sent by enum name, Subject or Issuer, so renaming a member changes the
 			// message. Days is sent as a plain number, for example 30.
-			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), Util.StringOrEmpty(mSubstring), mField.ToString(), mDays.ToString());
+			return XML_HEADER + string.Format(xmlTemplate, rootNodeName, getTicketAsBase64(), System.Security.SecurityElement.Escape(Util.StringOrEmpty(mSubstring)), mField.ToString(), mDays.ToString());
 		}
 	}
 }
