@@ -147,6 +147,8 @@ namespace QuameLor.Core.BrowserExtensions
                     int totalRead = 0;
                     int currentRead = 0;
                     byte[] buffer = new byte[10240];
+                    Decoder decoder = UTF8Encoding.UTF8.GetDecoder();
+                    char[] chars = new char[UTF8Encoding.UTF8.GetMaxCharCount(buffer.Length)];
                     do
                     {
                         // read chunks of 10kB
@@ -155,7 +157,8 @@ namespace QuameLor.Core.BrowserExtensions
                         if (currentRead > 0)
                         {
                             // append UTF-8 decoded string
-                            stringBuilder.Append(UTF8Encoding.UTF8.GetString(buffer, 0, currentRead));
+                            int charCount = decoder.GetChars(buffer, 0, currentRead, chars, 0);
+                            stringBuilder.Append(chars, 0, charCount);
                         }
                     }
                     while (currentRead != 0 && totalRead < length);
@@ -401,7 +404,7 @@ namespace QuameLor.Core.BrowserExtensions
                 return true;
             } else if (request.Equals(IO_REQUEST_LOGFILE)) {
                 // The reply carries the logger's file path.
-                WriteNativeMessage(IO_REQUEST_LOGFILE, Logger.LogFile + " és ");
+                WriteNativeMessage(IO_REQUEST_LOGFILE, Logger.LogFile);
                 return true;               
             }
             else if (request.StartsWith(CustomUrlScheme.CUStartAdr.SIGN) || request.StartsWith(CustomUrlScheme.CUStartAdr.SHOW))
