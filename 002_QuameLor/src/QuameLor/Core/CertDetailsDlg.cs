@@ -40,7 +40,7 @@ namespace QuameLor.Core
                     AppendLine(CD.Info("Issuer", Util.StringValueOrNullStr(_certificate.IssuerRDN.SaveToDNString()))).
                     AppendLine(CD.Info("Cert Id", Util.StringValueOrNullStr(_certificate.CreateCertificateID()))).
                     AppendLine(CD.Info("Cert SHA-1 Hash", Util.StringValueOrNullStr(Util.BytesToHex(_certificate.GetCertificateHash(28929), true, false)))).
-                    AppendLine(CD.Info("Cert MD5 Hash", Util.StringValueOrNullStr(Util.BytesToHex(_certificate.GetCertificateHash(28932), true, false)))).
+                    AppendLine(CD.Info("Cert MD5 Hash", Util.StringValueOrNullStr(Util.BytesToHex(_certificate.GetCertificateHash(28930), true, false)))).
                     AppendLine(CD.Info("Cert Serial Number", Util.StringValueOrNullStr(_certificate.GetSerialNumberAsHexString(true)))).
                     AppendLine($"IsValid: {_certificate.IsValid()}").
                     AppendLine($"Valid from: {_certificate.ValidFrom}").
