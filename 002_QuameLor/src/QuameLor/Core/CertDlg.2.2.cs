@@ -148,6 +148,7 @@ namespace QuameLor.Core
                 }
                 else
                 {
+                    BluetoothCertInfo = null;
                     if (selectedItem.Tag is BTCertificateInfo)
                     {
                         BluetoothCertInfo = selectedItem.Tag as BTCertificateInfo;
@@ -179,7 +180,7 @@ namespace QuameLor.Core
                                         // Convert.FromBase64String throws on malformed input. The
                                         // outer catch turns that into the error dialog and keeps
                                         // the dialog open.
-                                        newCert.LoadFromBuffer(Convert.FromBase64String(cInfo.Base64Public));
+                                        newCert.LoadFromBuffer(Convert.FromBase64String(cInfo.Base64Public.Replace(@"""", "")));
                                         chainStorage.Add(newCert, false);
 
                                         // Only the first certificate in the list (index 0) gets
@@ -347,7 +348,7 @@ namespace QuameLor.Core
                             waitDlg.BringToFront();
                             this.Focus();
                         }
-                        else if (tryCounter == maxTriesOverride - 1)
+                        else if (tryCounter >= maxTriesOverride - 1)
                         {
                             Logger.Log($"No response from hardware after {maxTriesOverride} seconds, cancelling...", Logger.Verbosity.DEFAULT);
 
