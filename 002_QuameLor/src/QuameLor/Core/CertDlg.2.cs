@@ -171,7 +171,7 @@ namespace QuameLor.Core {
           if (panel.Visible) {
             // Only the first visible panel, in the order bottomPanel, reasonPanel, sidePanel, gets
             // the extra top margin. The loop stops there even when no margin is added.
-            int panelBottom = buttonFlowPanel.Top + panel.Top;
+            int panelBottom = buttonFlowPanel.Top + panel.Bottom;
             int bottomDiff = bottomFlowPanel.Top + bottomFlowPanel.Height - panelBottom;
             if (bottomDiff > 0) {
               panel.Margin = new Padding(panel.Margin.Left, panel.Margin.Top + bottomDiff, panel.Margin.Right, panel.Margin.Bottom);
