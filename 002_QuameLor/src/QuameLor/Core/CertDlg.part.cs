@@ -541,7 +541,9 @@ namespace QuameLor.Core
             try
             {
                 Image asset;
-                if ((asset = Image.FromStream(resourceStream)) != null)
+                using (var streamImage = Image.FromStream(resourceStream))
+                    asset = new Bitmap(streamImage);
+                if (asset != null)
                 {
                     VisualSignatureImage = Util.GetDefaultSignatureImageFileFromResources();
                     // Images wider or taller than 128 are scaled to exactly 128x128 without
