@@ -2,6 +2,7 @@ using QuameLor.Core.Logging;
 using QuameLor.Core.Properties;
 using SBArcZip;
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace QuameLor.Core.ClassExtensions
@@ -138,7 +139,7 @@ namespace QuameLor.Core.ClassExtensions
             try
             {
                 // The archive is always written to a new file inside destDir, created if needed.
-                var targetFilePath = Path.Combine(Directory.CreateDirectory(destDir).FullName, $"{Util.GetCallingApp()}-{DateTime.Now}.zip");
+                var targetFilePath = Path.Combine(Directory.CreateDirectory(destDir).FullName, $"{Util.GetCallingApp()}-{DateTime.Now.ToString("yyyyMMdd-HHmmss", CultureInfo.InvariantCulture)}.zip");
 
                 // SBB init
                 Util.InitSBB();
