@@ -16,7 +16,7 @@ namespace QuameLor.Core.ClassExtensions
 
             // A key with several values keeps only the last one. Values are read lazily, when the
             // result is enumerated.
-            return collection.AllKeys.Select(key => new KeyValuePair<string, string>(key, collection.GetValues(key).Last()));
+            return collection.AllKeys.Select(key => new KeyValuePair<string, string>(key, collection.GetValues(key)?.Last()));
         }
     }
 }
