@@ -12,6 +12,9 @@ namespace QuameLor.Core.ClassExtensions
         private static extern bool WTSQuerySessionInformation(
             IntPtr hServer, int sessionId, int wtsInfoClass, out IntPtr ppBuffer, out IntPtr pBytesReturned);
 
+        [DllImport("Wtsapi32.dll")]
+        private static extern void WTSFreeMemory(IntPtr pMemory);
+
         // ************************* Value *************************
 
         internal static IntPtr WTS_CURRENT_SERVER_HANDLE = IntPtr.Zero;
@@ -34,7 +37,9 @@ namespace QuameLor.Core.ClassExtensions
                     out bufferAddress, out readBytes))
                 {
                     // The buffer holds a null-terminated UTF-16 string.
-                    return Marshal.PtrToStringUni(bufferAddress);
+                    string user = Marshal.PtrToStringUni(bufferAddress);
+                    WTSFreeMemory(bufferAddress);
+                    return user;
                 };
             }
             catch (Exception)
