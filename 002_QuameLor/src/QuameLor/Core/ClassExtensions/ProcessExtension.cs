@@ -25,13 +25,25 @@ namespace QuameLor.Core.ClassExtensions
                 // A zero server handle and the info class are passed through as they stand. The
                 // buffer is read as a Unicode string.
                 if (Native.WTSQuerySessionInformationW(ServerHandle, process.SessionId, UserNameInfoClass, out IntPtr buffer, out IntPtr strLen))
-                    return Marshal.PtrToStringUni(buffer);
+                {
+                    try
+                    {
+                        return Marshal.PtrToStringUni(buffer);
+                    }
+                    finally
+                    {
+                        WTSFreeMemory(buffer);
+                    }
+                }
             }
             catch (Exception)
             {
             }
             return null;
         }
+
+        [DllImport("wtsapi32.dll")]
+        private static extern void WTSFreeMemory(IntPtr memory);
 
         #endregion
     }
