@@ -201,7 +201,7 @@ namespace QuameLor.Core.ClassExtensions
                             {
                                 throw new Error("CryptGetProvParam length query failed, " + serial);
                             }
-                            numArray = new byte[(int)(zero4 / 4U)];
+                            numArray = new byte[(int)zero4];
                             if (!Native.CryptGetProvParam(zero2, 3U, numArray, ref zero4, 0U))
                             {
                                 throw new Error(string.Format("CryptGetProvParam failed, {0}, GLE:{1}", (object)serial, (object)Marshal.GetLastWin32Error()));
