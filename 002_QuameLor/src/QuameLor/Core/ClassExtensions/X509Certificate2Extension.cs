@@ -201,9 +201,9 @@ namespace QuameLor.Core.ClassExtensions
                 try
                 {
                     var data = enumerator.Current?.RawData;
-                    // Takes the object right after the 0.4.0.1862.1.1 identifier and accepts it
+                    // Takes the object right after the 0.4.0.1862.1.6 (QcType) identifier and accepts it
                     // only if it is an object identifier.
-                    var o = ASN1Parser.GetObject(ref data)?.FindInnerObjectByOID("0.4.0.1862.1.1")?.GetNextInnerObject() as ASN1ObjectIdentifier;
+                    var o = ASN1Parser.GetObject(ref data)?.FindInnerObjectByOID("0.4.0.1862.1.6")?.GetNextInnerObject() as ASN1ObjectIdentifier;
                     if (o != null)
                     {
                         switch (o.OIDStr)
