@@ -30,6 +30,16 @@ namespace QuameLor.Core.ClassExtensions
             return null;
         }
 
+        private static XmlElement FindDirectChildWithName(XmlElement el, string name)
+        {
+            foreach (XmlNode node in el.ChildNodes)
+            {
+                var childEl = node as XmlElement;
+                if (childEl != null && childEl.Name == name) return childEl;
+            }
+            return null;
+        }
+
         public static DateTime? GetDateTimeValue(this XmlElement el)
         {
             DateTime time;
@@ -156,8 +166,8 @@ namespace QuameLor.Core.ClassExtensions
                     try
                     {
                         if (!prop.CanWrite) continue;
-                        // Matched by property name against descendants at any depth.
-                        var child = el.GetFirstChildWithName(prop.Name) as XmlElement;
+                        // Matched by property name against direct child elements only.
+                        var child = FindDirectChildWithName(el, prop.Name);
                         if (child == null) continue;
 
                         prop.SetValue(obj, child.DeserializeTo(prop.PropertyType, debugLogLevel + 1));
