@@ -234,6 +234,7 @@ namespace QuameLor.Core {
         /// Clears the in-memory state when the object is collected, without touching the registry.
         /// </summary>
         ~CurrentUserData() {
+            mRoles = null;
             Forget(false);
         }
 
