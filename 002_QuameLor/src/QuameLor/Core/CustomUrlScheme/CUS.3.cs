@@ -434,7 +434,7 @@ namespace QuameLor.Core.CustomUrlScheme
 
             // The reply goes to BaseUrl and RespUrl joined as is; no separator is added between
             // them.
-            return PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
+            return data == null ? null : PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
         }
 
         /// <summary>
@@ -516,13 +516,13 @@ namespace QuameLor.Core.CustomUrlScheme
                 el.InnerText = data.OutputBase64;
             }
 
-            el.SetAttribute("reqID", data.DocID);
-            el.SetAttribute("returnCode", bCanceled ? "" : data.sHeadersOut);
-            el.SetAttribute("headers", bCanceled ? "" : data.sHeadersOut);
+            el.SetAttribute("reqID", docID);
+            el.SetAttribute("returnCode", (bCanceled || data == null) ? "" : Convert.ToString(data.nRetCode));
+            el.SetAttribute("headers", (bCanceled || data == null) ? "" : data.sHeadersOut);
 
             XmlNode xmlNodeResult = respRoot.AppendChild(el);
 
-            return PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
+            return data == null ? null : PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
         }
 
         /// <summary>
@@ -603,7 +603,7 @@ namespace QuameLor.Core.CustomUrlScheme
 
             XmlNode xmlNodeResult = respRoot.AppendChild(output);
 
-            return PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
+            return data == null ? null : PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
         }
 
         public static string CreateAnonymizeResponse(FormAnonymizeData data)
@@ -611,7 +611,7 @@ namespace QuameLor.Core.CustomUrlScheme
             Logger.Log("CUS:CreateAnonymizeResponse()", Logger.Verbosity.DEFAULT);
             // The selected attribute is the lower-cased enum name, e.g. CUSResult.OK becomes "ok".
             // The body is filled only for OK with non-null Output, otherwise it is empty.
-            string response = "<result selected=\"" + data.Result.ToString().ToLower() + "\">";
+            string response = "<result selected=\"" + (data == null ? CUSResult.ERROR : data.Result).ToString().ToLower() + "\">";
             if (data != null && data.Output != null)
             {
                 if (data.Result == CUSResult.OK)
@@ -648,12 +648,17 @@ namespace QuameLor.Core.CustomUrlScheme
             }
 
             XmlNode xmlNodeResult = respRoot.AppendChild(output);
-            return PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
+            return data == null ? null : PostXmlDocument(data.BaseUrl + data.RespUrl, docResp);
         }
 
         public static HttpWebResponse SendListCertsResponse(FormListCertsData data)
         {
             Logger.Log("CUS:SendListCertsResponse()", Logger.Verbosity.DEFAULT);
+            if (data == null)
+            {
+                Logger.Log("CUS:SendListCertsResponse: data is null", Logger.Verbosity.DEFAULT);
+                return null;
+            }
             XmlDocument docResp = CreateResponse("listCerts", (data == null) ? "" : data.DocID, out XmlElement respRoot);
 
             SetRespResult(respRoot, AppResponseResult.OK);
