@@ -120,7 +120,7 @@ namespace QuameLor.Core.CustomUrlScheme
 					}
 					// Only a 401 changes the method, and a realm containing "certificate" selects
 					// CERT. A 401 with no header or an unrecognised scheme keeps the current
-					// method for the retry.
+					// method for the retry, except that NONE and ERROR become UNKNOWN.
 					if (hwr.StatusCode == HttpStatusCode.Unauthorized)
 					{
 						string wwwAuthHeader = hwr.GetResponseHeader("WWW-Authenticate");
@@ -143,6 +143,10 @@ namespace QuameLor.Core.CustomUrlScheme
 							{
 								cusSend.auth = AuthMethod.NTLM;
 							}
+						}
+						if (cusSend.auth == AuthMethod.NONE || cusSend.auth == AuthMethod.ERROR)
+						{
+							cusSend.auth = AuthMethod.UNKNOWN;
 						}
 					}
 					else
@@ -194,6 +198,10 @@ namespace QuameLor.Core.CustomUrlScheme
 							{
 								cusSend.auth = AuthMethod.NTLM;
 							}
+						}
+						if (cusSend.auth == AuthMethod.NONE || cusSend.auth == AuthMethod.ERROR)
+						{
+							cusSend.auth = AuthMethod.UNKNOWN;
 						}
 					}
 					else
@@ -460,7 +468,7 @@ namespace QuameLor.Core.CustomUrlScheme
 				return "oid.1.3.14.3.2.26";
 			case "sha-1":
 			case "oid.1.3.14.3.2.26.5":
-				return "oid.1.3.14.3.2.26.5";
+				return "oid.1.3.14.3.2.26";
 			case "sha-256":
 			case "oid.2.16.840.1.101.3.4.2.1":
 				return "oid.2.16.840.1.101.3.4.2.1";
