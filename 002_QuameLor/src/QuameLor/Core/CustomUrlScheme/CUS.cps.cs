@@ -383,9 +383,9 @@ namespace QuameLor.Core.CustomUrlScheme
                 return null;
             }
 
-            // LoadXml keeps an XML declaration or a comment as the first child. Such a document
-            // yields null here, whereas Parse skips a leading declaration.
-            node = doc.FirstChild as XmlElement;
+            // LoadXml keeps an XML declaration or a comment as the first child, so the root
+            // element is taken from DocumentElement instead.
+            node = doc.DocumentElement;
             if (node == null)
             {
                 Logger.Log("node == null", Logger.Verbosity.DEFAULT);
