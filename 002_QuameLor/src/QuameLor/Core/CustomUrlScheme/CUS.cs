@@ -318,7 +318,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 return null;
             }
 
-            XmlElement root = (XmlElement)xDoc.FirstChild;
+            XmlElement root = xDoc.DocumentElement;
             if (root == null)
             {
                 Logger.Log(A.Get(194991), Logger.Verbosity.DEFAULT);
