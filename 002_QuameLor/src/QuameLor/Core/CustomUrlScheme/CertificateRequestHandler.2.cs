@@ -127,7 +127,7 @@ namespace QuameLor.Core.CustomUrlScheme
             else
             {
                 // CUS message does not contain end-of-file mark except the last message added. CUS messages are terminated in other way.
-                response = string.Format("\nOPERATION=ATTACHMENT" +
+                response = string.Format("\nOPERATION=ATTACHMENT\nRESULT=OK\n" +
                     "<attachment name=\"{0}\">{1}</attachment>", name ?? Util.ExtractFileName(filePath), Convert.ToBase64String(File.ReadAllBytes(filePath)));
             }
 
