@@ -107,7 +107,7 @@ namespace QuameLor.Core.CustomUrlScheme
           if (res != DialogResult.Cancel)
             continue;
           var resp = SendSignResponse(data, null, cert, null, null, true, null);
-          break;
+          return resp;
         }
         else break;
       }
@@ -195,7 +195,7 @@ namespace QuameLor.Core.CustomUrlScheme
       // ret-code, headers and output.
       var portal = bCanceled ? "<portal/>" : (data == null ? "<portal />" : string.Format("<portal ret-code=\"{0}\" output-headers=\"{1}\">{2}</portal>",
         data.nRetCode,
-        data.sHeadersOut,
+        System.Security.SecurityElement.Escape(data.sHeadersOut),
         data.OutputBase64));
 
       return portal;
