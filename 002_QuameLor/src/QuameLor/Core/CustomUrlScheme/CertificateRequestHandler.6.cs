@@ -144,11 +144,15 @@ namespace QuameLor.Core.CustomUrlScheme
                                 data.auth = AuthMethod.NTLM;
                             }
                         }
+                        if (data.auth == AuthMethod.NONE || data.auth == AuthMethod.ERROR)
+                        {
+                            data.auth = AuthMethod.UNKNOWN;
+                        }
                     }
                     else
                     {
                         // A non-401 failure resets the method before the retry. A 401 without a
-                        // recognised scheme keeps the current method.
+                        // recognised scheme keeps the current method, unless that method is NONE or ERROR.
                         data.auth = AuthMethod.UNKNOWN;
                     }
 
@@ -205,6 +209,10 @@ namespace QuameLor.Core.CustomUrlScheme
                             {
                                 data.auth = AuthMethod.NTLM;
                             }
+                        }
+                        if (data.auth == AuthMethod.NONE || data.auth == AuthMethod.ERROR)
+                        {
+                            data.auth = AuthMethod.UNKNOWN;
                         }
                     }
                     else
