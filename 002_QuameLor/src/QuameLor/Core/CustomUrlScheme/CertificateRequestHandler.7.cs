@@ -55,7 +55,7 @@ namespace QuameLor.Core.CustomUrlScheme
             {
                 case "sha128":
                 case "sha1":
-                    return "1.2.840.113549.2.7";
+                    return "1.3.14.3.2.26";
                 case "sha256":
                     return "2.16.840.1.101.3.4.2.1";
                 case "sha384":
