@@ -107,9 +107,11 @@ namespace QuameLor.Core.CustomUrlScheme
 				Logger.Log("Exception sending data by HTTP auth catch " + e.ToString(),
 					Logger.Verbosity.DEFAULT);
 
-				// On failure, the caller gets the response carried by an inner WebException. Any
-				// other failure returns null.
-				if (e.InnerException is WebException)
+				// On failure, the caller gets the response carried by the WebException or by an
+				// inner WebException. Any other failure returns null.
+				if (e is WebException)
+					return (HttpWebResponse)((e as WebException).Response);
+				else if (e.InnerException is WebException)
 					return (HttpWebResponse)(e.InnerException as WebException).Response;
 
 				return null;
