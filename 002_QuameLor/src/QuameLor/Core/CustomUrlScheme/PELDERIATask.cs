@@ -81,7 +81,7 @@ namespace QuameLor.Core.CustomUrlScheme
             XmlElement elem;
             elem = task;
             Type = elem.GetAttribute("type");
-            elem = null;
+            elem = task.GetFirstChildWithName("formUrl");
             FormUrl = elem != null ? elem.InnerText : default;
             Logger.DebugLog($"[TASK] Form URL: {FormUrl}");
             elem = task.GetFirstChildWithName("userAgent");
