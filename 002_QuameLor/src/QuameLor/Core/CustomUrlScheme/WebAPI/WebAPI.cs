@@ -173,6 +173,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                         if (ImageType != eImageType.None)
                         {
                             ImageSource = Base64ToString(imgElGroup.InnerText);
+                            ImageType = ParseImageType(imgElGroup.GetAttribute("type"), ImageSource);
                         }
                     }
                     catch (Exception)
@@ -524,7 +525,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 return;
             }
 
-            foreach (XmlElement n in el.ChildNodes)
+            foreach (XmlElement n in el.ChildNodes.OfType<XmlElement>())
             {
                 if ("header".Equals(n.LocalName))
                 {
