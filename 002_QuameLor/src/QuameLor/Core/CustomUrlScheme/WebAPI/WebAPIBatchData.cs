@@ -509,6 +509,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
                     if (task.Data == null)
                     {
+                        EnqueueNextTask();
                         return;
                     }
 
