@@ -231,7 +231,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                            PreparedLocalDocument = new WebAPIFileInput(this.Input, fileName);
                         else
                         {
-                           PreparedLocalDocument =  new WebAPIFileInput(Util.GetTempFile_Display(true, ".pdf"), fileName);
+                           PreparedLocalDocument =  new WebAPIFileInput(Util.GetTempFile_Display(true, string.IsNullOrEmpty(System.IO.Path.GetExtension(this.Input)) ? ".pdf" : System.IO.Path.GetExtension(this.Input)), fileName);
                             File.WriteAllBytes(PreparedLocalDocument.Path, this.mData);
                         }
                         
@@ -310,13 +310,13 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                     }
                     else if (this.InputFormat == IOFormat.OFFICE)
                     {
-                        // The file is placed directly in the temp folder, named by the extension
-                        // mapped from InputContentType. With no mapping, a .pdf temp file is used.
+                        // The file is a temp file with the extension mapped from InputContentType.
+                        // With no mapping, a .pdf temp file is used.
                         string extension = MimeTypeMap.GetExtension(this.InputContentType, true);
                         if (extension == null)
                             PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFile_Display(true, ".pdf"), fileName);
                         else
-                            PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFolder(true) + "\\" + extension, fileName);
+                            PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFile(null, extension), fileName);
 
                         File.WriteAllBytes(PreparedLocalDocument.Path, this.mData);
 
