@@ -287,7 +287,8 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                         }
                         else
                         {
-                            PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFile_Display(true, "pdf"), name);
+                            String localExtension = System.IO.Path.GetExtension(Input);
+                            PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFile_Display(true, String.IsNullOrEmpty(localExtension) ? "pdf" : localExtension.TrimStart('.')), name);
 
                             File.WriteAllBytes(PreparedLocalDocument.Path, mData);
                         }
