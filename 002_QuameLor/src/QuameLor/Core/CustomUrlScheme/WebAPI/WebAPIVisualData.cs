@@ -61,6 +61,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                         if (ImageType != eImageType.None)
                         {
                             ImageSource = Base64ToString(image.InnerText);
+                            ImageType = ParseImageType(image.GetAttribute(WebAPISignaturePDFJAR.ATTR_TYPE), ImageSource);
                         }
                     }
                     catch (Exception) { }
