@@ -31,7 +31,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
             if (el == null) return;
 
             string pageString = el.GetAttribute("page");
-            if (!string.IsNullOrWhiteSpace(pageString)) int.TryParse(pageString, out Page);
+            if (!string.IsNullOrWhiteSpace(pageString) && int.TryParse(pageString, out int page)) Page = page;
 
             var geometryString = el.GetAttribute("geometry");
             if (!string.IsNullOrEmpty(geometryString))
