@@ -224,12 +224,14 @@ namespace QuameLor.Core
             // ENC_ALG_UNKNOWN marks that no encryption algorithm has been chosen.
             encAlgorithm = PDFEncryptAlg.ENC_ALG_UNKNOWN;
             UserPass = OwnerPass = "";
+            OpenPass = "";
             // By default every action is allowed and the caller is treated as owner, so
             // HasForbiddenActions returns false after a reset.
             bAllowPrint = bAllowModify = bAllowExtract = bAllowAnnotModification =
             bAllowFillForms = bAllowAccessSupport = bAllowAssembleDoc = true;
             IsOwner = true;
             HasUserPass = false;
+            HasOwnerPass = false;
         }
 
         /// <summary>
