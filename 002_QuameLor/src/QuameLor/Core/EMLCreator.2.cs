@@ -68,8 +68,8 @@ namespace QuameLor.Core
                         writer.WriteLine();
                         writer.WriteLine("--" + boundary);
                     }
-                    writer.WriteLine("Content-Type: text/plain; charset=\"us-ascii\"");
-                    writer.WriteLine("Content-Transfer-Encoding: 7bit");
+                    writer.WriteLine("Content-Type: text/plain; charset=\"utf-8\"");
+                    writer.WriteLine("Content-Transfer-Encoding: 8bit");
                     writer.WriteLine();
                     writer.WriteLine(Util.StringOrEmpty(Body));
 
