@@ -47,12 +47,12 @@ namespace QuameLor.Core
                     writer.WriteLine("X-Unsent: 1"); //required to make the email appear as a draft - so that it's opened as an editable window
 
                     writer.WriteLine("To: " + string.Join(",", To));
-                    writer.WriteLine("Content-Type: multipart/mixed");
+                    writer.WriteLine("MIME-Version: 1.0");
                     if (To.Count > 0){
                         writer.WriteLine("Bcc: " + string.Join(",", To));
                     }
                     if (Cc.Count > 0){
-                        writer.WriteLine("Bcc: " + string.Join(",", Cc));
+                        writer.WriteLine("Cc: " + string.Join(",", Cc));
                     }
                     if (Bcc.Count > 0){
                         writer.WriteLine("Bcc: " + string.Join(",", Bcc));
@@ -73,7 +73,7 @@ namespace QuameLor.Core
                     }
 
                     writer.WriteLine("Content-Type: text/plain; charset=utf-8");
-                    writer.WriteLine("Content-Transfer-Encoding: quoted-printable");
+                    writer.WriteLine("Content-Transfer-Encoding: 8bit");
                     writer.WriteLine();
                     writer.WriteLine(Util.StringOrEmpty(Body));
 
