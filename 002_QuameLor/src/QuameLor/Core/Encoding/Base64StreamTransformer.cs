@@ -34,7 +34,7 @@ namespace QuameLor.Core.Encoding {
       int final_len = 0;
 
       do {
-        nread = this.inStream.Read(buf_2, 0, buf_2.Length);
+        nread = ReadFully(buf_2);
         if (nread == buf_2.Length) {
           // The TransformBlock method transforms 3 input bytes to 4 base64 encoded
           // bytes - we'll write that out to the output stream.
@@ -79,7 +79,7 @@ namespace QuameLor.Core.Encoding {
       int final_len = 0;
 
       do {
-        nread = this.inStream.Read(buf_4, 0, buf_4.Length);
+        nread = ReadFully(buf_4);
         if (nread == buf_4.Length) {
           // The  TransformBlock method buffers the input bytes until it can retrieve
           // 3 bytes, at which point it then transforms - we'll write that out to the output stream.
@@ -105,6 +105,19 @@ namespace QuameLor.Core.Encoding {
       }
 
       return final_len;
+    }
+
+    // Fills buf from the input unless the end comes first; returns the bytes read.
+    private int ReadFully(byte[] buf) {
+      int total = 0;
+      while (total < buf.Length) {
+        int n = this.inStream.Read(buf, total, buf.Length - total);
+        if (n <= 0) {
+          break;
+        }
+        total += n;
+      }
+      return total;
     }
 
     public void Dispose() {
