@@ -273,6 +273,8 @@ namespace QuameLor.Core.EncryptedFiles
                         {
                             Logger.Log("Encrypt all stuff directly here with another (current) version", Logger.Verbosity.DEFAULT);
                             EncryptContent_Internal(output, CipherVersion, null, keyOffset);
+                            // The next decrypt reloads the rewritten file, so the key matches its header.
+                            mContent = null;
                         }
                     }
                     else if (DetectedEncryption == Encryption.AES)
@@ -396,6 +398,7 @@ namespace QuameLor.Core.EncryptedFiles
                             if (failedContent != null)
                             {
                                 writer.Write(failedContent);
+                                success = true;
                             }
                         }
                     }
