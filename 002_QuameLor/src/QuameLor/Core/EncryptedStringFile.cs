@@ -184,6 +184,7 @@ namespace QuameLor.Core
                                Version,
                                null,
                                keyOffset);
+                            mContents = null;
                         }
                         else if (mDetectedEncryption == DetectedEncryption.AES)
                         {
@@ -268,11 +269,6 @@ namespace QuameLor.Core
                         {
                             b = true;
                             streamWriter.Write(has256Data);
-                            // Version, IsEncrypted and NeedsResaving change only when encrypted
-                            // data was actually written.
-                            Version = newVersion;
-                            IsEncrypted = true;
-                            NeedsResaving = false;
                         }
                         else if (onEncryptFailed != null)
                         {
@@ -305,6 +301,14 @@ namespace QuameLor.Core
                     if (fileExists && !Util.Move(fileToWrite, Path, MoveOptions.None))
                     {
                         Logger.Log("Failed to move file.", Logger.Verbosity.DEFAULT);
+                    }
+                    else
+                    {
+                        // Version, IsEncrypted and NeedsResaving change only when encrypted
+                        // data was actually written and is in place at Path.
+                        Version = newVersion;
+                        IsEncrypted = true;
+                        NeedsResaving = false;
                     }
                 }
                 else // we should remove the temp file that was to be created or left over from last time
