@@ -79,7 +79,8 @@ namespace QuameLor.Core
             {
                 lock (_objectLock)
                 {
-                    _cancellationTokenSource = null;
+                    if (_cancellationTokenSource?.Token == cancellationToken)
+                        _cancellationTokenSource = null;
                 }
             }
         }
