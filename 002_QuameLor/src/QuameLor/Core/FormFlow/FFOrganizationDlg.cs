@@ -35,6 +35,7 @@ namespace QuameLor.Core.FormFlow
                 if (this.comboBoxOrganization.Items.Count > 0)
                     this.comboBoxOrganization.SelectedIndex = 0;
             }
+            buttonOK.Enabled = (comboBoxOrganization.SelectedIndex >= 0);
         }
 
         /// <summary>
