@@ -70,7 +70,7 @@ namespace QuameLor.Core.FormFlow
                 WebRequest rq = base.GetWebRequest(uri);
 
                 // add the user agent and the user's credentials
-                rq.Headers.Add("User-Agent", Common.AppUserAgent);
+                ((HttpWebRequest)rq).UserAgent = Common.AppUserAgent;
                 rq.Timeout = 180000; // 3 minutes
                 // With a username, the Basic header is sent up front on every request. "user:pw"
                 // encodes as "dXNlcjpwdw==". A blank or whitespace-only username falls through to
