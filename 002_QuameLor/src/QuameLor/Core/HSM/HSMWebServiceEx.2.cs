@@ -219,6 +219,7 @@ namespace QuameLor.Core.HSM
 					if (string.IsNullOrWhiteSpace(u))
 					{
 						Logger.Log("Signer server URL is null or empty, using default.", Logger.Verbosity.DEFAULT);
+						u = this.BackupUrl;
 					}
 					else
 					{
@@ -331,9 +332,9 @@ namespace QuameLor.Core.HSM
 						//Read 8 bytes for file type identification
 						byte[] identityBytes = new byte[8];
 						int readBytes = inS.Read(identityBytes, 0, 8);
-						// A file shorter than three bytes leaves these buffer bytes at zero, so it
+						// A file shorter than two bytes leaves these buffer bytes at zero, so it
 						// is treated as XML602FORM.
-						if (identityBytes[1] == 80 && identityBytes[2] == 75)
+						if (identityBytes[0] == 80 && identityBytes[1] == 75)
 						{//if zip file signature found
 							docType = DocType.CMSPKCS7;
 						}
@@ -1332,7 +1333,7 @@ namespace QuameLor.Core.HSM
 							try
 							{
 								Uri u = new Uri(this.Url);
-								loc = u.Scheme + "://" + u.Host + loc;
+								loc = u.GetLeftPart(UriPartial.Authority) + loc;
 								Logger.Log("VALNODEX.eSigner.FRM.HSMWebServiceEx.GetVersionInfo - new location: " + loc, Logger.Verbosity.DEFAULT);
 							}
 							catch (Exception innerExc)
