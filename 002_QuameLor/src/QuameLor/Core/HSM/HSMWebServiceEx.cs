@@ -1088,7 +1088,7 @@ namespace QuameLor.Core.HSM
                             try
                             {
                                 Uri prevUri = new Uri(this.Url);
-                                newUrl = string.Concat(prevUri.Scheme, "://", prevUri.Host, newUrl);
+                                newUrl = string.Concat(prevUri.Scheme, "://", prevUri.Authority, newUrl);
                                 Logger.Log("Relative Url redirection: " + newUrl, Logger.Verbosity.DEFAULT);
                             }
                             catch (Exception ex)
