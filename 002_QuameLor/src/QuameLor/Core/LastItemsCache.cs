@@ -44,7 +44,7 @@ namespace QuameLor.Core
             protected set { mActive = value; }
         }
 
-        public Int32 Count { get { return mCache.Count; } }
+        public Int32 Count { get { return mCache == null ? 0 : mCache.Count; } }
 
         public event OnCacheChanged CacheChanged;
 
