@@ -425,13 +425,16 @@ namespace QuameLor.Core.Logging
         {
             int currentManagedThreadId = Util.GetCurrentManagedThreadId();
             string threadIndent = string.Empty;
-            if (indentLevelForThreads != null)
+            lock (IndentLock)
             {
-                // Threads without their own entry borrow the main thread's indentation. Thread 1
-                // itself falls back to empty.
-                if (!indentLevelForThreads.TryGetValue(currentManagedThreadId, out threadIndent) && currentManagedThreadId > 1)
+                if (indentLevelForThreads != null)
                 {
-                    indentLevelForThreads.TryGetValue(1, out threadIndent);
+                    // Threads without their own entry borrow the main thread's indentation. Thread 1
+                    // itself falls back to empty.
+                    if (!indentLevelForThreads.TryGetValue(currentManagedThreadId, out threadIndent) && currentManagedThreadId > 1)
+                    {
+                        indentLevelForThreads.TryGetValue(1, out threadIndent);
+                    }
                 }
             }
 
