@@ -21,18 +21,17 @@ namespace QuameLor.Core.Login
 		#region Enums
 
 		/// <summary>
-		/// Values overlap: Alias = 1, Username = 2, Password = 3 (Username bit plus Alias), Type =
-		/// 4, URL = 5 (Type bit plus Alias). Setting Password also sets the Alias and Username
-		/// bits, so HasFlag(Password) is true whenever Alias and Username are both set.
+		/// Each value is a distinct bit: Alias = 1, Username = 2, Password = 8, Type = 4,
+		/// URL = 16.
 		/// </summary>
 		[Flags]
 		public enum eChangedValues
 		{
 			Alias = (1 << 0),
 			Username = (1 << 1),
-			Password = (1 << 1) | Alias,
+			Password = (1 << 3),
 			Type = (1 << 2),
-			URL = (1 << 2) | Alias
+			URL = (1 << 4)
 		};
 
 		#endregion Enums
@@ -282,7 +281,8 @@ namespace QuameLor.Core.Login
 			if (origLogin != null)
 			{
 				if (((origLogin as AppLogin602) != null && cbCompany.Checked) || ((origLogin as AppLoginCompany) != null && !cbCompany.Checked) ||
-					((origLogin as AppLoginSofa) != null && !cbSOFALogin.Checked))
+					((origLogin as AppLoginSofa) != null && !cbSOFALogin.Checked) ||
+					((origLogin as AppLogin602) != null && cbSOFALogin.Checked))
 				{
 					ChangedValues |= eChangedValues.Type;
 				}
@@ -414,6 +414,7 @@ namespace QuameLor.Core.Login
 				}
 				if (!AddLogin(Login))
 				{
+					AddLogin(origLogin);
 					DialogResult result = Util.ShowMessage(this, Resources.Error_EditLogin_FailedToChangeType, Resources.Warning,
 						MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;
@@ -464,7 +465,7 @@ namespace QuameLor.Core.Login
 			bg.DoWork += new DoWorkEventHandler(this.companyCheckWS_Work);
 			bg.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.companyCheckWS_Completed);
 			BeginWaiting(Resources.ConnectingToService, false);
-			bg.RunWorkerAsync();
+			bg.RunWorkerAsync(new string[] { CompanyURL, tbUser.Text, tbPassword.Text });
 		}
 
 		#region Non-generated
@@ -477,13 +478,15 @@ namespace QuameLor.Core.Login
 				string userName = string.Empty;
 				string password = string.Empty;
 				bool fromFormFlow = false;
+				string[] args = (string[])e.Argument;
+				string companyUrl = args[0];
 
-				Log("companyCheckWS_Work, (company: " + CompanyURL + ")", Verbosity.DEFAULT);
+				Log("companyCheckWS_Work, (company: " + companyUrl + ")", Verbosity.DEFAULT);
 
 				// Check FormFlow
-				if (FFAuth.CheckUrl(CompanyURL))
+				if (FFAuth.CheckUrl(companyUrl))
 				{
-					FFAuth ffAuth = new FFAuth(CompanyURL, tbUser.Text, tbPassword.Text);
+					FFAuth ffAuth = new FFAuth(companyUrl, args[1], args[2]);
 
 					if (ffAuth.GetInfo())
 					{
@@ -510,19 +513,19 @@ namespace QuameLor.Core.Login
 				{
 					// The suffix is checked before any scheme is added. Unlike Save, the textbox
 					// is left unchanged.
-					if (!CompanyURL.EndsWith("WS/SPCompany.asmx", StringComparison.OrdinalIgnoreCase))
+					if (!companyUrl.EndsWith("WS/SPCompany.asmx", StringComparison.OrdinalIgnoreCase))
 					{
-						e.Result = new WarningException(string.Format(Resources.Request_Company_URL_Asmx, CompanyURL));
+						e.Result = new WarningException(string.Format(Resources.Request_Company_URL_Asmx, companyUrl));
 						return;
 					}
 
-					if (!CompanyURL.HasHttpScheme() && !CompanyURL.HasHttpsScheme())
-						wsUrl = "https://" + CompanyURL;
+					if (!companyUrl.HasHttpScheme() && !companyUrl.HasHttpsScheme())
+						wsUrl = "https://" + companyUrl;
 					else
-						wsUrl = CompanyURL;
+						wsUrl = companyUrl;
 
-					userName = tbUser.Text;
-					password = tbPassword.Text;
+					userName = args[1];
+					password = args[2];
 				}
 
 				e.Result = GetVersionInfo(new CurrentUserData(userName, password, wsUrl), fromFormFlow);
