@@ -67,6 +67,7 @@ namespace QuameLor.Core.Login.Agent {
                         return false;
                     }
                     AppDomain assemblyLoadCheckDomain = AppDomain.CreateDomain("C29E296R9A4B43D19B7AB123D38D7DOP");
+                    try {
                     foreach (Process process in loginAgentProcesses) {
                         if (currentUser.EqualsIgnoreCase(process.GetUser())) {
                             string procFilename = process.MainModule?.FileName;
@@ -112,12 +113,14 @@ namespace QuameLor.Core.Login.Agent {
                             } catch (Exception) {
                                 //Ignore
                             } finally {
-                                AppDomain.Unload(assemblyLoadCheckDomain);
                                 if (loadedAssembly != null) {
                                     loadedAssembly = null;
                                 }
                             }
                         }
+                    }
+                    } finally {
+                        AppDomain.Unload(assemblyLoadCheckDomain);
                     }
                 }
             } catch (Exception ex) {
