@@ -112,7 +112,7 @@ namespace QuameLor.Core.Login
 
 		public override string GetAccessToken(bool rethrow)
 		{
-			return GetAccessTokenAsync(rethrow).Result;
+			return Task.Run(() => GetAccessTokenAsync(rethrow)).Result;
 		}
 
 		public override async Task<string> GetUserNameAsync(bool rethrow)
@@ -133,13 +133,17 @@ namespace QuameLor.Core.Login
 			catch (Exception)
 			{
 				Logger.Log(CertificateFilters.StringTable.Get(299473));
+				if (rethrow)
+				{
+					throw;
+				}
 				return string.Empty;
 			}
 		}
 
 		public override string GetUserName(bool rethrow)
 		{
-			return GetUserNameAsync(rethrow).Result;
+			return Task.Run(() => GetUserNameAsync(rethrow)).Result;
 		}
 
 		public async Task ClearAllEntraAccountsAsync()
