@@ -81,13 +81,13 @@ namespace QuameLor.Core.Login
         }
         public static string GetAccInfoUrl()
         {
-            const string Url_Info = @"https://accounts-{0}.service.example/myaccount/setting.aspx";
+            const string Url_Info = @"https://accounts{0}.service.example/myaccount/setting.aspx";
             string env = "";
-            // Outside Prod the lower-case environment name fills the host placeholder; in Prod the
+            // Outside Prod a hyphen and the lower-case environment name fill the host placeholder; in Prod the
             // placeholder gets no text.
             if (!RegistrySettings.Debug.UserEnv_IsPROD())
             {
-                env = RegistrySettings.Debug.UserEnv.ToString().ToLower();
+                env = "-" + RegistrySettings.Debug.UserEnv.ToString().ToLower();
             }
             return string.Format(Url_Info, env);
         }
