@@ -197,7 +197,7 @@ namespace QuameLor.Core.Login
 				try
 				{
 					EncryptedFiles.EncryptedStringFile	esf		= new EncryptedFiles.EncryptedStringFile(GetStoredLoginsFilePath());
-					string								strLogins	= esf.Load(false);
+					string								strLogins	= esf.Load(true);
 					// Unrecognised encryption leaves EncryptionVersion unchanged, so a file read
 					// first this way is decoded with the old Unprotect path.
 					if (esf.UsesSupportedEncryption)
@@ -239,6 +239,7 @@ namespace QuameLor.Core.Login
 				catch (Exception ex)
 				{
 					Logger.Log("StoredLogins_ReloadFromFile_FileError" + ex.ToString(), Logger.Verbosity.DEFAULT);
+					return;
 				}
 
 				// The file is rewritten to absorb a registry login, to upgrade an old cipher, or
