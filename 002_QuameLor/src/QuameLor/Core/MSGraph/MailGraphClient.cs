@@ -205,10 +205,17 @@ namespace QuameLor.Core.MSGraph
         {
             //Post, since there is no body needed
             StringContent dataToSend = new StringContent("");
-            using (HttpResponseMessage response = await PostAsync(CreateRequestUrl(msgId) + "createReply", dataToSend))
+            HttpResponseMessage response = null;
+            try
             {
+                response = await PostAsync(CreateRequestUrl(msgId) + "createReply", dataToSend);
                 await EnsureSuccessStatusCode(response);
                 return response;
+            }
+            catch (Exception)
+            {
+                response?.Dispose();
+                throw;
             }
         }
     }
