@@ -39,6 +39,8 @@ namespace QuameLor.Core
         {
             // Reads one character. If it is not '<', that character is dropped, and nestingLevel
             // is still incremented below.
+            if (reader == null)
+                return;
             int ch = reader.Read();
 
             // End of stream
@@ -47,8 +49,9 @@ namespace QuameLor.Core
                 // Close the reader
                 reader.Close();
                 // Closing the StreamReader also closes the stream passed in. Any later Read call
-                // fails on the disposed reader.
+                // returns without reading.
                 reader.Dispose();
+                reader = null;
                    
                 // Done
                 return;
