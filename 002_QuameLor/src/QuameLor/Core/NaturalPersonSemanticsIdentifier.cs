@@ -99,7 +99,7 @@ namespace QuameLor.Core
                 return null;
 
             var typeString = type_and_country.Substring(0, 3);
-            var nationalIdentifier = typeString.EndsWith("N"); //national identifier
+            var nationalIdentifier = typeString.EndsWith("N") && !Enum.IsDefined(typeof(IdentityType), typeString); //national identifier
 
             //for "non type-specific" natural person identifier - the country code is not specified -> set to empty, to pass the identifier parse
             //e.g. http://uri.etsi.org/Identifier/2019/70-v1.0.pdf
