@@ -100,7 +100,7 @@ namespace QuameLor.Core.PELDERIA
         {
             base.Reset();
             CertFilterStr = CertType = Format = null;
-            Certificates.Clear();
+            Certificates?.Clear();
         }
     }
 
