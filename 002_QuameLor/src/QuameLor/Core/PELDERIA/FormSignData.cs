@@ -59,13 +59,18 @@ namespace QuameLor.Core.PELDERIA
                         request.Method = "GET";
                         request.Headers.Add("traceparent", Dalvavia.Generators.Traceparent.GenerateNew().ToString());
                         WebRequest requestWithProxy = Util.ApplyProxy(request);
-                        var response = (HttpWebResponse)request.GetResponse();
-                        if (response == null) Logger.Log("GET failed.", Logger.Verbosity.DEFAULT);
-                        else Logger.Log($"GET status: {response.StatusCode}",Logger.Verbosity.DEFAULT);
-                        if (response.StatusCode == HttpStatusCode.OK)
+                        using (var response = (HttpWebResponse)request.GetResponse())
                         {
-                            DataPreviewStr = Util.StreamToString(response.GetResponseStream());
-                            Logger.DebugLog(DataPreviewStr);
+                            if (response == null) Logger.Log("GET failed.", Logger.Verbosity.DEFAULT);
+                            else Logger.Log($"GET status: {response.StatusCode}",Logger.Verbosity.DEFAULT);
+                            if (response.StatusCode == HttpStatusCode.OK)
+                            {
+                                using (var responseStream = response.GetResponseStream())
+                                {
+                                    DataPreviewStr = Util.StreamToString(responseStream);
+                                }
+                                Logger.DebugLog(DataPreviewStr);
+                            }
                         }
                     } catch (Exception e) { Logger.Log("Url load failed: " + e.ToString(),Logger.Verbosity.DEFAULT); }
                 }
