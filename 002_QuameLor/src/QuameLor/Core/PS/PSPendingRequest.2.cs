@@ -237,6 +237,7 @@ namespace QuameLor.Core.PS
         /// <summary>
         /// Serial number formatted HEX without ':'
         /// </summary>
+        [JsonProperty]
         public string StorageSerial { get => mStorageSerial; private set => mStorageSerial = value; }
 
         /// <summary>
