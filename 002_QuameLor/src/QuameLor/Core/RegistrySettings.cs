@@ -201,10 +201,9 @@ namespace QuameLor.Core
                 public static void DeleteUserAndPassword()
                 {
                     using var key = Registry.CurrentUser.OpenSubKey(Constants.Registry.Paths.mSigner, true);
-                    // The one-argument DeleteValue throws when the value is missing; the
-                    // null-conditional only covers a missing key.
-                    key?.DeleteValue("TSAAuthentication");
-                    key?.DeleteValue("TSAAuthorizationPass");
+                    // A missing value is ignored; the null-conditional covers a missing key.
+                    key?.DeleteValue("TSAAuthentication", false);
+                    key?.DeleteValue("TSAAuthorizationPass", false);
                 }
             }
         }
@@ -983,15 +982,14 @@ namespace QuameLor.Core
 
             bool loadedSuccess = SignPDFIsolationSettings.LoadFromRegistry(out bool imported);
 
-            // The user Flags defaults to -1, so ApplyFlags runs only when the user hive holds a
-            // positive value. The machine Flags (default 1) is passed as the company-features
-            // value. When ApplyFlags is skipped, CompanyFeatures stays as it was (null on first
-            // load), and StartScreenEnable is not read.
+            // The user Flags defaults to -1, so the flag bits are applied only when the user hive
+            // holds a positive value. The machine Flags (default 1) is passed as the
+            // company-features value. When the bits are not applied, StartScreenEnable is not
+            // read.
             int flagsForSignerSettings = Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, "Flags", -1).ToInt();
             int flagsForMachineSettings = Util.Registry_GetValue_Safe(Constants.Registry.Keys.Machine.SIGNER, "Flags", 1).ToInt();
             Logger.Log(string.Format("flagsForSignerSettings = {0}, flagsForMachineSettings = {1}", flagsForSignerSettings, flagsForMachineSettings), Logger.Verbosity.DEFAULT);
-            if (flagsForSignerSettings > 0)
-                ApplyFlags(flagsForSignerSettings, flagsForMachineSettings);
+            ApplyFlags(flagsForSignerSettings, flagsForMachineSettings);
 
             // This must follow ApplyFlags, because RememberMainWindowSizePos comes from flag bit
             // 0x1000.
@@ -1160,8 +1158,8 @@ namespace QuameLor.Core
         /// Builds the value written to the user Flags. The obsolete STARTSCREEN and CHECKUPDATE
         /// bits are never written; those settings are saved as their own values. For example,
         /// expiring-certificate checks plus signature history give 0x04 | 0x100 = 0x104 = 260. If
-        /// every bit is clear this returns 0, and Load skips ApplyFlags for a value that is not
-        /// positive.
+        /// every bit is clear this returns 0, and Load applies no flag bits for a value that is
+        /// not positive.
         /// </summary>
         public static int ComputeSaveValue()
         {
