@@ -335,7 +335,7 @@ namespace QuameLor.Core.SignLog
                         if (!sourceValue.EqualsIgnoreCase(escapedValue))
                         {
                             valueFixed = true;
-                            return xmlString.Replace(sourceValue, escapedValue);
+                            return xmlString.Substring(0, startIndex) + escapedValue + xmlString.Substring(endOfElement);
                         }
                     }
                 }   
@@ -824,15 +824,24 @@ namespace QuameLor.Core.SignLog
 
             var sb = new StringBuilder();
             sb.Append((SigningTime.Equals(DateTime.MinValue) ? Resources.Unknown_Masculinum : SigningTime.ToString(Resources.Format_DateTime_HM)) + separator);
-            sb.Append((string.IsNullOrEmpty(input) ? Resources.Unknown_Masculinum : input) + separator);
-            sb.Append(certificateInfo + separator);
+            sb.Append(CsvField(string.IsNullOrEmpty(input) ? Resources.Unknown_Masculinum : input) + separator);
+            sb.Append(CsvField(certificateInfo) + separator);
             sb.Append((TimeStampUsed ? (TimeStampStandalone ? Resources.SignRecord_StandaloneTimeStamp : Resources.CheckMark) : "") + separator);
             sb.Append(SignatureTypeToLocalizedString(SigType) + separator);
             sb.Append((Visualized ? Resources.CheckMark : string.Empty) + separator);
-            sb.Append(Util.StringOrEmpty(Reason) + separator);
-            sb.Append(Util.StringOrEmpty(Location) + separator);
-            sb.Append(Util.StringOrEmpty(Identity) ?? "");
+            sb.Append(CsvField(Util.StringOrEmpty(Reason)) + separator);
+            sb.Append(CsvField(Util.StringOrEmpty(Location)) + separator);
+            sb.Append(CsvField(Util.StringOrEmpty(Identity)) ?? "");
             return sb.ToString();
+        }
+
+        private static string CsvField(string value)
+        {
+            if (value != null && (value.Contains(";") || value.Contains("\"") || value.Contains("\n") || value.Contains("\r")))
+            {
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            }
+            return value;
         }
 
         /// <summary>
