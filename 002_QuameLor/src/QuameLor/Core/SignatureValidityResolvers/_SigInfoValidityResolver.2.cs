@@ -112,7 +112,7 @@ namespace QuameLor.Core.SignatureValidityResolvers
                 throw new ArgumentException("Unexpected custom result definition (name: " + name + ").");
 
             // Are we probably processing a default configuration, where the internal validation result has already been added?
-            var existingNode = this.mResults.Find((vr) => vr.InternalID.EqualsIgnoreCase(id));
+            var existingNode = string.IsNullOrEmpty(id) ? null : this.mResults.Find((vr) => vr.InternalID.EqualsIgnoreCase(id));
             
             // If so, simply update it with the possible new name, priority, etc, and we are done; nothing more should be done
             if(existingNode != null)
