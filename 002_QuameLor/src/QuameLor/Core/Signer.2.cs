@@ -60,7 +60,8 @@ namespace QuameLor.Core
                             if (!passworded)
                             {
                                 SetErrorText(Core.Properties.Resources.Error_Sign_Secured);
-                                return SignerErrorCode.PasswordRequired;
+                                result = SignerErrorCode.PasswordRequired;
+                                return result;
                             }
                         }
                         catch (Exception e)
@@ -144,6 +145,7 @@ namespace QuameLor.Core
                             signRectWidth = signRectHeight / multiply;
 
                             textBoxWidth = area.Width - signRectHeight;
+                            textBoxHeight = signRectWidth;
 
                             paddingHorizontal = signRectWidth / 4;
 
@@ -481,7 +483,7 @@ namespace QuameLor.Core
                 {
                     Logger.Log("Unexpected error: " + e.ToString(), Logger.Verbosity.DEFAULT);
                     string tspError = Core.Properties.Resources.Error_Sign_TimeStamp;
-                    if (Common.UserData.Type == CurrentUserData.LoginType.LoginCompany)
+                    if (Common.UserData != null && Common.UserData.Type == CurrentUserData.LoginType.LoginCompany)
                         tspError = Core.Properties.Resources.Error_Sign_TimeStamp_Company;
                     if (sigProps.DisableMessages)
                         SetErrorText(tspError);
