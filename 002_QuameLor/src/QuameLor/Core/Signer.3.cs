@@ -499,7 +499,7 @@ namespace QuameLor.Core
                     if (!File.Exists((string)e.Result) || e.Result.ToString().Length == 0)
                     {
                         Logger.Log($"File.Exists(e.Result) = {File.Exists((string)e.Result)}", Logger.Verbosity.DEFAULT);
-                        Logger.Log($"e.Result.Length = {e.Result.ToString().Length}", Logger.Verbosity.DEFAULT);
+                        Logger.Log($"e.Result.Length = {e.Result?.ToString().Length ?? 0}", Logger.Verbosity.DEFAULT);
 
                         LastSigningStatusCode = SigningStatusCode.ExceptionInternal;
                     }
