@@ -32,6 +32,8 @@ namespace QuameLor.Core
                     props.BluetoothCertInfo.Password =
                         Util.InvokeAskForPassword(props.UIContext, PasswordDlg.PasswordDlgMode.BluetoothRemoteCertificate,
                         props.BluetoothCertInfo.SubjectCN);
+                    if (props.BluetoothCertInfo.Password == null)
+                        throw new CertificateFilters.BTFailureException(Resources.Error_Sign_Cancelled);
 
                     var resp = Callbacks.OnBTSignHash?.Invoke(tbsHash, props.BluetoothCertInfo.Alias, props.BluetoothCertInfo.Password, props.HashAlgorithm);
 
@@ -48,7 +50,10 @@ namespace QuameLor.Core
                         Logger.Log($"{Resources.LogSigningResultsBtError}: {signingResult.resultCode}", Logger.Verbosity.DEFAULT);
                         DialogResult result = Util.InvokeMessageBox(Common.MainForm,
                             string.Format(Resources.Error_Sign_General, Util.GetLocalizedBTResult(signingResult.resultCode)), Resources.Error,
-                            MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
+
+                        if (result != DialogResult.Retry)
+                            throw new Bluetooth.Model.BTException(signingResult.resultCode.ToString());
                     }
 
                     if (signingResult.resultCode == Bluetooth.Model.BTResultCode.OK)
@@ -152,17 +157,13 @@ namespace QuameLor.Core
                                                   ref int chainValidationResult)
         {
             //
-            // accept the certificate, remember whether a root CA issued it
+            // remember whether a root CA issued the certificate
             //
             if (certificate != null)
             {
                 IsInitialized = certificate.IssuerName.CommonName.Contains("Root CA") ||
                                 certificate.IssuerName.CommonName.Contains("SolraLix_RootCA");
             }
-
-
-            validationResult = SBX509.TSBCertificateValidity.cvOk;
-            chainValidationResult = 0;
         }
 
         /// <summary>
