@@ -179,7 +179,7 @@ namespace QuameLor.Core
 
                 Logger.DebugLog(Common.__Global.Getmsg(72488) + fullPath);
                 // create file
-                FileStream fs = new FileStream(fullPath, FileMode.OpenOrCreate);
+                FileStream fs = new FileStream(fullPath, FileMode.Create);
                 if (fs == null)
                 {
                     Logger.Log(Common.__Global.Getmsg(72515), Logger.Verbosity.DEFAULT);
@@ -267,6 +267,8 @@ namespace QuameLor.Core
                     if (stringRetCode != 0)
                     {
                         Logger.Log(Common.__Global.Getmsg(73021) + stringRetCode, Logger.Verbosity.DEFAULT);
+                        SetError(RetCodes.Unsuccessful);
+                        pfx = null;
                     }
                 }
 
