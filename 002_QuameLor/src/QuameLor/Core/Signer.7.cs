@@ -103,6 +103,10 @@ namespace QuameLor.Core
                 if (result2 == 0)
                 {
                     Logger.Log(Properties.Resources.Log_Sign_Success, Logger.Verbosity.DEFAULT);
+                    if (outputLen < output.Length)
+                    {
+                        Array.Resize(ref output, outputLen);
+                    }
                     return output;
                 }
                 else
