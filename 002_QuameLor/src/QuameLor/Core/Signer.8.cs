@@ -294,7 +294,7 @@ namespace QuameLor.Core
                                     Ref.URI = string.Concat(new[]
                                     {
                                         "#",
-                                        (XMLDOMDocument.DocumentElement).GetAttribute(":Id" + ds),
+                                        (XMLDOMDocument.DocumentElement).GetAttribute(ds + ":Id"),
                                         "_", DataNodeToSign.NodeName, "_"
                                     });
                                 }
