@@ -140,8 +140,12 @@ namespace QuameLor.Core
             // text fits smallest font size, try larger
             if (measuredTextSize.Width < area.Width && measuredTextSize.Height < dTextLineHeight)
             {
+                Font lastFitFont;
+                Size lastFitSize;
                 do
                 {
+                    lastFitFont = font;
+                    lastFitSize = measuredTextSize;
                     // Surplus is in pixels from TextRenderer. Larger gaps take bigger steps: an
                     // area 200 wide holding text 140 wide leaves 60, so the font grows by 3pt.
                     double surplus = area.Width - measuredTextSize.Width;
@@ -156,6 +160,8 @@ namespace QuameLor.Core
                     font = new Font(Util.StringOrDefault(fontName, "Dialog"), fontSize);
                     measuredTextSize = TextRenderer.MeasureText(measured, font);
                 } while (measuredTextSize.Width < area.Width && measuredTextSize.Height < dTextLineHeight);
+                font = lastFitFont;
+                measuredTextSize = lastFitSize;
             }
             else if (measuredTextSize.Width < area.Width)
             {
@@ -203,8 +209,8 @@ namespace QuameLor.Core
                 }
             }
 
-            // The last size measured is returned. Once minFontSize is reached, it may still exceed
-            // the area.
+            // Growing returns the last size that fitted; shrinking returns the last size measured,
+            // which once minFontSize is reached may still exceed the area.
             return new AdjustedText(measuredTextSize, font);
         }
 
