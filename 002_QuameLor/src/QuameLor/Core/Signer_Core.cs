@@ -171,6 +171,7 @@ namespace QuameLor.Core
                     TElOpenOfficeSignatureHandler sigHandler = new TElOpenOfficeSignatureHandler();
 
                     sigHandler.OnBeforeSign += new TSBOfficeXMLBeforeSignEvent(OnBeforeXmlSign);
+                    sigHandler.OnBeforeSign += new TSBOfficeXMLBeforeSignEvent(OnBeforeOpenOfficeSign);
                     sigHandler.OnPrepareSignature += new TSBOfficeXMLPrepareSignatureEvent(delegate(object sender, TElXMLSigner sig)
                     {
                         PrepareRemoteSign(sender, sig, sProps);
@@ -178,7 +179,7 @@ namespace QuameLor.Core
 
                     signer.SigningCertificatesDigestMethod = 3;
                     int sigIndex = officeDocument.AddSignature(sigHandler, true);
-                    signer.SigningTime = DateTime.Now;
+                    signer.SigningTime = DateTime.UtcNow;
                     sigHandler.XAdESProcessor = signer;
                     sigHandler.AddDocument();
                     signer.Generate(signer.XAdESForm);
