@@ -169,6 +169,7 @@ namespace QuameLor.Core.SigningProfiles
                                     certNotBeforeStr);
                                 Util.ShowMessage(parentForm, msg, Resources.Warning);
                             }
+                            return retval;
                         }
                         else if (certValidity == SigningProfile.CertValidity.Expired)
                         {
@@ -185,6 +186,7 @@ namespace QuameLor.Core.SigningProfiles
                                     certExpDateStr);
                                 Util.ShowMessage(parentForm, msg, Resources.Warning);
                             }
+                            return retval;
                         }
                     }
                     else if (signingProfile.DisplayWarningIfCertificateNotValid(parentForm, canChooseOtherProfile, out SigningProfile.CertValidity _)) return retval;
