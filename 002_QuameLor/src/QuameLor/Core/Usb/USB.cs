@@ -137,6 +137,7 @@ namespace QuameLor.Core.Usb {
             _smartCardInsertedHandler = cardInsertedHandler;
             _smartCardEjectedHandler = cardEjectedHandler;
 
+            Dispose();
             _insertWatcher = new ManagementEventWatcher(LocalEnumeratorDevicesConstants.DeviceInsertedEventQueryLocation);
             // The handler is attached before Start, so no arrival can be raised without a
             // subscriber.
