@@ -190,11 +190,13 @@ namespace QuameLor.Core
 				{
 					int bytesRead;
 					byte[] buffer = new byte[2048];
+					Decoder decoder = Encoding.UTF8.GetDecoder();
+					char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
 					do
 					{
 						bytesRead = responseStream.Read(buffer, 0, buffer.Length);
 						if (bytesRead > 0)
-							sb.Append(Encoding.UTF8.GetString(buffer, 0, bytesRead));
+							sb.Append(chars, 0, decoder.GetChars(buffer, 0, bytesRead, chars, 0));
 
 					} while (bytesRead > 0);
 				}
@@ -807,7 +809,13 @@ namespace QuameLor.Core
 			{
 				// Null data makes Protect return null, which SetValue rejects, so false is
 				// returned. The string is stored with the default kind for strings.
-				Registry.SetValue(key, value, Protect(data, entropy, scope));
+				string protectedData = Protect(data, entropy, scope);
+				if (protectedData != null && protectedData.Length == 0 && !string.IsNullOrEmpty(data))
+				{
+					Logger.Log("GuiDesktopUtil.cs: ReEncryptInRegistry error: data protection failed.", Logger.Verbosity.DEFAULT);
+					return false;
+				}
+				Registry.SetValue(key, value, protectedData);
 				return true;
 			}
 			catch (Exception ex)
@@ -928,7 +936,7 @@ namespace QuameLor.Core
 					string nameAndParams = uri.PathAndQuery;
 					//Strip path
 					int startOfFileName = nameAndParams.LastIndexOf('/');
-					if (startOfFileName > 0)
+					if (startOfFileName >= 0)
 						nameAndParams = nameAndParams.Substring(startOfFileName + 1);
 					//Strip params
 					int startOfParams = nameAndParams.IndexOf('?');
