@@ -212,18 +212,18 @@ namespace QuameLor.Core
                     // A value that itself contains '=' splits into more than two parts, so the
                     // whole entry is skipped.
                     if (keyValue.Length != 2) continue;
-                    // Attribute names are matched case-sensitively; any other key=value pair is
+                    // Attribute names are matched case-insensitively; any other key=value pair is
                     // taken as the cookie name and value, and the last such pair wins.
-                    if (keyValue[0].Equals("domain"))
+                    if (keyValue[0].Equals("domain", StringComparison.OrdinalIgnoreCase))
                     {
                         domain = keyValue[1];
                     }
-                    else if (keyValue[0].Equals("path"))
+                    else if (keyValue[0].Equals("path", StringComparison.OrdinalIgnoreCase))
                     {
                         path = keyValue[1];
                     }
                     else if (keyValue[0].Equals("HttpOnly")) continue;
-                    else if (keyValue[0].Equals("expires"))
+                    else if (keyValue[0].Equals("expires", StringComparison.OrdinalIgnoreCase))
                     {
                         // If parsing fails, expDate stays MinValue, so no Expires is set below.
                         DateTime.TryParse(keyValue[1], out expDate);
