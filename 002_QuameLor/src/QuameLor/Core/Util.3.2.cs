@@ -264,7 +264,7 @@ namespace QuameLor.Core {
         public static string GetDNStringAttribute(string dn, string attr) {
             var aliased = ASN1.OID.OIDsToAliases(dn);
             var dict = ParseDNStringAttributes(aliased, true);
-            return dict[attr];
+            return dict.TryGetValue(attr, out var value) ? value : null;
         }
 
 
