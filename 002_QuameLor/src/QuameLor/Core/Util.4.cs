@@ -155,7 +155,7 @@ namespace QuameLor.Core
           var uri = new Uri(path);
           string filenameWithExtension = uri.PathAndQuery;
           int slashIndex = filenameWithExtension.LastIndexOf("/");
-          if (slashIndex > 0)
+          if (slashIndex >= 0)
           {
             filenameWithExtension = filenameWithExtension.Substring(slashIndex + 1);
           }
@@ -548,6 +548,7 @@ namespace QuameLor.Core
         Logger.Log("File does not exists...create from resources", Logger.Verbosity.DEFAULT);
 
         //File does not exist, it is not present, or it is empty
+        Directory.CreateDirectory(Path.GetDirectoryName(retFile));
         using (Stream imageStream = GetDefaultSignatureImageResourceStream(out var _))
         {
           using (FileStream fs = System.IO.File.Create(retFile))
