@@ -186,7 +186,7 @@ namespace QuameLor.Core
 
 					// Only a headline matching this pattern is returned. Anything else, such as an
 					// error page, yields null.
-					bool match = Regex.Match(headline, @"^[1-9]{1}[[:digit:]]{3}$").Success;
+					bool match = Regex.Match(headline, @"^[1-9]{1}[0-9]{3}$").Success;
 					if (match)
 					{
 						Logger.Log("headline='{0}'", Logger.Verbosity.DEFAULT, headline);
