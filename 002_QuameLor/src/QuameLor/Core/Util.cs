@@ -484,9 +484,9 @@ namespace QuameLor.Core
 
                     // some headers are better to set from the point of HttpWebRequest
 
-                    if (key.Equals("content-type")) { request.ContentType = value; }
-                    else if (key.Equals("user-agent")) { request.UserAgent = value; }
-                    else if (key.Equals("connection"))
+                    if (key.Equals("content-type", StringComparison.OrdinalIgnoreCase)) { request.ContentType = value; }
+                    else if (key.Equals("user-agent", StringComparison.OrdinalIgnoreCase)) { request.UserAgent = value; }
+                    else if (key.Equals("connection", StringComparison.OrdinalIgnoreCase))
                     {
                         // HttpWebRequest rejects "keep-alive" or "close" through the Connection
                         // property, so keep-alive goes through KeepAlive. A value of "close"
@@ -501,9 +501,7 @@ namespace QuameLor.Core
                     else
                     {
                         // Restricted headers such as Host or Content-Length make Headers.Add throw
-                        // ArgumentException, which is caught below and returns false. The key
-                        // checks above are case-sensitive, so "Content-Type" written with capitals
-                        // also arrives here.
+                        // ArgumentException, which is caught below and returns false.
                         request.Headers.Add(key, value);
                     }
 
