@@ -263,8 +263,11 @@ namespace QuameLor.Core
                         {
                             // Only the first signature element is read. Unknown child elements are
                             // ignored.
-                            foreach (XmlElement element in xnodes[0].ChildNodes)
+                            foreach (XmlNode node in xnodes[0].ChildNodes)
                             {
+                                XmlElement element = node as XmlElement;
+                                if (element == null)
+                                    continue;
                                 if (element.Name.Equals(XML_ELEMENT_PAGE))
                                 {
                                     // If parsing fails, Page becomes 0 rather than keeping the
