@@ -136,7 +136,7 @@ namespace QuameLor.Core.Widgets
                     {
                         if (ImageAlign == ContentAlignment.MiddleLeft)
                         {
-                            _displayRect.X += Image.Width;
+                            displayRect.X += Image.Width;
                         }
                         var imagePosition = new Point();
                         if (ImageAlign == ContentAlignment.MiddleLeft)
