@@ -56,7 +56,7 @@ namespace QuameLor.Core.Widgets
 		private struct NotifyHeader
 		{
 			public IntPtr SourceHandle;
-			public int ControlId;
+			public IntPtr ControlId;
 			public int NotifyCode;
 		};
 
