@@ -48,7 +48,7 @@ namespace QuameLor.Core
 
         /// <summary>
         /// Only the first child whose local name matches exactly, case included, is used, and its
-        /// ParseString result is returned. Each child is cast to XmlElement.
+        /// ParseString result is returned. Children that are not elements are skipped.
         /// </summary>
         public bool Parse(string prefix, XmlNode node)
         {
@@ -57,8 +57,8 @@ namespace QuameLor.Core
             {
                 foreach (var child in node.ChildNodes)
                 {
-                    XmlElement xmlNode = (XmlElement)child;
-                    if (xmlNode.LocalName.Equals(LOCAL_NAME))
+                    XmlElement xmlNode = child as XmlElement;
+                    if (xmlNode != null && xmlNode.LocalName.Equals(LOCAL_NAME))
                     {
                         return ParseString(xmlNode.InnerText);
                     }
