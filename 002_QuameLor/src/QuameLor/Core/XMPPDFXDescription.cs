@@ -24,9 +24,9 @@ namespace QuameLor.Core
             {
                 foreach (XmlNode child in node.ChildNodes)
                 {
-                    var node2 = (XmlElement)child;
+                    var node2 = child as XmlElement;
                     // The match is exact-case, and the first such child decides the result.
-                    if (node2.LocalName.Equals("GTS_PDFXVersion")) return DoData(node2.InnerText);
+                    if (node2 != null && node2.LocalName.Equals("GTS_PDFXVersion")) return DoData(node2.InnerText);
                 }
             }
 
