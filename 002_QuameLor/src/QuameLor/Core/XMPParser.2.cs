@@ -146,9 +146,12 @@ namespace QuameLor.Core
                     int dbSize = 0x800;
                     byte[] dataBlock = new byte[dbSize];
                     int bytesRead = 0;
+                    Decoder decoder = Encoding.UTF8.GetDecoder();
                     while ((bytesRead = reader.Read(dataBlock)) != 0)
                     {
-                        string s = Encoding.UTF8.GetString(dataBlock, 0, bytesRead);
+                        char[] chars = new char[decoder.GetCharCount(dataBlock, 0, bytesRead)];
+                        decoder.GetChars(dataBlock, 0, bytesRead, chars, 0);
+                        string s = new string(chars);
                         sb.Append(s);
                         Array.Clear(dataBlock, 0, dbSize);
                     }
