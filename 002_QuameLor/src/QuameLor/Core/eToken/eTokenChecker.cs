@@ -196,6 +196,8 @@ namespace QuameLor.Core.eToken
                         // Assemblies loaded to read their GUID go into this domain, so unloading
                         // it releases them.
                         AppDomain loadDomain = AppDomain.CreateDomain("eTokenVersionLoadAppDomain");
+                        try
+                        {
                         foreach (var process in processes)
                         {
                             // Processes of other users are skipped, so eToken running in another
@@ -289,14 +291,18 @@ namespace QuameLor.Core.eToken
                                 }
                                 finally
                                 {                                        
-                                    // Выгружаем домен
-                                    AppDomain.Unload(loadDomain);
                                     if (exeAssembly != null)
                                     {
                                         exeAssembly = null;
                                     }
                                 }                                    
                             }
+                        }
+                        }
+                        finally
+                        {
+                            // Выгружаем домен
+                            AppDomain.Unload(loadDomain);
                         }
                     }
                     else
@@ -330,6 +336,7 @@ namespace QuameLor.Core.eToken
                 // event afterwards.
                 mCheckingAborted = true;
                 mPipeClient?.Dispose();
+                mPipeClient = null;
 
                 IsActive = false;
                 if (mCheckingThread != null)
