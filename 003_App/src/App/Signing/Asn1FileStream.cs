@@ -101,12 +101,12 @@ namespace App.Signing {
                 if (!InData) {
                 while (!Done && CanRead) {
                         int tag = ReadByte();
-                        // At end of file, bytes already gathered are returned. Only an empty call
-                        // returns -1.
+                        // At end of file, bytes already gathered are returned. An empty call
+                        // returns 0.
                         if (tag == -1) {
                             if (total > 0)
                                 return total;
-                            total = -1;
+                            total = 0;
                             return total;
                         }
 
@@ -206,6 +206,12 @@ namespace App.Signing {
                 // 900 and length 4096 read at most 100.
                 int wasRead = base.Read(buffer, offset, (int)Math.Min(dataRemain - dataRead, length));
                 if (wasRead == -1) return -1;
+                if (wasRead == 0 && length > 0)
+                {
+                    InData = false;
+                    dataRead = 0;
+                    return 0;
+                }
                 lastHasData = true;
                 dataRead += wasRead;
                 // Totals across every octet string delivered by this stream.
