@@ -61,7 +61,7 @@ namespace App.Signing {
     {
             Cursor = Cursors.WaitCursor;
 
-            using (System.IO.FileStream fsZFO = new System.IO.FileStream(filePath, System.IO.FileMode.Open))
+            using (System.IO.FileStream fsZFO = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
             {
                 DialogContext context = new DialogContext();
                 context.owner = this;
