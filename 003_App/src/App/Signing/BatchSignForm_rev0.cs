@@ -395,10 +395,11 @@ namespace App.Signing
                         // The bar moves one step per file. Value is reset before Maximum is set,
                         // so an empty list gives 0 of 0.
                         form.progressBar.Maximum = form.files.Count;
-                        // The handlers are attached only when the worker is first created, so
-                        // later runs do not add duplicate handlers.
-                        if (form.signWorker == null)
+                        // A new worker is created for each run that can start, so its handlers
+                        // belong to this run's context and are never attached twice.
+                        if (form.signWorker == null || !form.signWorker.IsBusy)
                         {
+                            form.signWorker?.Dispose();
                             form.signWorker = new System.ComponentModel.BackgroundWorker();
                             form.signWorker.DoWork += context.OnDoWork;
                             form.signWorker.RunWorkerCompleted += context.OnRunWorkerCompleted;
