@@ -57,7 +57,7 @@ namespace App.Signing
 
                     request.Method = "GET";
                     request.Credentials = new NetworkCredential(Common.UserData.UserName, Common.UserData.Password);
-                    request.Headers.Add("User-Agent", Common.AppUserAgent);
+                    request.UserAgent = Common.AppUserAgent;
                     request.Headers.Add("traceparent", Traceparent.GenerateNew(false).ToString());
                     Util.ApplyProxy(request);
 
