@@ -186,10 +186,12 @@ namespace App.Signing
 
                     XmlElement bodyElement = IsdsClient.CreateSoapElement(
                             soapDocument, IsdsClient.BodyTag, s, null);
-                    // Only LIST_RECEIVED gives the received-messages element name. Every other
-                    // list type is written as a sent-messages response.
+                    // Only LIST_RECEIVED and RECEIVED_FROM_CACHE give the received-messages element
+                    // name. Every other list type is written as a sent-messages response.
                     XmlElement messageLstResElement = IsdsClient.CreateWrapperElement(
-                            soapDocument, (this.ListType == DataMessageListType.LIST_RECEIVED ? "GetListOfReceivedMessagesResponse" : "GetListOfSentMessagesResponse"));
+                            soapDocument, (this.ListType == DataMessageListType.LIST_RECEIVED ||
+                                           this.ListType == DataMessageListType.RECEIVED_FROM_CACHE
+                                           ? "GetListOfReceivedMessagesResponse" : "GetListOfSentMessagesResponse"));
                     messageLstResElement.SetAttribute("xmlns:ns2", "http://isds.czechpoint.cz/20110527/types/");
                     XmlElement dmRecordsElement = IsdsClient.CreateWrapperElement(
                             soapDocument, "dmRecords");
