@@ -68,7 +68,7 @@ namespace App.Signing
             {
                 this._requestDelivery.Checked = this.SelectedFilters.Contains(1);
                 this._delivered.Checked = this._mode != FilterDialogMode.Archived && this.SelectedFilters.Contains(2);
-                this._revoked.Checked = this._mode == FilterDialogMode.Archived && this.SelectedFilters.Contains(2) || this.SelectedFilters.Contains(3);
+                this._revoked.Checked = this._mode == FilterDialogMode.Archived ? this.SelectedFilters.Contains(2) : this.SelectedFilters.Contains(3);
                 this._canceled.Checked = this._mode == FilterDialogMode.Archived && this.SelectedFilters.Contains(3) || this.SelectedFilters.Contains(4);
             }
 
