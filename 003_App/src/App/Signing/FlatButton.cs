@@ -87,6 +87,7 @@ public class FlatButton : Button
             var textSize = CreateGraphics().MeasureString(Text, Font);
             Width = (int) (textSize.Width + Margin.Left + Margin.Right);
         }
+        base.OnTextChanged(e);
     }
 
     protected override void OnEnabledChanged(EventArgs e)
