@@ -49,13 +49,23 @@ namespace App.Signing {
 
         /// <summary>
         /// This hides Stream.Dispose. The class declares IDisposable again, so using blocks reach
-        /// this method, but a call through a Stream reference disposes only the base.
+        /// this method, and a call through a Stream reference reaches Dispose(bool) below.
         /// </summary>
         public new void Dispose()
         {
             base.Dispose();
             if (responseStream != null)
                 responseStream.Dispose();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && responseStream != null)
+            {
+                responseStream.Dispose();
+                responseStream = null;
+            }
+            base.Dispose(disposing);
         }
     }
 }
