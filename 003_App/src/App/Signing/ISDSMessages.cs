@@ -96,14 +96,16 @@ namespace App.Signing
             catch (Exception) { }
             Sender = IsdsClient.GetElementText(dmInfoOutput, "dmSender", "*");
             Subject = IsdsClient.GetElementText(dmInfoOutput, "dmRecipient", "*");
-            // Only a bare date matches this format. A value with a time part fails, and CreatedAt
-            // becomes DateTime.MinValue because the out parameter overwrites the initializer.
-            DateTime.TryParseExact(
-                IsdsClient.GetElementText(dmInfoOutput, "dmDeliveryTime", "*"),
+            // A bare date matches this format. A value with a time part is read by the general
+            // parser, and if both fail CreatedAt becomes DateTime.MinValue.
+            String deliveryTime = IsdsClient.GetElementText(dmInfoOutput, "dmDeliveryTime", "*");
+            if (!DateTime.TryParseExact(
+                deliveryTime,
                 DateFormat,
                 culture,
                 DateTimeStyles.AssumeLocal,
-                out CreatedAt);
+                out CreatedAt))
+                DateTime.TryParse(deliveryTime, culture, DateTimeStyles.AssumeLocal, out CreatedAt);
             Reference = IsdsClient.GetElementText(dmInfoOutput, "dmAmbiguousRecipient", "*");
             // This accepts "true" or "false" in any case. Anything else leaves IsSigned false.
             Boolean.TryParse(IsdsClient.GetElementText(dmInfoOutput, "dmToHands", "*"), out IsSigned);
@@ -347,15 +349,21 @@ namespace App.Signing
                 {
                     // For a value shaped like "=?UTF-8?B?<base64>?=", cutting after the third '?'
                     // and before the last '?' leaves only "<base64>". Text that is not valid
-                    // Base64 makes Convert.FromBase64String throw FormatException, and nothing
-                    // here catches it.
+                    // Base64 makes Convert.FromBase64String throw FormatException, and then the
+                    // text is used as it is.
                     int pos = Util.FindNthOccurence(s, '?', 3);
                     if (pos > 0)
                         s = s.Substring(pos + 1);
                     pos = s.LastIndexOf('?');
                     if (pos > 0)
                         s = s.Substring(0, pos);
-                    return String.Format(exportableMessage ? ErrorMessages.Error_ServerCommunicationFailure : ErrorMessages.Error_ServerErrorMessage, Encoding.UTF8.GetString(Convert.FromBase64String(s)));
+                    String text = s;
+                    try
+                    {
+                        text = Encoding.UTF8.GetString(Convert.FromBase64String(s));
+                    }
+                    catch (FormatException) { }
+                    return String.Format(exportableMessage ? ErrorMessages.Error_ServerCommunicationFailure : ErrorMessages.Error_ServerErrorMessage, text);
                 }
                 if (Response.StatusCode == HttpStatusCode.ServiceUnavailable)
                 {
@@ -494,7 +502,7 @@ namespace App.Signing
                             {
                                 Status.StatusMessage = reader.ReadElementContentAsString();
                             }
-                            else if (filter != null && !filter.Invoke())
+                            else if (filter == null || !filter.Invoke())
                             {
                                 break;
                             }
