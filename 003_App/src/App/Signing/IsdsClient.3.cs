@@ -84,7 +84,10 @@ namespace App.Signing
                 Logger.Log(StringTable.GetString2(320343), Logger.Verbosity.Basic);
                 // The request document is cleared and reused to parse the reply.
                 xml.RemoveAll();
-                xml.Load(response.GetResponseStream());
+                using (response)
+                {
+                    xml.Load(response.GetResponseStream());
+                }
 
                 XmlNodeList responseItems = xml.GetElementsByTagName(StringTable.GetString2(330233), StringTable.GetString2(313522));
                 if (responseItems == null)
@@ -434,7 +437,10 @@ namespace App.Signing
                 }
 
                 xml.RemoveAll();
-                xml.Load(response.GetResponseStream());
+                using (response)
+                {
+                    xml.Load(response.GetResponseStream());
+                }
                 XmlNodeList responseItems = xml.GetElementsByTagName(StringTable.GetString2(331507), StringTable.GetString2(313522));
                 if (responseItems == null)
                 {
