@@ -93,7 +93,6 @@ namespace App.Signing
                 f = new System.Net.Security.RemoteCertificateValidationCallback(LoginOrdering.Instance.AcceptAnyCertificate);
                 LoginOrdering.AcceptAnyCertificateCallback = f;
             }
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (System.Net.Security.RemoteCertificateValidationCallback)System.Delegate.Combine(e, f);
         }
         public IsdsClient()
         {
@@ -101,7 +100,10 @@ namespace App.Signing
             {
                 Validator = new CertificateValidator();
             }
-            System.Net.ServicePointManager.ServerCertificateValidationCallback = (System.Net.Security.RemoteCertificateValidationCallback)System.Delegate.Combine(System.Net.ServicePointManager.ServerCertificateValidationCallback, LoginOrdering.AcceptAnyCertificateChainCallback ?? (LoginOrdering.AcceptAnyCertificateChainCallback = new System.Net.Security.RemoteCertificateValidationCallback(LoginOrdering.Instance.AcceptAnyCertificateChain)));
+            if (LoginOrdering.AcceptAnyCertificateChainCallback == null)
+            {
+                LoginOrdering.AcceptAnyCertificateChainCallback = new System.Net.Security.RemoteCertificateValidationCallback(LoginOrdering.Instance.AcceptAnyCertificateChain);
+            }
         }
 
         static IsdsClient()
