@@ -112,6 +112,7 @@ namespace App.Signing
                 if (certmap == null || !certmap.ContainsKey(cert)) return false;
                 Logger.Log("Remove Cert Mapping[" + cert + "]", Logger.Verbosity.Debug);
                 bool r = certmap.Remove(cert);
+                saveXMLMap();
                 Logger.Log("Cert Mapping Removed", Logger.Verbosity.Debug);
                 return true;
             }
