@@ -164,9 +164,9 @@ namespace App.Signing
                 return LTDCallWS602.DocType.MS_EXCEL;
             if (ext == ".ppt" || ext == ".pptx")
                 return LTDCallWS602.DocType.MS_PWR_PNT;
-            if (ext == ".isdoc.xml")
+            if (FileName.ToLower().EndsWith(".isdoc.xml"))
                 return LTDCallWS602.DocType.XMLISDOC;
-            if (ext == ".602form.xml")
+            if (FileName.ToLower().EndsWith(".602form.xml"))
                 return LTDCallWS602.DocType.XML602FORM;
             if (ext == ".602_xml")
                 return LTDCallWS602.DocType.XML602FORM;
@@ -223,7 +223,7 @@ namespace App.Signing
         {
             return FileType == LTDCallWS602.DocType.PDF;
         }
-        public virtual bool IsDetached()
+        public override bool IsDetached()
         {
             return FileType == LTDCallWS602.DocType.CMSPKCS7Ext;
         }
@@ -295,9 +295,9 @@ namespace App.Signing
                 return LTDCallQWS602.DocType.MS_EXCEL;
             if (ext == ".ppt" || ext == ".pptx")
                 return LTDCallQWS602.DocType.MS_PWR_PNT;
-            if (ext == ".isdoc.xml")
+            if (FileName.ToLower().EndsWith(".isdoc.xml"))
                 return LTDCallQWS602.DocType.XMLISDOC;
-            if (ext == ".602form.xml")
+            if (FileName.ToLower().EndsWith(".602form.xml"))
                 return LTDCallQWS602.DocType.XML602FORM;
             if (ext == ".602_xml")
                 return LTDCallQWS602.DocType.XML602FORM;
