@@ -48,6 +48,11 @@ namespace App.Signing
                     bool.TryParse(IsdsClient.GetElementText(result, StringTable.GetString2(350486), StringTable.GetString2(313522)), out Message.Verified);
                 }
 
+                if (Message == null)
+                {
+                    return;
+                }
+
                 var annotationNode = IsdsClient.FindFirstElement(result, StringTable.GetString2(350527), resultNamespace);
                 if (annotationNode != null)
                 {
