@@ -312,21 +312,27 @@ namespace App.Signing {
 				return;
 			}
 			try {
+				var ready = new ManualResetEvent(false);
 				var th = new Thread(() => {
 					try {
 						Logger.Log(StringTable.GetString2(401599), Logger.Verbosity.INFO);
 						statusWindow = new MessageWindow();
+						statusWindow.HandleCreated += (s, e) => ready.Set();
 						statusWindow.SetMessage(text);
 						Application.Run(statusWindow);
 					}
 					catch (Exception ex) {
 						Logger.Log(StringTable.GetString2(171926) + ex.ToString(), Logger.Verbosity.INFO);
 					}
+					finally {
+						ready.Set();
+					}
 				}) {
 					IsBackground = true
 				};
 				th.SetApartmentState(ApartmentState.STA);
 				th.Start();
+				ready.WaitOne();
 			}
 			catch (Exception ex) {
 				Logger.Log(StringTable.GetString2(171926) + ex.ToString(), Logger.Verbosity.INFO);
