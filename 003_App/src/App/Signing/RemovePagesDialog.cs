@@ -68,8 +68,9 @@ namespace App.Signing
 
                 if (this.m_radio_sig_page.Checked)
                 {
-                    // One-page range at page number m_sigPageCount.
-                    startPage = endPage = m_sigPageCount;
+                    // The trailing m_sigPageCount pages of the document.
+                    endPage = SigningForm.CurrentDocument.GetPageCount();
+                    startPage = endPage - m_sigPageCount + 1;
                 }
                 else
                 {
