@@ -51,15 +51,18 @@ namespace App.Signing
                         attName = det.GetAttribute("vlastnost");
                         attVal = det.GetAttribute("vyplnenaHodnota");
 
-                        // This key goes to TryParseUserType and does not set GivenNames.
+                        // This key also goes to TryParseUserType and sets GivenNames.
                         if ("FOJmeno".EqualsIgnoreCase(attName))
-                            this.TryParseUserType(attVal);
-                        else if ("FOJmenaRodice".EqualsIgnoreCase(attName))
                         {
+                            this.TryParseUserType(attVal);
                             this.GivenNames = attVal;
                             // Only given names, last name, address and birth date make HasDetails
                             // true. Birth city, county, address code and ROB identity do not.
                             this.HasDetails |= !string.IsNullOrEmpty(attVal);
+                        }
+                        else if ("FOJmenaRodice".EqualsIgnoreCase(attName))
+                        {
+                            // Parents' names are not stored as given names.
                         }
                         else if ("FOPrijmeni".EqualsIgnoreCase(attName))
                         {
