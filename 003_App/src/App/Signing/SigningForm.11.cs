@@ -55,7 +55,7 @@ namespace App.Signing
 					{
 						Interval = 30000
 					};
-					messageTimer.Tick += OnFormShown;
+					messageTimer.Tick += (sender, e) => ClearStatusMessage();
 				}
 				else if (messageTimer.Enabled)
 				{
