@@ -133,7 +133,7 @@ namespace App.Signing
             ErrorMessageClosure closure = new ErrorMessageClosure();
             closure.Owner = this;
             closure.Holder = (SealResult)args.Result;
-            if (closure.Holder.Success2 == true)
+            if (closure.Holder?.Success2 == true)
             {
                 try
                 {
@@ -148,7 +148,7 @@ namespace App.Signing
                     Logger.Log("ERROR during UpdateID602LoginState: " + e.Message, Logger.Verbosity.IMPORTANT);
                 }
             }
-            else if (closure.Holder.ErrorCode == SealResult.OutputErrorCode.ERROR_NO_PERMISSION)
+            else if (closure.Holder?.ErrorCode == SealResult.OutputErrorCode.ERROR_NO_PERMISSION)
             {
                 // ShowErrorMessage is marshalled through Invoke with the closure's Owner and
                 // Holder. Only a permission denial shows a message here; other failures are
@@ -162,7 +162,7 @@ namespace App.Signing
             try
             {
                 string file_to_process = args.Argument as string;
-                using (FileStream fs = new FileStream(file_to_process, FileMode.Open))
+                using (FileStream fs = new FileStream(file_to_process, FileMode.Open, FileAccess.Read))
                 {
                     // A compressed local ZFO is rejected before verification. A Warning is raised
                     // rather than an Error, so the user sees a warning.
