@@ -357,11 +357,14 @@ namespace App.Signing
                             forceShow: false);
                 }
 
-                // The input file is removed after every upload outcome. A failed delete is only
-                // logged so that the form still closes.
+                // The input file is removed only when the upload did not fail. A failed delete is
+                // only logged so that the form still closes.
                 try
                 {
-                    File.Delete(ownerForm.inputFilePath);
+                    if (!(e.Result is Pair<Exception, SharePointUpload.UploadOptions>))
+                    {
+                        File.Delete(ownerForm.inputFilePath);
+                    }
                 }
                 catch (Exception deleteError)
                 {
