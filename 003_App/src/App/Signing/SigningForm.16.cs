@@ -57,7 +57,7 @@ namespace App.Signing
 						form.Close();
 					}
 					else {
-						if (scope.signData.ErrorsAllowed)
+						if (scope.signData == null || scope.signData.ErrorsAllowed)
 						{
 							new DetailedMessageDlg(ex.Message, Util.CreateMsgBoxTitle(ErrorMessages2.Error), (scope.signData == null ? "" : Util.StringOrNullStr(scope.signData.Input)) + Environment.NewLine + Environment.NewLine + ex.InnerException, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(form, openDetails: false);
 						}
