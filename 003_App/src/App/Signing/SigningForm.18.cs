@@ -161,7 +161,7 @@ namespace App.Signing
                 }
 
                 PDFDocEx lDocument = lResult as PDFDocEx;
-                Logger.Log(string.Format(StringTable.GetString2(394588) + lVisualData.ID + StringTable.GetString2(394623), lDocument.FileProps.Path, lDocument.FileProps.LoadLength, lDocument.FileProps.HashHex), Logger.Verbosity.Normal);
+                Logger.Log(string.Format(StringTable.GetString2(394588) + (lVisualData.ID ?? "").Replace("{", "{{").Replace("}", "}}") + StringTable.GetString2(394623), lDocument.FileProps.Path, lDocument.FileProps.LoadLength, lDocument.FileProps.HashHex), Logger.Verbosity.Normal);
 
                 // XFA documents are refused. The document is closed here because it never reaches
                 // the viewer. The warning shows only when errors may be shown.
@@ -181,7 +181,7 @@ namespace App.Signing
                 if (!Owner.OpenPdfDocument(lDocument, Owner.AreaDataForm.WebAPI_Path, false, ActiveRibbon.RIBBON_HIDE_ALL, true))
                 {
                     Logger.Log(StringTable.GetString2(394785), Logger.Verbosity.Normal);
-                    if (lData == null || lData.ErrorsAllowed)
+                    if (lVisualData == null || lVisualData.ErrorsAllowed)
                     {
                         Util.ShowMessage(Owner, Resources.Error_GetArea_OpenDocument, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                     }
