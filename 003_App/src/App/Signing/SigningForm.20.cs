@@ -178,7 +178,9 @@ namespace App.Signing
                 {
                     if (Util.ShowMessage(this, String.Format(ErrorMessages2.Error_CannotSign_MissingPrivateKey, profile.Alias, selectedCert.SubjectName.CommonName), ErrorMessages2.Warning, MessageBoxButtons.RetryCancel, MessageBoxIcon.Warning, false) == DialogResult.Cancel)
                     {
-                        break;
+                        this.activeSignature = null;
+                        Callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.SigningCanceled, false));
+                        return;
                     }
                 }
                 // The chain is built into chainStorage. Its first certificate is what the forced
@@ -353,10 +355,14 @@ namespace App.Signing
 
             // Set timestamping info here
 
-            if (Common.UserData != null && Common.UserData.FFAuth != null)
+            if (confirmSigrofileDialogResult == DialogResult.OK && webApiData == null && profile.AddTimeStamp && !string.IsNullOrWhiteSpace(profile.TSA?.Url))
+            {
+                // The profile's own TSA URL and credentials are kept.
+            }
+            else if (Common.UserData != null && Common.UserData.FFAuth != null)
             {
                 // These assignments run after both certificate branches, so they replace any TSA
-                // user and password set earlier, including those copied from the profile. Only
+                // user and password set earlier, except those copied from the profile. Only
                 // TSAURL keeps its earlier value.
                 this.activeSignature.TSAUsername = "REGISTRED";
                 this.activeSignature.TSAPassword = string.Empty;
@@ -495,6 +501,7 @@ namespace App.Signing
                     catch(Exception exc)
                     {
                         Logger.Log($"Signing process failed with exception: {exc}",Logger.Verbosity.DEBUG);
+                        resultCode = SignerErrorCode.GeneralError;
                         throw;
                     }
                     finally
