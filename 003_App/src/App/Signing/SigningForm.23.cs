@@ -87,9 +87,10 @@ namespace App.Signing
                     if (localRequiredPageN == 0 && this.InvokeRequired) //refresh preview only if all pages are rotated
                     {
                         //Reload preview
+                        int pageToReload = iPageIndex;
                         this.BeginInvoke(new System.Action(() =>
                         {
-                            if (ReloadPage(iPageIndex) == false)
+                            if (ReloadPage(pageToReload) == false)
                             {
                                 Logger.Log("FormAnonymizer.RotateVisiblePages : Cannot reload document to previewer. Cancelling operation.", Logger.Verbosity.Main);
                                 stopRequested = true;
