@@ -55,6 +55,7 @@ namespace App.Signing
                     if (selectedSigningProfile == null)
                     {
                         Util.InvokeMessageBox(this, string.Format(ErrorMessages2.Error_RequestedSigningProfileNotFound, parameters.RequestedSigningProfileId), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        errorHandler?.Invoke(WebAPIDetailedResult.CertificateNotFound);
                         return;
                     }
                 }
@@ -252,9 +253,13 @@ namespace App.Signing
                     signingArgs.CertStorage = certificateDialog.chainStorage;
                 }
 
-                // This runs after every branch. It overwrites any TSA user name and password set
-                // from the profile above, but keeps the TSA URL.
-                if (Common.UserData?.FFAuth != null)
+                // This runs after every branch. A TSA URL set from the profile above keeps its own
+                // user name and password.
+                if (tspSigProfileCheckDlgResult == DialogResult.OK && selectedSigningProfile != null && webAPIParams == null && !string.IsNullOrEmpty(selectedSigningProfile.TSA?.Url) && SigningProfilesManager.CustomTSAAllowed)
+                {
+                    // the profile's TSA credentials stay as set above
+                }
+                else if (Common.UserData?.FFAuth != null)
                 {
                     signingArgs.TSAUsername = "user";
                     signingArgs.TSAPassword = string.Empty;
