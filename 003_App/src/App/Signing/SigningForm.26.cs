@@ -170,9 +170,12 @@ namespace App.Signing
                     Dalvavia.SignPDF signPdf = Signer.CreateSignPDFInstance();
                     // Without DocSecurity the file is opened with an empty password.
                     signPdf.Open(Parameters.OutputPath, Common.DocSecurity == null ? string.Empty : Common.DocSecurity.OpenPass);
+                    int attachmentCount;
+                    try
+                    {
 
                     // The source file counts as one attachment, so 2 items plus the source give 3.
-                    int attachmentCount = Parameters.Attachments.AttachmentItems.Count;
+                    attachmentCount = Parameters.Attachments.AttachmentItems.Count;
                     if (Parameters.Attachments.AddSource)
                     {
                         attachmentCount++;
@@ -209,6 +212,15 @@ namespace App.Signing
 
                     signPdf.Save(Parameters.OutputPath);
                     signPdf.Close();
+                    signPdf = null;
+                    }
+                    finally
+                    {
+                        if (signPdf != null)
+                        {
+                            signPdf.Close();
+                        }
+                    }
 
                     // The new document reads the saved output but keeps the source's Source,
                     // DisplayName and attributes, and records how many attachments were added.
