@@ -67,6 +67,7 @@ namespace App.Signing
 
                         inputFiles.Add(new ASiCInputFile(finalASiCTempFile, CurrentDocument.Source));
                         saveName = fileName;
+                        dlgResult = DialogResult.OK;
                     }
                     catch (Exception ex)
                     {
