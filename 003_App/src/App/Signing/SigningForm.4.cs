@@ -393,7 +393,7 @@ namespace App.Signing
     {
       HideWait();
       // A null Result means the worker has already reported its error, so nothing is left to do.
-      if (e == null || e.Result == null || e.Cancelled)
+      if (e == null || e.Cancelled || e.Result == null)
         return;
       try
       {
