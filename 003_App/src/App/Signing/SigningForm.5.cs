@@ -135,7 +135,8 @@ namespace App.Signing
 						Logger.Log(StringTable.GetString2(90664),Logger.Verbosity.Fine);
 
 						
-						if (signPdf.SaveMem() == null)
+						convertedBytes = signPdf.SaveMem();
+						if (convertedBytes == null)
 						{
 							Logger.Log(StringTable.GetString2(90693),Logger.Verbosity.Fine);
 							var dialogResult = Util.InvokeMessageBox(this,ErrorMessages2.Error_Attachments_Local,Resources.Error_Title_Processing,MessageBoxButtons.OK,MessageBoxIcon.Error);
@@ -340,7 +341,7 @@ namespace App.Signing
 			// The wait indicator is hidden first, so it closes on cancel and failure too.
 			HideWait();
 			// A null result means the worker already reported its failure.
-			if(e==null || e.Result == null || e.Cancelled){
+			if(e==null || e.Cancelled || e.Result == null){
 				return;
 			}
 
