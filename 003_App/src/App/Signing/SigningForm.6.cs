@@ -207,7 +207,7 @@ namespace App.Signing
 
     private void OnConformanceCheckClick(object _, EventArgs __)
     {
-      if (!this.ConnectionRequired && !AppSettings.EnsureConnection(true, (IWin32Window) this))
+      if (!AppSettings.EnsureConnection(true, (IWin32Window) this))
         return;
       // Each step can stop the check: declining the signature-removal warning, the document's own
       // PDF/A warning, or the warning dialog. The document's warning is skipped when no document
@@ -222,7 +222,7 @@ namespace App.Signing
       // The acceptance flag is set before the document reports the possible PDF/A breach and
       // before the view is refreshed.
       SigningForm.ConformanceAccepted = true;
-      SigningForm.CurrentDocument.ReportPDFAConformancePossiblyBreached();
+      SigningForm.CurrentDocument?.ReportPDFAConformancePossiblyBreached();
       this.RefreshDocument(false, true, (EventArgs) null);
     }
 
