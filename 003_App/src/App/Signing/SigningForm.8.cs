@@ -83,9 +83,9 @@ namespace App.Signing {
                     if (string.IsNullOrEmpty(inputDocument.FilePath)) {
                         openFileDialog2.Title = ErrorMessages2.FileDialog_Title_Open_Verify;
                         openFileDialog2.Filter = $"{ErrorMessages2.FileDialog_Verify_AllSupportedFormats}|*.pdf;*.tsr;*.cms;*.p7s;*.txt;*.xml;"
-                            + $";*.gsig;.p7b;*.p7m;*.eml;*.sep;.vsd;*.vsdx;*.pades|{ErrorMessages2.FileDialog_Documents}|*.pdf;*.tsr|{ErrorMessages2.FileDialog_DataMessages}|*.5mg;*.cms"
+                            + $";*.gsig;*.p7b;*.p7m;*.eml;*.sep;*.vsd;*.vsdx;*.pades|{ErrorMessages2.FileDialog_Documents}|*.pdf;*.tsr|{ErrorMessages2.FileDialog_DataMessages}|*.5mg;*.cms"
                             + $";" +
-                            $"*.eml;*.sep;.txt|{ErrorMessages2.FileDialog_XMLs}|*.xml;*.vsd;.vsdx|{ErrorMessages2.FileDialog_Containers}|*.zip;*.pades;*.asics;*.asice;*.7z"
+                            $"*.eml;*.sep;*.txt|{ErrorMessages2.FileDialog_XMLs}|*.xml;*.vsd;*.vsdx|{ErrorMessages2.FileDialog_Containers}|*.zip;*.pades;*.asics;*.asice;*.7z"
                             + $";" +
                             $"*.cme;*.scs;*.scx;*.eec|{ErrorMessages2.FileDialog_P7S}|*.p7s";
                         openFileDialog2.Multiselect = false;
@@ -162,8 +162,13 @@ namespace App.Signing {
                                         inputDocument.Input_Type = ((detachTest == SignedFileDialog.FileType.XML) ? QuameLor.LTDService.DocType.XML : QuameLor.LTDService.DocType.CMSPKCS7);
                                         inputDocument.Description = dlg.ContentFilePath;
                                         inputDocument.Title = Util.ExtractFileName(inputDocument.FilePath, true, "");
-                                    } else
+                                    } else {
+                                        if (initTask != null && initTask.IsValidated) {
+                                            ExitVerification();
+                                            DisableLtdMode();
+                                        }
                                         return;
+                                    }
                                 }
                             }
                             // Bytes are read only after the dialog, because FilePath may have
@@ -204,6 +209,10 @@ namespace App.Signing {
                         DialogResult warning = Util.ShowMessage(this, ErrorMessages2.Warning_SignatureVerification_EncryptedDocument,
                             ErrorMessages2.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, false);
                         inputDocument.Input_DocumentStream?.Dispose();
+                        if (initTask != null && initTask.IsValidated) {
+                            ExitVerification();
+                            DisableLtdMode();
+                        }
                         return;
                     }
 
