@@ -383,7 +383,7 @@ namespace App.Signing
                 // The branches are checked in priority order: removed metadata, then added areas,
                 // then IsFresh, then the cb624e723a6f720e5830c515d2a3aef52 check. Only the first
                 // match applies.
-                if ((paramDoc != null && paramDoc.MetadataRemoved) || CurrentDocument.MetadataRemoved)
+                if (document.MetadataRemoved)
                 {
                     result = SDFDoc.SaveOptions.e_remove_unused;
                     Logger.Log(String.Format(StringTable.GetString2(106611), result));
