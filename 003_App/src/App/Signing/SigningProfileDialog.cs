@@ -172,7 +172,7 @@ namespace App.Signing
                     {
                         _ = defaultText.AppendLine(ErrorMessages2.SigningProfile_Info_Certificate_EC);
 
-                        if (!mSigningProfileRestrictions.ECCertsAllowed)
+                        if (mSigningProfileRestrictions != null && !mSigningProfileRestrictions.ECCertsAllowed)
                         {
                             infoType = ProfileDialogBase.InfoType.Warning;
                         }
