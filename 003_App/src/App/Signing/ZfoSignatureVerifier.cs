@@ -253,7 +253,7 @@ namespace App.Signing
 						try
 						{
 							fs.Position = (long)certificateScope.CertificateSet.objects[i].Offset;
-							byte[] certificateBytes = new byte[certificateScope.CertificateSet.InnerLength];
+							byte[] certificateBytes = new byte[certificateScope.CertificateSet.objects[i].TotalLength];
 							fs.Read(certificateBytes, 0, certificateBytes.Length);
 							TElX509Certificate candidate = new TElX509Certificate();
 							candidate.LoadFromBuffer(certificateBytes);
