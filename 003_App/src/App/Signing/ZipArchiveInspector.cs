@@ -377,7 +377,7 @@ namespace App.Signing
 						return false;
 					}
 					
-					certList = (certList[0] as XmlElement).GetElementsByTagName("Transforms", ns);
+					certList = doc.GetElementsByTagName("Transforms", ns);
 					return (certList != null && (certList.Count == 1));
 				}
 			}
