@@ -354,7 +354,7 @@ namespace DocumentSigning
                 return;
             }
             var currentBottom = Math.Min(Selection.y1, Selection.y2);
-            var offset = pageRect.Height() - CmToPoints(dialog.RequestedMargin) - currentBottom;
+            var offset = CmToPoints(dialog.RequestedMargin) - currentBottom;
             pdftronViewer.MoveArea(new Rect(Selection.x1, Selection.y1 + offset,
                 Selection.x2, Selection.y2 + offset));
         }
