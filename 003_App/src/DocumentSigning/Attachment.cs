@@ -47,7 +47,7 @@ namespace DocumentSigning
                         {
                             File.WriteAllText(fullPath, content.InnerXml);
                         }
-                        else if (content.Name.Equals("dmExternalContentLink"))
+                        else if (content.LocalName.Equals("dmExternalContentLink"))
                         {
                             bool result = Util.Move(content.InnerText, fullPath);
                         }
