@@ -163,11 +163,11 @@ namespace DocumentSigning
         public LoginType Type
         {
             get => mType;
-            // Setting Type nulls Certificate unless the value is Basic, and nulls MepAddress
+            // Setting Type nulls Certificate unless the value is Cert, and nulls MepAddress
             // unless it is MEP. Constructors therefore assign Type before these fields.
             set
             {
-                if(value != LoginType.Basic)
+                if(value != LoginType.Cert)
                 {
                     this.Certificate = null;
                 }
