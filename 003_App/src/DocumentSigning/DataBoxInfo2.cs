@@ -61,7 +61,7 @@ namespace DocumentSigning {
 				// Only a bare date in exactly this pattern is accepted; a value with a time part
 				// fails. On failure, TryParseExact writes DateTime.MinValue into CreatedOn.
 				System.DateTime.TryParseExact( IsdsService.GetElementText( element, "dmAcceptanceTime", "" ), "yyyy-MM-dd", culture, DateTimeStyles.AssumeLocal, out CreatedOn );
-				Subject = IsdsService.GetElementText( element, "dmDeliveryTime", "" );
+				Subject = IsdsService.GetElementText( element, "dmAnnotation", "" );
 				// Anything other than "true" or "false" (case-insensitive) leaves IsPublic false.
 				Boolean.TryParse( IsdsService.GetElementText( element, "isEncrypted", "" ), out IsPublic);
 				try {
