@@ -184,7 +184,7 @@ namespace DocumentSigning
 			//
 			// mListViewLinks
 			//
-			this.mListViewLinks.Columns.AddRange( new System.Windows.Forms.ColumnHeader[] { this.columnHeaderAction, this.columnHeaderURL});
+			this.mListViewLinks.Columns.AddRange( new System.Windows.Forms.ColumnHeader[] { this.columnHeaderURL, this.columnHeaderAction});
 			this.mListViewLinks.FullRowSelect = true;
 			this.mListViewLinks.GridLines = true;
 			this.mListViewLinks.HideSelection = false;
