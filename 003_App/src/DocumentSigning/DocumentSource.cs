@@ -31,7 +31,14 @@ namespace DocumentSigning
 
 			mDocBytesLength = contentStream.Length;
 			contentBytes = new byte[ mDocBytesLength];
-			int read = contentStream.Read( contentBytes, 0, ( int)mDocBytesLength);
+			int read = 0;
+			while( read < mDocBytesLength) {
+				int chunk = contentStream.Read( contentBytes, read, ( int)mDocBytesLength - read);
+				if( chunk <= 0) {
+					break;
+				}
+				read += chunk;
+			}
 
 			// After this, contentStream is null and later calls return early, leaving contentBytes
 			// as they are.
