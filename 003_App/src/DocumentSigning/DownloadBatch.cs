@@ -144,6 +144,10 @@ namespace DocumentSigning
                         try
                         {
                             var file = dataBox.DataMessage.GetFilePath(true);
+                            if (!string.IsNullOrEmpty(file) && !string.IsNullOrEmpty(p_targetFolder))
+                            {
+                                file = System.IO.Path.Combine(p_targetFolder, System.IO.Path.GetFileName(file));
+                            }
                             // An empty target path counts the item as failed but adds no
                             // DownloadError.
                             if (string.IsNullOrEmpty(file))
