@@ -72,7 +72,7 @@ namespace DocumentSigning
     {
       if (dataElement == null)
         return;
-      XmlNodeList senderRecords = dataElement.GetElementsByTagName("dz:item", XmlNamespaces.DZ);
+      XmlNodeList senderRecords = dataElement.GetElementsByTagName("item", XmlNamespaces.DZ);
       if (senderRecords != null)
       {
         string attr = null;
