@@ -347,7 +347,10 @@ namespace DocumentSigning
 					{
 						// The selected index is cast straight to EncodingType, so the enum values
 						// must follow the combo item order.
-						m_EncodingType = (EncodingType)SendMessage(m_EncComboDlg, CB_GETCURSEL, 0, 0);
+						if (m_EncComboDlg != 0)
+						{
+							m_EncodingType = (EncodingType)SendMessage(m_EncComboDlg, CB_GETCURSEL, 0, 0);
+						}
 
 						IsOptionOut = SendMessage(m_ReadOnlyCheckDlg, BM_GETCHECK, 0, 0) == 1;
 					}
