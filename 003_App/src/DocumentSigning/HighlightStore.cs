@@ -97,6 +97,10 @@ namespace DocumentSigning
                         }))));
                 string filePath = GetFilePath();
 
+                if (System.IO.File.Exists(filePath))
+                {
+                    System.IO.File.SetAttributes(filePath, System.IO.File.GetAttributes(filePath) & ~FileAttributes.Hidden);
+                }
                 System.IO.File.WriteAllText(filePath, JsonConvert.SerializeObject(root, Formatting.Indented));
                 System.IO.File.SetAttributes(filePath, System.IO.File.GetAttributes(filePath) | FileAttributes.Hidden);
 
