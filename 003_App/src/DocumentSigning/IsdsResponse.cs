@@ -134,9 +134,8 @@ namespace DocumentSigning {
 				// Check expected Basic Authentication at STS, including ?base64?<credential = login:expiration:code>?SignInResponse?<Password = login:expiration:code> - [ResponseStatus.okInfo]
 				string header = Response.Headers.Get( "WWW-Authenticate" );
 				if ( !String.IsNullOrEmpty( header ) ) {
-					// Keeps the text after the third '?' and before the last '?'. That text must
-					// be Base64; invalid Base64 makes Convert.FromBase64String throw
-					// FormatException out of this method.
+					// Keeps the text after the third '?' and before the last '?'. That text is
+					// expected to be Base64; when it is not, the messages below are used instead.
 					int startIndex = Util.FindNthOccurence( header, '?', 3 );
 					if ( startIndex > 0 ) {
 						header = header.Substring( startIndex + 1 );
@@ -146,7 +145,9 @@ namespace DocumentSigning {
 						header = header.Substring( 0, endIndex );
 					}
 					// Expect Base64 data
-					return String.Format( loginFailure ? "Login failed: {0}" : ErrorMessages.Error_ServerErrorMessage, Encoding.UTF8.GetString( Convert.FromBase64String( header ) ) );
+					try {
+						return String.Format( loginFailure ? "Login failed: {0}" : ErrorMessages.Error_ServerErrorMessage, Encoding.UTF8.GetString( Convert.FromBase64String( header ) ) );
+					} catch ( FormatException ) { }
 				}
 				//2) 503 Service Unavailable
 				if ( Response.StatusCode == HttpStatusCode.ServiceUnavailable ) {
@@ -272,6 +273,7 @@ namespace DocumentSigning {
 							}
 						} catch ( Exception parseException ) {
 							Logger.Log( "Error parsing MTOM response #" + parseException, Logger.Verbosity.NORMAL );
+							break;
 						}
 					}
 				}
