@@ -108,9 +108,9 @@ namespace DocumentSigning {
 			}
 			else
 			{
-				// Only an UNKNOWN type is derived from the extension. Any other value is kept,
-				// including CMSPKCS7Ext left by an earlier call with true.
-				if (FileType == DocType.UNKNOWN)
+				// An UNKNOWN type, or CMSPKCS7Ext left by an earlier call with true, is derived
+				// from the extension when a file name is known. Any other value is kept.
+				if (FileType == DocType.UNKNOWN || (FileType == DocType.CMSPKCS7Ext && Summary != null))
 				{
 					FileType = GetFileType(Summary);
 				}
