@@ -82,6 +82,8 @@ namespace DocumentSigning
 				string result = "";
 				string result2 = "";
                 TextSearch.ResultCode code = m_search.Run(ref page_num, ref result, ref result2, m_hlts);
+                while (code == TextSearch.ResultCode.e_found)
+                {
 
                 // Begin must come before HasNext, and it rewinds iteration to the first highlight.
                 m_hlts.Begin(m_doc);
@@ -114,6 +116,9 @@ namespace DocumentSigning
                     }
                     // Without Next the loop never ends.
                     m_hlts.Next();
+                }
+
+                code = m_search.Run(ref page_num, ref result, ref result2, m_hlts);
                 }
 
             }
