@@ -106,7 +106,7 @@ namespace DocumentSigning
                     if (localReadBytes == -1)
                     {
                         // A negative result marks end of file inside a content block.
-                        return readBytes = -1;
+                        return readBytes;
                     }
 
                     //how much bytes did we read (accumulated)
@@ -132,7 +132,7 @@ namespace DocumentSigning
                         {
                             if (readBytes > 0)
                                 return readBytes;
-                            return readBytes = -1;
+                            return readBytes = 0;
                         }
 
                         blockLength = blockRead = 0;
@@ -163,7 +163,7 @@ namespace DocumentSigning
                             {
                                 if (readBytes > 0)
                                     return readBytes;
-                                return readBytes = -1;
+                                return readBytes = 0;
                             }
 
                             //how much bytes did we read (accumulated)
@@ -220,7 +220,7 @@ namespace DocumentSigning
             if (blockRead < blockLength)
             {
                 int result = base.Read(buffer, offset, (int)(Math.Min(blockLength - blockRead, count)));
-                if (result == -1)
+                if (result <= 0)
                 {
                     return -1;
                 }
