@@ -511,6 +511,7 @@ namespace App.Signing
                         {
                             //!!! I know it's bad code, but XmlDictionaryReader has so bad implementation, that there is not possible to create something reasonable ...
                             Logger.Log("Processing1: " + ex, Logger.Verbosity.VERBOSITY_LOW);
+                            break;
                         }
                     }
                 }
