@@ -158,6 +158,8 @@ namespace QuameLor.Core.ASN1
                 CheckLength(stream, dataLength, totalLength);
                 return;
             }
+            if (b > 0x84)
+                throw new InvalidDataException();
 
             // Any other byte is used directly as the content length, e.g. 0x05 gives dataLength 5
             // and totalLength 7.
