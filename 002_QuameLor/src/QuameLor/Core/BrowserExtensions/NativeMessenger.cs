@@ -220,6 +220,8 @@ namespace QuameLor.Core.BrowserExtensions
                     int totalRead = 0;
 
                     byte[] inputBytes = new byte[10240];
+                    Decoder decoder = Encoding.UTF8.GetDecoder();
+                    char[] chars = new char[Encoding.UTF8.GetMaxCharCount(inputBytes.Length)];
 
                     // WHILE there are not enough data to read and no error encountered during reading, keep reading
                     do
@@ -233,7 +235,7 @@ namespace QuameLor.Core.BrowserExtensions
 
                         if (chunkRead > 0)
                         {
-                            sb.Append(Encoding.UTF8.GetString(inputBytes, 0, chunkRead));
+                            sb.Append(chars, 0, decoder.GetChars(inputBytes, 0, chunkRead, chars, 0));
                         }
                     }
                     while ((chunkRead != 0) && (totalRead < length));
