@@ -86,6 +86,7 @@ namespace QuameLor.Core
                     Reason = null;
                 Locality = localityTextBox.Text;
 
+                BluetoothCertInfo = null;
                 #region Certificate taken from the signing profile
                 // Read-only mode takes the profile's certificate as it is and skips
                 // ValidateCertificate below, so no key-length or revocation check runs.
