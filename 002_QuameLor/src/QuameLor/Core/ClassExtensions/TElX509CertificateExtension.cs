@@ -1620,11 +1620,11 @@ namespace QuameLor.Core.ClassExtensions
                     // Only the first listed type decides. An empty list or a missing extension
                     // gives null; an unlisted OID gives Unknown.
                     string type = euQcCertTypes.get_Strings(0);
-                    if ("0.4.0.1862.1.1" == type)
+                    if ("0.4.0.1862.1.6.1" == type)
                     {
                         return QualifiedCertificateType.ESIGN;
                     }
-                    if ("0.4.0.1862.1.6.1" == type)
+                    if ("0.4.0.1862.1.6.2" == type)
                     {
                         return QualifiedCertificateType.ESEAL;
                     }
