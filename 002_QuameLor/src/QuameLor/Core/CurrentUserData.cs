@@ -489,6 +489,7 @@ namespace QuameLor.Core
             Logger.Log(EV.CUDDisposed);
             // This passes false so finalization never deletes stored credentials from the
             // registry.
+            mRoles = null;
             Forget(false);
         }
 
