@@ -176,7 +176,7 @@ namespace QuameLor.Core.CustomUrlScheme
         }
       }
 
-      return PostXml(data.BaseUrl + data.RespUrl, doc, null);
+      return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
 
     public static WebResponse SendClientData(FormSendData data, string token, bool useWinInet = false)
@@ -225,12 +225,12 @@ namespace QuameLor.Core.CustomUrlScheme
 
         elem.InnerText = data.OutputBase64;
       }
-      elem.SetAttribute(Settings.AttDocId, data.DocID);
+      elem.SetAttribute(Settings.AttDocId, data?.DocID ?? "");
       // send-result is empty on cancel and "OK" in every other case.
       elem.SetAttribute(Settings.AttSendResult, bCanceled ? String.Empty : "OK");
-      elem.SetAttribute(Settings.AttSignHeadersOut, bCanceled ? "" : data.sHeadersOut);
+      elem.SetAttribute(Settings.AttSignHeadersOut, (bCanceled || data == null) ? "" : data.sHeadersOut);
       var elemx = docElem.AppendChild(elem);
-      return PostXml(data.BaseUrl + data.RespUrl, doc, null);
+      return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
 
     public static string CreatePdfAreaResponse(FormGetAreaData data)
@@ -315,7 +315,7 @@ namespace QuameLor.Core.CustomUrlScheme
       }
       var elemx = docElem.AppendChild(elem);
 
-      return PostXml(data.BaseUrl + data.RespUrl, doc, null);
+      return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
 
     public static string CreateAnonymizeResponse(FormAnonymizeData data)
@@ -362,12 +362,14 @@ namespace QuameLor.Core.CustomUrlScheme
       }
       var elemx = docElem.AppendChild(elem);
 
-      return PostXml(data.BaseUrl + data.RespUrl, doc, null);
+      return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
 
     public static HttpWebResponse SendListCertsResponse(FormListCertsData data)
     {
       Logger.Log("SendListCertsResponse", Logger.Verbosity.DEFAULT);
+      if (data == null)
+        return null;
 
       var begin = "<portal/>";
       XmlElement docElem;
