@@ -18,7 +18,7 @@ namespace QuameLor.Core.CustomUrlScheme
 	{
 		/// <summary>
 		/// Posts the XML document and returns the response, or null on failure. On failure, a
-		/// response is returned only when it comes from an inner WebException.
+		/// response is returned only when it comes from the WebException or an inner WebException.
 		/// </summary>
 		private static HttpWebResponse PostXml(string sUrl, XmlDocument domRequestDocument, CookieCollection cookies)
 		{
@@ -56,7 +56,7 @@ namespace QuameLor.Core.CustomUrlScheme
 			catch (Exception e)
 			{
 				Logger.Log("    Exception: " + e, Logger.Verbosity.DEFAULT);
-				WebException webException = e.InnerException as WebException;
+				WebException webException = e as WebException ?? e.InnerException as WebException;
 				if (webException != null)
 				{
 					return webException.Response as HttpWebResponse;
