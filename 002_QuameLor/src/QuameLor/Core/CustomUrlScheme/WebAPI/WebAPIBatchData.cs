@@ -104,7 +104,10 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 {
                     ImageType = WebAPIVisualData.ParseImageType(imageXml.GetAttribute(ATTR_TYPE), ImageSource);
                     if (ImageType != WebAPIVisualData.eImageType.None)
+                    {
                         ImageSource = Base64ToString(imageXml.InnerText);
+                        ImageType = WebAPIVisualData.ParseImageType(imageXml.GetAttribute(ATTR_TYPE), ImageSource);
+                    }
                 }
                 catch (Exception) { }
             }
