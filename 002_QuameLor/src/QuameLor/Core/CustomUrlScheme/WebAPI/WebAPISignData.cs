@@ -396,7 +396,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                         }
                         else
                         {
-                            PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFolder(true) + "from-eid-link" + extension, name);
+                            PreparedLocalDocument = new WebAPIFileInput(Util.GetTempFile(null, extension), name);
                         }
 
                         File.WriteAllBytes(PreparedLocalDocument.Path, mData);
