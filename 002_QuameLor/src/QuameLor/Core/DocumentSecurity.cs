@@ -147,10 +147,12 @@ namespace QuameLor.Core
             IsSecured = false;
             encAlgorithm = PDFEncryptAlg.ENC_ALG_UNKNOWN;
             UserPass = OwnerPass = "";
+            OpenPass = "";
             bAllowPrint = bAllowModify = bAllowExtract = bAllowAnnotModification = bAllowFillForms = bAllowAccessSupport = bAllowAssembleDoc = true;
             // With IsOwner true every Can* method returns true, even if IsSecured is set later.
             IsOwner = true;
             HasUserPass = false;
+            HasOwnerPass = false;
         }
 
         /// <summary>
