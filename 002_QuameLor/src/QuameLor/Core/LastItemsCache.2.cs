@@ -23,8 +23,8 @@ namespace QuameLor.Core
         #region Constructors
 
         /// <summary>
-        /// A size of zero turns the cache off and leaves mCache null, so Count must not be read on
-        /// an inactive cache; every other public member returns first. A negative size selects
+        /// A size of zero turns the cache off and leaves mCache null, so Count gives 0 on an
+        /// inactive cache; every other public member returns first. A negative size selects
         /// MAXSIZE_DEFAULT, though the log shows the size as given.
         /// </summary>
         public LastItemsCache(int size)
@@ -88,7 +88,7 @@ namespace QuameLor.Core
 
         public int Count
         {
-            get { return mCache.Count; }
+            get { return mCache == null ? 0 : mCache.Count; }
         }
 
         #endregion
