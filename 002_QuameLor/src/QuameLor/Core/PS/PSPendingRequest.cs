@@ -132,6 +132,7 @@ namespace QuameLor.Core.PS
         /// <summary>
         /// Changed only through SetStorage.
         /// </summary>
+        [JsonProperty]
         public string StorageSerial { get; private set; }
         public object AdditionalData { get; set; }
         public string RequestFileName { get; set; }
