@@ -77,7 +77,7 @@ namespace QuameLor.Core.SignatureValidityResolvers
 			// Matching is by internalID, ignoring case. An element that repeats an existing ID
 			// edits that object in place, so rules that already point to it pick up the new name,
 			// priority, data and button text.
-			ValidationResult existingResult = mResults.Find(c => c.InternalID.EqualsIgnoreCase(internalId));
+			ValidationResult existingResult = string.IsNullOrEmpty(internalId) ? null : mResults.Find(c => c.InternalID.EqualsIgnoreCase(internalId));
 			if(existingResult != null)
 			{
 				// existing standard validation result
