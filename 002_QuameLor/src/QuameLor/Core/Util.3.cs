@@ -36,6 +36,8 @@ namespace QuameLor.Core
                 {
                     int bytesRead;
                     byte[] buff = new byte[2048];
+                    Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
+                    char[] chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(buff.Length)];
 
                     // Reads until Read returns 0, which marks the end of the stream. The buffer
                     // size limits only the chunk size, not the length of the body.
@@ -44,7 +46,7 @@ namespace QuameLor.Core
                         bytesRead = responseStream.Read(buff, 0, buff.Length);
 
                         if (bytesRead > 0)
-                            sb.Append(System.Text.Encoding.UTF8.GetString(buff, 0, bytesRead));
+                            sb.Append(chars, 0, decoder.GetChars(buff, 0, bytesRead, chars, 0));
                     }
                     while (bytesRead > 0);
                 }
