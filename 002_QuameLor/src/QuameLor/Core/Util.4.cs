@@ -57,7 +57,13 @@ namespace QuameLor.Core
       CheckInitialized();
       try
       {
-        Registry.SetValue(key, value, Protect(data, entropy, scope));
+        string protectedData = Protect(data, entropy, scope);
+        if (protectedData != null && protectedData.Length == 0 && !string.IsNullOrEmpty(data))
+        {
+          Logger.Log("ReEncryptInRegistry error: data protection failed.", Logger.Verbosity.DEFAULT);
+          return false;
+        }
+        Registry.SetValue(key, value, protectedData);
         return true;
       }
       catch (Exception ex)
