@@ -675,9 +675,8 @@ namespace QuameLor.Core
 		/// <returns></returns>
 		public static String GetDNStringAttribute(String dn, String attr)
 		{
-			// The indexer throws KeyNotFoundException when attr is absent. Repeated attributes are
-			// joined with "; ".
-			return ParseDNStringAttributes(OID.OIDsToAliases(dn), true, multipleValuesDelimiter: "; ")[attr];
+			// An absent attr gives null. Repeated attributes are joined with "; ".
+			return ParseDNStringAttributes(OID.OIDsToAliases(dn), true, multipleValuesDelimiter: "; ").TryGetValue(attr, out var value) ? value : null;
 		}
 	}
 
