@@ -277,8 +277,11 @@ namespace QuameLor.Core
                     {
                         // Only the first signature element is read. Unknown children are ignored,
                         // and a repeated child overwrites the earlier one.
-                        foreach (XmlElement key in signatureList[0].ChildNodes)
+                        foreach (XmlNode node in signatureList[0].ChildNodes)
                         {
+                            XmlElement key = node as XmlElement;
+                            if (key == null)
+                                continue;
                             if (key.Name.Equals(KEY_PAGE))
                             {
                                 // A failed parse sets Page to 0 rather than keeping the default of
