@@ -150,11 +150,14 @@ namespace QuameLor.Core {
                         int buffLen = 2048;
                         var buffer = ByteArrayFactory.CreateByteArray(buffLen);
                         int readIn = 0;
+                        System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
 
                         // Reading stops when Read returns 0. Only readIn bytes of each chunk are
                         // decoded.
                         while ((readIn = reader.Read(buffer)) != 0) {
-                            string xmlPart = System.Text.Encoding.UTF8.GetString(buffer, 0, readIn);
+                            char[] chars = new char[decoder.GetCharCount(buffer, 0, readIn)];
+                            decoder.GetChars(buffer, 0, readIn, chars, 0);
+                            string xmlPart = new string(chars);
                             xmpBuilder.Append(xmlPart);
 
                             Array.Clear(buffer, 0, buffLen);
