@@ -69,7 +69,7 @@ namespace App.Signing
                             {
                                 File.WriteAllText(fileName, content.InnerXml);
                             }
-                            else if (content.Name.Equals(StringTable.GetString2(332351)))
+                            else if (content.LocalName.Equals(StringTable.GetString2(332351)))
                             {
                                 // Here the content holds the path of a file already on disk, which
                                 // is moved under the built name instead of written.
