@@ -40,6 +40,7 @@ namespace App.Signing
                         input.ProposedSaveName = fileName + ".pdfx";
                         input.UsingCurrentPDF = true;
                         signatureLog.SetInputFile(CurrentDocument.Source, null);
+                        dialogResult = DialogResult.OK;
                     }
                     catch (Exception ex)
                     {
