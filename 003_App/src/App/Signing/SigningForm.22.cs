@@ -539,9 +539,12 @@ namespace App.Signing
 
                 activeSignature.UIContext = this;
 
-                // This runs after the profile settings, so it always replaces the TSA user and
-                // password, including any taken from a profile.
-                if (Common.UserData != null && Common.UserData.FFAuth != null)
+                // This runs after the profile settings. A TSA URL other than the default one comes
+                // from a profile and keeps the profile's user and password.
+                if (!string.IsNullOrEmpty(activeSignature.TSAURL) && !string.Equals(activeSignature.TSAURL, Common.DefaultTSA?.Url, StringComparison.OrdinalIgnoreCase))
+                {
+                }
+                else if (Common.UserData != null && Common.UserData.FFAuth != null)
                 {
                     activeSignature.TSAUsername = StringTable.GetString2(9425);
                     activeSignature.TSAPassword = String.Empty;
