@@ -124,15 +124,36 @@ namespace Security.Tests
                 var messages = new List<string>();
                 ProgramHost.Run(new[] { input }, form =>
                 {
+                    // The temporary copy of the document fails once (another program holds the file
+                    // where it goes, the ending being the hidden name's placeholder S10585); the
+                    // user closes that program and answers Retry.
+                    var blocked = new FileStream(QuameLor.Core.Util.GetTempFolder() + QuameLor.Core.Util.ExtractFileName(input, false) + "S10585", FileMode.Create, FileAccess.ReadWrite, FileShare.None);
+                    using (blocked)
                     using (var driver = new Ui.DialogDriver(messages))
                     using (new FileDialogAnswers(output))
                     {
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                        Type box = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic);
+                        var actions = (Dictionary<Type, Func<Form, bool>>)typeof(Ui.DialogDriver).GetField("actions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(driver);
+                        actions[box] = dialog =>
+                        {
+                            string text = (string)box.GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                            messages.Add(text);
+                            if (text.Contains("Error_Save_Temporary"))
+                            {
+                                blocked.Dispose();
+                                dialog.DialogResult = DialogResult.Retry;
+                            }
+                            else
+                                dialog.Close();
+                            return true;
+                        };
                         Click(form, "strikeButton");
                         Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 60, "the ASiC container saved", messages);
                     }
                 });
 
+                Assert.Single(messages, m => m.Contains("Error_Save_Temporary"));
                 byte[] document, signature;
                 using (var zip = System.IO.Compression.ZipFile.OpenRead(output))
                 {

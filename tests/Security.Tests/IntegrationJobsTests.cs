@@ -221,10 +221,19 @@ namespace Security.Tests
                 };
                 foreach (var document in documents)
                     portal.Put(document.Key, document.Value);
+                using (var bitmap = new System.Drawing.Bitmap(8, 8))
+                using (var png = new MemoryStream())
+                {
+                    bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                    portal.Put("sig.png", png.ToArray());
+                }
 
+                // The batch's signature image is given by its address alone, without a type.
+                string image = "<imageholder>" + Base64(portal.Address + "?doc=sig.png") + "</imageholder>";
                 string batch = portal.Address + "?batch=a.pdf,b.pdf&type=cades&cert=" + Thumbprint(certificate) + "&tsa=" + Uri.EscapeDataString(portal.TsaUrl);
-                using (var signer = new SignerProcess(WebApiLink("batch", batch, portal.Address + "?status=batch")))
+                using (var signer = new SignerProcess(WebApiLink("batch", batch, portal.Address + "?status=batch", image)))
                     Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(180)), "The batch did not end.");
+                Assert.Contains("GET /portal.ashx?doc=sig.png", portal.Requests());
 
                 foreach (var document in documents)
                 {
@@ -319,6 +328,9 @@ namespace Security.Tests
                 using (var signer = new SignerProcess(portal.TaskLink("7", "checkapp")))
                     Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(90)), "The program did not end after the link's task.");
                 Assert.Contains("GET /portal.ashx?package=7&op=checkapp", portal.Requests());
+                // The same package opening with an XML declaration is the same task.
+                QuameLor.Core.Util.Initialize("Security.Tests");
+                Assert.IsType<QuameLor.Core.PELDERIA.FormCheckAppData>(QuameLor.Core.CustomUrlScheme.CertificateRequestHandler.onTaskFetched("<?xml version=\"1.0\" encoding=\"utf-8\"?><checkapp docId=\"7\"/>", new Uri(portal.Address)));
             }
         }
 

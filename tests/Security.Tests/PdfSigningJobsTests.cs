@@ -214,7 +214,8 @@ namespace Security.Tests
         /// subscription message before any certificate is asked for; a signature timestamp the
         /// TSA does not serve (HTTP 404) fails the signing with the TSA-not-found reason, and a
         /// document timestamp with no authority answering (J10) fails with the timestamp error;
-        /// each time the open document stays as it was.
+        /// each time the open document stays as it was. A signing profile whose certificate has
+        /// expired fails the profile check also when its messages are left to the caller.
         /// </summary>
         [Fact]
         public void SigningIsRefusedWithoutAccountAndFailsWhenTheTsaDoesNotAnswer()
@@ -223,6 +224,7 @@ namespace Security.Tests
             using (var servers = new StandInServers())
             using (var registry = new LoginAgentHost.RegistryValues())
             using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests failures " + Guid.NewGuid().ToString("N")))
+            using (var expired = new StoreCertificate("CN=PdfSigningJobsTests expired " + Guid.NewGuid().ToString("N"), DateTime.UtcNow.AddHours(-1)))
             {
                 // A path the stand-in servers do not serve: the TSA answers 404.
                 registry.Set(SignerUserKey, "TSA", servers.BaseUrl + "ws/missing.asmx");
@@ -259,6 +261,15 @@ namespace Security.Tests
                         Ui.PumpUntil(() => failedTimestamp.Count > 0, 60, "the timestamp error", failedTimestamp);
                     }
                     Assert.Equal(pdf, SigningForm.CurrentDocument.Path);
+
+                    using (var profile = new SigningProfileOfUser(expired, "Expired"))
+                    {
+                        var restrictions = new SigningProfileRestrictions { CompareKeyLengthWithRegistry = false };
+                        var check = restrictions.CheckSigningProfile(profile.Profile, QuameLor.Core.SignatureType.Signature, form, false, (error, message) => false);
+                        Ui.PumpUntil(() => check.IsCompleted, 60, "the profile check");
+                        Assert.NotEqual(DialogResult.OK, check.Result);
+                        Assert.Equal(SigningProfileCheckError.CertificateExpired, restrictions.CheckError);
+                    }
                 }, 300);
 
                 Assert.Contains("NoSubs_Title_Expired", Assert.Single(refused));
@@ -355,6 +366,8 @@ namespace Security.Tests
         {
             private readonly bool wasActive;
             private SigningProfile profile;
+
+            public SigningProfile Profile => profile;
 
             public SigningProfileOfUser(StoreCertificate certificate, string reason)
             {
