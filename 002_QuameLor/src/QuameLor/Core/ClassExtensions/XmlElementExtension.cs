@@ -30,16 +30,6 @@ namespace QuameLor.Core.ClassExtensions
             return null;
         }
 
-        private static XmlElement FindDirectChildWithName(XmlElement el, string name)
-        {
-            foreach (XmlNode node in el.ChildNodes)
-            {
-                var childEl = node as XmlElement;
-                if (childEl != null && childEl.Name == name) return childEl;
-            }
-            return null;
-        }
-
         public static DateTime? GetDateTimeValue(this XmlElement el)
         {
             DateTime time;
@@ -167,7 +157,7 @@ namespace QuameLor.Core.ClassExtensions
                     {
                         if (!prop.CanWrite) continue;
                         // Matched by property name against direct child elements only.
-                        var child = FindDirectChildWithName(el, prop.Name);
+                        var child = el[prop.Name];
                         if (child == null) continue;
 
                         prop.SetValue(obj, child.DeserializeTo(prop.PropertyType, debugLogLevel + 1));
