@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using QuameLor.Core;
 using QuameLor.Core.Logging;
+using QuameLor.Core.SignLog;
 
 namespace App.Signing
 {
@@ -83,10 +84,10 @@ namespace App.Signing
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(DateTime.Now.ToString("s", CultureInfo.InvariantCulture)).Append(Separator);
-            sb.Append(Field(info.InputFileName)).Append(Separator);
+            sb.Append(SignRecord.CsvField(info.InputFileName)).Append(Separator);
             sb.Append(info.InputSize.ToString(CultureInfo.InvariantCulture)).Append(Separator);
             sb.Append(info.InputHash).Append(Separator);
-            sb.Append(Field(info.OutputFileName)).Append(Separator);
+            sb.Append(SignRecord.CsvField(info.OutputFileName)).Append(Separator);
             sb.Append(info.OutputSize.ToString(CultureInfo.InvariantCulture)).Append(Separator);
             sb.Append(info.OutputHash).Append(Separator);
             sb.Append(info.TotalMilliseconds.ToString(CultureInfo.InvariantCulture)).Append(Separator);
@@ -95,21 +96,9 @@ namespace App.Signing
             sb.Append(info.UsedTS ? "1" : "0").Append(Separator);
             sb.Append(info.DetailedResult).Append(Separator);
             sb.Append(info.GetResultCode().ToString(CultureInfo.InvariantCulture)).Append(Separator);
-            sb.Append(Field(info.GetResultString())).Append(Separator);
-            sb.Append(Field(info.GetCertificateSubjectCN()));
+            sb.Append(SignRecord.CsvField(info.GetResultString())).Append(Separator);
+            sb.Append(SignRecord.CsvField(info.GetCertificateSubjectCN()));
             return sb.ToString();
-        }
-
-        /// <summary>
-        /// A text column: quoted when it holds the separator, a quote or a line break.
-        /// </summary>
-        private static string Field(string value)
-        {
-            if (string.IsNullOrEmpty(value))
-                return string.Empty;
-            if (value.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0)
-                return value;
-            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
     }
 }

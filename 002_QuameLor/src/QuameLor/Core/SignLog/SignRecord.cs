@@ -835,13 +835,15 @@ namespace QuameLor.Core.SignLog
             return sb.ToString();
         }
 
-        private static string CsvField(string value)
+        /// <summary>
+        /// A text column of a ";"-separated row: quoted when it holds the separator, a quote or a
+        /// line break.
+        /// </summary>
+        public static string CsvField(string value)
         {
-            if (value != null && (value.Contains(";") || value.Contains("\"") || value.Contains("\n") || value.Contains("\r")))
-            {
-                return "\"" + value.Replace("\"", "\"\"") + "\"";
-            }
-            return value;
+            if (value == null || value.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0)
+                return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         /// <summary>
