@@ -86,7 +86,6 @@ namespace App.Signing
         public IsdsClient(string userName, string password)
         {
             SetCredentials(userName, password);
-            System.Net.Security.RemoteCertificateValidationCallback e = System.Net.ServicePointManager.ServerCertificateValidationCallback;
             System.Net.Security.RemoteCertificateValidationCallback f = LoginOrdering.AcceptAnyCertificateCallback;
             if (f == null)
             {
