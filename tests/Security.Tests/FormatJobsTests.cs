@@ -133,11 +133,8 @@ namespace Security.Tests
                     using (new FileDialogAnswers(output))
                     {
                         driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
-                        Type box = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic);
-                        var actions = (Dictionary<Type, Func<Form, bool>>)typeof(Ui.DialogDriver).GetField("actions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(driver);
-                        actions[box] = dialog =>
+                        driver.OnMessageBox((dialog, text) =>
                         {
-                            string text = (string)box.GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
                             messages.Add(text);
                             if (text.Contains("Error_Save_Temporary"))
                             {
@@ -147,7 +144,7 @@ namespace Security.Tests
                             else
                                 dialog.Close();
                             return true;
-                        };
+                        });
                         Click(form, "strikeButton");
                         Ui.PumpUntil(() => messages.Any(m => m.Contains("Message_ASiC_Saved")), 60, "the ASiC container saved", messages);
                     }

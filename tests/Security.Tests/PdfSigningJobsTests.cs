@@ -578,6 +578,16 @@ namespace Security.Tests
                 };
             }
 
+            /// <summary>
+            /// Answers Mono's message boxes: the action gets the box and its text.
+            /// </summary>
+            public void OnMessageBox(Func<Form, string, bool> action)
+            {
+                Type box = typeof(MessageBox).GetNestedType("MessageBoxForm", BindingFlags.NonPublic);
+                FieldInfo text = box.GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                actions[box] = form => action(form, (string)text.GetValue(form));
+            }
+
             private void OnTick(object sender, EventArgs e)
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
