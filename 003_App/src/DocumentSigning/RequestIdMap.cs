@@ -125,6 +125,7 @@ namespace DocumentSigning
                         // Rewrites the whole setting from the in-memory map.
                         Save();
                       Logger.Log($"AddRequestID() Save Returned OK");
+                      return true;
                 }
                   catch (Exception e)
                     {
@@ -149,6 +150,7 @@ namespace DocumentSigning
                 {
                     Logger.Log($"RemoveRequestID() Removing existing MAP value for {certificateSHA1}");
                    var removed = HWCertIDMap.Remove(certificateSHA1);
+                   Save();
                     Logger.Log("RemoveRequestID() Returned");
                     return true;
                 }
