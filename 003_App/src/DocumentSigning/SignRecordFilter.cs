@@ -41,7 +41,7 @@ namespace DocumentSigning
 		public SignRecordFilter()
 		{
 			SetDateFrom(DateTime.MinValue);
-			SetDateTo(DateTime.MinValue);
+			SetDateTo(DateTime.MaxValue);
 			SetSubjectSubstr(null);
 			SetKeyStorage(SignRecord.KeyStorageType.Unspecified);
 			SetInputSubstr(null);
