@@ -152,6 +152,10 @@ namespace DocumentSigning
 
         protected override async void OnConfirmAsync(object sender, EventArgs args)
         {
+            if (this.SelectedProfile == null)
+            {
+                return;
+            }
             Logger.Log("OK Button Clicked. Checking signing profile \"" + this.SelectedProfile.Alias + "\"...", Logger.Verbosity.DEBUG);
             // Keeps the form disabled while the restriction check awaits, so a second click cannot
             // start another check.
