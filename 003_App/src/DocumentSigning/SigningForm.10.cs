@@ -271,6 +271,11 @@ namespace DocumentSigning
                 return;
             }
 
+            if (cleanupWorker != null && cleanupWorker.IsBusy)
+            {
+                return;
+            }
+
             QuameLor.Core.Logger.Indent();
             QuameLor.Core.Logger.Log("SignRestDetached request was called", QuameLor.Core.Logger.Verbosity.Essential);
 
