@@ -23,7 +23,7 @@ namespace DocumentSigning
 
             // A null Result means the check produced nothing to report; the log lines after the
             // block still run so the indent opened for the check is always closed.
-            if (e.Result != null)
+            if (e.Error == null && e.Result != null)
             {
                 try
                 {
