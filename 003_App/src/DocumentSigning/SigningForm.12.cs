@@ -34,8 +34,9 @@ namespace DocumentSigning
                 else
                 {
                     QuameLor.Core.Login.SecuStamp.SecustampPlainInfoParser parser = new QuameLor.Core.Login.SecuStamp.SecustampPlainInfoParser(response);
-                    // When Login is empty or IDUser is not positive, e.Result is never assigned
-                    // and stays null; OnLoginCompleted then casts null and reads Success from it.
+                    // When Login is empty or IDUser is not positive, e.Result keeps the failure
+                    // result assigned here.
+                    e.Result = new SigningForm.OperationResult(false, SigningForm.OperationResult.OutputErrorCode.ERROR_OTHER, MessageStrings.GetString(160391));
                     if (!string.IsNullOrEmpty(parser.Login))
                     {
                         if (parser.IDUser > 0L)
@@ -262,7 +263,7 @@ namespace DocumentSigning
         {
             try
             {
-                using (System.IO.FileStream fileStream = new System.IO.FileStream(openFileDialog.FileName, System.IO.FileMode.Open))
+                using (System.IO.FileStream fileStream = new System.IO.FileStream(openFileDialog.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
                 {
                     // The first four bytes are compared against 80, 75, 3, 4 (the ZIP
                     // local-file-header signature); a match means the file is a zipped form rather
