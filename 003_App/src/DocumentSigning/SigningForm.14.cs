@@ -197,6 +197,7 @@ namespace DocumentSigning
                                     Form.Close();
                                     return;
                                 } else {
+                                    Form.ShowExternalSignPanel(ExternalSigPanelMode.VISSIGN_PRE_AREA, null);
                                     Form.AfterExternalSigningSetup(mode, Util.IsNullOrEmpty(waData.EmptyFields));
                                     return;
                                 }
@@ -240,7 +241,7 @@ namespace DocumentSigning
                     }
 
                     Logger.Log("Couldn't open doc. Couldn't get user's content data.", Logger.Verbosity.DETAILS);
-                    if (waInput == null || waInput.ErrorsAllowed) {
+                    if (waData == null || waData.ErrorsAllowed) {
                         DialogResult dr = Util.ShowMessage(Form, Resources.Error_GetArea_OpenDocument, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                     }
                     Form.AreaDataForm.Result = CUSResult.Abort;
