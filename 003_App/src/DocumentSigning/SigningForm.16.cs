@@ -145,7 +145,10 @@ namespace DocumentSigning
                     DialogResult res = Util.ShowMessage(this, string.Format(UiMessages.Error_CannotSign_MissingPrivateKey, profile.Alias, selectedCertificate.SubjectName.CommonName), UiMessages.Warning, MessageBoxButtons.RetryCancel, MessageBoxIcon.Warning, false);
                     if (res == DialogResult.Cancel)
                     {
-                        break;
+                        Logger.Log(Translations.UserCanceled, Logger.Verbosity.Full);
+                        this.signatureProperties = null;
+                        callback?.Invoke(new SignPDFAsyncResult(WebAPIDetailedResult.ERROR_OTHER, false));
+                        return;
                     }
                 }
 
@@ -310,10 +313,12 @@ namespace DocumentSigning
                 this.signatureProperties.SigType = QuameLor.Core.SignLog.SignatureType.A;
             }
             // TSA credentials
-            if (Common.UserData != null && Common.UserData.FFAuth != null)
+            if (webApiData == null && dr == DialogResult.OK && profile.AddTimeStamp && !string.IsNullOrWhiteSpace(profile.TSA?.Url))
             {
-                // This runs after the profile branch, so it replaces any TSA user and password
-                // taken from the signing profile at 150-151. The TSA URL set there is kept.
+                // The profile's own TSA URL and credentials are kept.
+            }
+            else if (Common.UserData != null && Common.UserData.FFAuth != null)
+            {
                 this.signatureProperties.TSAUsername = "LTDocs_FirstFoundAuth";
                 this.signatureProperties.TSAPassword = string.Empty;
             }
@@ -431,6 +436,7 @@ namespace DocumentSigning
                     catch (Exception ex)
                     {
                         Logger.Log(string.Format(Translations.Exception_signing_the_file, ex), Logger.Verbosity.Full);
+                        result = SignerErrorCode.ERROR_SIGN_DLL_NOT_FOUND;
                         throw;
                     }
                     finally
