@@ -438,8 +438,8 @@ namespace DocumentSigning
                 if (this.VisualParams != null && this.VisualParams.SigningEmptyField)
                 {
                     // An empty signature field supplies its own rectangle, so no stampRect is
-                    // computed here. The batch block below reads stampRect, and so depends on that
-                    // block being reached only on other paths.
+                    // computed here. The batch block below takes the size from signRect when
+                    // stampRect is null.
                     form.ShowSignatureArea(false);
                     signRect = this.VisualParams.GetEmptyFieldRectangle();
                     form.signatureProperties.SigningEmptyField = true;
@@ -505,7 +505,7 @@ namespace DocumentSigning
                         {
                             Placement = global::QuameLor.Core.CustomUrlScheme.WebAPI.WebAPIVisualParams.ePlacement.UsePosition,
                             Position = form.GetWebApiPosition(signRect, form.CurrentPageNumber),
-                            Size = new global::QuameLor.Core.SizeD(this.stampRect.Width(), this.stampRect.Height()),
+                            Size = this.stampRect != null ? new global::QuameLor.Core.SizeD(this.stampRect.Width(), this.stampRect.Height()) : new global::QuameLor.Core.SizeD(signRect.Width, signRect.Height),
                             Page = form.CurrentPageNumber
                         });
                         if (this.isPending)
