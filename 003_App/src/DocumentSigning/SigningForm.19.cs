@@ -169,6 +169,7 @@ namespace DocumentSigning
             // profile value".
             string reasonOverride = GetReasonOverride();
             string localityOverride = GetLocalityOverride();
+            bool profileTSAApplied = false;
             if (dialogResult == DialogResult.OK && signingProfile != null)
             {
                 certificate = signingProfile.Certificate;
@@ -193,6 +194,7 @@ namespace DocumentSigning
                         signatureProperties.TSAURL = signingProfile.TSA.Url;
                         signatureProperties.TSAUsername = signingProfile.TSA.User;
                         signatureProperties.TSAPassword = signingProfile.TSA.Password;
+                        profileTSAApplied = true;
                     }
                 }
 
@@ -247,14 +249,14 @@ namespace DocumentSigning
                 signatureProperties.CertStorage = certDialog.chainStorage;
             }
 
-            // These TSA credentials overwrite any set from the signing profile above, while TSAURL
-            // keeps the profile's value.
-            if (QuameLor.Core.Common.UserData != null && QuameLor.Core.Common.UserData.FFAuth != null)
+            // These TSA credentials apply only when the signing profile above did not supply its
+            // own TSA.
+            if (!profileTSAApplied && QuameLor.Core.Common.UserData != null && QuameLor.Core.Common.UserData.FFAuth != null)
             {
                 signatureProperties.TSAUsername = MessageStrings.Get(7736);
                 signatureProperties.TSAPassword = string.Empty;
             }
-            else
+            else if (!profileTSAApplied)
             {
                 signatureProperties.TSAUsername = QuameLor.Core.Common.DefaultTSA?.User;
                 signatureProperties.TSAPassword = QuameLor.Core.Common.DefaultTSA?.Password;
