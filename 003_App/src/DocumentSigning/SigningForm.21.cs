@@ -145,6 +145,7 @@ namespace DocumentSigning
                 {
                     try
                     {
+                        result = DialogResult.OK;
                         Logger.Log("Saving to a temporary file ", Logger.Verbosity.DETAILED);
 
                         QuameLor.Core.Signer.SetPDFSecurity(CurrentDocument);
