@@ -453,7 +453,7 @@ namespace DocumentSigning
             if (folders != null && index >= 0 && folders.Length > index)
             {
                 string folder = folders[index];
-                if (folder.EndsWith(""))
+                if (folder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                 {
                     folder = folder.Substring(0, folder.Length - 1);
                 }
