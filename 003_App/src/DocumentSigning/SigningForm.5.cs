@@ -107,7 +107,7 @@ namespace DocumentSigning
                             return;
                         }
                         Logger.Log(MessageStrings.Get(87572), Logger.Verbosity.Normal);
-                        if (signPdfInstance.SaveMem() == null)
+                        if ((data = signPdfInstance.SaveMem()) == null)
                         {
                             Logger.Log(MessageStrings.Get(87601), Logger.Verbosity.Normal);
                             DialogResult dialogResult = Util.InvokeMessageBox(this, UiMessages.Error_Attachments_Local, Resources.Error_Title_Processing, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -296,7 +296,7 @@ namespace DocumentSigning
             // Called before any check, so the wait indicator is removed even when a failure path
             // returned without setting Result.
             HideWait();
-            if (eventArgs == null || eventArgs.Result == null || eventArgs.Cancelled)
+            if (eventArgs == null || eventArgs.Cancelled || eventArgs.Result == null)
                 return;
             try
             {
