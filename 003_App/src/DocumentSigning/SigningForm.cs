@@ -14,6 +14,7 @@ using System.Threading;
 using System.Timers;
 using System.Web.Services.Protocols;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using QuameLor.Core;
 using QuameLor.Core.Authenticator;
 using QuameLor.Core.CustomUrlScheme;
