@@ -193,7 +193,7 @@ namespace DocumentSigning
 				string subject = null;
 				EncryptedString encryptedString = null;
 				string inn = "";
-				string userName = Common.UserData.UserName;
+				string userName = Common.UserData?.UserName;
 				object password;
 				if (Common.UserData == null)
 				{
