@@ -185,6 +185,12 @@ namespace DocumentSigning
 
                     /** compare digests **/
                     ASN1OctetString sodOctetString = attrs.MessageDigestOctet;
+                    if (sodOctetString == null)
+                    {
+                        QuameLor.Core.Logger.Log("Message Digest attribute missing", QuameLor.Core.Logger.Verbosity.Verbose);
+                        signatureVerificationResult = QuameLor.Core.ZFOVerificationResult.SignatureValueMismatch;
+                        return signatureVerificationResult;
+                    }
                     if (sodOctetString != null)
                     {
                         fs.Position = sodOctetString.DataGlobalOffset;
@@ -210,7 +216,7 @@ namespace DocumentSigning
                     
 
                     // Compute signed attributes hash
-                    TElHashFunction signedHasher = new TElHashFunction(LookupHashAlg(null, 28932), SBCryptoProvBuiltIn.__Global.BuiltInCryptoProvider());
+                    TElHashFunction signedHasher = new TElHashFunction(LookupHashAlg(signerInfo.DigestAlgorithmOIDStr, 28932), SBCryptoProvBuiltIn.__Global.BuiltInCryptoProvider());
                     signedHasher.Update(attrsasn1Content, 0, cnt);
                     attrHash = signedHasher.Finish();
                     QuameLor.Core.Logger.Log("Signature attributes hash calculated", QuameLor.Core.Logger.Verbosity.Verbose);
