@@ -292,7 +292,7 @@ namespace DocumentSigning
                     return false;
                 }
 
-                string aliasName = "ns";
+                string aliasName = DefVals.R_NS_S002;
                 using (XmlReader xmlReader = XmlReader.Create(new StringReader(content), Util.CreateXMLInjectionPreventingSettings())) {
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.Load(xmlReader);
