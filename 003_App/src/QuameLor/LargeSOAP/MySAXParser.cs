@@ -28,7 +28,7 @@ namespace QuameLor.LargeSOAP {
         public event EndOfStreamDelegate EndOfStream;
 
         private readonly string[] colonDelimiter = new string[] { ":" };
-        private readonly string[] spaceDelimiter = new string[] { " " };
+        private readonly string[] spaceDelimiter = new string[] { " ", "\t", "\r", "\n" };
         private readonly string[] attrDelimiter = new string[] { "=" };
 
         private byte[] mBuffer;
@@ -149,7 +149,8 @@ namespace QuameLor.LargeSOAP {
                             // once. It is never pushed on the open-element stack.
                             if (tagInfo.EndsWith("/")) { // singleton element
                                 mTextSB.Clear();
-                                fullElementName = tagInfo.Substring(0, tagInfo.Length - 1).Trim();
+                                string[] singletonParts = tagInfo.Substring(0, tagInfo.Length - 1).Split(spaceDelimiter, StringSplitOptions.RemoveEmptyEntries);
+                                fullElementName = singletonParts.Length > 0 ? singletonParts[0] : string.Empty;
                                 ParseFullElementName(fullElementName, out prefix, out localName);
                                 mState = State.ELEMENT_STARTED;
 
@@ -200,10 +201,10 @@ namespace QuameLor.LargeSOAP {
                     } else {
                         if (mState != State.ELEMENT_ENDED) {
                             mState = State.READING_TEXT;
-                            // Flushes before adding, so every chunk except the last is exactly
-                            // 1024 bytes. For example, 2500 bytes of text give chunks of 1024,
-                            // 1024 and 452.
-                            if (mTextSB.Count == MAX_TEXT_CHUNK_LEN) {
+                            // Flushes before adding, so every chunk except the last holds about
+                            // 1024 bytes and never splits a UTF-8 character. For example, 2500
+                            // bytes of single-byte text give chunks of 1024, 1024 and 452.
+                            if (mTextSB.Count >= MAX_TEXT_CHUNK_LEN && (b & 0xC0) != 0x80) {
                                 string fullElementName = mOpenElements.Peek();
                                 string prefix;
                                 string localName;
