@@ -94,12 +94,13 @@ namespace QuameLor.LargeSOAP {
 
             // For a non-success HTTP status, GetResponse throws WebException, so a fault sent with
             // status 500 never reaches ParseStream.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream responseStream = response.GetResponseStream()) {
+                U responseContent = new U();
+                responseContent.ParseStream(responseStream);
 
-            U responseContent = new U();
-            responseContent.ParseStream(response.GetResponseStream());
-
-            return responseContent;
+                return responseContent;
+            }
         }
     }
 }
