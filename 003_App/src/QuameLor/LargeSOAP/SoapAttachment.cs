@@ -41,22 +41,20 @@ namespace QuameLor.LargeSOAP
             // input path.
             this.Path = Util.GetTempFile(null, null, false);
 
-            // Skips forward to the first text node, which holds the base64 content; ReadValueChunk
-            // reads only from a text node.
-            while (reader.NodeType != System.Xml.XmlNodeType.Text)
-                reader.Read();
+            // Skips forward to the element that holds the base64 content; ReadElementContentAsBase64
+            // reads from the element node.
+            while (reader.NodeType != System.Xml.XmlNodeType.Element && reader.Read())
+                ;
 
 
-            // The base64 text is stored as it arrives and is not decoded, so the temp file holds
-            // base64 characters rather than raw bytes.
+            // The base64 text is decoded as it arrives, so the temp file holds raw bytes.
             using (FileStream fs = new FileStream(this.Path, FileMode.OpenOrCreate, FileAccess.Write))
-            using (StreamWriter sw = new StreamWriter(fs))
             {
-                char[] pBuff = new char[2048];
+                byte[] pBuff = new byte[2048];
                 int read;
 
-                while ((read = reader.ReadValueChunk(pBuff, 0, pBuff.Length)) > 0)
-                    sw.Write(pBuff, 0, read);
+                while ((read = reader.ReadElementContentAsBase64(pBuff, 0, pBuff.Length)) > 0)
+                    fs.Write(pBuff, 0, read);
             }
         }
 
@@ -78,7 +76,7 @@ namespace QuameLor.LargeSOAP
         public void BeginWrite()
         {
             // BeginWrite must come before any WriteBytes call, because mFS stays null until then.
-            this.mFS        = new FileStream(this.Path, FileMode.OpenOrCreate, FileAccess.Write);
+            this.mFS        = new FileStream(this.Path, FileMode.Create, FileAccess.Write);
         }
 
         public void WriteBytes(byte[] buffer, int offset, int length)
