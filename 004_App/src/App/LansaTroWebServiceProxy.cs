@@ -151,12 +151,12 @@ namespace App {
                     if (code == DataReader.ReadInt32(4936) || code == DataReader.ReadInt32(4940) || code == DataReader.ReadInt32(4944)) {
                         var newLocation = webEx.Response.Headers[PackedStringReader.ReadString(4703)];
                         if (!string.IsNullOrEmpty(newLocation)) {
-                            // Relative redirect targets get the scheme and host of the current
+                            // Relative redirect targets get the scheme, host and port of the current
                             // ServiceUrl; if parsing fails, the header value is used as it is.
                             if (newLocation.StartsWith(PackedStringReader.ReadString(4720))) {
                                 try {
                                     var u = new Uri(ServiceUrl);
-                                    newLocation = u.Scheme + PackedStringReader.ReadString(4723) + u.Host + newLocation;
+                                    newLocation = u.Scheme + PackedStringReader.ReadString(4723) + u.Authority + newLocation;
                                 }
                                 catch (Exception) {}
                             }
