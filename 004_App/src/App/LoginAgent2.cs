@@ -384,7 +384,13 @@ namespace App
                 }
                 finally
                 {
-                    _loadSemaphore.Release();
+                    try
+                    {
+                        _loadSemaphore.Release();
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
                 }
             }
             timer?.Start();
