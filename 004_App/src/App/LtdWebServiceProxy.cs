@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 
@@ -26,6 +27,7 @@ namespace App
 		private bool available; 
 		private string unavailablityReason;
 		private string versionInfo;
+		private HashSet<string> redirectTargets;
 
 		public WebResponse LastResponse;
 
@@ -130,6 +132,7 @@ namespace App
 		{
 			Logger.Log(PackedStringReader.ReadString(4458), (Logger.Verbosity)DataReader.ReadInt32(4852));
 			Logger.Indent(DataReader.ReadInt32(4856));
+			bool ownsRedirects = false;
 			try {
 				VersionInfo = GetVersionInfo();
 				// An empty version string does not mark the service available; Available is never
@@ -149,21 +152,27 @@ namespace App
 					if (code == DataReader.ReadInt32(4876) || code == DataReader.ReadInt32(4880) || code == DataReader.ReadInt32(4884)) {
 						var newLocation = webEx.Response.Headers[PackedStringReader.ReadString(4703)];
 						if (!string.IsNullOrEmpty(newLocation)) {
-							// A relative location is resolved against the scheme and host of the
+							// A relative location is resolved against the scheme, host and port of the
 							// current ServiceUrl; if that URL cannot be parsed, the location is
 							// used unchanged.
 							if (newLocation.StartsWith(PackedStringReader.ReadString(4720))) {
 								try {
 									var u = new Uri(ServiceUrl);
-									newLocation = u.Scheme + PackedStringReader.ReadString(4723) + u.Host + newLocation;
+									newLocation = u.Scheme + PackedStringReader.ReadString(4723) + u.Authority + newLocation;
 								}
 								catch (Exception) {}
 							}
-							Logger.Log(PackedStringReader.ReadString(4730) + Util.StringValueOrNullStr(newLocation) + PackedStringReader.ReadString(4777), (Logger.Verbosity)DataReader.ReadInt32(4888));
-							ServiceUrl = newLocation;
-							// Retries against the redirected URL; the nested call logs one indent
-							// level deeper and returns its own result.
-							return RetrieveVersionInfo();
+							if (redirectTargets == null) {
+								redirectTargets = new HashSet<string>();
+								ownsRedirects = true;
+							}
+							if (redirectTargets.Add(newLocation)) {
+								Logger.Log(PackedStringReader.ReadString(4730) + Util.StringValueOrNullStr(newLocation) + PackedStringReader.ReadString(4777), (Logger.Verbosity)DataReader.ReadInt32(4888));
+								ServiceUrl = newLocation;
+								// Retries against the redirected URL; the nested call logs one indent
+								// level deeper and returns its own result.
+								return RetrieveVersionInfo();
+							}
 						}
 					}
 				}
@@ -176,6 +185,9 @@ namespace App
 				// Runs on every exit, including redirects, so each Indent gets a matching
 				// Unindent.
 				Logger.Unindent(DataReader.ReadInt32(4896));
+				if (ownsRedirects) {
+					redirectTargets = null;
+				}
 				Logger.Log(PackedStringReader.ReadString(4812), (Logger.Verbosity)DataReader.ReadInt32(4900));
 			}
 			return null;
