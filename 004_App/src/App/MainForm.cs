@@ -102,7 +102,8 @@ namespace App
             // The pipe is started and recorded before the response is built, so it is already
             // listening when the client receives the id.
             communicationPipe.StartOnBackground(true, 0d);
-            communicationPipes.Add(communicationPipe);
+            lock (communicationPipes)
+                communicationPipes.Add(communicationPipe);
             // The handshake data may be null. A listener id is only registered when one is
             // supplied.
             if (data != null)
@@ -141,10 +142,13 @@ namespace App
             }
             if (communicationPipes != null)
             {
-                if (communicationPipes.Count > 0)
+                List<LoginAgentCommunicationPipeServer> pipes;
+                lock (communicationPipes)
+                    pipes = new List<LoginAgentCommunicationPipeServer>(communicationPipes);
+                if (pipes.Count > 0)
                 {
-                    Logger.Log(string.Format("Terminate {0} not closed pipe(s) ...", communicationPipes.Count), Logger.Verbosity.TRACE);
-                    foreach (var item in communicationPipes)
+                    Logger.Log(string.Format("Terminate {0} not closed pipe(s) ...", pipes.Count), Logger.Verbosity.TRACE);
+                    foreach (var item in pipes)
                         item.Terminate();
                 }
             }
@@ -203,7 +207,8 @@ namespace App
             // The goodbye data may be null. The pipe is removed from the list either way, so the
             // closing handler does not terminate it again.
             loginAgent?.RemoveBroadcastId(goodbyeData?.BroadcastListenerID);
-            communicationPipes.Remove(pipe);
+            lock (communicationPipes)
+                communicationPipes.Remove(pipe);
         }
     }
 }
