@@ -66,20 +66,21 @@ namespace QuameLor.Core.ASN1
                 Logger.Log("GeneralizedTime milsec:" + Util.StringValueOrNullStr(str), Logger.Verbosity.DEFAULT);
                 // The remaining text must be exactly 14 digits; forms without seconds throw here
                 // and are only logged.
-                DateTime dateTime = DateTime.ParseExact(str, "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
+                DateTime dateTime = DateTime.ParseExact(str, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
                 if (text != null)
                 {
                     int num4 = 0;
-                    int.TryParse(text, out num4);
+                    int.TryParse(text.Length > 3 ? text.Substring(0, 3) : text, out num4);
                     if (num4 > 0)
                     {
                         // Fraction digits become milliseconds: ".5" gives 500, ".25" gives 250,
-                        // ".123" stays 123. Leading zeros are lost, so ".05" gives 500.
-                        if (num4 < 10)
+                        // ".123" stays 123. Leading zeros are kept, so ".05" gives 50; digits past
+                        // the third are dropped.
+                        if (text.Length == 1)
                         {
                             num4 *= 100;
                         }
-                        else if (num4 < 100)
+                        else if (text.Length == 2)
                         {
                             num4 *= 10;
                         }
