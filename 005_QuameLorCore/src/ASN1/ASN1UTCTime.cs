@@ -44,11 +44,11 @@ namespace QuameLor.Core.ASN1
 				// leaves dt at MinValue, so Time stays MinValue.
 				if (ts.Length == 10)
 				{
-					dt = DateTime.ParseExact(ts, "yyMMddHHmm", CultureInfo.CurrentCulture);
+					dt = DateTime.ParseExact(ts, "yyMMddHHmm", CultureInfo.InvariantCulture);
 				}
 				else if (ts.Length == 12)
 				{
-					dt = DateTime.ParseExact(ts, "yyMMddHHmmss", CultureInfo.CurrentCulture);
+					dt = DateTime.ParseExact(ts, "yyMMddHHmmss", CultureInfo.InvariantCulture);
 				}
 
 				if (!dt.Equals(DateTime.MinValue))
