@@ -81,7 +81,7 @@ namespace QuameLor.Core.ASN1.Classes
         /// sequence is null.
         /// </summary>
         public string MGFOIDStr { get; private set; } = "1.2.840.113549.1.1.8";
-        public string MGFHashingFunctionOIDStr { get; private set; } = "1.2.840.113549.1.1.2";
+        public string MGFHashingFunctionOIDStr { get; private set; } = "1.3.14.3.2.26";
 
         public int SaltLength { get; private set; } = 20;
         public int TrailerField { get; private set; } = 1;
