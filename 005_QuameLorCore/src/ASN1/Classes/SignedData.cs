@@ -99,6 +99,7 @@ namespace QuameLor.Core.ASN1.Classes
 									if (nextInnerObject is ASN1ObjectIdentifier)
 									{
 										this.contentTypeOid = (nextInnerObject as ASN1ObjectIdentifier).OIDStr;
+										this.ContentInfoOID = this.contentTypeOid;
 										// Timestamp content is parsed into a TSTInfo. Any other
 										// content type is kept as the raw inner ASN.1 object.
 										if (Constants.id_ct_TSTInfo.Equals(this.contentTypeOid))
