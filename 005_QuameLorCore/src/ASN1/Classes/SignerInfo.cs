@@ -82,8 +82,8 @@ namespace QuameLor.Core.ASN1.Classes
 			else
 			{
 				List<ASN1Object> list = obj.objects;
-				// The first A0 child is treated as the signed attributes.
-				asn1Object = ((list != null) ? list.FirstOrDefault((ASN1Object child) => child is ASN1A0Attribute) : null);
+				// The first A0 child after the version and signer identifier is treated as the signed attributes.
+				asn1Object = ((list != null) ? list.Skip(2).FirstOrDefault((ASN1Object child) => child is ASN1A0Attribute) : null);
 			}
 			this.SignedAttributes = new SignedAttributes(asn1Object as ASN1A0Attribute);
 			ASN1Object asn1Object2;
@@ -103,9 +103,9 @@ namespace QuameLor.Core.ASN1.Classes
 					IEnumerable<ASN1Object> source = from child in list2
 					where child is ASN1Sequence
 					select child;
-					// The first sequence child is skipped. The digest OID comes from the second
-					// sequence. With fewer than two sequences, it stays null.
-					IEnumerable<ASN1Object> source2 = source.Skip(1);
+					// A sequence signer identifier is skipped. The digest OID comes from the next
+					// sequence. Without such a sequence, it stays null.
+					IEnumerable<ASN1Object> source2 = source.Skip((list2.ElementAtOrDefault(1) is ASN1Sequence) ? 1 : 0);
 					ASN1Object asn1Object3 = source2.FirstOrDefault<ASN1Object>();
 					if (asn1Object3 == null)
 					{
@@ -128,7 +128,7 @@ namespace QuameLor.Core.ASN1.Classes
 			{
 				List<ASN1Object> list3 = obj.objects;
 				// The signature algorithm is read from the last sequence child. With only one
-				// sequence, this is the same sequence that was skipped above.
+				// sequence, this is the same sequence that was skipped or read above.
 				asn1Object4 = ((list3 != null) ? list3.LastOrDefault((ASN1Object child) => child is ASN1Sequence) : null);
 			}
 			ASN1Sequence asn1Sequence;
