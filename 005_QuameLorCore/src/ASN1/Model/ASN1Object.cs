@@ -225,7 +225,7 @@ namespace QuameLor.Core.ASN1.Model
         public byte[] getEncoded()
         {
             List<byte> bts = new List<byte> { Tag };
-            bts.AddRange(GetLengthBytes());
+            bts.AddRange(UnivZeroBytesCount > 0 ? new byte[] { OBJ_LENGTH_INDEFINITE } : GetLengthBytes());
             // Raw bytes take priority: when mBytes is set, the children are not encoded.
             if (InnerLength > 0)
             {
@@ -238,6 +238,7 @@ namespace QuameLor.Core.ASN1.Model
                             bts.AddRange(obj.getEncoded());
                 }
             }
+            bts.AddRange(new byte[UnivZeroBytesCount]);
             return bts.ToArray();
         }
 
@@ -352,13 +353,18 @@ namespace QuameLor.Core.ASN1.Model
                 throw new ArgumentException(string.Format("No object detected in bytes source at offset {0}. Length of bytes array is {1}.", Offset, bytes.Length));
             }
 
-            // 0x80 (indefinite) falls through to the else branch and is stored as InnerLength 128.
+            // 0x80 (indefinite) is stored as InnerLength -1 until the end marker is found.
             // The bounds check below is skipped only for that case.
             byte lenByte = bytes[Offset + 1];
             if (lenByte == 0)
             {
                 LengthBytes = 1;
                 InnerLength = 0;
+            }
+            else if (lenByte == ASN1Object.OBJ_LENGTH_INDEFINITE) //128
+            {
+                LengthBytes = 1;
+                InnerLength = -1;
             }
             else if (lenByte == ASN1Object.OBJ_LENGTH_ONEBYTE_AHEAD) //129
             {
