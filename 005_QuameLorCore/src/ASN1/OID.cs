@@ -216,16 +216,22 @@ namespace QuameLor.Core.ASN1
                 else
                 {
                     int num2 = int.Parse(array[i]);
-                    // Arcs below 128 take one byte. Larger arcs take two bytes: 128 + n / 128,
-                    // then n % 128. For 840 this gives 134 and 72.
+                    // Arcs below 128 take one byte. Larger arcs take base-128 digits, high first,
+                    // with the high bit set on all but the last. For 840 this gives 134 and 72.
                     if (num2 < 128)
                     {
                         list.Add(num2);
                     }
                     else
                     {
-                        list.Add(128 + num2 / 128);
-                        list.Add(num2 % 128);
+                        int pos = list.Count;
+                        list.Add(num2 & 0x7F);
+                        num2 >>= 7;
+                        while (num2 > 0)
+                        {
+                            list.Insert(pos, 0x80 | (num2 & 0x7F));
+                            num2 >>= 7;
+                        }
                     }
                 }
             }
@@ -249,6 +255,7 @@ namespace QuameLor.Core.ASN1
             {
                 return null;
             }
+            rdn = rdn.Replace("2.5.4.65", "pseudo");
             rdn = rdn.Replace("2.5.4.6", "c");
             rdn = rdn.Replace("2.5.4.43", "dmd");
             rdn = rdn.Replace("1.2.840.113549.1.9.1", "E-mail");
@@ -256,15 +263,14 @@ namespace QuameLor.Core.ASN1
             rdn = rdn.Replace("2.5.4.10", "o");
             rdn = rdn.Replace("2.5.4.11", "ou");
             rdn = rdn.Replace("2.5.4.9", "street");
-            rdn = rdn.Replace("2.5.4.4", "sn");
             rdn = rdn.Replace("2.5.4.8", "st");
             rdn = rdn.Replace("2.5.4.45", "generationQualifier");
             rdn = rdn.Replace("2.5.4.12", "t");
             rdn = rdn.Replace("2.5.4.3", "cn");
             rdn = rdn.Replace("2.5.4.42", "g");
+            rdn = rdn.Replace("2.5.4.4", "sn");
             rdn = rdn.Replace("0.4.0.473.1.18.1", "placeOfBirth");
             rdn = rdn.Replace("0.4.0.127.0.7.3.3", "gendmd");
-            rdn = rdn.Replace("2.5.4.65", "pseudo");
             // A single leading slash is dropped so that slash-separated names start with their
             // first field.
             if (rdn.StartsWith("/"))
@@ -301,6 +307,10 @@ namespace QuameLor.Core.ASN1
                 else if (alias.Equals("street", StringComparison.OrdinalIgnoreCase))
                 {
                     return "2.5.4.9";
+                }
+                else if (alias.Equals("st", StringComparison.OrdinalIgnoreCase))
+                {
+                    return "2.5.4.8";
                 }
                 else if (alias.Equals("sn", StringComparison.OrdinalIgnoreCase))
                 {
