@@ -156,10 +156,11 @@ namespace QuameLor.Core
                 Logger.Log("ListView1_DoubleClick : " + ex.ToString(), Logger.Verbosity.DEFAULT);
                 #endregion
                 DialogResult res = new DetailedMessage(QuameLor.Core.Properties.Resources.Error_CertificateProcessing, Util.CreateMsgBoxTitle(Resources.Error), ex.ToString(), DetailedMessage.DMButtons.OK, MessageBoxIcon.Error).ShowDialog(this);
+                return;
             }
 
-            // This runs after the try block even when an exception was caught and shown, so the
-            // dialog still closes with OK after an error. The early returns inside the try skip it
+            // This runs only when the try block completes, so after an error the dialog stays
+            // open. The early returns inside the try skip it
             // and leave the dialog open.
             c787715d8b6da53a9cc1fae9a73d2ef1e = true;
 
