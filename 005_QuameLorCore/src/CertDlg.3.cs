@@ -413,7 +413,7 @@ namespace QuameLor.Core
                 }
             }
 
-            if (e.Result != null)
+            if (e.Error == null && e.Result != null)
             {
                 if (e.Result is ConcurrentBag<ListViewItem>)
                 {
