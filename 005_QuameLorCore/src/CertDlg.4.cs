@@ -642,7 +642,7 @@ namespace QuameLor.Core
             // Using resource DLL file
             using (Stream stream = Util.GetDefaultSignatureImageResourceStream())
             {
-                Image loadedImage = Image.FromStream(stream);
+                Image loadedImage = new Bitmap(Image.FromStream(stream));
                 if (loadedImage is Image)
                 {
                     // The resource image is capped at 128x128. Larger images are squeezed to
@@ -670,7 +670,7 @@ namespace QuameLor.Core
                 {
                     using (Stream stream = File.OpenRead(imagePath))
                     {
-                        Image loadedImage = Image.FromStream(stream);
+                        Image loadedImage = new Bitmap(Image.FromStream(stream));
                         if (loadedImage is Image)
                         {
                             if (loadedImage.Width > 68 || loadedImage.Height > 68)
