@@ -347,6 +347,7 @@ namespace QuameLor.Core
 		private TElX509Certificate SearchSertStoreSB_CAPI(string requestedCertID, TElX509Certificate fallbackCert)
 		{
 			Logger.Log($"Starting search in cert stores for cert ID: \"{requestedCertID}\"...");
+			var initialFallbackCert = fallbackCert;
 
 			foreach (var storeName in storageNames_StandardUse)
 			{
@@ -405,7 +406,7 @@ namespace QuameLor.Core
 				}
 
 				// break-outer condition
-				if (null != fallbackCert)
+				if ((null != fallbackCert) && !ReferenceEquals(fallbackCert, initialFallbackCert))
 					break;
 			}	// foreach (storeName)
 
@@ -421,6 +422,7 @@ namespace QuameLor.Core
 		{
 			var Storage = new TElWinCertStorage(null);
 			Storage.SystemStore = false;
+			var initialFallbackCert = fallbackCert;
 
 			foreach (var storeName in storageNames_StandardUse)
 			{
@@ -449,7 +451,7 @@ namespace QuameLor.Core
 
 				Storage.Close();
 
-				if (null != fallbackCert)	// break-outer
+				if ((null != fallbackCert) && !ReferenceEquals(fallbackCert, initialFallbackCert))	// break-outer
 					break;
 			}	// foreach (storage)
 
