@@ -32,6 +32,8 @@ namespace QuameLor.Core.ClassExtensions
                 {
                     string recDestDir = Path.Combine(dest, subDir.Name);
                     bool res = MoveTo(subDir, recDestDir, options, onTargetFileExists);
+                    if (!res)
+                        return false;
                 }
 
                 foreach (var fi in di.GetFiles())
@@ -47,6 +49,10 @@ namespace QuameLor.Core.ClassExtensions
                             continue;
                     }
                     bool res = Util.Move(fi.FullName, filePath, options);
+                    // A newer target kept under KeepNewerFiles also gives false; that file is
+                    // meant to be dropped with the source.
+                    if (!res && ((options & MoveOptions.KeepNewerFiles) == 0 || !File.Exists(filePath)))
+                        throw new IOException("Failed to move file " + fi.FullName + " to " + filePath);
                 }
                 try
                 {
