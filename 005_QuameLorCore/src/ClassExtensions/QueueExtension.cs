@@ -18,9 +18,9 @@ namespace QuameLor.Core.ClassExtensions
             if (length <= 0)
                 return;
 
-            // The loop bound is length, not offset+length, so it enqueues array[offset..length-1].
-            // For offset 2 and length 5 that is 3 items.
-            for (int i = offset; i < length; i++)
+            // The loop bound is offset+length, so it enqueues array[offset..offset+length-1].
+            // For offset 2 and length 5 that is 5 items.
+            for (int i = offset; i < offset + length; i++)
             {
                 queue.Enqueue(array[i]);
             }
@@ -40,9 +40,9 @@ namespace QuameLor.Core.ClassExtensions
             if (length <= 0)
                 return 0;
 
-            // Reads at most length-offset items, not length. For offset 2, length 10 and 20 queued
-            // items, 8 are moved into buffer[2..9].
-            int maxBytesToRead = Math.Min(length - offset, queue.Count);
+            // Reads at most length items. For offset 2, length 10 and 20 queued
+            // items, 10 are moved into buffer[2..11].
+            int maxBytesToRead = Math.Min(length, queue.Count);
             for (int i = 0; i < maxBytesToRead; i++)
             {
                 buffer[offset + i] = queue.Dequeue();
