@@ -176,17 +176,17 @@ namespace QuameLor.Core.ClassExtensions
                 var certBytes = extEnum.Current?.RawData;
                 if (certBytes != null)
                 {
-                    // Takes the first object that follows the qcStatements OID and compares it
+                    // Takes the first object that follows the QcType statement OID and compares it
                     // with the three QcType OIDs.
                     if (ASN1Parser.GetObject(ref certBytes, 0)
-                        ?.FindInnerObjectByOID("1.3.6.1.5.5.7.1.3", false)?.GetNextInnerObject()
+                        ?.FindInnerObjectByOID("0.4.0.1862.1.6", true)?.GetNextInnerObject()//QcType
                         is ASN1ObjectIdentifier obj)
                     {
-                        if ("0.4.0.194121.1.1".Equals(obj.OIDStr))
+                        if ("0.4.0.1862.1.6.1".Equals(obj.OIDStr))
                             return QualifiedCertificateType.ESIGN;
-                        if ("0.4.0.194121.1.2".Equals(obj.OIDStr))
+                        if ("0.4.0.1862.1.6.2".Equals(obj.OIDStr))
                             return QualifiedCertificateType.ESEAL;
-                        if ("0.4.0.194121.1.3".Equals(obj.OIDStr))
+                        if ("0.4.0.1862.1.6.3".Equals(obj.OIDStr))
                             return QualifiedCertificateType.WEB;
                     }
                 }
@@ -214,7 +214,7 @@ namespace QuameLor.Core.ClassExtensions
                     if (certBytes != null)
                     {
                         var qcStatement = ASN1Parser.GetObject(ref certBytes);
-                        // The second argument of FindInnerObjectByOID differs from the one used in
+                        // The second argument of FindInnerObjectByOID matches the one used in
                         // GetQCType.
                         var qcCompliance = qcStatement.FindInnerObjectByOID("0.4.0.1862.1.1", true);//QcCompliance
                         // Only the presence of QcCompliance is tested here. The QC type is not
