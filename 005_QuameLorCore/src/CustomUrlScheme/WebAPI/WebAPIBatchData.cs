@@ -402,6 +402,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
                     if (taskData.Data == null)
                     {
+                        this.TryDownloadNextInputXMLAndQueueTask();
                         return;
                     }
 
