@@ -68,14 +68,15 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 {
                     try
                     {
-                        // ImageSource still holds its value from before the element text is read,
-                        // so a URL or file scheme there can override the declared type.
-                        ImageType = ParseImageType(imgEl.GetAttribute(Resources.WebAPI_Input_Attr_Type), ImageSource);
+                        // The type is checked again once the element text is read, so a URL or
+                        // file scheme there can override the declared type.
+                        ImageType = ParseImageType(imgEl.GetAttribute(Resources.WebAPI_Input_Attr_Type), null);
                         if (ImageType != eImageType.None)
                         {
                             // When the type is None the image text is not read, so no image is
                             // downloaded later.
                             ImageSource = Base64ToString(imgEl.InnerText);
+                            ImageType = ParseImageType(imgEl.GetAttribute(Resources.WebAPI_Input_Attr_Type), ImageSource);
                         }
                     }
                     catch (Exception)
