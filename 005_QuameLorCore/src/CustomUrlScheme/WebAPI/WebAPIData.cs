@@ -130,7 +130,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
             mRandom.NextBytes( bytes );
             ID = BitConverter.ToString( bytes ).Replace( "-", string.Empty ).ToLower();
             Logger.Log( "WebAPIData." + this.GetType().Name + " created. ID: " + ID, Logger.Verbosity.DEFAULT );
-            Log( task.OuterXml );
+            Log( task?.OuterXml );
 
 
             SigLogInfo = new WSSignatureLogInfo();
@@ -495,7 +495,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
             WebRequest request = Util.ApplyProxy( req );
 
-            req.Headers.Add( "User-Agent", Common.AppUserAgent );
+            req.UserAgent = Common.AppUserAgent;
             req.Headers.Add( Constants.WebAPI.HTTP_HEADER_CUSTOMHEADER_CORRELATIONHEADER_KEY, this.ID );
 
             Log( "Starting GetResponse() of " + url + "..." );
