@@ -69,10 +69,10 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
         {
             get
             {
-                if (mCertChainLookup != null)
+                if (mCertChainLookup != null && SigningCertID != null)
                 {
-                    // This throws if SigningCertID is null, which happens when the lookup has been
-                    // created but the ID was never set.
+                    // A null SigningCertID, which happens when the lookup has been created but the
+                    // ID was never set, is skipped.
                     if (mCertChainLookup.TryGetValue(SigningCertID, out var chain))
                     {
                         return chain;
