@@ -47,6 +47,8 @@ namespace QuameLor.Core.FormFlow
                     if (combo_selectOrg.Items.Count > 0)
                         combo_selectOrg.SelectedIndex = 0;
                 }
+
+                btn_OK.Enabled = combo_selectOrg.SelectedIndex >= 0;
             }
         }
 
