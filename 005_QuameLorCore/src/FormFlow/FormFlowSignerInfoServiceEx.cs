@@ -77,7 +77,7 @@ namespace QuameLor.Core.FormFlow
             {
                 WebRequest request = base.GetWebRequest(uri);
 
-                request.Headers.Add("User-Agent", Common.AppUserAgent);
+                ((HttpWebRequest)request).UserAgent = Common.AppUserAgent;
                 // The timeout is in milliseconds: 180000 ms is 3 minutes.
                 request.Timeout = 180000; // 3 mins
 
