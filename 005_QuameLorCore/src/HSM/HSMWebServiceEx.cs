@@ -359,7 +359,7 @@ namespace QuameLor.Core.HSM
         /// <returns></returns>
         public async Task<ListCertsResponse> ListCertsExAsync(string Params, bool rethrow)
         {
-            await Task.Delay(1);
+            await Task.Delay(1).ConfigureAwait(false);
             var res = new ListCertsResponse
             {
                 Certificates = new List<HSMCertificate>(),
