@@ -28,9 +28,9 @@ namespace QuameLor.Core.Login {
         public enum eChangedValues {
             Alias		= 1,
 			Username	= 2,
-			Password	= 3,
-            Type		= 4,
-			URL         = 5
+			Password	= 4,
+            Type		= 8,
+			URL         = 16
         }
         #endregion
 
@@ -199,7 +199,7 @@ namespace QuameLor.Core.Login {
                     Env = RegistrySettings.Debug.UserEnv;
             }
 			if (currentLogin != null) {
-				if ((currentLogin is AppLogin602 && cbCompany.Checked) || (currentLogin is AppLoginCompany && ! cbCompany.Checked) || (currentLogin is AppLoginSofa && !cbSofaLogin.Checked))
+				if ((currentLogin is AppLogin602 && (cbCompany.Checked || cbSofaLogin.Checked)) || (currentLogin is AppLoginCompany && ! cbCompany.Checked) || (currentLogin is AppLoginSofa && !cbSofaLogin.Checked))
 					ChangedValues |= eChangedValues.Type;
 				if (! currentLogin.Alias.Equals(tbAlias.Text))
 					ChangedValues |= eChangedValues.Alias;
