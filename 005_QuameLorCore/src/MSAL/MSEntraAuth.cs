@@ -203,13 +203,13 @@ namespace QuameLor.Core.MSAL
             var accounts = await GetAccountsAsync();
             var account = accounts.FirstOrDefault();
 
-            // The cache is read again after each removal until it is empty, so accounts added in
-            // the meantime are removed as well; an empty cache skips the loop.
+            // Each account read from the cache above is removed once; an empty cache skips the
+            // loop.
+            int index = 0;
             while (account != null)
             {
                 await PublicClientApp.RemoveAsync(account);
-                accounts = await GetAccountsAsync();
-                account = accounts.FirstOrDefault();
+                account = accounts.ElementAtOrDefault(++index);
             }
         }
 
