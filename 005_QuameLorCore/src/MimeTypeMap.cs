@@ -110,7 +110,7 @@ namespace QuameLor.Core
                     return "application/x-shockwave-flash";
 
                 case ".pptx":
-                    return "application/vnd.ms-powerpoint";
+                    return "application/vnd.openxmlformats-officedocument.presentationml.presentation";
 
                 case ".chm":
                     return "application/octet-stream";
@@ -155,7 +155,7 @@ namespace QuameLor.Core
                     return "image/vnd.microsoft.icon";
 
                 case ".xlsx":
-                    return "application/vnd.ms-excel";
+                    return "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
 
                 case ".epl":
                 case ".epp":
@@ -257,6 +257,9 @@ namespace QuameLor.Core
                 case "application/vnd.ms-powerpoint":
                     extension = "pptx";
                     break;
+                case "application/vnd.openxmlformats-officedocument.presentationml.presentation":
+                    extension = "pptx";
+                    break;
                 case "application/vnd.sun.xml.writer":
                     extension = "sxw";
                     break;
@@ -282,10 +285,12 @@ namespace QuameLor.Core
                 case "image/vnd.microsoft.icon":
                     extension = "ico";
                     break;
-                // This returns "xls" although GetMimeType gives this type for ".xlsx", so ".xlsx"
-                // comes back as ".xls".
+                // This is the legacy spreadsheet type, so it returns "xls".
                 case "application/vnd.ms-excel":
                     extension = "xls";
+                    break;
+                case "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet":
+                    extension = "xlsx";
                     break;
                 // Several extensions map to "application/zip" in GetMimeType (".zip", ".dar",
                 // ".epl", ".epp"), and only "zip" comes back, so a ".dar" name does not survive a
