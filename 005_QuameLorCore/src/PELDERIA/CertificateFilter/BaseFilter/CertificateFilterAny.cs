@@ -13,12 +13,12 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter.BaseFilter
                 QuameLor.Core.Logging.Logger.Log("CertificateFilterAny nema ziadken filter", QuameLor.Core.Logging.Logger.Verbosity.DEFAULT);
                 return false;
             }
-            var ret = true;
+            var ret = false;
 
             foreach (var filter in Filters)
             {
-                ret = ret && filter.Evaluate(ref cert);
-                if (!ret)
+                ret = ret || filter.Evaluate(ref cert);
+                if (ret)
                     break;
             }
 
