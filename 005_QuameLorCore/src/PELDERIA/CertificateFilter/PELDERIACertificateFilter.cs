@@ -280,9 +280,8 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter
 
             if (index < 0)
             {
-                // Marks the end of input; this relies on this token being everything left, i.e.
-                // Length minus the start equals temp.Length.
-                m_currentPosition = temp.Length;
+                // Marks the end of input, as this token is everything left.
+                m_currentPosition = m_filter.Length;
                 return temp;
             }
             else
