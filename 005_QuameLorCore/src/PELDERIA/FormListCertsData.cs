@@ -36,7 +36,9 @@ namespace QuameLor.Core.PELDERIA {
 			base.Reset();
 
 			CertFilterStr = CertType = Format = null;
-			Certificates.Clear();
+			if (Certificates != null) {
+				Certificates.Clear();
+			}
 		}
 
 		public string GetJSONString() {
