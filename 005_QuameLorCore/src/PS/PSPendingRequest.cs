@@ -73,6 +73,7 @@ namespace QuameLor.Core.PS
         /// <summary>
         /// unique storage serial
         /// </summary>
+        [JsonProperty]
         public string StorageSerial { get; private set; } = null;
 
         /// <summary>
