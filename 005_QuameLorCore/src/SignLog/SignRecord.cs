@@ -648,17 +648,27 @@ namespace QuameLor.Core.SignLog
             }
             var evaluatedInput = EvaluateInputPlaceholder();
             StringBuilder stringBuilder = new StringBuilder();
-            stringBuilder.Append((SigningTime.Equals(DateTime.MinValue) ? Resources.Unknown_Masculinum : SigningTime.ToString(Resources.Format_DateTime_HM)) + ";");
-            stringBuilder.Append((String.IsNullOrEmpty(evaluatedInput)) ? Resources.Unknown_Masculinum + ";" : evaluatedInput + ";");
-            stringBuilder.Append(certificateDescription + ";");
-            stringBuilder.Append((TimeStampUsed ? (TimeStampStandalone ? Resources.SignRecord_StandaloneTimeStamp : Resources.CheckMark) : "") + ";");
-            stringBuilder.Append(SignatureTypeToLocalizedString(SigType) + ";");
-            stringBuilder.Append((Visualized ? Resources.CheckMark : string.Empty) + ";");
-            stringBuilder.Append(Util.StringOrEmpty(Reason) + ";");
-            stringBuilder.Append(Util.StringOrEmpty(Location) + ";");
-            // The last column has no trailing semicolon. Values are not quoted.
-            stringBuilder.Append(Util.StringOrEmpty(Identity) ?? "");
+            stringBuilder.Append(CsvField(SigningTime.Equals(DateTime.MinValue) ? Resources.Unknown_Masculinum : SigningTime.ToString(Resources.Format_DateTime_HM)) + ";");
+            stringBuilder.Append(CsvField((String.IsNullOrEmpty(evaluatedInput)) ? Resources.Unknown_Masculinum : evaluatedInput) + ";");
+            stringBuilder.Append(CsvField(certificateDescription) + ";");
+            stringBuilder.Append(CsvField(TimeStampUsed ? (TimeStampStandalone ? Resources.SignRecord_StandaloneTimeStamp : Resources.CheckMark) : "") + ";");
+            stringBuilder.Append(CsvField(SignatureTypeToLocalizedString(SigType)) + ";");
+            stringBuilder.Append(CsvField(Visualized ? Resources.CheckMark : string.Empty) + ";");
+            stringBuilder.Append(CsvField(Util.StringOrEmpty(Reason)) + ";");
+            stringBuilder.Append(CsvField(Util.StringOrEmpty(Location)) + ";");
+            // The last column has no trailing semicolon. Values holding a semicolon, a quote or a
+            // line break are quoted.
+            stringBuilder.Append(CsvField(Util.StringOrEmpty(Identity) ?? ""));
             return stringBuilder.ToString();
+        }
+
+        private static string CsvField(string value)
+        {
+            if (value == null)
+                return string.Empty;
+            if (value.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0)
+                return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         public string EvaluateInputPlaceholder()
