@@ -1060,7 +1060,8 @@ namespace QuameLor.Core.SigningProfiles
                 if (!signingProfilesDir.Exists & createIfNotExists)
                 {
                     Logger.Log("Creating the folder", Logger.Verbosity.DEFAULT);
-                    dir = new DirectoryInfo(Util.GetHomeFolder(Constants.HOME_SUBFOLDER_USER)).CreateSubdirectory(Constants.HOME_SUBFOLDER_IMAGES + fileNameFriendlyID);
+                    signingProfilesDir.Create();
+                    dir = signingProfilesDir;
                 }
                 else
                 {
