@@ -129,11 +129,11 @@ namespace QuameLor.Core.SigningProfiles
             {
                 return false;
             }
-            // Adding before any load creates the list directly, without reading the file, so the
-            // following Save writes only this list.
+            // Adding before any load reads the file first, so the following Save keeps the
+            // profiles already stored there.
             if (signingProfiles == null)
             {
-                signingProfiles = new List<SigningProfile>();
+                signingProfiles = GetSigningProfilesForCurrentUser(true, false, false, null) ?? new List<SigningProfile>();
             }
             signingProfiles.Add(profile);
             // The first profile in an empty list always becomes the default.
@@ -1162,9 +1162,9 @@ namespace QuameLor.Core.SigningProfiles
             Logger.Log("SigningProfilesManager.ClearDefaultProfile() - ENTER", Logger.Verbosity.DEFAULT);
             Logger.Indent(1);
             Util.CheckInitialized();
-            // Clearing the default can trigger a load. Only the current user's profiles are
-            // unmarked, and nothing is saved.
-            foreach (SigningProfile profile in GetSigningProfilesForCurrentUser(false, false, false, null))
+            // Clearing the default triggers a load only when nothing is loaded yet. Only the
+            // current user's profiles are unmarked, and nothing is saved.
+            foreach (SigningProfile profile in signingProfiles ?? GetSigningProfilesForCurrentUser(false, false, false, null))
             {
                 profile.IsDefault = false;
             }
