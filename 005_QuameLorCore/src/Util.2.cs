@@ -622,7 +622,7 @@ namespace QuameLor.Core
                     string lastSegment = url.PathAndQuery;
 
                     int idx = lastSegment.LastIndexOf('/');
-                    if (idx > 0)
+                    if (idx >= 0)
                     {
                         lastSegment = lastSegment.Substring(idx + 1);
                     }
@@ -717,7 +717,7 @@ namespace QuameLor.Core
                     return null;
                 }
 
-                Logger.Log ("Proxy settings mode: '" + Common.ProxySettings.Mode + "'", Logger.Verbosity.DEFAULT);
+                Logger.Log ("Proxy settings mode: '" + Common.ProxySettings?.Mode + "'", Logger.Verbosity.DEFAULT);
                 // With no settings or NO_PROXY, the proxy is set to null, which bypasses any
                 // system default proxy the request would otherwise use.
                 if (Common.ProxySettings == null || Common.ProxySettings.Mode == ProxySettings.ProxyMode.NO_PROXY)
