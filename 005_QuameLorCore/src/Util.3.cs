@@ -628,10 +628,9 @@ namespace QuameLor.Core
             {
                 if (cookieDetailsArr[i].Contains("="))
                 {
-                    // RemoveEmptyEntries means "a=" yields a single element, so indexing [1]
-                    // throws IndexOutOfRange. Values containing "=" are cut at the first inner
-                    // "=".
-                    string[] cookieValArr = cookieDetailsArr[i].Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                    // Empty entries are kept, so "a=" yields an empty value. Values containing "="
+                    // are cut at the first inner "=".
+                    string[] cookieValArr = cookieDetailsArr[i].Split(new char[] { '=' }, StringSplitOptions.None);
 
                     if (cookieValArr[0].Equals("path"))
                     {
@@ -641,10 +640,10 @@ namespace QuameLor.Core
                     {
                         objCookie.Domain = cookieValArr[1];
                     }
-                    else
+                    else if (string.IsNullOrEmpty(objCookie.Name))
                     {
-                        // Every other key=value pair, including expires and max-age, overwrites
-                        // Name and Value, so the last such pair wins.
+                        // Only the first other key=value pair sets Name and Value. Later
+                        // attributes such as expires and max-age do not overwrite them.
                         objCookie.Name = cookieValArr[0];
                         objCookie.Value = cookieValArr[1];
                     }
