@@ -240,7 +240,13 @@ namespace QuameLor.Core
 
             // Warning: Do not change the flags of eToken.exe here, there are too many places which use or test for these flags. This is only the fallback.
 
-            var psi = new ProcessStartInfo(GetETokenLocation())
+            var eTokenLocation = GetETokenLocation();
+            if (eTokenLocation == null)
+            {
+                Logger.Log("Failed to start eToken process (executable not found)", Logger.Verbosity.DEFAULT);
+                return false;
+            }
+            var psi = new ProcessStartInfo(eTokenLocation)
             {
                 Arguments = Constants.Command.ETOKEN_PROCESS_ARGS
             };
