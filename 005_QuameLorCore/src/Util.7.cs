@@ -649,7 +649,7 @@ namespace QuameLor.Core
 		public static string ProtectPdfAttachmentName(string attachmentName)
 		{
 			var intermediate =
-				attachmentName?.Replace(@"\", @"\\")?.Replace(@".", @"\\");
+				attachmentName?.Replace(@"\", @"\\")?.Replace(@".", @"\.");
 			var protectedName = intermediate ?? string.Empty;
 			if (!protectedName.EqualsIgnoreCase(attachmentName))
 				Logger.Log($"Protected PDF attachment name '{StringValueOrNullStr(attachmentName)}' has changed to '{protectedName}'.", Logger.Verbosity.DEFAULT);
