@@ -138,6 +138,7 @@ namespace QuameLor.Core.Widgets
                     {
                         rTextLayout.Y = this._UsableArea.Height - rTextLayout.Height - this.Padding.Bottom;
                     }
+                    rTextLayout.Offset(this._UsableArea.Location);
 
 
                     //shift text if an image is drawn
@@ -148,6 +149,7 @@ namespace QuameLor.Core.Widgets
                         if (this.ImageAlign == ContentAlignment.MiddleLeft)
                         {
                             this._UsableArea.X += this.Image.Width;
+                            rTextLayout.X += this.Image.Width;
                         }
 
                         //begin image painting
@@ -233,14 +235,14 @@ namespace QuameLor.Core.Widgets
                 for (int i = 0; i < lines.Length; i++)
                 {
                     line.Add(lines[i]);
-                    String lineText = String.Join(" ", output); //list with newlines
+                    String lineText = String.Join(Environment.NewLine, output); //list with newlines
                     if (lineText.Length > 0)
                     {
-                        lineText += " ";
+                        lineText += Environment.NewLine;
                     }
                     lineText += String.Join(" ", line); //current line
                     // The measured string joins all finished lines and the current line with
-                    // spaces, so its width grows with the whole text, not per line.
+                    // line breaks, so its width is that of the widest line.
                     _TextSize = TextRenderer.MeasureText(lineText, this.Font);
                     _TextSize.Width += TOLERANCE;
 
@@ -255,11 +257,11 @@ namespace QuameLor.Core.Widgets
                 }
 
                 //end it
-                _Text = String.Join(" ", output);
+                _Text = String.Join(Environment.NewLine, output);
                 // Words left in the unfinished line are appended after the finished lines.
                 if (line.Count > 0)
                 {
-                    _Text += " " + String.Join(" ", line);
+                    _Text += Environment.NewLine + String.Join(" ", line);
                 }
                 _TextSize = TextRenderer.MeasureText(_Text, this.Font);
                 _TextSize.Width += TOLERANCE;
