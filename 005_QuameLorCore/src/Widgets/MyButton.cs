@@ -129,8 +129,9 @@ namespace QuameLor.Core.Widgets
         /// <param name="e"></param>
         protected override void OnEnabledChanged(EventArgs e)
         {
-            // The base is not called, so EnabledChanged subscribers are not raised.
+            // The base is called so EnabledChanged subscribers are raised.
             Refresh();
+            base.OnEnabledChanged(e);
         }
 
         /// <summary>
