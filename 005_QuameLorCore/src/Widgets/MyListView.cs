@@ -114,7 +114,7 @@ namespace QuameLor.Core.Widgets
         struct NMHDR
         {
             public IntPtr hwndFrom;
-            public int idFrom;
+            public IntPtr idFrom;
             public int code;
         };
         #endregion Structures
