@@ -24,6 +24,9 @@ namespace QuameLor.Core.Widgets
                 return cp;
             }
         }
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+        }
         protected override void OnPaint(PaintEventArgs e)
         {
             // Opacity is a percentage mapped to alpha: 50 gives 127. Values outside 0 to 100 make
