@@ -157,10 +157,9 @@ namespace QuameLor.Core.eToken
                         return false;
                     }
 
-                    // Created once for all candidates but unloaded in the finally of the first
-                    // candidate examined, so later candidates that need it will throw and be
-                    // logged.
-                    var domain = AppDomain.CreateDomain("EToken checking");
+                    // Created per candidate only when needed, and unloaded in that candidate's
+                    // finally.
+                    AppDomain domain = null;
 
                     foreach (var item in processes)
                     {
@@ -201,6 +200,7 @@ namespace QuameLor.Core.eToken
                                 else
                                 {
                                     // For current fodler, we load assembly in separate domain (to be able to unload it),
+                                    domain = AppDomain.CreateDomain("EToken checking");
                                     loadedAssembly = domain.Load(File.ReadAllBytes(item.MainModule.FileName));
                                     if (loadedAssembly == null)
                                         continue;
@@ -245,7 +245,9 @@ namespace QuameLor.Core.eToken
                             }
                             finally
                             {
-                                AppDomain.Unload(domain);
+                                if (domain != null)
+                                    AppDomain.Unload(domain);
+                                domain = null;
                                 if (loadedAssembly != null)
                                     loadedAssembly = null;
                             }
