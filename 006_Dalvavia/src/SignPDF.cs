@@ -557,10 +557,10 @@ namespace Dalvavia
             string response = "";
             IntPtr buffer = IntPtr.Zero;
 
-            // The template is passed as UTF-8 bytes so that non-ANSI characters are kept. This
-            // only works if the native side reads them as a NUL-terminated string, which GetBytes
-            // does not add.
-            if (c_PdfGetInfoXML3(hPDF, System.Text.Encoding.UTF8.GetBytes(Template), out buffer) == ERR_OK)
+            // The template is passed as UTF-8 bytes so that non-ANSI characters are kept. The
+            // native side reads them as a NUL-terminated string, so the terminator is appended
+            // before encoding.
+            if (c_PdfGetInfoXML3(hPDF, System.Text.Encoding.UTF8.GetBytes(Template + "\0"), out buffer) == ERR_OK)
             {
                 response = Utf8ToUnicode(buffer);
                 c_PdfFree(buffer);
@@ -691,7 +691,7 @@ namespace Dalvavia
 
                     Log("Calling GetServerSignature");
                     byte[] signature;
-                    if (GetServerSignature(ServerSigningData, hashToSign, hashToSign.Length, out signature, out int sigLen) == ERR_OK)
+                    if ((_LastError = nRet = GetServerSignature(ServerSigningData, hashToSign, hashToSign.Length, out signature, out int sigLen)) == ERR_OK)
                     {
                         // The server flag is cleared so the build call below inserts the returned
                         // signature and does not ask for server signing again.
