@@ -210,7 +210,8 @@ namespace Dalvavia
                         // Commands are written line by line, so flushing each write keeps the
                         // worker from waiting on buffered input.
                         p.StandardInput.AutoFlush = true;
-                        if (Configuration.GetBool("LogStdErrOfWorkerProcesses", false))
+                        var logStdErr = Configuration.GetBool("LogStdErrOfWorkerProcesses", false);
+                        if (logStdErr)
                         {
                             var thr = new Thread(StdErrorHandler);
                             thr.Start(p);
@@ -258,10 +259,15 @@ namespace Dalvavia
                                 if (resp != _StartupResponse)
                                 {
                                     s = string.Format("Unexpected worker process response: '{0}'", resp);
+                                    if (!DontEndOnUnexpectedResponse) _pool[r].KillProcess();
                                 }
                             }
                             Utils.Log(Utils.LogLevels.Info, "StartupError = '{0}'", s);
                         }
+                        // Without the stderr log, stderr is drained from here on, so a full pipe
+                        // cannot block the worker; a failed start has read it above for its error.
+                        if (!logStdErr && !p.HasExited)
+                            new Thread(() => { while (p.StandardError.ReadLine() != null) { } }) { IsBackground = true }.Start();
                         // An empty s means startup succeeded, or no startup check was asked for.
                         if (s == "")
                         {
@@ -300,6 +306,14 @@ namespace Dalvavia
                 catch (Exception ex)
                 {
                     Utils.Log(Utils.LogLevels.Error, "AppPool - Exception in GetFreeProcess: {0}", ex.ToString());
+                    if (wp != null)
+                    {
+                        // A worker whose init or config command failed is a failed start: it is
+                        // ended and the failure thrown below, as for a bad startup response.
+                        try { wp.KillProcess(); } catch { }
+                        wp = null;
+                        s = string.Format("Worker process initialization failed: {0}", ex.Message);
+                    }
                 }
                 Locker--;
             }
@@ -403,7 +417,7 @@ namespace Dalvavia
                 if (wp.UsageCount > _MaxUsageCount) wp.GetResponse("Exit", timeout, out FatalError);
             }
             // A reply field of exactly "128" marks the worker as exiting instead of idle.
-            FreeProcess(wp, !string.IsNullOrEmpty(Output) && Output.Split('|').Contains("128"));
+            FreeProcess(wp, (_MaxUsageCount > 0 && wp.UsageCount > _MaxUsageCount) || (!string.IsNullOrEmpty(Output) && Output.Split('|').Contains("128")));
             var dur = DateTime.Now - start;
             Utils.Log("AppPool.ProcessCommand finished in {0}ms", dur.TotalMilliseconds);
             if (Output == null)
