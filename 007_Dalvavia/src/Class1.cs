@@ -302,9 +302,9 @@ namespace Dalvavia
 			var roleArray = roles.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (var role in roleArray)
 			{
-				// The "ps-" test ignores case but runs before trimming. A role written as " ps-x"
-				// therefore passes the filter.
-				if (!ExceptPortalRoles || !role.ToLower().StartsWith("ps-"))
+				// The "ps-" test ignores case and runs after trimming. A role written as " ps-x"
+				// is therefore filtered too.
+				if (!ExceptPortalRoles || !role.Trim().ToLower().StartsWith("ps-"))
 				{
 					AddRole(role);
 				}
