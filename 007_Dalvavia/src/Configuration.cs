@@ -287,10 +287,14 @@ namespace Dalvavia
     {
       // Precedence, lowest to highest: engine config, custom file (default mode), application
       // config, custom file (when PreferCustomConfig is set).
-      LoadSettings(Utils.LTD_InstallDir + "Engine\\" + EngineConfigName, "appSettings", ref _AppSettings);
-      if (PreferCustomConfig == false) LoadSettings(CustomConfigPath, "appSettings", ref _AppSettings);
-      LoadSettings(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, "appSettings", ref _AppSettings);
-      if (PreferCustomConfig == true) LoadSettings(CustomConfigPath, "appSettings", ref _AppSettings);
+      // The layers are read into a new collection that replaces the old one whole, so keys
+      // removed from the files are dropped and readers on other threads never see it half filled.
+      var settings = new NameValueCollection();
+      LoadSettings(Utils.LTD_InstallDir + "Engine\\" + EngineConfigName, "appSettings", ref settings);
+      if (PreferCustomConfig == false) LoadSettings(CustomConfigPath, "appSettings", ref settings);
+      LoadSettings(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, "appSettings", ref settings);
+      if (PreferCustomConfig == true) LoadSettings(CustomConfigPath, "appSettings", ref settings);
+      _AppSettings = settings;
       _DateTimeLoaded = DateTime.Now;
     }
 
