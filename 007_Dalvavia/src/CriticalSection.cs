@@ -44,15 +44,15 @@ namespace Dalvavia
     ~CriticalSection()
 		{
       // The finalizer runs on the finalizer thread, which does not own the mutex, so releasing
-      // there fails and the wrapping exception is thrown from the finalizer.
+      // there fails and the exception is ignored, since throwing from a finalizer ends the process.
       if (Owned)      
         try
         {
           mutex.ReleaseMutex();
         }
-        catch (Exception Ex)
+        catch (Exception)
         {
-          throw new Exception("Error, critical section with name " + this._Name + " was not released." , Ex);
+          // The mutex stays owned by its original thread and is abandoned when that thread exits.
         }
     }
 
