@@ -160,7 +160,7 @@ namespace Dalvavia
                     return true;
                 if (_Source == FileSource.URL || _Source == FileSource.WebPage)
                 {
-                    if (string.IsNullOrEmpty(_Path)) return true;
+                    if (string.IsNullOrEmpty(_Path) && (_Source == FileSource.WebPage || string.IsNullOrEmpty(_PathURL))) return true;
                 }
                 if (_Source == FileSource.File && string.IsNullOrEmpty(_Path))
                     return true;
@@ -344,7 +344,11 @@ namespace Dalvavia
                     CreateTempPath();
                     if (_Data != null && _Data.Length > 0)
                     {
-                        SaveData(_Data, _Path);
+                        if (!SaveData(_Data, _Path))
+                        {
+                            _Path = null;
+                            throw new IOException("Cannot save data to temporary file");
+                        }
                     }
                     else
                         if (_Source == FileSource.URL)
@@ -604,6 +608,7 @@ namespace Dalvavia
         public bool CopyFrom(IOFile src)
         {
             _Source = src.Source;
+            _PathURL = src._PathURL;
             switch (_Source)
             {
                 case FileSource.WebPage:
@@ -758,6 +763,7 @@ namespace Dalvavia
             }
             catch (Exception exc)
             {
+                try { if (writeStream != null) writeStream.Close(); } catch { }
                 try { File.Delete(FilePath); } catch { }
                 Utils.Log(Utils.LogLevels.Error,
                     "Download('{0}, '{1}') exception: {2}", URL, FilePath, exc.ToString());
@@ -788,6 +794,10 @@ namespace Dalvavia
                 {
                     inputStream = File.OpenWrite(_Path);
                     retVal = true;
+                }
+                catch (Exception e)
+                {
+                    Utils.Log(Utils.LogLevels.Trace, "File not writable: " + e.Message);
                 }
                 finally
                 {
@@ -1123,7 +1133,9 @@ namespace Dalvavia
             }
             else
             {
-                _Data = Convert.FromBase64String(reader.ReadContentAsString());
+                this._Source = FileSource.Memory;
+                reader.MoveToContent();
+                _Data = Convert.FromBase64String(reader.ReadElementContentAsString());
             }
             Utils.Log("Deseriallizing IOFile - End");
         }
