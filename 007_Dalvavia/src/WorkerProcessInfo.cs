@@ -126,19 +126,20 @@ namespace Dalvavia
 
 			// The second |-separated field of sign commands is logged as ***. Only the log is
 			// masked, not the data sent.
-			if(format.Contains("sign|"))
+			string text=string.Format(format, args);
+			if(text.Contains("sign|"))
 			{
-				string[] args0=format.Split(new char[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
+				string[] args0=text.Split(new char[] {'|'}, StringSplitOptions.RemoveEmptyEntries);
 				string masked="";
 				for (int i=0; i<args0.Length; i++)
 					masked+= (i==1 ? "***|" : args0[i]+"|");
 
-				LogEx("WorkerProcessInfo::>>> "+masked, args);
+				LogEx("{0}", "WorkerProcessInfo::>>> "+masked);
 			}
-			else if(format.Contains("pfxpass="))
+			else if(text.Contains("pfxpass="))
 			{
 				// Everything from pfxpass= onward is left out of the log.
-				LogEx("WorkerProcessInfo::>>> "+format.Substring(0, format.IndexOf("pfxpass="))+"' + hidden password");
+				LogEx("{0}", "WorkerProcessInfo::>>> "+text.Substring(0, text.IndexOf("pfxpass="))+"' + hidden password");
 			}
 			else
 			{
