@@ -60,6 +60,8 @@ namespace Dalvavia
 				return;
 			}
 
+			CheckResponseError_internal(p);
+
 			if (p.Error!=0)
 			{
 				Utils.Log(Utils.LogLevels.Warning, "WorkerRequestInfo::Throwing WorkerProcessException...");
