@@ -252,6 +252,11 @@ namespace App.Signing
         /// </summary>
         protected override async void OnCheckAndSignAsync(object sender, EventArgs e)
         {
+            if (SelectedProfile == null)
+            {
+                return;
+            }
+
             Logger.Log($"Trying to create '{SelectedProfile.Alias}' signing certificate...", Logger.Verbosity.Info);
 
             Enabled = false;
