@@ -11,6 +11,8 @@ namespace App.Signing
         {
             if (!ConnectionRequired && !AppSettings.CheckAccess(true, this))
                 return;
+            if (signWorker2 != null && signWorker2.IsBusy)
+                return;
          
             QuameLor.Core.Logging.Logger.Log("Creating CAdES signature", QuameLor.Core.Logging.Logger.Verbosity.Full);
             // The matching Unindent is in the finally block of FinishCadesSigning.
