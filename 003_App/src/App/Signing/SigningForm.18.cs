@@ -244,6 +244,7 @@ namespace App.Signing
                         return;
                     }
 
+                    Owner.ShowExternalSignPanel(ExternalSigPanelMode.VISSIGN_PRE_AREA, null);
                     Owner.BeginVisualSigning(mode, Util.IsNullOrEmpty(lVisualData.EmptyFields));
                     return;
                 }
