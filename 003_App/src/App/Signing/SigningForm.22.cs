@@ -519,7 +519,7 @@ namespace App.Signing
                         {
                             Placement = WebAPIVisualParams.ePlacement.Coords,
                             Position = GetWebApiPosition(visualRect, areaSearchPage),
-                            Size = new SizeD(signatureRect.Width(), signatureRect.Height()),
+                            Size = signatureRect != null ? new SizeD(signatureRect.Width(), signatureRect.Height()) : new SizeD(visualRect.Width, visualRect.Height),
                             Page = areaSearchPage,
                         });
 
