@@ -32,7 +32,12 @@ namespace App.Signing
                 SignatureProperties f = (SignatureProperties)e.Argument;
                 // With FFAuth user data, only the TSA user name is set and the password is left as
                 // it came. Otherwise both come from the default TSA, or are null if there is none.
-                if (global::QuameLor.Core.Common.UserData != null && global::QuameLor.Core.Common.UserData.FFAuth != null)
+                // A TSA URL other than the default one comes from the profile and keeps the
+                // profile's user and password.
+                if (!string.IsNullOrEmpty(f.TSAURL) && !string.Equals(f.TSAURL, global::QuameLor.Core.Common.DefaultTSA?.Url, StringComparison.OrdinalIgnoreCase))
+                {
+                }
+                else if (global::QuameLor.Core.Common.UserData != null && global::QuameLor.Core.Common.UserData.FFAuth != null)
                 {
                     f.TSAUsername = StringTable.GetString2(9425);
                 }
