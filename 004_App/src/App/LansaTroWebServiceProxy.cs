@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 
@@ -26,6 +27,8 @@ namespace App {
         private string unavailablityReason;
         
         private string versionInfo;
+
+        private HashSet<string> redirectTargets;
 
         public WebResponse LastResponse;                
 
@@ -130,6 +133,7 @@ namespace App {
         public string RetrieveVersionInfo() {
             Logger.Log(PackedStringReader.ReadString(4928), (Logger.Verbosity)DataReader.ReadInt32(4912));
             Logger.Indent(DataReader.ReadInt32(4916));
+            bool ownsRedirects = false;
             try {
                 VersionInfo = GetVersionInfo();
                 // Unlike the archive proxy, any non-null version, even an empty one, marks the
@@ -160,11 +164,17 @@ namespace App {
                                 }
                                 catch (Exception) {}
                             }
-                            Logger.Log(PackedStringReader.ReadString(5117) + Util.StringValueOrNullStr(newLocation) + PackedStringReader.ReadString(4777), (Logger.Verbosity)DataReader.ReadInt32(4948));
-                            // ServiceUrl keeps the redirected address for all later calls, not
-                            // just this retry.
-                            ServiceUrl = newLocation;
-                            return RetrieveVersionInfo();
+                            if (redirectTargets == null) {
+                                redirectTargets = new HashSet<string>();
+                                ownsRedirects = true;
+                            }
+                            if (redirectTargets.Add(newLocation)) {
+                                Logger.Log(PackedStringReader.ReadString(5117) + Util.StringValueOrNullStr(newLocation) + PackedStringReader.ReadString(4777), (Logger.Verbosity)DataReader.ReadInt32(4948));
+                                // ServiceUrl keeps the redirected address for all later calls, not
+                                // just this retry.
+                                ServiceUrl = newLocation;
+                                return RetrieveVersionInfo();
+                            }
                         }
                     }
                 }
@@ -179,6 +189,9 @@ namespace App {
                 // In finally, so the indent level stays balanced across the recursive redirect
                 // calls.
                 Logger.Unindent(DataReader.ReadInt32(4956));
+                if (ownsRedirects) {
+                    redirectTargets = null;
+                }
                 Logger.Log(PackedStringReader.ReadString(5174), (Logger.Verbosity)DataReader.ReadInt32(4960));
             }
             return null;
