@@ -225,7 +225,7 @@ namespace QuameLor.Core.ASN1.Model
         public byte[] getEncoded()
         {
             var ret = new List<byte>() { Tag };
-            ret.AddRange(ContentLengthEncoded());
+            ret.AddRange(UnivZeroBytesCount > 0 ? new byte[] { OBJ_LENGTH_INDEFINITE } : ContentLengthEncoded());
 
             // With InnerLength 0 the output is only the tag and 0x00.
             if (InnerLength > 0)
@@ -245,6 +245,7 @@ namespace QuameLor.Core.ASN1.Model
                     }
                 }
             }
+            ret.AddRange(new byte[UnivZeroBytesCount]);
 
             return ret.ToArray();
         }
