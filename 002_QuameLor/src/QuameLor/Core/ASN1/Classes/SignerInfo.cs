@@ -13,9 +13,9 @@ namespace QuameLor.Core.ASN1.Classes
             // child exists, so callers never get null for them.
             SignedAttributes = new SignedAttributes(obj?.objects?.FirstOrDefault(x => x is ASN1A0Attribute) as ASN1A0Attribute);
 
-            // Skip(1) means the digest algorithm OID comes from the second sequence child, not the
-            // first.
-            ASN1ObjectIdentifier objIdetifier = obj?.objects?.Where(x => x is ASN1Sequence).Skip(1).FirstOrDefault()?.objects?.FirstOrDefault(x => x is ASN1ObjectIdentifier) as ASN1ObjectIdentifier;
+            // A sequence signer identifier (issuer and serial number) is skipped, so the digest
+            // algorithm OID comes from the next sequence child.
+            ASN1ObjectIdentifier objIdetifier = obj?.objects?.Where(x => x is ASN1Sequence).Skip(obj.objects.ElementAtOrDefault(1) is ASN1Sequence ? 1 : 0).FirstOrDefault()?.objects?.FirstOrDefault(x => x is ASN1ObjectIdentifier) as ASN1ObjectIdentifier;
 
             DigestAlgorithmOIDStr = objIdetifier == null ? null : objIdetifier.OIDStr;
 
