@@ -41,9 +41,10 @@ namespace QuameLor.Core.ClassExtensions
                 foreach (DirectoryInfo subdirInfo in subDirs)
                 {
                     var subDestDir = Path.Combine(targetDir, subdirInfo.Name);
-                    // The nested call's result is not checked, so a failed subdirectory is only
-                    // logged there and this level carries on.
-                    subdirInfo.MoveTo(subDestDir, options, onTargetFileExists);
+                    // A failed subdirectory stops this level too, so the source tree is not
+                    // deleted with the subdirectory's unmoved files.
+                    if (!subdirInfo.MoveTo(subDestDir, options, onTargetFileExists))
+                        return false;
                 }
 
                 var files = di.GetFiles();
@@ -54,7 +55,10 @@ namespace QuameLor.Core.ClassExtensions
                     // when the callback returns true.
                     if (!File.Exists(targetFilePath) || onTargetFileExists == null || onTargetFileExists(fileInfo.FullName, targetFilePath))
                     {
-                        Util.Move(fileInfo.FullName, targetFilePath, options);
+                        // A newer target kept under KeepNewerFiles also gives false; that file is
+                        // meant to be dropped with the source.
+                        if (!Util.Move(fileInfo.FullName, targetFilePath, options) && ((options & MoveOptions.KeepNewerFiles) == 0 || !File.Exists(targetFilePath)))
+                            throw new IOException("Failed to move file " + fileInfo.FullName + " to " + targetFilePath);
                     }
                 }
 
