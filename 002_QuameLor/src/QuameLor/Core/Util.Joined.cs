@@ -962,9 +962,9 @@ namespace QuameLor.Core
 					if (nextClosingQuote != (indexOfNodeAttribName + nodeAttributeNameToStart.Length + 1))
 					{
 						result = result.Substring(0, indexOfNodeAttribName) + attributeNameWithClosingQuote + result.Substring(nextClosingQuote + 1);
-						// The result is shorter after the cut, so this offset lies beyond the
-						// replacement and the next occurrence is still found.
-						offset = nextClosingQuote + 1; //whole 'nodeAttributeNameToStart' + the password has been cut out, starting here, 'result' should be scanned again
+						// The offset is taken just past the replacement in the shortened result,
+						// so the next occurrence is still found.
+						offset = indexOfNodeAttribName + attributeNameWithClosingQuote.Length; //whole 'nodeAttributeNameToStart' + the password has been cut out, starting here, 'result' should be scanned again
 					}
 					else
 					{
