@@ -107,8 +107,8 @@ namespace QuameLor.Core.Widgets
                     }
                     else if (TextAlign == ContentAlignment.TopCenter || TextAlign == ContentAlignment.MiddleCenter || TextAlign == ContentAlignment.BottomCenter)
                     {
-                        // Positions are taken from the control's top-left corner, not from the
-                        // border inset. For example, inner width 100, text 40 and padding 5 on
+                        // Positions are taken from the border inset's top-left corner (offset
+                        // below). For example, inner width 100, text 40 and padding 5 on
                         // each side give (100 - 40 - 10) / 2 = 25.
                         displayRect.X = (_displayRect.Width - displayRect.Width - Padding.Left - Padding.Right) / 2;
                     }
@@ -129,6 +129,7 @@ namespace QuameLor.Core.Widgets
                     {
                         displayRect.Y = _displayRect.Height - displayRect.Height - Padding.Bottom;
                     }
+                    displayRect.Offset(_displayRect.Location);
 
                     // Only MiddleLeft places the image at the left edge, centred vertically; any
                     // other ImageAlign draws it at 0, 0.
@@ -184,8 +185,8 @@ namespace QuameLor.Core.Widgets
         }
 
         /// <summary>
-        /// Groups the words into pieces that each fit the inner width, joins them back with single
-        /// spaces and measures the result into _textSize. When Text is null or empty,
+        /// Groups the words into pieces that each fit the inner width, joins them back with line
+        /// breaks and measures the result into _textSize. When Text is null or empty,
         /// _displayedText and _textSize keep their previous values.
         /// </summary>
         private void EllipsizeText()
@@ -215,10 +216,10 @@ namespace QuameLor.Core.Widgets
                 for (var i = 0; i < words.Length; i++)
                 {
                     currentPieceOfTextSplittedBySpaces.Add(words[i]);
-                    var text = string.Join(" ", finalListOfSplittedTexts);
+                    var text = string.Join(Environment.NewLine, finalListOfSplittedTexts);
                     if (text.Length > 0)
                     {
-                        text = string.Concat(text, " ");
+                        text = string.Concat(text, Environment.NewLine);
                     }
                     text = string.Concat(text, string.Join(separator, currentPieceOfTextSplittedBySpaces));
                     _textSize = TextRenderer.MeasureText(text, Font);
@@ -233,12 +234,12 @@ namespace QuameLor.Core.Widgets
                         currentPieceOfTextSplittedBySpaces.Add(words[i]);
                     }
                 }
-                _displayedText = string.Join(" ", finalListOfSplittedTexts);
+                _displayedText = string.Join(Environment.NewLine, finalListOfSplittedTexts);
                 // Words after the last overflow are still in the current piece and are appended at
                 // the end.
                 if (currentPieceOfTextSplittedBySpaces.Count > 0)
                 {
-                    _displayedText = string.Concat(_displayedText, " ", string.Join(separator, currentPieceOfTextSplittedBySpaces));
+                    _displayedText = string.Concat(_displayedText, Environment.NewLine, string.Join(separator, currentPieceOfTextSplittedBySpaces));
                 }
                 _textSize = TextRenderer.MeasureText(_displayedText, Font);
                 _textSize.Width += padding;
