@@ -18,6 +18,10 @@ namespace QuameLor.Core.Widgets
             }
         }
 
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             // This equals Opacity*255/100 in integers, so 50 gives alpha 127. Values above 100
