@@ -1497,8 +1497,8 @@ namespace QuameLor.Core.SigningProfiles
                     Logger.Log($"{nameof(SigningProfile)}.{nameof(GetDataDirectory)}(): path does not exist - creating new directory...");
                     #endregion
 
-                    directory = new DirectoryInfo(Util.GetHomeFolder($@"%USERPROFILE%")).CreateSubdirectory(
-                        $@"{Strings.s_APP_DIR}\{id_RDN}");
+                    existingDirectory.Create();
+                    directory = existingDirectory;
                 }
                 else
                     directory = existingDirectory;
