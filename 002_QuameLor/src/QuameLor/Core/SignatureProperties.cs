@@ -52,6 +52,11 @@ namespace QuameLor.Core
         /// </summary>
         public string TSAPassword;
         /// <summary>
+        /// True when TSAURL is set to a server other than the default TSA, i.e. it came from a
+        /// signing profile, whose user and password then stay with it.
+        /// </summary>
+        public bool HasOwnTSA => !string.IsNullOrEmpty(TSAURL) && !string.Equals(TSAURL, Common.DefaultTSA?.Url, StringComparison.OrdinalIgnoreCase);
+        /// <summary>
         /// Path to .bmp/.jpg image to be placed inside the visible signature. Not used if empty. Not used if ImageOrigin==File
         /// </summary>
         public string ImagePath;

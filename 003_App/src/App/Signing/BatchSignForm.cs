@@ -34,7 +34,7 @@ namespace App.Signing
                 // it came. Otherwise both come from the default TSA, or are null if there is none.
                 // A TSA URL other than the default one comes from the profile and keeps the
                 // profile's user and password.
-                if (!string.IsNullOrEmpty(f.TSAURL) && !string.Equals(f.TSAURL, global::QuameLor.Core.Common.DefaultTSA?.Url, StringComparison.OrdinalIgnoreCase))
+                if (f.HasOwnTSA)
                 {
                 }
                 else if (global::QuameLor.Core.Common.UserData != null && global::QuameLor.Core.Common.UserData.FFAuth != null)

@@ -541,7 +541,7 @@ namespace App.Signing
 
                 // This runs after the profile settings. A TSA URL other than the default one comes
                 // from a profile and keeps the profile's user and password.
-                if (!string.IsNullOrEmpty(activeSignature.TSAURL) && !string.Equals(activeSignature.TSAURL, Common.DefaultTSA?.Url, StringComparison.OrdinalIgnoreCase))
+                if (activeSignature.HasOwnTSA)
                 {
                 }
                 else if (Common.UserData != null && Common.UserData.FFAuth != null)
