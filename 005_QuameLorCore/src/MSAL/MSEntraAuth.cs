@@ -201,15 +201,12 @@ namespace QuameLor.Core.MSAL
 
             // Clear all cached accounts
             var accounts = await GetAccountsAsync();
-            var account = accounts.FirstOrDefault();
 
             // Each account read from the cache above is removed once; an empty cache skips the
             // loop.
-            int index = 0;
-            while (account != null)
+            foreach (var account in accounts)
             {
                 await PublicClientApp.RemoveAsync(account);
-                account = accounts.ElementAtOrDefault(++index);
             }
         }
 
