@@ -410,14 +410,13 @@ namespace Dalvavia
                 wp.KillProcess();
                 return 2;
             }
-            if (_MaxUsageCount > 0)
-            {
-                // Usage is counted before the command, so with MaxUsageCount 5 the worker is told
-                // to exit after its sixth command.
-                if (wp.UsageCount > _MaxUsageCount) wp.GetResponse("Exit", timeout, out FatalError);
-            }
-            // A reply field of exactly "128" marks the worker as exiting instead of idle.
-            FreeProcess(wp, (_MaxUsageCount > 0 && wp.UsageCount > _MaxUsageCount) || (!string.IsNullOrEmpty(Output) && Output.Split('|').Contains("128")));
+            // Usage is counted before the command, so with MaxUsageCount 5 the worker is told
+            // to exit after its sixth command.
+            bool toldToExit = _MaxUsageCount > 0 && wp.UsageCount > _MaxUsageCount;
+            if (toldToExit) wp.GetResponse("Exit", timeout, out FatalError);
+            // A worker told to exit, or a reply field of exactly "128", is marked as exiting
+            // instead of idle.
+            FreeProcess(wp, toldToExit || (!string.IsNullOrEmpty(Output) && Output.Split('|').Contains("128")));
             var dur = DateTime.Now - start;
             Utils.Log("AppPool.ProcessCommand finished in {0}ms", dur.TotalMilliseconds);
             if (Output == null)
