@@ -18,24 +18,24 @@ namespace axConvLib
             // The bytes identify the event interface whose connection point is requested, so they
             // must match the component's interface identifier exactly.
             System.Guid tempGuid = new System.Guid(new byte[] {
-                    ((byte)(31)),
-                    ((byte)(95)),
-                    ((byte)(144)),
-                    ((byte)(183)),
-                    ((byte)(184)),
-                    ((byte)(241)),
-                    ((byte)(109)),
-                    ((byte)(67)),
-                    ((byte)(170)),
-                    ((byte)(118)),
-                    ((byte)(147)),
-                    ((byte)(79)),
-                    ((byte)(110)),
-                    ((byte)(33)),
-                    ((byte)(24)),
-                    ((byte)(80))});
+                    31,
+                    95,
+                    144,
+                    183,
+                    184,
+                    241,
+                    109,
+                    67,
+                    170,
+                    118,
+                    147,
+                    79,
+                    110,
+                    33,
+                    24,
+                    80});
             m_ConnectionPointContainer.FindConnectionPoint(ref tempGuid, out tempConnectionPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tempConnectionPoint));
+            m_ConnectionPoint = tempConnectionPoint;
             // Each Init starts an empty listener list.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }

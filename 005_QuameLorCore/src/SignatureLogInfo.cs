@@ -98,10 +98,10 @@ namespace QuameLor.Core
     /// </summary>
     public void Reset()
     {
-      this.fileInput = (FileProperties) null;
-      this.fileOut = (FileProperties) null;
+      this.fileInput = null;
+      this.fileOut = null;
       this.inputFileName = this.outputFileName = string.Empty;
-      this.sigRecord = (SignRecord) null;
+      this.sigRecord = null;
       this.DetailedResult = WebAPIDetailedResult.SigningCanceled;
       this.TotalMilliseconds = 0L;
       this.UsedTS = false;
@@ -130,7 +130,7 @@ namespace QuameLor.Core
     public void SetInputFileProps(FileProperties fileProps, string name = null)
     {
       this.fileInput = fileProps;
-      this.InputFile = fileProps == null ? (string) null : fileProps.Path;
+      this.InputFile = fileProps == null ? null : fileProps.Path;
       this.inputFileName = name ?? Util.ExtractFileName(this.fileInput?.Path, true);
     }
 
@@ -207,12 +207,12 @@ namespace QuameLor.Core
 
     public string GetTimeStampCertSubjectCN()
     {
-      return this.sigRecord == null ? (string) null : this.sigRecord.TimeStampCertSubjectCN;
+      return this.sigRecord == null ? null : this.sigRecord.TimeStampCertSubjectCN;
     }
 
     public string GetTimeStampCertSerial()
     {
-      return this.sigRecord != null ? this.sigRecord.TimeStampCertSerial : (string) null;
+      return this.sigRecord != null ? this.sigRecord.TimeStampCertSerial : null;
     }
 
     /// <summary>

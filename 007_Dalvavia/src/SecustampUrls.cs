@@ -770,7 +770,7 @@ namespace Dalvavia
         }
 
         return (_UseSofaLogin == "") ?
-          (bool?)null : _UseSofaLogin.ToLower() == "true";
+          null : _UseSofaLogin.ToLower() == "true";
       }
       set
       {

@@ -56,7 +56,7 @@ namespace Dalvavia
 		{
 			try
 			{
-				return (value!=null && value.InnerXml!=null && value.InnerXml!="" ? (DateTime?)System.Convert.ToDateTime(value.InnerXml) : defValue);
+				return (value!=null && value.InnerXml!=null && value.InnerXml!="" ? System.Convert.ToDateTime(value.InnerXml) : defValue);
 			}
 			catch
 			{

@@ -414,7 +414,7 @@ namespace SBCMS
             if (!certificate.PrivateKeyExists) throw new EElCMSError("The signing certificate has no private key", ERROR_NO_PRIVATE_KEY);
             var material = certificate.KeyMaterial;
             SBPublicKeyCrypto.TElPublicKeyCrypto crypto = IsEC(certificate)
-                ? (SBPublicKeyCrypto.TElPublicKeyCrypto)new SBPublicKeyCrypto.TElECDSAPublicKeyCrypto()
+                ? new SBPublicKeyCrypto.TElECDSAPublicKeyCrypto()
                 : new SBPublicKeyCrypto.TElRSAPublicKeyCrypto();
             using (crypto)
             {

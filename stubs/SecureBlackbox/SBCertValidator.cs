@@ -339,7 +339,7 @@ namespace SBCertValidator
                     lock (SBCRLStorage.__Global.Schemes) registered = SBCRLStorage.__Global.Schemes.Contains(scheme);
                     if (!registered) continue;
                     TElCustomCRLRetriever retriever = scheme.StartsWith("ldap", StringComparison.OrdinalIgnoreCase)
-                        ? (TElCustomCRLRetriever)new SBLDAPCRL.TElLDAPCRLRetriever()
+                        ? new SBLDAPCRL.TElLDAPCRLRetriever()
                         : new SBHTTPCRL.TElHTTPCRLRetriever();
                     try
                     {

@@ -150,7 +150,7 @@ namespace SBMessages
             }
             else digest = Algorithms.Hash(digestAlgorithm, input);
 
-            DateTime? time = SigningTime == default(DateTime) ? (DateTime?)null : SigningTime;
+            DateTime? time = SigningTime == default(DateTime) ? null : SigningTime;
             var info = CmsCore.BuildSignerInfo(signer, digestAlgorithm, digest, CmsObjectIdentifiers.Data, time, (SigningOptions & 8) != 0, false);
             var certificates = new Asn1EncodableVector();
             for (int i = 0; i < CertStorage.Count; i++)

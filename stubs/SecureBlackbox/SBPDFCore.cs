@@ -109,7 +109,7 @@ namespace SBPDFCore
             foreach (char c in name)
             {
                 if (c < 0x21 || c > 0x7e || "#()<>[]{}/%".IndexOf(c) >= 0)
-                    sb.Append('#').Append(((int)c & 0xff).ToString("X2"));
+                    sb.Append('#').Append((c & 0xff).ToString("X2"));
                 else
                     sb.Append(c);
             }

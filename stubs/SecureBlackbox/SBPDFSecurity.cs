@@ -130,8 +130,8 @@ namespace SBPDFSecurity
             var extra = new List<TElX509Certificate>();
             for (int i = 1; CertStorage != null && i < CertStorage.Count; i++) extra.Add(CertStorage.get_Certificates(i));
             return CmsSignatureBuilder.Build(content, encapsulate, signer, extra, digestName,
-                OmitSigningTimeAttribute ? (DateTime?)null : signingTime, AddSigningCertificateAttribute,
-                RemoteSigningMode ? RemoteSign : (Func<byte[], string, byte[]>)null, TSPClient);
+                OmitSigningTimeAttribute ? null : signingTime, AddSigningCertificateAttribute,
+                RemoteSigningMode ? RemoteSign : null, TSPClient);
         }
 
         /// <summary>The signature dictionary of a signature read from the document (checked by Validate).</summary>

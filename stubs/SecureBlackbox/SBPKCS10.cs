@@ -209,7 +209,7 @@ namespace SBPKCS10
             AsymmetricKeyParameter pub = loaded.GetPublicKey();
             if (keyMaterial?.PublicKey == null || !keyMaterial.PublicKey.Equals(pub))
             {
-                keyMaterial = pub is ECPublicKeyParameters ? new TElECKeyMaterial() : (TElPublicKeyMaterial)new TElRSAKeyMaterial();
+                keyMaterial = pub is ECPublicKeyParameters ? new TElECKeyMaterial() : new TElRSAKeyMaterial();
                 keyMaterial.PublicKey = pub;
             }
         }

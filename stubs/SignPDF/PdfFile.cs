@@ -690,7 +690,7 @@ namespace SignPDFStandIn
             var sb = new StringBuilder();
             foreach (char c in name)
             {
-                if (c < 0x21 || c > 0x7e || "#()<>[]{}/%".IndexOf(c) >= 0) sb.Append('#').Append(((int)c & 0xff).ToString("X2"));
+                if (c < 0x21 || c > 0x7e || "#()<>[]{}/%".IndexOf(c) >= 0) sb.Append('#').Append((c & 0xff).ToString("X2"));
                 else sb.Append(c);
             }
             return sb.ToString();

@@ -237,7 +237,7 @@ namespace pdftron.SDF
         public Obj PutNumber(string key, double value)
         {
             return PutItem(key, Math.Abs(value - Math.Round(value)) < 1e-9 && Math.Abs(value) < int.MaxValue
-                ? (PdfItem)new PdfInteger((int)Math.Round(value))
+                ? new PdfInteger((int)Math.Round(value))
                 : new PdfReal(value));
         }
 

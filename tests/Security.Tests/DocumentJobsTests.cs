@@ -68,7 +68,7 @@ namespace Security.Tests
                 Assert.True(Common.DocSecurity.IsSecured);
                 Assert.Equal("user-pw", Common.DocSecurity.OpenPass);
                 Assert.Equal("user-pw", Common.DocSecurity.UserPass);
-                Assert.False(((Control)form.Controls.Find("splashPanel", true).Single()).Visible);
+                Assert.False(form.Controls.Find("splashPanel", true).Single().Visible);
             });
         }
 

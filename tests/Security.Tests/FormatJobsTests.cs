@@ -321,12 +321,12 @@ namespace Security.Tests
                     continue;
                 answered.Add(form);
                 string path = paths.Dequeue();
-                form.BeginInvoke((Action)(() =>
+                form.BeginInvoke(() =>
                 {
                     const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
                     ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
                     typeof(FileDialog).GetMethod("OnClickOpenSaveButton", flags).Invoke(dialog, new object[] { null, EventArgs.Empty });
-                }));
+                });
             }
         }
 

@@ -614,12 +614,12 @@ namespace Security.Tests
                         {
                             // Run after this tick: the action may open further modal windows.
                             pending.Add(form);
-                            form.BeginInvoke((Action)(() =>
+                            form.BeginInvoke(() =>
                             {
                                 if (action(form))
                                     done.Add(form);
                                 pending.Remove(form);
-                            }));
+                            });
                         }
                         else
                         {

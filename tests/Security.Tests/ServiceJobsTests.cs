@@ -536,7 +536,7 @@ namespace Security.Tests
         /// </summary>
         private static void RunBatch(Form window, string[] files, string output, Func<bool> started)
         {
-            window.BeginInvoke((Action)(() =>
+            window.BeginInvoke(() =>
             {
                 try
                 {
@@ -550,7 +550,7 @@ namespace Security.Tests
                 {
                     window.Close();
                 }
-            }));
+            });
         }
 
         private static object Invoke(object target, string method, params object[] args)

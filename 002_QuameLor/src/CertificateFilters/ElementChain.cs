@@ -53,7 +53,7 @@ namespace CertificateFilters
       if (this.mFilter == null || this.mRules == null)
       {
         Logger.Log("FilterFunction", Logger.Verbosity.DEFAULT);
-        return (string) null;
+        return null;
       }
       string str1 = StringHolder.Text;
       if (LocalCastTargetCast.ToLocalCastTarget(this.mFilter) != null)
@@ -62,7 +62,7 @@ namespace CertificateFilters
         str1 = ValueContainerSafeCaster.TryCast(this.mFilter).GetValue(ref cert);
       // An unreadable filter value gives null, not the default.
       if (str1 == null)
-        return (string) null;
+        return null;
       FilterElement mDefaultValue = this.mDefaultValue;
       string str2 = StringHolder.Text;
       int index = 0;
@@ -95,7 +95,7 @@ namespace CertificateFilters
         return LocalCastTargetCast.ToLocalCastTarget(mDefaultValue).GetUnquotedText();
       if (ValueContainerSafeCaster.TryCast(mDefaultValue) != null)
         return ValueContainerSafeCaster.TryCast(mDefaultValue).GetValue(ref cert);
-      return (string) null;
+      return null;
     }
     /// <summary>
     /// Same matching as the overload above, reading values from BTCertificateInfo.
@@ -105,7 +105,7 @@ namespace CertificateFilters
       if (this.mFilter == null || this.mRules == null)
       {
         Logger.Log("FilterFunction", Logger.Verbosity.DEFAULT);
-        return (string) null;
+        return null;
       }
       string str1 = StringHolder.Text;
       if (LocalCastTargetCast.ToLocalCastTarget(this.mFilter) != null)
@@ -113,7 +113,7 @@ namespace CertificateFilters
       else if (ValueContainerSafeCaster.TryCast(this.mFilter) != null)
         str1 = ValueContainerSafeCaster.TryCast(this.mFilter).GetValue(info);
       if (str1 == null)
-        return (string) null;
+        return null;
       FilterElement mDefaultValue = this.mDefaultValue;
       string str2 = StringHolder.Text;
       int index = 0;
@@ -135,7 +135,7 @@ namespace CertificateFilters
         return LocalCastTargetCast.ToLocalCastTarget(mDefaultValue).GetUnquotedText();
       if (ValueContainerSafeCaster.TryCast(mDefaultValue) != null)
         return ValueContainerSafeCaster.TryCast(mDefaultValue).GetValue(info);
-      return (string) null;
+      return null;
     }
     /// <summary>
     /// Prints the filter, then the default, then the rules in stored order.

@@ -281,14 +281,14 @@ namespace DocumentSigning {
             // 
             // showMoreLinkLabel
             // 
-            this.showMoreLinkLabel.ActiveLinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(4)))), ((int)(((byte)(39)))), ((int)(((byte)(92)))));
+            this.showMoreLinkLabel.ActiveLinkColor = System.Drawing.Color.FromArgb(((byte)(4)), ((byte)(39)), ((byte)(92)));
             resources.ApplyResources(this.showMoreLinkLabel, "c9e89ee37ddc297d5d39dd51ad25ebb69");
             this.showMoreLinkLabel.Cursor = System.Windows.Forms.Cursors.Hand;
             this.showMoreLinkLabel.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
-            this.showMoreLinkLabel.LinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(4)))), ((int)(((byte)(39)))), ((int)(((byte)(92)))));
+            this.showMoreLinkLabel.LinkColor = System.Drawing.Color.FromArgb(((byte)(4)), ((byte)(39)), ((byte)(92)));
             this.showMoreLinkLabel.Name = "c9e89ee37ddc297d5d39dd51ad25ebb69";
             this.showMoreLinkLabel.TabStop = true;
-            this.showMoreLinkLabel.VisitedLinkColor = System.Drawing.Color.FromArgb(((int)(((byte)(4)))), ((int)(((byte)(39)))), ((int)(((byte)(92)))));
+            this.showMoreLinkLabel.VisitedLinkColor = System.Drawing.Color.FromArgb(((byte)(4)), ((byte)(39)), ((byte)(92)));
             this.showMoreLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.ShowMoreLinkLabel_LinkClicked);
             // 
             // CertificateSelectionForm2

@@ -172,8 +172,8 @@ namespace DocumentSigning
 			// 
 			// txtPattern
 			// 
-			this.txtPattern.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-				| System.Windows.Forms.AnchorStyles.Right)));
+			this.txtPattern.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                | System.Windows.Forms.AnchorStyles.Right);
             this.txtPattern.Location = new System.Drawing.Point(13, 30);
             this.txtPattern.Name = MessageStrings.GetString(25432);
 			this.txtPattern.Size = new System.Drawing.Size(154, 20);
@@ -221,7 +221,7 @@ namespace DocumentSigning
 			// 
 			// btnHighlight
 			// 
-			this.btnHighlight.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.btnHighlight.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this.btnHighlight.Location = new System.Drawing.Point(12, 186);
             this.btnHighlight.Name = MessageStrings.GetString(25667);
 			this.btnHighlight.Size = new System.Drawing.Size(75, 23);
@@ -232,7 +232,7 @@ namespace DocumentSigning
 			// 
 			// btnCancel
 			// 
-			this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(92, 186);
             this.btnCancel.Name = MessageStrings.GetString(21915);

@@ -46,7 +46,7 @@ namespace DocumentSigning
 			SetKeyStorage(SignRecord.KeyStorageType.Unspecified);
 			SetInputSubstr(null);
 			SetTimeStamp(null);
-			SetSignatureType((GeneralSignatureType) 0);
+			SetSignatureType(0);
 			SetVisualized(null);
 			SetReasonSubstr(null);
 			SetLocalitySubstr(null);
@@ -128,7 +128,7 @@ namespace DocumentSigning
 			}
 
 			// Type
-			if (SignatureType != (GeneralSignatureType) 0)
+			if (SignatureType != 0)
 			{
 
 				// Once any family is selected, a record of unknown type never matches. A type not

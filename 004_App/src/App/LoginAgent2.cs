@@ -22,7 +22,7 @@ namespace App
             Logger.Log(string.Format("Timeout for LoginDataSemaphore wait: {0:F1}s", _loadSemaphoreTimeout.TotalSeconds),
                 Logger.Verbosity.Events);
 
-            _checkIntervalSeconds = (int) RegistrySettings.LoginAgent.GetLoginCheckInterval();
+            _checkIntervalSeconds = RegistrySettings.LoginAgent.GetLoginCheckInterval();
             Logger.Log(string.Format("Login agent check interval: {0}", _checkIntervalSeconds),
                 Logger.Verbosity.Events);
 

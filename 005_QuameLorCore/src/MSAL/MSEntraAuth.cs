@@ -255,7 +255,7 @@ namespace QuameLor.Core.MSAL
                 // Silent acquisition failed - prompt user for interactive login
                 authResult = await PublicClientApp.AcquireTokenInteractive(apiScopes)
                     .WithAccount(account)
-                    .WithParentActivityOrWindow((object)((this.mParentWindow == null) ? (IntPtr?)null : this.mParentWindow.Handle))
+                    .WithParentActivityOrWindow((this.mParentWindow == null) ? (IntPtr?)null : this.mParentWindow.Handle)
                     .WithExtraScopesToConsent(new List<string>())
                     .ExecuteAsync();
             };

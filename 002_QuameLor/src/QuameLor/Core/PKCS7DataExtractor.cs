@@ -42,7 +42,7 @@ namespace QuameLor.Core
                     // BytesCopied can be less than the declared lengths.
                     while (SourceStream.CanRead && copied < length)
                     {
-                        int read = SourceStream.Read(buffer, 0, (int)Math.Min(length - copied, (long)buffer.Length));
+                        int read = SourceStream.Read(buffer, 0, (int)Math.Min(length - copied, buffer.Length));
                         if (read <= 0)
                         {
                             break;

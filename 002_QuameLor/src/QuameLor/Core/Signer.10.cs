@@ -137,9 +137,9 @@ namespace QuameLor.Core {
                                 // Every stored file of the opened container is referenced.
                                 // Directories and the mimetype entry are skipped, so only content
                                 // files are covered by the manifest.
-                                for (int i = 0; i < ((TElZipReader)container).Directory.EntriesCount; i++)
+                                for (int i = 0; i < container.Directory.EntriesCount; i++)
                                 {
-                                    directoryEntry = ((TElZipReader)container).Directory.get_Entries(i);
+                                    directoryEntry = container.Directory.get_Entries(i);
                                     if (directoryEntry.IsDirectory)
                                         continue;
                                     if (directoryEntry.FileName.Equals(@"mimetype", StringComparison.OrdinalIgnoreCase))
@@ -147,14 +147,14 @@ namespace QuameLor.Core {
 
                                     // An unknown extension gives an empty MIME type instead of
                                     // null.
-                                    int referenceIndex = manifest.AddReference(((TElZipReader)container).Directory.EntryWithName(directoryEntry.FileName), MimeTypeMap.GetMimeType(Util.ExtractExtension(directoryEntry.FileName, true), MimeTypeMap.Mode.General) ?? string.Empty);
+                                    int referenceIndex = manifest.AddReference(container.Directory.EntryWithName(directoryEntry.FileName), MimeTypeMap.GetMimeType(Util.ExtractExtension(directoryEntry.FileName, true), MimeTypeMap.Mode.General) ?? string.Empty);
                                 }
                             }
                             else
                             {
                                 foreach (ASiCInputFile inputFile in inputFiles)
                                 {
-                                    int referenceIndex = manifest.AddReference(((TElZipReader)container).Directory.EntryWithName(Util.ExtractFileName(inputFile.PhysicalInput, true)), MimeTypeMap.GetMimeType(Util.ExtractExtension(inputFile.PhysicalInput, true), MimeTypeMap.Mode.General) ?? string.Empty);
+                                    int referenceIndex = manifest.AddReference(container.Directory.EntryWithName(Util.ExtractFileName(inputFile.PhysicalInput, true)), MimeTypeMap.GetMimeType(Util.ExtractExtension(inputFile.PhysicalInput, true), MimeTypeMap.Mode.General) ?? string.Empty);
                                 }
                             }
                             cadesSignature.get_SignatureEntries(entryIndex).Signature.SigningTime = System.DateTime.Now;
@@ -166,7 +166,7 @@ namespace QuameLor.Core {
                     else if (signatureType == QuameLor.Core.CustomUrlScheme.WebAPI.WebAPISignData.ASiCSignatureType.XAdES)
                     {
                         Logger.Log($@"Adding XAdES signature to {container.GetType().FullName}.", Logger.Verbosity.DEFAULT);
-                        SBASiCContainer.TElASiCXAdESSignature xadesSignature = container.AddXAdESSignature(certificate, (SBCustomCertStorage.TElCustomCertStorage)null);
+                        SBASiCContainer.TElASiCXAdESSignature xadesSignature = container.AddXAdESSignature(certificate, null);
                         // The entry just created is the last one, at index SignatureEntryCount -
                         // 1.
                         TElASiCXAdESSignatureEntry xadesEntry = xadesSignature.get_SignatureEntries(xadesSignature.SignatureEntryCount - 1);
@@ -207,8 +207,8 @@ namespace QuameLor.Core {
                                 foreach (ASiCInputFile inputFile in inputFiles)
                                 {
                                     string fileName = Util.ExtractFileName(inputFile.PhysicalInput, true);
-                                    int signatureReferenceIndex = xadesEntry.AddReference(((TElZipReader)container).Directory.EntryWithName(fileName));
-                                    int manifestReferenceIndex = manifest.AddReference(((TElZipReader)container).Directory.EntryWithName(fileName), MimeTypeMap.GetMimeType(Util.ExtractExtension(inputFile.PhysicalInput, true), MimeTypeMap.Mode.General) ?? string.Empty);
+                                    int signatureReferenceIndex = xadesEntry.AddReference(container.Directory.EntryWithName(fileName));
+                                    int manifestReferenceIndex = manifest.AddReference(container.Directory.EntryWithName(fileName), MimeTypeMap.GetMimeType(Util.ExtractExtension(inputFile.PhysicalInput, true), MimeTypeMap.Mode.General) ?? string.Empty);
                                 }
 
                                 manifest.Signature = xadesSignature;
@@ -219,15 +219,15 @@ namespace QuameLor.Core {
                                 // For an opened container only the XAdES signature gets
                                 // references; no manifest is added on this path.
                                 TElZipArchiveDirectoryEntry directoryEntry = null;
-                                for (int i = 0; i < ((TElZipReader)container).Directory.EntriesCount; i++)
+                                for (int i = 0; i < container.Directory.EntriesCount; i++)
                                 {
-                                    directoryEntry = ((TElZipReader)container).Directory.get_Entries(i);
+                                    directoryEntry = container.Directory.get_Entries(i);
                                     if (directoryEntry.IsDirectory)
                                         continue;
                                     if (directoryEntry.FileName.Equals(@"mimetype", StringComparison.OrdinalIgnoreCase))
                                         continue;
 
-                                    int referenceIndex = xadesEntry.AddReference(((TElZipReader)container).Directory.EntryWithName(directoryEntry.FileName));
+                                    int referenceIndex = xadesEntry.AddReference(container.Directory.EntryWithName(directoryEntry.FileName));
                                 }
                             }
                         }
@@ -251,21 +251,21 @@ namespace QuameLor.Core {
                             {
                                 foreach (ASiCInputFile inputFile in inputFiles)
                                 {
-                                    int referenceIndex = manifest.AddReference(((TElZipReader)container).Directory.EntryWithName(Util.ExtractFileName(inputFile.PhysicalInput, true)));
+                                    int referenceIndex = manifest.AddReference(container.Directory.EntryWithName(Util.ExtractFileName(inputFile.PhysicalInput, true)));
                                 }
                             }
                             else
                             {
                                 TElZipArchiveDirectoryEntry directoryEntry = null;
-                                for (int i = 0; i < ((TElZipReader)container).Directory.EntriesCount; i++)
+                                for (int i = 0; i < container.Directory.EntriesCount; i++)
                                 {
-                                    directoryEntry = ((TElZipReader)container).Directory.get_Entries(i);
+                                    directoryEntry = container.Directory.get_Entries(i);
                                     if (directoryEntry.IsDirectory)
                                         continue;
                                     if (directoryEntry.FileName.Equals(@"mimetype", StringComparison.OrdinalIgnoreCase))
                                         continue;
 
-                                    int referenceIndex = manifest.AddReference(((TElZipReader)container).Directory.EntryWithName(directoryEntry.FileName));
+                                    int referenceIndex = manifest.AddReference(container.Directory.EntryWithName(directoryEntry.FileName));
                                 }
                             }
                             // The timestamp covers the manifest instead of the files directly.

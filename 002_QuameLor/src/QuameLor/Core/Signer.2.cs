@@ -77,7 +77,7 @@ namespace QuameLor.Core
                     // Precondition: the storage holds at least one certificate, and the first one
                     // is the signing certificate. Its subject CN becomes the author name and its
                     // issuer CN appears in the stamp.
-                    TElX509Certificate signingCertificate = ((TElCustomCertStorage)sigProps.CertStorage).get_Certificates(0);
+                    TElX509Certificate signingCertificate = sigProps.CertStorage.get_Certificates(0);
                     signature.AuthorName = signingCertificate.SubjectName.CommonName;
 
                     signature.SigningTime = DateTime.Now.ToUniversalTime();
@@ -306,13 +306,13 @@ namespace QuameLor.Core
                     // sigProps.HashAlgorithm is written back so the caller can see the digest
                     // used, which matches the handler and TSP settings.
                     sigProps.HashAlgorithm = "SHA-256";
-                    ((TElPDFPublicKeySecurityHandler)secHandler).HashAlgorithm = SBConstants.Unit.SB_ALGORITHM_DGST_SHA256;
-                    ((TElPDFPublicKeySecurityHandler)secHandler).SignatureType = TSBPDFPublicKeySignatureType.pstPKCS7;
+                    secHandler.HashAlgorithm = SBConstants.Unit.SB_ALGORITHM_DGST_SHA256;
+                    secHandler.SignatureType = TSBPDFPublicKeySignatureType.pstPKCS7;
                     // Adobe.PPKLite is the standard signature handler name, so common PDF readers
                     // recognise the signature.
                     secHandler.CustomName = "Adobe.PPKLite";
 
-                    ((TElPDFPublicKeySecurityHandler)secHandler).CertStorage = (TElCustomCertStorage)sigProps.CertStorage;
+                    secHandler.CertStorage = sigProps.CertStorage;
                     secHandler.AutoCollectRevocationInfo = false;
 
                     // PAdES makes chain validation errors fail the signing. The default type
@@ -384,7 +384,7 @@ namespace QuameLor.Core
                         Logger.Log(string.Format("Using TSA {0}", url_), Logger.Verbosity.DEFAULT);
                         tspClient.URL = url_;
                         tspClient.OnHTTPError += OnSignProgress;
-                        ((TElPDFPublicKeySecurityHandler)secHandler).TSPClient = tspClient;
+                        secHandler.TSPClient = tspClient;
                     }
 
                     // Reaching this point only means the signature was prepared. Hashing, PIN
@@ -436,9 +436,9 @@ namespace QuameLor.Core
                     // disposed.
                     if (sigProps.AddTimestamp)
                     {
-                        if (((TElPDFPublicKeySecurityHandler)secHandler).TSPClient is TElHTTPTSPClient)
+                        if (secHandler.TSPClient is TElHTTPTSPClient)
                         {
-                            var tspClient = ((TElPDFPublicKeySecurityHandler)secHandler).TSPClient as TElHTTPTSPClient;
+                            var tspClient = secHandler.TSPClient as TElHTTPTSPClient;
                             tspClient.OnHTTPError -= OnSignProgress;
                             tspClient.HTTPClient.OnCertificateValidate -= CheckIssuerCertificate;
                             tspClient.HTTPClient.OnError -= LogSignatureState;

@@ -316,7 +316,7 @@ namespace QuameLor.Core
                 //Set the number of bytes that will be reserved to the PKCS7 Blob in the file. Must be inferior of equal to 16384 bytes
                 PdfSignatureInfo = new PDF_SIGNATURE_INFO
                 {
-                    dwReservedSpace = (uint)(SigProps != null ? SigProps.ReservedSpace : 0),
+                    dwReservedSpace = SigProps != null ? SigProps.ReservedSpace : 0,
                     dwFlags = 128u
                 };
                 if (PdfSignatureInfo.dwReservedSpace > 0)

@@ -311,7 +311,7 @@ namespace QuameLor.Core
                 }
                 else if (csr == SigningProvider.SolraLix)
                 {
-                    byte[] identifier = ((SBX509Ext.TElCustomExtension)(CertificateRequest.Extensions.SubjectKeyIdentifier)).Value;
+                    byte[] identifier = CertificateRequest.Extensions.SubjectKeyIdentifier.Value;
 
                     CertificateRequest.SaveToStreamPEM(ms);
 

@@ -376,7 +376,7 @@ namespace QuameLor.Core
                                             // written in decimal.
                                             Signer.EnvelopingObjectID =
                                                 "EnvelopingID_" + SBStrUtils.__Global.IntToStr(
-                                                    (long) SBRandom.__Global.SBRndGenerate(uint.MaxValue));
+                                                     SBRandom.__Global.SBRndGenerate(uint.MaxValue));
                                             Ref.URI = "#" + Signer.EnvelopingObjectID;
                                         }
                                     }

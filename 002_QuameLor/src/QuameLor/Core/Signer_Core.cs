@@ -424,7 +424,7 @@ namespace QuameLor.Core
             TElOpenOfficeSignatureHandler openOfficeHandler = sender as TElOpenOfficeSignatureHandler;
             if (openOfficeHandler != null)
             {
-                TElXAdESSigner xadesSigner = openOfficeHandler.XAdESProcessor as TElXAdESSigner;
+                TElXAdESSigner xadesSigner = openOfficeHandler.XAdESProcessor;
                 if (xadesSigner != null)
                 {
                     // The OpenDocument signature time is copied from the XAdES signing time, so
@@ -496,7 +496,7 @@ namespace QuameLor.Core
         /// </summary>
         private void PrepareRemoteSign(object sender, TElXMLSigner signer, SignatureProperties sProps)
         {
-            (signer as TSBControlBase).Tag = sProps;
+            signer.Tag = sProps;
             signer.OnRemoteSign += new TSBXMLRemoteSignEvent(signer_OnRemoteSign);
         }
 

@@ -207,7 +207,7 @@ namespace QuameLor.Core
             }
             mPage = mPdfDoc.PageCreate(mediabox);
             this.mWriter.Begin(mPage);
-            this.mTextBlock = this.mEb.CreateTextBegin(font, (double)textSize);
+            this.mTextBlock = this.mEb.CreateTextBegin(font, textSize);
             this.mTextBlock.GetGState().SetLeading((textSize * 1.4));
             // The first baseline sits one leading below y = 754, which is 40 pt under the 794 page
             // top. x = 20 matches the left margin.

@@ -695,7 +695,7 @@ namespace QuameLor.Core
             cmdInfo.dwFlags = 0x10;
             cmdInfo.nStartPage = 0;
             if (IntPtr.Zero != parent)
-                cmdInfo.hwndParent = (IntPtr)parent;
+                cmdInfo.hwndParent = parent;
             bool fPropertiesChanged = false;
             if (!Native.CryptUIDlgViewCertificate(ref cmdInfo, ref fPropertiesChanged))
             {
@@ -732,7 +732,7 @@ namespace QuameLor.Core
             cmdInfo.dwFlags = 0x10;
             cmdInfo.nStartPage = 0;
             if (IntPtr.Zero != parent)
-                cmdInfo.hwndParent = (IntPtr)parent;
+                cmdInfo.hwndParent = parent;
             bool fPropertiesChanged = false;
             if (!Native.CryptUIDlgViewCertificate(ref cmdInfo, ref fPropertiesChanged))
             {
@@ -768,7 +768,7 @@ namespace QuameLor.Core
             cmdInfo.dwFlags = 0x10;
             cmdInfo.nStartPage = 0;
             if (IntPtr.Zero != parent)
-                cmdInfo.hwndParent = (IntPtr)parent;
+                cmdInfo.hwndParent = parent;
             bool fPropertiesChanged = false;
             if (!Native.CryptUIDlgViewCertificate(ref cmdInfo, ref fPropertiesChanged))
             {

@@ -31,23 +31,23 @@ namespace QuameLor.Core
             {
                 List<byte> list = new List<byte>();
                 byte[] array = new byte[0];
-                byte[] array2 = new byte[(int)dataToEncrypt.Length + ((publicSalt == null) ? 0 : ((int)publicSalt.Length))];
-                Array.Copy(dataToEncrypt, 0, array2, 0, (int)dataToEncrypt.Length);
+                byte[] array2 = new byte[dataToEncrypt.Length + ((publicSalt == null) ? 0 : publicSalt.Length)];
+                Array.Copy(dataToEncrypt, 0, array2, 0, dataToEncrypt.Length);
                 if (publicSalt != null)
                 {
-                    Array.Copy(publicSalt, 0, array2, (int)dataToEncrypt.Length, (int)publicSalt.Length);
+                    Array.Copy(publicSalt, 0, array2, dataToEncrypt.Length, publicSalt.Length);
                 }
                 var disposableSHA1 = SHA1.Create();
                 array = disposableSHA1.ComputeHash(array2);
                     list.AddRange(array);
                 while (list.Count < 32)
                 {
-                    array2 = new byte[(int)array.Length + (int)dataToEncrypt.Length + ((publicSalt == null) ? 0 : ((int)publicSalt.Length))];
-                    Array.Copy(array, 0, array2, 0, (int)array.Length);
-                    Array.Copy(dataToEncrypt, 0, array2, (int)array.Length, (int)dataToEncrypt.Length);
+                    array2 = new byte[array.Length + dataToEncrypt.Length + ((publicSalt == null) ? 0 : publicSalt.Length)];
+                    Array.Copy(array, 0, array2, 0, array.Length);
+                    Array.Copy(dataToEncrypt, 0, array2, array.Length, dataToEncrypt.Length);
                     if (publicSalt != null)
                     {
-                        Array.Copy(publicSalt, 0, array2, (int)array.Length + (int)dataToEncrypt.Length, (int)publicSalt.Length);
+                        Array.Copy(publicSalt, 0, array2, array.Length + dataToEncrypt.Length, publicSalt.Length);
                     }
                     array = disposableSHA1.ComputeHash(array2);
                     for (int i = 1; i < iterationCount; i++)
@@ -100,7 +100,7 @@ namespace QuameLor.Core
                 Array.Resize<byte>(ref array, 24);
                 byte[] iv;
                 byte[] array2 = Util.Encrypt3DES(data2, array, out iv, out errorCode);
-                if ((int)errorCode == 0)
+                if (errorCode == 0)
                 {
                     return new CompoundString(array2, iv).ToString();
                 }
@@ -133,7 +133,7 @@ namespace QuameLor.Core
             byte[] iv;
             RetCodes retCodes;
             byte[] array2 = Encrypt3DES(data, array, out iv, out retCodes);
-            if ((int)retCodes == 0)
+            if (retCodes == 0)
             {
                 List<byte> list = new List<byte>();
                 if (useKeyVersionAsFirstCipherByte)
@@ -168,7 +168,7 @@ namespace QuameLor.Core
                 using (TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider())
                 {
                     tripleDESCryptoServiceProvider.Padding = PaddingMode.PKCS7;
-                    result = tripleDESCryptoServiceProvider.CreateEncryptor(keyData, iv).TransformFinalBlock(data, 0, (int)data.Length);
+                    result = tripleDESCryptoServiceProvider.CreateEncryptor(keyData, iv).TransformFinalBlock(data, 0, data.Length);
                 }
                 errorCode = RetCodes.OK;
                 return result;
@@ -298,7 +298,7 @@ namespace QuameLor.Core
                 using (TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider())
                 {
                     tripleDESCryptoServiceProvider.Padding = PaddingMode.PKCS7;
-                    result = tripleDESCryptoServiceProvider.CreateDecryptor(keyData, iv).TransformFinalBlock(data, 0, (int)data.Length);
+                    result = tripleDESCryptoServiceProvider.CreateDecryptor(keyData, iv).TransformFinalBlock(data, 0, data.Length);
                 }
                 errorCode = RetCodes.OK;
                 return result;
@@ -337,8 +337,8 @@ namespace QuameLor.Core
                 //LTD Code: Must base 64 convert first.
                 byte[] sourceArray = Convert.FromBase64String(array[0]);
                 byte b = sourceArray[0];
-                byte[] array2 = new byte[(int)(sourceArray.Length - 1)];
-                Array.Copy(sourceArray, 1, array2, 0, (int)sourceArray.Length - 1);
+                byte[] array2 = new byte[(sourceArray.Length - 1)];
+                Array.Copy(sourceArray, 1, array2, 0, sourceArray.Length - 1);
 
                 byte[] key = GetKeyForVersion(b);
                 if (key == null)
@@ -379,7 +379,7 @@ namespace QuameLor.Core
                 byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
                 byte[] iv;
                 byte[] array = Util.EncryptAES(data2, keyData, out iv, out errorCode);
-                if ((int)errorCode == 0)
+                if (errorCode == 0)
                 {
                     return new CompoundString(array, iv).ToString();
                 }
@@ -432,7 +432,7 @@ namespace QuameLor.Core
                         using (CryptoStream csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write))
                         {
                            
-                            csEncrypt.Write(data, 0, (int)data.Length);
+                            csEncrypt.Write(data, 0, data.Length);
                             csEncrypt.FlushFinalBlock();
                             msEncrypt.Position = 0;
                             cipherBytes = msEncrypt.ToArray();

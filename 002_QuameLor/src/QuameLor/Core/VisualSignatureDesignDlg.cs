@@ -105,7 +105,7 @@ namespace QuameLor.Core
             // lb_sign_text
             // 
             this.lb_sign_text.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.lb_sign_text.Font = new System.Drawing.Font("Microsoft Sans Serif", 16F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
+            this.lb_sign_text.Font = new System.Drawing.Font("Microsoft Sans Serif", 16F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 238);
             this.lb_sign_text.Location = new System.Drawing.Point(3, 3);
             this.lb_sign_text.Margin = new System.Windows.Forms.Padding(3, 3, 3, 0);
             this.lb_sign_text.Name = "lb_sign_text";
@@ -125,7 +125,7 @@ namespace QuameLor.Core
             // lb_sig_header
             // 
             this.lb_sig_header.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.lb_sig_header.Font = new System.Drawing.Font("Microsoft Sans Serif", 16F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
+            this.lb_sig_header.Font = new System.Drawing.Font("Microsoft Sans Serif", 16F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 238);
             this.lb_sig_header.Location = new System.Drawing.Point(121, 4);
             this.lb_sig_header.Name = "lb_sig_header";
             this.lb_sig_header.Size = new System.Drawing.Size(111, 106);

@@ -181,7 +181,7 @@ namespace QuameLor.Core {
         }
 
         public void ParseXMP(byte[] xmpData, int offset, long length) {
-            var xmpString = System.Text.Encoding.UTF8.GetString(xmpData, offset, (int)xmpData.Length);
+            var xmpString = System.Text.Encoding.UTF8.GetString(xmpData, offset, xmpData.Length);
 
             ParseXMP(xmpString);
         }

@@ -73,7 +73,7 @@ namespace App.Signing
                             {
                                 // Here the content holds the path of a file already on disk, which
                                 // is moved under the built name instead of written.
-                                bool moved = QuameLor.Core.Util.Move(content.InnerText, fileName, (QuameLor.Core.MoveOptions)0);
+                                bool moved = QuameLor.Core.Util.Move(content.InnerText, fileName, 0);
                             }
 
                             // FilePath is set even when no content kind matched; the size lookup

@@ -105,7 +105,7 @@ namespace App.Signing
 				HSMCertRenewalRequestResponseData renewalData = (hsmTarget != null ? hsmTarget.ResponseData : null) as HSMCertRenewalRequestResponseData;
 				if (renewalData != null)
 				{
-					pkcs10Pem = Encoding.ASCII.GetString(((HSMCertRequestResponseData)renewalData).PKCS10Request);
+					pkcs10Pem = Encoding.ASCII.GetString(renewalData.PKCS10Request);
 					requestText = renewalData.RequestText;
 					signedRenewRequest = renewalData.SignedRenewRequest;
 				}

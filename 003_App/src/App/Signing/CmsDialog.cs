@@ -31,8 +31,8 @@ namespace App.Signing
 
         private void buttonEncrypt_Click(object sender, EventArgs e)
         {
-            CertDlg certDlg = new CertDlg(this.certDlgOptions, (string)null, (byte[])null);
-            if (certDlg.ShowDialog((IWin32Window)this) != DialogResult.OK)
+            CertDlg certDlg = new CertDlg(this.certDlgOptions, null, null);
+            if (certDlg.ShowDialog(this) != DialogResult.OK)
             {
                 return;
             }
@@ -63,7 +63,7 @@ namespace App.Signing
                     this.textBoxError.Text = string.Empty;
                 }
                 else
-                    this.textBoxError.Text = string.Format(StringTable.GetString2(14260), (object)num);
+                    this.textBoxError.Text = string.Format(StringTable.GetString2(14260), num);
             }
             catch (Exception ex)
             {
@@ -83,8 +83,8 @@ namespace App.Signing
 
         private void Decrypt(bool base64Output)
         {
-            CertDlg certDlg = new CertDlg(this.certDlgOptions, (string)null, (byte[])null);
-            if (certDlg.ShowDialog((IWin32Window)this) != DialogResult.OK)
+            CertDlg certDlg = new CertDlg(this.certDlgOptions, null, null);
+            if (certDlg.ShowDialog(this) != DialogResult.OK)
             {
                 return;
             }
@@ -108,7 +108,7 @@ namespace App.Signing
                     this.textBoxError.Text = string.Empty;
                 }
                 else
-                    this.textBoxError.Text = string.Format(StringTable.GetString2(14303), (object)num2);
+                    this.textBoxError.Text = string.Format(StringTable.GetString2(14303), num2);
             }
             catch (Exception ex)
             {
@@ -186,12 +186,12 @@ namespace App.Signing
             this.AutoScaleDimensions = new System.Drawing.SizeF(8f, 16f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(766, 299);
-            this.Controls.Add((Control)this.buttonDecryptBase64);
-            this.Controls.Add((Control)this.textBoxError);
-            this.Controls.Add((Control)this.buttonDecryptText);
-            this.Controls.Add((Control)this.buttonEncrypt);
-            this.Controls.Add((Control)this.textBoxResult);
-            this.Controls.Add((Control)this.textBoxInput);
+            this.Controls.Add(buttonDecryptBase64);
+            this.Controls.Add(textBoxError);
+            this.Controls.Add(buttonDecryptText);
+            this.Controls.Add(buttonEncrypt);
+            this.Controls.Add(textBoxResult);
+            this.Controls.Add(textBoxInput);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = StringTable.GetString2(14559);

@@ -35,8 +35,8 @@ namespace App.Signing {
             // then body data.
             if (this.Position < headerBytes.Length && headerBytes.Length != 0)
             {
-                long count = Math.Min(headerBytes.Length - this.Position, (long)buffLength);
-                Array.Copy(headerBytes, this.Position, buffer, (long)offset, count);
+                long count = Math.Min(headerBytes.Length - this.Position, buffLength);
+                Array.Copy(headerBytes, this.Position, buffer, offset, count);
                 this.Position += count;
                 return (int)count;
             }

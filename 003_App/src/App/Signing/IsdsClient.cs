@@ -397,7 +397,7 @@ namespace App.Signing
             if (ClientCertificate != null)
             {
                 Logger.Log(StringTable.GetString2(318262), Logger.Verbosity.Verbose);
-                request.ClientCertificates = new System.Security.Cryptography.X509Certificates.X509CertificateCollection() { (System.Security.Cryptography.X509Certificates.X509Certificate)ClientCertificate };
+                request.ClientCertificates = new System.Security.Cryptography.X509Certificates.X509CertificateCollection() { ClientCertificate };
             }
             request.UserAgent = QuameLor.Core.Common.AppUserAgent;
             request.Timeout = GetTimeoutMinutes() * 60 * 1000;

@@ -54,7 +54,7 @@ namespace App.Signing
 						if ((response = result as DataMessageResponse) != null)
 						{
 							// Overwrites any earlier download saved under the same name.
-							Util.Move(response.ZFOFile, filePath, (MoveOptions)0);
+							Util.Move(response.ZFOFile, filePath, 0);
 						}
 						else
 						{

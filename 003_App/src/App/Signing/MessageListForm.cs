@@ -323,7 +323,7 @@ namespace App.Signing
                     {
                         if (result is DataMessageResponse against)
                         {
-                            bool OK = Util.Move(against.ZFOFile, form.saveDialog.FileName, (MoveOptions)0); //The overwrite is already confirmed
+                            bool OK = Util.Move(against.ZFOFile, form.saveDialog.FileName, 0); //The overwrite is already confirmed
                         }
                         else
                         {

@@ -162,7 +162,7 @@ namespace App.Signing
                                 if (result is DataMessageResponse)
                                 {
                                     // Message is stored in local zfo file - move it
-                                    Util.Move(((DataMessageResponse)result).ZFOFile, fileName, (MoveOptions)0);
+                                    Util.Move(((DataMessageResponse)result).ZFOFile, fileName, 0);
                                 }
                                 else
                                 {

@@ -238,7 +238,7 @@ namespace App.Signing
                 cachedCertRequest = new TElCertificateRequest();
 
                 Logger.Log(StringTable.GetString2(279112), Logger.Verbosity.DEBUG);
-                cachedCertRequest.Subject.Add(SBConstants.__Global.SB_CERT_OID_COMMON_NAME, SBStrUtils.__Global.StrToUTF8(StringTable.GetString2(169045)), (byte)19);
+                cachedCertRequest.Subject.Add(SBConstants.__Global.SB_CERT_OID_COMMON_NAME, SBStrUtils.__Global.StrToUTF8(StringTable.GetString2(169045)), 19);
 
                 // Pokud mám vstupní klíč, vyžaduju, aby se v žádosti použil stejný klíč!
                 if (keyMaterial != null)

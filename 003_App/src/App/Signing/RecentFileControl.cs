@@ -204,7 +204,7 @@ namespace App.Signing
             // 
             resources.ApplyResources(this._openedLabel, "c53954cc7dbff05d703c649163332fcf6");
             this._openedLabel.BackColor = System.Drawing.Color.Transparent;
-            this._openedLabel.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(204)))), ((int)(((byte)(204)))), ((int)(((byte)(204)))));
+            this._openedLabel.ForeColor = System.Drawing.Color.FromArgb(((byte)(204)), ((byte)(204)), ((byte)(204)));
             this._openedLabel.Name = "c53954cc7dbff05d703c649163332fcf6";
             this._toolTip.SetToolTip(this._openedLabel, resources.GetString("c53954cc7dbff05d703c649163332fcf6.ToolTip"));
             // 

@@ -160,17 +160,17 @@ namespace App.Signing
                 // A batch item that asks for no GUI but cannot run without one gets a failure
                 // result and is never prepared. The compliance errors become the inner exception
                 // only when the list is not null.
-                if (((WebAPIData)signData).IsPartOfBatch && ((WebAPIData)signData).NoGUIRequested && !((WebAPIData)signData).NoGUICompliant)
+                if (signData.IsPartOfBatch && signData.NoGUIRequested && !signData.NoGUICompliant)
                 {
                     Exception complianceError = null;
-                    if (((WebAPIData)signData).NoGUIComplianceErrors != null)
+                    if (signData.NoGUIComplianceErrors != null)
                     {
-                        complianceError = new Exception(string.Join(StringTable.GetString2(13439), ((WebAPIData)signData).NoGUIComplianceErrors));
+                        complianceError = new Exception(string.Join(StringTable.GetString2(13439), signData.NoGUIComplianceErrors));
                     }
-                    args.Result = new WebAPIBackgroundTaskResult((WebAPIData)signData, new WebAPIProcessingException(null, ErrorMessages2.Error_WebAPI_NoGUI_NotPossible, complianceError));
+                    args.Result = new WebAPIBackgroundTaskResult(signData, new WebAPIProcessingException(null, ErrorMessages2.Error_WebAPI_NoGUI_NotPossible, complianceError));
                     return;
                 }
-                args.Result = ((WebAPIData)signData).PrepareForProcessing();
+                args.Result = signData.PrepareForProcessing();
             }
 
             internal void PrepareCms(object sender, DoWorkEventArgs args)
@@ -183,7 +183,7 @@ namespace App.Signing
                 // CheckCAdESOrCreateNew.
                 if (input.WAPI is WebAPISignData)
                 {
-                    ((TElCMSMessage)output.CMS).Detached = ((input.WAPI as WebAPISignData).CAdESType == WebAPISignData.e_CAdESType.Detached);
+                    output.CMS.Detached = ((input.WAPI as WebAPISignData).CAdESType == WebAPISignData.e_CAdESType.Detached);
                 }
                 args.Result = output;
             }
@@ -308,7 +308,7 @@ namespace App.Signing
                 {
                     output.CMS = Signer.CheckCAdESOrCreateNew(input.InputFile, out output.ExistingSignatures);
                 }
-                ((TElCMSMessage)output.CMS).Detached = input.Detached;
+                output.CMS.Detached = input.Detached;
                 args.Result = output;
             }
         }
@@ -420,7 +420,7 @@ namespace App.Signing
                 // The timer interval is reset from minutes to milliseconds on every tick, for
                 // example 30 minutes gives 1,800,000 ms. The product is computed as int, so
                 // IntervalMinutes must stay below 35,792 to avoid overflow.
-                this.Owner.legacyTimer.Interval = (double)(this.IntervalMinutes * 60 * 1000);
+                this.Owner.legacyTimer.Interval = this.IntervalMinutes * 60 * 1000;
                 Logger.Log(StringTable.GetString2(392350), Logger.Verbosity.Error);
                 try
                 {

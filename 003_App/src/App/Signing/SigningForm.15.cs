@@ -37,7 +37,7 @@ namespace App.Signing
                     ownerForm.HideWait();
                     DialogResult warningResult =
                         Util.ShowMessage(
-                            ((IWin32Window)ownerForm),
+                            ownerForm,
                             warning.Message,
                             Util.CreateErrorTitle(),
                             MessageBoxButtons.OK,
@@ -48,7 +48,7 @@ namespace App.Signing
                 {
                     ownerForm.HideWait();
                     Util.ShowMessage(
-                        ((IWin32Window)ownerForm),
+                        ownerForm,
                         error.Message,
                         Util.CreateErrorTitle(),
                         MessageBoxButtons.OK,
@@ -102,7 +102,7 @@ namespace App.Signing
                                     ex.ToString(),
                                     DetailedMessageDlg.DMButtons.OK,
                                     MessageBoxIcon.Error).ShowDialog(
-                                    ((IWin32Window)ownerForm),
+                                    ownerForm,
                                     openDetails: false);
                         }
                         finally
@@ -302,7 +302,7 @@ namespace App.Signing
                             failure.Param1.ToString(),
                             DetailedMessageDlg.DMButtons.OK,
                             MessageBoxIcon.Error).ShowDialog(
-                            ((IWin32Window)ownerForm),
+                            ownerForm,
                             openDetails: true);
                     SharePointUpload.UploadOptions failedOptions = failure.Param2;
                     // The upload dialog is reopened only for credential-based auth. Null options,
@@ -327,7 +327,7 @@ namespace App.Signing
                         {
                             DialogResult warningResult =
                                 Util.ShowMessage(
-                                    ((IWin32Window)ownerForm),
+                                    ownerForm,
                                     string.Format(
                                         ErrorMessages2
                                         .Warning_SharePoint_MetadataException,
@@ -349,7 +349,7 @@ namespace App.Signing
                     message = message + ErrorMessages2.Message_SharePoint_FileUploaded;
                     DialogResult messageResult =
                         Util.ShowMessage(
-                            ((IWin32Window)ownerForm),
+                            ownerForm,
                             message,
                             Properties.Resources.Message,
                             MessageBoxButtons.OK,

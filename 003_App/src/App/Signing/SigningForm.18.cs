@@ -42,7 +42,7 @@ namespace App.Signing
                         lInner = new Exception(string.Join(StringTable.GetString2(13439), lData.NoGUIComplianceErrors));
                     }
 
-                    e.Result = new WebAPIBackgroundTaskResult(lData, new WebAPIProcessingException((string)null, ErrorMessages2.Error_WebAPI_NoGUI_NotPossible, lInner));
+                    e.Result = new WebAPIBackgroundTaskResult(lData, new WebAPIProcessingException(null, ErrorMessages2.Error_WebAPI_NoGUI_NotPossible, lInner));
                     return;
                 }
 
@@ -95,7 +95,7 @@ namespace App.Signing
 
                         // The ??= idiom creates the callback delegate once and reuses it on every
                         // later batch item.
-                        lData.FinishAsync(Owner, (string)null, OnBatchFinished ?? (OnBatchFinished = ReleaseBatchTask));
+                        lData.FinishAsync(Owner, null, OnBatchFinished ?? (OnBatchFinished = ReleaseBatchTask));
                         return;
                     }
 
@@ -150,7 +150,7 @@ namespace App.Signing
                 // request resets it to the program defaults.
                 if (lVisualData != null && lVisualData.IsOverridingTimeStamp)
                 {
-                    TSAParams lTsa = (TSAParams)lVisualData.TSParams;
+                    TSAParams lTsa = lVisualData.TSParams;
                     // Builds a new TSAParams from the url, user and password rather than storing
                     // the request's object.
                     Common.DefaultTSA = new TSAParams(lTsa.Url, lTsa.User, lTsa.Password);
@@ -234,7 +234,7 @@ namespace App.Signing
                                 return;
                             }
 
-                            lData.FinishAsync(Owner, (string)null, OnSignBatchFinished ?? (OnSignBatchFinished = ReleaseSignBatchTask));
+                            lData.FinishAsync(Owner, null, OnSignBatchFinished ?? (OnSignBatchFinished = ReleaseSignBatchTask));
                             return;
                         }
 
@@ -318,7 +318,7 @@ namespace App.Signing
                 if (VisualData != null)
                 {
                     VisualData.SigLogInfo.DetailedResult = WebAPIDetailedResult.Unknown;
-                    VisualData.FinishAsync(Instance, (string)null, OnCancelFinished ?? (OnCancelFinished = CompleteCancelWork));
+                    VisualData.FinishAsync(Instance, null, OnCancelFinished ?? (OnCancelFinished = CompleteCancelWork));
                 }
                 return true;
             }

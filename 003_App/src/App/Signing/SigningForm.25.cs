@@ -137,7 +137,7 @@ namespace App.Signing
                     {
                         tspSigProfileCheckDlgResult = DialogResult.Retry;
                     }
-                    else if (selectedSigningProfile.Certificate.IsRevokedPseudoAsync((IWin32Window)this))
+                    else if (selectedSigningProfile.Certificate.IsRevokedPseudoAsync(this))
                     {
                         var dialogResult = Util.ShowMessage(this, Resources.Warning_CertificateRevoked_Sign_OtherCert,
                             Util.CreateMsgBoxTitle(ErrorMessages2.Warning),

@@ -324,7 +324,7 @@ namespace App.Signing
                     // Aborting the web service call unblocks a SealEx that is still waiting on the
                     // network. The cast needs HSMService to be a WebClientProtocol.
                     Form.emailWorker.CancelAsync();
-                    ((WebClientProtocol)Common.HSMService).Abort();
+                    Common.HSMService.Abort();
                     Form.CloseWaitScreen();
                 }
                 return true;

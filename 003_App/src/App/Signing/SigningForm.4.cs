@@ -102,8 +102,8 @@ namespace App.Signing
             // Both values are computed in double, so a zero size gives Infinity or NaN instead of
             // throwing. Example: 2,000,000 bytes shrunk to 500,000 gives reduction 4 and percent
             // 25.
-            double reduction = Math.Round((double)original_size / (double)newSize, 2);
-            double percent = Math.Round((((double)newSize * 100) / (double)original_size), 1);
+            double reduction = Math.Round(original_size / (double)newSize, 2);
+            double percent = Math.Round((((double)newSize * 100) / original_size), 1);
             // A result that is not smaller asks Yes/No. Answering No leaves Result null, which the
             // completion handler treats as a cancel.
             bool is_percentage_less_than_100 = percent < 100d;

@@ -20,7 +20,7 @@ namespace App.Signing
       // unspecified selection marks an area as pending. FinishArea clears the flag.
       this.isAreaPending = true;
       this.areaSearchPage = pageNumber;
-      Logger.Log("_currPageNumber: " + (object) this.areaSearchPage);
+      Logger.Log("_currPageNumber: " + areaSearchPage);
       if (areaMode == DocumentCreator.AreaMode.NotSpecified)
         return;
       if (areaMode == DocumentCreator.AreaMode.Signature)
@@ -30,7 +30,7 @@ namespace App.Signing
         // OnSignClick gets a null sender and null args here and must accept them.
         this.CurrentAreaMode = DocumentCreator.AreaMode.NotSpecified;
         this.Cursor = Cursors.WaitCursor;
-        this.OnSignClick((object) null, (EventArgs) null);
+        this.OnSignClick(null, null);
         return;
       }
       else if (areaMode == DocumentCreator.AreaMode.SignatureExternal)
@@ -114,7 +114,7 @@ namespace App.Signing
       else if (areaMode != DocumentCreator.AreaMode.Redaction)
       {
         this.HideAcceptPanel(true);
-        this.ClearAreaSelection(true, (EventArgs) null);
+        this.ClearAreaSelection(true, null);
         this.CurrentAreaMode = DocumentCreator.AreaMode.NotSpecified;
       }
     }
@@ -129,8 +129,8 @@ namespace App.Signing
         if (page == null)
         {
           Logger.Log("Got a null page object");
-          Util.ShowMessage((IWin32Window) this, QuameLor.Core.Properties.Resources.Error_CurrentPage, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-          this.ClearAreaSelection(true, (EventArgs) null);
+          Util.ShowMessage(this, QuameLor.Core.Properties.Resources.Error_CurrentPage, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+          this.ClearAreaSelection(true, null);
         }
         else
         {
@@ -138,27 +138,27 @@ namespace App.Signing
           if (targetRectpdfcoords == null)
           {
             Logger.Log("No Area Defined");
-            Util.ShowMessage((IWin32Window) this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            this.ClearAreaSelection(true, (EventArgs) null);
+            Util.ShowMessage(this, ErrorMessages2.Error_CreatedArea, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            this.ClearAreaSelection(true, null);
           }
           else
           {
             if (this.signingSession == null)
               this.signingSession = new SigningSession();
-            if (this.signingSession.ShowDialog((IWin32Window) this, targetRectpdfcoords) == DialogResult.OK)
+            if (this.signingSession.ShowDialog(this, targetRectpdfcoords) == DialogResult.OK)
             {
               // The selection is cleared before the annotation is added, and the rectangle passed
               // on is the one held in targetRectpdfcoords.
-              this.ClearAreaSelection(true, (EventArgs) null);
+              this.ClearAreaSelection(true, null);
               if (this.AddTextAnnotation(pageNumber, targetRectpdfcoords, this.signingSession.RequestedText, this.signingSession.TextAttributes))
               {
                 // The document is refreshed only when the annotation was actually added.
                 Logger.Log("Refreshing the document after text annotation created.");
-                this.RefreshDocument(true, true, (EventArgs) null);
+                this.RefreshDocument(true, true, null);
               }
             }
             else
-              this.ClearAreaSelection(true, (EventArgs) null);
+              this.ClearAreaSelection(true, null);
           }
         }
       }
@@ -189,7 +189,7 @@ namespace App.Signing
       // The zoom is a factor. For example, 1.23456 becomes 123.5 and shows as "Zoom: 123.5%", and
       // 1.0 shows as "Zoom: 100.0%".
       double num = Math.Round(zoom * 100.0, 1);
-      this.viewPanel.Text = string.Format(ErrorMessages2.CurrentZoom_Tab, (object) num);
+      this.viewPanel.Text = string.Format(ErrorMessages2.CurrentZoom_Tab, num);
       this.fileStatusLabel.Text = $"Zoom: {num:0.0}%";
     }
 
@@ -207,23 +207,23 @@ namespace App.Signing
 
     private void OnConformanceCheckClick(object _, EventArgs __)
     {
-      if (!AppSettings.EnsureConnection(true, (IWin32Window) this))
+      if (!AppSettings.EnsureConnection(true, this))
         return;
       // Each step can stop the check: declining the signature-removal warning, the document's own
       // PDF/A warning, or the warning dialog. The document's warning is skipped when no document
       // is open.
-      if (this.HasSignatures() && Util.ShowMessage((IWin32Window) this, QuameLor.Core.Properties.Resources.Warning_SignatureRemove, QuameLor.Core.Properties.Resources.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+      if (this.HasSignatures() && Util.ShowMessage(this, QuameLor.Core.Properties.Resources.Warning_SignatureRemove, QuameLor.Core.Properties.Resources.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
         return;
-      if (SigningForm.CurrentDocument != null && !SigningForm.CurrentDocument.DisplayPDFAConformanceViolationWarningIfNecessary((Form) this))
+      if (SigningForm.CurrentDocument != null && !SigningForm.CurrentDocument.DisplayPDFAConformanceViolationWarningIfNecessary(this))
         return;
       ConformanceWarningDialog warningDialog = new ConformanceWarningDialog();
-      if (((Form) warningDialog).ShowDialog((IWin32Window) this) != DialogResult.OK)
+      if (warningDialog.ShowDialog(this) != DialogResult.OK)
         return;
       // The acceptance flag is set before the document reports the possible PDF/A breach and
       // before the view is refreshed.
       SigningForm.ConformanceAccepted = true;
       SigningForm.CurrentDocument?.ReportPDFAConformancePossiblyBreached();
-      this.RefreshDocument(false, true, (EventArgs) null);
+      this.RefreshDocument(false, true, null);
     }
 
     private bool OpenDocument(
@@ -243,7 +243,7 @@ namespace App.Signing
         if (checkXfa && pdfDocEx.IsXFA())
         {
           Logger.Log("Document has XFA. Cant use it.");
-          Util.ShowMessage((IWin32Window) this, ErrorMessages2.Warning_XFA, QuameLor.Core.Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+          Util.ShowMessage(this, ErrorMessages2.Warning_XFA, QuameLor.Core.Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
           return false;
         }
         // Security state left over from a previous document is cleared before the new one is
@@ -263,7 +263,7 @@ namespace App.Signing
         // Any failure while creating or loading the document is reported with full details, and
         // the method returns false.
         Logger.Log("File does not exist. " + ex.ToString());
-        Util.InvokeDetailedMessage((IWin32Window) this, string.Format(QuameLor.Core.Properties.Resources.Error_OpenFile_Name_Exception, (object) filePath), QuameLor.Core.Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
+        Util.InvokeDetailedMessage(this, string.Format(QuameLor.Core.Properties.Resources.Error_OpenFile_Name_Exception, filePath), QuameLor.Core.Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
         return false;
       }
       finally
@@ -278,7 +278,7 @@ namespace App.Signing
     {
       // A fresh or modified document needs the user to confirm discarding it. If the user
       // declines, the current document stays open.
-      if ((IsFresh || this.IsDocumentModified((CancelEventArgs) null)) && !this.ConfirmDiscardChanges(SigningForm.WarningType.BEFORE_OPEN))
+      if ((IsFresh || this.IsDocumentModified(null)) && !this.ConfirmDiscardChanges(SigningForm.WarningType.BEFORE_OPEN))
         return;
       string filename = this.SelectFileToOpen();
       if (string.IsNullOrEmpty(filename))
@@ -286,7 +286,7 @@ namespace App.Signing
       // A zero-length file is rejected here instead of being passed to the background load.
       if (new FileInfo(filename).Length == 0L)
       {
-        Util.ShowMessage((IWin32Window) this, ErrorMessages2.Error_File_Empty, Util.CreateMsgBoxTitle(ErrorMessages2.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        Util.ShowMessage(this, ErrorMessages2.Error_File_Empty, Util.CreateMsgBoxTitle(ErrorMessages2.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand);
       }
       else
         this.LoadDocumentAsync(filename, ribbon);
@@ -313,7 +313,7 @@ namespace App.Signing
       if (this.documentWorker.IsBusy)
         return;
       this.ShowWait(ErrorMessages2.Message_Wait_LoadingDocument, false, null);
-      this.documentWorker.RunWorkerAsync((object) new RibbonRequest(filePath, ribbon));
+      this.documentWorker.RunWorkerAsync(new RibbonRequest(filePath, ribbon));
     }
 
     private void OnViewTabClick(object _, EventArgs __)
@@ -324,7 +324,7 @@ namespace App.Signing
     [Obsolete]
     private void OnOpenClick(object _, EventArgs __)
     {
-      if (this.IsDocumentModified((CancelEventArgs) null) && Util.ShowMessage((IWin32Window) this, QuameLor.Core.Properties.Resources.Warning_DocumentModified_Open, QuameLor.Core.Properties.Resources.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+      if (this.IsDocumentModified(null) && Util.ShowMessage(this, QuameLor.Core.Properties.Resources.Warning_DocumentModified_Open, QuameLor.Core.Properties.Resources.Warning, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
         return;
       string filename = this.SelectFileToOpen();
       if (string.IsNullOrEmpty(filename))
@@ -339,7 +339,7 @@ namespace App.Signing
       }
       if (this.documentWorker.IsBusy)
         return;
-      this.ShowWait((string) null, false, null);
+      this.ShowWait(null, false, null);
       this.documentWorker.RunWorkerAsync();
     }
   }

@@ -2460,7 +2460,7 @@ namespace App.Signing
             List<ASiCSigning.ASiCInputFile> inputFiles = new List<ASiCSigning.ASiCInputFile>();
             inputFiles.Add(new ASiCSigning.ASiCInputFile(signData.PreparedLocalDocument.Path));
             WebAPISignData.ASiCSignatureType asicType = signData.ASiCType;
-            ASiCSigning signing = new ASiCSigning(inputFiles, (TElX509Certificate)null, (TElMemoryCertStorage)null, asicType);
+            ASiCSigning signing = new ASiCSigning(inputFiles, null, null, asicType);
 
             signing.SetObject(signData);
             if (signData.ASiCType == WebAPISignData.ASiCSignatureType.TimeStamp)

@@ -124,7 +124,7 @@ namespace App.Signing
 							// Skips the one tag byte and the LengthBytes length octets to reach
 							// the chunk data. For example, Offset 100 with LengthBytes 2 starts
 							// the read at 103.
-							fs.Position = (long)(chunk.Offset + 1 + chunk.LengthBytes);
+							fs.Position = chunk.Offset + 1 + chunk.LengthBytes;
 							int count = fs.Read(buffer, 0, buffer.Length);
 							// Hashes only the bytes actually read, so a short read shortens the
 							// input rather than adding zero padding.
@@ -173,7 +173,7 @@ namespace App.Signing
 					if (signedAttributes.SigningTime != null)
 					{
 						byte[] signingTimeBytes = new byte[signedAttributes.SigningTime.InnerLength];
-						fs.Position = (long)signedAttributes.SigningTime.DataGlobalOffset;
+						fs.Position = signedAttributes.SigningTime.DataGlobalOffset;
 						fs.Read(signingTimeBytes, 0, signingTimeBytes.Length);
 						ASN1UTCTime.CreateDateTimeFromRaw(signingTimeBytes, 0, signingTimeBytes.Length);
 					}
@@ -207,7 +207,7 @@ namespace App.Signing
 					byte[] messageDigest = null;
 					if (messageDigestOctet != null)
 					{
-						fs.Position = (long)messageDigestOctet.DataGlobalOffset;
+						fs.Position = messageDigestOctet.DataGlobalOffset;
 						messageDigest = new byte[messageDigestOctet.InnerLength];
 						fs.Read(messageDigest, 0, messageDigest.Length);
 					}
@@ -221,7 +221,7 @@ namespace App.Signing
 					}
 					// Reads the whole element from its first byte, including tag and length,
 					// because the digest covers the full encoding.
-					fs.Position = (long)signedAttributes.ASN1.Offset;
+					fs.Position = signedAttributes.ASN1.Offset;
 					byte[] signedAttributesBytes = new byte[signedAttributes.ASN1.TotalLength];
 					int bytesRead = fs.Read(signedAttributesBytes, 0, signedAttributesBytes.Length);
 					// The digest must cover the signed attributes encoded as a SET (tag 49, 0x31),
@@ -243,7 +243,7 @@ namespace App.Signing
 					if (objASN1Integer != null)
 					{
 						signature = new byte[objASN1Integer.InnerLength];
-						fs.Position = (long)objASN1Integer.DataGlobalOffset;
+						fs.Position = objASN1Integer.DataGlobalOffset;
 						fs.Read(signature, 0, signature.Length);
 					}
 					for (int i = 0; i < certificateScope.CertificateSet.ObjectCount; i++)
@@ -252,7 +252,7 @@ namespace App.Signing
 						// first match wins.
 						try
 						{
-							fs.Position = (long)certificateScope.CertificateSet.objects[i].Offset;
+							fs.Position = certificateScope.CertificateSet.objects[i].Offset;
 							byte[] certificateBytes = new byte[certificateScope.CertificateSet.objects[i].TotalLength];
 							fs.Read(certificateBytes, 0, certificateBytes.Length);
 							TElX509Certificate candidate = new TElX509Certificate();
@@ -286,7 +286,7 @@ namespace App.Signing
 					{
 						using (TElSignedCMSMessage tokenMessage = new TElSignedCMSMessage())
 						{
-							fs.Position = (long)objASN1TimeStampToken.Offset;
+							fs.Position = objASN1TimeStampToken.Offset;
 							tokenMessage.Open(fs, null, objASN1TimeStampToken.TotalLength, 0L);
 							foreach (TElX509Certificate certificate in tokenMessage.GetCertificatesUsedForSignatures())
 							{
@@ -328,7 +328,7 @@ namespace App.Signing
 							{
 								using (TElSignedCMSMessage archiveMessage = new TElSignedCMSMessage())
 								{
-									fs.Position = (long)objASN1ContentType.Offset;
+									fs.Position = objASN1ContentType.Offset;
 									archiveMessage.Open(fs, null, objASN1ContentType.TotalLength, 0L);
 									foreach (TElX509Certificate certificate in archiveMessage.GetCertificatesUsedForSignatures())
 									{
@@ -361,7 +361,7 @@ namespace App.Signing
 					result = ZFOSignatureVerificationResult.NotVerified;
 					return result;
 				}
-				fs.Position = (long)signatureOctet.DataGlobalOffset;
+				fs.Position = signatureOctet.DataGlobalOffset;
 				signatureValue = new byte[signatureOctet.InnerLength];
 				fs.Read(signatureValue, 0, signatureValue.Length);
 				Logger.Log(StringTable.GetString2(307564));
@@ -430,7 +430,7 @@ namespace App.Signing
 				else
 				{
 					rsaCrypto.HashAlgorithm = 28929;
-					rsaCrypto.HashFuncOID = (byte[])SB_OID_SHA1;
+					rsaCrypto.HashFuncOID = SB_OID_SHA1;
 				}
 				TSBPublicKeyVerificationResult keyVerificationResult = rsaCrypto.VerifyDetached(signedAttributesDigest, 0, signedAttributesDigest.Length, signatureValue, 0, signatureValue.Length);
 				Logger.Log(string.Format(StringTable.GetString2(308327), keyVerificationResult));

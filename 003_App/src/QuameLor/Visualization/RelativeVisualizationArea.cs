@@ -39,7 +39,7 @@ namespace QuameLor.Visualization
         public Rect GetPageRect(Page page)
         {
             // The cast forces a reference comparison rather than any overloaded equality.
-            if ((object)page == null)
+            if (page == null)
                 return null;
 
             double pageWidth = page.GetMediaBox().Width();

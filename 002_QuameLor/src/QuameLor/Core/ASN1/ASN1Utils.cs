@@ -80,17 +80,17 @@ namespace QuameLor.Core.ASN1
         /// </summary>
         public static long ComputeLength(byte len1, byte len2)
         {
-            return (long)(HI(len1) * 4096 + LO(len1) * 256) + (long)(HI(len2) * 16 + LO(len2));
+            return HI(len1) * 4096 + LO(len1) * 256 + (long)(HI(len2) * 16 + LO(len2));
         }
 
         public static long ComputeLength(byte len1, byte len2, byte len3)
         {
-            return (long)(HI(len1) * 1048576 + LO(len1) * 65536) + (long)(HI(len2) * 4096 + LO(len2) * 256) + (HI(len3) * 16 + LO(len3));
+            return HI(len1) * 1048576 + LO(len1) * 65536 + (long)(HI(len2) * 4096 + LO(len2) * 256) + (HI(len3) * 16 + LO(len3));
         }
 
         public static long ComputeLength(byte len1, byte len2, byte len3, byte len4)
         {
-            return (long)(HI(len1) * 268435456 + LO(len1) * 16777216) + (long)(HI(len2) * 1048576 + LO(len2) * 65536) + (long)(HI(len3) * 4096 + LO(len3) * 256) + (HI(len4) * 16 + LO(len4));
+            return HI(len1) * 268435456 + LO(len1) * 16777216 + (long)(HI(len2) * 1048576 + LO(len2) * 65536) + (HI(len3) * 4096 + LO(len3) * 256) + (HI(len4) * 16 + LO(len4));
         }
 
         /// <summary>

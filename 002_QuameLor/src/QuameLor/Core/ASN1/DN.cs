@@ -75,7 +75,7 @@ namespace QuameLor.Core.ASN1
 						{
 							// If an attribute type occurs more than once, the later value replaces
 							// the earlier one.
-							setValueByCommonOID((oidObject as ASN1ObjectIdentifier).OIDStr, (oidString as ASN1String).Text);
+							setValueByCommonOID((oidObject as ASN1ObjectIdentifier).OIDStr, oidString.Text);
 						}
 					}
 				}

@@ -165,7 +165,7 @@ namespace QuameLor.Core.ASN1
                     {
                         // Base-128 arc: each byte adds 7 bits and a set high bit means more
                         // follow, e.g. 0x86 0x48 gives (6 << 7) | 0x48 = 840.
-                        int iTmp = (int)(iVal & 0x7F);
+                        int iTmp = iVal & 0x7F;
                         byte b;
                         do
                         {

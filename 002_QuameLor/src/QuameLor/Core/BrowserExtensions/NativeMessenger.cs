@@ -621,7 +621,7 @@ namespace QuameLor.Core.BrowserExtensions
                         };
 
                         Logger.Log("Sending XHR package", Logger.Verbosity.DEFAULT);
-                        WriteNativeMessage(IO_RESPONSE_XHR, ((JToken)dJObj).ToString(Newtonsoft.Json.Formatting.None));
+                        WriteNativeMessage(IO_RESPONSE_XHR, dJObj.ToString(Newtonsoft.Json.Formatting.None));
                     }
                     catch (Exception e)
                     {

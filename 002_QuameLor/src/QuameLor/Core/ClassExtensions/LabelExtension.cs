@@ -42,7 +42,7 @@ namespace QuameLor.Core.ClassExtensions
                             }
                             // Alpha is clamped at zero, so this is always reached and stops the
                             // timer.
-                            if ((int)c.A <= 0)
+                            if (c.A <= 0)
                             {
                                 timer.Enabled = false;
                                 label.Visible = false;

@@ -104,7 +104,7 @@ namespace QuameLor.Core.ClassExtensions
                     {
                         Logger.Log("IsOnHardware failed, " + serial + ", " + Util.TrimEndingNewline(exception_.Message) + ", using only registry provider info…");
                         ProviderInfo providerInfoFromRegistry = TElX509CertificateExtension.GetCryptoProviderInfoFromRegistry(cert);
-                        Logger.Log(string.Format("IsOnHardware: Detail: {0}, {1}", serial, (object)providerInfoFromRegistry.Name, (object)providerInfoFromRegistry.Type, (object)providerInfoFromRegistry.DLL));
+                        Logger.Log(string.Format("IsOnHardware: Detail: {0}, {1}", serial, providerInfoFromRegistry.Name, providerInfoFromRegistry.Type, providerInfoFromRegistry.DLL));
                         uint hrforException = (uint)Marshal.GetHRForException(exception_);
                         // The single HRESULT compared here is treated as the user canceling. In
                         // that case the result is forced to false and the cancel is reported
@@ -155,7 +155,7 @@ namespace QuameLor.Core.ClassExtensions
             finally
             {
                 Logger.Unindent();
-                Logger.Log(string.Format("TElX509Certificate.IsOnHardware {0} END: onHW:{1}, canceled:{2}", (object)TElX509CertificateExtension.GetSerialNumberAsHexString(cert, true), (object)flag, (object)canceled));
+                Logger.Log(string.Format("TElX509Certificate.IsOnHardware {0} END: onHW:{1}, canceled:{2}", cert.GetSerialNumberAsHexString(true), flag, canceled));
             }
         }
 
@@ -204,21 +204,21 @@ namespace QuameLor.Core.ClassExtensions
                             numArray = new byte[(int)zero4];
                             if (!Native.CryptGetProvParam(zero2, 3U, numArray, ref zero4, 0U))
                             {
-                                throw new Error(string.Format("CryptGetProvParam failed, {0}, GLE:{1}", (object)serial, (object)Marshal.GetLastWin32Error()));
+                                throw new Error(string.Format("CryptGetProvParam failed, {0}, GLE:{1}", serial, Marshal.GetLastWin32Error()));
                             }
                             flag1 = true;
                             Logger.Log("KP_CERTIFICATE result:" + Util.BytesToHex(numArray, true));
                         }
                         else
                         {
-                            Logger.Log(string.Format("{0} - CryptAcquireContext GLE:{1}", (object)serial, (object)Marshal.GetLastWin32Error()));
+                            Logger.Log(string.Format("{0} - CryptAcquireContext GLE:{1}", serial, Marshal.GetLastWin32Error()));
                             // CNG path: the storage provider is opened by the same provider name,
                             // and a smart card property is read from the provider handle.
                             Native.SECURITY_STATUS securityStatus = Native.NCryptOpenStorageProvider(out zero3, cryptKeyProvInfo.pwszProvName, 0);
 
                             if (securityStatus != Native.SECURITY_STATUS.ERROR_SUCCESS)
                             {
-                                throw new Error(string.Format("{0} - NCryptOpenStorageProvider failed with status {1}", (object)serial, (object)securityStatus));
+                                throw new Error(string.Format("{0} - NCryptOpenStorageProvider failed with status {1}", serial, securityStatus));
                             }
                             int pcbResult = 0;
                             // Size query with the same two-call pattern. A pcbResult of 0 means
@@ -232,13 +232,13 @@ namespace QuameLor.Core.ClassExtensions
                             securityStatus = Native.NCryptGetProperty(zero3, "Smart Card SmartCardKeyProp_AuthKeyResult", zero1, pcbResult, ref pcbResult, 0);
                             if (securityStatus != Native.SECURITY_STATUS.ERROR_SUCCESS)
                             {
-                                throw new Error(string.Format("NCryptGetProperty failed, {0}, {1}", (object)serial, (object)securityStatus));
+                                throw new Error(string.Format("NCryptGetProperty failed, {0}, {1}", serial, securityStatus));
                             }
-                            int length = (int)((long)pcbResult / 4L);
+                            int length = (int)(pcbResult / 4L);
                             numArray = new byte[length];
                             Marshal.Copy(zero1, numArray, 0, length);
                             flag1 = true;
-                            Logger.Log(string.Format("cngKeyStatus length {0} result:{1}", (object)length, (object)Util.BytesToHex(numArray, true)));
+                            Logger.Log(string.Format("cngKeyStatus length {0} result:{1}", length, Util.BytesToHex(numArray, true)));
                         }
                     }
                 }
@@ -249,7 +249,7 @@ namespace QuameLor.Core.ClassExtensions
                     if (numArray.Length != 0)
                     {
                         long num = Util.BytesToLongBE(ref numArray);
-                        Logger.Log(string.Format("resultRaw: {0}", (object)num));
+                        Logger.Log(string.Format("resultRaw: {0}", num));
                         // Only the lowest bit of the value decides: a value of 3 gives true, a
                         // value of 2 gives false.
                         flag = ((num & 1L) != 0L);
@@ -290,7 +290,7 @@ namespace QuameLor.Core.ClassExtensions
                     Marshal.FreeHGlobal(zero1);
                 }
                 Logger.Unindent();
-                Logger.Log(string.Format("TElX509Certificate.IsOnHardware_Native END: {0}", (object)flag));
+                Logger.Log(string.Format("TElX509Certificate.IsOnHardware_Native END: {0}", flag));
             }
         }
 
@@ -680,7 +680,7 @@ namespace QuameLor.Core.ClassExtensions
             CertRevocationCheckResult result = null;
             try
             {
-                Logger.Log(string.Format("TElX509Certificate.CheckRevocation: RevocationCheckMode {0}", (object)RegistrySettings.DocumentSignatures.RevocationCheckMode));
+                Logger.Log(string.Format("TElX509Certificate.CheckRevocation: RevocationCheckMode {0}", RegistrySettings.DocumentSignatures.RevocationCheckMode));
 
 
                 // Skip leaves result null, which the pseudo-async callers report as not revoked.
@@ -767,7 +767,7 @@ namespace QuameLor.Core.ClassExtensions
             finally
             {
                 Logger.Unindent();
-                Logger.Log(string.Format("TElX509Certificate.CheckRevocation: END, revoked:{0}", (object)(result?.Revoked ?? false)));
+                Logger.Log(string.Format("TElX509Certificate.CheckRevocation: END, revoked:{0}", result?.Revoked ?? false));
             }
             return result;
         }
@@ -833,7 +833,7 @@ namespace QuameLor.Core.ClassExtensions
                 int crlLifetimeExceededCount = 0;
                 {
                     int lifeTime = RegistrySettings.GetCRLLifetime(out _);
-                    Logger.Log(string.Format("CheckRevocation: CRL Lifetime from registry: {0}", (object)lifeTime));
+                    Logger.Log(string.Format("CheckRevocation: CRL Lifetime from registry: {0}", lifeTime));
 
                     SBBCacheCertStorageWrapper.Log();
 
@@ -897,7 +897,7 @@ namespace QuameLor.Core.ClassExtensions
                 // bit set of reasons.
                 certificateValidator.Validate(cert, ref validity, ref verificationResult);
 
-                Logger.Log(string.Format("CheckRevocation: Rev result {0} {1}", (object)validity, verificationResult));
+                Logger.Log(string.Format("CheckRevocation: Rev result {0} {1}", validity, verificationResult));
 
                 if (RegistrySettings.DocumentSignatures.LogSBBRevocationCheck)
                 {
@@ -1495,7 +1495,7 @@ namespace QuameLor.Core.ClassExtensions
             }
             catch (Exception ex)
             {
-                Logger.Log(string.Format("TElX509Certificate.GetCertDisplayName {0}… FAILED: {1}.", (object)TElX509CertificateExtension.GetSerialNumberAsHexString(cert, true), (object)ex));
+                Logger.Log(string.Format("TElX509Certificate.GetCertDisplayName {0}… FAILED: {1}.", cert.GetSerialNumberAsHexString(true), ex));
             }
             // Returns an empty string, never null, when the chosen fields are empty or reading
             // them failed.
@@ -1644,7 +1644,7 @@ namespace QuameLor.Core.ClassExtensions
             // minLength is 0 on every return path.
             minLength = 0;
             int publicKeySize = cert.GetPublicKeySize();
-            Logger.Log(string.Format("TElX509Certificate.CompareKeyLengthWithRegistry: public key size: {0}", (object)publicKeySize));
+            Logger.Log(string.Format("TElX509Certificate.CompareKeyLengthWithRegistry: public key size: {0}", publicKeySize));
             // Only RSA keys are checked. Any other algorithm is logged and passes.
             if (cert.PublicKeyAlgorithmIdentifier as SBAlgorithmIdentifiers.TElRSAAlgorithmIdentifier != null)
             {
@@ -1654,14 +1654,14 @@ namespace QuameLor.Core.ClassExtensions
                 // optional message box.
                 if (minSignatureKeyLength > 0)
                 {
-                    Logger.Log(string.Format("TElX509Certificate.CompareKeyLengthWithRegistry: registry MinimumSignatureKeyLength: {0}", (object)minSignatureKeyLength));
+                    Logger.Log(string.Format("TElX509Certificate.CompareKeyLengthWithRegistry: registry MinimumSignatureKeyLength: {0}", minSignatureKeyLength));
                     minLength = 0;
                     if (publicKeySize < minSignatureKeyLength)
                     {
                         Logger.Log("TElX509Certificate.CompareKeyLengthWithRegistry: NOT OK");
                         if (showWarning)
                         {
-                            Util.InvokeMessageBox(parentForm, string.Format(Resources.Error_CertKeyTooShort_Detail, (object)minSignatureKeyLength), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                            Util.InvokeMessageBox(parentForm, string.Format(Resources.Error_CertKeyTooShort_Detail, minSignatureKeyLength), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         }
                         return false;
                     }
@@ -1914,11 +1914,11 @@ namespace QuameLor.Core.ClassExtensions
                         }
                         else if (chainStorage.Contains(chainCert))
                         {
-                            Logger.Log(string.Format("BuildChainForLocalCertificate: [{0}] already in storage, skipping", (object)i));
+                            Logger.Log(string.Format("BuildChainForLocalCertificate: [{0}] already in storage, skipping", i));
                         }
                         else
                         {
-                            Logger.Log(string.Format("BuildChainForLocalCertificate: [{0}] {1}/{2}, {3}, {4}", (object)i, (object)chainCert.SubjectName.CommonName, (object)chainCert.IssuerName.CommonName, (object)BitConverter.ToString(chainCert.SerialNumber), (object)chainCert.ValidTo));
+                            Logger.Log(string.Format("BuildChainForLocalCertificate: [{0}] {1}/{2}, {3}, {4}", i, chainCert.SubjectName.CommonName, chainCert.IssuerName.CommonName, BitConverter.ToString(chainCert.SerialNumber), chainCert.ValidTo));
                             chainStorage.Add(chainCert, copyPrivateKey);
                         }
                     }
@@ -1926,7 +1926,7 @@ namespace QuameLor.Core.ClassExtensions
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(string.Format("BuildChainForLocalCertificate: ERROR {0}", (object)ex));
+                    Logger.Log(string.Format("BuildChainForLocalCertificate: ERROR {0}", ex));
                     return null;
                 }
                 finally

@@ -365,8 +365,8 @@ namespace QuameLor.Core.CustomUrlScheme
                         {
                             // Get width and height of image unnecessarily and unkrasasibly above limit
                             double actualFactor = Math.Ceiling((double)fi.Length / 102400);
-                            int width = (int)((double)image.Width / actualFactor);
-                            int height = (int)((double)image.Height / actualFactor);
+                            int width = (int)(image.Width / actualFactor);
+                            int height = (int)(image.Height / actualFactor);
                             var rectangle = new Rectangle(0, 0, width, height);
                             Logger.Log($"{width}px x {height}px", Logger.Verbosity.DEFAULT);
                             using (var resizedImage = new Bitmap(image, new Size(width, height)))

@@ -579,7 +579,7 @@ namespace QuameLor.Core.HSM
                         sb.AppendLine(string.Format("{0}. [Alias='{1}'] [Status='{2}'] [AuthMode='{3}']", i++, certInfo2.Alias, certInfo2.Status, certInfo2.AuthMode));
                     else
                     {
-                        PKCS11CertInfo certInfo1 = certInfo as PKCS11CertInfo;
+                        PKCS11CertInfo certInfo1 = certInfo;
                         if (certInfo1 != null)
                             sb.AppendLine(string.Format("{0}. [Alias='{1}'] [Status='{2}'] ", i++, certInfo1.Alias, certInfo1.Status));
                     }
@@ -968,7 +968,7 @@ namespace QuameLor.Core.HSM
             try
             {
                 this.ConfigureQWSRequestContentEncoding("gzip");
-                result_0 = ImportCert(null, null, (byte[])certData, out CertificateID, out StatusMessage);
+                result_0 = ImportCert(null, null, certData, out CertificateID, out StatusMessage);
                 if (result_0 != 0)
                 {
                     Logger.Log(string.Format("ImportCert: result_0=[{0}], StatusMessage=[{1}]", result_0, Util.StringValueOrNullStr(StatusMessage)), Logger.Verbosity.DEFAULT);

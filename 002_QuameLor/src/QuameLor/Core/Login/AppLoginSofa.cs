@@ -16,7 +16,7 @@ namespace QuameLor.Core.Login
         private const string XML_ENV = "env";
 
         public AppLoginSofa()
-            : base((string)null)
+            : base(null)
         {
         }
 
@@ -57,7 +57,7 @@ namespace QuameLor.Core.Login
             Origin = origin;
         }
 
-        public AppLoginSofa(CurrentUserData registryLogin, string alias, ServiceEnvironment env) : base((string)null)
+        public AppLoginSofa(CurrentUserData registryLogin, string alias, ServiceEnvironment env) : base(null)
         {
             // Only a registry record of the Sofa kind fills the entry; any other record leaves an
             // empty Sofa entry.

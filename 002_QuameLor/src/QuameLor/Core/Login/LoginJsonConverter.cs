@@ -51,6 +51,6 @@ public class LoginJsonConverter : JsonConverter
 		// The marker is the runtime type name, compared with typeof(...).Name when reading, so
 		// renaming a subclass stops stored profiles from loading.
 		jObject.AddFirst(new JProperty(CertificateFilters.StringTable.Get(223523), name));
-		((JToken)jObject).WriteTo(writer, Array.Empty<JsonConverter>());
+        jObject.WriteTo(writer, Array.Empty<JsonConverter>());
 	}
 }

@@ -87,7 +87,7 @@ namespace QuameLor.Core.Subclasses
             }
             
             XMPParser = new XMPParser();
-            XMPParser.ParseXMP(XMPMetadataContent, 0, (int)XMPMetadataContent.Length);
+            XMPParser.ParseXMP(XMPMetadataContent, 0, XMPMetadataContent.Length);
         }
 
         public void RemoveSignatures()

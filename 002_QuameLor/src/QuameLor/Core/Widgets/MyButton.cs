@@ -64,7 +64,7 @@ namespace QuameLor.Core.Widgets
 
 			// The disabled colour wins over hover. The percentage becomes a 0 to 0.75 factor for
 			// ControlPaint.Light, so 15 gives 0.15.
-			using (SolidBrush backColor = new SolidBrush((Enabled == false) ? BackColorDisabled : (mouseOver && (BackColorLighteningPercentage > 0)) ? ControlPaint.Light(BackColor, (float)BackColorLighteningPercentage * 0.01f) : BackColor))
+			using (SolidBrush backColor = new SolidBrush((Enabled == false) ? BackColorDisabled : (mouseOver && (BackColorLighteningPercentage > 0)) ? ControlPaint.Light(BackColor, BackColorLighteningPercentage * 0.01f) : BackColor))
 			{
 				e.Graphics.FillRectangle(backColor, ClientRectangle);
 			}
@@ -99,15 +99,15 @@ namespace QuameLor.Core.Widgets
 					// text width 40 give x = 27.
 					e.Graphics.DrawString(Text, Font, foreColor,
 						((float)Width - Margin.Left - Margin.Right - textSizeF.Width) / 2f,
-						((float)Height - textSizeF.Height) / 2f);
+						(Height - textSizeF.Height) / 2f);
 				}
 				else if (TextAlign == ContentAlignment.MiddleLeft)
 				{
-					e.Graphics.DrawString(Text, Font, foreColor, (float)Margin.Left, ((float)Height - textSizeF.Height) / 2f);
+					e.Graphics.DrawString(Text, Font, foreColor, Margin.Left, (Height - textSizeF.Height) / 2f);
 				}
 				else if (TextAlign == ContentAlignment.MiddleRight)
 				{
-					e.Graphics.DrawString(Text, Font, foreColor, (float)Width - textSizeF.Width, ((float)Height - textSizeF.Height) / 2f);
+					e.Graphics.DrawString(Text, Font, foreColor, Width - textSizeF.Width, (Height - textSizeF.Height) / 2f);
 				}
 			}
 		}

@@ -78,7 +78,7 @@ namespace QuameLor.Core.Widgets
 					var point = GetMessagePos();//holds the 2 values of coordinates (x, and y)
 					// The low word is x and the high word is y, in screen coordinates. The cast to
 					// short keeps x negative on monitors left of the primary.
-					Point pt = PointToClient(new Point((int)(short)point, (int)point >> 16));
+					Point pt = PointToClient(new Point((short)point, (int)point >> 16));
 
 					HitTestInfo hittestinfo = new HitTestInfo();
 					hittestinfo.Location = pt;

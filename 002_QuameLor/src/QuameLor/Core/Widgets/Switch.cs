@@ -58,17 +58,17 @@ namespace QuameLor.Core.Widgets
 
 			// These are the bar's top-left corner, chosen to centre the 24x12 bar. The default
 			// 150x71 size gives 63 and 29.5.
-			float centerX = ((float)ClientRectangle.Width - (float)switchWidth) * 0.5f;
-			float centerY = ((float)ClientRectangle.Height - (float)barHeight) * 0.5f;
+			float centerX = (ClientRectangle.Width - switchWidth) * 0.5f;
+			float centerY = (ClientRectangle.Height - barHeight) * 0.5f;
 
 			RectangleF rectArc = new RectangleF(centerX, centerY, cornerRadius, cornerRadius);  
 			GraphicsPath path = new GraphicsPath();
 
 			path.StartFigure();
 			path.AddArc(rectArc, 180, 90);                                      
-			rectArc.X = centerX + ((float)switchWidth - (float)cornerRadius);   
+			rectArc.X = centerX + (switchWidth - cornerRadius);   
 			path.AddArc(rectArc, 270, 90);                                      
-			rectArc.Y = centerY + ((float)barHeight - (float)cornerRadius);     
+			rectArc.Y = centerY + (barHeight - cornerRadius);     
 			path.AddArc(rectArc, 0, 90);                                        
 			rectArc.X = centerX;
 			path.AddArc(rectArc, 90, 90);
@@ -89,7 +89,7 @@ namespace QuameLor.Core.Widgets
 				// The 14-wide cap overhangs the bar by 2 at either end. Off, it starts 2 left of
 				// the bar; on, it ends 2 right of it.
 				float capX = On
-					? (centerX + (float)switchWidth - (float)barHeight)
+					? (centerX + switchWidth - barHeight)
 					: (centerX - 2f);
 				// This equals centerY - 1, so the 14-high cap overhangs the 12-high bar by 1 above
 				// and below.

@@ -417,7 +417,7 @@ namespace QuameLor.Core.ASN1.Model
             // Any other value is taken as the length itself, with one length byte. Short-form
             // lengths are 0x01 to 0x7F.
             LengthBytes = 1;
-            InnerLength = (byte) length;
+            InnerLength = length;
         }
 
         private void CheckLengthBytesAvailable(byte[] reply)

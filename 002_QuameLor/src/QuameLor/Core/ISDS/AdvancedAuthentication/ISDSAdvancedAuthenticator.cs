@@ -374,7 +374,7 @@ namespace QuameLor.Core.ISDS.AdvancedAuthentication
                         // Thread.Sleep is not woken by the cancellation token, so a cancel can
                         // wait out the full delay. The (int) cast applies to CurrentDelay before
                         // the multiply, so a delay of 2.5 truncates to 2 and sleeps 2000 ms.
-                        Thread.Sleep((int)statusUpdateCheckStrategy.CurrentDelay * 1000);
+                        Thread.Sleep(statusUpdateCheckStrategy.CurrentDelay * 1000);
                     }
 
                     if (ct.IsCancellationRequested)

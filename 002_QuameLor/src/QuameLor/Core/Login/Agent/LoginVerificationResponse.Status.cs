@@ -58,7 +58,7 @@ namespace QuameLor.Core.Login.Agent
         /// <summary>
         /// Whether the LTD service accepted the login; null when the agent did not ask it.
         /// </summary>
-        public bool? CSharpResult => LTDInfo == null ? (bool?)null : LTDInfo.Available;
+        public bool? CSharpResult => LTDInfo == null ? null : LTDInfo.Available;
 
         /// <summary>
         /// Set by the agent when the LTD service evaluates qualified signatures with public DNS
