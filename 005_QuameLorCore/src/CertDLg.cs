@@ -97,7 +97,7 @@ namespace QuameLor.Core
         private Panel panel6;
         private Label label3;
         private Panel panel3;
-        private Label lblPELNODEXCertsType;
+        private Label lblCSPCertsType;
         private CheckBox chkVisualizeAddText;
         private Panel panel7;
         private Label label4;
@@ -321,28 +321,28 @@ namespace QuameLor.Core
             if (Options.CertType == CertDlgOptions.CertificateType.Public)
             {
                 if (!Options.AllowETokenCertificatesListing && !Options.AllowNativeHSMCertificatesListing)
-                    lblPELNODEXCertsType.Text = Properties.Resources.CertDlg_PublicOnly_NoHSM;
+                    lblCSPCertsType.Text = Properties.Resources.CertDlg_PublicOnly_NoHSM;
                 else
-                    lblPELNODEXCertsType.Text = Properties.Resources.CertDlg_PublicOnly;
+                    lblCSPCertsType.Text = Properties.Resources.CertDlg_PublicOnly;
             }
             else if (Options.CertType == CertDlgOptions.CertificateType.QualifiedSigning)
             {
                 if (!Options.AllowETokenCertificatesListing && !Options.AllowNativeHSMCertificatesListing)
-                    lblPELNODEXCertsType.Text = Properties.Resources.CertDlg_QualifiedSigningOnly_NoHSM;
+                    lblCSPCertsType.Text = Properties.Resources.CertDlg_QualifiedSigningOnly_NoHSM;
                 else
-                    lblPELNODEXCertsType.Text = Properties.Resources.CertDlg_QualifiedSigningOnly;
+                    lblCSPCertsType.Text = Properties.Resources.CertDlg_QualifiedSigningOnly;
             }
             else if (Options.CertType == CertDlgOptions.CertificateType.QualifiedSeal)
             {
                 if (!Options.AllowETokenCertificatesListing && !Options.AllowNativeHSMCertificatesListing)
-                    lblPELNODEXCertsType.Text = Properties.Resources.CertDlg_QualifiedSealsOnly_NoHSM;
+                    lblCSPCertsType.Text = Properties.Resources.CertDlg_QualifiedSealsOnly_NoHSM;
                 else
-                    lblPELNODEXCertsType.Text = Properties.Resources.CertDlg_QualifiedSealsOnly;
+                    lblCSPCertsType.Text = Properties.Resources.CertDlg_QualifiedSealsOnly;
             }
 
             // The "show all" label is placed 5 px to the right of the type label, whose width
             // depends on the resource text chosen above.
-            lblShowAll.Left = lblPELNODEXCertsType.Left + lblPELNODEXCertsType.Width + 5;
+            lblShowAll.Left = lblCSPCertsType.Left + lblCSPCertsType.Width + 5;
             panel3.Visible = (Options.CertType != CertDlgOptions.CertificateType.All);
             cmnuShowNonQSCertificates.Visible = Options.CertType == CertDlgOptions.CertificateType.All;
 

@@ -48,10 +48,10 @@ namespace QuameLor.Core
                 if (forceStorage.HasValue)
                 {
                     // A forced storage wins even over the token detection below, so callers that
-                    // already know the source can skip the PELNODEX probe.
+                    // already know the source can skip the CSP probe.
                     Storage = forceStorage.Value;
                 }
-                // Determine new token based on PELNODEX name;
+                // Determine new token based on CSP name;
                 else if (!cert.IsFromEToken())
                 {
                     // Storage becomes Token only when IsOnHardware returns true. Certificates that
@@ -418,7 +418,7 @@ namespace QuameLor.Core
                 {
                     if (m_x509Certificate is Core.HSM.HSMCertificate)
                         return ((Core.HSM.HSMCertificate)m_x509Certificate).ProviderName;
-                    // HSM certificates report their own provider name ahead of the PELNODEX lookup.
+                    // HSM certificates report their own provider name ahead of the CSP lookup.
                     return m_x509Certificate.GetProviderName();
                 }
                 if (m_sbCertificate != null)

@@ -3,7 +3,7 @@ namespace QuameLor.Core
     using System;
     using System.Drawing;
 
-    using QuameLor.Core.PELNODEX;
+    using QuameLor.Core.CSP;
     using QuameLor.Core.External;
     using QuameLor.Core.Login;
 
@@ -513,9 +513,9 @@ namespace QuameLor.Core
         public const string ETOKEN_KSP_LEGACY_CRYPTO_PROVIDER = "Dalvavia Cloud Key Storage provider";
 
         /// <summary>
-        /// etoken-starter's PELNODEX Crypto Service Provider (hsm)
+        /// etoken-starter's CSP Crypto Service Provider (hsm)
         /// </summary>
-        public const string ETOKEN_PELNODEX_PROVIDER = "Dalvavia Cloud Cryptographic Provider";
+        public const string ETOKEN_CSP_PROVIDER = "Dalvavia Cloud Cryptographic Provider";
 
         public const string REG_VALUE_NAME_ETOKEN_ALREADYRUNNINGMESSAGE = "AlreadyRunningMessage";
         public const string REG_VALUE_NAME_ETOKEN_AUTOLOGIN = "AutoLogin";
@@ -546,7 +546,7 @@ namespace QuameLor.Core
         /// </summary>
         public const string eTokenStarter_Signer = @"/Signer";
         public const string eTokenStarter_602KSP = @"/602KSP";
-        public const string eTokenStarter_602PELNODEX = @"/602PELNODEX";
+        public const string eTokenStarter_602CSP = @"/602PELNODEX";
         public const string eTokenStarter_AutoStart = @"/AutoStart";
         public const string eTokenStarter_MSI = @"/MSI";
 

@@ -446,23 +446,23 @@ namespace QuameLor.Core
         }
 
         /// <summary>
-        /// Check whether provided string value is a valid name of the PELNODEX provider
+        /// Check whether provided string value is a valid name of the CSP provider
         /// </summary>
         /// <param name="providerName">Provider name to be tested</param>
-        /// <returns>True if the name matches PELNODEX, false otherwise</returns>
-        public static bool IsPELNODEXProvider(string providerName)
+        /// <returns>True if the name matches CSP, false otherwise</returns>
+        public static bool IsCSPProvider(string providerName)
         {
             return Resources.PELNODEXProvider.Equals(providerName, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
-        /// Check whether provided string value is a valid name either of the PELNODEX or KSP provider
+        /// Check whether provided string value is a valid name either of the CSP or KSP provider
         /// </summary>
         /// <param name="providerName">Provider name to be tested</param>
-        /// <returns>True if the name matches either PELNODEX or KSP, false otherwise</returns>
+        /// <returns>True if the name matches either CSP or KSP, false otherwise</returns>
         public static bool IsETokenProvider(string providerName)
         {
-            return IsKSPProvider(providerName) || IsPELNODEXProvider(providerName);
+            return IsKSPProvider(providerName) || IsCSPProvider(providerName);
         }
 
         /// <summary>

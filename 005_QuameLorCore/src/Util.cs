@@ -702,7 +702,7 @@ namespace QuameLor.Core
             return Convert.ToBase64String(resultByte);
         }
 
-        // PELNODEX for Win 10 Import
+        // CSP for Win 10 Import
         public static bool RunSystemCertImporter(string file, IntPtr owner)
         {
             CheckInitialized();

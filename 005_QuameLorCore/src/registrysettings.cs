@@ -114,7 +114,7 @@ namespace QuameLor.Core
             PKCS11 = 1,
             [Obsolete]
             Unused2 = 2,
-            PELNODEX = 4,
+            CSP = 4,
             CAPI = 8,
             CrPIN = 16,
             [Obsolete]

@@ -255,16 +255,16 @@ namespace QuameLor.Core.ClassExtensions
         {
             try
             {
-                // Only PELNODEX-backed RSA and DSA keys report a provider name. Any other key type
+                // Only CSP-backed RSA and DSA keys report a provider name. Any other key type
                 // returns null.
                 if (cert.HasPrivateKey)
                 {
                     switch (cert.PrivateKey)
                     {
                         case System.Security.Cryptography.RSACryptoServiceProvider rsaProvider:
-                            return rsaProvider.PelnodexKeyContainerInfo?.ProviderName;
+                            return rsaProvider.CspKeyContainerInfo?.ProviderName;
                         case System.Security.Cryptography.DSACryptoServiceProvider dsaProvider:
-                            return dsaProvider.PelnodexKeyContainerInfo?.ProviderName;
+                            return dsaProvider.CspKeyContainerInfo?.ProviderName;
                     }
                 }
             }

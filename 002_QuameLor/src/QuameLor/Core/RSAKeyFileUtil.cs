@@ -80,7 +80,7 @@ namespace QuameLor.Core
 
         /// <summary>
         /// Gets the RSA key container filename assuming that it was created with specific settings for
-        /// PELNODEXParameters regarding KeyContainerPermissionAccess and ProviderType=PROV_RSA_FULL
+        /// CspParameters regarding KeyContainerPermissionAccess and ProviderType=PROV_RSA_FULL
         /// </summary>
         /// <param name="keyContainerName">name of key to lookup filename for</param>
         /// <param name="isMachineKey">whether the key was created as a machine key or a current-user key</param>

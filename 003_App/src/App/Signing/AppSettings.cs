@@ -396,10 +396,10 @@ namespace App.Signing
         }
 
         /// <summary>
-        /// True when the PELNODEX timestamp settings fit a PDF/A document: a timestamp authority is
+        /// True when the CSP timestamp settings fit a PDF/A document: a timestamp authority is
         /// configured.
         /// </summary>
-        public static bool HasValidPdfectPELNODEXConfiguration()
+        public static bool HasValidPdfectCSPConfiguration()
         {
             return !string.IsNullOrEmpty(Util.GetDefaultTSAURL());
         }

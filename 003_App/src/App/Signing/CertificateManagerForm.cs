@@ -163,7 +163,7 @@ namespace App.Signing
 
             string provider = cp.ProviderName;
 
-            if (Util.IsPELNODEXProvider(provider))
+            if (Util.IsCSPProvider(provider))
             {
                 tokenDeviceType = StringTable.GetString2(369322);
             }
@@ -174,7 +174,7 @@ namespace App.Signing
             else
             {
                 tokenDeviceType = Util.StringOrEmpty(provider);
-                // A provider that is neither PELNODEX nor KSP shows its raw name. An HSM certificate in
+                // A provider that is neither CSP nor KSP shows its raw name. An HSM certificate in
                 // that case that is also in the store counts as BankID.
                 isBankID = cert is HSMCertificate && isInStore;
                 if (isBankID) c8aa5ec87d013828a170742291dad8b95++;

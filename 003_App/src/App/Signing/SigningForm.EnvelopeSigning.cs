@@ -50,9 +50,9 @@ namespace App.Signing
             options.ConvertToPdfA3 = (int.TryParse(strPart, out int pdfaPart) && pdfaPart > 0 && pdfaPart < 3); // check for profile PDF/A-1/2
             if (options.ConvertToPdfA3)
             {
-                // An invalid PELNODEX configuration changes the timestamp settings and aborts this run,
+                // An invalid CSP configuration changes the timestamp settings and aborts this run,
                 // so the user has to start again.
-                if (AppSettings.HasValidPdfectPELNODEXConfiguration() == false)
+                if (AppSettings.HasValidPdfectCSPConfiguration() == false)
                 {
                     Logger.Log("Compatibility issue with PdfectPELNODEX suspected! - change timestamp settings", Logger.Verbosity.Debug);
                     AppSettings.SignPdfAsTimestampToDocument(this);

@@ -446,7 +446,7 @@ namespace App.Signing
                 // through the closure. Every other certificate is signed synchronously below.
                 if (selectedCert.IsFromNativeHSM())
                 {
-                    // MSCAPI-CNG / MSCAPI / 3RD PARTY PELNODEX
+                    // MSCAPI-CNG / MSCAPI / 3RD PARTY CSP
                     this.signPDF_DLL(Document.Path, SigningParams, this.activeSignature, null, new System.ComponentModel.RunWorkerCompletedEventHandler(Closure.OnWorkerCompleted));
                 } else
                 {

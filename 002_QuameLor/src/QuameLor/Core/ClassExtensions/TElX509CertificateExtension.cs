@@ -28,7 +28,7 @@ namespace QuameLor.Core.ClassExtensions
     public static class TElX509CertificateExtension
     {
         /// <summary>
-        /// Defines URL prefix for a HSM native PELNODEX certificate.
+        /// Defines URL prefix for a HSM native CSP certificate.
         /// </summary>
         /// <remarks>TElX509Certificate.PKCS11Label</remarks>
         public const string HSM_PREFIX = "hsm:";
@@ -50,7 +50,7 @@ namespace QuameLor.Core.ClassExtensions
         private const int EXTENSION_EXTENDED_KEY_USAGE = 2048;
 
         /// <summary>
-        /// Guards the native probing in IsOnHardware, so only one thread at a time runs the PELNODEX/CNG
+        /// Guards the native probing in IsOnHardware, so only one thread at a time runs the CSP/CNG
         /// calls.
         /// </summary>
         private static readonly object _IsOnHardware_Lock = new object();
@@ -95,10 +95,10 @@ namespace QuameLor.Core.ClassExtensions
                             Logger.Log("IsKeyProtected: certificate has no private key, " + serial, Logger.Verbosity.DEFAULT);
                             return flag;
                         }
-                        // Only PELNODEX-backed RSA and DSA keys expose PelnodexKeyContainerInfo. Any other
+                        // Only CSP-backed RSA and DSA keys expose CspKeyContainerInfo. Any other
                         // key type leaves it null and counts as not on hardware here.
-                        CspKeyContainerInfo PelnodexKeyContainerInfo_ = (cert2.PrivateKey as DSACryptoServiceProvider)?.CspKeyContainerInfo ?? (cert2.PrivateKey as RSACryptoServiceProvider)?.CspKeyContainerInfo ?? null;
-                        flag = (PelnodexKeyContainerInfo_ != null && PelnodexKeyContainerInfo_.HardwareDevice);
+                        CspKeyContainerInfo CspKeyContainerInfo_ = (cert2.PrivateKey as DSACryptoServiceProvider)?.CspKeyContainerInfo ?? (cert2.PrivateKey as RSACryptoServiceProvider)?.CspKeyContainerInfo ?? null;
+                        flag = (CspKeyContainerInfo_ != null && CspKeyContainerInfo_.HardwareDevice);
                     }
                     catch (Exception exception_)
                     {
@@ -125,7 +125,7 @@ namespace QuameLor.Core.ClassExtensions
                         }
                         else if (RegistrySettings.NativeHWCertCheck)
                         {
-                            // The lock serializes native PELNODEX/CNG probing across threads. The cache
+                            // The lock serializes native CSP/CNG probing across threads. The cache
                             // write that follows is outside the lock.
                             lock (_IsOnHardware_Lock)
                             {
@@ -189,7 +189,7 @@ namespace QuameLor.Core.ClassExtensions
                     if (Native.CertGetCertificateContextProperty(cert.CertHandle, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, zero1, ref zero4))
                     {
                         Native.CRYPT_KEY_PROV_INFO cryptKeyProvInfo = (Native.CRYPT_KEY_PROV_INFO)Marshal.PtrToStructure(zero1, typeof(Native.CRYPT_KEY_PROV_INFO));
-                        // The PELNODEX context is acquired with the container, provider and type taken
+                        // The CSP context is acquired with the container, provider and type taken
                         // from the key info. If that fails, the CNG storage provider path below is
                         // used instead.
                         if (Native.CryptAcquireContext(ref zero2, cryptKeyProvInfo.pwszContainerName, cryptKeyProvInfo.pwszProvName, (uint)cryptKeyProvInfo.dwProvType, 0U))
@@ -275,7 +275,7 @@ namespace QuameLor.Core.ClassExtensions
             }
             finally
             {
-                // Cleanup sits in finally so every exit, including the throws above, frees the PELNODEX
+                // Cleanup sits in finally so every exit, including the throws above, frees the CSP
                 // context, the CNG provider handle and the unmanaged buffer.
                 if (zero2 != IntPtr.Zero)
                 {
@@ -329,30 +329,30 @@ namespace QuameLor.Core.ClassExtensions
                         return flag;
                     }
                     
-                    // This stays null when the private key is neither an RSA nor a DSA PELNODEX key.
+                    // This stays null when the private key is neither an RSA nor a DSA CSP key.
                     // The CNG step then dereferences it, and the resulting exception is not a
                     // CryptographicException, so it lands in the outer catch and such keys report
                     // false.
-                    CspKeyContainerInfo pelnodexKeyContainerInfo = null;
+                    CspKeyContainerInfo cspKeyContainerInfo = null;
                     if ((cert2.PrivateKey as DSACryptoServiceProvider) != null)
                     {
-                        pelnodexKeyContainerInfo = ((DSACryptoServiceProvider)cert2.PrivateKey).CspKeyContainerInfo;
+                        cspKeyContainerInfo = ((DSACryptoServiceProvider)cert2.PrivateKey).CspKeyContainerInfo;
                     }
                     else if ((cert2.PrivateKey as RSACryptoServiceProvider) != null)
                     {
-                        pelnodexKeyContainerInfo = ((RSACryptoServiceProvider)cert2.PrivateKey).CspKeyContainerInfo;
+                        cspKeyContainerInfo = ((RSACryptoServiceProvider)cert2.PrivateKey).CspKeyContainerInfo;
                     }
 
                     // CNG is tried first. Its UIPolicy tells whether using the key raises a
                     // protection prompt. A CryptographicException here either ends the call
-                    // (allowFallback false) or drops through to the PELNODEX query below.
+                    // (allowFallback false) or drops through to the CSP query below.
                     try
                     {
                         // The open must use the same store scope as the container, machine or
                         // user, or CngKey.Open will not find the key.
-                        var cngkeyOpenOptions = pelnodexKeyContainerInfo.MachineKeyStore ? CngKeyOpenOptions.MachineKey : CngKeyOpenOptions.None;
-                        CngProvider cngProvider = new CngProvider(pelnodexKeyContainerInfo.ProviderName);
-                        using (var cngKey = CngKey.Open(pelnodexKeyContainerInfo.KeyContainerName, cngProvider, cngkeyOpenOptions))
+                        var cngkeyOpenOptions = cspKeyContainerInfo.MachineKeyStore ? CngKeyOpenOptions.MachineKey : CngKeyOpenOptions.None;
+                        CngProvider cngProvider = new CngProvider(cspKeyContainerInfo.ProviderName);
+                        using (var cngKey = CngKey.Open(cspKeyContainerInfo.KeyContainerName, cngProvider, cngkeyOpenOptions))
                         {
                             flag = cngKey.UIPolicy.ProtectionLevel != CngUIProtectionLevels.None;
                             return flag;
@@ -363,7 +363,7 @@ namespace QuameLor.Core.ClassExtensions
                         if (!allowFallback)
                         {
                             Logger.Log("CreateCngKey failed " + ex.Message + ", fatal", Logger.Verbosity.DEFAULT);
-                            // This rethrow and the one in the PELNODEX step are caught by the outer
+                            // This rethrow and the one in the CSP step are caught by the outer
                             // catch of this method. Callers therefore never see an exception; they
                             // get false and a log line.
                             throw;
@@ -373,27 +373,27 @@ namespace QuameLor.Core.ClassExtensions
 
                     try
                     {
-                        // Get info from PELNODEX provider (pre-Vista)
-                        var pelnodexParams = new CspParameters()
+                        // Get info from CSP provider (pre-Vista)
+                        var cspParams = new CspParameters()
                         {
-                            KeyContainerName = pelnodexKeyContainerInfo.KeyContainerName,
-                            KeyNumber = (int)pelnodexKeyContainerInfo.KeyNumber,
-                            ProviderType = pelnodexKeyContainerInfo.ProviderType,
-                            ProviderName = pelnodexKeyContainerInfo.ProviderName,
-                            Flags = CspProviderFlags.UseExistingKey | CspProviderFlags.NoPrompt // Initialize PelnodexParameters
+                            KeyContainerName = cspKeyContainerInfo.KeyContainerName,
+                            KeyNumber = (int)cspKeyContainerInfo.KeyNumber,
+                            ProviderType = cspKeyContainerInfo.ProviderType,
+                            ProviderName = cspKeyContainerInfo.ProviderName,
+                            Flags = CspProviderFlags.UseExistingKey | CspProviderFlags.NoPrompt // Initialize CspParameters
                         };
-                        if (pelnodexKeyContainerInfo.MachineKeyStore)
-                            pelnodexParams.Flags |= CspProviderFlags.UseMachineKeyStore;
+                        if (cspKeyContainerInfo.MachineKeyStore)
+                            cspParams.Flags |= CspProviderFlags.UseMachineKeyStore;
 
                         if (cert2.PrivateKey as RSACryptoServiceProvider != null)
                         {
-                            using (var rsaPelnodex = new RSACryptoServiceProvider(pelnodexParams)) // Send PelnodexParameters to Provider
-                                flag = rsaPelnodex.CspKeyContainerInfo.Protected;
+                            using (var rsaCsp = new RSACryptoServiceProvider(cspParams)) // Send CspParameters to Provider
+                                flag = rsaCsp.CspKeyContainerInfo.Protected;
                         }
                         else if (cert2.PrivateKey as DSACryptoServiceProvider != null)
                         {
-                            using (var dsaPelnodex = new DSACryptoServiceProvider(pelnodexParams)) // Send PelnodexParameters to Provider
-                                flag = dsaPelnodex.CspKeyContainerInfo.Protected;
+                            using (var dsaCsp = new DSACryptoServiceProvider(cspParams)) // Send CspParameters to Provider
+                                flag = dsaCsp.CspKeyContainerInfo.Protected;
                         }
                     }
                     catch (CryptographicException ex)
@@ -473,7 +473,7 @@ namespace QuameLor.Core.ClassExtensions
         }
 
         /// <summary>
-        /// Is the certificate from a native HSM PELNODEX?
+        /// Is the certificate from a native HSM CSP?
         /// </summary>
         /// <param name="cert">Cert.</param>
         public static bool IsFromNativeHSM(this TElX509Certificate cert)
@@ -530,7 +530,7 @@ namespace QuameLor.Core.ClassExtensions
         }
 
         /// <summary>
-        /// Is the certificate from a secure blackbox technology (sbt) PELNODEX?
+        /// Is the certificate from a secure blackbox technology (sbt) CSP?
         /// </summary>
         /// <param name="cert">Cert.</param>
         public static bool IsFromSBT(this TElX509Certificate cert)

@@ -257,7 +257,7 @@ namespace QuameLor.Core.ClassExtensions
             {
                 if (cert.HasPrivateKey)
                 {
-                    // Only PELNODEX-backed RSA and DSA keys report a provider name. Any other key type
+                    // Only CSP-backed RSA and DSA keys report a provider name. Any other key type
                     // returns null.
                     switch (cert.PrivateKey)
                     {

@@ -90,9 +90,9 @@ namespace QuameLor.Core.HSM
         }
 
         /// <summary>
-        /// Používá HSM PELNODEX Provider (MS CAPI)
+        /// Používá HSM CSP Provider (MS CAPI)
         /// </summary>
-        public bool UsesPELNODEX => Util.IsPELNODEXProvider(mProviderName);
+        public bool UsesCSP => Util.IsCSPProvider(mProviderName);
 
         /// <summary>
         /// Používá HSM KSP Provider (MS Crypto API: Next Generation)
@@ -164,7 +164,7 @@ namespace QuameLor.Core.HSM
         /// <param name="newName">Nový název providera.</param>
         public void UpdateProviderName(string newName)
         {
-            // Only mProviderName changes, so UsesPELNODEX and UsesKSP follow the new name.
+            // Only mProviderName changes, so UsesCSP and UsesKSP follow the new name.
             mProviderName = newName;
         }
 

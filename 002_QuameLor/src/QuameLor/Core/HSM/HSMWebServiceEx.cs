@@ -533,8 +533,8 @@ namespace QuameLor.Core.HSM
 				{
 					try
 					{
-						bool isImported = IsThisCertificateImported(cert, out string pelnodex);
-						Certificates.Add(new HSMCertificate(cert, isImported, pelnodex));
+						bool isImported = IsThisCertificateImported(cert, out string csp);
+						Certificates.Add(new HSMCertificate(cert, isImported, csp));
 					}
 					catch (Exception e)
 					{
@@ -644,7 +644,7 @@ namespace QuameLor.Core.HSM
         /// <summary>
         /// Zda je certifikát importován do Windows úložiště certifikátů (Windows certStore).
         /// </summary>
-        bool IsThisCertificateImported(HSMService.PKCS11CertInfo cert, out string pelnodex)
+        bool IsThisCertificateImported(HSMService.PKCS11CertInfo cert, out string csp)
         {
             bool isImported = false;
             string cryptoProviderName = string.Empty;
@@ -757,7 +757,7 @@ namespace QuameLor.Core.HSM
                 Logger.Log(string.Format("isImported={0}", isImported), Logger.Verbosity.DEFAULT);
             }
 
-            pelnodex = cryptoProviderName;
+            csp = cryptoProviderName;
             return isImported;
         }
 
