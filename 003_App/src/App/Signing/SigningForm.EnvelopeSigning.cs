@@ -54,7 +54,7 @@ namespace App.Signing
                 // so the user has to start again.
                 if (AppSettings.HasValidPdfectCSPConfiguration() == false)
                 {
-                    Logger.Log("Compatibility issue with PdfectPELNODEX suspected! - change timestamp settings", Logger.Verbosity.Debug);
+                    Logger.Log("Compatibility issue with PdfectCSP suspected! - change timestamp settings", Logger.Verbosity.Debug);
                     AppSettings.SignPdfAsTimestampToDocument(this);
                     return;
                 }

@@ -138,7 +138,7 @@ namespace QuameLor.Core.ClassExtensions
                                     // When native probing throws, the verdict comes only from
                                     // matching the registry provider name against the known
                                     // hardware providers.
-                                    Logger.Log("IsOnHardware: IsOnHardware_Native() failed, fallbacking to IsOnHardware_ProviderName() (" + serial + ", missing HW PELNODEX, limited detection)");
+                                    Logger.Log("IsOnHardware: IsOnHardware_Native() failed, fallbacking to IsOnHardware_ProviderName() (" + serial + ", missing HW CSP, limited detection)");
                                     flag = providerInfoFromRegistry.HasNameOfKnownHardwareProvider();
                                 }
                             }
@@ -368,7 +368,7 @@ namespace QuameLor.Core.ClassExtensions
                             // get false and a log line.
                             throw;
                         }
-                        Logger.Log("CreateCngKey failed " + ex.Message + ", falling back to PELNODEX PelnodexParameters …", Logger.Verbosity.DEFAULT);
+                        Logger.Log("CreateCngKey failed " + ex.Message + ", falling back to CSP CspParameters …", Logger.Verbosity.DEFAULT);
                     }
 
                     try
@@ -408,7 +408,7 @@ namespace QuameLor.Core.ClassExtensions
                         }
                         else
                         {
-                            Logger.Log("PelnodexParameters failed, fatal", Logger.Verbosity.DEFAULT);
+                            Logger.Log("CspParameters failed, fatal", Logger.Verbosity.DEFAULT);
                             throw;
                         }
                     }
