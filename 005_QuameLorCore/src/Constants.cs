@@ -546,7 +546,7 @@ namespace QuameLor.Core
         /// </summary>
         public const string eTokenStarter_Signer = @"/Signer";
         public const string eTokenStarter_602KSP = @"/602KSP";
-        public const string eTokenStarter_602CSP = @"/602PELNODEX";
+        public const string eTokenStarter_602CSP = @"/602CSP";
         public const string eTokenStarter_AutoStart = @"/AutoStart";
         public const string eTokenStarter_MSI = @"/MSI";
 

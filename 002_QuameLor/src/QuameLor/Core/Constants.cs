@@ -499,7 +499,7 @@ namespace QuameLor.Core
             {
                 public const string SIGNER = "/Signer";
                 public const string KSP = "/602KSP";
-                public const string CSP = "/602PELNODEX";
+                public const string CSP = "/602CSP";
                 public const string AUTOSTART = "/AutoStart";
                 public const string MSI = "/MSI";
             }
