@@ -67,8 +67,8 @@ namespace SignPDFStandIn
 
         /// <summary>
         /// The program names the attachment command and the separator of its list through its hidden
-        /// string table; the stand-in knows them by the placeholders the program passes (PLAN.md: jobs run
-        /// with placeholder texts and switches).
+        /// string table; the stand-in knows them by the placeholders the program passes (the program
+        /// runs with placeholder texts and switches).
         /// </summary>
         private const string AttachCommand = "S90584";
         private const string AttachSeparator = "S12225";

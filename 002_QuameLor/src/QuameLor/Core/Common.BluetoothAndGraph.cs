@@ -1,4 +1,4 @@
-// Members of Common that callers in the QH area (Bluetooth, MSGraph) use and that neither copy of
+// Members of Common that the Bluetooth and MSGraph callers use and that neither copy of
 // Common (002 nor 005) has.
 using System;
 

@@ -1,4 +1,4 @@
-// Members of Constants that callers in the QH area (CertificateFilters.SigningReasonLoader) use
+// Members of Constants that CertificateFilters.SigningReasonLoader uses
 // and that no copy of Constants has.
 namespace QuameLor.Core
 {

@@ -15,7 +15,7 @@ using Logger = QuameLor.Core.Logging.Logger;
 namespace QuameLor.Core
 {
     /// <summary>
-    /// The signatures a document already holds (J11, signature list): PDF signature fields and the
+    /// The signatures a document already holds (the signature list): PDF signature fields and the
     /// XML signatures of Office packages. Each becomes a DocumentSignature with what the document
     /// states (signer, time, reason, place, certificate); a validity the reader cannot establish
     /// stays Indeterminate.

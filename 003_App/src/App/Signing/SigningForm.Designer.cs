@@ -14,11 +14,11 @@ namespace App.Signing
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel3;
 
-        // Ribbon commands that open the data boxes window (J29) and split the document (J14).
+        // Ribbon commands that open the data boxes window and split the document.
         private System.Windows.Forms.RibbonButton dataBoxButton;
         private System.Windows.Forms.RibbonButton splitButton;
 
-        // Ribbon commands of the zoom dialog (J14) and the PDF compression (J15).
+        // Ribbon commands of the zoom dialog and the PDF compression.
         private System.Windows.Forms.RibbonButton zoomButton;
         private System.Windows.Forms.RibbonButton compressButton;
 

@@ -6,8 +6,8 @@ namespace App.Signing
 {
     public partial class SigningForm
     {
-        // Ribbon commands that convert the open document to PDF/PDF-A and a web page to PDF (J12),
-        // and open the batch signing window (J31).
+        // Ribbon commands that convert the open document to PDF/PDF-A and a web page to PDF,
+        // and open the batch signing window.
         private System.Windows.Forms.RibbonButton convertButton;
         private System.Windows.Forms.RibbonButton webPageButton;
         private System.Windows.Forms.RibbonButton batchSignButton;

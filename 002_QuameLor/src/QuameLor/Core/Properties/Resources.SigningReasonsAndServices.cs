@@ -1,5 +1,5 @@
-// Resource texts that callers in the QH area (CertificateFilters.SigningReasonLoader, Login,
-// MSGraph, SignatureValidityResolvers) use and that no Resources piece declares. Each is looked
+// Resource texts that CertificateFilters.SigningReasonLoader, Login, MSGraph and
+// SignatureValidityResolvers use and that no Resources piece declares. Each is looked
 // up by its own name in the Resources.resx that the ResourceManager loads.
 namespace QuameLor.Core.Properties {
 
