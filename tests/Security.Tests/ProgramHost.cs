@@ -26,7 +26,7 @@ namespace Security.Tests
         /// <summary>
         /// The login agent switch (RegistrySettings.LoginAgent.GetEnabled: the placeholder of its
         /// hidden name). The program asks the agent when its window is shown and starts one when
-        /// none answers; only the tests of that job (loginAgent) let it.
+        /// none answers; only the tests of the login through the agent (loginAgent) let it.
         /// </summary>
         private const string LoginAgentKey = @"HKEY_LOCAL_MACHINE\Software\Dalvavia\Long-Term Docs Signer\LoginAgent";
 
