@@ -26,8 +26,8 @@ namespace Security.Tests
 {
     /// <summary>
     /// Account and certificate jobs of the signing program, run from its own start (ProgramHost):
-    /// J25 login through the login agent, J26 certificate expiry check, J27 certificate manager
-    /// (store and HSM certificates), J32 CMS encrypt/decrypt test window, J33 eToken PIN cache.
+    /// login through the login agent, certificate expiry check, certificate manager (store and HSM
+    /// certificates), CMS encrypt/decrypt test window, eToken PIN cache.
     /// </summary>
     public class AccountJobsTests
     {
@@ -35,7 +35,7 @@ namespace Security.Tests
         private const string SignerMachineKey = @"HKEY_LOCAL_MACHINE\Software\Dalvavia\Long-Term Docs Signer";
 
         /// <summary>
-        /// J25: when its window is shown the program asks the login agent, which it starts from its
+        /// When its window is shown the program asks the login agent, which it starts from its
         /// install folder, and shows the agent's answer on the status bar; the agent's user
         /// becomes the program's user (the agent knows no login of this user: FAILED-NO-LOGIN).
         /// </summary>
@@ -70,7 +70,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J25 rules of the agent's answer: a user whose services were not reached puts the program
+        /// Rules of the agent's answer: a user whose services were not reached puts the program
         /// offline with the offline notice; a later successful login with saved credentials brings
         /// it back online with the user's name and address, after telling the user.
         /// </summary>
@@ -102,7 +102,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J26 and J27: a certificate of the user's store expiring within the warning period is
+        /// A certificate of the user's store expiring within the warning period is
         /// found by the program's periodic expiry check; the user answers the warning with Yes and
         /// the certificate manager opens, listing it (marked as close to expiry) together with the
         /// certificates of the user's HSM, which the QWS service lists.
@@ -110,7 +110,7 @@ namespace Security.Tests
         [Fact]
         public void ExpiringCertificateWarningOpensManagerWithStoreAndHsmCertificates()
         {
-            string subject = "CN=AccountJobsTests J26 " + Guid.NewGuid().ToString("N");
+            string subject = "CN=AccountJobsTests expiry " + Guid.NewGuid().ToString("N");
             ExpiringStoreCertificate certificate = null;
             var rows = new List<ListViewItem>();
             var messages = new List<string>();
@@ -159,7 +159,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J26 rules of the expiry check: only certificates with their key that expire within the
+        /// Rules of the expiry check: only certificates with their key that expire within the
         /// warning period (30 days unless set) count, soonest first; one with a later certificate
         /// of the same holder and issuer, or with a pending renewal request, counts as renewed and
         /// is left out when renewed ones are excluded.
@@ -225,14 +225,14 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J32: the CMS test window encrypts its input to the certificate chosen in the
+        /// The CMS test window encrypts its input to the certificate chosen in the
         /// certificate dialog (a CMS EnvelopedData for that recipient, shown in Base64) and
         /// decrypts it back with the same certificate's key.
         /// </summary>
         [Fact]
         public void CmsDialogEncryptsToChosenCertificateAndDecryptsBack()
         {
-            string subject = "CN=AccountJobsTests J32 " + Guid.NewGuid().ToString("N");
+            string subject = "CN=AccountJobsTests CMS " + Guid.NewGuid().ToString("N");
             const string text = "Příliš žluťoučký kůň: CMS test";
             using (var certificate = new ExpiringStoreCertificate(subject, DateTime.UtcNow.AddYears(1)))
             {
@@ -264,7 +264,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J33: with the eToken's persistent PIN cache mode set, the program opens the PIN cache at
+        /// With the eToken's persistent PIN cache mode set, the program opens the PIN cache at
         /// start with the machine's settings: enabled, its lifetime held to the 60-minute maximum
         /// (no extra lifetime allowed).
         /// </summary>

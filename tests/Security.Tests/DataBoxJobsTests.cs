@@ -24,8 +24,7 @@ namespace Security.Tests
 {
     /// <summary>
     /// The data box jobs: a local ZFO (a CMS SignedData around the ISDS message XML) opened in the
-    /// signing program, verified and shown in its viewer (J30); the data boxes window's archive
-    /// (J29).
+    /// signing program, verified and shown in its viewer; the data boxes window's archive.
     /// </summary>
     public class DataBoxJobsTests
     {
@@ -35,7 +34,7 @@ namespace Security.Tests
         private const string TsaName = "CN=DataBoxJobsTests TSA";
 
         /// <summary>
-        /// J30: the program started with a ZFO verifies its signature and shows the message's
+        /// The program started with a ZFO verifies its signature and shows the message's
         /// envelope, its file and the timestamp authority that sealed it.
         /// </summary>
         [Fact]
@@ -62,7 +61,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J30 error path: a ZFO whose content was changed after signing is still shown, with its
+        /// Error path: a ZFO whose content was changed after signing is still shown, with its
         /// signature marked not valid.
         /// </summary>
         [Fact]
@@ -86,7 +85,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J29: the data boxes window, opened by its ribbon button with a stored data box login,
+        /// The data boxes window, opened by its ribbon button with a stored data box login,
         /// lists the messages saved in the box's archive folder, narrows the list by the filter
         /// dialog's text and deletes the checked message's file. (The received and sent lists, the
         /// download, forward and report need the data box service, whose address is a hidden

@@ -30,8 +30,8 @@ namespace Security.Tests
     /// <summary>
     /// Document jobs of the signing program run from its start (ProgramHost), the commands called
     /// as their ribbon items (or the command line) start them and the program's dialogs answered
-    /// as a user answers them: J8 sign an Office document in its preview, J14 add an image,
-    /// J17 remove signatures.
+    /// as a user answers them: sign an Office document in its preview, add an image, remove
+    /// signatures.
     /// </summary>
     public class DocumentJobs2Tests : IDisposable
     {
@@ -45,7 +45,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// The user logged in to an account (what the login sets, J25): signing asks for one.
+        /// The user logged in to an account (what the login sets): signing asks for one.
         /// </summary>
         private static void LogIn()
         {
@@ -53,7 +53,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J8: the program started to sign a .docx (/signoffice file target) shows the document's
+        /// The program started to sign a .docx (/signoffice file target) shows the document's
         /// preview; its Yes button asks for the certificate (CertDlg, the test certificate chosen)
         /// and the signed copy is written to the target: it carries an OPC package signature that
         /// verifies (SignedXml, the chosen certificate) and whose manifest digests match the parts.
@@ -62,7 +62,7 @@ namespace Security.Tests
         public void SignOfficeCommandSignsTheDocxFromItsPreviewWithTheChosenCertificate()
         {
             using (var files = new TempFiles())
-            using (var certificate = new StoreCertificate("CN=DocumentJobs2Tests J8 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=DocumentJobs2Tests Office " + Guid.NewGuid().ToString("N")))
             {
                 string docx = files.NewFile("contract.docx", Docx("Contract " + Guid.NewGuid()));
                 string target = Path.Combine(files.Folder, "contract-signed.docx");
@@ -89,7 +89,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J8 rules: the preview signs only for a user whose licence holds (without a login, Yes
+        /// Office preview rules: the preview signs only for a user whose licence holds (without a login, Yes
         /// shows the licence message and no certificate is asked for); a certificate choice
         /// cancelled writes no signed copy; a legacy binary document (.doc) is previewed with Yes
         /// disabled and the warning shown.
@@ -141,7 +141,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J14 add image: after the command, the area dragged in the viewer gets the image picked
+        /// Add image: after the command, the area dragged in the viewer gets the image picked
         /// in the open dialog; the page of the document as the program would save it draws an
         /// image XObject.
         /// </summary>
@@ -185,7 +185,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J17 remove signatures: on a PDF signed (PAdES, by the test) the page tool that removes
+        /// Remove signatures: on a PDF signed (PAdES, by the test) the page tool that removes
         /// the old signatures and the pages picked (its dialog, page 2 of 2): the document as the
         /// program would save it keeps page 1 and no signature (no signature value, no signature
         /// field).
@@ -231,7 +231,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J17 rule: a reversed page range in the removal dialog is refused with an error, the
+        /// Removal rule: a reversed page range in the removal dialog is refused with an error, the
         /// dialog stays open for another range, and cancelling it keeps every page.
         /// </summary>
         [Fact]
@@ -307,8 +307,8 @@ namespace Security.Tests
             AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
             var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
             generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
-            generator.SetIssuerDN(new X509Name("CN=DocumentJobs2Tests J17"));
-            generator.SetSubjectDN(new X509Name("CN=DocumentJobs2Tests J17"));
+            generator.SetIssuerDN(new X509Name("CN=DocumentJobs2Tests removal"));
+            generator.SetSubjectDN(new X509Name("CN=DocumentJobs2Tests removal"));
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
             generator.SetPublicKey(pair.Public);

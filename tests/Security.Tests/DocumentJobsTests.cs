@@ -13,9 +13,9 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// Document jobs of the signing program run from its start (ProgramHost): open and view (J2),
-    /// Office signing (J8), page tools (J14), compression (J15), redaction and area data (J16),
-    /// signature removal, saving and printing (J17). Clicking a command is calling the handler its
+    /// Document jobs of the signing program run from its start (ProgramHost): open and view,
+    /// Office signing, page tools, compression, redaction and area data, signature removal,
+    /// saving and printing. Clicking a command is calling the handler its
     /// ribbon item is wired to; the program's dialogs are answered as a user answers them.
     /// </summary>
     public class DocumentJobsTests : IDisposable
@@ -39,7 +39,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J2: Open (orb menu) on a PDF with a user password: the file is picked in the open dialog,
+        /// Open (orb menu) on a PDF with a user password: the file is picked in the open dialog,
         /// a wrong password is refused with an error and the prompt comes again, the right one opens
         /// the document in the viewer with its security read from the file.
         /// </summary>
@@ -73,7 +73,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J14: the page tools on an open 4-page PDF: rotate pages turns every page a quarter
+        /// The page tools on an open 4-page PDF: rotate pages turns every page a quarter
         /// turn, remove pages takes the range picked in its dialog, the zoom dialog sets the
         /// viewer's zoom; the document as the program would save it has what the tools did.
         /// </summary>
@@ -121,7 +121,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J14: insert text: the area dragged in the viewer after the command gets the text typed
+        /// Insert text: the area dragged in the viewer after the command gets the text typed
         /// into the text dialog, written on the page.
         /// </summary>
         [Fact]
@@ -156,7 +156,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J14: split at the current page (the first) writes the first page and the rest into the
+        /// Split at the current page (the first) writes the first page and the rest into the
         /// two files the split dialog names.
         /// </summary>
         [Fact]
@@ -187,7 +187,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J15: Compress sends the open document to the LTD service (the stand-in on 127.0.0.1,
+        /// Compress sends the open document to the LTD service (the stand-in on 127.0.0.1,
         /// the program pointed at it by its service address setting), reports the reduction and
         /// shows the compressed document in place of the original.
         /// </summary>
@@ -219,7 +219,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J17: in the KB mode a document opened from a protected folder is saved into the safe
+        /// In the KB mode a document opened from a protected folder is saved into the safe
         /// folder (both set in the registry), its source left as it was.
         /// </summary>
         [Fact]
@@ -259,7 +259,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J17 print: a document whose permissions forbid printing is refused before the print
+        /// Print: a document whose permissions forbid printing is refused before the print
         /// dialog; a printable one gets the print dialog set to its page range and is handed to
         /// the PrintDocument. (Mono here has no printer installed: printing then ends with the
         /// program's print error.)

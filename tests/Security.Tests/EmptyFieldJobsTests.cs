@@ -12,7 +12,7 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// J4 / D1: an empty signature field placed in the main window, as a user places it: the
+    /// An empty signature field placed in the main window, as a user places it: the
     /// insert panel's area button, the area drawn with the mouse, the accept panel's confirm
     /// button; the field is added through Signer and Dalvavia.SignPDF (PDF_SIGN_EMPTY, the
     /// SignPDF.dll stand-in) and the document shown afterwards is saved.

@@ -16,14 +16,14 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// Signing and verifying files in the signing program (jobs J5, J6, J7, J11, J29, J30): the
+    /// Signing and verifying files in the signing program (CAdES, XAdES, ASiC, PDF signature list): the
     /// program is started through its Main (ProgramHost), its ribbon buttons are clicked and its
     /// dialogs are answered as a user answers them (Ui.DialogDriver, FileDialogAnswers).
     /// </summary>
     public class FormatJobsTests : IDisposable
     {
         /// <summary>
-        /// The user logged in to an account (what the login sets, J25): signing asks for one.
+        /// The user logged in to an account (what the login sets): signing asks for one.
         /// </summary>
         public FormatJobsTests()
         {
@@ -36,16 +36,16 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J5: CAdES (ribbon) of a chosen file: the saved .p7s holds the file and a signature of
+        /// CAdES (ribbon) of a chosen file: the saved .p7s holds the file and a signature of
         /// the chosen certificate that verifies; a changed byte of the content makes it fail.
         /// </summary>
         [Fact]
         public void CadesOfAFileSavesACmsThatVerifies()
         {
-            using (var certificate = new StoreCertificate("CN=FormatJobsTests J5 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests CAdES " + Guid.NewGuid().ToString("N")))
             using (var files = new TempFiles())
             {
-                byte[] content = Encoding.UTF8.GetBytes("J5 content " + Guid.NewGuid());
+                byte[] content = Encoding.UTF8.GetBytes("CAdES content " + Guid.NewGuid());
                 string input = files.NewFile("contract.txt", content);
                 string output = Path.Combine(files.Folder, "contract_signed.p7s");
                 var messages = new List<string>();
@@ -75,18 +75,18 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J6: XAdES (ribbon) of a chosen XML file: the saved enveloping signature holds the
+        /// XAdES (ribbon) of a chosen XML file: the saved enveloping signature holds the
         /// document, verifies with SignedXml with the chosen certificate, and fails once the
         /// document in it changes.
         /// </summary>
         [Fact]
         public void XadesOfAnXmlFileSavesASignatureThatVerifies()
         {
-            using (var certificate = new StoreCertificate("CN=FormatJobsTests J6 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests XAdES " + Guid.NewGuid().ToString("N")))
             using (var files = new TempFiles())
             {
                 string item = Guid.NewGuid().ToString();
-                string input = files.NewFile("order.xml", Encoding.UTF8.GetBytes("<order id=\"J6\"><item>" + item + "</item></order>"));
+                string input = files.NewFile("order.xml", Encoding.UTF8.GetBytes("<order id=\"xades\"><item>" + item + "</item></order>"));
                 string output = Path.Combine(files.Folder, "order_signature.xml");
                 var messages = new List<string>();
                 ProgramHost.Run(new string[0], form =>
@@ -109,14 +109,14 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J7: ASiC with a CAdES signature (ribbon) of the open PDF: the saved container holds the
+        /// ASiC with a CAdES signature (ribbon) of the open PDF: the saved container holds the
         /// document and a detached CMS of the chosen certificate over it that verifies; the
         /// document changed makes it fail.
         /// </summary>
         [Fact]
         public void AsicWithCadesOfAFileSavesAContainerThatVerifies()
         {
-            using (var certificate = new StoreCertificate("CN=FormatJobsTests J7 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests ASiC " + Guid.NewGuid().ToString("N")))
             using (var files = new TempFiles())
             {
                 string input = files.NewPdf(2, "report.pdf");
@@ -171,19 +171,19 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J11: Verify (ribbon) on an open PDF signed over its ByteRange: the signature list shows
+        /// Verify (ribbon) on an open PDF signed over its ByteRange: the signature list shows
         /// the signer with a valid signature; the same PDF with a byte of its signed range changed
         /// shows the signature invalid.
         /// </summary>
         [Fact]
         public void VerifyShowsTheSignatureOfAPdfValidAndOfAChangedPdfInvalid()
         {
-            using (var certificate = new StoreCertificate("CN=FormatJobsTests J11 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=FormatJobsTests verify " + Guid.NewGuid().ToString("N")))
             using (var files = new TempFiles())
             {
                 string signedPdf = SignPdf(files.NewPdf(1, "signed.pdf"), certificate);
                 byte[] changed = File.ReadAllBytes(signedPdf);
-                changed[IndexOf(changed, Encoding.ASCII.GetBytes("/Reason(J11)")) + 10] = (byte)'2';
+                changed[IndexOf(changed, Encoding.ASCII.GetBytes("/Reason(Verify)")) + 10] = (byte)'2';
                 string changedPdf = files.NewFile("changed.pdf", changed);
 
                 string signer = certificate.Subject.Substring(3);
@@ -227,7 +227,7 @@ namespace Security.Tests
             string signed = Path.ChangeExtension(pdf, ".signed.pdf");
             using (var document = PdfSharp.Pdf.IO.PdfReader.Open(pdf, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Modify))
             {
-                PdfSharp.Pdf.Signatures.DigitalSignatureHandler.ForDocument(document, new CmsSigner(certificate), new PdfSharp.Pdf.Signatures.DigitalSignatureOptions { Reason = "J11" });
+                PdfSharp.Pdf.Signatures.DigitalSignatureHandler.ForDocument(document, new CmsSigner(certificate), new PdfSharp.Pdf.Signatures.DigitalSignatureOptions { Reason = "Verify" });
                 document.Save(signed);
             }
             return signed;

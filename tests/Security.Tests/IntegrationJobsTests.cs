@@ -22,8 +22,8 @@ namespace Security.Tests
 {
     /// <summary>
     /// The signing program's integration jobs, each started as its user (or a browser) starts it:
-    /// operations script (J19), Web-API tasks (J20), browser native messaging (J21), custom links
-    /// and Outlook tasks (J22), repeated tasks (J23) and the card API test mode (J24).
+    /// operations script, Web-API tasks, browser native messaging, custom links and Outlook tasks,
+    /// repeated tasks and the card API test mode.
     /// </summary>
     public class IntegrationJobsTests
     {
@@ -38,7 +38,7 @@ namespace Security.Tests
         private static readonly string[] ChromeArguments = { "chrome-extension://ilfoopambfaclfjmpiaijnccgcmbeigi/", "--parent-window=0" };
 
         /// <summary>
-        /// J19: "/runscript ops.xml" opens a PDF, saves it as another file and ends the program
+        /// "/runscript ops.xml" opens a PDF, saves it as another file and ends the program
         /// (Exit) without anyone closing it.
         /// </summary>
         [Fact]
@@ -60,7 +60,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J19: a script's Sign signs the opened PDF with the certificate the user picks in the
+        /// A script's Sign signs the opened PDF with the certificate the user picks in the
         /// certificate dialog, and its SaveAs then writes the signed document: its PAdES
         /// signature's CMS verifies over its ByteRange with that certificate.
         /// </summary>
@@ -75,7 +75,7 @@ namespace Security.Tests
                 string output = folder.Path("signed.pdf");
                 string script = folder.Write("ops.xml", Operations("<Open>" + input + "</Open>", "<Sign/>", "<SaveAs>" + output + "</SaveAs>"));
                 var messages = new List<string>();
-                // Signing asks for a logged-in account (what the login sets, J25).
+                // Signing asks for a logged-in account (what the login sets).
                 QuameLor.Core.Common.UserData = new QuameLor.Core.CurrentUserData("script-user", "script-password", "http://127.0.0.1:9/ws/ltd.asmx");
                 Ui.DialogDriver driver = null;
                 try
@@ -103,7 +103,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J19 rules: an operation the program does not know is dropped and the rest of the script
+        /// Script rules: an operation the program does not know is dropped and the rest of the script
         /// runs; a script file that is no XML leaves the program open with nothing done.
         /// </summary>
         [Fact]
@@ -128,7 +128,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J21: started as Chrome starts a native messaging host, the program answers the
+        /// Started as Chrome starts a native messaging host, the program answers the
         /// length-prefixed JSON requests on its standard input: connect keeps the session open,
         /// the version request is answered and ends it.
         /// </summary>
@@ -152,7 +152,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J21 rules: Firefox's start (manifest path and extension id) is recognised too; a
+        /// Native messaging rules: Firefox's start (manifest path and extension id) is recognised too; a
         /// request the host does not know is answered with an error and ends the session, as
         /// does a browser that closes the pipe.
         /// </summary>
@@ -180,7 +180,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J21: a task link in a native message (the portal's document id, its package on the
+        /// A task link in a native message (the portal's document id, its package on the
         /// portal) is fetched, its signature checked (the portal's certificate, trusted by the
         /// user, issued to the portal's host) and its form operation answered to the browser.
         /// </summary>
@@ -201,7 +201,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J20: a Web API batch link from the portal (the custom URL scheme the browser hands the
+        /// A Web API batch link from the portal (the custom URL scheme the browser hands the
         /// program) has every document of the portal's batch list CAdES-signed with the requested
         /// certificate and timestamped, uploads each signature and each task's status, then the
         /// batch's overall status, and ends.
@@ -254,7 +254,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J20: a single Web API sign task (no advanced type: the PDF's external signing) that
+        /// A single Web API sign task (no advanced type: the PDF's external signing) that
         /// runs without a window (NoGUI) has the portal's PDF signed with the requested
         /// certificate and timestamped, the signed PDF uploaded to the task's output and its
         /// status reported once the window closes, and the program ends.
@@ -287,7 +287,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J20 rule: in a batch that runs without a window (NoGUI), documents of a content type the
+        /// Web API batch rule: in a batch that runs without a window (NoGUI), documents of a content type the
         /// program does not know are reported as such one by one and the batch goes on to its end,
         /// which it reports as done with errors; nothing is signed.
         /// </summary>
@@ -316,7 +316,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J22: the program started with a custom link (as the browser starts it for the link's
+        /// The program started with a custom link (as the browser starts it for the link's
         /// scheme) fetches the portal's task package and checks it, then ends.
         /// </summary>
         [Fact]
@@ -335,7 +335,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J22: an Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
+        /// An Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
         /// program marks the start as the add-in's and opens its main window with the parsed task
         /// rather than taking the link for a file.
         /// </summary>
@@ -356,7 +356,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J23: the repeated tasks switch runs the task after the count (here an operations
+        /// The repeated tasks switch runs the task after the count (here an operations
         /// script) that many times, each run a program of its own, and ends when they have.
         /// </summary>
         [Fact]
@@ -384,7 +384,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J23 rule: a count that is no positive number runs nothing.
+        /// Repeated tasks rule: a count that is no positive number runs nothing.
         /// </summary>
         [Fact]
         public void RepeatedTasksModeWithoutAValidCountRunsNothing()
@@ -406,7 +406,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J24: with the special mode CardApiTest set, the card test switch shows the card API
+        /// With the special mode CardApiTest set, the card test switch shows the card API
         /// test window; with no PKCS#11 module present it lists no token.
         /// </summary>
         [Fact]
@@ -428,7 +428,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J24 rule: without the CardApiTest mode the card test switch ends the program without a
+        /// Card test rule: without the CardApiTest mode the card test switch ends the program without a
         /// window.
         /// </summary>
         [Fact]

@@ -16,13 +16,13 @@ namespace Security.Tests
 {
     /// <summary>
     /// The login agent (004_App) run as a user runs it, pointed at the stand-in LTD/QWS servers,
-    /// and asked over its pipes by the signing program's own clients (jobs L2-L4); its start (L1)
+    /// and asked over its pipes by the signing program's own clients; its start
     /// is run in this process.
     /// </summary>
     public class LoginAgentTests
     {
         /// <summary>
-        /// L1: the agent's own start (AgentInfo.Main "start", in this process) shows its window
+        /// The agent's own start (AgentInfo.Main "start", in this process) shows its window
         /// with the tray icon, whose menu holds About and Quit: About shows the agent's title,
         /// version and copyright; Quit ends the agent, Main returns and its handshake pipe is gone.
         /// </summary>
@@ -122,7 +122,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// L2: HELLO is answered with the agent's id and the id of a new communication pipe.
+        /// HELLO is answered with the agent's id and the id of a new communication pipe.
         /// </summary>
         [Fact]
         public void HandshakeAnswersAgentIdAndNewPipe()
@@ -139,7 +139,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// L3: GET_LOGIN_DATA with ForceReload checks the user against both services and answers
+        /// GET_LOGIN_DATA with ForceReload checks the user against both services and answers
         /// what each stand-in server said.
         /// </summary>
         [Fact]
@@ -160,7 +160,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// L3 with the QWS service down: the agent still answers, LTD available and QWS not, with
+        /// GET_LOGIN_DATA with the QWS service down: the agent still answers, LTD available and QWS not, with
         /// no version from it.
         /// </summary>
         [Fact]
@@ -178,7 +178,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// L4: GOODBYE ends the client's communication pipe: the agent answers no more on it.
+        /// GOODBYE ends the client's communication pipe: the agent answers no more on it.
         /// </summary>
         [Fact]
         public void GoodbyeEndsClientPipe()
@@ -214,7 +214,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// L4: once a client has asked for login data, the agent's periodic refresh pushes fresh
+        /// Once a client has asked for login data, the agent's periodic refresh pushes fresh
         /// data to the broadcast listener the client registered in its handshake.
         /// </summary>
         [Fact]

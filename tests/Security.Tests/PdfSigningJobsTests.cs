@@ -32,16 +32,16 @@ namespace Security.Tests
     /// <summary>
     /// PDF signing jobs of the signing program, run from its own start (ProgramHost) by calling the
     /// handlers its buttons are wired to, the program's dialogs answered as a user answers them:
-    /// J3 sign a PDF (certificate chosen in CertDlg, or a signing profile; invisible or visible),
-    /// J4 the signature area (area designer, size dialog), J10 timestamp a document, J13 attach
-    /// and sign; all through Dalvavia.SignPDF (D1) and the SignPDF.dll stand-in, with the stand-in
+    /// sign a PDF (certificate chosen in CertDlg, or a signing profile; invisible or visible), the
+    /// signature area (area designer, size dialog), timestamp a document, attach and sign; all
+    /// through Dalvavia.SignPDF and the SignPDF.dll stand-in, with the stand-in
     /// timestamp authority of stubs/Servers. A test certificate with its key is put into the user's
     /// store for the test and removed after it.
     /// </summary>
     public class PdfSigningJobsTests : IDisposable
     {
         /// <summary>
-        /// The user logged in to an account (what the login sets, J25): signing asks for one.
+        /// The user logged in to an account (what the login sets): signing asks for one.
         /// </summary>
         private static void LogIn()
         {
@@ -54,7 +54,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J10: Timestamp (ribbon) on an open PDF, the program's TSA being the stand-in authority
+        /// Timestamp (ribbon) on an open PDF, the program's TSA being the stand-in authority
         /// (registry value TSA): the document shown afterwards carries a document timestamp
         /// (ETSI.RFC3161) whose token is the authority's, verifies against its certificate and
         /// stamps the SHA-256 of the bytes its ByteRange covers.
@@ -90,7 +90,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J13: attachments added to the open PDF (the attachment dialog, a file chosen in the
+        /// Attachments added to the open PDF (the attachment dialog, a file chosen in the
         /// open-file dialog) and the envelope signed: the document shown after adding carries the
         /// file embedded, and after Sign with the test certificate its signature verifies over a
         /// ByteRange that covers the embedded file.
@@ -99,7 +99,7 @@ namespace Security.Tests
         public void AttachmentsAddedToOpenPdfAndTheEnvelopeSigned()
         {
             using (var files = new TempFiles())
-            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J13 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests attach " + Guid.NewGuid().ToString("N")))
             {
                 string pdf = files.NewPdf(1);
                 byte[] content = Encoding.UTF8.GetBytes("Annex to the contract " + Guid.NewGuid());
@@ -143,7 +143,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J4: the signature area of a visible batch signature, placed where the program places it
+        /// The signature area of a visible batch signature, placed where the program places it
         /// (the batch preview of a PDF, Design): in the area designer the area is drawn on page 2
         /// with the mouse and its size typed in the size dialog (5 x 2.5 cm); the preview then
         /// hands over that page and an absolute area of that size whose top left corner is where
@@ -210,10 +210,10 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J3 rules and failures: Sign with no account logged in is refused with the
+        /// Signing rules and failures: Sign with no account logged in is refused with the
         /// subscription message before any certificate is asked for; a signature timestamp the
         /// TSA does not serve (HTTP 404) fails the signing with the TSA-not-found reason, and a
-        /// document timestamp with no authority answering (J10) fails with the timestamp error;
+        /// document timestamp with no authority answering fails with the timestamp error;
         /// each time the open document stays as it was. A signing profile whose certificate has
         /// expired fails the profile check also when its messages are left to the caller.
         /// </summary>
@@ -285,7 +285,7 @@ namespace Security.Tests
         internal const string SignerUserKey = @"HKEY_CURRENT_USER\Software\Dalvavia\Long-Term Docs Signer";
 
         /// <summary>
-        /// J3: Sign (ribbon) on an open PDF, the test certificate chosen in the certificate dialog,
+        /// Sign (ribbon) on an open PDF, the test certificate chosen in the certificate dialog,
         /// no visible signature: the document the program shows afterwards carries a PAdES
         /// signature whose CMS verifies over its ByteRange with the test certificate.
         /// </summary>
@@ -293,7 +293,7 @@ namespace Security.Tests
         public void SignButtonSignsOpenPdfWithCertificateChosenInCertDlg()
         {
             using (var files = new TempFiles())
-            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests sign " + Guid.NewGuid().ToString("N")))
             {
                 string pdf = files.NewPdf(2);
                 byte[] signed = null;
@@ -319,7 +319,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J3 with a signing profile: the user's default (and only) profile (the test certificate,
+        /// Sign with a signing profile: the user's default (and only) profile (the test certificate,
         /// a reason, no visible signature) is confirmed when Sign asks whether to sign with it,
         /// and the document is signed with it without the certificate dialog: the signature
         /// verifies with the profile's certificate and carries the profile's reason.
@@ -328,7 +328,7 @@ namespace Security.Tests
         public void SignButtonSignsWithTheDefaultSigningProfile()
         {
             using (var files = new TempFiles())
-            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 profile " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests profile " + Guid.NewGuid().ToString("N")))
             {
                 string pdf = files.NewPdf(1);
                 string reason = "Approved " + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -404,7 +404,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J3 visible, with a timestamp: in the certificate dialog the visible signature and the
+        /// A visible signature, with a timestamp: in the certificate dialog the visible signature and the
         /// timestamp are kept on, the signature area is drawn with the mouse on the page, and the
         /// document is signed there: the signature verifies, its field has the drawn place and an
         /// appearance, and its CMS carries a signature timestamp from the program's TSA (the
@@ -416,7 +416,7 @@ namespace Security.Tests
             using (var files = new TempFiles())
             using (var servers = new StandInServers())
             using (var registry = new LoginAgentHost.RegistryValues())
-            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests J3 visible " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests visible " + Guid.NewGuid().ToString("N")))
             {
                 registry.Set(SignerUserKey, "TSA", servers.TsaUrl);
                 string pdf = files.NewPdf(1);

@@ -19,14 +19,13 @@ namespace Security.Tests
 {
     /// <summary>
     /// The screens the main window opens from its orb menu and ribbon, run from the program's own
-    /// start (ProgramHost): J27 import of a certificate into the HSM from the certificate manager,
-    /// J28 the settings window's SignMaster request to the Bluetooth signing device, J32 the about
-    /// box.
+    /// start (ProgramHost): import of a certificate into the HSM from the certificate manager, the
+    /// settings window's SignMaster request to the Bluetooth signing device, the about box.
     /// </summary>
     public class ScreenJobsTests
     {
         /// <summary>
-        /// J27: the CA issued a certificate for the key the user's HSM holds; in the certificate
+        /// The CA issued a certificate for the key the user's HSM holds; in the certificate
         /// manager (ribbon) the user imports it (import button, the file, Import): the QWS service
         /// takes it, the manager reloads and lists it among the HSM's certificates, for the
         /// same key as the HSM's own certificate.
@@ -34,7 +33,7 @@ namespace Security.Tests
         [Fact]
         public void CertificateIssuedForHsmKeyIsImportedFromManagerAndListed()
         {
-            string subject = "CN=ScreenJobsTests J27 " + Guid.NewGuid().ToString("N");
+            string subject = "CN=ScreenJobsTests import " + Guid.NewGuid().ToString("N");
             string file = Path.Combine(Path.GetTempPath(), "ScreenJobsTests-" + Guid.NewGuid().ToString("N") + ".cer");
             var messages = new List<string>();
             List<HSMCertificate> before = null, after = null;
@@ -96,7 +95,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J27 rules of the import: a certificate of a key the HSM does not hold is refused by the
+        /// Rules of the import: a certificate of a key the HSM does not hold is refused by the
         /// service (its reason shown in the detailed error) and one that has expired is refused
         /// before anything is sent; the window stays open for another file, and the HSM's list is
         /// unchanged.
@@ -183,7 +182,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J28: in the settings window (orb menu) the user asks, on its SignMaster page, for a new
+        /// In the settings window (orb menu) the user asks, on its SignMaster page, for a new
         /// certificate request from the Bluetooth signing device. No device is connected (nothing in
         /// the program connects one): the request ends in the device's communication error, shown
         /// to the user, and the window takes input again.
@@ -231,7 +230,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J32: the about box (orb menu) of the logged-in account; its notifications button shows
+        /// The about box (orb menu) of the logged-in account; its notifications button shows
         /// the account's licence state: the user's name, login type and account status.
         /// </summary>
         [Fact]

@@ -27,10 +27,9 @@ namespace Security.Tests
 {
     /// <summary>
     /// Jobs of the signing program that go to outside services, run from its start (ProgramHost)
-    /// against the stand-in servers (stubs/Servers): HSM sealing on the QWS service (J9),
-    /// conversion on the LTD service (J12), upload to SharePoint (J18) and the batch signing
-    /// window (J31). Clicking a command is calling the handler the job runs; the program's
-    /// dialogs are answered as a user answers them.
+    /// against the stand-in servers (stubs/Servers): HSM sealing on the QWS service, conversion on
+    /// the LTD service, upload to SharePoint and the batch signing window. Clicking a command is
+    /// calling the handler the job runs; the program's dialogs are answered as a user answers them.
     /// </summary>
     public class ServiceJobsTests : IDisposable
     {
@@ -62,7 +61,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J9: the open PDF is sealed on the HSM with the logged-in user's HSM certificate: the PIN
+        /// The open PDF is sealed on the HSM with the logged-in user's HSM certificate: the PIN
         /// is asked for, the service seals the document and the sealed PDF replaces it in the
         /// viewer; its CMS verifies over the ByteRange with the HSM's certificate.
         /// </summary>
@@ -95,7 +94,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J9: a PIN the HSM refuses fails the seal: the service's reason is shown in the error
+        /// A PIN the HSM refuses fails the seal: the service's reason is shown in the error
         /// details, the caller learns the failure and the document in the viewer stays as it was.
         /// </summary>
         [Fact]
@@ -127,7 +126,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J12: the open PDF is converted to PDF/A on the LTD service (format chosen in the
+        /// The open PDF is converted to PDF/A on the LTD service (format chosen in the
         /// conversion options): the converted document replaces it in the viewer, a PDF/A with
         /// the pages and title of the original.
         /// </summary>
@@ -160,7 +159,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J12: converting an open PDF that carries an attachment asks how its attachments are
+        /// Converting an open PDF that carries an attachment asks how its attachments are
         /// converted (for a PDF, not whether to leave them out); the user keeps them unconverted and
         /// the PDF/A that replaces the document in the viewer holds the attachment as it was.
         /// </summary>
@@ -206,7 +205,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J12: a web page converted to PDF on the LTD service opens as a new document holding
+        /// A web page converted to PDF on the LTD service opens as a new document holding
         /// the page's title and text.
         /// </summary>
         [Fact]
@@ -235,7 +234,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J18: in the e-government mode the signed file goes to the SharePoint folder of the
+        /// In the e-government mode the signed file goes to the SharePoint folder of the
         /// upload options: the bytes arrive in the library under the input's name, with the signer
         /// column the program sets and the uploading user as author; the user is told, the input
         /// file is removed and the program ends.
@@ -272,7 +271,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J18: an upload to a folder the site does not have fails; with credentials the upload
+        /// An upload to a folder the site does not have fails; with credentials the upload
         /// dialog comes back with the options' folder and user, and the folder the user enters
         /// there receives the file; the user is told of that upload.
         /// </summary>
@@ -314,7 +313,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J31: the batch window signs its files with the user's signing profile of an HSM
+        /// The batch window signs its files with the user's signing profile of an HSM
         /// certificate and a timestamp: the text file is converted to PDF on the LTD service, the
         /// PIN is asked for once, both PDFs are sealed on the HSM and written to the output folder;
         /// each seal verifies with the HSM's certificate and carries the TSA's token.
@@ -364,7 +363,7 @@ namespace Security.Tests
 
         /// <summary>
         /// The user logged in to a company account whose signing service is the stand-in QWS
-        /// service (what the login sets, J25), and the HSM certificate looked up by its alias as a
+        /// service (what the login sets), and the HSM certificate looked up by its alias as a
         /// signing profile looks it up.
         /// </summary>
         private static TElX509Certificate LogInAndGetHsmCertificate(StandInServers servers)
@@ -377,7 +376,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// A logged-in user (J25) of a company account with remote signing on the stand-in QWS
+        /// A logged-in user of a company account with remote signing on the stand-in QWS
         /// service: the program's conversions and seals are for logged-in users only.
         /// </summary>
         private static void LogIn(StandInServers servers)

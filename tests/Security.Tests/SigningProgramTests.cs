@@ -9,12 +9,12 @@ using Xunit;
 namespace Security.Tests
 {
     /// <summary>
-    /// The signing program (003_App) started through its own Program.Main (job J1).
+    /// The signing program (003_App) started through its own Program.Main.
     /// </summary>
     public class SigningProgramTests
     {
         /// <summary>
-        /// J1: with no arguments the main window comes up with its ribbon tabs and the start screen.
+        /// With no arguments the main window comes up with its ribbon tabs and the start screen.
         /// </summary>
         [Fact]
         public void MainWindowShowsRibbonAndStartScreen()
@@ -34,13 +34,13 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// J1 with a PDF file in the arguments: the main window opens it (title and page status name
+        /// With a PDF file in the arguments: the main window opens it (title and page status name
         /// it, the start screen is gone); the ribbon's Close button brings the start screen back.
         /// </summary>
         [Fact]
         public void PdfInArgumentsIsOpened()
         {
-            string pdf = Path.Combine(Path.GetTempPath(), "J1-" + Guid.NewGuid().ToString("N") + ".pdf");
+            string pdf = Path.Combine(Path.GetTempPath(), "Signer-" + Guid.NewGuid().ToString("N") + ".pdf");
             using (var document = new PdfSharp.Pdf.PdfDocument())
             {
                 document.AddPage();
@@ -73,7 +73,7 @@ namespace Security.Tests
         }
 
         /// <summary>
-        /// Waits for the certificate expiry check the shown window starts (J26); the warning it
+        /// Waits for the certificate expiry check the shown window starts; the warning it
         /// shows when a certificate of the user's store expires soon is closed without opening
         /// the certificate manager, as a user answers No.
         /// </summary>
