@@ -1,6 +1,6 @@
 // The part of ErrorMessages2 that no piece holds: the resource manager the other pieces read, and the
 // texts the program reads that no piece declares. Those are keyed by their own names, as the pieces
-// keyed by name are (ErrorMessages2.4.Designer.cs).
+// keyed by name are (ErrorMessages2.SettingsToSplash.Designer.cs).
 namespace App.Signing {
     
     
