@@ -26,40 +26,40 @@ namespace App.Signing
         /// <summary>
         /// When set, a refresh reloads only the pending requests.
         /// </summary>
-        private bool c3d5659d5bfc115578afce4eaa689a155;
+        private bool refreshRequestsOnly;
 
         /// <summary>
         /// Set after a successful renewal request, cleared when the request list is reloaded.
         /// </summary>
-        private bool c045605b9b3e6b9aec9fadbe343be5c12;
+        private bool renewalRequested;
 
         /// <summary>
         /// The HSM service the certificates are listed from.
         /// </summary>
-        private HSMWebServiceEx c37509827648835e4abd766d85b5ff16d;
+        private HSMWebServiceEx hsmService;
 
         /// <summary>
         /// The certificates shown: the user's store certificates and the HSM certificates.
         /// </summary>
-        private List<CertificateProxy> cb213788174aef86b19630ff81c0efba5 = new List<CertificateProxy>();
+        private List<CertificateProxy> certificates = new List<CertificateProxy>();
 
         /// <summary>
         /// The pending certificate requests shown.
         /// </summary>
-        private List<PSPendingRequest> c54a2095adb6c8e2cb8b10b383115e54e;
+        private List<PSPendingRequest> pendingRequests;
 
         /// <summary>
         /// The hardware tokens found; null until EnsureTokens ran.
         /// </summary>
-        private List<PKCS11Token> cb5bc750bec79ecd39db50c9e35147f05;
+        private List<PKCS11Token> tokens;
 
         /// <summary>
         /// Counters of the last listing: HSM, BankID, invalid and revoked certificates.
         /// </summary>
-        private int cc94541a66aa1619910efd9efa6af4fbc;
-        private int c8aa5ec87d013828a170742291dad8b95;
-        private int c4d13a3b1fb278fc47ecead4759af6954;
-        private int c83692b82cd7041a0135f0cdea2d3c5bb;
+        private int hsmCertificateCount;
+        private int bankIdCertificateCount;
+        private int invalidCertificateCount;
+        private int revokedCertificateCount;
 
         /// <summary>
         /// Runs after the certificates were fetched: shows them.
@@ -72,11 +72,11 @@ namespace App.Signing
         private TabPage certificatesTab;
         private TabPage requestsTab;
         private ListView certificatesListView;
-        private ListView c6bfdecc9d424811a6730e67ccac1d85c;
-        private Button c97f875fa66fb2c06301b2a944760e616;
-        private Button cf512f5a5e89fd96f073dda251dc32df3;
-        private Button c582bf8654dec6ff0a546e5004721af9c;
-        private Button cfa06af21cbbe40ed72bd0bf0b00ef4ac;
+        private ListView requestsListView;
+        private Button refreshRequestsButton;
+        private Button processRequestButton;
+        private Button refreshCertificatesButton;
+        private Button renewButton;
         private Button importCertificateButton;
         private BackgroundWorker fetchCertificatesWorker;
         private BackgroundWorker fetchPSRequestsWorker;
@@ -85,7 +85,7 @@ namespace App.Signing
         public CertificateManagerForm(StartingTab tab)
         {
             startingTab = tab;
-            c3d5659d5bfc115578afce4eaa689a155 = tab == StartingTab.PendingRequests;
+            refreshRequestsOnly = tab == StartingTab.PendingRequests;
             InitializeComponent();
             tabs.SelectedTab = tab == StartingTab.PendingRequests ? requestsTab : certificatesTab;
             Load += delegate { RefreshCertificates(); RefreshPSRequests(); };
@@ -96,8 +96,8 @@ namespace App.Signing
         /// </summary>
         private void EnsureTokens(bool force)
         {
-            if (cb5bc750bec79ecd39db50c9e35147f05 == null || force)
-                cb5bc750bec79ecd39db50c9e35147f05 = PKCS11Token.EnumerateTokens();
+            if (tokens == null || force)
+                tokens = PKCS11Token.EnumerateTokens();
         }
 
         /// <summary>
@@ -108,8 +108,8 @@ namespace App.Signing
         {
             if (fetchCertificatesWorker.IsBusy)
                 return;
-            cb213788174aef86b19630ff81c0efba5.Clear();
-            cc94541a66aa1619910efd9efa6af4fbc = c8aa5ec87d013828a170742291dad8b95 = c4d13a3b1fb278fc47ecead4759af6954 = c83692b82cd7041a0135f0cdea2d3c5bb = 0;
+            certificates.Clear();
+            hsmCertificateCount = bankIdCertificateCount = invalidCertificateCount = revokedCertificateCount = 0;
             using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser))
             {
                 try
@@ -118,7 +118,7 @@ namespace App.Signing
                     foreach (X509Certificate2 certificate in store.Certificates)
                     {
                         if (certificate.HasPrivateKey)
-                            cb213788174aef86b19630ff81c0efba5.Add(new CertificateProxy(certificate, true));
+                            certificates.Add(new CertificateProxy(certificate, true));
                     }
                 }
                 catch (Exception ex)
@@ -132,8 +132,8 @@ namespace App.Signing
                 ShowCertificates();
                 return;
             }
-            if (c37509827648835e4abd766d85b5ff16d == null)
-                c37509827648835e4abd766d85b5ff16d = Common.HSMService ?? (Common.HSMService = new HSMWebServiceEx(Common.UserData));
+            if (hsmService == null)
+                hsmService = Common.HSMService ?? (Common.HSMService = new HSMWebServiceEx(Common.UserData));
             BeginWaiting(null, false, null);
             fetchCertificatesWorker.RunWorkerAsync();
         }
@@ -142,7 +142,7 @@ namespace App.Signing
         {
             certificatesListView.BeginUpdate();
             certificatesListView.Items.Clear();
-            foreach (CertificateProxy certificate in cb213788174aef86b19630ff81c0efba5)
+            foreach (CertificateProxy certificate in certificates)
             {
                 certificatesListView.Items.Add(CreateCertificateListViewItem(certificate));
             }
@@ -156,8 +156,8 @@ namespace App.Signing
         {
             if (fetchPSRequestsWorker.IsBusy)
                 return;
-            c97f875fa66fb2c06301b2a944760e616.Enabled = false;
-            c582bf8654dec6ff0a546e5004721af9c.Enabled = cfa06af21cbbe40ed72bd0bf0b00ef4ac.Enabled = false;
+            refreshRequestsButton.Enabled = false;
+            refreshCertificatesButton.Enabled = renewButton.Enabled = false;
             Cursor = Cursors.WaitCursor;
             BeginWaiting(null, false, null);
             fetchPSRequestsWorker.RunWorkerAsync();
@@ -210,7 +210,7 @@ namespace App.Signing
         {
             if (Common.UserData == null)
                 return;
-            using (var import = new ImportCertificateForm(c37509827648835e4abd766d85b5ff16d))
+            using (var import = new ImportCertificateForm(hsmService))
                 if (import.ShowDialog(this) == DialogResult.OK)
                     RefreshCertificates();
         }
@@ -220,9 +220,9 @@ namespace App.Signing
         /// </summary>
         private void OnProcessRequestClick(object sender, EventArgs e)
         {
-            if (c6bfdecc9d424811a6730e67ccac1d85c.SelectedItems.Count == 0)
+            if (requestsListView.SelectedItems.Count == 0)
                 return;
-            var request = c6bfdecc9d424811a6730e67ccac1d85c.SelectedItems[0].Tag as PSPendingRequest;
+            var request = requestsListView.SelectedItems[0].Tag as PSPendingRequest;
             if (request == null || !request.IsAvailableForProcessing)
                 return;
             CertRenewalProcessor.ProcessPendingRequest(request, request.IsForHSM);
@@ -235,11 +235,11 @@ namespace App.Signing
             this.certificatesTab = new TabPage();
             this.requestsTab = new TabPage();
             this.certificatesListView = new ListView();
-            this.c6bfdecc9d424811a6730e67ccac1d85c = new ListView();
-            this.c97f875fa66fb2c06301b2a944760e616 = new Button();
-            this.cf512f5a5e89fd96f073dda251dc32df3 = new Button();
-            this.c582bf8654dec6ff0a546e5004721af9c = new Button();
-            this.cfa06af21cbbe40ed72bd0bf0b00ef4ac = new Button();
+            this.requestsListView = new ListView();
+            this.refreshRequestsButton = new Button();
+            this.processRequestButton = new Button();
+            this.refreshCertificatesButton = new Button();
+            this.renewButton = new Button();
             this.importCertificateButton = new Button();
             this.fetchCertificatesWorker = new BackgroundWorker();
             this.fetchPSRequestsWorker = new BackgroundWorker();
@@ -258,49 +258,49 @@ namespace App.Signing
             this.certificatesListView.Size = new Size(760, 360);
             this.certificatesListView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.certificatesListView.Name = "certificatesListView";
-            this.c582bf8654dec6ff0a546e5004721af9c.Location = new Point(6, 372);
-            this.c582bf8654dec6ff0a546e5004721af9c.Size = new Size(120, 28);
-            this.c582bf8654dec6ff0a546e5004721af9c.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.c582bf8654dec6ff0a546e5004721af9c.Name = "refreshCertificatesButton";
-            this.c582bf8654dec6ff0a546e5004721af9c.Click += delegate { RefreshCertificatesView(); };
-            this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Location = new Point(132, 372);
-            this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Size = new Size(120, 28);
-            this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Name = "renewButton";
-            this.cfa06af21cbbe40ed72bd0bf0b00ef4ac.Click += new EventHandler(this.OnRenewClick);
+            this.refreshCertificatesButton.Location = new Point(6, 372);
+            this.refreshCertificatesButton.Size = new Size(120, 28);
+            this.refreshCertificatesButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.refreshCertificatesButton.Name = "refreshCertificatesButton";
+            this.refreshCertificatesButton.Click += delegate { RefreshCertificatesView(); };
+            this.renewButton.Location = new Point(132, 372);
+            this.renewButton.Size = new Size(120, 28);
+            this.renewButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.renewButton.Name = "renewButton";
+            this.renewButton.Click += new EventHandler(this.OnRenewClick);
             this.importCertificateButton.Location = new Point(258, 372);
             this.importCertificateButton.Size = new Size(120, 28);
             this.importCertificateButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.importCertificateButton.Name = "importCertificateButton";
             this.importCertificateButton.Click += new EventHandler(this.OnImportCertificateClick);
             this.certificatesTab.Controls.Add(this.certificatesListView);
-            this.certificatesTab.Controls.Add(this.c582bf8654dec6ff0a546e5004721af9c);
-            this.certificatesTab.Controls.Add(this.cfa06af21cbbe40ed72bd0bf0b00ef4ac);
+            this.certificatesTab.Controls.Add(this.refreshCertificatesButton);
+            this.certificatesTab.Controls.Add(this.renewButton);
             this.certificatesTab.Controls.Add(this.importCertificateButton);
             this.certificatesTab.Name = "certificatesTab";
             // pending requests: type, id, created, certificate type, status, storage
-            this.c6bfdecc9d424811a6730e67ccac1d85c.View = View.Details;
-            this.c6bfdecc9d424811a6730e67ccac1d85c.FullRowSelect = true;
-            this.c6bfdecc9d424811a6730e67ccac1d85c.MultiSelect = false;
+            this.requestsListView.View = View.Details;
+            this.requestsListView.FullRowSelect = true;
+            this.requestsListView.MultiSelect = false;
             for (int i = 0; i < 6; i++)
-                this.c6bfdecc9d424811a6730e67ccac1d85c.Columns.Add("", 120);
-            this.c6bfdecc9d424811a6730e67ccac1d85c.Location = new Point(6, 6);
-            this.c6bfdecc9d424811a6730e67ccac1d85c.Size = new Size(760, 360);
-            this.c6bfdecc9d424811a6730e67ccac1d85c.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.c6bfdecc9d424811a6730e67ccac1d85c.Name = "requestsListView";
-            this.c97f875fa66fb2c06301b2a944760e616.Location = new Point(6, 372);
-            this.c97f875fa66fb2c06301b2a944760e616.Size = new Size(120, 28);
-            this.c97f875fa66fb2c06301b2a944760e616.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.c97f875fa66fb2c06301b2a944760e616.Name = "refreshRequestsButton";
-            this.c97f875fa66fb2c06301b2a944760e616.Click += delegate { RefreshPSRequests(); };
-            this.cf512f5a5e89fd96f073dda251dc32df3.Location = new Point(132, 372);
-            this.cf512f5a5e89fd96f073dda251dc32df3.Size = new Size(120, 28);
-            this.cf512f5a5e89fd96f073dda251dc32df3.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            this.cf512f5a5e89fd96f073dda251dc32df3.Name = "processRequestButton";
-            this.cf512f5a5e89fd96f073dda251dc32df3.Click += new EventHandler(this.OnProcessRequestClick);
-            this.requestsTab.Controls.Add(this.c6bfdecc9d424811a6730e67ccac1d85c);
-            this.requestsTab.Controls.Add(this.c97f875fa66fb2c06301b2a944760e616);
-            this.requestsTab.Controls.Add(this.cf512f5a5e89fd96f073dda251dc32df3);
+                this.requestsListView.Columns.Add("", 120);
+            this.requestsListView.Location = new Point(6, 6);
+            this.requestsListView.Size = new Size(760, 360);
+            this.requestsListView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.requestsListView.Name = "requestsListView";
+            this.refreshRequestsButton.Location = new Point(6, 372);
+            this.refreshRequestsButton.Size = new Size(120, 28);
+            this.refreshRequestsButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.refreshRequestsButton.Name = "refreshRequestsButton";
+            this.refreshRequestsButton.Click += delegate { RefreshPSRequests(); };
+            this.processRequestButton.Location = new Point(132, 372);
+            this.processRequestButton.Size = new Size(120, 28);
+            this.processRequestButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.processRequestButton.Name = "processRequestButton";
+            this.processRequestButton.Click += new EventHandler(this.OnProcessRequestClick);
+            this.requestsTab.Controls.Add(this.requestsListView);
+            this.requestsTab.Controls.Add(this.refreshRequestsButton);
+            this.requestsTab.Controls.Add(this.processRequestButton);
             this.requestsTab.Name = "requestsTab";
             this.tabs.Controls.Add(this.certificatesTab);
             this.tabs.Controls.Add(this.requestsTab);

@@ -25,7 +25,7 @@ namespace App.Signing
         {
             // While this flag is set, only the pending requests are reloaded and the certificate
             // list is left as it is.
-            if (c3d5659d5bfc115578afce4eaa689a155)
+            if (refreshRequestsOnly)
             {
                 RefreshPSRequests();
                 return;
@@ -50,7 +50,7 @@ namespace App.Signing
             try
             {
                 string errmsg;
-                int ret = c37509827648835e4abd766d85b5ff16d.ListCertsEx(string.Empty, null, out List<D> hsmCertificates, true, out errmsg);
+                int ret = hsmService.ListCertsEx(string.Empty, null, out List<D> hsmCertificates, true, out errmsg);
                 L.Log(string.Format(StringTable.GetString2(369114), ret, Util.StringValueOrNullStr(errmsg)), Logging.Logger.Verbosity.L0_Min);
                 if (ret == 0)
                 {
@@ -71,14 +71,14 @@ namespace App.Signing
                                     // without any duplicate check.
                                     if (curCert.InCertStore)
                                     {
-                                        foreach (CertificateProxy curCert2 in cb213788174aef86b19630ff81c0efba5)
+                                        foreach (CertificateProxy curCert2 in certificates)
                                         {
                                             if (curCert2.CompareCertificates(cert))
                                             {
                                                 // Leave the loop right after Remove. Continuing the
                                                 // foreach over the collection it has just changed
                                                 // would throw InvalidOperationException.
-                                                bool removed = cb213788174aef86b19630ff81c0efba5.Remove(curCert2);
+                                                bool removed = certificates.Remove(curCert2);
                                                 break;
                                             }
                                         }
@@ -94,7 +94,7 @@ namespace App.Signing
                             // New proxies are added only after the loop. Adding them earlier would
                             // let later store certificates be matched against, and removed as,
                             // entries from this same fetch.
-                            cb213788174aef86b19630ff81c0efba5.AddRange(newCertificates);
+                            certificates.AddRange(newCertificates);
                         }
                     }
                 }
@@ -154,7 +154,7 @@ namespace App.Signing
 
             if (cert is HSMCertificate)
             {
-                cc94541a66aa1619910efd9efa6af4fbc++;
+                hsmCertificateCount++;
             }
 
             bool isInStore = cp.InCertStore;
@@ -177,7 +177,7 @@ namespace App.Signing
                 // A provider that is neither CSP nor KSP shows its raw name. An HSM certificate in
                 // that case that is also in the store counts as BankID.
                 isBankID = cert is HSMCertificate && isInStore;
-                if (isBankID) c8aa5ec87d013828a170742291dad8b95++;
+                if (isBankID) bankIdCertificateCount++;
             }
 
             string subCN = cp.SubjectCN;
@@ -206,12 +206,12 @@ namespace App.Signing
                 // The first matching rule decides the colour: invalid, then revoked, then
                 // suspended, then near expiry. A revoked certificate that is also invalid is shown
                 // as unavailable.
-                c4d13a3b1fb278fc47ecead4759af6954++;
+                invalidCertificateCount++;
                 item.ForeColor = J.LVI_UNAVAILABLE;
             }
             else if (cp.Status == D.CertStatus.REVOKED)
             {
-                c83692b82cd7041a0135f0cdea2d3c5bb++;
+                revokedCertificateCount++;
                 item.ForeColor = System.Drawing.Color.Maroon;
             }
             else if (cp.Status == D.CertStatus.DISABLED)
@@ -291,7 +291,7 @@ namespace App.Signing
                             var h = Util.ShowMessage(this, string.Format(ErrorMessages2.Message_SolraLix_Renewal_RequestOK, psRenData.SubjectCN), QuameLor.Core.Properties.Resources.Message, MessageBoxButtons.OK, MessageBoxIcon.Information, true);
                             // Set on success and cleared again in
                             // FetchPSRequestsWorker_RunWorkerCompleted.
-                            c045605b9b3e6b9aec9fadbe343be5c12 = true;
+                            renewalRequested = true;
                         }
                         break;
                     default:
@@ -327,7 +327,7 @@ namespace App.Signing
                 L.Log(StringTable.GetString2(370022), Logging.Logger.Verbosity.L0_Min);
                 EnsureTokens(false);
 
-                foreach (var currentToken in cb5bc750bec79ecd39db50c9e35147f05)
+                foreach (var currentToken in tokens)
                 {
                     try
                     {
@@ -401,39 +401,39 @@ namespace App.Signing
         private void FetchPSRequestsWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Clears the flag set after a successful renewal request.
-            c045605b9b3e6b9aec9fadbe343be5c12 = false;
-            c97f875fa66fb2c06301b2a944760e616.Enabled = true;
+            renewalRequested = false;
+            refreshRequestsButton.Enabled = true;
             try
             {
                 int countQSCDReq = 0, countNonQSCDReq = 0;
 
-                if (c54a2095adb6c8e2cb8b10b383115e54e == null)
-                    c54a2095adb6c8e2cb8b10b383115e54e = new List<N>();
+                if (pendingRequests == null)
+                    pendingRequests = new List<N>();
                 else
-                    c54a2095adb6c8e2cb8b10b383115e54e.Clear();
+                    pendingRequests.Clear();
 
-                c54a2095adb6c8e2cb8b10b383115e54e.AddRange((List<N>)e.Result);
+                pendingRequests.AddRange((List<N>)e.Result);
 
                 // The request list and its dependent control are enabled only when at least one
                 // request exists.
-                c6bfdecc9d424811a6730e67ccac1d85c.Enabled = cf512f5a5e89fd96f073dda251dc32df3.Enabled = c54a2095adb6c8e2cb8b10b383115e54e.Count > 0;
+                requestsListView.Enabled = processRequestButton.Enabled = pendingRequests.Count > 0;
 
-                c6bfdecc9d424811a6730e67ccac1d85c.Items.Clear();
+                requestsListView.Items.Clear();
 
-                if (c54a2095adb6c8e2cb8b10b383115e54e.Count > 0)
+                if (pendingRequests.Count > 0)
                 {
                     
-                    L.Log(string.Format(StringTable.GetString2(370202), c54a2095adb6c8e2cb8b10b383115e54e.Count), Logging.Logger.Verbosity.L0_Min);
-                    if (c54a2095adb6c8e2cb8b10b383115e54e.Count > 1)
+                    L.Log(string.Format(StringTable.GetString2(370202), pendingRequests.Count), Logging.Logger.Verbosity.L0_Min);
+                    if (pendingRequests.Count > 1)
                     {
                         // Oldest request first. Sorting is skipped for a single entry.
-                        c54a2095adb6c8e2cb8b10b383115e54e.Sort((psr1, psr2) =>
+                        pendingRequests.Sort((psr1, psr2) =>
                         {
                             return psr1.Created.CompareTo(psr2.Created);
                         });
                     }
 
-                    foreach (N psreq in c54a2095adb6c8e2cb8b10b383115e54e)
+                    foreach (N psreq in pendingRequests)
                     {
                         ListViewItem item;
                         // Status requests show their ID, or the unknown text when blank. Renewal
@@ -466,18 +466,18 @@ namespace App.Signing
                         }
                         item.Tag = psreq;
 
-                        ListViewItem lviNew = c6bfdecc9d424811a6730e67ccac1d85c.Items.Add(item);
+                        ListViewItem lviNew = requestsListView.Items.Add(item);
                         if (psreq.IsFromQSCD)
                             countQSCDReq++;
                         else if (psreq.IsFromNonQSCD)
                             countNonQSCDReq++;
                     }
 
-                    if (c6bfdecc9d424811a6730e67ccac1d85c.Items.Count > 0)
+                    if (requestsListView.Items.Count > 0)
                     {
                         // The final order comes from the list view's own sorter or Sorting
                         // setting. It may differ from the Created order built above.
-                        c6bfdecc9d424811a6730e67ccac1d85c.Sort();
+                        requestsListView.Sort();
                     }
                 }
                 else
@@ -489,8 +489,8 @@ namespace App.Signing
             {
                 // This runs in finally, so controls are re-enabled and waiting ends even when
                 // filling the list fails.
-                c582bf8654dec6ff0a546e5004721af9c.Enabled = cfa06af21cbbe40ed72bd0bf0b00ef4ac.Enabled = true;
-                cf512f5a5e89fd96f073dda251dc32df3.Enabled = c54a2095adb6c8e2cb8b10b383115e54e.Count > 0;
+                refreshCertificatesButton.Enabled = renewButton.Enabled = true;
+                processRequestButton.Enabled = pendingRequests.Count > 0;
                 this.Cursor = Cursors.Default;
                 EndWaiting();
                 L.Unindent();
