@@ -1170,7 +1170,7 @@ namespace App.Signing
         /// Writes a document to targetPath: a copy of sourceFile when given, otherwise the open
         /// document. quiet leaves failures to the caller without a message.
         /// </summary>
-        private bool c1a0834aa10da5ac63a9722682dac74d3(string sourceFile, string targetPath, bool quiet = false)
+        private bool SaveDocumentTo(string sourceFile, string targetPath, bool quiet = false)
         {
             try
             {
@@ -1201,7 +1201,7 @@ namespace App.Signing
         /// <summary>
         /// The signature field of page, or null when the page has none.
         /// </summary>
-        private pdftron.PDF.Annot cf789d86479d21f9886793c07a6ad32f0(int page)
+        private pdftron.PDF.Annot GetSignatureField(int page)
         {
             Page pdfPage = CurrentDocument?.GetPage(page);
             if (pdfPage == null)
@@ -1218,7 +1218,7 @@ namespace App.Signing
         /// <summary>
         /// True when the document carries signatures or was changed after it was opened.
         /// </summary>
-        private bool cb624e723a6f720e5830c515d2a3aef52(PDFDocEx document)
+        private bool HasSignaturesOrModifications(PDFDocEx document)
         {
             return document.HasSignatures() || document.GetModificationsStack().Count > 0;
         }

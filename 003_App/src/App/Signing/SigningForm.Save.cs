@@ -51,7 +51,7 @@ namespace App.Signing
                 {
                     fileName = preferredPath;
                     // An explicit file path skips both the dialog and the safe-location redirect.
-                    return c1a0834aa10da5ac63a9722682dac74d3(null, fileName) ? fileName : null;
+                    return SaveDocumentTo(null, fileName) ? fileName : null;
                 }
 
 
@@ -147,7 +147,7 @@ namespace App.Signing
 
 
 
-                return c1a0834aa10da5ac63a9722682dac74d3(null, fileName) ? fileName : null;
+                return SaveDocumentTo(null, fileName) ? fileName : null;
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace App.Signing
 
                 //Prompt, user wants to overwrite.
                 Logger.Log(StringTable.GetString2(104999));
-                return c1a0834aa10da5ac63a9722682dac74d3(null, CurrentDocument.Source) ? CurrentDocument.Source : null;
+                return SaveDocumentTo(null, CurrentDocument.Source) ? CurrentDocument.Source : null;
 
             }
             finally
@@ -315,7 +315,7 @@ namespace App.Signing
                     var targetPath = Path.Combine(safeFolder, targetFileName);
                     // isTokenPresent is true only for the duration of this call; the finally block
                     // clears it even if the call throws.
-                    if (c1a0834aa10da5ac63a9722682dac74d3(null, targetPath, true))
+                    if (SaveDocumentTo(null, targetPath, true))
                     {
                         Logger.Log(StringTable.GetString2(106218) + targetPath + StringTable.GetString2(3478));
                         Util.ShowMessage(this, message, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, true);
@@ -364,7 +364,7 @@ namespace App.Signing
                     // Pages are numbered from 1 to pageCount inclusive.
                     for (int pageCount = document.GetPageCount(), page = 1; page <= pageCount; page++)
                     {
-                        if (cf789d86479d21f9886793c07a6ad32f0(page) != null)
+                        if (GetSignatureField(page) != null)
                         {
                             // With paramDoc the answer stays local to that document; otherwise
                             // MetadataEraseNeeded is set for the whole signing run and is never
@@ -381,7 +381,7 @@ namespace App.Signing
                     }
                 }
                 // The branches are checked in priority order: removed metadata, then added areas,
-                // then IsFresh, then the cb624e723a6f720e5830c515d2a3aef52 check. Only the first
+                // then IsFresh, then the HasSignaturesOrModifications check. Only the first
                 // match applies.
                 if (document.MetadataRemoved)
                 {
@@ -402,7 +402,7 @@ namespace App.Signing
                     // IsFresh keeps 0, a full rewrite with no flags.
                     Logger.Log(String.Format(StringTable.GetString2(106805), result));
                 }
-                else if (cb624e723a6f720e5830c515d2a3aef52(document))
+                else if (HasSignaturesOrModifications(document))
                 {
                     Logger.Log(StringTable.GetString2(106902));
                     if (RegistrySettings.UserModificationCheck)
