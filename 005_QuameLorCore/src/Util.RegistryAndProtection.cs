@@ -842,25 +842,25 @@ namespace QuameLor.Core
             // Only one wait dialog exists at a time. A second call while one is shown is ignored
             // and does not update its message, and the dialog is shown modeless so the caller
             // keeps running.
-            if (c6c16921bbba1fe3008138849776695f1 != null)
+            if (waitDialog != null)
             {
                 return;
             }
-            c6c16921bbba1fe3008138849776695f1 = new WaitDlg(msg, showCancel)
+            waitDialog = new WaitDlg(msg, showCancel)
             {
                 StartPosition = FormStartPosition.CenterScreen
             };
-            c6c16921bbba1fe3008138849776695f1.Show(owner);
+            waitDialog.Show(owner);
         }
 
         public static void HideWaitDialog()
         {
-            if (c6c16921bbba1fe3008138849776695f1 != null)
+            if (waitDialog != null)
             {
-                c6c16921bbba1fe3008138849776695f1.Close();
+                waitDialog.Close();
                 // The field is cleared so that the next DisplayWaitDialog call can create a new
                 // dialog.
-                c6c16921bbba1fe3008138849776695f1 = null;
+                waitDialog = null;
             }
         }
 
@@ -985,7 +985,7 @@ namespace QuameLor.Core
             CheckInitialized();
             // The folder path is cached and worked out again only if it was never set or the
             // directory has since disappeared.
-            if (cc39d9b2b35ee93fa0f2bce57f5da1cfa == null || !Directory.Exists(cc39d9b2b35ee93fa0f2bce57f5da1cfa))
+            if (cachedApplicationDataFolder == null || !Directory.Exists(cachedApplicationDataFolder))
             {
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + Common.APP_NAME_SHORT + Path.DirectorySeparatorChar;
 
@@ -1008,9 +1008,9 @@ namespace QuameLor.Core
                 }
                 // A null fallback is cached as an empty string, so callers always receive a
                 // non-null value.
-                cc39d9b2b35ee93fa0f2bce57f5da1cfa = path ?? string.Empty;
+                cachedApplicationDataFolder = path ?? string.Empty;
             }
-            return cc39d9b2b35ee93fa0f2bce57f5da1cfa;
+            return cachedApplicationDataFolder;
         }
 
         /// <summary>

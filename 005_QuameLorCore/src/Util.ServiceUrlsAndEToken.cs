@@ -277,13 +277,13 @@ namespace QuameLor.Core
             CheckInitialized();
             // The registry install directory is consulted only while no location is set yet, and
             // then the result is kept for later calls.
-            if (string.IsNullOrEmpty(c2693c9dc24decdd37eb28c21176cf3c9))
+            if (string.IsNullOrEmpty(cachedETokenLocation))
             {
                 string eTokenDir = RegistrySettings.GetETokenInstallDir();
                 if (!string.IsNullOrEmpty(eTokenDir))
                 {
                     Logger.Log("Got eToken install dir from registry: " + eTokenDir + "; attaching executable name...");
-                    c2693c9dc24decdd37eb28c21176cf3c9 = Path.Combine(eTokenDir, Constants.FILE.ETOKEN_EXE);
+                    cachedETokenLocation = Path.Combine(eTokenDir, Constants.FILE.ETOKEN_EXE);
                 }
                 else
                 {
@@ -291,9 +291,9 @@ namespace QuameLor.Core
                 }
             }
 
-            if (!string.IsNullOrEmpty(c2693c9dc24decdd37eb28c21176cf3c9))
+            if (!string.IsNullOrEmpty(cachedETokenLocation))
             {
-                FileInfo info = new FileInfo(c2693c9dc24decdd37eb28c21176cf3c9);
+                FileInfo info = new FileInfo(cachedETokenLocation);
                 // A configured path whose file is missing yields null, but the stored path is kept
                 // and checked again next time.
                 if (!info.Exists)
@@ -697,7 +697,7 @@ namespace QuameLor.Core
         public static int LogMessageStart(string text, string caption, string buttons)
         {
             // The running number ties the logged start of a message to its logged result.
-            int msgId = ++c125362f38a50dc902c1bedc6e0e26db4;
+            int msgId = ++lastMessageId;
             Logger.Log(string.Format("Message {0} text: {1} caption: {2} buttons: {3}", msgId,
                 Ellipsize(text.Replace("\n", Constants.TextSymbols.GENERATED_NEWLINE_SHORT).Replace("\r", Constants.TextSymbols.GENERATED_NEWLINE_SHORT), 100, 1), caption, buttons));
             return msgId;
@@ -710,11 +710,11 @@ namespace QuameLor.Core
 
         public static DialogResult ShowMessage(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, bool forceShow = false)
         {
-            if (c93e7c582d8890295f17b75003d532662 != null)
+            if (showMessageHandler != null)
             {
                 // When the handler takes the message and forceShow is false, no box is shown and
                 // Cancel is returned.
-                if (c93e7c582d8890295f17b75003d532662(new StatusMessageData(owner, caption, text, buttons, icon, forceShow)))
+                if (showMessageHandler(new StatusMessageData(owner, caption, text, buttons, icon, forceShow)))
                 {
                     if (!forceShow)
                     {

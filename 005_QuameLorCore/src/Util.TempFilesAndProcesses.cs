@@ -73,7 +73,7 @@ namespace QuameLor.Core
         {
             // The timestamp is computed once per process and cached, so every temp file name and
             // the per-session "signer" subfolder share the same value for the whole session.
-            if (string.IsNullOrWhiteSpace(c7e2c991c3a062d258615b3fd202a3d99))
+            if (string.IsNullOrWhiteSpace(sessionTimestamp))
             {
                 StringBuilder sb = new StringBuilder();
 
@@ -99,12 +99,12 @@ namespace QuameLor.Core
                     sb.Append(new Random().Next(10000));
                 }
 
-                c7e2c991c3a062d258615b3fd202a3d99 = sb.ToString();
+                sessionTimestamp = sb.ToString();
 
-                Logger.Log("Timestamp for signer session: " + c7e2c991c3a062d258615b3fd202a3d99, Logger.Verbosity.DEFAULT);
+                Logger.Log("Timestamp for signer session: " + sessionTimestamp, Logger.Verbosity.DEFAULT);
             }
 
-            return c7e2c991c3a062d258615b3fd202a3d99;
+            return sessionTimestamp;
         }
 
         /// <summary>

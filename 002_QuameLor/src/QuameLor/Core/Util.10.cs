@@ -42,14 +42,14 @@ namespace QuameLor.Core
                 String tempStr = null;
 
                 // If we already did this, just get value from cache
-                if (!String.IsNullOrEmpty(c8a7da38d9de20bfc6c5807455219b931))
+                if (!String.IsNullOrEmpty(cachedHomeFolder))
                 {
                     try
                     {
                         Logger.Log("GetHomeFolder: HomeFolder was already initialized in this runtime, getting from cache");
                         if (!String.IsNullOrEmpty(desiredName))
                         {
-                            String newPath = System.IO.Path.Combine(c8a7da38d9de20bfc6c5807455219b931, StringOrEmpty(desiredName));
+                            String newPath = System.IO.Path.Combine(cachedHomeFolder, StringOrEmpty(desiredName));
                             Directory.CreateDirectory(newPath);
 
                             if (IsDirectoryWriteable(newPath))
@@ -57,7 +57,7 @@ namespace QuameLor.Core
                         }
                         else
                         {
-                            homeFolder = c8a7da38d9de20bfc6c5807455219b931;
+                            homeFolder = cachedHomeFolder;
                         }
 
                         return homeFolder;
@@ -96,7 +96,7 @@ namespace QuameLor.Core
                         {
                             Logger.Log("GetHomeFolder: Detected target folder write access, using this folder set homeFolder");
                             homeFolder = tempStr;
-                            if (String.IsNullOrEmpty(desiredName)) c8a7da38d9de20bfc6c5807455219b931 = homeFolder; // set cache only for home path, not for desiredName subpath
+                            if (String.IsNullOrEmpty(desiredName)) cachedHomeFolder = homeFolder; // set cache only for home path, not for desiredName subpath
                             break; // usable folder found, stop searching
                         }
                         Logger.Log("GetHomeFolder: No write access to existing target directory");
@@ -110,7 +110,7 @@ namespace QuameLor.Core
                             homeFolder = Directory.CreateDirectory(tempStr).FullName;
                             // A newly created folder is taken without the write check used for
                             // existing folders.
-                            if (String.IsNullOrEmpty(desiredName)) c8a7da38d9de20bfc6c5807455219b931 = homeFolder; // set cache only for home path, not for desiredName subpath
+                            if (String.IsNullOrEmpty(desiredName)) cachedHomeFolder = homeFolder; // set cache only for home path, not for desiredName subpath
 
                             break; // usable folder found, stop searching
                         }

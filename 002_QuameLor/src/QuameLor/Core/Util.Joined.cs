@@ -25,15 +25,15 @@ namespace QuameLor.Core
     {
         // Fields that the joined members use (the older copy names them without declaring them).
         /// <summary>Application data folder found by GetApplicationDataFolder.</summary>
-        private static string cc39d9b2b35ee93fa0f2bce57f5da1cfa;
+        private static string cachedApplicationDataFolder;
         /// <summary>eToken executable path found by GetETokenLocation.</summary>
-        private static string c2693c9dc24decdd37eb28c21176cf3c9;
+        private static string cachedETokenLocation;
         /// <summary>Number of the last message box logged by LogMessageStart.</summary>
-        private static int c125362f38a50dc902c1bedc6e0e26db4;
+        private static int lastMessageId;
         /// <summary>Handler that may take over ShowMessage (returns true when it did).</summary>
-        private static ShowMessageHandler c93e7c582d8890295f17b75003d532662;
+        private static ShowMessageHandler showMessageHandler;
         /// <summary>Timestamp of this signer session, made once by GetTempFileTimestamp.</summary>
-        private static string c7e2c991c3a062d258615b3fd202a3d99;
+        private static string sessionTimestamp;
         /// <summary>Whether GetTempFolder adds the application's own subfolder to the temp path.</summary>
         public static bool UseTempFolderSignerPart = true;
         /// <summary>Whether that subfolder is per session (with a timestamp).</summary>
@@ -287,7 +287,7 @@ namespace QuameLor.Core
             CheckInitialized();
             // The folder path is cached and worked out again only if it was never set or the
             // directory has since disappeared.
-            if (cc39d9b2b35ee93fa0f2bce57f5da1cfa == null || !Directory.Exists(cc39d9b2b35ee93fa0f2bce57f5da1cfa))
+            if (cachedApplicationDataFolder == null || !Directory.Exists(cachedApplicationDataFolder))
             {
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + Common.APP_NAME_SHORT + Path.DirectorySeparatorChar;
 
@@ -310,9 +310,9 @@ namespace QuameLor.Core
                 }
                 // A null fallback is cached as an empty string, so callers always receive a
                 // non-null value.
-                cc39d9b2b35ee93fa0f2bce57f5da1cfa = path ?? string.Empty;
+                cachedApplicationDataFolder = path ?? string.Empty;
             }
-            return cc39d9b2b35ee93fa0f2bce57f5da1cfa;
+            return cachedApplicationDataFolder;
         }
 
         public static string GetCallerHKCU()
@@ -459,13 +459,13 @@ namespace QuameLor.Core
             CheckInitialized();
             // The registry install directory is consulted only while no location is set yet, and
             // then the result is kept for later calls.
-            if (string.IsNullOrEmpty(c2693c9dc24decdd37eb28c21176cf3c9))
+            if (string.IsNullOrEmpty(cachedETokenLocation))
             {
                 string eTokenDir = RegistrySettings.GetETokenInstallDir();
                 if (!string.IsNullOrEmpty(eTokenDir))
                 {
                     Logger.Log("Got eToken install dir from registry: " + eTokenDir + "; attaching executable name...");
-                    c2693c9dc24decdd37eb28c21176cf3c9 = Path.Combine(eTokenDir, Constants.FILE.ETOKEN_EXE);
+                    cachedETokenLocation = Path.Combine(eTokenDir, Constants.FILE.ETOKEN_EXE);
                 }
                 else
                 {
@@ -473,9 +473,9 @@ namespace QuameLor.Core
                 }
             }
 
-            if (!string.IsNullOrEmpty(c2693c9dc24decdd37eb28c21176cf3c9))
+            if (!string.IsNullOrEmpty(cachedETokenLocation))
             {
-                FileInfo info = new FileInfo(c2693c9dc24decdd37eb28c21176cf3c9);
+                FileInfo info = new FileInfo(cachedETokenLocation);
                 // A configured path whose file is missing yields null, but the stored path is kept
                 // and checked again next time.
                 if (!info.Exists)
@@ -1181,7 +1181,7 @@ namespace QuameLor.Core
         public static int LogMessageStart(string text, string caption, string buttons)
         {
             // The running number ties the logged start of a message to its logged result.
-            int msgId = ++c125362f38a50dc902c1bedc6e0e26db4;
+            int msgId = ++lastMessageId;
             Logger.Log(string.Format("Message {0} text: {1} caption: {2} buttons: {3}", msgId,
                 Ellipsize(text.Replace("\n", Constants.TextSymbols.GENERATED_NEWLINE_SHORT).Replace("\r", Constants.TextSymbols.GENERATED_NEWLINE_SHORT), 100, 1), caption, buttons));
             return msgId;
@@ -1542,11 +1542,11 @@ namespace QuameLor.Core
 
         public static DialogResult ShowMessage(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, bool forceShow = false)
         {
-            if (c93e7c582d8890295f17b75003d532662 != null)
+            if (showMessageHandler != null)
             {
                 // When the handler takes the message and forceShow is false, no box is shown and
                 // Cancel is returned.
-                if (c93e7c582d8890295f17b75003d532662(new StatusMessageData(owner, caption, text, buttons, icon, forceShow)))
+                if (showMessageHandler(new StatusMessageData(owner, caption, text, buttons, icon, forceShow)))
                 {
                     if (!forceShow)
                     {
@@ -1761,7 +1761,7 @@ namespace QuameLor.Core
         {
             // The timestamp is computed once per process and cached, so every temp file name and
             // the per-session "signer" subfolder share the same value for the whole session.
-            if (string.IsNullOrWhiteSpace(c7e2c991c3a062d258615b3fd202a3d99))
+            if (string.IsNullOrWhiteSpace(sessionTimestamp))
             {
                 StringBuilder sb = new StringBuilder();
 
@@ -1787,12 +1787,12 @@ namespace QuameLor.Core
                     sb.Append(new Random().Next(10000));
                 }
 
-                c7e2c991c3a062d258615b3fd202a3d99 = sb.ToString();
+                sessionTimestamp = sb.ToString();
 
-                Logger.Log("Timestamp for signer session: " + c7e2c991c3a062d258615b3fd202a3d99, Logger.Verbosity.DEFAULT);
+                Logger.Log("Timestamp for signer session: " + sessionTimestamp, Logger.Verbosity.DEFAULT);
             }
 
-            return c7e2c991c3a062d258615b3fd202a3d99;
+            return sessionTimestamp;
         }
 
 
