@@ -2,7 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Security.Principal;
 // the obfuscated big-integer type of the primality check is not in the tree; System.Numerics.BigInteger takes its place
-using cb5a8c2c3c133ac26ff3fb632f9fe11f7 = System.Numerics.BigInteger;
+using System.Numerics;
 
 using QuameLor.Core.ASN1;
 using QuameLor.Core.ASN1.Model;
@@ -83,7 +83,7 @@ namespace A
 	}
 
     [CLSCompliant(false)]
-    internal delegate bool PrimalityCheck(cb5a8c2c3c133ac26ff3fb632f9fe11f7 bi, Confidence confidence);
+    internal delegate bool PrimalityCheck(BigInteger bi, Confidence confidence);
 
     internal enum SwitchState : uint
 	{
