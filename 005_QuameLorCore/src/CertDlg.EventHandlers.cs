@@ -29,10 +29,10 @@ namespace QuameLor.Core
         {
             try
             {
-                if (cc3a3028e212da9f9cb42f43c2cd11d94.SelectedIndices == null || cc3a3028e212da9f9cb42f43c2cd11d94.SelectedIndices.Count == 0)
+                if (certListView.SelectedIndices == null || certListView.SelectedIndices.Count == 0)
                     return;
 
-                ListViewItem lvItem = cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems[0];
+                ListViewItem lvItem = certListView.SelectedItems[0];
                 if (lvItem == null || lvItem.Tag == null)
                 {
                     Logger.Log("Selected cert has no Tag attached with it.", Logger.Verbosity.DEFAULT);
@@ -43,7 +43,7 @@ namespace QuameLor.Core
 
                 if (lvItem.Tag is QuameLor.Core.HSMService.PKCS11CertInfo2)
                 {
-                    if (c4c38be8a8d08978848242795af605577.Checked)
+                    if (visualizationCheckBox.Checked)
                     {
                         Logger.Log("Hardware cert & OnHardware Checked.", Logger.Verbosity.DEFAULT);
 
@@ -54,7 +54,7 @@ namespace QuameLor.Core
                 }
                 // Items drawn in the unavailable colour stay in the list but cannot be chosen
                 // while this flag is set.
-                if (c99522e2a58fefe703ec679c9ae13e9b3)
+                if (forceBluetoothListing)
                 {
                     if (lvItem.ForeColor == Constants.Colors.LVI_UNAVAILABLE)
                     {
@@ -63,21 +63,21 @@ namespace QuameLor.Core
                     }
                 }
 
-                UseTimeStamp = c993e7713b4a5a19150cf8f33da2a378c.Checked;
+                UseTimeStamp = timeStampCheckBox.Checked;
 
                 // A preset reason always wins and is also written into the combo box. Index 0
                 // means no reason was chosen, and index 1 means the custom reason when the flag
                 // allows it.
                 if (Options.ReasonCombo.PresetText != null)
-                    Reason = c5d2a483f3cc75b159808fc8b653d3a1e.Text = Options.ReasonCombo.PresetText;
-                else if (c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex == 1 && cae9f7bdb197c97bcd6c928472ac19fac)
+                    Reason = reasonComboBox.Text = Options.ReasonCombo.PresetText;
+                else if (reasonComboBox.SelectedIndex == 1 && allowCustomReason)
                     Reason = CertDlg.CustomReason;
-                else if (c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex > 0)
-                    Reason = (string)c5d2a483f3cc75b159808fc8b653d3a1e.SelectedItem;
+                else if (reasonComboBox.SelectedIndex > 0)
+                    Reason = (string)reasonComboBox.SelectedItem;
                 else
                     Reason = null;
 
-                Locality = cbcd59cb3bd6f2a63aba2ae3e2ffd4cce.Text;
+                Locality = localityTextBox.Text;
 
                 // PKCS11 => lvItem.Tag is QuameLor.Core.HSMService.PKCS11CertInfo2
                 // Local cert => lvItem.Tag is SBX509.TElX509Certificate
@@ -162,7 +162,7 @@ namespace QuameLor.Core
             // This runs only when the try block completes, so after an error the dialog stays
             // open. The early returns inside the try skip it
             // and leave the dialog open.
-            c787715d8b6da53a9cc1fae9a73d2ef1e = true;
+            isConfirmed = true;
 
             DialogResult = DialogResult.OK;
             Close();
@@ -177,16 +177,16 @@ namespace QuameLor.Core
         {
             bool autoclicked = false;
 
-            if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 == null)
+            if (hardwareCheckTimer == null)
             {
-                cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 = new System.Windows.Forms.Timer();
-                cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Tick += new EventHandler(delegate (Object ignored, EventArgs ignored2)
+                hardwareCheckTimer = new System.Windows.Forms.Timer();
+                hardwareCheckTimer.Tick += new EventHandler(delegate (Object ignored, EventArgs ignored2)
                 {
                     try
                     {
                         // The timer is stopped first so each arming produces exactly one tick.
-                        if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 != null)
-                            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Stop();
+                        if (hardwareCheckTimer != null)
+                            hardwareCheckTimer.Stop();
 
 
                         Logger.Log("eToken Checking", Logger.Verbosity.DEFAULT);
@@ -263,18 +263,18 @@ namespace QuameLor.Core
             }
 
 
-            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Interval = interval;
+            hardwareCheckTimer.Interval = interval;
             Logger.Log("enableOKButtonTimer.Start();", Logger.Verbosity.DEFAULT);
-            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Start();
+            hardwareCheckTimer.Start();
 
         }
 
         private void stop_Timer()
         {
-            if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 != null)
+            if (hardwareCheckTimer != null)
             {
-                if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Enabled)
-                    cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Stop();
+                if (hardwareCheckTimer.Enabled)
+                    hardwareCheckTimer.Stop();
             }
         }
 
@@ -340,10 +340,10 @@ namespace QuameLor.Core
                 Logger.Log("Configuration", Logger.Verbosity.DEFAULT);
 
                 // The Windows store is opened lazily and kept for later calls.
-                if (c3d283db970751bcedd5f7e5818e9dd9c == null)
-                    c3d283db970751bcedd5f7e5818e9dd9c = CreateWinCertStorage(true, true, true);
+                if (winCertStorage == null)
+                    winCertStorage = CreateWinCertStorage(true, true, true);
 
-                TElX509CertificateChain chain = this.c3d283db970751bcedd5f7e5818e9dd9c.BuildChain(certificate);
+                TElX509CertificateChain chain = this.winCertStorage.BuildChain(certificate);
                 for (int i = 0; i < chain.Count; i++)
                 {
                     SBX509.TElX509Certificate chainElement = chain.Certificates[i];
@@ -400,24 +400,24 @@ namespace QuameLor.Core
 
             // Both counters are reset for each load. The hardware counter on line 415 is not reset
             // here.
-            c25377570f31eb6c9c6c94668bad9da78 = 0;
-            cf836d332c3769b71c5260a0ea56edb8b = 0;
+            filteredCount = 0;
+            qscdCount = 0;
 
-            c3d283db970751bcedd5f7e5818e9dd9c = CreateWinCertStorage(true, true, true);
+            winCertStorage = CreateWinCertStorage(true, true, true);
 
-            Logger.Log("Creating certs in certdlg box from numCerts / ShowValidCertificatesOnly: " + c3d283db970751bcedd5f7e5818e9dd9c.Count + ", " + (Options.ShowValidCertificatesOnly ? "yes" : ""), Logger.Verbosity.DEFAULT);
+            Logger.Log("Creating certs in certdlg box from numCerts / ShowValidCertificatesOnly: " + winCertStorage.Count + ", " + (Options.ShowValidCertificatesOnly ? "yes" : ""), Logger.Verbosity.DEFAULT);
 
-            if (c3d283db970751bcedd5f7e5818e9dd9c.Count > 0)
+            if (winCertStorage.Count > 0)
             {
                 TElX509Certificate cert = null;
 
                 bool borkedWinCert = false;
 
-                for (int index = 0; index < c3d283db970751bcedd5f7e5818e9dd9c.Count; index++)
+                for (int index = 0; index < winCertStorage.Count; index++)
                 {
                     try
                     {
-                        cert = c3d283db970751bcedd5f7e5818e9dd9c.Certificates[index];
+                        cert = winCertStorage.Certificates[index];
 
                         if (cert == null)
                         {
@@ -428,12 +428,12 @@ namespace QuameLor.Core
                         bool qscd = false;
                         bool nonqscdHardware = false;
 
-                        if (!IsSuitableCertificate(ref cert, c12c88b93ff9218170bc91208a255cb26, c5f90403fa3916159bab15dc3835d3c8b, Options.ShowValidCertificatesOnly, Options.CertType, Options.ShowSelfSignedCertificates, out borkedWinCert))
+                        if (!IsSuitableCertificate(ref cert, pelderiaFilter, webApiFilter, Options.ShowValidCertificatesOnly, Options.CertType, Options.ShowSelfSignedCertificates, out borkedWinCert))
                         {
                             // Unsuitable certificates are skipped. Only those flagged as broken
                             // Windows entries are counted.
                             if (borkedWinCert)
-                                c25377570f31eb6c9c6c94668bad9da78++;
+                                filteredCount++;
                             continue;
                         }
 
@@ -461,14 +461,14 @@ namespace QuameLor.Core
                         {
                             lviItem.ForeColor = Constants.Colors.LVI_QSCD;
 
-                            cf836d332c3769b71c5260a0ea56edb8b++;
+                            qscdCount++;
                             qscd = true;
                         }
                         else if (cert.IsOnHardware(out bool dummy))
                         {
                             lviItem.ForeColor = Constants.Colors.LVI_NONQSCD;
 
-                            c0362494c2e6a98624c2ab864553e1f71++;
+                            nonQscdCount++;
                             nonqscdHardware = true;
                         }
 
@@ -489,11 +489,11 @@ namespace QuameLor.Core
                             "; DU key usage: " + du.ToString() + "; Signing + QSCD: " + qscd.ToString() + "; Signing + NONQSCD + Hardware: " + nonqscdHardware.ToString(), Logger.Verbosity.DEFAULT);
 
                         // preselect the certificate in certdlg box if already selected in sign document box
-                        if (!string.IsNullOrWhiteSpace(c9bc9fc720753cfbde36a76933f28a449))
+                        if (!string.IsNullOrWhiteSpace(profileCertificateHash))
                         {
                             // The match uses the certificate ID, so the entry already chosen in
                             // the signing box shows up preselected. A blank ID selects nothing.
-                            if (c9bc9fc720753cfbde36a76933f28a449.Equals(cert.CreateCertificateID()))
+                            if (profileCertificateHash.Equals(cert.CreateCertificateID()))
                             {
                                 lviItem.Selected = true;
                             }

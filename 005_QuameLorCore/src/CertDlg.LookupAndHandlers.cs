@@ -100,8 +100,8 @@ namespace QuameLor.Core
                 // Self-signed detection needs the shared validator. Its result is written into
                 // fields on the class, not into locals, so concurrent calls to this static method
                 // share that state.
-                c716179ae1f1083a4b815545284d308d4.Validate(cert, ref c0b448103b499b61e86ac442fcca6972f, ref c879ed30a0221f401e4575b2c0db9d288);
-                if (c0b448103b499b61e86ac442fcca6972f == TSBCertificateValidity.cvSelfSigned)
+                certValidator.Validate(cert, ref mValidity, ref validityReason);
+                if (mValidity == TSBCertificateValidity.cvSelfSigned)
                 {
                     Util.LogCertificateExclusionReason(cert, "self-signed certificate");
                     return false;
@@ -400,17 +400,17 @@ namespace QuameLor.Core
                 {
                     // The file dialog is created once and reused. FileName is cleared on each use
                     // so a previous choice is not preselected.
-                    if (caa89486fe7bf2c7f12068c63d3930f45 == null)
-                        caa89486fe7bf2c7f12068c63d3930f45 = new OpenFileDialog
+                    if (certFileDialog == null)
+                        certFileDialog = new OpenFileDialog
                         {
                             Title = Resources.FileDialog_Title_Open_SelectCertificate,
                             Filter = Resources.FileDialog_PKCS12 + @"|*.pfx;*.p12"
                         };
-                    caa89486fe7bf2c7f12068c63d3930f45.FileName = "";
-                    if (caa89486fe7bf2c7f12068c63d3930f45.ShowDialog(this) == DialogResult.OK)
+                    certFileDialog.FileName = "";
+                    if (certFileDialog.ShowDialog(this) == DialogResult.OK)
                     {
                         Logger.Log("Starting SysCertImporter", Logger.Verbosity.DEFAULT);
-                        var sync = Util.RunSystemCertImporter(caa89486fe7bf2c7f12068c63d3930f45.FileName, this.Handle);
+                        var sync = Util.RunSystemCertImporter(certFileDialog.FileName, this.Handle);
 
                         // When the importer completes asynchronously, the list is not refreshed
                         // here.
@@ -441,8 +441,8 @@ namespace QuameLor.Core
         {
             // The reason controls follow the checkbox. The image control additionally requires
             // that image changes are allowed.
-            cab7391db49a55a75ae249ba406149b4b.Enabled = ca1b3f7a6f37a1a2c17029f2bf316c099.Enabled = c4c38be8a8d08978848242795af605577.Checked;
-            c6a4ba9f0954cc50909a9a2e64f01f052.Enabled = c4c38be8a8d08978848242795af605577.Checked && Options.AllowImageChange;
+            addTextCheckBox.Enabled = editTextButton.Enabled = visualizationCheckBox.Checked;
+            iconPictureBox.Enabled = visualizationCheckBox.Checked && Options.AllowImageChange;
         }
 
         /// <summary>
@@ -458,7 +458,7 @@ namespace QuameLor.Core
                 return;
             }
 
-            if (c993e7713b4a5a19150cf8f33da2a378c.Checked)
+            if (timeStampCheckBox.Checked)
             {
                 //if integration specifies to check valid subscription
                 if (Callbacks.OnCheckValidSubscription != null)
@@ -468,7 +468,7 @@ namespace QuameLor.Core
                     if (!Callbacks.OnCheckValidSubscription(Common.UserData.GetSignerSubscriptionMode(), true, this))
                     {
                         //subscription is not valid
-                        this.c993e7713b4a5a19150cf8f33da2a378c.Checked = false;
+                        this.timeStampCheckBox.Checked = false;
                     }
                 }
 
@@ -476,7 +476,7 @@ namespace QuameLor.Core
                 if (!Util.IsWSEnabledForCurrentAccount())
                 {
                     //cert is not available - uncheck box and display message
-                    this.c993e7713b4a5a19150cf8f33da2a378c.Checked = false;
+                    this.timeStampCheckBox.Checked = false;
                     Util.DisplayNotRegisteredWarning(this);
                 }
             }
@@ -489,7 +489,7 @@ namespace QuameLor.Core
         /// <param name="e"></param>
         private void btn_preview_Click(object sender, EventArgs e)
         {
-            var preview = new SignDataPreviewDlg(c92aa83e39b1c9b93d74220b1a948499b);
+            var preview = new SignDataPreviewDlg(CertificateBytes);
             preview.ShowDialog(this);
         }
 
@@ -500,7 +500,7 @@ namespace QuameLor.Core
         /// <param name="e"></param>
         private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
-            cb756a4d5e42688e07d7d2bf133207ef1.Enabled = c5d2a483f3cc75b159808fc8b653d3a1e.Enabled;
+            reasonLabel.Enabled = reasonComboBox.Enabled;
         }
 
         /// <summary>
@@ -512,9 +512,9 @@ namespace QuameLor.Core
         {
             // Index 1 is the custom "Other" entry. The custom reason is only asked for when the
             // dialog allows it, and the flag checked next suppresses the prompt once.
-            if (c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex == 1 && cae9f7bdb197c97bcd6c928472ac19fac)
+            if (reasonComboBox.SelectedIndex == 1 && allowCustomReason)
             {
-                if (!c554717088a7b000c5de770413fb7d820)
+                if (!ReasonComboDefaulted)
                 {
                     string reason = null;
                     if (Callbacks.OnCertDlgCustomReason != null)
@@ -536,8 +536,8 @@ namespace QuameLor.Core
                         // With no reason supplied, the previous selection is restored. Setting
                         // SelectedIndex re-enters this handler, so the stored index is written
                         // again after it returns.
-                        c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex = ca89b52bde0fd6771b441506abf0b8e96;
-                        ca89b52bde0fd6771b441506abf0b8e96 = c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex;
+                        reasonComboBox.SelectedIndex = previousSelectedIndex;
+                        previousSelectedIndex = reasonComboBox.SelectedIndex;
                         return;
                     }
                 }
@@ -546,13 +546,13 @@ namespace QuameLor.Core
 
             // Records the accepted selection so a later cancelled custom reason can revert to it,
             // and clears the one-shot suppression flag.
-            ca89b52bde0fd6771b441506abf0b8e96 = c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex;
-            c554717088a7b000c5de770413fb7d820 = false;
+            previousSelectedIndex = reasonComboBox.SelectedIndex;
+            ReasonComboDefaulted = false;
         }
 
         private void listView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            cc3a3028e212da9f9cb42f43c2cd11d94.ColumnClicked(e);
+            certListView.ColumnClicked(e);
         }
 
         /// <summary>
@@ -569,9 +569,9 @@ namespace QuameLor.Core
         // Open in new Window when clicked
         private void listView1_DoubleClick(object sender, EventArgs e)
         {
-            if (cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems != null && cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems.Count > 0)
+            if (certListView.SelectedItems != null && certListView.SelectedItems.Count > 0)
             {
-                ListViewItem item = cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems[0];
+                ListViewItem item = certListView.SelectedItems[0];
                 if (item == null || item.Tag == null)
                 {
                     Logger.Log("Cert tag is empty", Logger.Verbosity.DEFAULT);
@@ -602,7 +602,7 @@ namespace QuameLor.Core
         {
             if (!Options.ShowVisualImagePreview)
             {
-                c6a4ba9f0954cc50909a9a2e64f01f052.Visible = false;
+                iconPictureBox.Visible = false;
                 return;
             }
 
@@ -610,11 +610,11 @@ namespace QuameLor.Core
             {
                 // An image path from the current profile takes priority over the user's default
                 // image, and the embedded resource is the last fallback.
-                if (c19f05621246c1183fc2d26f5fc2dc6ac != null)
+                if (signingProfile != null)
                 {
-                    if (!String.IsNullOrWhiteSpace(c19f05621246c1183fc2d26f5fc2dc6ac.SignatureImageFilePath))
+                    if (!String.IsNullOrWhiteSpace(signingProfile.SignatureImageFilePath))
                     {
-                        VisualSignatureImage = c6a4ba9f0954cc50909a9a2e64f01f052.ImageLocation = c19f05621246c1183fc2d26f5fc2dc6ac.SignatureImageFilePath;
+                        VisualSignatureImage = iconPictureBox.ImageLocation = signingProfile.SignatureImageFilePath;
                         return;
                     }
                 }
@@ -622,7 +622,7 @@ namespace QuameLor.Core
                 //the user has the default signature set
                 if (Common.UserData != null && !String.IsNullOrEmpty(Common.UserData.SigImagePath) && File.Exists(Common.UserData.SigImagePath))
                 {
-                    c6a4ba9f0954cc50909a9a2e64f01f052.ImageLocation = Common.UserData.SigImagePath;
+                    iconPictureBox.ImageLocation = Common.UserData.SigImagePath;
                 }
                 else {
                     VisualSignatureImageFromResources();
@@ -651,11 +651,11 @@ namespace QuameLor.Core
                     {
                         Image tinyImage = loadedImage.GetThumbnailImage(128, 128, () => false, IntPtr.Zero);
 
-                        c6a4ba9f0954cc50909a9a2e64f01f052.Image = tinyImage ?? loadedImage;
+                        iconPictureBox.Image = tinyImage ?? loadedImage;
                     }
                     else
                     {
-                        c6a4ba9f0954cc50909a9a2e64f01f052.Image = loadedImage;
+                        iconPictureBox.Image = loadedImage;
                     }
                 }
             }
@@ -691,11 +691,11 @@ namespace QuameLor.Core
                                 }
                                 Image tinyImage = loadedImage.GetThumbnailImage(width, height, () => false, IntPtr.Zero);
 
-                                c6a4ba9f0954cc50909a9a2e64f01f052.Image = tinyImage ?? loadedImage;
+                                iconPictureBox.Image = tinyImage ?? loadedImage;
                             }
                             else
                             {
-                                c6a4ba9f0954cc50909a9a2e64f01f052.Image = loadedImage;
+                                iconPictureBox.Image = loadedImage;
                             }
                         }
                     }
@@ -703,7 +703,7 @@ namespace QuameLor.Core
                 else
                 {
                     // A missing or blank path clears the preview instead of keeping the old image.
-                    c6a4ba9f0954cc50909a9a2e64f01f052.Image = null;
+                    iconPictureBox.Image = null;
                 }
             }
             catch (Exception ex)
@@ -719,28 +719,28 @@ namespace QuameLor.Core
         /// <param name="e"></param>
         private void CertDlg_FormClosing(object sender, FormClosingEventArgs e)
         {
-            Logger.Log("Closing..." + e.CloseReason + " / " + DialogResult + " / " + c787715d8b6da53a9cc1fae9a73d2ef1e, Logger.Verbosity.DEFAULT);
+            Logger.Log("Closing..." + e.CloseReason + " / " + DialogResult + " / " + isConfirmed, Logger.Verbosity.DEFAULT);
             //save checkbox state
-            cccf7738df6026de8b9752f7e00296127 = c4c38be8a8d08978848242795af605577.GetConf();
+            pendingCheckBoxOptions = visualizationCheckBox.GetConf();
 
             // CloseReason.None covers closes made by code, including Close from the cancel button.
             // The flag distinguishes an explicit cancel from other closes.
             if (e.CloseReason == CloseReason.None)
             {
-                if (!c787715d8b6da53a9cc1fae9a73d2ef1e)
+                if (!isConfirmed)
                 {
                     WasClosedPrematurely = true;
                     Logger.Log("User closed dialog", Logger.Verbosity.DEFAULT);
                 }
             }
 
-            if (ceba4917e860adf1017074a08737ba579 != null)
+            if (eTokenPipe != null)
             {
                 Logger.Log("Killing the eToken", Logger.Verbosity.DEFAULT);
                 // The eToken process is terminated and the field cleared, so a repeated closing
                 // event will not terminate it twice.
-                ceba4917e860adf1017074a08737ba579.Terminate();
-                ceba4917e860adf1017074a08737ba579 = null;
+                eTokenPipe.Terminate();
+                eTokenPipe = null;
             }
         }
 
@@ -758,7 +758,7 @@ namespace QuameLor.Core
         {
             // Marks the close as an intentional cancel so the closing handler does not flag it as
             // premature.
-            c787715d8b6da53a9cc1fae9a73d2ef1e = true;
+            isConfirmed = true;
             DialogResult = DialogResult.None;
             Close();
         }        
@@ -772,7 +772,7 @@ namespace QuameLor.Core
         private void btnActionNext_Click(object sender, EventArgs e)
         {
             // Widens the list to every certificate type before refreshing.
-            c9abb9933fb64ee835b7618d0d68b5ee8 = true;
+            allTypesRequested = true;
             Options.CertType = CertDlgOptions.CertificateType.All; 
 
             this.RefreshCertificateList(null, null);
@@ -784,11 +784,11 @@ namespace QuameLor.Core
 
         private void contextMenuStrip1_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            if (e.ClickedItem.Equals(c26c22fb6778723ffc590b930f0022584))
+            if (e.ClickedItem.Equals(viewCertMenuItem))
             {
                 // The context menu is closed before the details window opens. Passing null is fine
                 // because the double-click handler ignores its arguments.
-                c8c17050a9b9b1b10e2aaecf1ff06c744.Close();
+                listContextMenu.Close();
                 listView1_DoubleClick(null, null);
             }
         }

@@ -33,30 +33,30 @@ namespace QuameLor.Core
             Text = Resources.CertDlg_Title_SigningProfile;
             if (profile != null)
             {
-                c19f05621246c1183fc2d26f5fc2dc6ac = profile;
+                signingProfile = profile;
                 // The text edit dialog is created here for this profile, so BtnVisEdit_Click
                 // reuses it instead of creating one without it.
-                c6580406fae2bbff0e0b4c92f117d4023 = new VisualSignatureTextEditDlg(c19f05621246c1183fc2d26f5fc2dc6ac);
-                ccf0941cb2c7f0d4b85a6fc4fa23d8ac5.Text = Resources.BtnApply;
-                c993e7713b4a5a19150cf8f33da2a378c.Checked = c19f05621246c1183fc2d26f5fc2dc6ac.AddTimeStamp;
-                c4c38be8a8d08978848242795af605577.Checked = c19f05621246c1183fc2d26f5fc2dc6ac.Visualize;
-                c9bc9fc720753cfbde36a76933f28a449 = c19f05621246c1183fc2d26f5fc2dc6ac.CertificateHash;
-                if (!string.IsNullOrWhiteSpace(c19f05621246c1183fc2d26f5fc2dc6ac.Reason))
+                visualSignatureEditor = new VisualSignatureTextEditDlg(signingProfile);
+                selectButton.Text = Resources.BtnApply;
+                timeStampCheckBox.Checked = signingProfile.AddTimeStamp;
+                visualizationCheckBox.Checked = signingProfile.Visualize;
+                profileCertificateHash = signingProfile.CertificateHash;
+                if (!string.IsNullOrWhiteSpace(signingProfile.Reason))
                 {
                     bool isReasonInCombobox = false;
                     // The start index skips the leading combobox entries: one when the flag is
                     // false, two when it is true (for example 3 items with the flag set scans only
                     // index 2). Reasons already present from index 1 or 2 onward are matched by
                     // exact, case-sensitive text.
-                    for (int i = cae9f7bdb197c97bcd6c928472ac19fac ? 2 : 1; i < c5d2a483f3cc75b159808fc8b653d3a1e.Items.Count; ++i)
+                    for (int i = allowCustomReason ? 2 : 1; i < reasonComboBox.Items.Count; ++i)
                     {
-                        if (c5d2a483f3cc75b159808fc8b653d3a1e.Items[i].ToString().Equals(c19f05621246c1183fc2d26f5fc2dc6ac.Reason))
+                        if (reasonComboBox.Items[i].ToString().Equals(signingProfile.Reason))
                         {
                             // The flag is raised before changing SelectedIndex so that the
                             // selection-change handling can tell this programmatic selection apart
                             // from a user choice.
-                            c554717088a7b000c5de770413fb7d820 = true;
-                            c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex = i;
+                            ReasonComboDefaulted = true;
+                            reasonComboBox.SelectedIndex = i;
                             isReasonInCombobox = true;
                             break;
                         }
@@ -64,27 +64,27 @@ namespace QuameLor.Core
 
                     if (!isReasonInCombobox)
                     {
-                        c554717088a7b000c5de770413fb7d820 = true;
+                        ReasonComboDefaulted = true;
                         // When the flag is set, index 1 is selected and the profile reason is kept
                         // only in CustomReason; otherwise the reason is inserted as a new item at
                         // index 1 and selected.
-                        if (cae9f7bdb197c97bcd6c928472ac19fac)
+                        if (allowCustomReason)
                         {
-                            c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex = 1;
+                            reasonComboBox.SelectedIndex = 1;
                         }
                         else
                         {
-                            c5d2a483f3cc75b159808fc8b653d3a1e.Items.Insert(1, c19f05621246c1183fc2d26f5fc2dc6ac.Reason);
-                            c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex = 1;
+                            reasonComboBox.Items.Insert(1, signingProfile.Reason);
+                            reasonComboBox.SelectedIndex = 1;
                         }
 
-                        CustomReason = c19f05621246c1183fc2d26f5fc2dc6ac.Reason;
+                        CustomReason = signingProfile.Reason;
                     }
                 }
                 // The flag is cleared on every path, including when the profile has no reason, so
                 // later selection changes are treated as user actions again.
-                c554717088a7b000c5de770413fb7d820 = false;
-                cbcd59cb3bd6f2a63aba2ae3e2ffd4cce.Text = c19f05621246c1183fc2d26f5fc2dc6ac.Location;
+                ReasonComboDefaulted = false;
+                localityTextBox.Text = signingProfile.Location;
             }
         }
 
@@ -93,7 +93,7 @@ namespace QuameLor.Core
             // A file picker is offered only in these configurations or once a profile is loaded;
             // every other configuration goes through the preview callback instead.
             if (Options.Configuration == DialogConfiguration.PDFVisualWebAPI || // Remote signing scenario, where visual signature (if any) is already prepared
-                Options.Configuration == DialogConfiguration.SigningProfile || c19f05621246c1183fc2d26f5fc2dc6ac != null)
+                Options.Configuration == DialogConfiguration.SigningProfile || signingProfile != null)
             {
                 var ofd = new OpenFileDialog()
                 {
@@ -136,10 +136,10 @@ namespace QuameLor.Core
             // the current image is not already the default file, compared case-insensitively.
             if (e.Button == MouseButtons.Right && Options.Configuration == DialogConfiguration.SigningProfile)
             {
-                cf9d5ed0249888081f247e5c4a2f3bfae.Enabled = !string.IsNullOrEmpty(VisualSignatureImage);
-                c408e2d4d1e3e361d2f9012038d186f3c.Enabled = string.IsNullOrEmpty(VisualSignatureImage) || !VisualSignatureImage.Equals(Util.GetDefaultSignatureImageFileFromResources(), StringComparison.OrdinalIgnoreCase);
+                userImageMenuItem.Enabled = !string.IsNullOrEmpty(VisualSignatureImage);
+                defaultImageMenuItem.Enabled = string.IsNullOrEmpty(VisualSignatureImage) || !VisualSignatureImage.Equals(Util.GetDefaultSignatureImageFileFromResources(), StringComparison.OrdinalIgnoreCase);
 
-                ce27425c9c701765caacb4dd4a6d4fbaa.Show(Cursor.Position);
+                imageContextMenu.Show(Cursor.Position);
             }
         }
 
@@ -192,7 +192,7 @@ namespace QuameLor.Core
         {
             // Clicking the filter that is already checked does nothing, which avoids needless
             // reloading of the list; the same rule holds for the other type filters.
-            if (ced3201763c641b9fbe08da50328ab0e7.Checked)
+            if (allTypesMenuItem.Checked)
             {
                 return;
             }
@@ -204,7 +204,7 @@ namespace QuameLor.Core
 
         private void CertSign_Click(object sender, EventArgs e)
         {
-            if (c0100ac3faf1c9974e33007d2c6347acf.Checked)
+            if (qualifiedSigningMenuItem.Checked)
             {
                 return;
             }
@@ -215,17 +215,17 @@ namespace QuameLor.Core
         private void UsedCertificateFilter_Click(object sender, EventArgs e)
         {
             // The dialog is shown only when at least one of the two filter sources exists.
-            if (c12c88b93ff9218170bc91208a255cb26 == null && c5f90403fa3916159bab15dc3835d3c8b == null)
+            if (pelderiaFilter == null && webApiFilter == null)
             {
                 return;
             }
 
-            var result = new UsedCertFilterDlg(c12c88b93ff9218170bc91208a255cb26, c5f90403fa3916159bab15dc3835d3c8b).ShowDialog(this);
+            var result = new UsedCertFilterDlg(pelderiaFilter, webApiFilter).ShowDialog(this);
         }
 
         private void CertPublic_Click(object sender, EventArgs e)
         {
-            if (cc8c19baca225f13b899d5a9cb99246eb.Checked)
+            if (publicMenuItem.Checked)
             {
                 return;
             }
@@ -237,42 +237,42 @@ namespace QuameLor.Core
         {
             if (e.Button == MouseButtons.Right)
             {
-                if (cc3a3028e212da9f9cb42f43c2cd11d94.FocusedItem != null && cc3a3028e212da9f9cb42f43c2cd11d94.FocusedItem.Bounds.Contains(e.Location))
+                if (certListView.FocusedItem != null && certListView.FocusedItem.Bounds.Contains(e.Location))
                 {
                     // Export or print is enabled only for certificate types it can handle; a
                     // Bluetooth certificate also needs a live connection, which is checked at
                     // click time.
-                    var isCertSB = cc3a3028e212da9f9cb42f43c2cd11d94.FocusedItem.Tag is TElX509Certificate;
-                    var isCertHSM = cc3a3028e212da9f9cb42f43c2cd11d94.FocusedItem.Tag is PKCS11CertInfo2;
-                    var isCertBluetooth = cc3a3028e212da9f9cb42f43c2cd11d94.FocusedItem.Tag is BTCertificateInfo && Callbacks.OnBTGetConnected();
+                    var isCertSB = certListView.FocusedItem.Tag is TElX509Certificate;
+                    var isCertHSM = certListView.FocusedItem.Tag is PKCS11CertInfo2;
+                    var isCertBluetooth = certListView.FocusedItem.Tag is BTCertificateInfo && Callbacks.OnBTGetConnected();
 
-                    c26c22fb6778723ffc590b930f0022584.Enabled = isCertSB || isCertHSM || isCertBluetooth;
+                    viewCertMenuItem.Enabled = isCertSB || isCertHSM || isCertBluetooth;
                     c5bc88f032578f89faf048da11bc2c67a.Enabled = true;
-                    c8c17050a9b9b1b10e2aaecf1ff06c744.Show(Cursor.Position);
+                    listContextMenu.Show(Cursor.Position);
                 }
                 else
                 {
-                    c26c22fb6778723ffc590b930f0022584.Enabled = false;
-                    c8c17050a9b9b1b10e2aaecf1ff06c744.Show(Cursor.Position);
+                    viewCertMenuItem.Enabled = false;
+                    listContextMenu.Show(Cursor.Position);
                 }
             }
         }
 
         void ckUseVisualSignature_CheckedChanged(object sender, EventArgs e)
         {
-            ca1b3f7a6f37a1a2c17029f2bf316c099.Enabled = cab7391db49a55a75ae249ba406149b4b.Checked;
+            editTextButton.Enabled = addTextCheckBox.Checked;
         }
 
         void BtnVisEdit_Click(object sender, EventArgs e)
         {
-            if (c6580406fae2bbff0e0b4c92f117d4023 == null)
+            if (visualSignatureEditor == null)
             {
-                c6580406fae2bbff0e0b4c92f117d4023 = new VisualSignatureTextEditDlg(c19f05621246c1183fc2d26f5fc2dc6ac);
+                visualSignatureEditor = new VisualSignatureTextEditDlg(signingProfile);
             }
 
-            if (c6580406fae2bbff0e0b4c92f117d4023.ShowDialog(this) == DialogResult.OK)
+            if (visualSignatureEditor.ShowDialog(this) == DialogResult.OK)
             {
-                VisualizationText = c6580406fae2bbff0e0b4c92f117d4023.VisualizationText;
+                VisualizationText = visualSignatureEditor.VisualizationText;
             }
         }
 

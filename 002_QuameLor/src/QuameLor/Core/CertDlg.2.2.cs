@@ -29,14 +29,14 @@ namespace QuameLor.Core
             }
             ConfigureForWindowMode();
             // This holds a right edge, not a width.
-            int buttonWidth = this.c391e7dfee5c1f827be0b934769318465.Right;
-            // Example: cb756a4d5e42688e07d7d2bf133207ef1 at Left 10 with Width 100 puts
-            // c5d2a483f3cc75b159808fc8b653d3a1e at 130. If c391e7dfee5c1f827be0b934769318465 has
+            int buttonWidth = this.dismissButton.Right;
+            // Example: reasonLabel at Left 10 with Width 100 puts
+            // reasonComboBox at 130. If dismissButton has
             // Right 400, its width becomes 400 - 130 + 2 = 272.
-            this.c5d2a483f3cc75b159808fc8b653d3a1e.Left = this.cb756a4d5e42688e07d7d2bf133207ef1.Left + this.cb756a4d5e42688e07d7d2bf133207ef1.Width + 20;
-            this.c5d2a483f3cc75b159808fc8b653d3a1e.Width = buttonWidth - this.c5d2a483f3cc75b159808fc8b653d3a1e.Left + 2;
+            this.reasonComboBox.Left = this.reasonLabel.Left + this.reasonLabel.Width + 20;
+            this.reasonComboBox.Width = buttonWidth - this.reasonComboBox.Left + 2;
             // Shifted 3 px left so the borders of the two controls line up.
-            cbcd59cb3bd6f2a63aba2ae3e2ffd4cce.Left = c5d2a483f3cc75b159808fc8b653d3a1e.Left - 3; //borders
+            localityTextBox.Left = reasonComboBox.Left - 3; //borders
             this.Form1_Load(sender, ev);
         }
 
@@ -44,31 +44,31 @@ namespace QuameLor.Core
         {
             // Enabled only when exactly one item is selected; no selection or several selections
             // disable it.
-            ccf0941cb2c7f0d4b85a6fc4fa23d8ac5.Enabled = cc3a3028e212da9f9cb42f43c2cd11d94.SelectedIndices?.Count == 1;
+            selectButton.Enabled = certListView.SelectedIndices?.Count == 1;
 
-            if (cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems.Count > 0)
+            if (certListView.SelectedItems.Count > 0)
             {
-                ListViewItem li = cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems[0];
+                ListViewItem li = certListView.SelectedItems[0];
                 if (li?.Tag == null) return;
 
                 // Pending values are applied on the first selection that has a Tag and then
                 // cleared, so later selections don't apply them again.
-                if (cccf7738df6026de8b9752f7e00296127 != null)
+                if (pendingCheckBoxOptions != null)
                 {
-                    c4c38be8a8d08978848242795af605577.SetConf(cccf7738df6026de8b9752f7e00296127);
-                    cccf7738df6026de8b9752f7e00296127 = null;
+                    visualizationCheckBox.SetConf(pendingCheckBoxOptions);
+                    pendingCheckBoxOptions = null;
                 }
 
-                if (cb40aba4c0f8c7740d5f7544caf5bf4c8.HasValue)
+                if (pendingReasonEnabled.HasValue)
                 {
-                    c5d2a483f3cc75b159808fc8b653d3a1e.Enabled = cb40aba4c0f8c7740d5f7544caf5bf4c8.Value;
-                    cb40aba4c0f8c7740d5f7544caf5bf4c8 = null;
+                    reasonComboBox.Enabled = pendingReasonEnabled.Value;
+                    pendingReasonEnabled = null;
                 }
 
-                if (c49f0aea804cb70da522dbe8de3c08abe.HasValue)
+                if (allowShowAllOverride.HasValue)
                 {
-                    cd08a6d39dab43f02cb72eb4321176b8d.Enabled = c49f0aea804cb70da522dbe8de3c08abe.Value;
-                    c49f0aea804cb70da522dbe8de3c08abe = null;
+                    localityPanel.Enabled = allowShowAllOverride.Value;
+                    allowShowAllOverride = null;
                 }
             }
 
@@ -77,9 +77,9 @@ namespace QuameLor.Core
         {
             try
             {
-                if (cc3a3028e212da9f9cb42f43c2cd11d94.SelectedIndices == null || cc3a3028e212da9f9cb42f43c2cd11d94.SelectedIndices.Count == 0) return;
+                if (certListView.SelectedIndices == null || certListView.SelectedIndices.Count == 0) return;
 
-                ListViewItem selectedItem = cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems[0];
+                ListViewItem selectedItem = certListView.SelectedItems[0];
 
                 if (selectedItem == null || selectedItem.Tag == null)
                 {
@@ -90,11 +90,11 @@ namespace QuameLor.Core
 
                 Logger.Log(@"selected certificate: " + selectedItem.Text + @"""", Logger.Verbosity.DEFAULT);
 
-                // A PKCS11CertInfo2 entry is refused while c4c38be8a8d08978848242795af605577 is
+                // A PKCS11CertInfo2 entry is refused while visualizationCheckBox is
                 // checked.
                 if (selectedItem.Tag is PKCS11CertInfo2)
                 {
-                    if (this.c4c38be8a8d08978848242795af605577.Checked)
+                    if (this.visualizationCheckBox.Checked)
                     {
                         Logger.Log("clicked VIS, but hsm cert is selected", Logger.Verbosity.DEFAULT);
                         DialogResult ds = Util.ShowMessage(this, Resources.Warning_VisualizationNotAvailableForSelectedCertificate, Resources.Warning, MessageBoxButtons.OK,
@@ -103,10 +103,10 @@ namespace QuameLor.Core
                     }
                 }
 
-                if (c99522e2a58fefe703ec679c9ae13e9b3)
+                if (forceBluetoothListing)
                 {
                     // Items drawn in LVI_UNAVAILABLE are refused only when
-                    // c99522e2a58fefe703ec679c9ae13e9b3 is set.
+                    // forceBluetoothListing is set.
                     if (selectedItem.ForeColor == Constants.Colors.LVI_UNAVAILABLE)
                     {
                         Util.ShowMessage(this, Resources.Warning_CertificateNotAvailableForCurrentAction, Resources.Warning, MessageBoxButtons.OK,
@@ -115,36 +115,36 @@ namespace QuameLor.Core
                     }
                 }
 
-                UseTimeStamp = c993e7713b4a5a19150cf8f33da2a378c.Checked;
+                UseTimeStamp = timeStampCheckBox.Checked;
 
                 // Order of precedence: preset text wins and is also written into the combo. Index
-                // 1 uses CustomReason only when cae9f7bdb197c97bcd6c928472ac19fac is set,
+                // 1 uses CustomReason only when allowCustomReason is set,
                 // otherwise the item text. Any other index above 0 uses the item text, and index 0
                 // or -1 gives a null Reason.
                 if (Options.ReasonCombo.PresetText != null)
                 {
-                    Reason = c5d2a483f3cc75b159808fc8b653d3a1e.Text = Options.ReasonCombo.PresetText;
+                    Reason = reasonComboBox.Text = Options.ReasonCombo.PresetText;
                 }
-                else if ((c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex == 1) && cae9f7bdb197c97bcd6c928472ac19fac)
+                else if ((reasonComboBox.SelectedIndex == 1) && allowCustomReason)
                 {
                     Reason = CustomReason;
                 }
-                else if (c5d2a483f3cc75b159808fc8b653d3a1e.SelectedIndex > 0)
+                else if (reasonComboBox.SelectedIndex > 0)
                 {
-                    Reason = (string)c5d2a483f3cc75b159808fc8b653d3a1e.SelectedItem;
+                    Reason = (string)reasonComboBox.SelectedItem;
                 }
                 else
                 {
                     Reason = null;
                 }
 
-                Locality = cbcd59cb3bd6f2a63aba2ae3e2ffd4cce.Text;
+                Locality = localityTextBox.Text;
 
                 // In this branch no chain is built and DoAfterChecks does not run. The dialog
                 // closes with OK even when Certificate is null.
-                if (c2e64678923956cb9dff4e63d6bdda24f)
+                if (isReadOnlyMode)
                 {
-                    selectedCert = c19f05621246c1183fc2d26f5fc2dc6ac?.Certificate;
+                    selectedCert = signingProfile?.Certificate;
                 }
                 else
                 {
@@ -306,7 +306,7 @@ namespace QuameLor.Core
 
             // Reached only on the success path; every early return above leaves this flag and
             // DialogResult unset.
-            c787715d8b6da53a9cc1fae9a73d2ef1e = true;
+            isConfirmed = true;
             DialogResult = DialogResult.OK;
 
             Close();
@@ -321,12 +321,12 @@ namespace QuameLor.Core
         {
             bool isolated = false;
 
-            if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 == null)
+            if (hardwareCheckTimer == null)
             {
                 int tryCounter = 0;
 
-                cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 = new Timer();
-                cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Tick += (sender, ev) =>
+                hardwareCheckTimer = new Timer();
+                hardwareCheckTimer.Tick += (sender, ev) =>
                 {
                     if (selectedCert != null && selectedCert.IsOnHardware(out _) && !selectedCert.IsHardwareLive())
                     {
@@ -355,7 +355,7 @@ namespace QuameLor.Core
                             waitDlg.AutoFormatTitleText(Resources.Warning_WaitForResponseTimeout);
                             // The timer is stopped before the modal message, so no further Tick
                             // runs while the message is open.
-                            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Stop();
+                            hardwareCheckTimer.Stop();
 
                             Util.ShowMessage(this, Resources.Error_CertDlg_CertOfflineCannotSignDocument, Resources.Error,
                                 Util.CreateMsgBtns(Resources.BtnLbl_Retry, Resources.BtnLbl_SignWithout), MessageBoxIcon.Error);
@@ -373,7 +373,7 @@ namespace QuameLor.Core
 
                         tryCounter++;
                     }
-                    else if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 != null && cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Enabled)
+                    else if (hardwareCheckTimer != null && hardwareCheckTimer.Enabled)
                     {
                         Logger.Log("Certificate is back online, timer stopped", Logger.Verbosity.DEFAULT);
                         waitDlg.AutoFormatTitleText(Resources.BtnLbl_Cancel);
@@ -389,7 +389,7 @@ namespace QuameLor.Core
                             // This reads SelectedItems[0], which throws when nothing is selected;
                             // the ?. guards only a null item. A tag that is not a
                             // TElX509Certificate yields null through "as".
-                            selectedCert = c99522e2a58fefe703ec679c9ae13e9b3 || !isolated ? cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems[0]?.Tag as TElX509Certificate : isolated && Util.Cache<TElX509Certificate>.ContainsKey(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) ? Util.Cache<TElX509Certificate>.Get(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) : selectedCert;
+                            selectedCert = forceBluetoothListing || !isolated ? certListView.SelectedItems[0]?.Tag as TElX509Certificate : isolated && Util.Cache<TElX509Certificate>.ContainsKey(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) ? Util.Cache<TElX509Certificate>.Get(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) : selectedCert;
 
                             // A certificate that is not on hardware counts as present. One on
                             // hardware is checked again with IsTokenPresent before the live test.
@@ -416,7 +416,7 @@ namespace QuameLor.Core
                                         bool done = false;
                                         APChildForm.TaskManager.Run(() =>
                                         {
-                                            selectedCert = c99522e2a58fefe703ec679c9ae13e9b3 || !isolated ? cc3a3028e212da9f9cb42f43c2cd11d94.SelectedItems[0]?.Tag as TElX509Certificate : isolated && Util.Cache<TElX509Certificate>.ContainsKey(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) ? Util.Cache<TElX509Certificate>.Get(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) : selectedCert;
+                                            selectedCert = forceBluetoothListing || !isolated ? certListView.SelectedItems[0]?.Tag as TElX509Certificate : isolated && Util.Cache<TElX509Certificate>.ContainsKey(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) ? Util.Cache<TElX509Certificate>.Get(UsbDevice.GetUsbCertCacheKey(@params.PadesOptions.ReaderSN, @params.PadesOptions.DcsCsn)) : selectedCert;
                                             if (selectedCert != null && !selectedCert.IsHardwareLive())
                                             {
                                                 Logger.Log($"Certificate {selectedCert.GetNonEmptyRDN(false)} is not ready but doing the sign anyway...", Logger.Verbosity.DEFAULT);
@@ -434,9 +434,9 @@ namespace QuameLor.Core
                             }
                         }
 
-                        if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 != null)
+                        if (hardwareCheckTimer != null)
                         {
-                            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Stop();
+                            hardwareCheckTimer.Stop();
                         }
                         waitDlg.AutoFormatTitleText(Resources.BtnLbl_Cancel);
                         return;
@@ -449,18 +449,18 @@ namespace QuameLor.Core
                 // An existing timer is stopped first so the new interval takes effect on restart.
                 StopCertListHideSelectionTimerIfExists();
             }
-            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Interval = timerPeriodMs;
+            hardwareCheckTimer.Interval = timerPeriodMs;
             Logger.Log("Started certListHideSelectionTimer...", Logger.Verbosity.DEFAULT);
-            cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Start();
+            hardwareCheckTimer.Start();
         }
 
         private void StopCertListHideSelectionTimerIfExists()
         {
-            if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4 != null)
+            if (hardwareCheckTimer != null)
             {
-                if (cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Enabled)
+                if (hardwareCheckTimer.Enabled)
                 {
-                    cfa5ecb88ca6b9202d9be4c5b7ec8e1a4.Stop();
+                    hardwareCheckTimer.Stop();
                 }
             }
         }
@@ -597,13 +597,13 @@ namespace QuameLor.Core
                     Logger.Log("Added selected certificate to chainStorage", Logger.Verbosity.DEFAULT);
                 }
 
-                if (c3d283db970751bcedd5f7e5818e9dd9c == null)
+                if (winCertStorage == null)
                 {
                     // The Windows storage is created on first use and kept for later builds.
-                    c3d283db970751bcedd5f7e5818e9dd9c = this.CreateWinCertStorage(true, true, true);
+                    winCertStorage = this.CreateWinCertStorage(true, true, true);
                 }
 
-                TElX509CertificateChain chain = c3d283db970751bcedd5f7e5818e9dd9c.BuildChain(certificate);
+                TElX509CertificateChain chain = winCertStorage.BuildChain(certificate);
                 for (int i = 0; i < chain.Count; i++)
                 {
                     TElX509Certificate c = chain.Certificates[i];

@@ -28,20 +28,20 @@ namespace QuameLor.Core
     {
       ArrayList result = new ArrayList();
       // Counters are reset so that a reload does not add to the totals of an earlier run.
-      this.c25377570f31eb6c9c6c94668bad9da78 = 0;
-      this.cf836d332c3769b71c5260a0ea56edb8b = this.c0362494c2e6a98624c2ab864553e1f71 = 0;
-      this.c3d283db970751bcedd5f7e5818e9dd9c = this.CreateWinCertStorage(true, true, true);
-      Logger.Log("Found " + (object) this.c3d283db970751bcedd5f7e5818e9dd9c.Count + " certificates in Windows store. ShowValidCertificatesOnly=" + (this.Options.ShowValidCertificatesOnly ? "true" : ""), Logger.Verbosity.DEFAULT);
-      if (this.c3d283db970751bcedd5f7e5818e9dd9c.Count > 0)
+      this.filteredCount = 0;
+      this.qscdCount = this.nonQscdCount = 0;
+      this.winCertStorage = this.CreateWinCertStorage(true, true, true);
+      Logger.Log("Found " + (object) this.winCertStorage.Count + " certificates in Windows store. ShowValidCertificatesOnly=" + (this.Options.ShowValidCertificatesOnly ? "true" : ""), Logger.Verbosity.DEFAULT);
+      if (this.winCertStorage.Count > 0)
       {
         TElX509Certificate certificate = (TElX509Certificate) null;
         bool invalidCert = false;
-        for (int index = 0; index < this.c3d283db970751bcedd5f7e5818e9dd9c.Count; ++index)
+        for (int index = 0; index < this.winCertStorage.Count; ++index)
         {
           // Each index gets its own try so that one unreadable certificate does not end the loop.
           try
           {
-            certificate = this.c3d283db970751bcedd5f7e5818e9dd9c.get_Certificates(index);
+            certificate = this.winCertStorage.get_Certificates(index);
             // A null entry is only logged; the loop moves on to the next index.
             if (certificate == null)
             {
@@ -54,10 +54,10 @@ namespace QuameLor.Core
               // The certificate is passed by ref and may be replaced, so every later line uses the
               // reference this call leaves behind. Only unsuitable certificates flagged as invalid
               // are counted; the rest are dropped without a count.
-              if (!this.IsSuitableCertificate(ref certificate, this.c12c88b93ff9218170bc91208a255cb26, this.c5f90403fa3916159bab15dc3835d3c8b, this.Options.ShowValidCertificatesOnly, this.Options.CertType, this.Options.ShowSelfSignedCertificates, out invalidCert))
+              if (!this.IsSuitableCertificate(ref certificate, this.pelderiaFilter, this.webApiFilter, this.Options.ShowValidCertificatesOnly, this.Options.CertType, this.Options.ShowSelfSignedCertificates, out invalidCert))
               {
                 if (invalidCert)
-                  ++this.c25377570f31eb6c9c6c94668bad9da78;
+                  ++this.filteredCount;
               }
               else
               {
@@ -79,13 +79,13 @@ namespace QuameLor.Core
                 if (certificate.IsQualifiedOnQSCD(out string _))
                 {
                   listViewItem.ForeColor = Constants.Colors.LVI_QSCD;
-                  ++this.cf836d332c3769b71c5260a0ea56edb8b;
+                  ++this.qscdCount;
                   forQSCDcert = true;
                 }
                 else if (certificate.IsOnHardware(out bool _))
                 {
                   listViewItem.ForeColor = Constants.Colors.LVI_NONQSCD;
-                  ++this.c0362494c2e6a98624c2ab864553e1f71;
+                  ++this.nonQscdCount;
                   onHardware = true;
                 }
                 // DigitalSignature is reported as false when the certificate has no extensions or
@@ -96,7 +96,7 @@ namespace QuameLor.Core
                 Logger.Log("Certificate: '" + certificate.SubjectName.CommonName + "', Issuer: '" + certificate.GetCertDisplayName(2, false) + "', Valid to: " + certificate.ValidTo.ToLocalTime().ToShortDateString() + ", PrivateKey: " + certificate.PrivateKeyExists.ToString() + ", DigitalSignature: " + flag.ToString() + ", ForSCD=" + forQSCDcert.ToString() + ", OnHardware=" + onHardware.ToString(), Logger.Verbosity.DEFAULT);
                 // A whitespace-only or missing ID preselects nothing; otherwise the row whose
                 // certificate ID matches is selected.
-                if (!string.IsNullOrWhiteSpace(this.c9bc9fc720753cfbde36a76933f28a449) && this.c9bc9fc720753cfbde36a76933f28a449.Equals(certificate.CreateCertificateID()))
+                if (!string.IsNullOrWhiteSpace(this.profileCertificateHash) && this.profileCertificateHash.Equals(certificate.CreateCertificateID()))
                   listViewItem.Selected = true;
               }
             }
@@ -128,14 +128,14 @@ namespace QuameLor.Core
               BTCertificateInfo current = enumerator.Current;
               // With no filter set, every device certificate is accepted. Rejected ones go into
               // the same counter as invalid store certificates.
-              if (this.c12c88b93ff9218170bc91208a255cb26 == null || this.c12c88b93ff9218170bc91208a255cb26.Resolve(current))
+              if (this.pelderiaFilter == null || this.pelderiaFilter.Resolve(current))
               {
                 current.DeviceName = str;
                 result.Add((object) current.ToListViewItem());
                 Logger.Log("Certificate: '" + current.SubjectCN + "', Issuer: '" + current.IssuerCN + "', Valid to: " + current.ValidTo.ToShortDateString() + ", Alias: " + current.Alias, Logger.Verbosity.DEFAULT);
               }
               else
-                ++this.c25377570f31eb6c9c6c94668bad9da78;
+                ++this.filteredCount;
             }
           }
         }
@@ -151,15 +151,15 @@ namespace QuameLor.Core
       // come out in no fixed order, not in store index order.
       ConcurrentBag<int> delays = new ConcurrentBag<int>();
       ConcurrentBag<ListViewItem> certLVI = new ConcurrentBag<ListViewItem>();
-      this.c25377570f31eb6c9c6c94668bad9da78 = 0;
-      this.cf836d332c3769b71c5260a0ea56edb8b = this.c0362494c2e6a98624c2ab864553e1f71 = 0;
+      this.filteredCount = 0;
+      this.qscdCount = this.nonQscdCount = 0;
       this.SetInitialProgressLabel(Resources.CertDlg_Resolving_Windows);
-      this.c3d283db970751bcedd5f7e5818e9dd9c = this.CreateWinCertStorage(true, true, true);
-      Logger.Log("Found " + (object) this.c3d283db970751bcedd5f7e5818e9dd9c.Count + " certificates in Windows store. ShowValidCertificatesOnly=" + (this.Options.ShowValidCertificatesOnly ? "true" : "") + ".", Logger.Verbosity.DEFAULT);
+      this.winCertStorage = this.CreateWinCertStorage(true, true, true);
+      Logger.Log("Found " + (object) this.winCertStorage.Count + " certificates in Windows store. ShowValidCertificatesOnly=" + (this.Options.ShowValidCertificatesOnly ? "true" : "") + ".", Logger.Verbosity.DEFAULT);
       bool isEtokenAllowed = false;
       if (Common.UserData != null)
         isEtokenAllowed = Common.WasInvokedByPELDERIA() ? Common.UserData.IsETokenAllowedForCurrentType() : Common.UserData.HasRemoteSigningAvailable();
-      if (this.c3d283db970751bcedd5f7e5818e9dd9c.Count > 0)
+      if (this.winCertStorage.Count > 0)
       {
         // The stored value is cast straight to int; any value above zero turns the debug save on,
         // and a missing value counts as off.
@@ -171,7 +171,7 @@ namespace QuameLor.Core
         // A missing value defaults to 1, so Bluetooth listing is forced unless the setting is
         // explicitly zero or below.
         int num2 = (int) Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, Constants.Registry.Names.FORCE_BT, (object) 1);
-        this.c99522e2a58fefe703ec679c9ae13e9b3 = num2 > 0;
+        this.forceBluetoothListing = num2 > 0;
         try
         {
           // DoWork runs off the UI thread, so the icon reset is marshalled with Invoke. A failure
@@ -184,14 +184,14 @@ namespace QuameLor.Core
         }
         // The loop body runs on pool threads, so UpdateCertResolutionStatus and the counter
         // updates are called concurrently.
-        Parallel.For(0, this.c3d283db970751bcedd5f7e5818e9dd9c.Count, index =>
+        Parallel.For(0, this.winCertStorage.Count, index =>
         {
           try
           {
-            TElX509Certificate storeCertificate = this.c3d283db970751bcedd5f7e5818e9dd9c.get_Certificates(index);
+            TElX509Certificate storeCertificate = this.winCertStorage.get_Certificates(index);
             if (storeCertificate == null)
               Logger.Log("Unable to get cert at index " + (object) index + " - could be a token-based cert, just allow it", Logger.Verbosity.DEFAULT);
-            else if (!this.IsSuitableCertificate(ref storeCertificate, this.c12c88b93ff9218170bc91208a255cb26, this.c5f90403fa3916159bab15dc3835d3c8b, this.Options.ShowValidCertificatesOnly, this.Options.CertType, this.Options.ShowSelfSignedCertificates, out bool _))
+            else if (!this.IsSuitableCertificate(ref storeCertificate, this.pelderiaFilter, this.webApiFilter, this.Options.ShowValidCertificatesOnly, this.Options.CertType, this.Options.ShowSelfSignedCertificates, out bool _))
             {
               // Every index that gets past the null check and is judged adds one entry here,
               // whether suitable or not.
@@ -201,7 +201,7 @@ namespace QuameLor.Core
               int num3 = index + 1;
               try
               {
-                this.UpdateCertResolutionStatus(num3.ToString() + "/" + this.c3d283db970751bcedd5f7e5818e9dd9c.Count.ToString(), forIndividualResolve: true);
+                this.UpdateCertResolutionStatus(num3.ToString() + "/" + this.winCertStorage.Count.ToString(), forIndividualResolve: true);
               }
               catch (Exception ex)
               {
@@ -231,29 +231,29 @@ namespace QuameLor.Core
               if (!string.IsNullOrEmpty(forQSCDcertificate))
               {
                 listViewItem.ForeColor = Constants.Colors.LVI_QSCD;
-                ++this.cf836d332c3769b71c5260a0ea56edb8b;
+                ++this.qscdCount;
               }
               // This check is independent of the QSCD one, so a certificate matching both ends up
               // with the NONQSCD colour and raises both counters.
               if (isSoftwareToken || isHardwareToken)
               {
                 listViewItem.ForeColor = Constants.Colors.LVI_NONQSCD;
-                ++this.c0362494c2e6a98624c2ab864553e1f71;
+                ++this.nonQscdCount;
               }
               bool usage = false;
               if (storeCertificate.Extensions != null && storeCertificate.Extensions.KeyUsage != null)
                 usage = storeCertificate.Extensions.KeyUsage.DigitalSignature;
               Logger.Log("Certificate: '" + storeCertificate.SubjectName.CommonName + "', Issuer: '" + storeCertificate.GetCertDisplayName(2, skipCertOriginCheck) + "', Valid from: " + storeCertificate.ValidFrom.ToLocalTime().ToShortDateString() + ", Valid to: " + storeCertificate.ValidTo.ToLocalTime().ToShortDateString() + ", PrivateKey: " + storeCertificate.PrivateKeyExists.ToString() + ", DigitalSignature: " + usage.ToString() + ", ForSCD=" + forQSCDcertificate + ", OnHardware=" + onHardwareMessage, Logger.Verbosity.DEFAULT);
-              if (!string.IsNullOrWhiteSpace(this.c9bc9fc720753cfbde36a76933f28a449))
+              if (!string.IsNullOrWhiteSpace(this.profileCertificateHash))
               {
-                if (this.c9bc9fc720753cfbde36a76933f28a449.Equals(storeCertificate.CreateCertificateID()))
+                if (this.profileCertificateHash.Equals(storeCertificate.CreateCertificateID()))
                   listViewItem.Selected = true;
               }
               delays.Add(0);
               int num4 = index + 1;
               try
               {
-                this.UpdateCertResolutionStatus(num4.ToString() + "/" + this.c3d283db970751bcedd5f7e5818e9dd9c.Count.ToString(), forIndividualResolve: true);
+                this.UpdateCertResolutionStatus(num4.ToString() + "/" + this.winCertStorage.Count.ToString(), forIndividualResolve: true);
               }
               catch (Exception ex)
               {
@@ -268,12 +268,12 @@ namespace QuameLor.Core
         });
         this.WaitForCertResolve();
         // The two counts differ only when some index was null or threw before adding to delays.
-        if (isPersistingCertTempStorageEnabled && this.c3d283db970751bcedd5f7e5818e9dd9c.Count != delays.Count)
+        if (isPersistingCertTempStorageEnabled && this.winCertStorage.Count != delays.Count)
         {
           try
           {
             TElMemoryCertStorage memoryCertStorage = new TElMemoryCertStorage();
-            this.c3d283db970751bcedd5f7e5818e9dd9c.ExportTo((TElCustomCertStorage) memoryCertStorage);
+            this.winCertStorage.ExportTo((TElCustomCertStorage) memoryCertStorage);
             // Indices are removed highest first so that each removal leaves the positions of the
             // indices still to be removed unchanged.
             foreach (int index in delays.OrderByDescending<int, int>(i => i).ToList<int>())
@@ -299,7 +299,7 @@ namespace QuameLor.Core
       }
       // With FORCE_BT set but AllowBluetoothCertificatesListing off, device certificates are still
       // listed but greyed out in the unavailable colour.
-      if (this.c99522e2a58fefe703ec679c9ae13e9b3 || this.Options.AllowBluetoothCertificatesListing)
+      if (this.forceBluetoothListing || this.Options.AllowBluetoothCertificatesListing)
       {
         if (Callbacks.OnBTGetConnected == null || !Callbacks.OnBTGetConnected())
         {
@@ -339,7 +339,7 @@ namespace QuameLor.Core
                   while (enumerator.MoveNext())
                   {
                     BTCertificateInfo current = enumerator.Current;
-                    if (this.c12c88b93ff9218170bc91208a255cb26 == null || this.c12c88b93ff9218170bc91208a255cb26.Resolve(current))
+                    if (this.pelderiaFilter == null || this.pelderiaFilter.Resolve(current))
                     {
                       current.DeviceName = devname;
                       ListViewItem listViewItem = current.ToListViewItem();
@@ -349,7 +349,7 @@ namespace QuameLor.Core
                       Logger.Log("BT - Certificate: '" + current.SubjectCN + "', Issuer: '" + current.IssuerCN + "', Valid to: " + current.ValidTo.ToShortDateString() + ", Alias: " + current.Alias + ".", Logger.Verbosity.DEFAULT);
                     }
                     else
-                      ++this.c25377570f31eb6c9c6c94668bad9da78;
+                      ++this.filteredCount;
                   }
                 }
               }
