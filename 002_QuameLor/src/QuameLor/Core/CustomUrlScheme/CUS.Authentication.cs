@@ -42,32 +42,32 @@ namespace QuameLor.Core.CustomUrlScheme
 			{
 				// Retries pass resetInfo false, which keeps the same dialog, so earlier input is
 				// reused through SetSendData.
-				if (cbd5aeb54e29de415ad79377ad5603ec8 == null || resetInfo)
+				if (serviceLoginDlg == null || resetInfo)
 				{
-					cbd5aeb54e29de415ad79377ad5603ec8 = new ServiceLoginDlg(cusSend)
+					serviceLoginDlg = new ServiceLoginDlg(cusSend)
 					{
 						ShowInTaskbar = true
 					};
 				}
 				else
 				{
-					cbd5aeb54e29de415ad79377ad5603ec8.SetSendData(cusSend);
+					serviceLoginDlg.SetSendData(cusSend);
 				}
 				Logger.Log("Zobrazuji ServiceLoginDlg.", Logger.Verbosity.DEFAULT);
-				if (cbd5aeb54e29de415ad79377ad5603ec8.ShowDialog(owner) != DialogResult.OK)
+				if (serviceLoginDlg.ShowDialog(owner) != DialogResult.OK)
 				{
 					Logger.Log("ServiceLoginDlg CANCEL.", Logger.Verbosity.DEFAULT);
 					return false;
 				}
-				cusSend.AuthUsername = cbd5aeb54e29de415ad79377ad5603ec8.Username;
-				cusSend.AuthPassword = cbd5aeb54e29de415ad79377ad5603ec8.Password;
-				cusSend.AuthCertificate = cbd5aeb54e29de415ad79377ad5603ec8.Certificate;
+				cusSend.AuthUsername = serviceLoginDlg.Username;
+				cusSend.AuthPassword = serviceLoginDlg.Password;
+				cusSend.AuthCertificate = serviceLoginDlg.Certificate;
 				cusSend.LoginSetByUser = true;
 				// For SMS and TOKEN the dialog's NewSendData replaces cusSend for the rest of this
 				// call, and the fields set above stay on the old object.
 				if (cusSend.auth == AuthMethod.SMS || cusSend.auth == AuthMethod.TOKEN)
 				{
-					cusSend = cbd5aeb54e29de415ad79377ad5603ec8.NewSendData;
+					cusSend = serviceLoginDlg.NewSendData;
 				}
 			}
 			WebResponse resp = SendClientData(cusSend, null, displayLogin);

@@ -25,7 +25,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 Logger.Log("FormSendData is empty", Logger.Verbosity.DEFAULT);
                 return null;
             }
-            FormSendData data = new FormSendData(c8ded1fa001afc77497ea807b0b52171b, uri) {
+            FormSendData data = new FormSendData(selectorData, uri) {
                 sUrl = node.GetAttribute("url"),
                 sHeadersIn = node.GetAttribute("headers"),
                 sMethod = node.GetAttribute("method")
@@ -145,7 +145,7 @@ namespace QuameLor.Core.CustomUrlScheme
         {
             if (node == null)
                 return null;
-            return new FormSignData(c8ded1fa001afc77497ea807b0b52171b, uri, node);
+            return new FormSignData(selectorData, uri, node);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace QuameLor.Core.CustomUrlScheme
         {
             if (node == null)
                 return null;
-            return new FormGetAreaData(c8ded1fa001afc77497ea807b0b52171b, uri, node);
+            return new FormGetAreaData(selectorData, uri, node);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace QuameLor.Core.CustomUrlScheme
         {
             if (node == null)
                 return null;
-            return new FormAnonymizeData(c8ded1fa001afc77497ea807b0b52171b, uri, node);
+            return new FormAnonymizeData(selectorData, uri, node);
         }
 
 
@@ -176,7 +176,7 @@ namespace QuameLor.Core.CustomUrlScheme
         {
             if (node == null)
                 return null;
-            return new FormListCertsData(c8ded1fa001afc77497ea807b0b52171b, uri, node);
+            return new FormListCertsData(selectorData, uri, node);
         }
 
         #endregion

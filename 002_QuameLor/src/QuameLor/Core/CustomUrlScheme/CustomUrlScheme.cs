@@ -167,10 +167,10 @@ namespace QuameLor.Core.CustomUrlScheme
 				// Cleared first so that after this call the field holds only a message from this
 				// request. The WinINet path fills it through the out argument, and the catch block
 				// fills it otherwise.
-				c118d89ef4913a5ff26b15bd5e9eea5ca = null;
+				requestError = null;
 				if (useWinInet)
 				{
-					var webResponse = WinINET.Request(httpMethod, url, data, headers, user, pass, out c118d89ef4913a5ff26b15bd5e9eea5ca);
+					var webResponse = WinINET.Request(httpMethod, url, data, headers, user, pass, out requestError);
 					return webResponse;
 				}
 
@@ -273,7 +273,7 @@ namespace QuameLor.Core.CustomUrlScheme
 			{
 				Logger.Log("Exception sending data by HTTP " + httpMethod + " catch " + e.ToString(),
 					Logger.Verbosity.DEFAULT);
-				c118d89ef4913a5ff26b15bd5e9eea5ca = e.Message;
+				requestError = e.Message;
 				// An HTTP error status such as 401 or 500 still returns its response so the caller
 				// can read it. The result is null when no response exists, e.g. when the host
 				// cannot be reached.
