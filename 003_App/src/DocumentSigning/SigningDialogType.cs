@@ -46,7 +46,7 @@ namespace DocumentSigning
                 Logger.Log(string.Format(Resources.SigningProfileSelector_Selected, base.SelectedIndex, this.SelectedProfile?.Alias), Logger.Verbosity.DEBUG);
                 // The dialog type picks between the timestamp and sign wording of the status
                 // message.
-                this.c528b1fb21c5a43156d7a7835f1aa87d3(string.Format((this.mDialogType == SigningDialogType.DialogType.StandaloneTimeStamp) ? UiMessages.Message_TimeStamp_UsingProfile : UiMessages.Message_Sign_UsingProfile, this.SelectedProfile.Alias));
+                this.ShowLastSelectedProfile(string.Format((this.mDialogType == SigningDialogType.DialogType.StandaloneTimeStamp) ? UiMessages.Message_TimeStamp_UsingProfile : UiMessages.Message_Sign_UsingProfile, this.SelectedProfile.Alias));
                 this.ShowProfileInfo(this.SelectedProfile);
             }
         }
@@ -63,7 +63,7 @@ namespace DocumentSigning
                     SBX509.TElX509Certificate certificate = profile.ResolveCertificate(false, this.ownerWindow);
                 }
                 ProfileSelectorBase.InfoType type;
-                this.c63ae5de36256fbb08dfd537aa91ebfb3(true, this.BuildProfileInfo(profile, out type), type);
+                this.ShowSigningProfileInfo(true, this.BuildProfileInfo(profile, out type), type);
             }
         }
 
