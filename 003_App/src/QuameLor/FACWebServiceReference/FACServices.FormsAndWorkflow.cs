@@ -533,10 +533,10 @@ namespace QuameLor.FACWebServiceReference {
         }
         
         public void GetListOfResponsibilityCategoriesAsync(string UserToken, System.Nullable<int> FormTemplateId, object userState) {
-            // The delegate is built once and targets c8751e5ac8dab13b753d0cd41462c32e6. Renaming
+            // The delegate is built once and targets OnGetListOfResponsibilityCategoriesCompleted. Renaming
             // that method requires changing this line too.
             if ((this.operationCallback56 == null)) {
-                this.operationCallback56 = new System.Threading.SendOrPostCallback(this.c8751e5ac8dab13b753d0cd41462c32e6);
+                this.operationCallback56 = new System.Threading.SendOrPostCallback(this.OnGetListOfResponsibilityCategoriesCompleted);
             }
             // The argument array carries FormTemplateId boxed, so a null Nullable<int> arrives as
             // a null entry and is serialized as nil.
