@@ -7,7 +7,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBB_8194_Verification {
             get {
-                return ResourceManager.GetString("Error_SBB_8194_Verification", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBB_8194_Verification", resourceCulture);
             }
         }
         
@@ -16,7 +16,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBB_8195 {
             get {
-                return ResourceManager.GetString("Error_SBB_8195", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBB_8195", resourceCulture);
             }
         }
         
@@ -25,7 +25,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBB_8198 {
             get {
-                return ResourceManager.GetString("Error_SBB_8198", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBB_8198", resourceCulture);
             }
         }
         
@@ -35,7 +35,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBB_8204 {
             get {
-                return ResourceManager.GetString("Error_SBB_8204", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBB_8204", resourceCulture);
             }
         }
         
@@ -44,7 +44,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBB_8205 {
             get {
-                return ResourceManager.GetString("Error_SBB_8205", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBB_8205", resourceCulture);
             }
         }
         
@@ -54,7 +54,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_GetCertData_DataLoading {
             get {
-                return ResourceManager.GetString("Error_SBT_GetCertData_DataLoading", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_GetCertData_DataLoading", resourceCulture);
             }
         }
         
@@ -67,7 +67,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_GetCertData_Detail {
             get {
-                return ResourceManager.GetString("Error_SBT_GetCertData_Detail", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_GetCertData_Detail", resourceCulture);
             }
         }
         
@@ -76,7 +76,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_GetCertData_InvalidResponse {
             get {
-                return ResourceManager.GetString("Error_SBT_GetCertData_InvalidResponse", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_GetCertData_InvalidResponse", resourceCulture);
             }
         }
         
@@ -85,7 +85,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_GetCertData_NoCertificates {
             get {
-                return ResourceManager.GetString("Error_SBT_GetCertData_NoCertificates", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_GetCertData_NoCertificates", resourceCulture);
             }
         }
         
@@ -94,7 +94,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_GetCertData_NullResponse {
             get {
-                return ResourceManager.GetString("Error_SBT_GetCertData_NullResponse", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_GetCertData_NullResponse", resourceCulture);
             }
         }
         
@@ -107,7 +107,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_Listing_Detail {
             get {
-                return ResourceManager.GetString("Error_SBT_Listing_Detail", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_Listing_Detail", resourceCulture);
             }
         }
         
@@ -117,7 +117,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_Listing_NullResponse {
             get {
-                return ResourceManager.GetString("Error_SBT_Listing_NullResponse", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_Listing_NullResponse", resourceCulture);
             }
         }
         
@@ -130,7 +130,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_Listing_UnexpectedResponse_Detail {
             get {
-                return ResourceManager.GetString("Error_SBT_Listing_UnexpectedResponse_Detail", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_Listing_UnexpectedResponse_Detail", resourceCulture);
             }
         }
         
@@ -139,7 +139,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_NoCertificateChain {
             get {
-                return ResourceManager.GetString("Error_SBT_NoCertificateChain", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_NoCertificateChain", resourceCulture);
             }
         }
         
@@ -149,7 +149,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SBT_UnsuccessfulResponse {
             get {
-                return ResourceManager.GetString("Error_SBT_UnsuccessfulResponse", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SBT_UnsuccessfulResponse", resourceCulture);
             }
         }
         
@@ -158,7 +158,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Scan {
             get {
-                return ResourceManager.GetString("Error_Scan", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Scan", resourceCulture);
             }
         }
         
@@ -167,7 +167,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Scan_COM {
             get {
-                return ResourceManager.GetString("Error_Scan_COM", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Scan_COM", resourceCulture);
             }
         }
         
@@ -177,7 +177,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Scan_Exception {
             get {
-                return ResourceManager.GetString("Error_Scan_Exception", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Scan_Exception", resourceCulture);
             }
         }
         
@@ -187,7 +187,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Seal_PINDialogCancelled {
             get {
-                return ResourceManager.GetString("Error_Seal_PINDialogCancelled", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Seal_PINDialogCancelled", resourceCulture);
             }
         }
         
@@ -196,7 +196,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Security_NoPasswordSet {
             get {
-                return ResourceManager.GetString("Error_Security_NoPasswordSet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Security_NoPasswordSet", resourceCulture);
             }
         }
         
@@ -205,7 +205,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SelectedCertNull {
             get {
-                return ResourceManager.GetString("Error_SelectedCertNull", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SelectedCertNull", resourceCulture);
             }
         }
         
@@ -214,7 +214,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SendToISDS_TempCopySave {
             get {
-                return ResourceManager.GetString("Error_SendToISDS_TempCopySave", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SendToISDS_TempCopySave", resourceCulture);
             }
         }
         
@@ -223,7 +223,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_602Key_Rejected {
             get {
-                return ResourceManager.GetString("Error_Sign_602Key_Rejected", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_602Key_Rejected", resourceCulture);
             }
         }
         
@@ -232,7 +232,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_602Key_TimeOut {
             get {
-                return ResourceManager.GetString("Error_Sign_602Key_TimeOut", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_602Key_TimeOut", resourceCulture);
             }
         }
         
@@ -241,7 +241,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_Cancelled {
             get {
-                return ResourceManager.GetString("Error_Sign_Cancelled", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_Cancelled", resourceCulture);
             }
         }
         
@@ -250,7 +250,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_CertificateMissingInProfile {
             get {
-                return ResourceManager.GetString("Error_Sign_CertificateMissingInProfile", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_CertificateMissingInProfile", resourceCulture);
             }
         }
         
@@ -259,7 +259,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_EmptyCartridge {
             get {
-                return ResourceManager.GetString("Error_Sign_EmptyCartridge", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_EmptyCartridge", resourceCulture);
             }
         }
         
@@ -268,7 +268,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_EmptySignatureField_NotFound {
             get {
-                return ResourceManager.GetString("Error_Sign_EmptySignatureField_NotFound", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_EmptySignatureField_NotFound", resourceCulture);
             }
         }
         
@@ -278,7 +278,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_Failed {
             get {
-                return ResourceManager.GetString("Error_Sign_Failed", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_Failed", resourceCulture);
             }
         }
         
@@ -287,7 +287,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_General {
             get {
-                return ResourceManager.GetString("Error_Sign_General", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_General", resourceCulture);
             }
         }
         
@@ -296,7 +296,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_InvalidInput {
             get {
-                return ResourceManager.GetString("Error_Sign_InvalidInput", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_InvalidInput", resourceCulture);
             }
         }
         
@@ -305,7 +305,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_LoginError {
             get {
-                return ResourceManager.GetString("Error_Sign_LoginError", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_LoginError", resourceCulture);
             }
         }
         
@@ -315,7 +315,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_PDFParseError {
             get {
-                return ResourceManager.GetString("Error_Sign_PDFParseError", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_PDFParseError", resourceCulture);
             }
         }
         
@@ -324,7 +324,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_ProviderLibraryNotSet {
             get {
-                return ResourceManager.GetString("Error_Sign_ProviderLibraryNotSet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_ProviderLibraryNotSet", resourceCulture);
             }
         }
         
@@ -333,7 +333,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_Secured {
             get {
-                return ResourceManager.GetString("Error_Sign_Secured", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_Secured", resourceCulture);
             }
         }
         
@@ -342,7 +342,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_TimeStamp {
             get {
-                return ResourceManager.GetString("Error_Sign_TimeStamp", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_TimeStamp", resourceCulture);
             }
         }
         
@@ -351,7 +351,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_TimeStamp_Company {
             get {
-                return ResourceManager.GetString("Error_Sign_TimeStamp_Company", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_TimeStamp_Company", resourceCulture);
             }
         }
         
@@ -360,7 +360,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_TSANotFound {
             get {
-                return ResourceManager.GetString("Error_Sign_TSANotFound", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_TSANotFound", resourceCulture);
             }
         }
         
@@ -369,7 +369,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_TSAUnauthorized {
             get {
-                return ResourceManager.GetString("Error_Sign_TSAUnauthorized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_TSAUnauthorized", resourceCulture);
             }
         }
         
@@ -378,7 +378,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_Unauthorized {
             get {
-                return ResourceManager.GetString("Error_Sign_Unauthorized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_Unauthorized", resourceCulture);
             }
         }
         
@@ -387,7 +387,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_Visualized {
             get {
-                return ResourceManager.GetString("Error_Sign_Visualized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_Visualized", resourceCulture);
             }
         }
         
@@ -397,7 +397,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_Visualized_Exception {
             get {
-                return ResourceManager.GetString("Error_Sign_Visualized_Exception", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_Visualized_Exception", resourceCulture);
             }
         }
         
@@ -406,7 +406,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Sign_WrongPIN {
             get {
-                return ResourceManager.GetString("Error_Sign_WrongPIN", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Sign_WrongPIN", resourceCulture);
             }
         }
         
@@ -416,7 +416,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignatureConfigFile_Read {
             get {
-                return ResourceManager.GetString("Error_SignatureConfigFile_Read", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignatureConfigFile_Read", resourceCulture);
             }
         }
         
@@ -427,7 +427,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignatureConfigFile_Read_Custom {
             get {
-                return ResourceManager.GetString("Error_SignatureConfigFile_Read_Custom", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignatureConfigFile_Read_Custom", resourceCulture);
             }
         }
         
@@ -437,7 +437,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignatureConfigFile_Write {
             get {
-                return ResourceManager.GetString("Error_SignatureConfigFile_Write", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignatureConfigFile_Write", resourceCulture);
             }
         }
         
@@ -446,7 +446,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignatureImage_DefaultStream {
             get {
-                return ResourceManager.GetString("Error_SignatureImage_DefaultStream", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignatureImage_DefaultStream", resourceCulture);
             }
         }
         
@@ -455,7 +455,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignatureImage_Load {
             get {
-                return ResourceManager.GetString("Error_SignatureImage_Load", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignatureImage_Load", resourceCulture);
             }
         }
         
@@ -464,7 +464,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignatureImage_NotFound {
             get {
-                return ResourceManager.GetString("Error_SignatureImage_NotFound", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignatureImage_NotFound", resourceCulture);
             }
         }
         
@@ -473,7 +473,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Signatures_InvalidEditor {
             get {
-                return ResourceManager.GetString("Error_Signatures_InvalidEditor", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Signatures_InvalidEditor", resourceCulture);
             }
         }
         
@@ -484,7 +484,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignDataPreview {
             get {
-                return ResourceManager.GetString("Error_SignDataPreview", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignDataPreview", resourceCulture);
             }
         }
         
@@ -493,7 +493,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignedVersion {
             get {
-                return ResourceManager.GetString("Error_SignedVersion", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignedVersion", resourceCulture);
             }
         }
         
@@ -505,7 +505,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignHash_Exception {
             get {
-                return ResourceManager.GetString("Error_SignHash_Exception", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignHash_Exception", resourceCulture);
             }
         }
         
@@ -515,7 +515,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignHash_SignatureVerification {
             get {
-                return ResourceManager.GetString("Error_SignHash_SignatureVerification", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignHash_SignatureVerification", resourceCulture);
             }
         }
         
@@ -524,7 +524,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_AliasExists {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_AliasExists", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_AliasExists", resourceCulture);
             }
         }
         
@@ -534,7 +534,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_DownloadedImage_StorageError {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_DownloadedImage_StorageError", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_DownloadedImage_StorageError", resourceCulture);
             }
         }
         
@@ -544,7 +544,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_DownloadingImageFailure {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_DownloadingImageFailure", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_DownloadingImageFailure", resourceCulture);
             }
         }
         
@@ -555,7 +555,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ImageFileNotFound {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ImageFileNotFound", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ImageFileNotFound", resourceCulture);
             }
         }
         
@@ -565,7 +565,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ImageOpenError {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ImageOpenError", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ImageOpenError", resourceCulture);
             }
         }
         
@@ -574,7 +574,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ResolveCert_HSM {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_HSM", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_HSM", resourceCulture);
             }
         }
         
@@ -583,7 +583,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ResolveCert_Keychain {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_Keychain", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_Keychain", resourceCulture);
             }
         }
         
@@ -592,7 +592,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ResolveCert_Keychain_Unathorized {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_Keychain_Unathorized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_Keychain_Unathorized", resourceCulture);
             }
         }
         
@@ -601,7 +601,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ResolveCert_SBT {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_SBT", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_SBT", resourceCulture);
             }
         }
         
@@ -610,7 +610,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SigningProfile_ResolveCert_SBT_NotConnected {
             get {
-                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_SBT_NotConnected", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SigningProfile_ResolveCert_SBT_NotConnected", resourceCulture);
             }
         }
         
@@ -619,7 +619,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignMaster_Request_NotFound {
             get {
-                return ResourceManager.GetString("Error_SignMaster_Request_NotFound", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignMaster_Request_NotFound", resourceCulture);
             }
         }
         
@@ -628,7 +628,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_SignMaster_Request_Rejected {
             get {
-                return ResourceManager.GetString("Error_SignMaster_Request_Rejected", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_SignMaster_Request_Rejected", resourceCulture);
             }
         }
         
@@ -637,7 +637,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_StartEToken {
             get {
-                return ResourceManager.GetString("Error_StartEToken", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_StartEToken", resourceCulture);
             }
         }
         
@@ -648,7 +648,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TargetDirectoryExists {
             get {
-                return ResourceManager.GetString("Error_TargetDirectoryExists", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TargetDirectoryExists", resourceCulture);
             }
         }
         
@@ -657,7 +657,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Timeout {
             get {
-                return ResourceManager.GetString("Error_Timeout", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Timeout", resourceCulture);
             }
         }
         
@@ -666,7 +666,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_EmptyCartridge {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_EmptyCartridge", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_EmptyCartridge", resourceCulture);
             }
         }
         
@@ -675,7 +675,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_Forbidden {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_Forbidden", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_Forbidden", resourceCulture);
             }
         }
         
@@ -684,7 +684,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_General {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_General", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_General", resourceCulture);
             }
         }
         
@@ -694,7 +694,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_InvalidContentType {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_InvalidContentType", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_InvalidContentType", resourceCulture);
             }
         }
         
@@ -704,7 +704,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_InvalidContentType_Detail {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_InvalidContentType_Detail", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_InvalidContentType_Detail", resourceCulture);
             }
         }
         
@@ -713,7 +713,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_NotFound {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_NotFound", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_NotFound", resourceCulture);
             }
         }
         
@@ -722,7 +722,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_SignPDF {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_SignPDF", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_SignPDF", resourceCulture);
             }
         }
         
@@ -732,7 +732,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_SignPDF_Detail {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_SignPDF_Detail", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_SignPDF_Detail", resourceCulture);
             }
         }
         
@@ -741,7 +741,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_TimeStamp_Unauthorized {
             get {
-                return ResourceManager.GetString("Error_TimeStamp_Unauthorized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_TimeStamp_Unauthorized", resourceCulture);
             }
         }
         
@@ -750,7 +750,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_DecryptionFailed {
             get {
-                return ResourceManager.GetString("Error_Title_DecryptionFailed", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_DecryptionFailed", resourceCulture);
             }
         }
         
@@ -759,7 +759,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_EmptyCartridge {
             get {
-                return ResourceManager.GetString("Error_Title_EmptyCartridge", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_EmptyCartridge", resourceCulture);
             }
         }
         
@@ -768,7 +768,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_Login {
             get {
-                return ResourceManager.GetString("Error_Title_Login", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_Login", resourceCulture);
             }
         }
         
@@ -777,7 +777,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_NotAvailable {
             get {
-                return ResourceManager.GetString("Error_Title_NotAvailable", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_NotAvailable", resourceCulture);
             }
         }
         
@@ -786,7 +786,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_Processing {
             get {
-                return ResourceManager.GetString("Error_Title_Processing", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_Processing", resourceCulture);
             }
         }
         
@@ -795,7 +795,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_Save {
             get {
-                return ResourceManager.GetString("Error_Title_Save", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_Save", resourceCulture);
             }
         }
         
@@ -804,7 +804,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_Sign {
             get {
-                return ResourceManager.GetString("Error_Title_Sign", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_Sign", resourceCulture);
             }
         }
         
@@ -813,7 +813,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_SignatureImage_Load {
             get {
-                return ResourceManager.GetString("Error_Title_SignatureImage_Load", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_SignatureImage_Load", resourceCulture);
             }
         }
         
@@ -822,7 +822,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_TimeStamp {
             get {
-                return ResourceManager.GetString("Error_Title_TimeStamp", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_TimeStamp", resourceCulture);
             }
         }
         
@@ -831,7 +831,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_Unauthorized {
             get {
-                return ResourceManager.GetString("Error_Title_Unauthorized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_Unauthorized", resourceCulture);
             }
         }
         
@@ -840,7 +840,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_VerifyDetached {
             get {
-                return ResourceManager.GetString("Error_Title_VerifyDetached", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_VerifyDetached", resourceCulture);
             }
         }
         
@@ -849,7 +849,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_Title_WebArchive {
             get {
-                return ResourceManager.GetString("Error_Title_WebArchive", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_Title_WebArchive", resourceCulture);
             }
         }
         
@@ -858,7 +858,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_UnknownCommand {
             get {
-                return ResourceManager.GetString("Error_UnknownCommand", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_UnknownCommand", resourceCulture);
             }
         }
         
@@ -867,7 +867,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_UpdateLinkNotSet {
             get {
-                return ResourceManager.GetString("Error_UpdateLinkNotSet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_UpdateLinkNotSet", resourceCulture);
             }
         }
         
@@ -876,7 +876,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_URL_Invalid {
             get {
-                return ResourceManager.GetString("Error_URL_Invalid", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_URL_Invalid", resourceCulture);
             }
         }
         
@@ -886,7 +886,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_UserPassword_Mismatch {
             get {
-                return ResourceManager.GetString("Error_UserPassword_Mismatch", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_UserPassword_Mismatch", resourceCulture);
             }
         }
         
@@ -896,7 +896,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_VerifyDetached {
             get {
-                return ResourceManager.GetString("Error_VerifyDetached", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_VerifyDetached", resourceCulture);
             }
         }
         
@@ -906,7 +906,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebAPI_Batch_Download {
             get {
-                return ResourceManager.GetString("Error_WebAPI_Batch_Download", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebAPI_Batch_Download", resourceCulture);
             }
         }
         
@@ -916,7 +916,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebAPI_Batch_FailedToGetNextTask {
             get {
-                return ResourceManager.GetString("Error_WebAPI_Batch_FailedToGetNextTask", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebAPI_Batch_FailedToGetNextTask", resourceCulture);
             }
         }
         
@@ -926,7 +926,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebAPI_Document_Download {
             get {
-                return ResourceManager.GetString("Error_WebAPI_Document_Download", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebAPI_Document_Download", resourceCulture);
             }
         }
         
@@ -935,7 +935,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebAPI_NoGUICompliance_OutputNotSet {
             get {
-                return ResourceManager.GetString("Error_WebAPI_NoGUICompliance_OutputNotSet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebAPI_NoGUICompliance_OutputNotSet", resourceCulture);
             }
         }
         
@@ -945,7 +945,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebAPI_NoGUICompliance_SigningCertificateNotSet {
             get {
-                return ResourceManager.GetString("Error_WebAPI_NoGUICompliance_SigningCertificateNotSet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebAPI_NoGUICompliance_SigningCertificateNotSet", resourceCulture);
             }
         }
         
@@ -955,7 +955,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebAPI_NoGUICompliance_VisualParamsMissing {
             get {
-                return ResourceManager.GetString("Error_WebAPI_NoGUICompliance_VisualParamsMissing", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebAPI_NoGUICompliance_VisualParamsMissing", resourceCulture);
             }
         }
         
@@ -964,7 +964,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebArchive {
             get {
-                return ResourceManager.GetString("Error_WebArchive", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebArchive", resourceCulture);
             }
         }
         
@@ -973,7 +973,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebArchive_Failed {
             get {
-                return ResourceManager.GetString("Error_WebArchive_Failed", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebArchive_Failed", resourceCulture);
             }
         }
         
@@ -982,7 +982,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebArchive_GetDataFromURL {
             get {
-                return ResourceManager.GetString("Error_WebArchive_GetDataFromURL", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebArchive_GetDataFromURL", resourceCulture);
             }
         }
         
@@ -992,7 +992,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WebArchive_InvalidURL {
             get {
-                return ResourceManager.GetString("Error_WebArchive_InvalidURL", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WebArchive_InvalidURL", resourceCulture);
             }
         }
         
@@ -1001,7 +1001,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WrongPassword {
             get {
-                return ResourceManager.GetString("Error_WrongPassword", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WrongPassword", resourceCulture);
             }
         }
         
@@ -1012,7 +1012,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WS_Connect {
             get {
-                return ResourceManager.GetString("Error_WS_Connect", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WS_Connect", resourceCulture);
             }
         }
         
@@ -1023,7 +1023,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WS_Exception {
             get {
-                return ResourceManager.GetString("Error_WS_Exception", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WS_Exception", resourceCulture);
             }
         }
         
@@ -1032,7 +1032,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WS_NotInitialized {
             get {
-                return ResourceManager.GetString("Error_WS_NotInitialized", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WS_NotInitialized", resourceCulture);
             }
         }
         
@@ -1043,7 +1043,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_WS_SettingUrl {
             get {
-                return ResourceManager.GetString("Error_WS_SettingUrl", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_WS_SettingUrl", resourceCulture);
             }
         }
         
@@ -1052,7 +1052,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Error_XAdES_MultipleEnvelopedSignaturesNotSupported {
             get {
-                return ResourceManager.GetString("Error_XAdES_MultipleEnvelopedSignaturesNotSupported", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Error_XAdES_MultipleEnvelopedSignaturesNotSupported", resourceCulture);
             }
         }
         
@@ -1061,7 +1061,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string ErrorDescription {
             get {
-                return ResourceManager.GetString("ErrorDescription", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("ErrorDescription", resourceCulture);
             }
         }
         
@@ -1070,7 +1070,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string Exception_Bluetooth_PasswordDlgCancelled {
             get {
-                return ResourceManager.GetString("Exception_Bluetooth_PasswordDlgCancelled", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Exception_Bluetooth_PasswordDlgCancelled", resourceCulture);
             }
         }
         
@@ -1079,7 +1079,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string FileDialog_All {
             get {
-                return ResourceManager.GetString("FileDialog_All", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("FileDialog_All", resourceCulture);
             }
         }
         
@@ -1088,7 +1088,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string FileDialog_All1 {
             get {
-                return ResourceManager.GetString("FileDialog_All1", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("FileDialog_All1", resourceCulture);
             }
         }
         
@@ -1097,7 +1097,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string FileDialog_BMPs {
             get {
-                return ResourceManager.GetString("FileDialog_BMPs", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("FileDialog_BMPs", resourceCulture);
             }
         }
         
@@ -1106,7 +1106,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string FileDialog_CertificateFiles {
             get {
-                return ResourceManager.GetString("FileDialog_CertificateFiles", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("FileDialog_CertificateFiles", resourceCulture);
             }
         }
         
@@ -1115,7 +1115,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string FileDialog_Documents {
             get {
-                return ResourceManager.GetString("FileDialog_Documents", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("FileDialog_Documents", resourceCulture);
             }
         }
         
@@ -1124,7 +1124,7 @@ namespace QuameLor.Core.Properties {
         /// </summary>
         public static string FileDialog_EncryptedFiles {
             get {
-                return ResourceManager.GetString("FileDialog_EncryptedFiles", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("FileDialog_EncryptedFiles", resourceCulture);
             }
         }
     }

@@ -10,715 +10,715 @@ namespace QuameLor.Core.Properties {
         
         public static string Message_Wait_SendingSMSRequest {
             get {
-                return ResourceManager.GetString("Message_Wait_SendingSMSRequest", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Message_Wait_SendingSMSRequest", resourceCulture);
             }
         }
         
         public static string Message_Wait_SigningProfile_DownloadingImage {
             get {
-                return ResourceManager.GetString("Message_Wait_SigningProfile_DownloadingImage", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Message_Wait_SigningProfile_DownloadingImage", resourceCulture);
             }
         }
         
         public static string Message_WS_Available {
             get {
-                return ResourceManager.GetString("Message_WS_Available", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Message_WS_Available", resourceCulture);
             }
         }
         
         public static string Never {
             get {
-                return ResourceManager.GetString("Never", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Never", resourceCulture);
             }
         }
         
         public static string NewVersion_Current {
             get {
-                return ResourceManager.GetString("NewVersion_Current", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NewVersion_Current", resourceCulture);
             }
         }
         
         public static string NewVersion_DownloadURI_eToken {
             get {
-                return ResourceManager.GetString("NewVersion_DownloadURI_eToken", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NewVersion_DownloadURI_eToken", resourceCulture);
             }
         }
         
         public static string NewVersion_DownloadURI_Signer {
             get {
-                return ResourceManager.GetString("NewVersion_DownloadURI_Signer", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NewVersion_DownloadURI_Signer", resourceCulture);
             }
         }
         
         public static string NewVersion_InstallerSize {
             get {
-                return ResourceManager.GetString("NewVersion_InstallerSize", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NewVersion_InstallerSize", resourceCulture);
             }
         }
         
         public static string NewVersion_New {
             get {
-                return ResourceManager.GetString("NewVersion_New", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NewVersion_New", resourceCulture);
             }
         }
         
         public static string NewVersion_NoChangeList {
             get {
-                return ResourceManager.GetString("NewVersion_NoChangeList", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NewVersion_NoChangeList", resourceCulture);
             }
         }
         
         public static string No {
             get {
-                return ResourceManager.GetString("No", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("No", resourceCulture);
             }
         }
         
         public static string NoSubs_Continue_WithoutLicense {
             get {
-                return ResourceManager.GetString("NoSubs_Continue_WithoutLicense", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Continue_WithoutLicense", resourceCulture);
             }
         }
         
         public static string NoSubs_Continue_WithoutSubscription {
             get {
-                return ResourceManager.GetString("NoSubs_Continue_WithoutSubscription", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Continue_WithoutSubscription", resourceCulture);
             }
         }
         
         public static string NoSubs_Label_Expired {
             get {
-                return ResourceManager.GetString("NoSubs_Label_Expired", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Label_Expired", resourceCulture);
             }
         }
         
         public static string NoSubs_Label_ExpiredTrial {
             get {
-                return ResourceManager.GetString("NoSubs_Label_ExpiredTrial", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Label_ExpiredTrial", resourceCulture);
             }
         }
         
         public static string NoSubs_Label_NotPaid_Free {
             get {
-                return ResourceManager.GetString("NoSubs_Label_NotPaid_Free", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Label_NotPaid_Free", resourceCulture);
             }
         }
         
         public static string NoSubs_Label_NotPaid_Registered {
             get {
-                return ResourceManager.GetString("NoSubs_Label_NotPaid_Registered", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Label_NotPaid_Registered", resourceCulture);
             }
         }
         
         public static string NoSubs_Login {
             get {
-                return ResourceManager.GetString("NoSubs_Login", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Login", resourceCulture);
             }
         }
         
         public static string NoSubs_Login_OtherAccount {
             get {
-                return ResourceManager.GetString("NoSubs_Login_OtherAccount", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Login_OtherAccount", resourceCulture);
             }
         }
         
         public static string NoSubs_Msg_Expired {
             get {
-                return ResourceManager.GetString("NoSubs_Msg_Expired", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Msg_Expired", resourceCulture);
             }
         }
         
         public static string NoSubs_Msg_ExpiredTrial {
             get {
-                return ResourceManager.GetString("NoSubs_Msg_ExpiredTrial", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Msg_ExpiredTrial", resourceCulture);
             }
         }
         
         public static string NoSubs_Msg_NotPaid_Free {
             get {
-                return ResourceManager.GetString("NoSubs_Msg_NotPaid_Free", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Msg_NotPaid_Free", resourceCulture);
             }
         }
         
         public static string NoSubs_Msg_NotPaid_Registered {
             get {
-                return ResourceManager.GetString("NoSubs_Msg_NotPaid_Registered", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Msg_NotPaid_Registered", resourceCulture);
             }
         }
         
         public static string NoSubs_Purchase_Expired {
             get {
-                return ResourceManager.GetString("NoSubs_Purchase_Expired", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Purchase_Expired", resourceCulture);
             }
         }
         
         public static string NoSubs_Purchase_NotPaid {
             get {
-                return ResourceManager.GetString("NoSubs_Purchase_NotPaid", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Purchase_NotPaid", resourceCulture);
             }
         }
         
         public static string NoSubs_Title_Expired {
             get {
-                return ResourceManager.GetString("NoSubs_Title_Expired", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Title_Expired", resourceCulture);
             }
         }
         
         public static string NoSubs_Title_NotPaid {
             get {
-                return ResourceManager.GetString("NoSubs_Title_NotPaid", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NoSubs_Title_NotPaid", resourceCulture);
             }
         }
         
         public static string NotAQualifiedCertificate {
             get {
-                return ResourceManager.GetString("NotAQualifiedCertificate", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NotAQualifiedCertificate", resourceCulture);
             }
         }
         
         public static string NotAvailable {
             get {
-                return ResourceManager.GetString("NotAvailable", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NotAvailable", resourceCulture);
             }
         }
         
         public static string NotRegistered_NoAccount {
             get {
-                return ResourceManager.GetString("NotRegistered_NoAccount", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NotRegistered_NoAccount", resourceCulture);
             }
         }
         
         public static string NotRegistered_NonQS {
             get {
-                return ResourceManager.GetString("NotRegistered_NonQS", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NotRegistered_NonQS", resourceCulture);
             }
         }
         
         public static string NotSpecified {
             get {
-                return ResourceManager.GetString("NotSpecified", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("NotSpecified", resourceCulture);
             }
         }
         
         public static string OCR_Language {
             get {
-                return ResourceManager.GetString("OCR_Language", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("OCR_Language", resourceCulture);
             }
         }
         
         public static string PanelWait_Cancelling {
             get {
-                return ResourceManager.GetString("PanelWait_Cancelling", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PanelWait_Cancelling", resourceCulture);
             }
         }
         
         public static string PanelWait_InProgress {
             get {
-                return ResourceManager.GetString("PanelWait_InProgress", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PanelWait_InProgress", resourceCulture);
             }
         }
         
         public static string PanelWait_OfficePreview {
             get {
-                return ResourceManager.GetString("PanelWait_OfficePreview", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PanelWait_OfficePreview", resourceCulture);
             }
         }
         
         public static string PasswordDlg_Label_Default {
             get {
-                return ResourceManager.GetString("PasswordDlg_Label_Default", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PasswordDlg_Label_Default", resourceCulture);
             }
         }
         
         public static string PasswordDlg_Message_General {
             get {
-                return ResourceManager.GetString("PasswordDlg_Message_General", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PasswordDlg_Message_General", resourceCulture);
             }
         }
         
         public static string PasswordDlg_Message_RemoteCertificate {
             get {
-                return ResourceManager.GetString("PasswordDlg_Message_RemoteCertificate", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PasswordDlg_Message_RemoteCertificate", resourceCulture);
             }
         }
         
         public static string PasswordDlg_Title_Document {
             get {
-                return ResourceManager.GetString("PasswordDlg_Title_Document", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PasswordDlg_Title_Document", resourceCulture);
             }
         }
         
         public static string PasswordDlg_Title_General {
             get {
-                return ResourceManager.GetString("PasswordDlg_Title_General", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PasswordDlg_Title_General", resourceCulture);
             }
         }
         
         public static string PasswordDlg_Title_RemoteCertificate {
             get {
-                return ResourceManager.GetString("PasswordDlg_Title_RemoteCertificate", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PasswordDlg_Title_RemoteCertificate", resourceCulture);
             }
         }
         
         public static string SolraLix_Get_NoIssued {
             get {
-                return ResourceManager.GetString("SolraLix_Get_NoIssued", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Get_NoIssued", resourceCulture);
             }
         }
         
         public static string SolraLix_Get_NoOtherIssued {
             get {
-                return ResourceManager.GetString("SolraLix_Get_NoOtherIssued", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Get_NoOtherIssued", resourceCulture);
             }
         }
         
         public static string SolraLix_GetRenewal_NoIssued {
             get {
-                return ResourceManager.GetString("SolraLix_GetRenewal_NoIssued", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_GetRenewal_NoIssued", resourceCulture);
             }
         }
         
         public static string SolraLix_GetRenewal_NoOtherIssued {
             get {
-                return ResourceManager.GetString("SolraLix_GetRenewal_NoOtherIssued", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_GetRenewal_NoOtherIssued", resourceCulture);
             }
         }
         
         public static string SolraLix_New_Confirm {
             get {
-                return ResourceManager.GetString("SolraLix_New_Confirm", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_New_Confirm", resourceCulture);
             }
         }
         
         public static string SolraLix_New_Error {
             get {
-                return ResourceManager.GetString("SolraLix_New_Error", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_New_Error", resourceCulture);
             }
         }
         
         public static string SolraLix_New_Generated {
             get {
-                return ResourceManager.GetString("SolraLix_New_Generated", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_New_Generated", resourceCulture);
             }
         }
         
         public static string SolraLix_New_Generated_Bluetooth {
             get {
-                return ResourceManager.GetString("SolraLix_New_Generated_Bluetooth", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_New_Generated_Bluetooth", resourceCulture);
             }
         }
         
         public static string SolraLix_New_RequestAccepted {
             get {
-                return ResourceManager.GetString("SolraLix_New_RequestAccepted", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_New_RequestAccepted", resourceCulture);
             }
         }
         
         public static string SolraLix_New_SaveError {
             get {
-                return ResourceManager.GetString("SolraLix_New_SaveError", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_New_SaveError", resourceCulture);
             }
         }
         
         public static string SolraLix_ProtocolName {
             get {
-                return ResourceManager.GetString("SolraLix_ProtocolName", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_ProtocolName", resourceCulture);
             }
         }
         
         public static string SolraLix_Renewal_Generated {
             get {
-                return ResourceManager.GetString("SolraLix_Renewal_Generated", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Renewal_Generated", resourceCulture);
             }
         }
         
         public static string SolraLix_Renewal_Generated_HWToken {
             get {
-                return ResourceManager.GetString("SolraLix_Renewal_Generated_HWToken", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Renewal_Generated_HWToken", resourceCulture);
             }
         }
         
         public static string SolraLix_Renewal_Message1 {
             get {
-                return ResourceManager.GetString("SolraLix_Renewal_Message1", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Renewal_Message1", resourceCulture);
             }
         }
         
         public static string SolraLix_Renewal_Message2 {
             get {
-                return ResourceManager.GetString("SolraLix_Renewal_Message2", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Renewal_Message2", resourceCulture);
             }
         }
         
         public static string SolraLix_Renewal_Repeat {
             get {
-                return ResourceManager.GetString("SolraLix_Renewal_Repeat", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Renewal_Repeat", resourceCulture);
             }
         }
         
         public static string SolraLix_Renewal_Suffix {
             get {
-                return ResourceManager.GetString("SolraLix_Renewal_Suffix", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Renewal_Suffix", resourceCulture);
             }
         }
         
         public static string SolraLix_RequestType_New {
             get {
-                return ResourceManager.GetString("SolraLix_RequestType_New", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_RequestType_New", resourceCulture);
             }
         }
         
         public static string SolraLix_RequestType_Renewal {
             get {
-                return ResourceManager.GetString("SolraLix_RequestType_Renewal", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_RequestType_Renewal", resourceCulture);
             }
         }
         
         public static string SolraLix_Type_QCAP {
             get {
-                return ResourceManager.GetString("SolraLix_Type_QCAP", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Type_QCAP", resourceCulture);
             }
         }
         
         public static string SolraLix_Type_QCAS {
             get {
-                return ResourceManager.GetString("SolraLix_Type_QCAS", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Type_QCAS", resourceCulture);
             }
         }
         
         public static string SolraLix_Type_VCAP {
             get {
-                return ResourceManager.GetString("SolraLix_Type_VCAP", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_Type_VCAP", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_FindingExpiring {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_FindingExpiring", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_FindingExpiring", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_LoadingRequests {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_LoadingRequests", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_LoadingRequests", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_NewGet {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_NewGet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_NewGet", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_NewRequest_Generating {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_NewRequest_Generating", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_NewRequest_Generating", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_NewRequest_Sending {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_NewRequest_Sending", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_NewRequest_Sending", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_RenewalGet {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_RenewalGet", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_RenewalGet", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_RenewalRequest_Generating {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_RenewalRequest_Generating", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_RenewalRequest_Generating", resourceCulture);
             }
         }
         
         public static string SolraLix_WaitMessage_RenewalRequest_Sending {
             get {
-                return ResourceManager.GetString("SolraLix_WaitMessage_RenewalRequest_Sending", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SolraLix_WaitMessage_RenewalRequest_Sending", resourceCulture);
             }
         }
         
         public static string Prompt_ConnectToAvailableLansaTro {
             get {
-                return ResourceManager.GetString("Prompt_ConnectToAvailableLansaTro", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_ConnectToAvailableLansaTro", resourceCulture);
             }
         }
         
         public static string Prompt_Document_Saved_OpenInSigner {
             get {
-                return ResourceManager.GetString("Prompt_Document_Saved_OpenInSigner", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_Document_Saved_OpenInSigner", resourceCulture);
             }
         }
         
         public static string Prompt_FormChooseCert_UseProfile {
             get {
-                return ResourceManager.GetString("Prompt_FormChooseCert_UseProfile", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_FormChooseCert_UseProfile", resourceCulture);
             }
         }
         
         public static string Prompt_MSI_ProceedWithInstall {
             get {
-                return ResourceManager.GetString("Prompt_MSI_ProceedWithInstall", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_MSI_ProceedWithInstall", resourceCulture);
             }
         }
         
         public static string Prompt_Settings_Login_Remove {
             get {
-                return ResourceManager.GetString("Prompt_Settings_Login_Remove", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_Settings_Login_Remove", resourceCulture);
             }
         }
         
         public static string Prompt_SigningProfile_Remove {
             get {
-                return ResourceManager.GetString("Prompt_SigningProfile_Remove", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_SigningProfile_Remove", resourceCulture);
             }
         }
         
         public static string Prompt_WebAPI_ContinueWithBatch {
             get {
-                return ResourceManager.GetString("Prompt_WebAPI_ContinueWithBatch", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Prompt_WebAPI_ContinueWithBatch", resourceCulture);
             }
         }
         
         public static string PSPendingRequest_Status_CertIssued {
             get {
-                return ResourceManager.GetString("PSPendingRequest_Status_CertIssued", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PSPendingRequest_Status_CertIssued", resourceCulture);
             }
         }
         
         public static string PSPendingRequest_Status_Completed {
             get {
-                return ResourceManager.GetString("PSPendingRequest_Status_Completed", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PSPendingRequest_Status_Completed", resourceCulture);
             }
         }
         
         public static string PSPendingRequest_Status_Pending {
             get {
-                return ResourceManager.GetString("PSPendingRequest_Status_Pending", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("PSPendingRequest_Status_Pending", resourceCulture);
             }
         }
         
         public static string QualifiedCertType_Seal {
             get {
-                return ResourceManager.GetString("QualifiedCertType_Seal", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("QualifiedCertType_Seal", resourceCulture);
             }
         }
         
         public static string QualifiedCertType_Sign {
             get {
-                return ResourceManager.GetString("QualifiedCertType_Sign", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("QualifiedCertType_Sign", resourceCulture);
             }
         }
         
         public static string QualifiedCertType_Web {
             get {
-                return ResourceManager.GetString("QualifiedCertType_Web", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("QualifiedCertType_Web", resourceCulture);
             }
         }
         
         public static string Question {
             get {
-                return ResourceManager.GetString("Question", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Question", resourceCulture);
             }
         }
         
         public static string Request {
             get {
-                return ResourceManager.GetString("Request", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request", resourceCulture);
             }
         }
         
         public static string Request_Company_URL_Asmx {
             get {
-                return ResourceManager.GetString("Request_Company_URL_Asmx", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_Company_URL_Asmx", resourceCulture);
             }
         }
         
         public static string Request_DisconnectFromBluetoothDevice {
             get {
-                return ResourceManager.GetString("Request_DisconnectFromBluetoothDevice", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_DisconnectFromBluetoothDevice", resourceCulture);
             }
         }
         
         public static string Request_FAC_UpdateDocument {
             get {
-                return ResourceManager.GetString("Request_FAC_UpdateDocument", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_FAC_UpdateDocument", resourceCulture);
             }
         }
         
         public static string Request_Office_DiscardSigned {
             get {
-                return ResourceManager.GetString("Request_Office_DiscardSigned", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_Office_DiscardSigned", resourceCulture);
             }
         }
         
         public static string Request_OpenDownloadPage {
             get {
-                return ResourceManager.GetString("Request_OpenDownloadPage", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_OpenDownloadPage", resourceCulture);
             }
         }
         
         public static string Request_Save_UpdateDocument {
             get {
-                return ResourceManager.GetString("Request_Save_UpdateDocument", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_Save_UpdateDocument", resourceCulture);
             }
         }
         
         public static string Request_Settings_DataBoxes_RemoveLogin {
             get {
-                return ResourceManager.GetString("Request_Settings_DataBoxes_RemoveLogin", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Request_Settings_DataBoxes_RemoveLogin", resourceCulture);
             }
         }
         
         public static string Seal_Title_HSM {
             get {
-                return ResourceManager.GetString("Seal_Title_HSM", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Seal_Title_HSM", resourceCulture);
             }
         }
         
         public static string Secustamp_Login_GenerateCert {
             get {
-                return ResourceManager.GetString("Secustamp_Login_GenerateCert", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Secustamp_Login_GenerateCert", resourceCulture);
             }
         }
         
         public static string Secustamp_Login_Timestamp {
             get {
-                return ResourceManager.GetString("Secustamp_Login_Timestamp", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Secustamp_Login_Timestamp", resourceCulture);
             }
         }
         
         public static string SetLoginAlias_Title_Edit {
             get {
-                return ResourceManager.GetString("SetLoginAlias_Title_Edit", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("SetLoginAlias_Title_Edit", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_200_FormFlow {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_200_FormFlow", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_200_FormFlow", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_200_Name {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_200_Name", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_200_Name", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_401 {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_401", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_401", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_404 {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_404", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_404", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_500 {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_500", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_500", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_General {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_General", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_General", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_NoResponse {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_NoResponse", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_NoResponse", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_NoSDKInfo {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_NoSDKInfo", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_NoSDKInfo", resourceCulture);
             }
         }
         
         public static string Settings_Login_WSCheck_Timeout {
             get {
-                return ResourceManager.GetString("Settings_Login_WSCheck_Timeout", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Settings_Login_WSCheck_Timeout", resourceCulture);
             }
         }
         
         public static string Sign_Issuer {
             get {
-                return ResourceManager.GetString("Sign_Issuer", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Sign_Issuer", resourceCulture);
             }
         }
         
         public static string Signature_CertType_Commercial {
             get {
-                return ResourceManager.GetString("Signature_CertType_Commercial", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_Commercial", resourceCulture);
             }
         }
         
         public static string Signature_CertType_Internal {
             get {
-                return ResourceManager.GetString("Signature_CertType_Internal", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_Internal", resourceCulture);
             }
         }
         
         public static string Signature_CertType_OST {
             get {
-                return ResourceManager.GetString("Signature_CertType_OST", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_OST", resourceCulture);
             }
         }
         
         public static string Signature_CertType_Qualified {
             get {
-                return ResourceManager.GetString("Signature_CertType_Qualified", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_Qualified", resourceCulture);
             }
         }
         
         public static string Signature_CertType_Qualified_QCSD {
             get {
-                return ResourceManager.GetString("Signature_CertType_Qualified_QCSD", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_Qualified_QCSD", resourceCulture);
             }
         }
         
         public static string Signature_CertType_Trusted {
             get {
-                return ResourceManager.GetString("Signature_CertType_Trusted", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_Trusted", resourceCulture);
             }
         }
         
         public static string Signature_CertType_Unknown {
             get {
-                return ResourceManager.GetString("Signature_CertType_Unknown", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_CertType_Unknown", resourceCulture);
             }
         }
         
         public static string Signature_DataError {
             get {
-                return ResourceManager.GetString("Signature_DataError", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_DataError", resourceCulture);
             }
         }
         
         public static string Signature_eIDASType_AcreditedSeal {
             get {
-                return ResourceManager.GetString("Signature_eIDASType_AcreditedSeal", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_eIDASType_AcreditedSeal", resourceCulture);
             }
         }
         
         public static string Signature_eIDASType_AcreditedSignature {
             get {
-                return ResourceManager.GetString("Signature_eIDASType_AcreditedSignature", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_eIDASType_AcreditedSignature", resourceCulture);
             }
         }
         
         public static string Signature_eIDASType_AdvancedSeal {
             get {
-                return ResourceManager.GetString("Signature_eIDASType_AdvancedSeal", cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString("Signature_eIDASType_AdvancedSeal", resourceCulture);
             }
         }
     }

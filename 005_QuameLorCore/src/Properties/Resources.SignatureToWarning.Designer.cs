@@ -7,7 +7,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_AdvancedSignature {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108148), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108148), resourceCulture);
             }
         }
 
@@ -16,7 +16,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_QualifiedSeal {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108223), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108223), resourceCulture);
             }
         }
 
@@ -25,7 +25,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_QualifiedSignature {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108290), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108290), resourceCulture);
             }
         }
 
@@ -34,7 +34,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_QualifiedTimeStamp {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108367), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108367), resourceCulture);
             }
         }
 
@@ -43,7 +43,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_SystemSignature {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108444), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108444), resourceCulture);
             }
         }
 
@@ -52,7 +52,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_TimeStamp {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108515), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108515), resourceCulture);
             }
         }
 
@@ -61,7 +61,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_TrustedSeal {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108574), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108574), resourceCulture);
             }
         }
 
@@ -70,7 +70,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_eIDASType_Unknown {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108637), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108637), resourceCulture);
             }
         }
 
@@ -79,7 +79,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_HasTimestamp {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108692), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108692), resourceCulture);
             }
         }
 
@@ -88,7 +88,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static System.Drawing.Bitmap signature_indeterminate_16 {
             get {
-                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108737), cb5eb87e9d82705d87dd99215887993cd);
+                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108737), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -98,7 +98,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static System.Drawing.Bitmap signature_indeterminate_48 {
             get {
-                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108790), cb5eb87e9d82705d87dd99215887993cd);
+                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108790), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -108,7 +108,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static System.Drawing.Bitmap signature_invalid_16 {
             get {
-                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108843), cb5eb87e9d82705d87dd99215887993cd);
+                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108843), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -118,7 +118,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static System.Drawing.Bitmap signature_invalid_48 {
             get {
-                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108884), cb5eb87e9d82705d87dd99215887993cd);
+                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108884), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -128,7 +128,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Name_Default {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108925), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108925), resourceCulture);
             }
         }
 
@@ -137,7 +137,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Name_PAdES {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108970), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(108970), resourceCulture);
             }
         }
 
@@ -146,7 +146,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Resume {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109011), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109011), resourceCulture);
             }
         }
 
@@ -155,7 +155,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_SerialNumber_Detail {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109044), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109044), resourceCulture);
             }
         }
 
@@ -164,7 +164,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_SignedBy_Detail {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109103), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109103), resourceCulture);
             }
         }
 
@@ -173,7 +173,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_SigningTime_Detail {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109154), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109154), resourceCulture);
             }
         }
 
@@ -182,7 +182,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109211), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109211), resourceCulture);
             }
         }
 
@@ -191,7 +191,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_Contact {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109240), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109240), resourceCulture);
             }
         }
 
@@ -200,7 +200,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_DigitallySignedAt {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109285), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109285), resourceCulture);
             }
         }
 
@@ -209,7 +209,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_Location {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109350), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109350), resourceCulture);
             }
         }
 
@@ -218,7 +218,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_QSCD {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109397), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109397), resourceCulture);
             }
         }
 
@@ -227,7 +227,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_QSCD_Compliant {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109436), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109436), resourceCulture);
             }
         }
 
@@ -236,7 +236,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_Reason {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109495), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109495), resourceCulture);
             }
         }
 
@@ -245,7 +245,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signature_Text_SignedBy {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109538), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109538), resourceCulture);
             }
         }
 
@@ -254,7 +254,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static System.Drawing.Bitmap signature_valid_16 {
             get {
-                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109585), cb5eb87e9d82705d87dd99215887993cd);
+                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109585), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -264,7 +264,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static System.Drawing.Bitmap signature_valid_48 {
             get {
-                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109622), cb5eb87e9d82705d87dd99215887993cd);
+                object obj = ResourceManager.GetObject(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109622), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -274,7 +274,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureConfigFile_InvalidHorizontalPosition {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109659), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109659), resourceCulture);
             }
         }
 
@@ -283,7 +283,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureConfigFile_InvalidHorizontalSize {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109750), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109750), resourceCulture);
             }
         }
 
@@ -292,7 +292,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureConfigFile_InvalidVerticalPosition {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109833), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109833), resourceCulture);
             }
         }
 
@@ -301,7 +301,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureConfigFile_InvalidVerticalSize {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109920), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109920), resourceCulture);
             }
         }
 
@@ -310,7 +310,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureImage_Resolution {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109999), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(109999), resourceCulture);
             }
         }
 
@@ -319,7 +319,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureImage_Size {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110050), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110050), resourceCulture);
             }
         }
 
@@ -328,7 +328,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureImage_Transparency {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110089), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110089), resourceCulture);
             }
         }
 
@@ -337,7 +337,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureIsNotValid {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110144), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110144), resourceCulture);
             }
         }
 
@@ -346,7 +346,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignatureIsValid {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110183), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110183), resourceCulture);
             }
         }
 
@@ -355,7 +355,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_Corrupted {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110216), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110216), resourceCulture);
             }
         }
 
@@ -364,7 +364,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_Error {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110257), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110257), resourceCulture);
             }
         }
 
@@ -373,7 +373,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_NotFound {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110290), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110290), resourceCulture);
             }
         }
 
@@ -382,7 +382,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_Title_Corrupted {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110329), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110329), resourceCulture);
             }
         }
 
@@ -391,7 +391,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_Title_More {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110382), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110382), resourceCulture);
             }
         }
 
@@ -400,7 +400,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_Title_NotFound {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110425), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110425), resourceCulture);
             }
         }
 
@@ -409,7 +409,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signatures_Title_One {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110476), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110476), resourceCulture);
             }
         }
 
@@ -418,7 +418,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Signed {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110517), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110517), resourceCulture);
             }
         }
 
@@ -427,7 +427,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignedWithTimeStamp {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110530), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110530), resourceCulture);
             }
         }
 
@@ -436,7 +436,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SigningProfile_DefaultName {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110569), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110569), resourceCulture);
             }
         }
 
@@ -445,7 +445,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SigningProfiles_Title_Add {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110622), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110622), resourceCulture);
             }
         }
 
@@ -454,7 +454,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SigningProfiles_Title_Details {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110673), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110673), resourceCulture);
             }
         }
 
@@ -463,7 +463,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SigningProfiles_Title_Edit {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110732), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110732), resourceCulture);
             }
         }
 
@@ -472,7 +472,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_ASiC_CAdES {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110785), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110785), resourceCulture);
             }
         }
 
@@ -481,7 +481,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_ASiC_TS {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110832), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110832), resourceCulture);
             }
         }
 
@@ -490,7 +490,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_ASiC_XAdES {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110873), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110873), resourceCulture);
             }
         }
 
@@ -499,7 +499,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_CAdES {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110920), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110920), resourceCulture);
             }
         }
 
@@ -508,7 +508,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_CAdES_detached {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110957), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(110957), resourceCulture);
             }
         }
 
@@ -517,7 +517,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_Default {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111012), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111012), resourceCulture);
             }
         }
 
@@ -526,7 +526,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_PAdES {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111053), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111053), resourceCulture);
             }
         }
 
@@ -535,7 +535,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_XAdES_detached {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111090), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111090), resourceCulture);
             }
         }
 
@@ -544,7 +544,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_XAdES_enveloped {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111145), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111145), resourceCulture);
             }
         }
 
@@ -553,7 +553,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignLog_Type_XAdES_enveloping {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111202), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111202), resourceCulture);
             }
         }
 
@@ -562,7 +562,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignMaster_Request_Accepted {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111261), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111261), resourceCulture);
             }
         }
 
@@ -571,7 +571,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignMaster_Request_Accepted_CertIssued {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111316), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111316), resourceCulture);
             }
         }
 
@@ -580,7 +580,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignMaster_Request_Received {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111393), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111393), resourceCulture);
             }
         }
 
@@ -589,7 +589,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignMaster_Request_Rejected {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111448), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111448), resourceCulture);
             }
         }
 
@@ -598,7 +598,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_DynamicDocument {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111503), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111503), resourceCulture);
             }
         }
 
@@ -607,7 +607,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_DynamicDocument_VerClause {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111556), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111556), resourceCulture);
             }
         }
 
@@ -616,7 +616,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_FormData {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111629), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111629), resourceCulture);
             }
         }
 
@@ -625,7 +625,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_Items_Few {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111668), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111668), resourceCulture);
             }
         }
 
@@ -634,7 +634,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_Items_Many {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111709), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111709), resourceCulture);
             }
         }
 
@@ -643,7 +643,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_Items_One {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111752), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111752), resourceCulture);
             }
         }
 
@@ -652,7 +652,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string SignRecord_StandaloneTimeStamp {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111793), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111793), resourceCulture);
             }
         }
 
@@ -661,7 +661,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string StoredLogin_PreSet_HKLM {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111854), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111854), resourceCulture);
             }
         }
 
@@ -670,7 +670,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string String1 {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111901), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111901), resourceCulture);
             }
         }
 
@@ -679,7 +679,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Expiring_Few {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111916), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111916), resourceCulture);
             }
         }
 
@@ -688,7 +688,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Expiring_Many {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111967), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(111967), resourceCulture);
             }
         }
 
@@ -697,7 +697,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Expiring_One {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112020), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112020), resourceCulture);
             }
         }
 
@@ -706,7 +706,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Expiring_Part2 {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112071), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112071), resourceCulture);
             }
         }
 
@@ -715,7 +715,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Expiring_Today {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112126), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112126), resourceCulture);
             }
         }
 
@@ -724,7 +724,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Trial_Expiring_Few {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112181), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112181), resourceCulture);
             }
         }
 
@@ -733,7 +733,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Trial_Expiring_Many {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112244), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112244), resourceCulture);
             }
         }
 
@@ -742,7 +742,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Trial_Expiring_One {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112309), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112309), resourceCulture);
             }
         }
 
@@ -751,7 +751,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Subscription_Trial_Expiring_Today {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112372), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112372), resourceCulture);
             }
         }
 
@@ -760,7 +760,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Unknown_Femininum {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112439), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112439), resourceCulture);
             }
         }
 
@@ -769,7 +769,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Unknown_Masculinum {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112474), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112474), resourceCulture);
             }
         }
 
@@ -778,7 +778,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Unknown_Neutrum {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112511), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112511), resourceCulture);
             }
         }
 
@@ -787,7 +787,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Update_CloseApp {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112542), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112542), resourceCulture);
             }
         }
 
@@ -796,7 +796,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Verify_ErrorDescription {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112573), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112573), resourceCulture);
             }
         }
 
@@ -805,7 +805,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Verify_FoundIssues {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112620), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112620), resourceCulture);
             }
         }
 
@@ -814,7 +814,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Verify_Title_Conformance {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112657), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112657), resourceCulture);
             }
         }
 
@@ -823,7 +823,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Verify_Title_LTV {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112706), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112706), resourceCulture);
             }
         }
 
@@ -832,7 +832,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Version {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112739), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112739), resourceCulture);
             }
         }
 
@@ -841,7 +841,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112754), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112754), resourceCulture);
             }
         }
 
@@ -850,7 +850,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_ActionWillBreachPDFA {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112769), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112769), resourceCulture);
             }
         }
 
@@ -859,7 +859,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_Bluetooth_NotConnected {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112826), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112826), resourceCulture);
             }
         }
 
@@ -868,7 +868,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_BluetoothSigningNotAvailable {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112887), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112887), resourceCulture);
             }
         }
 
@@ -877,7 +877,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CertificateNotAvailableForCurrentAction {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112960), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(112960), resourceCulture);
             }
         }
 
@@ -886,7 +886,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CertificateRevocationCheckFailure_Auth {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113055), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113055), resourceCulture);
             }
         }
 
@@ -895,7 +895,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CertificateRevocationCheckFailure_ChooseCert {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113148), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113148), resourceCulture);
             }
         }
 
@@ -904,7 +904,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CertificateRevocationCheckFailure_Sign {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113253), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113253), resourceCulture);
             }
         }
 
@@ -913,7 +913,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CertificateRevoked_Auth {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113346), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113346), resourceCulture);
             }
         }
 
@@ -922,7 +922,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CertificateRevoked_Sign {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113409), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113409), resourceCulture);
             }
         }
 
@@ -931,7 +931,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_Conversion_RemoveSignaturesDuringConversion {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113472), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113472), resourceCulture);
             }
         }
 
@@ -940,7 +940,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_Convert_Signed {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113575), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113575), resourceCulture);
             }
         }
 
@@ -949,7 +949,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CUS_External_Visual_CheckImage_UseDefault {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113620), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113620), resourceCulture);
             }
         }
 
@@ -958,7 +958,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CUS_External_Visual_CheckImage_UseGeneral {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113719), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113719), resourceCulture);
             }
         }
 
@@ -967,7 +967,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CUS_External_Visual_OpenImage {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113818), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113818), resourceCulture);
             }
         }
 
@@ -976,7 +976,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CUS_External_Visual_OpenImage_Detail {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113893), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113893), resourceCulture);
             }
         }
 
@@ -985,7 +985,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CUS_UpgradeRequired {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113982), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(113982), resourceCulture);
             }
         }
 
@@ -994,7 +994,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_CUS_UpgradeRequired_Title {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114037), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114037), resourceCulture);
             }
         }
 
@@ -1003,7 +1003,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_Document_NoPages {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114104), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114104), resourceCulture);
             }
         }
 
@@ -1012,7 +1012,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_Document_NotPDF {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114153), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114153), resourceCulture);
             }
         }
 
@@ -1021,7 +1021,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_DocumentFresh_Close {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114200), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114200), resourceCulture);
             }
         }
 
@@ -1030,7 +1030,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_DocumentFresh_Exit {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114255), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114255), resourceCulture);
             }
         }
 
@@ -1039,7 +1039,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_DocumentFresh_Logout {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114308), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114308), resourceCulture);
             }
         }
 
@@ -1048,7 +1048,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_DocumentFresh_Open {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114365), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114365), resourceCulture);
             }
         }
 
@@ -1057,7 +1057,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_DocumentModified_Close {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114418), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114418), resourceCulture);
             }
         }
 
@@ -1066,7 +1066,7 @@ namespace QuameLor.Core.Properties
         /// </summary>
         public static string Warning_DocumentModified_Exit {
             get {
-                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114479), cb5eb87e9d82705d87dd99215887993cd);
+                return ResourceManager.GetString(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(114479), resourceCulture);
             }
         }
     }
