@@ -90,10 +90,10 @@ namespace QuameLor.Core
                 }
                 // DigitalSignature is reported as false when the certificate has no extensions or
                 // no key usage; the value is used only in the log line.
-                bool flag = false;
+                bool isDigitalSignature = false;
                 if (certificate.Extensions != null && certificate.Extensions.KeyUsage != null)
-                  flag = certificate.Extensions.KeyUsage.DigitalSignature;
-                Logger.Log("Certificate: '" + certificate.SubjectName.CommonName + "', Issuer: '" + certificate.GetCertDisplayName(2, false) + "', Valid to: " + certificate.ValidTo.ToLocalTime().ToShortDateString() + ", PrivateKey: " + certificate.PrivateKeyExists.ToString() + ", DigitalSignature: " + flag.ToString() + ", ForSCD=" + forQSCDcert.ToString() + ", OnHardware=" + onHardware.ToString(), Logger.Verbosity.DEFAULT);
+                  isDigitalSignature = certificate.Extensions.KeyUsage.DigitalSignature;
+                Logger.Log("Certificate: '" + certificate.SubjectName.CommonName + "', Issuer: '" + certificate.GetCertDisplayName(2, false) + "', Valid to: " + certificate.ValidTo.ToLocalTime().ToShortDateString() + ", PrivateKey: " + certificate.PrivateKeyExists.ToString() + ", DigitalSignature: " + isDigitalSignature.ToString() + ", ForSCD=" + forQSCDcert.ToString() + ", OnHardware=" + onHardware.ToString(), Logger.Verbosity.DEFAULT);
                 // A whitespace-only or missing ID preselects nothing; otherwise the row whose
                 // certificate ID matches is selected.
                 if (!string.IsNullOrWhiteSpace(this.profileCertificateHash) && this.profileCertificateHash.Equals(certificate.CreateCertificateID()))
@@ -111,13 +111,13 @@ namespace QuameLor.Core
       // device is skipped without a log entry.
       if (this.Options.AllowBluetoothCertificatesListing && Callbacks.OnBTGetCertList != null && Callbacks.OnBTGetCertList() is BTGetCertListResponse certListResponse)
       {
-        string str = "";
+        string deviceName = "";
         if (certListResponse.certList != null && certListResponse.certList.Count > 0)
         {
           // The device name is fetched only when the list has entries; otherwise, or when no
           // callback is set, it stays empty.
-          str = Callbacks.OnBTGetDeviceName == null ? "" : Callbacks.OnBTGetDeviceName();
-          Logger.Log("Found " + (object) certListResponse.certList.Count + " certificates on PKI Signer device: '" + str + "'", Logger.Verbosity.DEFAULT);
+          deviceName = Callbacks.OnBTGetDeviceName == null ? "" : Callbacks.OnBTGetDeviceName();
+          Logger.Log("Found " + (object) certListResponse.certList.Count + " certificates on PKI Signer device: '" + deviceName + "'", Logger.Verbosity.DEFAULT);
         }
         if (certListResponse.certList != null)
         {
@@ -130,7 +130,7 @@ namespace QuameLor.Core
               // the same counter as invalid store certificates.
               if (this.pelderiaFilter == null || this.pelderiaFilter.Resolve(current))
               {
-                current.DeviceName = str;
+                current.DeviceName = deviceName;
                 result.Add((object) current.ToListViewItem());
                 Logger.Log("Certificate: '" + current.SubjectCN + "', Issuer: '" + current.IssuerCN + "', Valid to: " + current.ValidTo.ToShortDateString() + ", Alias: " + current.Alias, Logger.Verbosity.DEFAULT);
               }
@@ -170,8 +170,8 @@ namespace QuameLor.Core
           Logger.Log("Certificate origin check skipped.", Logger.Verbosity.DEFAULT);
         // A missing value defaults to 1, so Bluetooth listing is forced unless the setting is
         // explicitly zero or below.
-        int num2 = (int) Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, Constants.Registry.Names.FORCE_BT, (object) 1);
-        this.forceBluetoothListing = num2 > 0;
+        int forceBt = (int) Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, Constants.Registry.Names.FORCE_BT, (object) 1);
+        this.forceBluetoothListing = forceBt > 0;
         try
         {
           // DoWork runs off the UI thread, so the icon reset is marshalled with Invoke. A failure
