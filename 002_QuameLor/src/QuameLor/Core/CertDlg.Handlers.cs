@@ -1,4 +1,4 @@
-// Handlers that CertDlg.Designer.cs wires and the list loading that CertDlg.ControlSetup.cs/CertDlg.part.cs
+// Handlers that CertDlg.Designer.cs wires and the list loading that CertDlg.ControlSetup.cs/CertDlg.CertificateLookupAndEvents.cs
 // call, which no copy of CertDlg holds. Each control's role is the one CertDlg's own code gives
 // it (e.g. okButton is shown by Options.ShowRefreshButton, dismissButton is the CancelButton);
 // where the older copy (005_QuameLorCore/src/CertD*.cs) has the same control, its handler's
