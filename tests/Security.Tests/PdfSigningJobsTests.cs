@@ -530,8 +530,7 @@ namespace Security.Tests
                 return false;
             item.Selected = true;
             list.FocusedItem = item;
-            // (named after their resources: the visualization box is useTimestampCheckBox)
-            Field<CheckBox>(dialog, "useTimestampCheckBox").Checked = visible;
+            Field<CheckBox>(dialog, "visualizationCheckBox").Checked = visible;
             Field<CheckBox>(dialog, "timeStampCheckBox").Checked = timestamp;
             Field<Button>(dialog, "selectButton").PerformClick();
             return true;

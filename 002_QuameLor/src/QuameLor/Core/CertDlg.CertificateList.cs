@@ -113,7 +113,7 @@ namespace QuameLor.Core
 
             // The counters are reset on each load so that repeated loads do not add up.
             filteredCount = 0;
-            lastSortColumn = 0;
+            qscdCount = 0;
 
             // The store is recreated on every load, and BuildChainForLocalCertificate reuses it
             // because it only creates one when the field is null.
@@ -170,13 +170,13 @@ namespace QuameLor.Core
                         if (Cert.IsQualifiedOnQSCD())
                         {
                             lvi.ForeColor = Constants.Colors.LVI_QSCD;
-                            lastSortColumn++;
+                            qscdCount++;
                             isQualifiedOnQSCD = true;
                         }
                         else if (Cert.IsOnHardware(out bool isOnHardware))
                         {
                             lvi.ForeColor = Constants.Colors.LVI_NONQSCD;
-                            errorCount++;
+                            nonQscdCount++;
                             isOnHardwareDevice = true;
                         }
 

@@ -109,7 +109,7 @@ namespace QuameLor.Core
 
             if (!options.HasFlag(CertSuitabilityOptions.AllowSelfSigned))
             {
-                certValidator.Validate(cert, ref mValidity, ref defaultValidityIndex);
+                certValidator.Validate(cert, ref mValidity, ref validityReason);
                 if (mValidity == TSBCertificateValidity.cvSelfSigned)
                 {
                     Util.LogCertificateExclusionReason(cert, "invalid - is self-signed");
@@ -357,10 +357,10 @@ namespace QuameLor.Core
 
         void OnVisualImageCheckChanged(object sender, EventArgs e)
         {
-            // These controls are enabled only while useTimestampCheckBox is checked and the dialog
+            // These controls are enabled only while visualizationCheckBox is checked and the dialog
             // is not read-only.
-            addTextCheckBox.Enabled = browseButton2.Enabled = useTimestampCheckBox.Checked && !isReadOnlyMode;
-            iconPictureBox.Enabled = useTimestampCheckBox.Checked && Options.AllowImageChange;
+            addTextCheckBox.Enabled = editTextButton.Enabled = visualizationCheckBox.Checked && !isReadOnlyMode;
+            iconPictureBox.Enabled = visualizationCheckBox.Checked && Options.AllowImageChange;
         }
 
         void OnSigningCheckChanged(object sender, EventArgs e)

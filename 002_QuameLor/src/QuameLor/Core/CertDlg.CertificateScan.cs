@@ -209,13 +209,13 @@ namespace QuameLor.Core
                                 if (cert.IsQualifiedOnQSCD())
                                 {
                                     color = Constants.Colors.LVI_QSCD;
-                                    Interlocked.Increment(ref owner.lastSortColumn);
+                                    Interlocked.Increment(ref owner.qscdCount);
                                     qesSigFound = true;
                                 }
                                 else
                                 {
                                     color = Constants.Colors.LVI_NONQSCD;
-                                    Interlocked.Increment(ref owner.errorCount);
+                                    Interlocked.Increment(ref owner.nonQscdCount);
                                     nonQesFound = true;
                                 }
                             }

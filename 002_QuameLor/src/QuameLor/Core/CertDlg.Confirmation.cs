@@ -42,9 +42,9 @@ namespace QuameLor.Core
 
                 Logger.Log("Selected item text: " + selectedItem.Text, Logger.Verbosity.DEFAULT);
 
-                // A native HSM entry is refused while useTimestampCheckBox is checked; the user
+                // A native HSM entry is refused while visualizationCheckBox is checked; the user
                 // has to clear that box or pick another certificate.
-                if (selectedItem.Tag as PKCS11CertInfo2 != null && useTimestampCheckBox.Checked)
+                if (selectedItem.Tag as PKCS11CertInfo2 != null && visualizationCheckBox.Checked)
                 {
                     Logger.Log("Visualization not available for selected certificate", Logger.Verbosity.DEFAULT);
                     Util.ShowMessage(this, Properties.Resources.Warning_VisualizationNotAvailableForSelectedCertificate, Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -281,11 +281,11 @@ namespace QuameLor.Core
         private void StartCheckTimer(int attempts = 3, int interval = 1000)
         {
             // Start the timer
-            if (refreshTimer == null)
+            if (hardwareCheckTimer == null)
             {
                 int retries = 0;
-                refreshTimer = new Timer();
-                refreshTimer.Tick += (object sender, EventArgs e) =>
+                hardwareCheckTimer = new Timer();
+                hardwareCheckTimer.Tick += (object sender, EventArgs e) =>
                 {
                     // Each tick without an installed token counts one attempt; with 5 attempts at
                     // 2000 ms the timer gives up after about 10 seconds.
@@ -336,10 +336,10 @@ namespace QuameLor.Core
             }
             else
                 StopTimer();
-            refreshTimer.Interval = interval;
+            hardwareCheckTimer.Interval = interval;
 
             Logger.Log("Starting AutoUpdate Timer.", Logger.Verbosity.DEFAULT);
-            refreshTimer.Start();
+            hardwareCheckTimer.Start();
         }
 
         /// <summary>
@@ -348,9 +348,9 @@ namespace QuameLor.Core
         /// </summary>
         private void StopTimer()
         {
-            if (refreshTimer != null)
-                if (refreshTimer.Enabled)
-                    refreshTimer.Stop();
+            if (hardwareCheckTimer != null)
+                if (hardwareCheckTimer.Enabled)
+                    hardwareCheckTimer.Stop();
         }
 
         /// <returns>True if user is allowing Launch/Continue, False if not.</returns>

@@ -107,21 +107,21 @@ namespace QuameLor.Core {
         UpdateVisualPreview();
 
         // && binds tighter than ||, so read-only mode disables the box in every configuration.
-        useTimestampCheckBox.Enabled =
+        visualizationCheckBox.Enabled =
           (Options.Configuration == CertDlgOptions.DialogConfiguration.ChooseCert && RegistrySettings.UI.CertDlgVisualCheckBoxEnabled
            || Options.Configuration == CertDlgOptions.DialogConfiguration.SigningProfile)
           && !isReadOnlyMode;
 
         addTextCheckBox.Visible = Options.ShowAddTextCheckbox;
-        browseButton2.Visible = Options.ShowEditTextCheckbox;
+        editTextButton.Visible = Options.ShowEditTextCheckbox;
 
         if (signingProfile != null) {
-          useTimestampCheckBox.Checked = signingProfile.Visualize;
+          visualizationCheckBox.Checked = signingProfile.Visualize;
           addTextCheckBox.Checked = signingProfile.UseText;
         } else {
           iconPictureBox.Enabled = Options.AllowImageChange;
           if (Options.Configuration == CertDlgOptions.DialogConfiguration.ChooseCert)
-            useTimestampCheckBox.Checked = RegistrySettings.UI.CertDlgVisualCheckBoxChecked;
+            visualizationCheckBox.Checked = RegistrySettings.UI.CertDlgVisualCheckBoxChecked;
         }
 
         if (!Options.AllowImageChange)
@@ -230,7 +230,7 @@ namespace QuameLor.Core {
 
         // Pending values apply once, on the first tagged selection, and are then cleared.
         if (pendingCheckBoxOptions != null) {
-          useTimestampCheckBox.SetConf(pendingCheckBoxOptions);
+          visualizationCheckBox.SetConf(pendingCheckBoxOptions);
           pendingCheckBoxOptions = null;
         }
 

@@ -34,8 +34,8 @@ namespace QuameLor.Core
             this.bottomPanel = new System.Windows.Forms.Panel();
             this.actionPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.addTextCheckBox = new System.Windows.Forms.CheckBox();
-            this.browseButton2 = new System.Windows.Forms.Button();
-            this.useTimestampCheckBox = new System.Windows.Forms.CheckBox();
+            this.editTextButton = new System.Windows.Forms.Button();
+            this.visualizationCheckBox = new System.Windows.Forms.CheckBox();
             this.iconPictureBox = new System.Windows.Forms.PictureBox();
             this.reasonPanel = new System.Windows.Forms.Panel();
             this.localityPanel = new System.Windows.Forms.Panel();
@@ -53,12 +53,12 @@ namespace QuameLor.Core
             this.listContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.viewCertMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.allCertsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.importMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.refreshMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.deleteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.reasonContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.copyMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.pasteMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.allTypesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.qualifiedSigningMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.publicMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.imageContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.userImageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.defaultImageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.buttonsPanel2 = new System.Windows.Forms.Panel();
             this.mainPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.buttonsLabel = new System.Windows.Forms.Label();
@@ -78,7 +78,7 @@ namespace QuameLor.Core
             this.sidePanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).BeginInit();
             this.listContextMenu.SuspendLayout();
-            this.reasonContextMenu.SuspendLayout();
+            this.imageContextMenu.SuspendLayout();
             this.buttonsPanel2.SuspendLayout();
             this.mainPanel.SuspendLayout();
             this.bottomFlowPanel.SuspendLayout();
@@ -245,14 +245,14 @@ namespace QuameLor.Core
             // 
             resources.ApplyResources(this.bottomPanel, "showOnlySigningPanel");
             this.bottomPanel.Controls.Add(this.actionPanel);
-            this.bottomPanel.Controls.Add(this.useTimestampCheckBox);
+            this.bottomPanel.Controls.Add(this.visualizationCheckBox);
             this.bottomPanel.Controls.Add(this.iconPictureBox);
             this.bottomPanel.Name = "showOnlySigningPanel";
             // 
             // actionPanel
             // 
             this.actionPanel.Controls.Add(this.addTextCheckBox);
-            this.actionPanel.Controls.Add(this.browseButton2);
+            this.actionPanel.Controls.Add(this.editTextButton);
             resources.ApplyResources(this.actionPanel, "keyListPanel");
             this.actionPanel.Name = "keyListPanel";
             // 
@@ -265,22 +265,22 @@ namespace QuameLor.Core
             this.addTextCheckBox.UseVisualStyleBackColor = true;
             this.addTextCheckBox.CheckedChanged += new System.EventHandler(this.exportCertCB_CheckedChanged);
             // 
-            // browseButton2
+            // editTextButton
             // 
-            this.browseButton2.FlatAppearance.BorderSize = 0;
-            resources.ApplyResources(this.browseButton2, "addRegisterBtn");
-            this.browseButton2.Name = "addRegisterBtn";
-            this.browseButton2.UseVisualStyleBackColor = true;
-            this.browseButton2.Click += new System.EventHandler(this.addRegisterBtn_Click);
+            this.editTextButton.FlatAppearance.BorderSize = 0;
+            resources.ApplyResources(this.editTextButton, "addRegisterBtn");
+            this.editTextButton.Name = "addRegisterBtn";
+            this.editTextButton.UseVisualStyleBackColor = true;
+            this.editTextButton.Click += new System.EventHandler(this.addRegisterBtn_Click);
             // 
-            // useTimestampCheckBox
+            // visualizationCheckBox
             // 
-            resources.ApplyResources(this.useTimestampCheckBox, "showOnlyRSACB");
-            this.useTimestampCheckBox.Checked = true;
-            this.useTimestampCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.useTimestampCheckBox.Name = "showOnlyRSACB";
-            this.useTimestampCheckBox.UseVisualStyleBackColor = true;
-            this.useTimestampCheckBox.CheckedChanged += new System.EventHandler(this.OnVisualImageCheckChanged);
+            resources.ApplyResources(this.visualizationCheckBox, "showOnlyRSACB");
+            this.visualizationCheckBox.Checked = true;
+            this.visualizationCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.visualizationCheckBox.Name = "showOnlyRSACB";
+            this.visualizationCheckBox.UseVisualStyleBackColor = true;
+            this.visualizationCheckBox.CheckedChanged += new System.EventHandler(this.OnVisualImageCheckChanged);
             // 
             // iconPictureBox
             // 
@@ -398,52 +398,52 @@ namespace QuameLor.Core
             // allCertsMenuItem
             // 
             this.allCertsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.importMenuItem,
-            this.refreshMenuItem,
-            this.deleteMenuItem});
+            this.allTypesMenuItem,
+            this.qualifiedSigningMenuItem,
+            this.publicMenuItem});
             this.allCertsMenuItem.Name = CertificateFilters.StringTable.Get(19236);
             resources.ApplyResources(this.allCertsMenuItem, CertificateFilters.StringTable.Get(19236));
             // 
-            // importMenuItem
+            // allTypesMenuItem
             // 
-            this.importMenuItem.Checked = true;
-            this.importMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
-            this.importMenuItem.Name = CertificateFilters.StringTable.Get(19265);
-            resources.ApplyResources(this.importMenuItem, CertificateFilters.StringTable.Get(19265));
-            this.importMenuItem.Click += new System.EventHandler(this.OnImportMenuItemClick);
+            this.allTypesMenuItem.Checked = true;
+            this.allTypesMenuItem.CheckState = System.Windows.Forms.CheckState.Checked;
+            this.allTypesMenuItem.Name = CertificateFilters.StringTable.Get(19265);
+            resources.ApplyResources(this.allTypesMenuItem, CertificateFilters.StringTable.Get(19265));
+            this.allTypesMenuItem.Click += new System.EventHandler(this.OnAllTypesMenuItemClick);
             // 
-            // refreshMenuItem
+            // qualifiedSigningMenuItem
             // 
-            this.refreshMenuItem.Name = CertificateFilters.StringTable.Get(19296);
-            resources.ApplyResources(this.refreshMenuItem, CertificateFilters.StringTable.Get(19296));
-            this.refreshMenuItem.Click += new System.EventHandler(this.OnRefreshMenuItemClick);
+            this.qualifiedSigningMenuItem.Name = CertificateFilters.StringTable.Get(19296);
+            resources.ApplyResources(this.qualifiedSigningMenuItem, CertificateFilters.StringTable.Get(19296));
+            this.qualifiedSigningMenuItem.Click += new System.EventHandler(this.OnQualifiedSigningMenuItemClick);
             // 
-            // deleteMenuItem
+            // publicMenuItem
             // 
-            this.deleteMenuItem.Name = CertificateFilters.StringTable.Get(19337);
-            resources.ApplyResources(this.deleteMenuItem, CertificateFilters.StringTable.Get(19337));
-            this.deleteMenuItem.Click += new System.EventHandler(this.OnDeleteMenuItemClick);
+            this.publicMenuItem.Name = CertificateFilters.StringTable.Get(19337);
+            resources.ApplyResources(this.publicMenuItem, CertificateFilters.StringTable.Get(19337));
+            this.publicMenuItem.Click += new System.EventHandler(this.OnPublicMenuItemClick);
             // 
-            // reasonContextMenu
+            // imageContextMenu
             // 
-            this.reasonContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
-            this.reasonContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.copyMenuItem,
-            this.pasteMenuItem});
-            this.reasonContextMenu.Name = "newCertMenu";
-            resources.ApplyResources(this.reasonContextMenu, "newCertMenu");
+            this.imageContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
+            this.imageContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.userImageMenuItem,
+            this.defaultImageMenuItem});
+            this.imageContextMenu.Name = "newCertMenu";
+            resources.ApplyResources(this.imageContextMenu, "newCertMenu");
             // 
-            // copyMenuItem
+            // userImageMenuItem
             // 
-            this.copyMenuItem.Name = "fileCertMenu";
-            resources.ApplyResources(this.copyMenuItem, "fileCertMenu");
-            this.copyMenuItem.Click += new System.EventHandler(this.fileCertMenu_Click);
+            this.userImageMenuItem.Name = "fileCertMenu";
+            resources.ApplyResources(this.userImageMenuItem, "fileCertMenu");
+            this.userImageMenuItem.Click += new System.EventHandler(this.fileCertMenu_Click);
             // 
-            // pasteMenuItem
+            // defaultImageMenuItem
             // 
-            this.pasteMenuItem.Name = "pkcs11CertMenu";
-            resources.ApplyResources(this.pasteMenuItem, "pkcs11CertMenu");
-            this.pasteMenuItem.Click += new System.EventHandler(this.pkcs11CertMenu_Click);
+            this.defaultImageMenuItem.Name = "pkcs11CertMenu";
+            resources.ApplyResources(this.defaultImageMenuItem, "pkcs11CertMenu");
+            this.defaultImageMenuItem.Click += new System.EventHandler(this.pkcs11CertMenu_Click);
             // 
             // buttonsPanel2
             // 
@@ -515,7 +515,7 @@ namespace QuameLor.Core
             this.sidePanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).EndInit();
             this.listContextMenu.ResumeLayout(false);
-            this.reasonContextMenu.ResumeLayout(false);
+            this.imageContextMenu.ResumeLayout(false);
             this.buttonsPanel2.ResumeLayout(false);
             this.buttonsPanel2.PerformLayout();
             this.mainPanel.ResumeLayout(false);

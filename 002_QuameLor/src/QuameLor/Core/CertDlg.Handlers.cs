@@ -57,7 +57,7 @@ namespace QuameLor.Core
                 customReasonText = profileCertificateHash;
 
             // LoadCertificateList resets the other two counters itself.
-            errorCount = 0;
+            nonQscdCount = 0;
 
             Cursor = Cursors.WaitCursor;
             certListView.Enabled = false;
@@ -142,8 +142,8 @@ namespace QuameLor.Core
                 fileLabel.Text = string.Format(Properties.Resources.CertDlg_Filter_Active, filteredCount);
                 Logger.Log($"Filtering is active ({filteredCount} certificates have been filtered out)", Logger.Verbosity.DEFAULT);
             }
-            resultPanel.Visible = lastSortColumn > 0;
-            footerPanel.Visible = errorCount > 0;
+            resultPanel.Visible = qscdCount > 0;
+            footerPanel.Visible = nonQscdCount > 0;
             FitListHeight();
 
             if (certListView.Items.Count > 0)
@@ -296,7 +296,7 @@ namespace QuameLor.Core
         /// </summary>
         private void exportCertCB_CheckedChanged(object sender, EventArgs e)
         {
-            browseButton2.Enabled = addTextCheckBox.Enabled && addTextCheckBox.Checked;
+            editTextButton.Enabled = addTextCheckBox.Enabled && addTextCheckBox.Checked;
         }
 
         /// <summary>
@@ -351,9 +351,9 @@ namespace QuameLor.Core
             }
             else if (e.Button == MouseButtons.Right && Options.Configuration == CertDlgOptions.DialogConfiguration.SigningProfile)
             {
-                copyMenuItem.Enabled = !string.IsNullOrEmpty(VisualSignatureImage);
-                pasteMenuItem.Enabled = string.IsNullOrEmpty(VisualSignatureImage) || !VisualSignatureImage.Equals(Util.GetDefaultSignatureImageFileFromResources(), StringComparison.OrdinalIgnoreCase);
-                reasonContextMenu.Show(iconPictureBox, e.Location);
+                userImageMenuItem.Enabled = !string.IsNullOrEmpty(VisualSignatureImage);
+                defaultImageMenuItem.Enabled = string.IsNullOrEmpty(VisualSignatureImage) || !VisualSignatureImage.Equals(Util.GetDefaultSignatureImageFileFromResources(), StringComparison.OrdinalIgnoreCase);
+                imageContextMenu.Show(iconPictureBox, e.Location);
             }
         }
 
@@ -379,7 +379,7 @@ namespace QuameLor.Core
         /// <summary>
         /// Certificate type menu (shown while every type is listed), first item: every type.
         /// </summary>
-        private void OnImportMenuItemClick(object sender, EventArgs e)
+        private void OnAllTypesMenuItemClick(object sender, EventArgs e)
         {
             SelectCertificateType(CertDlgOptions.CertificateType.All);
         }
@@ -387,7 +387,7 @@ namespace QuameLor.Core
         /// <summary>
         /// Certificate type menu, second item: qualified signing certificates only.
         /// </summary>
-        private void OnRefreshMenuItemClick(object sender, EventArgs e)
+        private void OnQualifiedSigningMenuItemClick(object sender, EventArgs e)
         {
             SelectCertificateType(CertDlgOptions.CertificateType.QualifiedSigning);
         }
@@ -395,7 +395,7 @@ namespace QuameLor.Core
         /// <summary>
         /// Certificate type menu, third item: public certificates only.
         /// </summary>
-        private void OnDeleteMenuItemClick(object sender, EventArgs e)
+        private void OnPublicMenuItemClick(object sender, EventArgs e)
         {
             SelectCertificateType(CertDlgOptions.CertificateType.Public);
         }
@@ -415,9 +415,9 @@ namespace QuameLor.Core
 
         private void SetCertTypeMenuChecks()
         {
-            importMenuItem.Checked = Options.CertType == CertDlgOptions.CertificateType.All;
-            refreshMenuItem.Checked = Options.CertType == CertDlgOptions.CertificateType.QualifiedSigning;
-            deleteMenuItem.Checked = Options.CertType == CertDlgOptions.CertificateType.Public;
+            allTypesMenuItem.Checked = Options.CertType == CertDlgOptions.CertificateType.All;
+            qualifiedSigningMenuItem.Checked = Options.CertType == CertDlgOptions.CertificateType.QualifiedSigning;
+            publicMenuItem.Checked = Options.CertType == CertDlgOptions.CertificateType.Public;
         }
 
         /// <summary>

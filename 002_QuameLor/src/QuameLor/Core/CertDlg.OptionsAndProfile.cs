@@ -361,7 +361,7 @@ namespace QuameLor.Core
         {
             Logger.Log("Closing..." + e.CloseReason + " / " + DialogResult + " / " + isConfirmed, Logger.Verbosity.DEFAULT);
             //save checkbox state
-            pendingCheckBoxOptions = useTimestampCheckBox.GetConf();
+            pendingCheckBoxOptions = visualizationCheckBox.GetConf();
 
             // CloseReason.None covers closes made by code, including Close from the cancel button.
             // The flag distinguishes an explicit cancel from other closes.
@@ -446,7 +446,7 @@ namespace QuameLor.Core
                 visualSignatureEditor = new VisualSignatureTextEditDlg(signingProfile);
                 selectButton.Text = Resources.BtnApply;
                 timeStampCheckBox.Checked = signingProfile.AddTimeStamp;
-                useTimestampCheckBox.Checked = signingProfile.Visualize;
+                visualizationCheckBox.Checked = signingProfile.Visualize;
                 profileCertificateHash = signingProfile.CertificateHash;
                 if (!string.IsNullOrWhiteSpace(signingProfile.Reason))
                 {

@@ -33,7 +33,7 @@ namespace QuameLor.Core
         /// </summary>
         private static TElX509CertificateValidator certValidator = CertificateFilters.CertificateValidatorHolder2.CertificateValidator;
         private static TSBCertificateValidity mValidity = TSBCertificateValidity.cvOk;
-        private static int defaultValidityIndex = 0;
+        private static int validityReason = 0;
         public TElX509Certificate selectedCert;
         public TElMemoryCertStorage chainStorage;
         public string Reason;
@@ -50,8 +50,8 @@ namespace QuameLor.Core
         private readonly PELDERIACertificateFilter pelderiaFilter;
         private readonly WebAPICertificateFilter webApiFilter;
         private int filteredCount;
-        private int lastSortColumn;
-        private int errorCount;
+        private int qscdCount;
+        private int nonQscdCount;
         private bool isConfirmed;
         public bool WasClosedPrematurely
         {
@@ -122,7 +122,7 @@ namespace QuameLor.Core
         private OpenFileDialog certFileDialog;
         private VisualSignatureTextEditDlg visualSignatureEditor;
         private string visualizationText;		
-		private Timer refreshTimer;
+		private Timer hardwareCheckTimer;
 		public RevocationCheckSettingsOverride RevocationCheckSettingsOverride;
 
 		private bool isRefreshing;
@@ -141,7 +141,7 @@ namespace QuameLor.Core
         private Button okButton;
         private Button cancelButton;
         private FlowLayoutPanel buttonFlowPanel;
-        private CheckBox useTimestampCheckBox;
+        private CheckBox visualizationCheckBox;
         private Panel reasonPanel;
         private Label reasonLabel;
         private ComboBox reasonComboBox;
@@ -172,19 +172,19 @@ namespace QuameLor.Core
         private CheckBox addTextCheckBox;
         private Panel footerPanel;
         private Label footerLabel;
-        private ContextMenuStrip reasonContextMenu;
-        private ToolStripMenuItem copyMenuItem;
-        private ToolStripMenuItem pasteMenuItem;
+        private ContextMenuStrip imageContextMenu;
+        private ToolStripMenuItem userImageMenuItem;
+        private ToolStripMenuItem defaultImageMenuItem;
         private Panel buttonsPanel2;
         private Label buttonsLabel;
         private FlowLayoutPanel mainPanel;
         private Panel bottomPanel;
         private ToolStripMenuItem allCertsMenuItem;
-        private ToolStripMenuItem importMenuItem;
-        private ToolStripMenuItem refreshMenuItem;
-        private ToolStripMenuItem deleteMenuItem;
+        private ToolStripMenuItem allTypesMenuItem;
+        private ToolStripMenuItem qualifiedSigningMenuItem;
+        private ToolStripMenuItem publicMenuItem;
         private FlowLayoutPanel bottomFlowPanel;
-        private Button browseButton2;
+        private Button editTextButton;
         private FlowLayoutPanel actionPanel;
 
 		public CertDlg()
