@@ -92,7 +92,7 @@ namespace QuameLor.Core
             }
         }
 
-        private void OnDialogShown(object sender, System.EventArgs e)
+        private void OnCertListDoubleClick(object sender, System.EventArgs e)
         {
             ConfirmSelection(sender, e);
         }
@@ -126,7 +126,7 @@ namespace QuameLor.Core
             if (winCertStorage.Count > 0)
             {
                 TElX509Certificate Cert = null;
-                bool isValid;
+                bool filteredOut;
                 for (int i = 0; i < winCertStorage.Count; i++)
                 {
                     try
@@ -143,14 +143,14 @@ namespace QuameLor.Core
                         // Cert is passed by ref, so the call may replace the instance that is
                         // shown and stored in the item's Tag.
                         var isSuitable = IsSuitableCertificate(ref Cert, pelderiaFilter, webApiFilter,
-                                                               Options.CertType, Options.SuitabilityOptions, out isValid);
+                                                               Options.CertType, Options.SuitabilityOptions, out filteredOut);
 
                         if (!isSuitable)
                         {
-                            // Only certificates that are valid but rejected are counted, and
-                            // invalid ones are dropped silently. With ten rejected certificates of
-                            // which four are invalid, filteredCount grows by six.
-                            if (isValid)
+                            // Only certificates rejected by a filter are counted, and other
+                            // rejections are dropped silently. With ten rejected certificates of
+                            // which four failed a filter, filteredCount grows by four.
+                            if (filteredOut)
                                 filteredCount++;
                             continue;
                         }
@@ -203,9 +203,9 @@ namespace QuameLor.Core
                             + isOnHardwareDevice.ToString(),
                             Logger.Verbosity.DEFAULT
                             );
-                        // A blank customReasonText preselects nothing. Otherwise the item whose
-                        // certificate ID equals it is selected.
-                        if (!string.IsNullOrWhiteSpace(customReasonText) && customReasonText.Equals(Cert.CreateCertificateID()))
+                        // A blank preselectedCertificateId preselects nothing. Otherwise the item
+                        // whose certificate ID equals it is selected.
+                        if (!string.IsNullOrWhiteSpace(preselectedCertificateId) && preselectedCertificateId.Equals(Cert.CreateCertificateID()))
                         {
                             lvi.Selected = true;
                         }

@@ -363,7 +363,7 @@ namespace QuameLor.Core
             iconPictureBox.Enabled = visualizationCheckBox.Checked && Options.AllowImageChange;
         }
 
-        void OnSigningCheckChanged(object sender, EventArgs e)
+        void OnTimeStampCheckChanged(object sender, EventArgs e)
         {
             // When a timestamp is required, the checkbox handler does nothing.
             if (Options.TimeStampRequired)
@@ -386,7 +386,7 @@ namespace QuameLor.Core
 
         void OnPreviewDataClick(object sender, EventArgs e)
         {
-            var result = new SignDataPreviewDlg(CertificateBytes).ShowDialog(this);
+            var result = new SignDataPreviewDlg(previewBytes).ShowDialog(this);
         }
 
         void OnReasonComboEnabledChanged(object sender, EventArgs e)
@@ -435,9 +435,9 @@ namespace QuameLor.Core
 
         void LayoutPanels(object sender, EventArgs e)
         {
-            // The side, details and file panels are kept 5 pixels narrower than the button flow
-            // panel.
-            sidePanel.Width = certDetailsPanel.Width = filePanel.Width = buttonFlowPanel.Width - 5;
+            // The dialog button, timestamp and filter panels are kept 5 pixels narrower than the
+            // options flow panel.
+            dialogButtonsPanel.Width = timeStampPanel.Width = filterPanel.Width = optionsFlowPanel.Width - 5;
         }
 
         void ViewSelectedCertificate(object sender, EventArgs e)

@@ -83,11 +83,11 @@ namespace QuameLor.Core
 
                 while (running)
                 {
-                    bool softCertsFound = false;
+                    bool filteredOut = false;
                     bool hardwareFound = false, qesSigFound = false, nonQesFound = false;
                     bool fromEToken = false;
                     bool canBeUsedForSigning = false;
-                    bool emptySubjectNames = true;
+                    bool isAvailable = true;
                     int index = -1;
 
                     try
@@ -122,11 +122,11 @@ namespace QuameLor.Core
                         {
                             State.Context.FoundIndexes.Add(index);
                         }
-                        if (!IsSuitableCertificate(ref cert, owner.pelderiaFilter, owner.webApiFilter, owner.Options.CertType, owner.Options.SuitabilityOptions, out softCertsFound))
+                        if (!IsSuitableCertificate(ref cert, owner.pelderiaFilter, owner.webApiFilter, owner.Options.CertType, owner.Options.SuitabilityOptions, out filteredOut))
                         {
-                            // filteredCount grows only when the filter reports softCertsFound, not
+                            // filteredCount grows only when the filter reports filteredOut, not
                             // for every rejection.
-                            if (softCertsFound)
+                            if (filteredOut)
                             {
                                 Interlocked.Increment(ref owner.filteredCount);
                             }
@@ -144,7 +144,7 @@ namespace QuameLor.Core
 
                         // Outside a refresh, EC certificates are dropped when not allowed. During
                         // a refresh they stay listed but are greyed out by clearing
-                        // emptySubjectNames.
+                        // isAvailable.
                         if (cert.KeyMaterial as TElECKeyMaterial != null && !owner.Options.AllowECCertificatesListing)
                         {
                             if (!owner.isRefreshing)
@@ -154,7 +154,7 @@ namespace QuameLor.Core
                             }
 
                             Logger.Log($"[EC SUPPORT][EXCLUDED]\t[{cert.GetCertDisplayName(1, CertDisplayNameOptions.CommonName)}][{BitConverter.ToString(cert.SerialNumber)}] Excluding EC certificate from listing due to signing configuration.", Logger.Verbosity.DEFAULT);
-                            emptySubjectNames = false;
+                            isAvailable = false;
                         }
 
                         fromEToken = cert.IsFromEToken();
@@ -171,7 +171,7 @@ namespace QuameLor.Core
                                 }
 
                                 Logger.Log($"[EC SUPPORT][EXCLUDED]\t[{cert.GetCertDisplayName(1, CertDisplayNameOptions.CommonName)}][{BitConverter.ToString(cert.SerialNumber)}][SigningConfiguration(AllowListCertsFromEToken={owner.Options.AllowETokenCertificatesListing}, ETokenAllowed={State.Context.ETokenAllowed})] Excluding eToken certificate from listing due to signing configuration.", Logger.Verbosity.DEFAULT);
-                                emptySubjectNames = false;
+                                isAvailable = false;
                             }
                         }
 
@@ -240,20 +240,20 @@ namespace QuameLor.Core
                         CancelToken.ThrowIfCancellationRequested();
 
                         ListViewItem lvi = cert.ToListViewItem($"{whereNote}");
-                        // A cleared emptySubjectNames overrides any colour chosen above with the
+                        // A cleared isAvailable overrides any colour chosen above with the
                         // unavailable colour.
-                        lvi.ForeColor = (emptySubjectNames ? color : Constants.Colors.LVI_UNAVAILABLE);
+                        lvi.ForeColor = (isAvailable ? color : Constants.Colors.LVI_UNAVAILABLE);
 
                         lvi.Tag = cert;
                         State.Context.ListItems.Add(lvi);
 
-                        // A certificate whose ID equals customReasonText by ordinal,
+                        // A certificate whose ID equals preselectedCertificateId by ordinal,
                         // case-sensitive comparison is preselected. Without that text, nothing is
                         // preselected.
-                        if (string.IsNullOrWhiteSpace(owner.customReasonText))
+                        if (string.IsNullOrWhiteSpace(owner.preselectedCertificateId))
                             continue;
 
-                        if (owner.customReasonText.Equals(cert.CreateCertificateID()))
+                        if (owner.preselectedCertificateId.Equals(cert.CreateCertificateID()))
                         {
                             lvi.Selected = true;
                         }
@@ -315,7 +315,7 @@ namespace QuameLor.Core
         private sealed class LocalCertSearch
         {
             public TElWinCertStorage Storage;
-            public bool SuitabilityFlag;
+            public bool FilteredOut;
             public CertIdHolder Context;
         }
 
@@ -357,7 +357,7 @@ namespace QuameLor.Core
                 // The filter runs without web filters and with the default certificate type, so
                 // only SuitabilityOptions decide. The out flag is written to the shared state on
                 // every ID match, suitable or not.
-                if (IsSuitableCertificate(ref cert, null, null, default(CertDlgOptions.CertificateType), SuitabilityOptions, out State.SuitabilityFlag))
+                if (IsSuitableCertificate(ref cert, null, null, default(CertDlgOptions.CertificateType), SuitabilityOptions, out State.FilteredOut))
                 {
                     Result = cert;
                     loopState.Stop();

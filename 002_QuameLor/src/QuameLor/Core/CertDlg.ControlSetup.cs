@@ -50,7 +50,7 @@ namespace QuameLor.Core {
             // enabled; otherwise it keeps its state.
             timeStampCheckBox.Checked = (signingProfile == null || signingProfile.AddTimeStamp)
                              && RegistrySettings.DocumentSignatures.AddTimeStamps
-                             && ShowDetailsByDefault
+                             && AddTimeStampByDefault
                              && !string.IsNullOrEmpty(Common.DefaultTSA?.Url)
                              && Options.TimeStampCheckbox.Checked;
           }
@@ -64,14 +64,14 @@ namespace QuameLor.Core {
           Logger.Log("Time stamp is not enabled because there are not available TSA.", Logger.Verbosity.DEFAULT);
         }
       }
-      cancelButton.Visible = Options.ShowImportButton;
-      okButton.Visible = Options.ShowRefreshButton;
+      importButton.Visible = Options.ShowImportButton;
+      refreshButton.Visible = Options.ShowRefreshButton;
 
-      certDetailsPanel.Visible = timeStampCheckBox.Visible;
-      bottomFlowPanel.Visible = cancelButton.Visible || okButton.Visible;
-      // Widths of hidden buttons, margins included, are given back to buttonsPanel.
-      if (!Options.ShowImportButton) buttonsPanel.Width += cancelButton.Width + cancelButton.Margin.Left + cancelButton.Margin.Right;
-      if (!Options.ShowRefreshButton) buttonsPanel.Width += okButton.Width + okButton.Margin.Left + okButton.Margin.Right;
+      timeStampPanel.Visible = timeStampCheckBox.Visible;
+      bottomFlowPanel.Visible = importButton.Visible || refreshButton.Visible;
+      // Widths of hidden buttons, margins included, are given back to certTypeInfoPanel.
+      if (!Options.ShowImportButton) certTypeInfoPanel.Width += importButton.Width + importButton.Margin.Left + importButton.Margin.Right;
+      if (!Options.ShowRefreshButton) certTypeInfoPanel.Width += refreshButton.Width + refreshButton.Margin.Left + refreshButton.Margin.Right;
 
       if (Options.CertType != CertDlgOptions.CertificateType.All) {
         if (Options.CertType == CertDlgOptions.CertificateType.Public)
@@ -86,8 +86,8 @@ namespace QuameLor.Core {
       // This uses the label width after its text is assigned above.
       hintLabel.Left = certTypeInfoLabel.Left + certTypeInfoLabel.Width + 5;
 
-      buttonsPanel.Visible = Options.CertType != CertDlgOptions.CertificateType.All;
-      allCertsMenuItem.Visible = (Options.CertType == CertDlgOptions.CertificateType.All);
+      certTypeInfoPanel.Visible = Options.CertType != CertDlgOptions.CertificateType.All;
+      certTypeMenuItem.Visible = (Options.CertType == CertDlgOptions.CertificateType.All);
 
       if (signingProfile == null) {
         localityTextBox.Text = Options.Locality.Text;
@@ -102,7 +102,7 @@ namespace QuameLor.Core {
       selectButton.Visible = Options.ShowSelectButton;
 
       if (Options.VisualSignatureMode) {
-        bottomPanel.Visible = true;
+        visualSignaturePanel.Visible = true;
 
         UpdateVisualPreview();
 
@@ -127,7 +127,7 @@ namespace QuameLor.Core {
         if (!Options.AllowImageChange)
           iconPictureBox.Cursor = Cursors.Default;
       } else {
-        bottomPanel.Visible = false;
+        visualSignaturePanel.Visible = false;
       }
 
       if (Options.ReasonCombo.PresetText != null) {
@@ -147,11 +147,11 @@ namespace QuameLor.Core {
         dismissButton.Text = Properties.Resources.BtnDismiss;
       }
 
-      if (CertificateBytes != null) {
-        // Null and empty bytes both leave browseButton's visibility unchanged.
-        if (CertificateBytes.Length != 0) {
-          Logger.DebugLog("Detecting appmark " + Convert.ToBase64String(CertificateBytes));
-          browseButton.Visible = true;
+      if (previewBytes != null) {
+        // Null and empty bytes both leave previewButton's visibility unchanged.
+        if (previewBytes.Length != 0) {
+          Logger.DebugLog("Detecting appmark " + Convert.ToBase64String(previewBytes));
+          previewButton.Visible = true;
         }
       }
 
@@ -163,15 +163,16 @@ namespace QuameLor.Core {
       if (bottomFlowPanel.Visible) {
         // set maring of lower panel to the lowest visible panel
         Panel[] panels = new Panel[] {
-          bottomPanel,
+          visualSignaturePanel,
           reasonPanel,
-          sidePanel
+          dialogButtonsPanel
         };
         foreach (Panel panel in panels) {
           if (panel.Visible) {
-            // Only the first visible panel, in the order bottomPanel, reasonPanel, sidePanel, gets
-            // the extra top margin. The loop stops there even when no margin is added.
-            int panelBottom = buttonFlowPanel.Top + panel.Bottom;
+            // Only the first visible panel, in the order visualSignaturePanel, reasonPanel,
+            // dialogButtonsPanel, gets the extra top margin. The loop stops there even when no
+            // margin is added.
+            int panelBottom = optionsFlowPanel.Top + panel.Bottom;
             int bottomDiff = bottomFlowPanel.Top + bottomFlowPanel.Height - panelBottom;
             if (bottomDiff > 0) {
               panel.Margin = new Padding(panel.Margin.Left, panel.Margin.Top + bottomDiff, panel.Margin.Right, panel.Margin.Bottom);
@@ -182,14 +183,14 @@ namespace QuameLor.Core {
       }
 
       int newFormPanelHeight = 0;
-      foreach (Control c in buttonFlowPanel.Controls) {
+      foreach (Control c in optionsFlowPanel.Controls) {
         newFormPanelHeight += c.Visible ? c.Height + c.Margin.Top + c.Margin.Bottom : 0;
       }
-      // The list absorbs the height that buttonFlowPanel gives up; e.g. a 200 px panel whose
+      // The list absorbs the height that optionsFlowPanel gives up; e.g. a 200 px panel whose
       // visible controls and margins sum to 150 px shrinks to 150 and the list grows by 50. Hidden
       // controls count as zero.
-      certListView.Height += buttonFlowPanel.Height - newFormPanelHeight;
-      buttonFlowPanel.Height = newFormPanelHeight;
+      certListView.Height += optionsFlowPanel.Height - newFormPanelHeight;
+      optionsFlowPanel.Height = newFormPanelHeight;
 
       if (bottomFlowPanel.Visible) {
         // This runs after the list height changes so the bottom panel sits 5 px below the resized
@@ -239,9 +240,9 @@ namespace QuameLor.Core {
           pendingReasonEnabled = null;
         }
 
-        if (allowShowAllOverride.HasValue) {
-          localityPanel.Enabled = allowShowAllOverride.Value;
-          allowShowAllOverride = null;
+        if (pendingLocalityEnabled.HasValue) {
+          localityPanel.Enabled = pendingLocalityEnabled.Value;
+          pendingLocalityEnabled = null;
         }
       }
     }

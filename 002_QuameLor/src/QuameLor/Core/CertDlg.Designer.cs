@@ -11,27 +11,27 @@ namespace QuameLor.Core
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CertDlg));
             this.subjectColumn = new System.Windows.Forms.ColumnHeader();
             this.issuerColumn = new System.Windows.Forms.ColumnHeader();
-            this.validFromColumn = new System.Windows.Forms.ColumnHeader();
             this.validToColumn = new System.Windows.Forms.ColumnHeader();
+            this.storageColumn = new System.Windows.Forms.ColumnHeader();
             this.certListView = new System.Windows.Forms.ListView();
-            this.thumbprintColumn = new System.Windows.Forms.ColumnHeader();
-            this.serialNumberColumn = new System.Windows.Forms.ColumnHeader();
+            this.validFromColumn = new System.Windows.Forms.ColumnHeader();
+            this.friendlyNameColumn = new System.Windows.Forms.ColumnHeader();
             this.timeStampCheckBox = new System.Windows.Forms.CheckBox();
-            this.okButton = new System.Windows.Forms.Button();
-            this.cancelButton = new System.Windows.Forms.Button();
-            this.buttonFlowPanel = new System.Windows.Forms.FlowLayoutPanel();
-            this.buttonsPanel = new System.Windows.Forms.Panel();
+            this.refreshButton = new System.Windows.Forms.Button();
+            this.importButton = new System.Windows.Forms.Button();
+            this.optionsFlowPanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.certTypeInfoPanel = new System.Windows.Forms.Panel();
             this.hintLabel = new System.Windows.Forms.Label();
             this.certTypeInfoLabel = new System.Windows.Forms.Label();
-            this.filePanel = new System.Windows.Forms.Panel();
-            this.fileLabel = new System.Windows.Forms.Label();
+            this.filterPanel = new System.Windows.Forms.Panel();
+            this.filterLabel = new System.Windows.Forms.Label();
             this.previewPictureBox = new System.Windows.Forms.PictureBox();
-            this.resultPanel = new System.Windows.Forms.Panel();
-            this.resultLabel = new System.Windows.Forms.Label();
-            this.footerPanel = new System.Windows.Forms.Panel();
-            this.footerLabel = new System.Windows.Forms.Label();
-            this.certDetailsPanel = new System.Windows.Forms.Panel();
-            this.bottomPanel = new System.Windows.Forms.Panel();
+            this.qscdPanel = new System.Windows.Forms.Panel();
+            this.qscdLabel = new System.Windows.Forms.Label();
+            this.nonQscdPanel = new System.Windows.Forms.Panel();
+            this.nonQscdLabel = new System.Windows.Forms.Label();
+            this.timeStampPanel = new System.Windows.Forms.Panel();
+            this.visualSignaturePanel = new System.Windows.Forms.Panel();
             this.actionPanel = new System.Windows.Forms.FlowLayoutPanel();
             this.addTextCheckBox = new System.Windows.Forms.CheckBox();
             this.editTextButton = new System.Windows.Forms.Button();
@@ -40,47 +40,47 @@ namespace QuameLor.Core
             this.reasonPanel = new System.Windows.Forms.Panel();
             this.localityPanel = new System.Windows.Forms.Panel();
             this.localityTextBox = new System.Windows.Forms.TextBox();
-            this.titleLabel = new System.Windows.Forms.Label();
+            this.localityLabel = new System.Windows.Forms.Label();
             this.reasonLabel = new System.Windows.Forms.Label();
             this.reasonComboBox = new System.Windows.Forms.ComboBox();
-            this.sidePanel = new System.Windows.Forms.Panel();
+            this.dialogButtonsPanel = new System.Windows.Forms.Panel();
             this.selectButton = new System.Windows.Forms.Button();
-            this.browseButton = new System.Windows.Forms.Button();
+            this.previewButton = new System.Windows.Forms.Button();
             this.dismissButton = new System.Windows.Forms.Button();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.logoPictureBox = new System.Windows.Forms.PictureBox();
             this.subtitleLabel = new System.Windows.Forms.Label();
             this.listContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.viewCertMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.allCertsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.certTypeMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.allTypesMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.qualifiedSigningMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.publicMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.imageContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.userImageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.defaultImageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.buttonsPanel2 = new System.Windows.Forms.Panel();
-            this.mainPanel = new System.Windows.Forms.FlowLayoutPanel();
-            this.buttonsLabel = new System.Windows.Forms.Label();
+            this.headerPanel = new System.Windows.Forms.Panel();
+            this.headerFlowPanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.headerDetailLabel = new System.Windows.Forms.Label();
             this.bottomFlowPanel = new System.Windows.Forms.FlowLayoutPanel();
-            this.buttonFlowPanel.SuspendLayout();
-            this.buttonsPanel.SuspendLayout();
-            this.filePanel.SuspendLayout();
+            this.optionsFlowPanel.SuspendLayout();
+            this.certTypeInfoPanel.SuspendLayout();
+            this.filterPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.previewPictureBox)).BeginInit();
-            this.resultPanel.SuspendLayout();
-            this.footerPanel.SuspendLayout();
-            this.certDetailsPanel.SuspendLayout();
-            this.bottomPanel.SuspendLayout();
+            this.qscdPanel.SuspendLayout();
+            this.nonQscdPanel.SuspendLayout();
+            this.timeStampPanel.SuspendLayout();
+            this.visualSignaturePanel.SuspendLayout();
             this.actionPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.iconPictureBox)).BeginInit();
             this.reasonPanel.SuspendLayout();
             this.localityPanel.SuspendLayout();
-            this.sidePanel.SuspendLayout();
+            this.dialogButtonsPanel.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).BeginInit();
             this.listContextMenu.SuspendLayout();
             this.imageContextMenu.SuspendLayout();
-            this.buttonsPanel2.SuspendLayout();
-            this.mainPanel.SuspendLayout();
+            this.headerPanel.SuspendLayout();
+            this.headerFlowPanel.SuspendLayout();
             this.bottomFlowPanel.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -92,13 +92,13 @@ namespace QuameLor.Core
             // 
             resources.ApplyResources(this.issuerColumn, "nameColumn");
             // 
-            // validFromColumn
-            // 
-            resources.ApplyResources(this.validFromColumn, "emailColumn");
-            // 
             // validToColumn
             // 
-            resources.ApplyResources(this.validToColumn, "validToColumn");
+            resources.ApplyResources(this.validToColumn, "emailColumn");
+            // 
+            // storageColumn
+            // 
+            resources.ApplyResources(this.storageColumn, "validToColumn");
             // 
             // certListView
             // 
@@ -106,10 +106,10 @@ namespace QuameLor.Core
             this.certListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.subjectColumn,
             this.issuerColumn,
-            this.thumbprintColumn,
             this.validFromColumn,
-            this.serialNumberColumn,
-            this.validToColumn});
+            this.validToColumn,
+            this.friendlyNameColumn,
+            this.storageColumn});
             this.certListView.FullRowSelect = true;
             this.certListView.GridLines = true;
             this.certListView.HideSelection = false;
@@ -120,63 +120,63 @@ namespace QuameLor.Core
             this.certListView.View = System.Windows.Forms.View.Details;
             this.certListView.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.OnCertColumnClick);
             this.certListView.SelectedIndexChanged += new System.EventHandler(this.OnCertificateSelectionChanged);
-            this.certListView.DoubleClick += new System.EventHandler(this.OnDialogShown);
+            this.certListView.DoubleClick += new System.EventHandler(this.OnCertListDoubleClick);
             this.certListView.KeyUp += new System.Windows.Forms.KeyEventHandler(this.certListView_KeyUp);
             this.certListView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.certListView_MouseClick);
             this.certListView.MouseUp += new System.Windows.Forms.MouseEventHandler(this.certListView_MouseUp);
             // 
-            // thumbprintColumn
+            // validFromColumn
             // 
-            resources.ApplyResources(this.thumbprintColumn, "serialNumberColumn");
+            resources.ApplyResources(this.validFromColumn, "serialNumberColumn");
             // 
-            // serialNumberColumn
+            // friendlyNameColumn
             // 
-            resources.ApplyResources(this.serialNumberColumn, "validFromColumn");
+            resources.ApplyResources(this.friendlyNameColumn, "validFromColumn");
             // 
             // timeStampCheckBox
             // 
             resources.ApplyResources(this.timeStampCheckBox, "showAllCheckBox");
             this.timeStampCheckBox.Name = "showAllCheckBox";
             this.timeStampCheckBox.UseVisualStyleBackColor = true;
-            this.timeStampCheckBox.CheckedChanged += new System.EventHandler(this.OnSigningCheckChanged);
+            this.timeStampCheckBox.CheckedChanged += new System.EventHandler(this.OnTimeStampCheckChanged);
             // 
-            // okButton
+            // refreshButton
             // 
-            resources.ApplyResources(this.okButton, "okBtn");
-            this.okButton.Name = "okBtn";
-            this.toolTip.SetToolTip(this.okButton, resources.GetString("okBtn.ToolTip"));
-            this.okButton.UseVisualStyleBackColor = true;
-            this.okButton.Click += new System.EventHandler(this.okBtn_Click);
+            resources.ApplyResources(this.refreshButton, "okBtn");
+            this.refreshButton.Name = "okBtn";
+            this.toolTip.SetToolTip(this.refreshButton, resources.GetString("okBtn.ToolTip"));
+            this.refreshButton.UseVisualStyleBackColor = true;
+            this.refreshButton.Click += new System.EventHandler(this.OnRefreshButtonClick);
             // 
-            // cancelButton
+            // importButton
             // 
-            resources.ApplyResources(this.cancelButton, "cancelBtn");
-            this.cancelButton.Name = "cancelBtn";
-            this.toolTip.SetToolTip(this.cancelButton, resources.GetString("cancelBtn.ToolTip"));
-            this.cancelButton.UseVisualStyleBackColor = true;
-            this.cancelButton.Click += new System.EventHandler(this.OnImportCertClick);
+            resources.ApplyResources(this.importButton, "cancelBtn");
+            this.importButton.Name = "cancelBtn";
+            this.toolTip.SetToolTip(this.importButton, resources.GetString("cancelBtn.ToolTip"));
+            this.importButton.UseVisualStyleBackColor = true;
+            this.importButton.Click += new System.EventHandler(this.OnImportCertClick);
             // 
-            // buttonFlowPanel
+            // optionsFlowPanel
             // 
-            resources.ApplyResources(this.buttonFlowPanel, "errorPanel");
-            this.buttonFlowPanel.BackColor = System.Drawing.SystemColors.Control;
-            this.buttonFlowPanel.Controls.Add(this.buttonsPanel);
-            this.buttonFlowPanel.Controls.Add(this.filePanel);
-            this.buttonFlowPanel.Controls.Add(this.resultPanel);
-            this.buttonFlowPanel.Controls.Add(this.footerPanel);
-            this.buttonFlowPanel.Controls.Add(this.certDetailsPanel);
-            this.buttonFlowPanel.Controls.Add(this.bottomPanel);
-            this.buttonFlowPanel.Controls.Add(this.reasonPanel);
-            this.buttonFlowPanel.Controls.Add(this.sidePanel);
-            this.buttonFlowPanel.Name = "errorPanel";
-            this.buttonFlowPanel.Resize += new System.EventHandler(this.LayoutPanels);
+            resources.ApplyResources(this.optionsFlowPanel, "errorPanel");
+            this.optionsFlowPanel.BackColor = System.Drawing.SystemColors.Control;
+            this.optionsFlowPanel.Controls.Add(this.certTypeInfoPanel);
+            this.optionsFlowPanel.Controls.Add(this.filterPanel);
+            this.optionsFlowPanel.Controls.Add(this.qscdPanel);
+            this.optionsFlowPanel.Controls.Add(this.nonQscdPanel);
+            this.optionsFlowPanel.Controls.Add(this.timeStampPanel);
+            this.optionsFlowPanel.Controls.Add(this.visualSignaturePanel);
+            this.optionsFlowPanel.Controls.Add(this.reasonPanel);
+            this.optionsFlowPanel.Controls.Add(this.dialogButtonsPanel);
+            this.optionsFlowPanel.Name = "errorPanel";
+            this.optionsFlowPanel.Resize += new System.EventHandler(this.LayoutPanels);
             // 
-            // buttonsPanel
+            // certTypeInfoPanel
             // 
-            this.buttonsPanel.Controls.Add(this.hintLabel);
-            this.buttonsPanel.Controls.Add(this.certTypeInfoLabel);
-            resources.ApplyResources(this.buttonsPanel, "warningPanel");
-            this.buttonsPanel.Name = "warningPanel";
+            this.certTypeInfoPanel.Controls.Add(this.hintLabel);
+            this.certTypeInfoPanel.Controls.Add(this.certTypeInfoLabel);
+            resources.ApplyResources(this.certTypeInfoPanel, "warningPanel");
+            this.certTypeInfoPanel.Name = "warningPanel";
             // 
             // hintLabel
             // 
@@ -191,19 +191,19 @@ namespace QuameLor.Core
             resources.ApplyResources(this.certTypeInfoLabel, CertificateFilters.StringTable.Get(18078));
             this.certTypeInfoLabel.Name = CertificateFilters.StringTable.Get(18078);
             // 
-            // filePanel
+            // filterPanel
             // 
-            resources.ApplyResources(this.filePanel, CertificateFilters.StringTable.Get(18091));
-            this.filePanel.Controls.Add(this.fileLabel);
-            this.filePanel.Controls.Add(this.previewPictureBox);
-            this.filePanel.Name = CertificateFilters.StringTable.Get(18091);
+            resources.ApplyResources(this.filterPanel, CertificateFilters.StringTable.Get(18091));
+            this.filterPanel.Controls.Add(this.filterLabel);
+            this.filterPanel.Controls.Add(this.previewPictureBox);
+            this.filterPanel.Name = CertificateFilters.StringTable.Get(18091);
             // 
-            // fileLabel
+            // filterLabel
             // 
-            resources.ApplyResources(this.fileLabel, CertificateFilters.StringTable.Get(18118));
-            this.fileLabel.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.fileLabel.Name = CertificateFilters.StringTable.Get(18118);
-            this.fileLabel.Click += new System.EventHandler(this.OnFileLabelClick);
+            resources.ApplyResources(this.filterLabel, CertificateFilters.StringTable.Get(18118));
+            this.filterLabel.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.filterLabel.Name = CertificateFilters.StringTable.Get(18118);
+            this.filterLabel.Click += new System.EventHandler(this.OnFilterLabelClick);
             // 
             // previewPictureBox
             // 
@@ -211,43 +211,43 @@ namespace QuameLor.Core
             this.previewPictureBox.Name = "pkcs11IconPb";
             this.previewPictureBox.TabStop = false;
             // 
-            // resultPanel
+            // qscdPanel
             // 
-            this.resultPanel.Controls.Add(this.resultLabel);
-            resources.ApplyResources(this.resultPanel, "pkcs11Panel");
-            this.resultPanel.Name = "pkcs11Panel";
+            this.qscdPanel.Controls.Add(this.qscdLabel);
+            resources.ApplyResources(this.qscdPanel, "pkcs11Panel");
+            this.qscdPanel.Name = "pkcs11Panel";
             // 
-            // resultLabel
+            // qscdLabel
             // 
-            resources.ApplyResources(this.resultLabel, "pkcs11NameLbl");
-            this.resultLabel.ForeColor = System.Drawing.Color.Green;
-            this.resultLabel.Name = "pkcs11NameLbl";
+            resources.ApplyResources(this.qscdLabel, "pkcs11NameLbl");
+            this.qscdLabel.ForeColor = System.Drawing.Color.Green;
+            this.qscdLabel.Name = "pkcs11NameLbl";
             // 
-            // footerPanel
+            // nonQscdPanel
             // 
-            this.footerPanel.Controls.Add(this.footerLabel);
-            resources.ApplyResources(this.footerPanel, "pkcs11ModeLbl");
-            this.footerPanel.Name = "pkcs11ModeLbl";
+            this.nonQscdPanel.Controls.Add(this.nonQscdLabel);
+            resources.ApplyResources(this.nonQscdPanel, "pkcs11ModeLbl");
+            this.nonQscdPanel.Name = "pkcs11ModeLbl";
             // 
-            // footerLabel
+            // nonQscdLabel
             // 
-            resources.ApplyResources(this.footerLabel, "pkcs11ModeText");
-            this.footerLabel.ForeColor = System.Drawing.Color.Chocolate;
-            this.footerLabel.Name = "pkcs11ModeText";
+            resources.ApplyResources(this.nonQscdLabel, "pkcs11ModeText");
+            this.nonQscdLabel.ForeColor = System.Drawing.Color.Chocolate;
+            this.nonQscdLabel.Name = "pkcs11ModeText";
             // 
-            // certDetailsPanel
+            // timeStampPanel
             // 
-            resources.ApplyResources(this.certDetailsPanel, "signingTypePanel");
-            this.certDetailsPanel.Controls.Add(this.timeStampCheckBox);
-            this.certDetailsPanel.Name = "signingTypePanel";
+            resources.ApplyResources(this.timeStampPanel, "signingTypePanel");
+            this.timeStampPanel.Controls.Add(this.timeStampCheckBox);
+            this.timeStampPanel.Name = "signingTypePanel";
             // 
-            // bottomPanel
+            // visualSignaturePanel
             // 
-            resources.ApplyResources(this.bottomPanel, "showOnlySigningPanel");
-            this.bottomPanel.Controls.Add(this.actionPanel);
-            this.bottomPanel.Controls.Add(this.visualizationCheckBox);
-            this.bottomPanel.Controls.Add(this.iconPictureBox);
-            this.bottomPanel.Name = "showOnlySigningPanel";
+            resources.ApplyResources(this.visualSignaturePanel, "showOnlySigningPanel");
+            this.visualSignaturePanel.Controls.Add(this.actionPanel);
+            this.visualSignaturePanel.Controls.Add(this.visualizationCheckBox);
+            this.visualSignaturePanel.Controls.Add(this.iconPictureBox);
+            this.visualSignaturePanel.Name = "showOnlySigningPanel";
             // 
             // actionPanel
             // 
@@ -263,7 +263,7 @@ namespace QuameLor.Core
             this.addTextCheckBox.CheckState = System.Windows.Forms.CheckState.Checked;
             this.addTextCheckBox.Name = "exportCertCB";
             this.addTextCheckBox.UseVisualStyleBackColor = true;
-            this.addTextCheckBox.CheckedChanged += new System.EventHandler(this.exportCertCB_CheckedChanged);
+            this.addTextCheckBox.CheckedChanged += new System.EventHandler(this.OnAddTextCheckChanged);
             // 
             // editTextButton
             // 
@@ -271,7 +271,7 @@ namespace QuameLor.Core
             resources.ApplyResources(this.editTextButton, "addRegisterBtn");
             this.editTextButton.Name = "addRegisterBtn";
             this.editTextButton.UseVisualStyleBackColor = true;
-            this.editTextButton.Click += new System.EventHandler(this.addRegisterBtn_Click);
+            this.editTextButton.Click += new System.EventHandler(this.OnEditTextButtonClick);
             // 
             // visualizationCheckBox
             // 
@@ -289,7 +289,7 @@ namespace QuameLor.Core
             this.iconPictureBox.Cursor = System.Windows.Forms.Cursors.Hand;
             this.iconPictureBox.Name = "pkcs11IconPb1";
             this.iconPictureBox.TabStop = false;
-            this.iconPictureBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.button1_Click);
+            this.iconPictureBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnSignatureImageMouseClick);
             // 
             // reasonPanel
             // 
@@ -302,7 +302,7 @@ namespace QuameLor.Core
             // localityPanel
             // 
             this.localityPanel.Controls.Add(this.localityTextBox);
-            this.localityPanel.Controls.Add(this.titleLabel);
+            this.localityPanel.Controls.Add(this.localityLabel);
             resources.ApplyResources(this.localityPanel, "pkcs11DetailsPanel");
             this.localityPanel.Name = "pkcs11DetailsPanel";
             // 
@@ -312,10 +312,10 @@ namespace QuameLor.Core
             this.localityTextBox.Name = "exportCertName";
             this.toolTip.SetToolTip(this.localityTextBox, resources.GetString("exportCertName.ToolTip"));
             // 
-            // titleLabel
+            // localityLabel
             // 
-            resources.ApplyResources(this.titleLabel, "showOnlyRSALbl");
-            this.titleLabel.Name = "showOnlyRSALbl";
+            resources.ApplyResources(this.localityLabel, "showOnlyRSALbl");
+            this.localityLabel.Name = "showOnlyRSALbl";
             // 
             // reasonLabel
             // 
@@ -339,13 +339,13 @@ namespace QuameLor.Core
             this.reasonComboBox.SelectedIndexChanged += new System.EventHandler(this.OnReasonSelectionChanged);
             this.reasonComboBox.EnabledChanged += new System.EventHandler(this.OnReasonComboEnabledChanged);
             // 
-            // sidePanel
+            // dialogButtonsPanel
             // 
-            resources.ApplyResources(this.sidePanel, "okCancelPanel");
-            this.sidePanel.Controls.Add(this.selectButton);
-            this.sidePanel.Controls.Add(this.browseButton);
-            this.sidePanel.Controls.Add(this.dismissButton);
-            this.sidePanel.Name = "okCancelPanel";
+            resources.ApplyResources(this.dialogButtonsPanel, "okCancelPanel");
+            this.dialogButtonsPanel.Controls.Add(this.selectButton);
+            this.dialogButtonsPanel.Controls.Add(this.previewButton);
+            this.dialogButtonsPanel.Controls.Add(this.dismissButton);
+            this.dialogButtonsPanel.Name = "okCancelPanel";
             // 
             // selectButton
             // 
@@ -354,12 +354,12 @@ namespace QuameLor.Core
             this.selectButton.UseVisualStyleBackColor = true;
             this.selectButton.Click += new System.EventHandler(this.ConfirmSelection);
             // 
-            // browseButton
+            // previewButton
             // 
-            resources.ApplyResources(this.browseButton, "viewCertBtn");
-            this.browseButton.Name = "viewCertBtn";
-            this.browseButton.UseVisualStyleBackColor = true;
-            this.browseButton.Click += new System.EventHandler(this.OnPreviewDataClick);
+            resources.ApplyResources(this.previewButton, "viewCertBtn");
+            this.previewButton.Name = "viewCertBtn";
+            this.previewButton.UseVisualStyleBackColor = true;
+            this.previewButton.Click += new System.EventHandler(this.OnPreviewDataClick);
             // 
             // dismissButton
             // 
@@ -367,7 +367,7 @@ namespace QuameLor.Core
             this.dismissButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.dismissButton.Name = "testLoginBtn";
             this.dismissButton.UseVisualStyleBackColor = true;
-            this.dismissButton.Click += new System.EventHandler(this.testLoginBtn_Click);
+            this.dismissButton.Click += new System.EventHandler(this.OnDismissButtonClick);
             // 
             // logoPictureBox
             // 
@@ -385,24 +385,24 @@ namespace QuameLor.Core
             this.listContextMenu.ImageScalingSize = new System.Drawing.Size(20, 20);
             this.listContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.viewCertMenuItem,
-            this.allCertsMenuItem});
+            this.certTypeMenuItem});
             this.listContextMenu.Name = "menuStrip2";
             resources.ApplyResources(this.listContextMenu, "openFileMenu");
-            this.listContextMenu.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.openFileMenu_ItemClicked);
+            this.listContextMenu.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.OnListContextMenuItemClicked);
             // 
             // viewCertMenuItem
             // 
             this.viewCertMenuItem.Name = "openKeystoreMenuItem";
             resources.ApplyResources(this.viewCertMenuItem, "openKeystoreMenuItem");
             // 
-            // allCertsMenuItem
+            // certTypeMenuItem
             // 
-            this.allCertsMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.certTypeMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.allTypesMenuItem,
             this.qualifiedSigningMenuItem,
             this.publicMenuItem});
-            this.allCertsMenuItem.Name = CertificateFilters.StringTable.Get(19236);
-            resources.ApplyResources(this.allCertsMenuItem, CertificateFilters.StringTable.Get(19236));
+            this.certTypeMenuItem.Name = CertificateFilters.StringTable.Get(19236);
+            resources.ApplyResources(this.certTypeMenuItem, CertificateFilters.StringTable.Get(19236));
             // 
             // allTypesMenuItem
             // 
@@ -437,40 +437,40 @@ namespace QuameLor.Core
             // 
             this.userImageMenuItem.Name = "fileCertMenu";
             resources.ApplyResources(this.userImageMenuItem, "fileCertMenu");
-            this.userImageMenuItem.Click += new System.EventHandler(this.fileCertMenu_Click);
+            this.userImageMenuItem.Click += new System.EventHandler(this.OnUserImageMenuItemClick);
             // 
             // defaultImageMenuItem
             // 
             this.defaultImageMenuItem.Name = "pkcs11CertMenu";
             resources.ApplyResources(this.defaultImageMenuItem, "pkcs11CertMenu");
-            this.defaultImageMenuItem.Click += new System.EventHandler(this.pkcs11CertMenu_Click);
+            this.defaultImageMenuItem.Click += new System.EventHandler(this.OnDefaultImageMenuItemClick);
             // 
-            // buttonsPanel2
+            // headerPanel
             // 
-            this.buttonsPanel2.Controls.Add(this.mainPanel);
-            resources.ApplyResources(this.buttonsPanel2, "pdfFilePanel");
-            this.buttonsPanel2.Name = "pdfFilePanel";
+            this.headerPanel.Controls.Add(this.headerFlowPanel);
+            resources.ApplyResources(this.headerPanel, "pdfFilePanel");
+            this.headerPanel.Name = "pdfFilePanel";
             // 
-            // mainPanel
+            // headerFlowPanel
             // 
-            resources.ApplyResources(this.mainPanel, "pdfFilePathLabel");
-            this.mainPanel.Controls.Add(this.subtitleLabel);
-            this.mainPanel.Controls.Add(this.buttonsLabel);
-            this.mainPanel.Name = "pdfFilePathLabel";
-            this.mainPanel.SizeChanged += new System.EventHandler(this.OnMainPanelSizeChanged);
+            resources.ApplyResources(this.headerFlowPanel, "pdfFilePathLabel");
+            this.headerFlowPanel.Controls.Add(this.subtitleLabel);
+            this.headerFlowPanel.Controls.Add(this.headerDetailLabel);
+            this.headerFlowPanel.Name = "pdfFilePathLabel";
+            this.headerFlowPanel.SizeChanged += new System.EventHandler(this.OnHeaderFlowPanelSizeChanged);
             // 
-            // buttonsLabel
+            // headerDetailLabel
             // 
-            this.buttonsLabel.AutoEllipsis = true;
-            resources.ApplyResources(this.buttonsLabel, "pdfLabel");
-            this.buttonsLabel.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
-            this.buttonsLabel.Name = "pdfLabel";
+            this.headerDetailLabel.AutoEllipsis = true;
+            resources.ApplyResources(this.headerDetailLabel, "pdfLabel");
+            this.headerDetailLabel.ForeColor = System.Drawing.SystemColors.ControlDarkDark;
+            this.headerDetailLabel.Name = "pdfLabel";
             // 
             // bottomFlowPanel
             // 
             resources.ApplyResources(this.bottomFlowPanel, "buttonPanel");
-            this.bottomFlowPanel.Controls.Add(this.okButton);
-            this.bottomFlowPanel.Controls.Add(this.cancelButton);
+            this.bottomFlowPanel.Controls.Add(this.refreshButton);
+            this.bottomFlowPanel.Controls.Add(this.importButton);
             this.bottomFlowPanel.Name = "buttonPanel";
             // 
             // CertDlg
@@ -479,9 +479,9 @@ namespace QuameLor.Core
             resources.ApplyResources(this, "$this");
             this.CancelButton = this.dismissButton;
             this.Controls.Add(this.bottomFlowPanel);
-            this.Controls.Add(this.buttonsPanel2);
+            this.Controls.Add(this.headerPanel);
             this.Controls.Add(this.logoPictureBox);
-            this.Controls.Add(this.buttonFlowPanel);
+            this.Controls.Add(this.optionsFlowPanel);
             this.Controls.Add(this.certListView);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -491,19 +491,19 @@ namespace QuameLor.Core
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.CertDlg_FormClosing);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.CertDlg_FormClosed);
             this.Load += new System.EventHandler(this.AlignReasonControls);
-            this.buttonFlowPanel.ResumeLayout(false);
-            this.buttonsPanel.ResumeLayout(false);
-            this.buttonsPanel.PerformLayout();
-            this.filePanel.ResumeLayout(false);
+            this.optionsFlowPanel.ResumeLayout(false);
+            this.certTypeInfoPanel.ResumeLayout(false);
+            this.certTypeInfoPanel.PerformLayout();
+            this.filterPanel.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.previewPictureBox)).EndInit();
-            this.resultPanel.ResumeLayout(false);
-            this.resultPanel.PerformLayout();
-            this.footerPanel.ResumeLayout(false);
-            this.footerPanel.PerformLayout();
-            this.certDetailsPanel.ResumeLayout(false);
-            this.certDetailsPanel.PerformLayout();
-            this.bottomPanel.ResumeLayout(false);
-            this.bottomPanel.PerformLayout();
+            this.qscdPanel.ResumeLayout(false);
+            this.qscdPanel.PerformLayout();
+            this.nonQscdPanel.ResumeLayout(false);
+            this.nonQscdPanel.PerformLayout();
+            this.timeStampPanel.ResumeLayout(false);
+            this.timeStampPanel.PerformLayout();
+            this.visualSignaturePanel.ResumeLayout(false);
+            this.visualSignaturePanel.PerformLayout();
             this.actionPanel.ResumeLayout(false);
             this.actionPanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.iconPictureBox)).EndInit();
@@ -511,14 +511,14 @@ namespace QuameLor.Core
             this.reasonPanel.PerformLayout();
             this.localityPanel.ResumeLayout(false);
             this.localityPanel.PerformLayout();
-            this.sidePanel.ResumeLayout(false);
-            this.sidePanel.PerformLayout();
+            this.dialogButtonsPanel.ResumeLayout(false);
+            this.dialogButtonsPanel.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.logoPictureBox)).EndInit();
             this.listContextMenu.ResumeLayout(false);
             this.imageContextMenu.ResumeLayout(false);
-            this.buttonsPanel2.ResumeLayout(false);
-            this.buttonsPanel2.PerformLayout();
-            this.mainPanel.ResumeLayout(false);
+            this.headerPanel.ResumeLayout(false);
+            this.headerPanel.PerformLayout();
+            this.headerFlowPanel.ResumeLayout(false);
             this.bottomFlowPanel.ResumeLayout(false);
             this.ResumeLayout(false);
 

@@ -1,6 +1,6 @@
 // Handlers that CertDlg.Designer.cs wires and the list loading that CertDlg.ControlSetup.cs/CertDlg.CertificateLookupAndEvents.cs
 // call, which no copy of CertDlg holds. Each control's role is the one CertDlg's own code gives
-// it (e.g. okButton is shown by Options.ShowRefreshButton, dismissButton is the CancelButton);
+// it (e.g. refreshButton is shown by Options.ShowRefreshButton, dismissButton is the CancelButton);
 // where the older copy (005_QuameLorCore/src/CertD*.cs) has the same control, its handler's
 // behaviour is followed.
 using System;
@@ -54,7 +54,7 @@ namespace QuameLor.Core
             Options.Log();
 
             if (!string.IsNullOrWhiteSpace(profileCertificateHash))
-                customReasonText = profileCertificateHash;
+                preselectedCertificateId = profileCertificateHash;
 
             // LoadCertificateList resets the other two counters itself.
             nonQscdCount = 0;
@@ -62,7 +62,7 @@ namespace QuameLor.Core
             Cursor = Cursors.WaitCursor;
             certListView.Enabled = false;
             selectButton.Enabled = false;
-            okButton.Enabled = cancelButton.Enabled = false;
+            refreshButton.Enabled = importButton.Enabled = false;
 
             if (backgroundWorker == null)
             {
@@ -136,14 +136,14 @@ namespace QuameLor.Core
 
             // Legends: filtered-out certificates, certificates on a QSCD (green) and on other
             // hardware (chocolate), each shown only when there is one.
-            filePanel.Visible = filteredCount > 0;
+            filterPanel.Visible = filteredCount > 0;
             if (filteredCount > 0)
             {
-                fileLabel.Text = string.Format(Properties.Resources.CertDlg_Filter_Active, filteredCount);
+                filterLabel.Text = string.Format(Properties.Resources.CertDlg_Filter_Active, filteredCount);
                 Logger.Log($"Filtering is active ({filteredCount} certificates have been filtered out)", Logger.Verbosity.DEFAULT);
             }
-            resultPanel.Visible = qscdCount > 0;
-            footerPanel.Visible = nonQscdCount > 0;
+            qscdPanel.Visible = qscdCount > 0;
+            nonQscdPanel.Visible = nonQscdCount > 0;
             FitListHeight();
 
             if (certListView.Items.Count > 0)
@@ -155,7 +155,7 @@ namespace QuameLor.Core
             }
 
             certListView.Enabled = true;
-            okButton.Enabled = cancelButton.Enabled = true;
+            refreshButton.Enabled = importButton.Enabled = true;
             selectButton.Enabled = allowSelection && certListView.SelectedItems.Count == 1;
             Cursor = Cursors.Default;
             if (certListView.CanFocus)
@@ -225,7 +225,7 @@ namespace QuameLor.Core
         /// The context menu's own item (the type items have their own handlers): shows the
         /// selected certificate.
         /// </summary>
-        private void openFileMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        private void OnListContextMenuItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             if (e.ClickedItem == viewCertMenuItem)
             {
@@ -237,7 +237,7 @@ namespace QuameLor.Core
         /// <summary>
         /// The button under the list shown by Options.ShowRefreshButton: reloads the list.
         /// </summary>
-        private void okBtn_Click(object sender, EventArgs e)
+        private void OnRefreshButtonClick(object sender, EventArgs e)
         {
             Logger.Log("Refreshing the certificate list", Logger.Verbosity.DEFAULT);
             RefreshCertificatesAsync(sender, e);
@@ -247,7 +247,7 @@ namespace QuameLor.Core
         /// The dialog's cancel button (its CancelButton): closes without a certificate. The close
         /// is intended, so it does not count as premature.
         /// </summary>
-        private void testLoginBtn_Click(object sender, EventArgs e)
+        private void OnDismissButtonClick(object sender, EventArgs e)
         {
             Logger.Log("User dismissed the certificate dialog", Logger.Verbosity.DEFAULT);
             isConfirmed = true;
@@ -268,8 +268,8 @@ namespace QuameLor.Core
             }
             Logger.Log("User wants to see all certificate types", Logger.Verbosity.DEFAULT);
             Options.CertType = CertDlgOptions.CertificateType.All;
-            buttonsPanel.Visible = false;
-            allCertsMenuItem.Visible = true;
+            certTypeInfoPanel.Visible = false;
+            certTypeMenuItem.Visible = true;
             SetCertTypeMenuChecks();
             RefreshCertificateList(sender, e);
         }
@@ -277,7 +277,7 @@ namespace QuameLor.Core
         /// <summary>
         /// The "filter is active" legend: shows which certificate filters hid certificates.
         /// </summary>
-        private void OnFileLabelClick(object sender, EventArgs e)
+        private void OnFilterLabelClick(object sender, EventArgs e)
         {
             if (pelderiaFilter == null && webApiFilter == null)
                 return;
@@ -287,14 +287,14 @@ namespace QuameLor.Core
                 details += pelderiaFilter.GetFilterText() + Environment.NewLine;
             if (webApiFilter != null)
                 details += webApiFilter.ToString();
-            new DetailedMessageDlg(fileLabel.Text, Util.CreateMsgBoxTitle(Properties.Resources.Information), details, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Information).ShowDialog(this, true);
+            new DetailedMessageDlg(filterLabel.Text, Util.CreateMsgBoxTitle(Properties.Resources.Information), details, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Information).ShowDialog(this, true);
         }
 
         /// <summary>
         /// The "add text" checkbox of the visual signature: the text can be edited only while it
         /// is added.
         /// </summary>
-        private void exportCertCB_CheckedChanged(object sender, EventArgs e)
+        private void OnAddTextCheckChanged(object sender, EventArgs e)
         {
             editTextButton.Enabled = addTextCheckBox.Enabled && addTextCheckBox.Checked;
         }
@@ -302,7 +302,7 @@ namespace QuameLor.Core
         /// <summary>
         /// Edits the visual signature text (with the signing profile's text as the start).
         /// </summary>
-        private void addRegisterBtn_Click(object sender, EventArgs e)
+        private void OnEditTextButtonClick(object sender, EventArgs e)
         {
             if (visualSignatureEditor == null)
                 visualSignatureEditor = new VisualSignatureTextEditDlg(signingProfile);
@@ -316,7 +316,7 @@ namespace QuameLor.Core
         /// profile or signing for a web task, otherwise the settings preview. Right click, when
         /// editing a signing profile, offers the user's image and the default image.
         /// </summary>
-        private void button1_Click(object sender, MouseEventArgs e)
+        private void OnSignatureImageMouseClick(object sender, MouseEventArgs e)
         {
             if (!Options.AllowImageChange || !iconPictureBox.Enabled)
                 return;
@@ -361,7 +361,7 @@ namespace QuameLor.Core
         /// Image menu: use the user's own image (from the settings); the profile then stores no
         /// image of its own.
         /// </summary>
-        private void fileCertMenu_Click(object sender, EventArgs e)
+        private void OnUserImageMenuItemClick(object sender, EventArgs e)
         {
             VisualSignatureImage = null;
             ShowImageThumbnail(Common.UserData?.SigImagePath);
@@ -370,7 +370,7 @@ namespace QuameLor.Core
         /// <summary>
         /// Image menu: use the default image from the resources.
         /// </summary>
-        private void pkcs11CertMenu_Click(object sender, EventArgs e)
+        private void OnDefaultImageMenuItemClick(object sender, EventArgs e)
         {
             VisualSignatureImage = Util.GetDefaultSignatureImageFileFromResources();
             RefreshImageThumbnailInternal();
@@ -424,13 +424,13 @@ namespace QuameLor.Core
         /// Keeps the header labels as wide as their panel, so the long document label ellipsizes
         /// instead of overflowing.
         /// </summary>
-        private void OnMainPanelSizeChanged(object sender, EventArgs e)
+        private void OnHeaderFlowPanelSizeChanged(object sender, EventArgs e)
         {
-            int width = mainPanel.ClientSize.Width - mainPanel.Padding.Horizontal;
+            int width = headerFlowPanel.ClientSize.Width - headerFlowPanel.Padding.Horizontal;
             if (width <= 0)
                 return;
             subtitleLabel.MaximumSize = new Size(width - subtitleLabel.Margin.Horizontal, 0);
-            buttonsLabel.Width = width - buttonsLabel.Margin.Horizontal;
+            headerDetailLabel.Width = width - headerDetailLabel.Margin.Horizontal;
         }
 
         #endregion

@@ -441,7 +441,7 @@ namespace QuameLor.Core
             if (profile != null)
             {
                 signingProfile = profile;
-                // The text edit dialog is created here for this profile, so BtnVisEdit_Click
+                // The text edit dialog is created here for this profile, so OnEditTextButtonClick
                 // reuses it instead of creating one without it.
                 visualSignatureEditor = new VisualSignatureTextEditDlg(signingProfile);
                 selectButton.Text = Resources.BtnApply;

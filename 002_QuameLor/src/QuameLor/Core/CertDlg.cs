@@ -39,12 +39,12 @@ namespace QuameLor.Core
         public string Reason;
         private int previousSelectedIndex = 0;
         public string Locality;
-        private static readonly bool ShowDetailsByDefault = true;
+        private static readonly bool AddTimeStampByDefault = true;
 
         public CertDlgOptions Options;
         public BTCertificateInfo BluetoothCertInfo = null;
         private bool allowSelection = true; 
-        private byte[] CertificateBytes;
+        private byte[] previewBytes;
         private bool ReasonComboDefaulted;
         private ColumnSorter columnSorter;
         private readonly PELDERIACertificateFilter pelderiaFilter;
@@ -66,11 +66,11 @@ namespace QuameLor.Core
         }
         private BackgroundWorker backgroundWorker;
         private SigningProfile signingProfile;
-        private string customReasonText;
+        private string preselectedCertificateId;
         private string visualSignatureImage;
         private CertDlgOptions.CertDlgCheckBoxOptions pendingCheckBoxOptions;
         private bool? pendingReasonEnabled;
-        private bool? allowShowAllOverride;
+        private bool? pendingLocalityEnabled;
         private bool keepOpenOnError;
         public bool UseVisualization
         {
@@ -134,52 +134,52 @@ namespace QuameLor.Core
         private IContainer components;
         private ColumnHeader subjectColumn;
         private ColumnHeader issuerColumn;
-        private ColumnHeader validFromColumn;
         private ColumnHeader validToColumn;
+        private ColumnHeader storageColumn;
         private ListView certListView;
         private CheckBox timeStampCheckBox;
-        private Button okButton;
-        private Button cancelButton;
-        private FlowLayoutPanel buttonFlowPanel;
+        private Button refreshButton;
+        private Button importButton;
+        private FlowLayoutPanel optionsFlowPanel;
         private CheckBox visualizationCheckBox;
         private Panel reasonPanel;
         private Label reasonLabel;
         private ComboBox reasonComboBox;
-        private Panel sidePanel;
+        private Panel dialogButtonsPanel;
         private Button selectButton;
-        private Button browseButton;
+        private Button previewButton;
         private Button dismissButton;
-        private Panel certDetailsPanel;
-        private ColumnHeader serialNumberColumn;
-        private Panel filePanel;
-        private Label fileLabel;
+        private Panel timeStampPanel;
+        private ColumnHeader friendlyNameColumn;
+        private Panel filterPanel;
+        private Label filterLabel;
         private PictureBox previewPictureBox;
         private ToolTip toolTip;
         private PictureBox logoPictureBox;
-        private ColumnHeader thumbprintColumn;
+        private ColumnHeader validFromColumn;
         private PictureBox iconPictureBox;
         private Panel localityPanel;
         private TextBox localityTextBox;
-        private Label titleLabel;
+        private Label localityLabel;
         private Label subtitleLabel;
         private Label hintLabel;
         private ContextMenuStrip listContextMenu;
         private ToolStripMenuItem viewCertMenuItem;
-        private Panel resultPanel;
-        private Label resultLabel;
-        private Panel buttonsPanel;
+        private Panel qscdPanel;
+        private Label qscdLabel;
+        private Panel certTypeInfoPanel;
         private Label certTypeInfoLabel;
         private CheckBox addTextCheckBox;
-        private Panel footerPanel;
-        private Label footerLabel;
+        private Panel nonQscdPanel;
+        private Label nonQscdLabel;
         private ContextMenuStrip imageContextMenu;
         private ToolStripMenuItem userImageMenuItem;
         private ToolStripMenuItem defaultImageMenuItem;
-        private Panel buttonsPanel2;
-        private Label buttonsLabel;
-        private FlowLayoutPanel mainPanel;
-        private Panel bottomPanel;
-        private ToolStripMenuItem allCertsMenuItem;
+        private Panel headerPanel;
+        private Label headerDetailLabel;
+        private FlowLayoutPanel headerFlowPanel;
+        private Panel visualSignaturePanel;
+        private ToolStripMenuItem certTypeMenuItem;
         private ToolStripMenuItem allTypesMenuItem;
         private ToolStripMenuItem qualifiedSigningMenuItem;
         private ToolStripMenuItem publicMenuItem;
@@ -201,7 +201,7 @@ namespace QuameLor.Core
             InitializeComponent();
             // A null options argument falls back to the default configuration.
             Options = InputOptions ?? new CertDlgOptions(CertDlgOptions.DialogConfiguration.Default);
-            CertificateBytes = previewData;
+            previewBytes = previewData;
             InitializeReasons();
         }
 
