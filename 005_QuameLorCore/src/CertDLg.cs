@@ -55,7 +55,7 @@ namespace QuameLor.Core
         private eTokenPipeServer eTokenServer;
         private OpenFileDialog openImageDialog;
         private VisualSignatureTextEditDlg textEditDlg;
-        private System.Windows.Forms.Timer refreshTimer;
+        private System.Windows.Forms.Timer hardwareCheckTimer;
         private bool refreshPending;
         private bool addedReasonCustom;
         public RevocationCheckSettingsOverride RevocationCheckSettingsOverride;

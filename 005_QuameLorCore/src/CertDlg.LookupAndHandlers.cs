@@ -489,7 +489,7 @@ namespace QuameLor.Core
         /// <param name="e"></param>
         private void btn_preview_Click(object sender, EventArgs e)
         {
-            var preview = new SignDataPreviewDlg(CertificateBytes);
+            var preview = new SignDataPreviewDlg(previewBytes);
             preview.ShowDialog(this);
         }
 

@@ -65,10 +65,10 @@ namespace QuameLor.Core
                     pendingReasonEnabled = null;
                 }
 
-                if (allowShowAllOverride.HasValue)
+                if (pendingLocalityEnabled.HasValue)
                 {
-                    localityPanel.Enabled = allowShowAllOverride.Value;
-                    allowShowAllOverride = null;
+                    localityPanel.Enabled = pendingLocalityEnabled.Value;
+                    pendingLocalityEnabled = null;
                 }
             }
 

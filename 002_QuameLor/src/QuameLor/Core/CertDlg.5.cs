@@ -28,7 +28,7 @@ namespace QuameLor.Core
 
             // Clear the invisible counter that we use to track filtered certificates when in PELDERIA mode.
             filteredCount = 0;
-            lastSortColumn = errorCount = 0;
+            qscdCount = nonQscdCount = 0;
 
             ChangeStatus(Properties.Resources.CertDlg_Resolving_Windows);
 
