@@ -33,7 +33,7 @@ namespace Security.Tests
     /// as a user answers them: sign an Office document in its preview, add an image, remove
     /// signatures.
     /// </summary>
-    public class DocumentJobs2Tests : IDisposable
+    public class OfficeAndDocumentEditJobsTests : IDisposable
     {
         private const string RelationshipsNs = "http://schemas.openxmlformats.org/package/2006/relationships";
         private const string OriginType = "http://schemas.openxmlformats.org/package/2006/relationships/digital-signature/origin";
@@ -62,7 +62,7 @@ namespace Security.Tests
         public void SignOfficeCommandSignsTheDocxFromItsPreviewWithTheChosenCertificate()
         {
             using (var files = new TempFiles())
-            using (var certificate = new StoreCertificate("CN=DocumentJobs2Tests Office " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=OfficeAndDocumentEditJobsTests Office " + Guid.NewGuid().ToString("N")))
             {
                 string docx = files.NewFile("contract.docx", Docx("Contract " + Guid.NewGuid()));
                 string target = Path.Combine(files.Folder, "contract-signed.docx");
@@ -307,8 +307,8 @@ namespace Security.Tests
             AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
             var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
             generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
-            generator.SetIssuerDN(new X509Name("CN=DocumentJobs2Tests removal"));
-            generator.SetSubjectDN(new X509Name("CN=DocumentJobs2Tests removal"));
+            generator.SetIssuerDN(new X509Name("CN=OfficeAndDocumentEditJobsTests removal"));
+            generator.SetSubjectDN(new X509Name("CN=OfficeAndDocumentEditJobsTests removal"));
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
             generator.SetPublicKey(pair.Public);
