@@ -170,7 +170,7 @@ namespace QuameLor.Core {
                         // The entry just created is the last one, at index SignatureEntryCount -
                         // 1.
                         TElASiCXAdESSignatureEntry xadesEntry = xadesSignature.get_SignatureEntries(xadesSignature.SignatureEntryCount - 1);
-                        xadesEntry.SignatureMethod = 3;
+                        xadesEntry.SignatureMethod = XmlSignatureMethodDefault;
 
                         if (properties != null)
                         {
@@ -356,8 +356,8 @@ namespace QuameLor.Core {
             SignatureProperties properties = (container?.Tag as SignatureProperties);
             Logger.Log(@"Using TSAClient for TS signature", Logger.Verbosity.DEFAULT);
 
-            xadesSigner.SigningCertificatesDigestMethod = 3;
-            xadesSigner.SignedPropertiesReferenceDigestMethod = 3;
+            xadesSigner.SigningCertificatesDigestMethod = XmlDigestMethod;
+            xadesSigner.SignedPropertiesReferenceDigestMethod = XmlDigestMethod;
             xadesSigner.Generate();
             int timestampIndex = xadesSigner.AddSignatureTimestamp(CreateTspClient(properties));
         }

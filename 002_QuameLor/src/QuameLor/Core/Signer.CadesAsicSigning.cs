@@ -427,7 +427,7 @@ namespace QuameLor.Core
                         int xadesSignatureIndex = container.XAdESSignatureCount - 1;
                         var xasicEntry1 = lxasic.SignatureEntries[xadesSignatureIndex];
 
-                        xasicEntry1.SignatureMethod = 3;
+                        xasicEntry1.SignatureMethod = XmlSignatureMethodDefault;
 
                         if (sigProps != null && sigProps.AddTimestamp)
                         {

@@ -60,7 +60,7 @@ namespace QuameLor.Core
                 SetErrorText("");//aktualni chybova hlaska
                 Logger.Log("Preparing XAdES", Logger.Verbosity.DEFAULT);
                 TElXAdESSigner signer = new TElXAdESSigner();
-                signer.XAdESVersion = 3;//1.3.2
+                signer.XAdESVersion = XAdESVersion;//1.3.2
                 signer.XAdESForm = 2;//XAdES_BES
                 signer.SigningCertificates = sProps.CertStorage;//cert storage
                 if (!string.IsNullOrEmpty(sProps.Locality))
@@ -145,7 +145,7 @@ namespace QuameLor.Core
                     // The same digest method value is used for the certificate digest, every
                     // signed part and, in OnBeforeXmlSign, the references and SigPropRef. Changing
                     // one of them alone makes the digests in one signature disagree.
-                    signer.SigningCertificatesDigestMethod = 3;
+                    signer.SigningCertificatesDigestMethod = XmlDigestMethod;
                     int sigIndex = officeDocument.AddSignature(sigHandler, true);
                     signer.SigningTime = DateTime.UtcNow;
                     sigHandler.XAdESProcessor = signer;
@@ -157,7 +157,7 @@ namespace QuameLor.Core
                     // calls registered before Sign computes their digests.
                     for (int i = 0; i < sigHandler.SignedPartCount; i++)
                     {
-                        sigHandler.get_SignedParts(i).DigestMethod = 3;
+                        sigHandler.get_SignedParts(i).DigestMethod = XmlDigestMethod;
                     }
                     Logger.Log("Signing.", Logger.Verbosity.DEFAULT);
                     sigHandler.Sign(cert);
@@ -177,7 +177,7 @@ namespace QuameLor.Core
                         PrepareRemoteSign(sender, sig, sProps);
                     });
 
-                    signer.SigningCertificatesDigestMethod = 3;
+                    signer.SigningCertificatesDigestMethod = XmlDigestMethod;
                     int sigIndex = officeDocument.AddSignature(sigHandler, true);
                     signer.SigningTime = DateTime.UtcNow;
                     sigHandler.XAdESProcessor = signer;
@@ -185,7 +185,7 @@ namespace QuameLor.Core
                     signer.Generate(signer.XAdESForm);
                     for (int i = 0; i < sigHandler.SignedEntryCount; i++)
                     {
-                        sigHandler.get_SignedEntries(i).DigestMethod = 3;
+                        sigHandler.get_SignedEntries(i).DigestMethod = XmlDigestMethod;
                     }
                     Logger.Log("Signing.", Logger.Verbosity.DEFAULT);
 
@@ -197,7 +197,7 @@ namespace QuameLor.Core
                         using (TElXMLKeyInfoX509Data data = new TElXMLKeyInfoX509Data(false))
                         {
                             data.Certificate = cert;
-                            data.IncludeDataParams = 8;
+                            data.IncludeDataParams = XmlKeyInfoIncludeCertificate;
                             data.IncludeKeyValue = true;
                             sigHandler.Sign(data, 7, true);
                         }
@@ -419,7 +419,7 @@ namespace QuameLor.Core
                 return;
             }
             Logger.Log("Setting signature method", Logger.Verbosity.DEFAULT);
-            signer.SignatureMethod = 3;
+            signer.SignatureMethod = XmlSignatureMethodDefault;
             Logger.Log("Setting signature time", Logger.Verbosity.DEFAULT);
             TElOpenOfficeSignatureHandler openOfficeHandler = sender as TElOpenOfficeSignatureHandler;
             if (openOfficeHandler != null)
@@ -467,7 +467,7 @@ namespace QuameLor.Core
                 Logger.Log("Setting reference hash type", Logger.Verbosity.DEFAULT);
                 for (int i = 0; i < signer.References.Count; i++)
                 {
-                    signer.References.get_Reference(i).DigestMethod = 3;
+                    signer.References.get_Reference(i).DigestMethod = XmlDigestMethod;
                 }
             }
             else
@@ -477,7 +477,7 @@ namespace QuameLor.Core
             if (signer.Signature.SignedInfo != null && signer.Signature.SignedInfo.SigPropRef != null)
             {
                 Logger.Log("Setting signature property hash type", Logger.Verbosity.DEFAULT);
-                signer.Signature.SignedInfo.SigPropRef.DigestMethod = 3;
+                signer.Signature.SignedInfo.SigPropRef.DigestMethod = XmlDigestMethod;
             }
             else
             {
