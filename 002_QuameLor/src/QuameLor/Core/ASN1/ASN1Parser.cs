@@ -32,44 +32,44 @@ namespace QuameLor.Core.ASN1
 
 			switch (bytes[offset])
 			{
-				case 0x01:
+				case ASN1Tag.OBJ_BOOLEAN:
 					return new ASN1Boolean(ref bytes, offset, level, oid);
 				case ASN1_OBJECT_TAG_SEQUENCE:
 					return new ASN1Sequence(ref bytes, offset, level, oid);
-				case 0x31:
+				case ASN1Tag.OBJ_SET:
 					return new ASN1Set(ref bytes, offset, level, oid);
-				case 0x02:
+				case ASN1Tag.OBJ_INTEGER:
 					return new ASN1Integer(ref bytes, offset, level, oid);
-				case 0x06:
+				case ASN1Tag.OBJ_IDENTIFIER:
 					return new ASN1ObjectIdentifier(ref bytes, offset, level, oid);
 
-				case 0xA0:
+				case ASN1Tag.OBJ_A0ATTR:
 					return new ASN1A0Attribute(ref bytes, offset, level, oid);
-				case 0xA1:
+				case ASN1Tag.OBJ_A1ATTR:
 					return new ASN1A1Attribute(ref bytes, offset, level, oid);
-				case 0xA2:
+				case ASN1Tag.OBJ_A2ATTR:
 					return new ASN1A2Attribute(ref bytes, offset, level, oid);
-				case 0xA3:
+				case ASN1Tag.OBJ_A3ATTR:
 					return new ASN1A3Attribute(ref bytes, offset, level, oid);
-				case 0xA4:
+				case ASN1Tag.OBJ_A4ATTR:
 					return new ASN1A4Attribute(ref bytes, offset, level, oid);
-				case 0x04:
+				case ASN1Tag.OBJ_OCTETSTRING:
 				case 0x24: //Octet string encoded as constructed
 					return new ASN1OctetString(ref bytes, offset, level, oid);
-				case 0x05:
+				case ASN1Tag.OBJ_NULL:
 					return new ASN1Null(ref bytes, offset, level, oid);
 
-				case 0x0C:
+				case ASN1Tag.OBJ_UTF8STRING:
 					return new ASN1UTF8String(ref bytes, offset, level, oid);
-				case 0x13:
+				case ASN1Tag.OBJ_PRINTABLESTRING:
 					return new ASN1PrintableString(ref bytes, offset, level, oid);
-				case 0x18:
+				case ASN1Tag.OBJ_GENERALIZEDTIME:
 					return new ASN1GeneralizedTime(ref bytes, offset, level, oid);
-				case 0x1A:
+				case ASN1Tag.OBJ_VISIBLESTRING:
 					return new ASN1VisibleString(ref bytes, offset, level, oid);
-				case 0x17:
+				case ASN1Tag.OBJ_UTCTIME:
 					return new ASN1UTCTime(ref bytes, offset, level, oid);
-				case 0x03:
+				case ASN1Tag.OBJ_BITSTRING:
 					return new ASN1BitString(ref bytes, offset, level, oid);
 
 				default:

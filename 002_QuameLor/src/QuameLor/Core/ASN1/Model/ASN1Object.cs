@@ -774,11 +774,11 @@ namespace QuameLor.Core.ASN1.Model
 
                 // The object type is chosen from the tag byte alone. 0x24 and 0x04 both become
                 // ASN1OctetString, and unknown tags become ASN1Other.
-                if (b == 0x05)
+                if (b == ASN1Tag.OBJ_NULL)
                     obj = new ASN1Null(stream, this);
-                else if (b == 0x30)
+                else if (b == ASN1Tag.OBJ_SEQUENCE)
                     obj = new ASN1Sequence(stream, this);
-                else if (b == 0x06)
+                else if (b == ASN1Tag.OBJ_IDENTIFIER)
                 {
                     obj = new ASN1ObjectIdentifier(stream, this);
 
@@ -787,33 +787,33 @@ namespace QuameLor.Core.ASN1.Model
                     if (asn1Sequence != null)
                         asn1Sequence.SetAssociatedOID((obj as ASN1ObjectIdentifier)?.OIDStr);
                 }
-                else if (b == 0xa0)
+                else if (b == ASN1Tag.OBJ_A0ATTR)
                     obj = new ASN1A0Attribute(stream, this);
-                else if (b == 0xa1)
+                else if (b == ASN1Tag.OBJ_A1ATTR)
                     obj = new ASN1A1Attribute(stream, this);
-                else if (b == 0xa2)
+                else if (b == ASN1Tag.OBJ_A2ATTR)
                     obj = new ASN1A2Attribute(stream, this);
-                else if (b == 0xa3)
+                else if (b == ASN1Tag.OBJ_A3ATTR)
                     obj = new ASN1A3Attribute(stream, this);
-                else if (b == 0xa4)
+                else if (b == ASN1Tag.OBJ_A4ATTR)
                     obj = new ASN1A4Attribute(stream, this);
-                else if (b == 0x02)
+                else if (b == ASN1Tag.OBJ_INTEGER)
                     obj = new ASN1Integer(stream, this);
-                else if (b == 0x31)
+                else if (b == ASN1Tag.OBJ_SET)
                     obj = new ASN1Set(stream, this);
-                else if (b == 0x13)
+                else if (b == ASN1Tag.OBJ_PRINTABLESTRING)
                     obj = new ASN1PrintableString(stream, this);
-                else if (b == 0x0C)
+                else if (b == ASN1Tag.OBJ_UTF8STRING)
                     obj = new ASN1UTF8String(stream, this);
-                else if (b == 0x04)
+                else if (b == ASN1Tag.OBJ_OCTETSTRING)
                     obj = new ASN1OctetString(stream, this);
                 else if (b == 0x24)
                     obj = new ASN1OctetString(stream, this);
-                else if (b == 0x03)
+                else if (b == ASN1Tag.OBJ_BITSTRING)
                     obj = new ASN1BitString(stream, this);
-                else if (b == 0x16)
+                else if (b == ASN1Tag.OBJ_IA5STRING)
                     obj = new ASN1IA5String(stream, this);
-                else if (b == 0x86)
+                else if (b == ASN1Tag.OBJ_IA5STRING_CHOICE)
                     obj = new ASN1IA5StringChoice(stream, this);
                 else
                     obj = new ASN1Other(stream, this, false);
