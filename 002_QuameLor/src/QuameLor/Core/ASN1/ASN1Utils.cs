@@ -1,4 +1,5 @@
 using System.IO;
+using QuameLor.Core.ASN1.Model;
 
 namespace QuameLor.Core.ASN1
 {
@@ -110,7 +111,7 @@ namespace QuameLor.Core.ASN1
                 return;
             }
 
-            if (b == 0x80)
+            if (b == ASN1Object.OBJ_LENGTH_INDEFINITE)
             {
                 // indefinite length
                 lengthBytes = 1;
@@ -119,7 +120,7 @@ namespace QuameLor.Core.ASN1
                 totalLength = -1;
                 return;
             }
-            if (b == 0x81)
+            if (b == ASN1Object.OBJ_LENGTH_ONEBYTE_AHEAD)
             {
                 // 1 byte length
                 lengthBytes = 2;
@@ -128,7 +129,7 @@ namespace QuameLor.Core.ASN1
                 CheckLength(stream, dataLength, totalLength);
                 return;
             }
-            if (b == 0x82)
+            if (b == ASN1Object.OBJ_LENGTH_TWOBYTES_AHEAD)
             {
                 lengthBytes = 3;
                 byte len1 = ReadLengthByte(stream);
@@ -137,7 +138,7 @@ namespace QuameLor.Core.ASN1
                 CheckLength(stream, dataLength, totalLength);
                 return;
             }
-            if (b == 0x83)
+            if (b == ASN1Object.OBJ_LENGTH_THREEBYTES_AHEAD)
             {
                 lengthBytes = 4;
                 byte len1 = ReadLengthByte(stream);
@@ -147,7 +148,7 @@ namespace QuameLor.Core.ASN1
                 CheckLength(stream, dataLength, totalLength);
                 return;
             }
-            if (b == 0x84)
+            if (b == ASN1Object.OBJ_LENGTH_FOURBYTES_AHEAD)
             {
                 lengthBytes = 5;
                 byte len1 = ReadLengthByte(stream);
@@ -158,7 +159,7 @@ namespace QuameLor.Core.ASN1
                 CheckLength(stream, dataLength, totalLength);
                 return;
             }
-            if (b > 0x84)
+            if (b > ASN1Object.OBJ_LENGTH_FOURBYTES_AHEAD)
                 throw new InvalidDataException();
 
             // Any other byte is used directly as the content length, e.g. 0x05 gives dataLength 5
