@@ -110,10 +110,10 @@ namespace App.Signing
         /// </summary>
         public UserPrivileges(int logIn00)
         {
-            this.HasBitOne = (logIn00 & 1) != 0;
-            this.HasBitTwo = (logIn00 & 2) != 0;
-            this.HasBitFour = (logIn00 & 4) != 0;
-            this.HasBitEight = (logIn00 & 8) != 0;
+            this.HasBitOne = (logIn00 & BitOne) != 0;
+            this.HasBitTwo = (logIn00 & BitTwo) != 0;
+            this.HasBitFour = (logIn00 & BitFour) != 0;
+            this.HasBitEight = (logIn00 & BitEight) != 0;
             this.HasBitSixteen = (logIn00 & BitSixteen) != 0;
             this.HasBitThirtyTwo = (logIn00 & BitThirtyTwo) != 0;
             this.HasBitOneTwentyEight = (logIn00 & BitOneTwentyEight) != 0;
