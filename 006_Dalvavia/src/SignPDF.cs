@@ -470,7 +470,7 @@ namespace Dalvavia
                 // The handle and error state are cleared even if the native close throws, so Close
                 // can be called again and the finalizer will not close the same handle twice.
                 hPDF = IntPtr.Zero;
-                _LastError = 0;
+                _LastError = ERR_OK;
                 _LastErrorMessage = "";
             }
         }
