@@ -17,7 +17,7 @@ namespace QuameLor.Core
         private const int ChangeCompleteDelay = 500;
         private readonly string _path;
         private CancellationTokenSource _cancellationTokenSource = null;
-        private readonly int _changeCompleteDelay = 500;
+        private readonly int _changeCompleteDelay = ChangeCompleteDelay;
 
         public event ChangedCompleteDelegate ChangeComplete;
         private readonly object _objectLock = new object();
