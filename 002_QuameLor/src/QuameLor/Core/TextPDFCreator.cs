@@ -210,8 +210,8 @@ namespace QuameLor.Core
             this.mTextBlock = this.mEb.CreateTextBegin(font, textSize);
             this.mTextBlock.GetGState().SetLeading((textSize * 1.4));
             // The first baseline sits one leading below y = 754, which is 40 pt under the 794 page
-            // top. x = 20 matches the left margin.
-            this.mTextBlock.SetTextMatrix(1, 0, 0, 1, 20, 754 - textSize * 1.4);
+            // top. x is the left margin.
+            this.mTextBlock.SetTextMatrix(1, 0, 0, 1, PAGE_MARGIN_LEFT, 754 - textSize * 1.4);
             this.mWriter.WriteElement(this.mTextBlock);
             this.mRowsInPage = 0;
         }
