@@ -401,7 +401,7 @@ namespace QuameLor.Core
                 }
                 finally
                 {
-                    if (result == 0)
+                    if (result == SignerErrorCode.OK)
                         Logger.Log("All seems to be okay. Before close", Logger.Verbosity.DEFAULT);
                     try
                     {

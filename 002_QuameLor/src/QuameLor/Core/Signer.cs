@@ -382,7 +382,7 @@ namespace QuameLor.Core
                 {
                     // A result of 0 means success. Anything else falls through to cleanup with the
                     // stream already closed.
-                    if (SignPDFStream(fs, null, sigProps) == 0)
+                    if (SignPDFStream(fs, null, sigProps) == SignerErrorCode.OK)
                     {
                         return outputPath;
                     }
