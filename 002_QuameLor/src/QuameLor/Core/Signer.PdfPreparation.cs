@@ -410,7 +410,7 @@ namespace QuameLor.Core
                             // value not tested below also keeps AES-256.
                             pdftron.SDF.StdSecurityHandler.AlgorithmType encAlgorithm = pdftron.SDF.StdSecurityHandler.AlgorithmType.e_AES_256;
 
-                            if (Common.DocSecurity.encAlgorithm == 0) encAlgorithm = pdftron.SDF.StdSecurityHandler.AlgorithmType.e_RC4_40;
+                            if (Common.DocSecurity.encAlgorithm == PDFEncryptAlg.ENC_ALG_RC4_40) encAlgorithm = pdftron.SDF.StdSecurityHandler.AlgorithmType.e_RC4_40;
                             else if (Common.DocSecurity.encAlgorithm == PDFEncryptAlg.ENC_ALG_RC4_128) encAlgorithm = pdftron.SDF.StdSecurityHandler.AlgorithmType.e_RC4_128;
                             else if (Common.DocSecurity.encAlgorithm == PDFEncryptAlg.ENC_ALG_AES_128) encAlgorithm = pdftron.SDF.StdSecurityHandler.AlgorithmType.e_AES;
 
