@@ -100,7 +100,7 @@ namespace QuameLor.Core
                 Array.Resize<byte>(ref array, 24);
                 byte[] iv;
                 byte[] array2 = Util.Encrypt3DES(data2, array, out iv, out errorCode);
-                if (errorCode == 0)
+                if (errorCode == RetCodes.OK)
                 {
                     return new CompoundString(array2, iv).ToString();
                 }
@@ -133,7 +133,7 @@ namespace QuameLor.Core
             byte[] iv;
             RetCodes retCodes;
             byte[] array2 = Encrypt3DES(data, array, out iv, out retCodes);
-            if (retCodes == 0)
+            if (retCodes == RetCodes.OK)
             {
                 List<byte> list = new List<byte>();
                 if (useKeyVersionAsFirstCipherByte)
@@ -379,7 +379,7 @@ namespace QuameLor.Core
                 byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
                 byte[] iv;
                 byte[] array = Util.EncryptAES(data2, keyData, out iv, out errorCode);
-                if (errorCode == 0)
+                if (errorCode == RetCodes.OK)
                 {
                     return new CompoundString(array, iv).ToString();
                 }
