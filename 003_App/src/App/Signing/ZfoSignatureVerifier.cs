@@ -435,7 +435,7 @@ namespace App.Signing
 				TSBPublicKeyVerificationResult keyVerificationResult = rsaCrypto.VerifyDetached(signedAttributesDigest, 0, signedAttributesDigest.Length, signatureValue, 0, signatureValue.Length);
 				Logger.Log(string.Format(StringTable.GetString2(308327), keyVerificationResult));
 				// Only a verification result of 0 counts as SUCCESS.
-				result = ((keyVerificationResult != 0) ? ZFOSignatureVerificationResult.Invalid : ZFOSignatureVerificationResult.Valid);
+				result = ((keyVerificationResult != TSBPublicKeyVerificationResult.pkvrSuccess) ? ZFOSignatureVerificationResult.Invalid : ZFOSignatureVerificationResult.Valid);
 				// zfoData is set only on this path. Certificate is null when no timestamp
 				// certificate was found.
 				zfoData = new SignatureVerificationContext
