@@ -59,14 +59,14 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                     }
                 }
                 // If we have some type but not all
-                if (CertificateType != 0)
+                if (CertificateType != CertDlg.CertDlgOptions.CertificateType.All)
                 {
                     // We cannot have all set, because the IDs do not support that
                     if (CertificateType.HasAllFlagsSet())
                     {
-                        // Every method below reads zero as "no type restriction", so asking for
+                        // Every method below reads All as "no type restriction", so asking for
                         // every type accepts any certificate.
-                        CertificateType = 0;
+                        CertificateType = CertDlg.CertDlgOptions.CertificateType.All;
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
         public bool EvaluateCertificate(SBX509.TElX509Certificate cert)
         {
             if (cert == null) return false;
-             if (CertificateType != 0)
+             if (CertificateType != CertDlg.CertDlgOptions.CertificateType.All)
             {
                 bool isOkType = false;
                 if ((CertificateType & CertDlg.CertDlgOptions.CertificateType.Public) != 0)
@@ -204,9 +204,9 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
 
             // The heading appears whenever either the type or the HSM restriction is in effect,
             // matching the two branches below.
-            if (CertificateType != 0 || HSMAllowed == false) 
+            if (CertificateType != CertDlg.CertDlgOptions.CertificateType.All || HSMAllowed == false) 
                 result.AppendLine(CoreResources.WebAPICertFilter_OfferOnly);
-            if (CertificateType != 0)
+            if (CertificateType != CertDlg.CertDlgOptions.CertificateType.All)
             {
                 if (CertificateType.HasFlag(CertDlg.CertDlgOptions.CertificateType.Public))
                 {
@@ -261,7 +261,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
         public override string ToString()
         {
             List<string> filterList = new List<string>();
-            if (CertificateType != 0)
+            if (CertificateType != CertDlg.CertDlgOptions.CertificateType.All)
             {
                 filterList.Add(string.Format("Type: {0}", CertificateType));
             }
