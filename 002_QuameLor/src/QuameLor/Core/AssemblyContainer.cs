@@ -73,22 +73,20 @@ namespace QuameLor.Core
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory },
                 new PermissionSet(PermissionState.Unrestricted));
 
-            AppDomain currentDomain = container;
-            
             var retValue = new AssemblyContainer
             {
                AssemblyData = assemblyBytes,
                ReflectionOnly = reflectionOnly,
-               Container = currentDomain
+               Container = container
             };
 
             // Loads the bytes inside the container domain rather than the calling one.
-            currentDomain.DoCallBack(retValue.LoadAssembly);
+            container.DoCallBack(retValue.LoadAssembly);
 
             // Reads back the values the copy stored with SetData.
-            retValue.AssemblyName = (AssemblyName)currentDomain.GetData(nameof(AssemblyName));
+            retValue.AssemblyName = (AssemblyName)container.GetData(nameof(AssemblyName));
 
-            retValue.GUID = (string)currentDomain.GetData(nameof(GUID));
+            retValue.GUID = (string)container.GetData(nameof(GUID));
 
             return retValue;
         }
