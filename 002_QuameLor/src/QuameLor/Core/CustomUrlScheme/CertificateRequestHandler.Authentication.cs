@@ -237,11 +237,10 @@ namespace QuameLor.Core.CustomUrlScheme
                     {
                         string[] lines = httpWebResponse2.ResponseHeaders.Split(new char[1] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                         char[] tokenizer = new char[1] { '\u0081' };
-                        char[] delim = tokenizer;
 
                         for (int j = 0; j < lines.Length; j++)
                         {
-                            string[] keyvalue = lines[j].Split(delim, StringSplitOptions.RemoveEmptyEntries);
+                            string[] keyvalue = lines[j].Split(tokenizer, StringSplitOptions.RemoveEmptyEntries);
                             if (keyvalue.Length > 1)
                             {
                                 data.sHeadersOut += keyvalue[0] + ": " + keyvalue[1] + "\r\n";
