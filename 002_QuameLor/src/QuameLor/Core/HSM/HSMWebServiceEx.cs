@@ -457,8 +457,7 @@ namespace QuameLor.Core.HSM
 					// CertList is filled only for result 0; any other result returns null.
 					if (result_0 == 0)
 					{
-						var certList = certList2;
-						CheckAndPrintCertificatesStatus(certList);
+						CheckAndPrintCertificatesStatus(certList2);
 					}
 					// HasListCerts2 records which service method answered. It is true once
 					// ListCerts2 completes without a SoapException, whatever its result code.
@@ -494,8 +493,7 @@ namespace QuameLor.Core.HSM
 					Logger.Log(string.Format("ListCerts: result_0=[{0}], StatusMessage=[{1}]", result_0, Util.StringValueOrNullStr(StatusMessage)), Logger.Verbosity.DEFAULT);
 					if (result_0 == 0)
 					{
-						var certList = CertList;
-						CheckAndPrintCertificatesStatus(certList);
+						CheckAndPrintCertificatesStatus(CertList);
 					}
 					return result_0;
 				}
@@ -579,9 +577,8 @@ namespace QuameLor.Core.HSM
                         sb.AppendLine(string.Format("{0}. [Alias='{1}'] [Status='{2}'] [AuthMode='{3}']", i++, certInfo2.Alias, certInfo2.Status, certInfo2.AuthMode));
                     else
                     {
-                        PKCS11CertInfo certInfo1 = certInfo;
-                        if (certInfo1 != null)
-                            sb.AppendLine(string.Format("{0}. [Alias='{1}'] [Status='{2}'] ", i++, certInfo1.Alias, certInfo1.Status));
+                        if (certInfo != null)
+                            sb.AppendLine(string.Format("{0}. [Alias='{1}'] [Status='{2}'] ", i++, certInfo.Alias, certInfo.Status));
                     }
                 }
                 Logger.Log(string.Format("Number of certificates at HSM = {0}, Certificates={1}", i - 1, sb), Logger.Verbosity.DEFAULT);
