@@ -167,11 +167,10 @@ namespace QuameLor.Core.Login
 			items[2] = Resources.Login_OAuth_MSEntra;
 			// Four columns: alias, OAuth type, provider name and a fixed table string.
 			items[3] = CertificateFilters.StringTable.Get(122446);
-			ListViewItem obj = new ListViewItem(items);
-			ListViewItem listViewItem = obj;
+			ListViewItem listViewItem = new ListViewItem(items);
 			listViewItem.Font = new System.Drawing.Font(listViewItem.Font, GetFontStyle());
-			obj.Tag = tag;
-			return obj;
+			listViewItem.Tag = tag;
+			return listViewItem;
 		}
 
 		public override XmlElement ToXml(ref XmlDocument doc, LoginEncryptionMode desiredEncryptionMode)
