@@ -235,11 +235,10 @@ namespace QuameLor.Core
                                             attributes = node.Attributes;
                                         }
 
-                                        var nodetemp = attributes;
-                                        if (nodetemp != null)
-                                            for (var i = 0; i < nodetemp.Count; i++)
+                                        if (attributes != null)
+                                            for (var i = 0; i < attributes.Count; i++)
                                             {
-                                                var nd = nodetemp[i];
+                                                var nd = attributes[i];
                                                 if (("http://uis.302.gov.by/213").EqualsIgnoreCase(nd.NodeValue))
                                                 {
                                                     ds = nd.LocalName;
