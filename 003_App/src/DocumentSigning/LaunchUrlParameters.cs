@@ -56,9 +56,8 @@ namespace DocumentSigning
             rijndael.Mode = System.Security.Cryptography.CipherMode.CBC;
             var decryptor = rijndael.CreateDecryptor(keyBytes, ivBytes);
 
-            var transform = decryptor;
             var memoryStream = new System.IO.MemoryStream(cipherBytes);
-            var cryptoStream = new System.Security.Cryptography.CryptoStream(memoryStream, transform, System.Security.Cryptography.CryptoStreamMode.Read);
+            var cryptoStream = new System.Security.Cryptography.CryptoStream(memoryStream, decryptor, System.Security.Cryptography.CryptoStreamMode.Read);
 
             var plainBytes = new byte[cipherBytes.Length];
             var readCount = cryptoStream.Read(plainBytes, 0, plainBytes.Length);
