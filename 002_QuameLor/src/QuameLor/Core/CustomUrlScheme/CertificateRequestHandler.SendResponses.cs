@@ -106,8 +106,7 @@ namespace QuameLor.Core.CustomUrlScheme
         {
           if (res != DialogResult.Cancel)
             continue;
-          var resp = SendSignResponse(data, null, cert, null, null, true, null);
-          return resp;
+          return SendSignResponse(data, null, cert, null, null, true, null);
         }
         else break;
       }
@@ -128,8 +127,7 @@ namespace QuameLor.Core.CustomUrlScheme
         signRecord.Save();
       }
 
-      var r2 = SendSignResponse(data, signedData, cert, reason, locality, false, null);
-      return r2;
+      return SendSignResponse(data, signedData, cert, reason, locality, false, null);
     }
 
     public static HttpWebResponse SendSignResponse(FormSignData data, byte[] signedData, SBX509.TElX509Certificate cert, string reason, string locality, bool bCancelled, string error)
