@@ -119,8 +119,7 @@ namespace QuameLor.Core.CustomUrlScheme
 				{
 					string[] separators = new string[] { "\r\n" };
 					string[] separators2 = new string[] { ":" };
-					string[] array = headers.Split(separators, StringSplitOptions.RemoveEmptyEntries);
-					foreach (string text in array)
+					foreach (string text in headers.Split(separators, StringSplitOptions.RemoveEmptyEntries))
 					{
 						// Splits on the first colon only, so "X-A: b:c" gives name "X-A" and value
 						// "b:c". Lines with no colon, or with nothing before the colon, give one
