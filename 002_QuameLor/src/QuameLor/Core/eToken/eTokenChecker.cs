@@ -72,8 +72,7 @@ namespace QuameLor.Core.eToken
             // The interval is slept after each check, so the period is the interval plus the check
             // time. With 5000 ms and a check waiting the full 40000 ms, ticks are 45 s apart.
             mInterval = interval;
-            ThreadStart threadStart = new ThreadStart(CheckingPingTimer);
-            mCheckingThread = new Thread(threadStart);
+            mCheckingThread = new Thread(new ThreadStart(CheckingPingTimer));
             // IsBackground, so this thread does not keep the process alive after the foreground
             // threads end.
             mCheckingThread.SetApartmentState(ApartmentState.STA);
