@@ -109,8 +109,7 @@ namespace QuameLor.Core
                 }
                 if (certificateEx != null)
                 {
-                    X509Certificate2 certificate2 = certificateEx.ToX509Certificate2(false);
-                    subject = certificate2?.SubjectName?.Name;
+                    subject = certificateEx.ToX509Certificate2(false)?.SubjectName?.Name;
                 }
 
                 return Util.StringOrEmpty(subject);
