@@ -2628,8 +2628,7 @@ namespace App.Signing
                         Logger.Log("Selected signing profile: " + dialog.SelectedText + ", from inner dialogBox", Logger.Verbosity.INFO);
                         if (dialog.SelectedIndex != initialIndex)
                         {
-                            string text = dialog.SelectedText;
-                            selectedProfile = SigningProfilesManager.FindProfileWithAliasForCurrentUser(text);
+                            selectedProfile = SigningProfilesManager.FindProfileWithAliasForCurrentUser(dialog.SelectedText);
                             if (selectedProfile == null)
                             {
                                 Util.ShowMessage(owner, string.Format(ErrorMessages2.Error_SelectedSigningProfileNotFound_Detail, dialog.SelectedText), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
