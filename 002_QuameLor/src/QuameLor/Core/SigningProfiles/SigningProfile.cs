@@ -506,8 +506,7 @@ namespace QuameLor.Core.SigningProfiles
                                         XmlElement el_reason;
                                         if ((el_reason = nl.Item(0) as XmlElement) != null)
                                         {
-                                            var val = el_reason.InnerText;
-                                            this.Reason = val;
+                                            this.Reason = el_reason.InnerText;
                                         }
                                     }
                                 }
@@ -520,8 +519,7 @@ namespace QuameLor.Core.SigningProfiles
                                 XmlElement el_location;
                                 if (nl != null && nl.Count > 0 && (el_location = nl.Item(0) as XmlElement) != null)
                                 {
-                                    var val = el_location.InnerText;
-                                    this.Location = val;
+                                    this.Location = el_location.InnerText;
                                 }
                             }
                         }
