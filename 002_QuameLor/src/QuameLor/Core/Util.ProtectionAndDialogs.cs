@@ -187,8 +187,7 @@ namespace QuameLor.Core
       {        //local path
         // Backslash and the system's separator ('/' under Mono) count. With none, LastIndexOfAny
         // gives -1 and the whole path is kept.
-        int num1 = path.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar });
-        fileName = path.Substring(num1 + 1);
+        fileName = path.Substring(path.LastIndexOfAny(new[] { '\\', Path.DirectorySeparatorChar }) + 1);
       }
 
       if (!bKeepExtension)
