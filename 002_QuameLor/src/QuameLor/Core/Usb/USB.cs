@@ -217,8 +217,7 @@ namespace QuameLor.Core.Usb {
             // Present keeps its default of false when the value is absent. Convert.ToBoolean
             // throws on text other than True or False, which ends construction.
             if (value?.ToString() != null) {
-                var result = Convert.ToBoolean(value);
-                this.Present = result;
+                this.Present = Convert.ToBoolean(value);
             }
         }
 
