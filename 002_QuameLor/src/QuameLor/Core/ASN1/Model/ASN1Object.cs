@@ -239,9 +239,9 @@ namespace QuameLor.Core.ASN1.Model
                 }
                 else if(objects != null)
                 {
-                    foreach (ASN1Object obj in objects)
+                    foreach (ASN1Object child in objects)
                     {
-                        ret.AddRange(obj.getEncoded());
+                        ret.AddRange(child.getEncoded());
                     }
                 }
             }
@@ -262,9 +262,9 @@ namespace QuameLor.Core.ASN1.Model
                 }
                 else if (objects != null)
                 {
-                    foreach (ASN1Object obj in objects)
+                    foreach (ASN1Object child in objects)
                     {
-                        ret.AddRange(obj.getEncoded());
+                        ret.AddRange(child.getEncoded());
                     }
                 }
             }
@@ -312,27 +312,27 @@ namespace QuameLor.Core.ASN1.Model
                     // Builds the big-endian length bytes two hex digits per pass, starting at
                     // 16^7, so there are at most four passes and four bytes. For example, 300
                     // (0x12C) gives 0x82 followed by 0x01 0x2C, and 200 gives 0x81 0xC8.
-                    long x = 268435456;
-                    long num = length;
+                    long divisor = 268435456;
+                    long remaining = length;
                     int cnt = 0;
-                    for (; x >= 1;)
+                    for (; divisor >= 1;)
                     {
-                        long y = num / x;
-                        byte z = (byte) y;
-                        z *= 0x10;
-                        num %= x;
-                        x /= 0x10;
+                        long digit = remaining / divisor;
+                        byte lengthByte = (byte) digit;
+                        lengthByte *= 0x10;
+                        remaining %= divisor;
+                        divisor /= 0x10;
 
-                        y = num / x;
-                        z |= (byte)y;
-                        num %= x;
-                        x /= 0x10;
+                        digit = remaining / divisor;
+                        lengthByte |= (byte)digit;
+                        remaining %= divisor;
+                        divisor /= 0x10;
 
                         // Leading zero bytes are dropped. Once a non-zero byte has been written,
                         // later zero bytes are kept, so 0x10000 gives 0x83 0x01 0x00 0x00.
-                        if (z != 0 || cnt != 0)
+                        if (lengthByte != 0 || cnt != 0)
                         {
-                            bytes.Add(z);
+                            bytes.Add(lengthByte);
                             cnt++;
                         }
                     }
@@ -342,15 +342,15 @@ namespace QuameLor.Core.ASN1.Model
             return bytes.ToArray();
         }
 
-        private void ProcessFirst2Bytes(ref byte[] reply)
+        private void ProcessFirst2Bytes(ref byte[] bytes)
         {
-            if (reply == null)
+            if (bytes == null)
                 throw new ArgumentNullException("567361");
-            if (Offset < 0 || Offset + 1 >= reply.Length)
-                throw new ArgumentException($"Index is invalid: {Offset}, array is {reply.Length}");
+            if (Offset < 0 || Offset + 1 >= bytes.Length)
+                throw new ArgumentException($"Index is invalid: {Offset}, array is {bytes.Length}");
 
             // The byte after the tag is the length, so this assumes a one-byte tag.
-            byte length = reply[Offset + 1];
+            byte length = bytes[Offset + 1];
             if (length == 0)
             {
                 LengthBytes = 1;
@@ -363,17 +363,17 @@ namespace QuameLor.Core.ASN1.Model
                 LengthBytes = 2;
                 // This guarantees that the last length byte, at Offset + LengthBytes, is inside
                 // the array before it is read.
-                CheckLengthBytesAvailable(reply);
-                InnerLength = reply[Offset + 2];
+                CheckLengthBytesAvailable(bytes);
+                InnerLength = bytes[Offset + 2];
                 return;
             }
 
             if (length == OBJ_LENGTH_TWOBYTES_AHEAD)
             {
                 LengthBytes = 3;
-                CheckLengthBytesAvailable(reply);
-                byte l2 = reply[Offset + 2];
-                byte l1 = reply[Offset + 3];
+                CheckLengthBytesAvailable(bytes);
+                byte l2 = bytes[Offset + 2];
+                byte l1 = bytes[Offset + 3];
                 InnerLength = ASN1Utils.ComputeLength(l2, l1);
                 return;
             }
@@ -381,10 +381,10 @@ namespace QuameLor.Core.ASN1.Model
             if (length == OBJ_LENGTH_THREEBYTES_AHEAD)
             {
                 LengthBytes = 4;
-                CheckLengthBytesAvailable(reply);
-                byte l3 = reply[Offset + 2];
-                byte l2 = reply[Offset + 3];
-                byte l1 = reply[Offset + 4];
+                CheckLengthBytesAvailable(bytes);
+                byte l3 = bytes[Offset + 2];
+                byte l2 = bytes[Offset + 3];
+                byte l1 = bytes[Offset + 4];
                 InnerLength = ASN1Utils.ComputeLength(l3, l2, l1);
                 return;
             }
@@ -392,11 +392,11 @@ namespace QuameLor.Core.ASN1.Model
             if (length == OBJ_LENGTH_FOURBYTES_AHEAD)
             {
                 LengthBytes = 5;
-                CheckLengthBytesAvailable(reply);
-                byte l4 = reply[Offset + 2];
-                byte l3 = reply[Offset + 3];
-                byte l2 = reply[Offset + 4];
-                byte l1 = reply[Offset + 5];
+                CheckLengthBytesAvailable(bytes);
+                byte l4 = bytes[Offset + 2];
+                byte l3 = bytes[Offset + 3];
+                byte l2 = bytes[Offset + 4];
+                byte l1 = bytes[Offset + 5];
                 InnerLength = ASN1Utils.ComputeLength(l4, l3, l2, l1);
                 // A negative result from the four length bytes is rejected rather than stored.
                 if (InnerLength < 0)
@@ -420,10 +420,10 @@ namespace QuameLor.Core.ASN1.Model
             InnerLength = length;
         }
 
-        private void CheckLengthBytesAvailable(byte[] reply)
+        private void CheckLengthBytesAvailable(byte[] bytes)
         {
-            if (Offset + LengthBytes >= reply.Length)
-                throw new ArgumentException($"Length bytes exceed array at {Offset}, array is {reply.Length}");
+            if (Offset + LengthBytes >= bytes.Length)
+                throw new ArgumentException($"Length bytes exceed array at {Offset}, array is {bytes.Length}");
         }
 
         public ASN1Object GetFirstChild()
@@ -453,9 +453,9 @@ namespace QuameLor.Core.ASN1.Model
                     {
                         if (i + 1 >= ObjectCount)
                             break;
-                        var obj = objects[i + 1]; 
-                        if (predicate == null || predicate(obj))
-                            return obj;
+                        var sibling = objects[i + 1]; 
+                        if (predicate == null || predicate(sibling))
+                            return sibling;
                     }
                 }
             }
@@ -474,10 +474,10 @@ namespace QuameLor.Core.ASN1.Model
                         // The first child has no previous sibling.
                         if (i - 1 < 0)
                             break;
-                        var obj = objects[i - 1]; 
-                        if (predicate != null && !predicate(obj))
+                        var sibling = objects[i - 1]; 
+                        if (predicate != null && !predicate(sibling))
                             continue;
-                        return obj;
+                        return sibling;
                     }
                 }
             }
@@ -506,17 +506,17 @@ namespace QuameLor.Core.ASN1.Model
                 sb.Append(indent);
             sb.Append($"{GetPrintName()} {Offset}/{TotalLength}");
 
-            var s = this as ASN1PrintableString;
-            if (s != null)
+            var printableString = this as ASN1PrintableString;
+            if (printableString != null)
             {
-                sb.Append(s.Text);
+                sb.Append(printableString.Text);
             }
             else
             {
-                var s2 = this as ASN1UTF8String;
-                if (s2 != null)
+                var utf8String = this as ASN1UTF8String;
+                if (utf8String != null)
                 {
-                    sb.Append(s2.Text);
+                    sb.Append(utf8String.Text);
                 }
                 else
                 {
@@ -527,17 +527,17 @@ namespace QuameLor.Core.ASN1.Model
                     }
                     else
                     {
-                        var b = this as ASN1Boolean;
-                        if (b != null)
+                        var boolean = this as ASN1Boolean;
+                        if (boolean != null)
                         {
-                            sb.Append(b.Value);
+                            sb.Append(boolean.Value);
                         }
                         else
                         {
-                            var i = this as ASN1Integer;
-                            if (i != null)
+                            var integer = this as ASN1Integer;
+                            if (integer != null)
                             {
-                                sb.Append(i.getValueAsString());
+                                sb.Append(integer.getValueAsString());
                             }
                             else
                             {
@@ -565,8 +565,8 @@ namespace QuameLor.Core.ASN1.Model
 
             // Children are printed two levels deeper, indented with underscores.
             if (objects != null)
-                foreach (var c in objects)
-                    c.Print(level + 2, log, "_");
+                foreach (var child in objects)
+                    child.Print(level + 2, log, "_");
         }
 
         /// <summary>
@@ -598,45 +598,45 @@ namespace QuameLor.Core.ASN1.Model
             if (objects == null || objects.Count == 0 || string.IsNullOrEmpty(oid))
                 return null;
 
-            ASN1Object obj = null;
-            ASN1Object tmp = null;
-            for (int i = 0; i < objects.Count && obj == null; i++)
+            ASN1Object found = null;
+            ASN1Object child = null;
+            for (int i = 0; i < objects.Count && found == null; i++)
             {
-                tmp = GetObjectAt(i);
-                var oi = tmp as ASN1ObjectIdentifier;
-                if (oi != null)
+                child = GetObjectAt(i);
+                var identifier = child as ASN1ObjectIdentifier;
+                if (identifier != null)
                 {
-                    if (oid.Equals(oi.OIDStr))
+                    if (oid.Equals(identifier.OIDStr))
                     {
                         // If the identifier is the last child, null is returned unless
                         // returnIdentifierIfNoObject is set, and the search then goes on.
-                        obj = GetObjectAt(i + 1);
-                        if (obj == null && returnIdentifierIfNoObject)
-                            obj = tmp;
+                        found = GetObjectAt(i + 1);
+                        if (found == null && returnIdentifierIfNoObject)
+                            found = child;
                     }
                 }
                 else
                 {
-                    if (tmp as ASN1Sequence != null)
+                    if (child as ASN1Sequence != null)
                     {
-                        obj = tmp.FindInnerObjectByOID(oid, returnIdentifierIfNoObject);
+                        found = child.FindInnerObjectByOID(oid, returnIdentifierIfNoObject);
                     }
-                    else if (tmp as ASN1Set != null)
+                    else if (child as ASN1Set != null)
                     {
-                        var s = ((ASN1Set)tmp);
-                        int count = s.ObjectCount;
-                        ASN1Object so = null;
-                        for (int j = 0; j < count && obj == null; j++)
+                        var childSet = ((ASN1Set)child);
+                        int count = childSet.ObjectCount;
+                        ASN1Object setChild = null;
+                        for (int j = 0; j < count && found == null; j++)
                         {
-                            so = s.GetObjectAt(j);
-                            if (so as ASN1Sequence != null)
-                                obj = so.FindInnerObjectByOID(oid, returnIdentifierIfNoObject);
+                            setChild = childSet.GetObjectAt(j);
+                            if (setChild as ASN1Sequence != null)
+                                found = setChild.FindInnerObjectByOID(oid, returnIdentifierIfNoObject);
                         }
                     }
                 }
             }
 
-            return obj;
+            return found;
         }
 
         /// <summary>
@@ -651,37 +651,37 @@ namespace QuameLor.Core.ASN1.Model
             var list = new List<ASN1Object>();
             for (int i = 0; i < objects.Count; i++)
             {
-                var dorr = GetObjectAt(i);
-                var oi = dorr as ASN1ObjectIdentifier;
-                if (oi != null)
+                var child = GetObjectAt(i);
+                var identifier = child as ASN1ObjectIdentifier;
+                if (identifier != null)
                 {
-                    if (oid.Equals(oi.OIDStr))
+                    if (oid.Equals(identifier.OIDStr))
                     {
-                        var obj = GetObjectAt(i + 1);
-                        if (obj != null)
-                            list.Add(obj);
+                        var found = GetObjectAt(i + 1);
+                        if (found != null)
+                            list.Add(found);
                         else if (returnIdentifierIfNoObject)
-                            list.Add(dorr);
+                            list.Add(child);
                     }
                 }
                 else
                 {
-                    if (dorr as ASN1Sequence != null)
+                    if (child as ASN1Sequence != null)
                     {
                         // A nested call returns null for a sequence with no children, so it is
                         // replaced with an empty list.
-                        list.AddRange(dorr.FindInnerObjectsByOID(oid, returnIdentifierIfNoObject) ?? new List<ASN1Object>());
+                        list.AddRange(child.FindInnerObjectsByOID(oid, returnIdentifierIfNoObject) ?? new List<ASN1Object>());
                     }
-                    else if (dorr as ASN1Set != null)
+                    else if (child as ASN1Set != null)
                     {
-                        var s = ((ASN1Set)dorr);
-                        int count = s.ObjectCount;
-                        ASN1Object so = null;
+                        var childSet = ((ASN1Set)child);
+                        int count = childSet.ObjectCount;
+                        ASN1Object setChild = null;
                         for (int j = 0; j < count; j++)
                         {
-                            so = s.GetObjectAt(j);
-                            if (so as ASN1Sequence != null)
-                                list.AddRange(so.FindInnerObjectsByOID(oid, returnIdentifierIfNoObject) ?? new List<ASN1Object>());
+                            setChild = childSet.GetObjectAt(j);
+                            if (setChild as ASN1Sequence != null)
+                                list.AddRange(setChild.FindInnerObjectsByOID(oid, returnIdentifierIfNoObject) ?? new List<ASN1Object>());
                         }
                     }
                 }
@@ -699,18 +699,18 @@ namespace QuameLor.Core.ASN1.Model
                 {
                     // Each child receives the last OID seen among its earlier siblings, so a value
                     // can know the identifier that precedes it.
-                    var obj = ASN1Parser.GetObject(ref bytes, cur, level + 1, _oid);
-                    if (obj == null)
+                    var child = ASN1Parser.GetObject(ref bytes, cur, level + 1, _oid);
+                    if (child == null)
                         break;
 
-                    objects.Add(obj);
+                    objects.Add(child);
 
-                    var oid = obj as ASN1ObjectIdentifier;
+                    var oid = child as ASN1ObjectIdentifier;
                     if (oid != null)
                         _oid = oid.OIDStr;
 
-                    if (obj.TotalLength != -1)
-                        cur += (int) obj.TotalLength;
+                    if (child.TotalLength != -1)
+                        cur += (int) child.TotalLength;
                     if (cur >= bytes.Length)
                         break;
                     // For an object of unknown length, two zero bytes end its content. They are
@@ -746,7 +746,7 @@ namespace QuameLor.Core.ASN1.Model
         protected void ProcessChildren(Stream stream, int innerDataLengthInitialValue = 0)
         {
             objects = new List<ASN1Object>();
-            ASN1Object obj = null;
+            ASN1Object child = null;
 
             long innerDataLength = innerDataLengthInitialValue;
             bool prevZero = false;
@@ -755,14 +755,14 @@ namespace QuameLor.Core.ASN1.Model
             // -1.
             while (InnerLength == -1 || InnerLength > innerDataLength)
             {
-                var b = stream.ReadByte();
+                var tagByte = stream.ReadByte();
 
-                if (b == -1)
+                if (tagByte == -1)
                     break;
 
                 // A zero byte between children is counted. A second zero byte in a row ends this
                 // object's content.
-                if (b == 0)
+                if (tagByte == 0)
                 {
                     UnivZeroBytesCount++;
                     if (prevZero)
@@ -774,54 +774,54 @@ namespace QuameLor.Core.ASN1.Model
 
                 // The object type is chosen from the tag byte alone. 0x24 and 0x04 both become
                 // ASN1OctetString, and unknown tags become ASN1Other.
-                if (b == ASN1Tag.OBJ_NULL)
-                    obj = new ASN1Null(stream, this);
-                else if (b == ASN1Tag.OBJ_SEQUENCE)
-                    obj = new ASN1Sequence(stream, this);
-                else if (b == ASN1Tag.OBJ_IDENTIFIER)
+                if (tagByte == ASN1Tag.OBJ_NULL)
+                    child = new ASN1Null(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_SEQUENCE)
+                    child = new ASN1Sequence(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_IDENTIFIER)
                 {
-                    obj = new ASN1ObjectIdentifier(stream, this);
+                    child = new ASN1ObjectIdentifier(stream, this);
 
                     var asn1Sequence = this as ASN1Sequence;
                     // A sequence records the OID of an identifier found among its own children.
                     if (asn1Sequence != null)
-                        asn1Sequence.SetAssociatedOID((obj as ASN1ObjectIdentifier)?.OIDStr);
+                        asn1Sequence.SetAssociatedOID((child as ASN1ObjectIdentifier)?.OIDStr);
                 }
-                else if (b == ASN1Tag.OBJ_A0ATTR)
-                    obj = new ASN1A0Attribute(stream, this);
-                else if (b == ASN1Tag.OBJ_A1ATTR)
-                    obj = new ASN1A1Attribute(stream, this);
-                else if (b == ASN1Tag.OBJ_A2ATTR)
-                    obj = new ASN1A2Attribute(stream, this);
-                else if (b == ASN1Tag.OBJ_A3ATTR)
-                    obj = new ASN1A3Attribute(stream, this);
-                else if (b == ASN1Tag.OBJ_A4ATTR)
-                    obj = new ASN1A4Attribute(stream, this);
-                else if (b == ASN1Tag.OBJ_INTEGER)
-                    obj = new ASN1Integer(stream, this);
-                else if (b == ASN1Tag.OBJ_SET)
-                    obj = new ASN1Set(stream, this);
-                else if (b == ASN1Tag.OBJ_PRINTABLESTRING)
-                    obj = new ASN1PrintableString(stream, this);
-                else if (b == ASN1Tag.OBJ_UTF8STRING)
-                    obj = new ASN1UTF8String(stream, this);
-                else if (b == ASN1Tag.OBJ_OCTETSTRING)
-                    obj = new ASN1OctetString(stream, this);
-                else if (b == 0x24)
-                    obj = new ASN1OctetString(stream, this);
-                else if (b == ASN1Tag.OBJ_BITSTRING)
-                    obj = new ASN1BitString(stream, this);
-                else if (b == ASN1Tag.OBJ_IA5STRING)
-                    obj = new ASN1IA5String(stream, this);
-                else if (b == ASN1Tag.OBJ_IA5STRING_CHOICE)
-                    obj = new ASN1IA5StringChoice(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_A0ATTR)
+                    child = new ASN1A0Attribute(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_A1ATTR)
+                    child = new ASN1A1Attribute(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_A2ATTR)
+                    child = new ASN1A2Attribute(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_A3ATTR)
+                    child = new ASN1A3Attribute(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_A4ATTR)
+                    child = new ASN1A4Attribute(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_INTEGER)
+                    child = new ASN1Integer(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_SET)
+                    child = new ASN1Set(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_PRINTABLESTRING)
+                    child = new ASN1PrintableString(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_UTF8STRING)
+                    child = new ASN1UTF8String(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_OCTETSTRING)
+                    child = new ASN1OctetString(stream, this);
+                else if (tagByte == 0x24)
+                    child = new ASN1OctetString(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_BITSTRING)
+                    child = new ASN1BitString(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_IA5STRING)
+                    child = new ASN1IA5String(stream, this);
+                else if (tagByte == ASN1Tag.OBJ_IA5STRING_CHOICE)
+                    child = new ASN1IA5StringChoice(stream, this);
                 else
-                    obj = new ASN1Other(stream, this, false);
+                    child = new ASN1Other(stream, this, false);
 
-                if (obj != null)
+                if (child != null)
                 {
-                    objects.Add(obj);
-                    innerDataLength += (obj.TotalLength + UnivZeroBytesCount);
+                    objects.Add(child);
+                    innerDataLength += (child.TotalLength + UnivZeroBytesCount);
                 }
             }
 
@@ -837,17 +837,17 @@ namespace QuameLor.Core.ASN1.Model
         /// </summary>
         protected void UpdateLength()
         {
-            long tmp = 0;
+            long childrenLength = 0;
             if (objects != null)
             {
                 foreach (var item in objects)
                 {
                     if (item.TotalLength <= -1)
                         item.UpdateLength();
-                    tmp += item.TotalLength;
+                    childrenLength += item.TotalLength;
                 }
 
-                InnerLength = tmp + UnivZeroBytesCount;
+                InnerLength = childrenLength + UnivZeroBytesCount;
             }
         }
 
