@@ -145,38 +145,38 @@ namespace QuameLor.Core.ASN1
                 return null;
             List<int> parts = new List<int>();
             // An empty array throws IndexOutOfRangeException here; only null is handled.
-            int value = Convert.ToInt32(bytes[0]);
+            int firstByte = Convert.ToInt32(bytes[0]);
             // The first byte packs two arcs as 40 * first + second, e.g. 0x2A (42) splits into 1
             // and 2.
-            parts.Add(value / 40);
-            parts.Add(value % 40);
+            parts.Add(firstByte / 40);
+            parts.Add(firstByte % 40);
             int i = 1;
             try
             {
                 while (i < bytes.Length)
                 {
-                    int iVal = Convert.ToInt32(bytes[i]);
+                    int byteValue = Convert.ToInt32(bytes[i]);
                     // Bytes up to 0x7F are a whole arc on their own.
-                    if (iVal <= 0x7F)
+                    if (byteValue <= 0x7F)
                     {
-                        parts.Add(iVal);
+                        parts.Add(byteValue);
                     }
                     else
                     {
                         // Base-128 arc: each byte adds 7 bits and a set high bit means more
                         // follow, e.g. 0x86 0x48 gives (6 << 7) | 0x48 = 840.
-                        int iTmp = iVal & 0x7F;
+                        int arc = byteValue & 0x7F;
                         byte b;
                         do
                         {
-                            iTmp <<= 7;
+                            arc <<= 7;
                             i++;
                             // If the last byte still has its high bit set, i runs past the end and
                             // IndexOutOfRangeException is thrown.
                             b = bytes[i];
-                            iTmp |= b & 0x7F;
+                            arc |= b & 0x7F;
                         } while (b >= 0x80);
-                        parts.Add(iTmp);
+                        parts.Add(arc);
                     }
                     i++;
                 }
@@ -200,31 +200,31 @@ namespace QuameLor.Core.ASN1
             string[] parts = oid.Trim(new char[] { ' ', '.' }).Split('.');
             byte[] result = null;
             ArrayList bytes = new ArrayList();
-            int val1 = 0;
-            int val2 = 0;
+            int firstArc = 0;
+            int arc = 0;
             int i = 0;
             for (i = 0; i < parts.Length; i++)
             {
                 if (i == 0)
-                    val1 = int.Parse(parts[0]);
+                    firstArc = int.Parse(parts[0]);
                 else if (i == 1)
-                    bytes.Add(40 * val1 + int.Parse(parts[1]));
+                    bytes.Add(40 * firstArc + int.Parse(parts[1]));
                 else
                 {
-                    val2 = int.Parse(parts[i]);
-                    if (val2 < 128)
-                        bytes.Add(val2);
+                    arc = int.Parse(parts[i]);
+                    if (arc < 128)
+                        bytes.Add(arc);
                     else
                     {
                         // Lowest 7 bits go in first, then higher groups are inserted in front with
                         // 128 added to mark continuation, e.g. 840 becomes 134 (0x86), 72 (0x48).
                         int start = bytes.Count;
-                        bytes.Add(val2 % 128);
-                        val2 /= 128;
-                        while (val2 > 0)
+                        bytes.Add(arc % 128);
+                        arc /= 128;
+                        while (arc > 0)
                         {
-                            bytes.Insert(start, 128 + (val2 % 128));
-                            val2 /= 128;
+                            bytes.Insert(start, 128 + (arc % 128));
+                            arc /= 128;
                         }
                     }
                 }
