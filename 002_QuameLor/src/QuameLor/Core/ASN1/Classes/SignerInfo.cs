@@ -15,16 +15,16 @@ namespace QuameLor.Core.ASN1.Classes
 
             // A sequence signer identifier (issuer and serial number) is skipped, so the digest
             // algorithm OID comes from the next sequence child.
-            ASN1ObjectIdentifier objIdetifier = obj?.objects?.Where(x => x is ASN1Sequence).Skip(obj.objects.ElementAtOrDefault(1) is ASN1Sequence ? 1 : 0).FirstOrDefault()?.objects?.FirstOrDefault(x => x is ASN1ObjectIdentifier) as ASN1ObjectIdentifier;
+            ASN1ObjectIdentifier digestAlgorithmIdentifier = obj?.objects?.Where(x => x is ASN1Sequence).Skip(obj.objects.ElementAtOrDefault(1) is ASN1Sequence ? 1 : 0).FirstOrDefault()?.objects?.FirstOrDefault(x => x is ASN1ObjectIdentifier) as ASN1ObjectIdentifier;
 
-            DigestAlgorithmOIDStr = objIdetifier == null ? null : objIdetifier.OIDStr;
+            DigestAlgorithmOIDStr = digestAlgorithmIdentifier == null ? null : digestAlgorithmIdentifier.OIDStr;
 
-            ASN1Sequence SignatureAlg;
+            ASN1Sequence signatureAlg;
             // The last sequence child is taken as the signature algorithm. SignatureAlgorithm
             // stays null when there is none.
-            if ((SignatureAlg = obj?.objects?.LastOrDefault(x => x is ASN1Sequence) as ASN1Sequence) != null)
+            if ((signatureAlg = obj?.objects?.LastOrDefault(x => x is ASN1Sequence) as ASN1Sequence) != null)
             {
-                this.SignatureAlgorithm = new SignatureAlgorithm(SignatureAlg);
+                this.SignatureAlgorithm = new SignatureAlgorithm(signatureAlg);
             }
 
             Signature = obj?.objects?.LastOrDefault(x => x is ASN1OctetString) as ASN1OctetString;
