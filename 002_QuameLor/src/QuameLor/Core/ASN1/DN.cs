@@ -54,12 +54,12 @@ namespace QuameLor.Core.ASN1
 
 			// Only the first attribute sequence of each set is read. Any further attributes in the
 			// same set are ignored.
-			foreach(ASN1Object obj in seq.objects)
+			foreach(ASN1Object child in seq.objects)
 			{
 				// Definition: each SubISsuer is ASN1Set type only
-				if(obj as ASN1Set != null)
+				if(child as ASN1Set != null)
 				{
-					ASN1Object first = obj.GetFirstChild();
+					ASN1Object first = child.GetFirstChild();
 
 					// Definition: ASN1Sequence always consists of OID and "naming" string
 					if(first as ASN1Sequence != null)
