@@ -17,13 +17,13 @@ namespace QuameLor.Core.ASN1
 				return;
 			}
 
-			ASN1Object obj = a0.GetFirstChild();
+			ASN1Object firstChild = a0.GetFirstChild();
 
-			if(obj as ASN1Sequence != null)
+			if(firstChild as ASN1Sequence != null)
 			{
 				// Info stays null unless the first child is a sequence. If that sequence's own
 				// first child is not a sequence, Info is created but left empty.
-				Info = new CertificateInfo((obj as ASN1Sequence).GetFirstChild() as ASN1Sequence);
+				Info = new CertificateInfo((firstChild as ASN1Sequence).GetFirstChild() as ASN1Sequence);
 				// AlgorithmIdentifier & Signature decoding is omitted
 			}
 		}
