@@ -64,22 +64,22 @@ namespace QuameLor.Core.ClassExtensions
             Logger.Indent();
             // False is the answer for a null certificate, a failed conversion, a missing key and a
             // cancel.
-            bool flag = false;
+            bool onHardware = false;
             canceled = false;
             try
             {
                 if (cert != null)
                 {
-                    bool flag2;
+                    bool cachedOnHardware;
                     string serial;
                     // HWCertsInfo caches the verdict per certificate. A value means an earlier
                     // call already finished, so the costly key and provider probing below runs
                     // only for certificates that are not cached.
-                    bool? HWCertsInfo = Common.HWCertsInfo.GetForCertID(cert);
-                    flag2 = HWCertsInfo.GetValueOrDefault();
-                    if (HWCertsInfo.HasValue)
+                    bool? cachedVerdict = Common.HWCertsInfo.GetForCertID(cert);
+                    cachedOnHardware = cachedVerdict.GetValueOrDefault();
+                    if (cachedVerdict.HasValue)
                     {
-                        return flag2;
+                        return cachedOnHardware;
                     }
                     serial = BitConverter.ToString(cert.SerialNumber);
                     try
@@ -88,37 +88,37 @@ namespace QuameLor.Core.ClassExtensions
                         if (cert2 == null)
                         {
                             Logger.Log("IsKeyProtected: conversion to .NET cert failed, " + serial, Logger.Verbosity.DEFAULT);
-                            return flag;
+                            return onHardware;
                         }
                         else if (cert2.PrivateKey == null)
                         {
                             Logger.Log("IsKeyProtected: certificate has no private key, " + serial, Logger.Verbosity.DEFAULT);
-                            return flag;
+                            return onHardware;
                         }
                         // Only CSP-backed RSA and DSA keys expose CspKeyContainerInfo. Any other
                         // key type leaves it null and counts as not on hardware here.
-                        CspKeyContainerInfo CspKeyContainerInfo_ = (cert2.PrivateKey as DSACryptoServiceProvider)?.CspKeyContainerInfo ?? (cert2.PrivateKey as RSACryptoServiceProvider)?.CspKeyContainerInfo ?? null;
-                        flag = (CspKeyContainerInfo_ != null && CspKeyContainerInfo_.HardwareDevice);
+                        CspKeyContainerInfo cspKeyContainerInfo = (cert2.PrivateKey as DSACryptoServiceProvider)?.CspKeyContainerInfo ?? (cert2.PrivateKey as RSACryptoServiceProvider)?.CspKeyContainerInfo ?? null;
+                        onHardware = (cspKeyContainerInfo != null && cspKeyContainerInfo.HardwareDevice);
                     }
-                    catch (Exception exception_)
+                    catch (Exception exception)
                     {
-                        Logger.Log("IsOnHardware failed, " + serial + ", " + Util.TrimEndingNewline(exception_.Message) + ", using only registry provider info…");
+                        Logger.Log("IsOnHardware failed, " + serial + ", " + Util.TrimEndingNewline(exception.Message) + ", using only registry provider info…");
                         ProviderInfo providerInfoFromRegistry = TElX509CertificateExtension.GetCryptoProviderInfoFromRegistry(cert);
                         Logger.Log(string.Format("IsOnHardware: Detail: {0}, {1}", serial, providerInfoFromRegistry.Name, providerInfoFromRegistry.Type, providerInfoFromRegistry.DLL));
-                        uint hrforException = (uint)Marshal.GetHRForException(exception_);
+                        uint hresult = (uint)Marshal.GetHRForException(exception);
                         // The single HRESULT compared here is treated as the user canceling. In
                         // that case the result is forced to false and the cancel is reported
                         // through the out parameter.
-                        canceled = (hrforException == 2148532334U);
+                        canceled = (hresult == 2148532334U);
                         if (canceled)
                         {
-                            flag = false;
-                            return flag;
+                            onHardware = false;
+                            return onHardware;
                         }
                         else if (Common.SpecMode == SpecialMode.VELDAREN)
                         {
-                            Logger.LogExceptionDetails(exception_);
-                            if (Marshal.GetHRForException(exception_) == -2146893813)
+                            Logger.LogExceptionDetails(exception);
+                            if (Marshal.GetHRForException(exception) == -2146893813)
                             {
                                 Veldaren.LogCertUtil();
                             }
@@ -131,7 +131,7 @@ namespace QuameLor.Core.ClassExtensions
                             {
                                 try
                                 {
-                                    flag = cert.IsOnHardware_Native();
+                                    onHardware = cert.IsOnHardware_Native();
                                 }
                                 catch (Exception)
                                 {
@@ -139,7 +139,7 @@ namespace QuameLor.Core.ClassExtensions
                                     // matching the registry provider name against the known
                                     // hardware providers.
                                     Logger.Log("IsOnHardware: IsOnHardware_Native() failed, fallbacking to IsOnHardware_ProviderName() (" + serial + ", missing HW CSP, limited detection)");
-                                    flag = providerInfoFromRegistry.HasNameOfKnownHardwareProvider();
+                                    onHardware = providerInfoFromRegistry.HasNameOfKnownHardwareProvider();
                                 }
                             }
                         }
@@ -148,14 +148,14 @@ namespace QuameLor.Core.ClassExtensions
                     // Only results that reach this line are cached. The early returns for a failed
                     // conversion, a missing private key and a cancel skip the cache, so those
                     // certificates are probed again on the next call.
-                    Common.HWCertsInfo.Set(cert, flag);
+                    Common.HWCertsInfo.Set(cert, onHardware);
                 }
-                return flag;
+                return onHardware;
             }
             finally
             {
                 Logger.Unindent();
-                Logger.Log(string.Format("TElX509Certificate.IsOnHardware {0} END: onHW:{1}, canceled:{2}", cert.GetSerialNumberAsHexString(true), flag, canceled));
+                Logger.Log(string.Format("TElX509Certificate.IsOnHardware {0} END: onHW:{1}, canceled:{2}", cert.GetSerialNumberAsHexString(true), onHardware, canceled));
             }
         }
 
@@ -166,13 +166,13 @@ namespace QuameLor.Core.ClassExtensions
         {
             Logger.Log("TElX509Certificate.IsOnHardware_Native " + TElX509CertificateExtension.GetSerialNumberAsHexString(cert, true) + "…");
             Logger.Indent();
-            IntPtr zero1 = IntPtr.Zero;
-            IntPtr zero2 = IntPtr.Zero;
-            IntPtr zero3 = IntPtr.Zero;
-            bool flag = false;  // vysledek, dostupny pro HSM
-            uint zero4 = 0;
-            bool flag1 = false;  // <- TRUE jakmile se cert prectene
-            byte[] numArray = null;
+            IntPtr buffer = IntPtr.Zero;
+            IntPtr cspContext = IntPtr.Zero;
+            IntPtr cngProvider = IntPtr.Zero;
+            bool onHardware = false;  // vysledek, dostupny pro HSM
+            uint dataLength = 0;
+            bool propertyRead = false;  // <- TRUE jakmile se cert prectene
+            byte[] propertyValue = null;
             try
             {
                 if (cert == null || cert.CertHandle == IntPtr.Zero)
@@ -182,39 +182,39 @@ namespace QuameLor.Core.ClassExtensions
                 string serial = BitConverter.ToString(cert.SerialNumber);
 
                 // Two-call pattern: the first call, with a null buffer, only writes the needed
-                // size into zero4; the second call fills the allocated buffer.
-                if (Native.CertGetCertificateContextProperty(cert.CertHandle, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, IntPtr.Zero, ref zero4))
+                // size into dataLength; the second call fills the allocated buffer.
+                if (Native.CertGetCertificateContextProperty(cert.CertHandle, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, IntPtr.Zero, ref dataLength))
                 {
-                    zero1 = Marshal.AllocHGlobal((int)zero4);
-                    if (Native.CertGetCertificateContextProperty(cert.CertHandle, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, zero1, ref zero4))
+                    buffer = Marshal.AllocHGlobal((int)dataLength);
+                    if (Native.CertGetCertificateContextProperty(cert.CertHandle, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, buffer, ref dataLength))
                     {
-                        Native.CRYPT_KEY_PROV_INFO cryptKeyProvInfo = (Native.CRYPT_KEY_PROV_INFO)Marshal.PtrToStructure(zero1, typeof(Native.CRYPT_KEY_PROV_INFO));
+                        Native.CRYPT_KEY_PROV_INFO cryptKeyProvInfo = (Native.CRYPT_KEY_PROV_INFO)Marshal.PtrToStructure(buffer, typeof(Native.CRYPT_KEY_PROV_INFO));
                         // The CSP context is acquired with the container, provider and type taken
                         // from the key info. If that fails, the CNG storage provider path below is
                         // used instead.
-                        if (Native.CryptAcquireContext(ref zero2, cryptKeyProvInfo.pwszContainerName, cryptKeyProvInfo.pwszProvName, (uint)cryptKeyProvInfo.dwProvType, 0U))
+                        if (Native.CryptAcquireContext(ref cspContext, cryptKeyProvInfo.pwszContainerName, cryptKeyProvInfo.pwszProvName, (uint)cryptKeyProvInfo.dwProvType, 0U))
                         {
-                            // This first call only queries the length into zero4. Its return value
+                            // This first call only queries the length into dataLength. Its return value
                             // is not checked, but a zero length is.
-                            bool result = Native.CryptGetProvParam(zero2, 3U, numArray, ref zero4, 0U);
-                            if (zero4 == 0U)
+                            bool result = Native.CryptGetProvParam(cspContext, 3U, propertyValue, ref dataLength, 0U);
+                            if (dataLength == 0U)
                             {
                                 throw new Error("CryptGetProvParam length query failed, " + serial);
                             }
-                            numArray = new byte[(int)zero4];
-                            if (!Native.CryptGetProvParam(zero2, 3U, numArray, ref zero4, 0U))
+                            propertyValue = new byte[(int)dataLength];
+                            if (!Native.CryptGetProvParam(cspContext, 3U, propertyValue, ref dataLength, 0U))
                             {
                                 throw new Error(string.Format("CryptGetProvParam failed, {0}, GLE:{1}", serial, Marshal.GetLastWin32Error()));
                             }
-                            flag1 = true;
-                            Logger.Log("KP_CERTIFICATE result:" + Util.BytesToHex(numArray, true));
+                            propertyRead = true;
+                            Logger.Log("KP_CERTIFICATE result:" + Util.BytesToHex(propertyValue, true));
                         }
                         else
                         {
                             Logger.Log(string.Format("{0} - CryptAcquireContext GLE:{1}", serial, Marshal.GetLastWin32Error()));
                             // CNG path: the storage provider is opened by the same provider name,
                             // and a smart card property is read from the provider handle.
-                            Native.SECURITY_STATUS securityStatus = Native.NCryptOpenStorageProvider(out zero3, cryptKeyProvInfo.pwszProvName, 0);
+                            Native.SECURITY_STATUS securityStatus = Native.NCryptOpenStorageProvider(out cngProvider, cryptKeyProvInfo.pwszProvName, 0);
 
                             if (securityStatus != Native.SECURITY_STATUS.ERROR_SUCCESS)
                             {
@@ -223,51 +223,51 @@ namespace QuameLor.Core.ClassExtensions
                             int pcbResult = 0;
                             // Size query with the same two-call pattern. A pcbResult of 0 means
                             // there is nothing to read and ends the probe with an exception.
-                            securityStatus = Native.NCryptGetProperty(zero3, "Smart Card SmartCardKeyProp_AuthKeyResult", zero1, 0, ref pcbResult, 0);
+                            securityStatus = Native.NCryptGetProperty(cngProvider, "Smart Card SmartCardKeyProp_AuthKeyResult", buffer, 0, ref pcbResult, 0);
                             if (pcbResult == 0)
                             {
                                 throw new Error("NCryptGetProperty length querry failed, " + serial);
                             }
-                            zero1 = Marshal.AllocHGlobal(pcbResult);
-                            securityStatus = Native.NCryptGetProperty(zero3, "Smart Card SmartCardKeyProp_AuthKeyResult", zero1, pcbResult, ref pcbResult, 0);
+                            buffer = Marshal.AllocHGlobal(pcbResult);
+                            securityStatus = Native.NCryptGetProperty(cngProvider, "Smart Card SmartCardKeyProp_AuthKeyResult", buffer, pcbResult, ref pcbResult, 0);
                             if (securityStatus != Native.SECURITY_STATUS.ERROR_SUCCESS)
                             {
                                 throw new Error(string.Format("NCryptGetProperty failed, {0}, {1}", serial, securityStatus));
                             }
                             int length = (int)(pcbResult / 4L);
-                            numArray = new byte[length];
-                            Marshal.Copy(zero1, numArray, 0, length);
-                            flag1 = true;
-                            Logger.Log(string.Format("cngKeyStatus length {0} result:{1}", length, Util.BytesToHex(numArray, true)));
+                            propertyValue = new byte[length];
+                            Marshal.Copy(buffer, propertyValue, 0, length);
+                            propertyRead = true;
+                            Logger.Log(string.Format("cngKeyStatus length {0} result:{1}", length, Util.BytesToHex(propertyValue, true)));
                         }
                     }
                 }
-                // flag1 is set only after a successful read, so an early failure or an empty
+                // propertyRead is set only after a successful read, so an early failure or an empty
                 // buffer keeps the result false.
-                if (flag1 && numArray != null)
+                if (propertyRead && propertyValue != null)
                 {
-                    if (numArray.Length != 0)
+                    if (propertyValue.Length != 0)
                     {
-                        long num = Util.BytesToLongBE(ref numArray);
-                        Logger.Log(string.Format("resultRaw: {0}", num));
+                        long rawResult = Util.BytesToLongBE(ref propertyValue);
+                        Logger.Log(string.Format("resultRaw: {0}", rawResult));
                         // Only the lowest bit of the value decides: a value of 3 gives true, a
                         // value of 2 gives false.
-                        flag = ((num & 1L) != 0L);
-                        Logger.Log(string.Format("resultRaw: signCapable:{1} {0}", serial, flag));
+                        onHardware = ((rawResult & 1L) != 0L);
+                        Logger.Log(string.Format("resultRaw: signCapable:{1} {0}", serial, onHardware));
                     }
                 }
-                return flag;
+                return onHardware;
             }
-            catch (Exception exception_)
+            catch (Exception exception)
             {
-                Error error = exception_ as Error;
+                Error error = exception as Error;
                 if (error != null)
                 {
                     Logger.Log("IsOnHardware_Native: " + error.Message);
                 }
-                else if (exception_ != null)
+                else if (exception != null)
                 {
-                    Logger.Log("IsOnHardware_Native: " + exception_.Message);
+                    Logger.Log("IsOnHardware_Native: " + exception.Message);
                 }
                 // The exception is rethrown after logging. IsOnHardware catches it and falls back
                 // to matching the provider name.
@@ -277,20 +277,20 @@ namespace QuameLor.Core.ClassExtensions
             {
                 // Cleanup sits in finally so every exit, including the throws above, frees the CSP
                 // context, the CNG provider handle and the unmanaged buffer.
-                if (zero2 != IntPtr.Zero)
+                if (cspContext != IntPtr.Zero)
                 {
-                    bool flag2 = Native.CryptReleaseContext(zero2, 0U);
+                    bool released = Native.CryptReleaseContext(cspContext, 0U);
                 }
-                if (zero3 != IntPtr.Zero)
+                if (cngProvider != IntPtr.Zero)
                 {
-                    Native.SECURITY_STATUS securityStatus = Native.NCryptFreeObject(zero3);
+                    Native.SECURITY_STATUS securityStatus = Native.NCryptFreeObject(cngProvider);
                 }
-                if (zero1 != IntPtr.Zero)
+                if (buffer != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(zero1);
+                    Marshal.FreeHGlobal(buffer);
                 }
                 Logger.Unindent();
-                Logger.Log(string.Format("TElX509Certificate.IsOnHardware_Native END: {0}", flag));
+                Logger.Log(string.Format("TElX509Certificate.IsOnHardware_Native END: {0}", onHardware));
             }
         }
 
@@ -309,7 +309,7 @@ namespace QuameLor.Core.ClassExtensions
         {
             Logger.Log("TElX509Certificate.IsKeyProtected…");
             Logger.Indent();
-            bool flag = false;
+            bool isProtected = false;
             string serial = "";
             try
             {
@@ -321,12 +321,12 @@ namespace QuameLor.Core.ClassExtensions
                     if (cert2 == null)
                     {
                         Logger.Log("IsKeyProtected: conversion to .NET cert failed, " + serial, Logger.Verbosity.DEFAULT);
-                        return flag;
+                        return isProtected;
                     }
                     else if (cert2.PrivateKey == null)
                     {
                         Logger.Log("IsKeyProtected: certificate has no private key, " + serial, Logger.Verbosity.DEFAULT);
-                        return flag;
+                        return isProtected;
                     }
                     
                     // This stays null when the private key is neither an RSA nor a DSA CSP key.
@@ -354,8 +354,8 @@ namespace QuameLor.Core.ClassExtensions
                         CngProvider cngProvider = new CngProvider(cspKeyContainerInfo.ProviderName);
                         using (var cngKey = CngKey.Open(cspKeyContainerInfo.KeyContainerName, cngProvider, cngkeyOpenOptions))
                         {
-                            flag = cngKey.UIPolicy.ProtectionLevel != CngUIProtectionLevels.None;
-                            return flag;
+                            isProtected = cngKey.UIPolicy.ProtectionLevel != CngUIProtectionLevels.None;
+                            return isProtected;
                         }
                     }
                     catch (CryptographicException ex)
@@ -388,12 +388,12 @@ namespace QuameLor.Core.ClassExtensions
                         if (cert2.PrivateKey as RSACryptoServiceProvider != null)
                         {
                             using (var rsaCsp = new RSACryptoServiceProvider(cspParams)) // Send CspParameters to Provider
-                                flag = rsaCsp.CspKeyContainerInfo.Protected;
+                                isProtected = rsaCsp.CspKeyContainerInfo.Protected;
                         }
                         else if (cert2.PrivateKey as DSACryptoServiceProvider != null)
                         {
                             using (var dsaCsp = new DSACryptoServiceProvider(cspParams)) // Send CspParameters to Provider
-                                flag = dsaCsp.CspKeyContainerInfo.Protected;
+                                isProtected = dsaCsp.CspKeyContainerInfo.Protected;
                         }
                     }
                     catch (CryptographicException ex)
@@ -404,7 +404,7 @@ namespace QuameLor.Core.ClassExtensions
                         {
                             // this can happen when server runns from command line (as batch job) when the 
                             // key is registered with prompt to show user interface. 
-                            flag = true;
+                            isProtected = true;
                         }
                         else
                         {
@@ -414,20 +414,20 @@ namespace QuameLor.Core.ClassExtensions
                     }
                 }
             }
-            catch (Exception x)
+            catch (Exception ex)
             {
                 // Every failure ends here, including conversion errors and the rethrows above. The
                 // method then returns the current flag, which is false unless a check completed
                 // first.
-                Logger.Log("IsKeyProtected failed, " + Util.StringValueOrNullStr(serial) + ", " + x.Message);
+                Logger.Log("IsKeyProtected failed, " + Util.StringValueOrNullStr(serial) + ", " + ex.Message);
             }
             finally
             {
                 Logger.Unindent();
-                Logger.Log("TElX509Certificate.IsKeyProtected END: " + flag);
+                Logger.Log("TElX509Certificate.IsKeyProtected END: " + isProtected);
             }
 
-            return flag;
+            return isProtected;
         }
 
         /// <summary>
@@ -778,13 +778,13 @@ namespace QuameLor.Core.ClassExtensions
         /// <param name="crl">CRL; can be null.</param>
         private static int GetCrlNumber(SBCRL.TElCertificateRevocationList crl)
         {
-            int num = 0;
+            int crlNumber = 0;
             if (crl?.Extensions?.CRLNumber != null)
             {
-                num = crl.Extensions.CRLNumber.Number;
+                crlNumber = crl.Extensions.CRLNumber.Number;
             }
 
-            return num;
+            return crlNumber;
         }
 
         /// <summary>
@@ -993,7 +993,7 @@ namespace QuameLor.Core.ClassExtensions
                 // restored in finally. A saved value of 0 is not restored, so the revocation
                 // timeout then stays set on the service.
                 originalHSMTimeout = Common.HSMService.Timeout;
-                int timeout = RegistrySettings.GetRevocationCheckTimeout(out bool b);
+                int timeout = RegistrySettings.GetRevocationCheckTimeout(out bool fromHKLM);
                 // Converts registry seconds to milliseconds. For example, 15 gives 15000, and 0 or
                 // below gives the 20 s default, 20000.
                 Common.HSMService.Timeout = (timeout > 0 ? timeout : REVOCATION_CHECK_TIMEOUT_DEFAULT_SEC) * 1000;
@@ -1317,11 +1317,11 @@ namespace QuameLor.Core.ClassExtensions
                                 "SOFTWARE\\Microsoft\\Cryptography\\Defaults\\Provider\\" + result.Name);
                             if (registryKey != null)
                             {
-                                using (RegistryKey sk = registryKey.OpenSubKey("signature"))
+                                using (RegistryKey signatureKey = registryKey.OpenSubKey("signature"))
                                 {
-                                    if (sk != null)
+                                    if (signatureKey != null)
                                     {
-                                        result.DLL = (string)sk.GetValue("Image Path", null);
+                                        result.DLL = (string)signatureKey.GetValue("Image Path", null);
                                     }
                                 }
                             }
@@ -1385,10 +1385,10 @@ namespace QuameLor.Core.ClassExtensions
             // the statement is absent.
             for (int i = 0; i < cert.Extensions.QualifiedStatements.OtherCount; i++)
             {
-                SBX509Ext.TElQualifiedStatement ElQs = cert.Extensions.QualifiedStatements.get_OtherQualifiedStatements(i);
-                if ("0.4.0.194121.1.1".Equals((SBStrUtils.__Global.OIDToStr(ElQs.StatementId))))
+                SBX509Ext.TElQualifiedStatement statement = cert.Extensions.QualifiedStatements.get_OtherQualifiedStatements(i);
+                if ("0.4.0.194121.1.1".Equals((SBStrUtils.__Global.OIDToStr(statement.StatementId))))
                 {
-                    return BitConverter.ToString(ElQs.StatementInfo);
+                    return BitConverter.ToString(statement.StatementInfo);
                 }
             }
             return null;
@@ -1399,16 +1399,16 @@ namespace QuameLor.Core.ClassExtensions
 
             // Column order is subject, issuer, valid from and valid to (both in local time),
             // friendly name, and storage.
-            var ls = new string[6];
-            ls[0] = cert.GetCertDisplayName(1, CertDisplayNameOptions.CommonNameAndOrg);
-            ls[1] = cert.GetCertDisplayName(2, CertDisplayNameOptions.CommonNameOrOrg);
-            ls[2] = cert.ValidFrom.ToLocalTime().ToString(Resources.Format_DateTime_HM);
-            ls[3] = cert.ValidTo.ToLocalTime().ToString(Resources.Format_DateTime_HM);
-            ls[4] = cert.GetFriendlyName();
-            ls[5] = storage;
+            var columns = new string[6];
+            columns[0] = cert.GetCertDisplayName(1, CertDisplayNameOptions.CommonNameAndOrg);
+            columns[1] = cert.GetCertDisplayName(2, CertDisplayNameOptions.CommonNameOrOrg);
+            columns[2] = cert.ValidFrom.ToLocalTime().ToString(Resources.Format_DateTime_HM);
+            columns[3] = cert.ValidTo.ToLocalTime().ToString(Resources.Format_DateTime_HM);
+            columns[4] = cert.GetFriendlyName();
+            columns[5] = storage;
 
             // --
-            return new ListViewItem(ls);
+            return new ListViewItem(columns);
         }
 
         /// <summary>
@@ -1577,36 +1577,36 @@ namespace QuameLor.Core.ClassExtensions
         {
             // Fields are appended in a fixed order and empty ones are skipped. For example, CN
             // "A", O "B" and C "CZ" give "CN=A, O=B, C=CZ".
-            List<string> ls = new List<string>();
+            List<string> parts = new List<string>();
             if (!string.IsNullOrEmpty(name.CommonName))
             {
-                ls.Add(string.Format("CN={0}", Util.StringOrEmpty(name.CommonName)));
+                parts.Add(string.Format("CN={0}", Util.StringOrEmpty(name.CommonName)));
             }
             if (!string.IsNullOrEmpty(name.EMailAddress))
             {
-                ls.Add(string.Format("CN={0}", Util.StringOrEmpty(name.EMailAddress)));
+                parts.Add(string.Format("CN={0}", Util.StringOrEmpty(name.EMailAddress)));
             }
             if (!string.IsNullOrEmpty(name.Organization))
             {
-                ls.Add(string.Format("O={0}", Util.StringOrEmpty(name.Organization)));
+                parts.Add(string.Format("O={0}", Util.StringOrEmpty(name.Organization)));
             }
             if (!string.IsNullOrEmpty(name.OrganizationUnit))
             {
-                ls.Add(string.Format("OU={0}", Util.StringOrEmpty(name.OrganizationUnit)));
+                parts.Add(string.Format("OU={0}", Util.StringOrEmpty(name.OrganizationUnit)));
             }
             if (!string.IsNullOrEmpty(name.Country))
             {
-                ls.Add(string.Format("C={0}", Util.StringOrEmpty(name.Country)));
+                parts.Add(string.Format("C={0}", Util.StringOrEmpty(name.Country)));
             }
             if (!string.IsNullOrEmpty(name.StateOrProvince))
             {
-                ls.Add(string.Format("ST={0}", Util.StringOrEmpty(name.StateOrProvince)));
+                parts.Add(string.Format("ST={0}", Util.StringOrEmpty(name.StateOrProvince)));
             }
             if (!string.IsNullOrEmpty(name.Locality))
             {
-                ls.Add(string.Format("L={0}", Util.StringOrEmpty(name.Locality)));
+                parts.Add(string.Format("L={0}", Util.StringOrEmpty(name.Locality)));
             }
-            return string.Join(", ", ls);
+            return string.Join(", ", parts);
         }
 
         public static QualifiedCertificateType? GetQualifiedCertificateType(this TElX509Certificate cert)
@@ -1714,34 +1714,34 @@ namespace QuameLor.Core.ClassExtensions
             {
                 if (systemStore.Open())
                 {
-                    IntPtr pPrevCertContext2 = IntPtr.Zero;
+                    IntPtr certContext = IntPtr.Zero;
                     uint pcbData = 0u;
                     // Each CertEnumCertificatesInStore call that is passed the previous context
                     // releases that context.
-                    while ((pPrevCertContext2 = Native.CertEnumCertificatesInStore(systemStore.hSysStore, pPrevCertContext2)) != IntPtr.Zero)
+                    while ((certContext = Native.CertEnumCertificatesInStore(systemStore.hSysStore, certContext)) != IntPtr.Zero)
                     {
                         // Errors for one store entry are swallowed, so the scan continues with the
                         // next certificate.
                         try
                         {
-                            if (Native.CertGetCertificateContextProperty(pPrevCertContext2, Native.CertPropertyId.CERT_SHA1_HASH_PROP_ID, IntPtr.Zero, ref pcbData))
+                            if (Native.CertGetCertificateContextProperty(certContext, Native.CertPropertyId.CERT_SHA1_HASH_PROP_ID, IntPtr.Zero, ref pcbData))
                             {
                                 IntPtr pvData = Marshal.AllocHGlobal((int)pcbData);
-                                if (Native.CertGetCertificateContextProperty(pPrevCertContext2, Native.CertPropertyId.CERT_SHA1_HASH_PROP_ID, pvData, ref pcbData))
+                                if (Native.CertGetCertificateContextProperty(certContext, Native.CertPropertyId.CERT_SHA1_HASH_PROP_ID, pvData, ref pcbData))
                                 {
-                                    byte[] certHash2 = new byte[pcbData];
-                                    Marshal.Copy(pvData, certHash2, 0, (int)pcbData);
+                                    byte[] entryHash = new byte[pcbData];
+                                    Marshal.Copy(pvData, entryHash, 0, (int)pcbData);
                                     Marshal.FreeHGlobal(pvData);
-                                    string hash = BitConverter.ToString(certHash2).Replace("-", "");
+                                    string hash = BitConverter.ToString(entryHash).Replace("-", "");
                                     // Certificates are matched by SHA1 thumbprint in hex, ignoring
                                     // case, against GetSHA1AsHexString of the certificate.
                                     if (certHash.EqualsIgnoreCase(hash))
                                     {
                                         Logger.Log("found matching cert in MS Cert store");
-                                        if (Native.CertGetCertificateContextProperty(pPrevCertContext2, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, IntPtr.Zero, ref pcbData))
+                                        if (Native.CertGetCertificateContextProperty(certContext, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, IntPtr.Zero, ref pcbData))
                                         {
                                             pvData = Marshal.AllocHGlobal((int)pcbData);
-                                            if (Native.CertGetCertificateContextProperty(pPrevCertContext2, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, pvData, ref pcbData))
+                                            if (Native.CertGetCertificateContextProperty(certContext, Native.CertPropertyId.CERT_KEY_PROV_INFO_PROP_ID, pvData, ref pcbData))
                                             {
                                                 Native.CRYPT_KEY_PROV_INFO provInfo = new Native.CRYPT_KEY_PROV_INFO();
                                                 Marshal.PtrToStructure(pvData, provInfo);
@@ -1771,9 +1771,9 @@ namespace QuameLor.Core.ClassExtensions
                     Logger.Log("Cannot open MS system cert store");
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                Logger.Log("ERROR " + ex2);
+                Logger.Log("ERROR " + ex);
             }
             finally
             {
@@ -1955,11 +1955,11 @@ namespace QuameLor.Core.ClassExtensions
                     // The statement info is parsed as DER and searched recursively for the
                     // natural-person OID. The first matching statement that contains it returns
                     // true.
-                    var ndObj = ASN1.ASN1Parser.GetObject(ref der, 0, 0);
-                    var srchResut = ndObj?.FindInnerObjectByOID("0.4.0.194121.2.2", true);
+                    var parsedInfo = ASN1.ASN1Parser.GetObject(ref der, 0, 0);
+                    var searchResult = parsedInfo?.FindInnerObjectByOID("0.4.0.194121.2.2", true);
 
                     // NP / 0.4.0.194121.2.2 = found semantics identifier for natural person
-                    var found = srchResut != null;
+                    var found = searchResult != null;
                     if (found)
                     {
                         return true;
