@@ -117,17 +117,17 @@ namespace QuameLor.Core.CustomUrlScheme
 
 				if (!string.IsNullOrEmpty(headers))
 				{
-					string[] separators = new string[] { "\r\n" };
-					string[] separators2 = new string[] { ":" };
-					foreach (string text in headers.Split(separators, StringSplitOptions.RemoveEmptyEntries))
+					string[] lineSeparators = new string[] { "\r\n" };
+					string[] nameValueSeparators = new string[] { ":" };
+					foreach (string headerLine in headers.Split(lineSeparators, StringSplitOptions.RemoveEmptyEntries))
 					{
 						// Splits on the first colon only, so "X-A: b:c" gives name "X-A" and value
 						// "b:c". Lines with no colon, or with nothing before the colon, give one
 						// entry and are skipped.
-						string[] array2 = text.Split(separators2, 2, StringSplitOptions.RemoveEmptyEntries);
-						if (array2 != null && array2.Length > 1)
+						string[] nameAndValue = headerLine.Split(nameValueSeparators, 2, StringSplitOptions.RemoveEmptyEntries);
+						if (nameAndValue != null && nameAndValue.Length > 1)
 						{
-							bool flag = Util.SetRequestHeader(ref request, array2[0], array2[1].TrimStart());
+							bool headerSet = Util.SetRequestHeader(ref request, nameAndValue[0], nameAndValue[1].TrimStart());
 						}
 					}
 				}
@@ -143,16 +143,16 @@ namespace QuameLor.Core.CustomUrlScheme
 					{
 						// Else add header.
 						string delimiter = ":";
-						string s = user + delimiter + Util.StringOrEmpty(pass);
+						string credentials = user + delimiter + Util.StringOrEmpty(pass);
 						// The token is appended straight after the password with no separator:
 						// user "u", pass "p", OTP "123" encodes "u:p123".
 						if (otpToken != null)
 						{
-							s = s + otpToken;
+							credentials = credentials + otpToken;
 						}
 						// Adding the header directly sends it with the first request. Credentials,
 						// used for NTLM, are only offered after the server challenges.
-						request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(s)));
+						request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
 					}
 				}
 
@@ -209,14 +209,14 @@ namespace QuameLor.Core.CustomUrlScheme
 				// GetResponse throws a WebException for error statuses. Its Response is returned
 				// so the caller can still read the status and body; it is null when no response
 				// was received.
-				WebException ex2;
-				if ((ex2 = ex as WebException) != null)
+				WebException webException;
+				if ((webException = ex as WebException) != null)
 				{
-					return ex2.Response as HttpWebResponse;
+					return webException.Response as HttpWebResponse;
 				}
-				if ((ex2 = ex.InnerException as WebException) != null)
+				if ((webException = ex.InnerException as WebException) != null)
 				{
-					return ex2.Response as HttpWebResponse;
+					return webException.Response as HttpWebResponse;
 				}
 				return null;
 			}
@@ -291,11 +291,11 @@ namespace QuameLor.Core.CustomUrlScheme
 			if ((formAttachData = fd as FormAttachData) != null)
 			{
 				Logger.Log("  Operation is Attach.", Logger.Verbosity.DEFAULT);
-				bool flag = AttachOperation(formAttachData, owner, responseMode, out axResponse, out webResponse);
+				bool attached = AttachOperation(formAttachData, owner, responseMode, out axResponse, out webResponse);
 				// The wait dialog is requested only for an attach that succeeded and is not in
 				// JSON mode.
-				waitDialogRequired = (responseMode != ResponseMode.JSON && flag);
-				return flag;
+				waitDialogRequired = (responseMode != ResponseMode.JSON && attached);
+				return attached;
 			}
 
 			FormCertRequestData formCertRequestData;
@@ -350,19 +350,19 @@ namespace QuameLor.Core.CustomUrlScheme
 
 		private static bool ProcessSendData(FormSendData fd, IWin32Window owner, ResponseMode responseMode, out string axResponse, out HttpWebResponse webResponse)
 		{
-			bool flag = AuthenticateAndSend(fd, owner, true, true);
+			bool sent = AuthenticateAndSend(fd, owner, true, true);
 			if (fd.ResponseMode == ResponseMode.ACTIVE_X || fd.ResponseMode == ResponseMode.NATIVE_MESSAGE)
 			{
 				// The response reports the negated send result.
-				axResponse = CreateClientResponse(fd, !flag);
+				axResponse = CreateClientResponse(fd, !sent);
 				webResponse = null;
 			}
 			else
 			{
 				axResponse = null;
-				webResponse = SendClientResponse(fd, !flag);
+				webResponse = SendClientResponse(fd, !sent);
 			}
-			return flag;
+			return sent;
 		}
 
 		private static bool ProcessGetAreaData(FormGetAreaData fd, IWin32Window owner, ResponseMode responseMode, out string axResponse, out HttpWebResponse webResponse)
