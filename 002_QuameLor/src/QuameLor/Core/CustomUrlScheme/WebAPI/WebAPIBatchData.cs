@@ -125,11 +125,11 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
             if (paramsXml != null)
                 SetVisualParams(new WebAPIVisualParams(paramsXml));
 
-            var confirmationModel = task.GetElementsByTagName(XML_NODE_CONFIRMATION_MODE);
-            if (confirmationModel != null && confirmationModel.Count == 1)
+            var confirmationModeXml = task.GetElementsByTagName(XML_NODE_CONFIRMATION_MODE);
+            if (confirmationModeXml != null && confirmationModeXml.Count == 1)
             {
                 ConfirmationMode = eBatchConfirmationMode.FirstOnly_UseFirst;
-                string mode = ((XmlElement)confirmationModel[0]).GetAttribute(XML_ATTR_MODE);
+                string mode = ((XmlElement)confirmationModeXml[0]).GetAttribute(XML_ATTR_MODE);
                 if (CONFIRMATION_MODE_FIRST_ONLY.EqualsIgnoreCase(mode))
                     ConfirmationMode = eBatchConfirmationMode.FirstOnly_AskUser;
             }
@@ -319,10 +319,10 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 {
                     foreach (XmlElement item in xmlTasks)
                     {
-                        string id = item.GetAttribute(ATTR_TYPE);
+                        string taskType = item.GetAttribute(ATTR_TYPE);
                         // Only ODW and SIGN tasks are kept; other types are dropped silently and
                         // are not counted in TotalTaskCount.
-                        if (TYPE_ODW.Equals(id) || TYPE_SIGN.Equals(id))
+                        if (TYPE_ODW.Equals(taskType) || TYPE_SIGN.Equals(taskType))
                         {
                             mValidXmlTasks.Add(item);
                         }                        
@@ -505,10 +505,10 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 {
                     // The XML index advances before the task is built, so an element whose task
                     // has no data is skipped for good and never retried.
-                    var XMLTask = mValidXmlTasks[++mLastXmlTaskInQueue];
+                    var xmlTask = mValidXmlTasks[++mLastXmlTaskInQueue];
                     Logger.Log("Enqueueing task '" + (mLastXmlTaskInQueue + 1) + "'...", Logger.Verbosity.DEFAULT);
 
-                    WebAPITask task = new WebAPITask(XMLTask, false, true, this);
+                    WebAPITask task = new WebAPITask(xmlTask, false, true, this);
 
                     if (task.Data == null)
                     {
