@@ -16,13 +16,13 @@ namespace QuameLor.Core.ClassExtensions
         public static List<T> Subset<T>(this List<T> list, int offset, int count)
         {
             // Throws when count is negative or when offset + count exceeds the list length.
-            List<T> list2 = new List<T>(count);
+            List<T> subset = new List<T>(count);
             for (int i = offset; i < offset + count; i++)
             {
-                list2.Add(list[i]);
+                subset.Add(list[i]);
             }
 
-            return list2;
+            return subset;
         }
 
         /// <summary>
