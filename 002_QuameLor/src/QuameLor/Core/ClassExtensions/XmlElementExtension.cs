@@ -136,8 +136,8 @@ namespace QuameLor.Core.ClassExtensions
                     var values = Array.CreateInstance(arrType, children.Count);
                     for (int i = 0; i < children.Count; i++)
                     {
-                        var obj = (children?.Item(i) as XmlElement)?.DeserializeTo(arrType, debugLogLevel + 1);
-                        if (obj != null) values.SetValue(obj, i);
+                        var itemValue = (children?.Item(i) as XmlElement)?.DeserializeTo(arrType, debugLogLevel + 1);
+                        if (itemValue != null) values.SetValue(itemValue, i);
                     }
                     return values;
                 }
@@ -146,7 +146,7 @@ namespace QuameLor.Core.ClassExtensions
             {
                 // Needs a public parameterless constructor. Properties with no matching element
                 // keep the constructor's values.
-                var obj = Activator.CreateInstance(type);
+                var instance = Activator.CreateInstance(type);
 
                 var properties = type.GetProperties(BindingFlags.Instance | BindingFlags.Public);
                 for (int i = 0; i < properties.Length; i++)
@@ -160,7 +160,7 @@ namespace QuameLor.Core.ClassExtensions
                         var child = el[prop.Name];
                         if (child == null) continue;
 
-                        prop.SetValue(obj, child.DeserializeTo(prop.PropertyType, debugLogLevel + 1));
+                        prop.SetValue(instance, child.DeserializeTo(prop.PropertyType, debugLogLevel + 1));
                     }
                     catch (Exception ex)
                     {
@@ -170,7 +170,7 @@ namespace QuameLor.Core.ClassExtensions
                         prop.Name, type.FullName, ex), Logger.Verbosity.DEFAULT);                        
                     }
                 }
-                return obj;
+                return instance;
             }
             // Reached by types that match no branch.
             return null;
