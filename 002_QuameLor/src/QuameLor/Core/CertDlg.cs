@@ -228,7 +228,7 @@ namespace QuameLor.Core
             InitializeReasons();
         }
 
-        public CertDlg(CertDlgOptions.DialogConfiguration Config, object obj = null)
+        public CertDlg(CertDlgOptions.DialogConfiguration Config, object filterOrProfile = null)
         {
             Util.CheckInitialized();
             InitializeComponent();
@@ -237,9 +237,9 @@ namespace QuameLor.Core
             // Reasons, topmost state and button text are read from Options here, before the filter
             // or profile below modifies Options.
             InitializeReasons();
-            // A web API filter takes precedence. The signing profile is applied only when obj is
+            // A web API filter takes precedence. The signing profile is applied only when filterOrProfile is
             // not such a filter and the configuration is SigningProfile.
-            var wapiCF = CertificateFilters.TryCastToWebApiCertificateFilter.TryCast(obj);
+            var wapiCF = CertificateFilters.TryCastToWebApiCertificateFilter.TryCast(filterOrProfile);
             if (wapiCF != null)
             {
                 Logger.Log(CertificateFilters.StringConcatenation.Concatenate(CertificateFilters.StringTable.Get(19780), wapiCF.ToString()), Logger.Verbosity.DEFAULT);
@@ -253,7 +253,7 @@ namespace QuameLor.Core
             }
             else if (Config == CertDlgOptions.DialogConfiguration.SigningProfile)
             {
-                SetFromProfile(CertificateFilters.TryCastToSigningProfile.TryCast(obj));
+                SetFromProfile(CertificateFilters.TryCastToSigningProfile.TryCast(filterOrProfile));
             }
         }
 
