@@ -55,16 +55,16 @@ namespace CertificateFilters
         Logger.Log("FilterFunction", Logger.Verbosity.DEFAULT);
         return null;
       }
-      string str1 = StringHolder.Text;
+      string filterValue = StringHolder.Text;
       if (LocalCastTargetCast.ToLocalCastTarget(this.mFilter) != null)
-        str1 = LocalCastTargetCast.ToLocalCastTarget(this.mFilter).GetUnquotedText();
+        filterValue = LocalCastTargetCast.ToLocalCastTarget(this.mFilter).GetUnquotedText();
       else if (ValueContainerSafeCaster.TryCast(this.mFilter) != null)
-        str1 = ValueContainerSafeCaster.TryCast(this.mFilter).GetValue(ref cert);
+        filterValue = ValueContainerSafeCaster.TryCast(this.mFilter).GetValue(ref cert);
       // An unreadable filter value gives null, not the default.
-      if (str1 == null)
+      if (filterValue == null)
         return null;
-      FilterElement mDefaultValue = this.mDefaultValue;
-      string str2 = StringHolder.Text;
+      FilterElement resultElement = this.mDefaultValue;
+      string ruleKey = StringHolder.Text;
       int index = 0;
       // Keys sit at even indices and results at the next index, so a trailing key without a result
       // is never compared. Example: rules ["A", x, "B", y] with value "B" return y.
@@ -74,27 +74,27 @@ namespace CertificateFilters
         StringElement stringElement = LocalCastTargetCast.ToLocalCastTarget(el);
         if (stringElement != null)
         {
-          str2 = stringElement.GetUnquotedText();
+          ruleKey = stringElement.GetUnquotedText();
         }
         else
         {
           CertificateValueElement valueElement = ValueContainerSafeCaster.TryCast(el);
           if (valueElement != null)
-            str2 = valueElement.GetValue(ref cert);
+            ruleKey = valueElement.GetValue(ref cert);
         }
         // Case-sensitive ordinal comparison; the first matching key wins.
-        if (str1.Equals(str2))
+        if (filterValue.Equals(ruleKey))
         {
-          mDefaultValue = this.mRules.ElementAt<FilterElement>(++index);
+          resultElement = this.mRules.ElementAt<FilterElement>(++index);
           break;
         }
         index += 2;
       }
       // A result that is neither a string nor a certificate value gives null.
-      if (LocalCastTargetCast.ToLocalCastTarget(mDefaultValue) != null)
-        return LocalCastTargetCast.ToLocalCastTarget(mDefaultValue).GetUnquotedText();
-      if (ValueContainerSafeCaster.TryCast(mDefaultValue) != null)
-        return ValueContainerSafeCaster.TryCast(mDefaultValue).GetValue(ref cert);
+      if (LocalCastTargetCast.ToLocalCastTarget(resultElement) != null)
+        return LocalCastTargetCast.ToLocalCastTarget(resultElement).GetUnquotedText();
+      if (ValueContainerSafeCaster.TryCast(resultElement) != null)
+        return ValueContainerSafeCaster.TryCast(resultElement).GetValue(ref cert);
       return null;
     }
     /// <summary>
@@ -107,34 +107,34 @@ namespace CertificateFilters
         Logger.Log("FilterFunction", Logger.Verbosity.DEFAULT);
         return null;
       }
-      string str1 = StringHolder.Text;
+      string filterValue = StringHolder.Text;
       if (LocalCastTargetCast.ToLocalCastTarget(this.mFilter) != null)
-        str1 = LocalCastTargetCast.ToLocalCastTarget(this.mFilter).GetUnquotedText();
+        filterValue = LocalCastTargetCast.ToLocalCastTarget(this.mFilter).GetUnquotedText();
       else if (ValueContainerSafeCaster.TryCast(this.mFilter) != null)
-        str1 = ValueContainerSafeCaster.TryCast(this.mFilter).GetValue(info);
-      if (str1 == null)
+        filterValue = ValueContainerSafeCaster.TryCast(this.mFilter).GetValue(info);
+      if (filterValue == null)
         return null;
-      FilterElement mDefaultValue = this.mDefaultValue;
-      string str2 = StringHolder.Text;
+      FilterElement resultElement = this.mDefaultValue;
+      string ruleKey = StringHolder.Text;
       int index = 0;
       while (index + 1 < this.mRules.Count)
       {
         FilterElement el = this.mRules.ElementAt<FilterElement>(index);
         if (LocalCastTargetCast.ToLocalCastTarget(el) != null)
-          str2 = LocalCastTargetCast.ToLocalCastTarget(el).GetUnquotedText();
+          ruleKey = LocalCastTargetCast.ToLocalCastTarget(el).GetUnquotedText();
         else if (ValueContainerSafeCaster.TryCast(el) != null)
-          str2 = ValueContainerSafeCaster.TryCast(el).GetValue(info);
-        if (str1.Equals(str2))
+          ruleKey = ValueContainerSafeCaster.TryCast(el).GetValue(info);
+        if (filterValue.Equals(ruleKey))
         {
-          mDefaultValue = this.mRules.ElementAt<FilterElement>(++index);
+          resultElement = this.mRules.ElementAt<FilterElement>(++index);
           break;
         }
         index += 2;
       }
-      if (LocalCastTargetCast.ToLocalCastTarget(mDefaultValue) != null)
-        return LocalCastTargetCast.ToLocalCastTarget(mDefaultValue).GetUnquotedText();
-      if (ValueContainerSafeCaster.TryCast(mDefaultValue) != null)
-        return ValueContainerSafeCaster.TryCast(mDefaultValue).GetValue(info);
+      if (LocalCastTargetCast.ToLocalCastTarget(resultElement) != null)
+        return LocalCastTargetCast.ToLocalCastTarget(resultElement).GetUnquotedText();
+      if (ValueContainerSafeCaster.TryCast(resultElement) != null)
+        return ValueContainerSafeCaster.TryCast(resultElement).GetValue(info);
       return null;
     }
     /// <summary>
@@ -159,10 +159,10 @@ namespace CertificateFilters
       }
       else
       {
-        foreach (FilterElement mRule in this.mRules)
+        foreach (FilterElement rule in this.mRules)
         {
-          if (mRule != null)
-            mRule.Print();
+          if (rule != null)
+            rule.Print();
           else
             FilterElement.PrintNull();
         }
