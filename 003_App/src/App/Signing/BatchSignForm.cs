@@ -29,24 +29,24 @@ namespace App.Signing
             {
                 SignJobState job = new SignJobState();
                 job.owner = this;
-                SignatureProperties f = (SignatureProperties)e.Argument;
+                SignatureProperties properties = (SignatureProperties)e.Argument;
                 // With FFAuth user data, only the TSA user name is set and the password is left as
                 // it came. Otherwise both come from the default TSA, or are null if there is none.
                 // A TSA URL other than the default one comes from the profile and keeps the
                 // profile's user and password.
-                if (f.HasOwnTSA)
+                if (properties.HasOwnTSA)
                 {
                 }
                 else if (global::QuameLor.Core.Common.UserData != null && global::QuameLor.Core.Common.UserData.FFAuth != null)
                 {
-                    f.TSAUsername = StringTable.GetString2(9425);
+                    properties.TSAUsername = StringTable.GetString2(9425);
                 }
                 else
                 {
-                    f.TSAUsername = global::QuameLor.Core.Common.DefaultTSA?.User;
-                    f.TSAPassword = global::QuameLor.Core.Common.DefaultTSA?.Password;
+                    properties.TSAUsername = global::QuameLor.Core.Common.DefaultTSA?.User;
+                    properties.TSAPassword = global::QuameLor.Core.Common.DefaultTSA?.Password;
                 }
-                bool flag = false;
+                bool signed = false;
                 job.IsSuccessful = true;
                 job.CurrentFile = null;
                 // Batch-wide state is reset before the first file, so a rerun starts from zero
@@ -64,8 +64,8 @@ namespace App.Signing
                 // which is checked before each file.
                 for (int j = 0; j < owner.batchFiles.Count && owner.mTermination == eTerminationReason.None; j++)
                 {
-                    // Per-file state. flag turns true only once a signed output exists.
-                    flag = false;
+                    // Per-file state. signed turns true only once a signed output exists.
+                    signed = false;
                     job.IsSuccessful = true;
                     string arbitrationException = null;
                     job.CurrentFile = new BatchFile(owner.batchFiles.ElementAt(j));
@@ -94,18 +94,18 @@ namespace App.Signing
                         job.OutputFileName = Util.ExtractFileName(job.CurrentFile.FilePath, true, "");
                         // The rectangle comes from the existing empty field. A visualization area
                         // set on the form replaces it later for PDF files.
-                        if (f.SigningEmptyField)
+                        if (properties.SigningEmptyField)
                         {
-                            TElPDFSignatureInfo sig = Signer.FindEmptySignatureField(originalFilePath, f.EmptySignatureFieldName);
+                            TElPDFSignatureInfo sig = Signer.FindEmptySignatureField(originalFilePath, properties.EmptySignatureFieldName);
                             if (sig != null)
                             {
-                                f.VisSignRect = new VisualSignatureParams(sig).GetEmptyFieldRectangle();
+                                properties.VisSignRect = new VisualSignatureParams(sig).GetEmptyFieldRectangle();
                             }
                         }
                         if (job.CurrentFile.NeedsConversion)
                         {
                             stage = AttachmentFailure.FailureStage.Convert;
-                            Logger.Log(string.Format(StringTable.GetString2(384544), f.JobID, j + 1, owner.batchFiles.Count, job.CurrentFile.FilePath), Logger.Verbosity.Normal);
+                            Logger.Log(string.Format(StringTable.GetString2(384544), properties.JobID, j + 1, owner.batchFiles.Count, job.CurrentFile.FilePath), Logger.Verbosity.Normal);
                             owner.Invoke(new MethodInvoker(delegate
                             {
                                 job.SignLogInfo.BeginConvert();
@@ -131,51 +131,51 @@ namespace App.Signing
                             }
                             // The converter works on bytes, and its output is written to the temp
                             // folder.
-                            byte[] from = File.ReadAllBytes(originalFilePath);
+                            byte[] sourceBytes = File.ReadAllBytes(originalFilePath);
 
-                            if (AppSettings.WebPdfConverter.ConvertFileEx(from, job.OutputFileName, convOptions, string.Empty, out byte[] toConvert, out string rtfTemp, out arbitrationException) == 0 && string.IsNullOrEmpty(arbitrationException))
+                            if (AppSettings.WebPdfConverter.ConvertFileEx(sourceBytes, job.OutputFileName, convOptions, string.Empty, out byte[] convertedBytes, out string rtfTemp, out arbitrationException) == 0 && string.IsNullOrEmpty(arbitrationException))
                             {
-                                string topath = Util.GetTempFolder(true) + StringTable.GetString2(384783);
-                                File.WriteAllBytes(topath, toConvert);
-                                int num_ = 0;
+                                string convertedPath = Util.GetTempFolder(true) + StringTable.GetString2(384783);
+                                File.WriteAllBytes(convertedPath, convertedBytes);
+                                int nameCounter = 0;
                                 string fileNameOnly = Util.ExtractFileName(job.OutputFileName, false, "");
-                                string temporaryFileName;
-                                string tempPath;
+                                string candidateName;
+                                string candidatePath;
                                 // Picks an output name not yet present in the output folder. The
                                 // first try uses the bare name plus a suffix. Later tries put the
                                 // counter into the name, so the second try uses 1, the third 2,
                                 // and so on.
                                 do
                                 {
-                                    if (num_ == 0)
+                                    if (nameCounter == 0)
                                     {
-                                        temporaryFileName = fileNameOnly + StringTable.GetString2(10585);
-                                        num_++;
+                                        candidateName = fileNameOnly + StringTable.GetString2(10585);
+                                        nameCounter++;
                                     }
                                     else
                                     {
-                                        temporaryFileName = string.Format(StringTable.GetString2(384810), fileNameOnly, num_++);
+                                        candidateName = string.Format(StringTable.GetString2(384810), fileNameOnly, nameCounter++);
                                     }
-                                    tempPath = owner.txtOutputFolder.Text + StringTable.GetString2(12016) + temporaryFileName;
-                                } while (File.Exists(tempPath) && num_ < 1000);
+                                    candidatePath = owner.txtOutputFolder.Text + StringTable.GetString2(12016) + candidateName;
+                                } while (File.Exists(candidatePath) && nameCounter < 1000);
 
-                                // num_ is at least 1 after the loop, so one of these two messages
+                                // nameCounter is at least 1 after the loop, so one of these two messages
                                 // is always logged. Reaching 1000 keeps the last candidate whether
                                 // or not that file exists.
-                                if (num_ == 1000)
+                                if (nameCounter == 1000)
                                 {
-                                    Logger.Log(StringTable.GetString2(384839) + temporaryFileName + StringTable.GetString2(3478), Logger.Verbosity.Normal);
+                                    Logger.Log(StringTable.GetString2(384839) + candidateName + StringTable.GetString2(3478), Logger.Verbosity.Normal);
                                 }
-                                else if (num_ > 0)
+                                else if (nameCounter > 0)
                                 {
-                                    Logger.Log(StringTable.GetString2(384916) + temporaryFileName + StringTable.GetString2(3478), Logger.Verbosity.Normal);
+                                    Logger.Log(StringTable.GetString2(384916) + candidateName + StringTable.GetString2(3478), Logger.Verbosity.Normal);
                                 }
 
-                                job.OutputFileName = temporaryFileName;
+                                job.OutputFileName = candidateName;
                                 // From here on the converted temp file is what gets signed.
                                 // originalFilePath still names the source, and the sign record
                                 // uses that path.
-                                job.CurrentFile.FilePath = topath;
+                                job.CurrentFile.FilePath = convertedPath;
                                 job.CurrentFile.BSFType = QuameLor.Core.DocTypeGeneral.PDF;
                             }
                             else
@@ -218,7 +218,7 @@ namespace App.Signing
                             {
                                 job.SignLogInfo.EndConvert();
                             }));
-                            Logger.Log(string.Format(StringTable.GetString2(385115), f.JobID, j + 1, owner.batchFiles.Count, Util.StringValueOrNullStr(job.CurrentFile.FilePath)), Logger.Verbosity.Normal);
+                            Logger.Log(string.Format(StringTable.GetString2(385115), properties.JobID, j + 1, owner.batchFiles.Count, Util.StringValueOrNullStr(job.CurrentFile.FilePath)), Logger.Verbosity.Normal);
                             Logger.Indent();
                             job.SignLogInfo.SetInputFile(job.CurrentFile.FilePath, null);
 
@@ -252,20 +252,20 @@ namespace App.Signing
                                     Common.HSMService = new QuameLor.Core.HSM.HSMWebServiceEx(Common.UserData);
                                 }
                                 job.SignLogInfo.StartSigning();
-                                int HSMSignErr = Common.HSMService.SealEx(Util.ExtractFileName(job.CurrentFile.FilePath, true, ""), File.ReadAllBytes(job.CurrentFile.FilePath), QuameLor.Core.HSM.HSMWebServiceEx.GetDocType_Detailed(job.CurrentFile.FilePath), QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetNativeHSMAlias(certificate, false), owner.hsmPassword, null, QuameLor.Core.HSMService.SignatureType.DEFAULT, f.AddTimestamp, string.Empty, null, out byte[] sealedContent, out string errorTxt);
+                                int HSMSignErr = Common.HSMService.SealEx(Util.ExtractFileName(job.CurrentFile.FilePath, true, ""), File.ReadAllBytes(job.CurrentFile.FilePath), QuameLor.Core.HSM.HSMWebServiceEx.GetDocType_Detailed(job.CurrentFile.FilePath), QuameLor.Core.ClassExtensions.TElX509CertificateExtension.GetNativeHSMAlias(certificate, false), owner.hsmPassword, null, QuameLor.Core.HSMService.SignatureType.DEFAULT, properties.AddTimestamp, string.Empty, null, out byte[] sealedContent, out string errorTxt);
                                 job.SignLogInfo.EndSigning();
                                 if (HSMSignErr == 0)
                                 {
                                     // The sealed bytes go to a temp file, so the copy and delete
                                     // below work the same as for locally signed files.
-                                    string temp = Util.GetTempFile_ToSign(false, true, null, StringTable.GetString2(51102));
-                                    File.WriteAllBytes(temp, sealedContent);
-                                    signedOriginalPath = temp;
-                                    flag = true;
+                                    string sealedPath = Util.GetTempFile_ToSign(false, true, null, StringTable.GetString2(51102));
+                                    File.WriteAllBytes(sealedPath, sealedContent);
+                                    signedOriginalPath = sealedPath;
+                                    signed = true;
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    signed = false;
                                     Signer.SetErrorText(errorTxt);
                                 }
                             }
@@ -273,11 +273,11 @@ namespace App.Signing
                             else
                             {
                                 // The signing time is taken per file, just before signing.
-                                f.SignatureTime = DateTime.Now;
+                                properties.SignatureTime = DateTime.Now;
                                 //PDF
                                 if (job.CurrentFile.BSFType == QuameLor.Core.DocTypeGeneral.PDF)
                                 {
-                                    // f is reused for every file, so VisSignRect must be
+                                    // properties is reused for every file, so VisSignRect must be
                                     // recomputed or cleared here. Otherwise the previous file's
                                     // rectangle would carry over.
                                     if (owner.VisualizationArea != null)
@@ -290,43 +290,43 @@ namespace App.Signing
                                                 // end, a missing page or any error while opening the
                                                 // document clears the rectangle and lets signing go
                                                 // on.
-                                                if (f.VisSignPage <= doc.GetPageCount())
+                                                if (properties.VisSignPage <= doc.GetPageCount())
                                                 {
-                                                    pdftron.PDF.Page page = doc.GetPage(f.VisSignPage);
+                                                    pdftron.PDF.Page page = doc.GetPage(properties.VisSignPage);
                                                     if (page != null)
                                                     {
                                                         if (owner.VisualizationArea is RelativeVisualizationArea relArea)
                                                         {
-                                                            f.VisSignRect = relArea.GetPageDrawingRectangle(page, pdftron.PDF.Page.Rotate.e_0);
+                                                            properties.VisSignRect = relArea.GetPageDrawingRectangle(page, pdftron.PDF.Page.Rotate.e_0);
                                                         }
                                                         else if (owner.VisualizationArea is AbsoluteVisualizationArea absArea)
                                                         {
-                                                            f.VisSignRect = absArea.GetDrawingRectangle(page, pdftron.PDF.Page.Rotate.e_0);
+                                                            properties.VisSignRect = absArea.GetDrawingRectangle(page, pdftron.PDF.Page.Rotate.e_0);
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        Logger.Log(string.Format(StringTable.GetString2(385174), f.VisSignPage, Util.StringValueOrNullStr(job.CurrentFile.FilePath)), Logger.Verbosity.Normal);
-                                                        f.VisSignRect = null;
+                                                        Logger.Log(string.Format(StringTable.GetString2(385174), properties.VisSignPage, Util.StringValueOrNullStr(job.CurrentFile.FilePath)), Logger.Verbosity.Normal);
+                                                        properties.VisSignRect = null;
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    Logger.Log(string.Format(StringTable.GetString2(385301), Util.StringValueOrNullStr(job.CurrentFile.FilePath), f.VisSignPage), Logger.Verbosity.Normal);
-                                                    f.VisSignRect = null;
+                                                    Logger.Log(string.Format(StringTable.GetString2(385301), Util.StringValueOrNullStr(job.CurrentFile.FilePath), properties.VisSignPage), Logger.Verbosity.Normal);
+                                                    properties.VisSignRect = null;
                                                 }
                                             }
                                         }
                                         catch (Exception ex)
                                         {
                                             Logger.Log(string.Format(StringTable.GetString2(385453), Util.StringValueOrNullStr(job.CurrentFile.FilePath), ex), Logger.Verbosity.Normal);
-                                            f.VisSignRect = null;
+                                            properties.VisSignRect = null;
                                         }
                                     }
-                                    else if (!f.SigningEmptyField)
+                                    else if (!properties.SigningEmptyField)
                                     {
                                         Logger.Log(StringTable.GetString2(385691) + Util.StringValueOrNullStr(job.CurrentFile.FilePath), Logger.Verbosity.Normal);
-                                        f.VisSignRect = null;
+                                        properties.VisSignRect = null;
                                     }
 
                                     job.SignLogInfo.StartSigning();
@@ -334,13 +334,13 @@ namespace App.Signing
                                     // signing it, and its sign record is saved differently below.
                                     if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp)
                                     {
-                                        signedOriginalPath = Common.Signer.TimestampPDFFileFromBatch(job.CurrentFile.FilePath, f, false);
+                                        signedOriginalPath = Common.Signer.TimestampPDFFileFromBatch(job.CurrentFile.FilePath, properties, false);
                                     }
                                     else
                                     {
-                                        signedOriginalPath = Common.Signer.SignPDFFileFromBatch(job.CurrentFile.FilePath, f, false);
+                                        signedOriginalPath = Common.Signer.SignPDFFileFromBatch(job.CurrentFile.FilePath, properties, false);
                                     }
-                                    flag = signedOriginalPath != null;
+                                    signed = signedOriginalPath != null;
                                     job.SignLogInfo.EndSigning();
                                 }
                                 //Office
@@ -349,8 +349,8 @@ namespace App.Signing
                                     job.SignLogInfo.StartSigning();
                                     // Office documents are signed with the first certificate in
                                     // the storage.
-                                    signedOriginalPath = Common.Signer.SignOfficeDocument(job.CurrentFile.FilePath, f.CertStorage.get_Certificates(0), f, out int err);
-                                    flag = signedOriginalPath != null;
+                                    signedOriginalPath = Common.Signer.SignOfficeDocument(job.CurrentFile.FilePath, properties.CertStorage.get_Certificates(0), properties, out int err);
+                                    signed = signedOriginalPath != null;
                                     job.SignLogInfo.EndSigning();
                                 }
                                 //UNSUPPORTED
@@ -361,31 +361,31 @@ namespace App.Signing
                                 }
                             }
                             //sign logging - log every sign operation
-                            job.SignLogInfo.UsedTS = f.TimeStampAdded;
-                            if (flag)
+                            job.SignLogInfo.UsedTS = properties.TimeStampAdded;
+                            if (signed)
                             {
                                 if (signingProfile != null && signingProfile.Type == SigningProfile.SigningProfileType.StandaloneTimeStamp)
                                 {
-                                    job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord_StandaloneTimeStamp(originalFilePath, f, signedOriginalPath));
+                                    job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord_StandaloneTimeStamp(originalFilePath, properties, signedOriginalPath));
                                 }
                                 else
                                 {
-                                    job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord(originalFilePath, f.CertStorage.get_Certificates(0), f, signedOriginalPath));
+                                    job.SignLogInfo.SetSignRecord(SignRecord.SaveSignRecord(originalFilePath, properties.CertStorage.get_Certificates(0), properties, signedOriginalPath));
                                 }
                             }
                             Logger.Unindent();
                             // SIGN #END 
                         }
 
-                        if (flag)
+                        if (signed)
                         {
                             Logger.Log(StringTable.GetString2(385924) + owner.txtOutputFolder.Text + StringTable.GetString2(49030), Logger.Verbosity.Normal);
-                            string tmpPath = owner.txtOutputFolder.Text + StringTable.GetString2(12016) + job.OutputFileName;
+                            string outputPath = owner.txtOutputFolder.Text + StringTable.GetString2(12016) + job.OutputFileName;
                             // Overwrites any file of the same name. Only converted files went
                             // through the unique-name search above.
-                            File.Copy(signedOriginalPath, tmpPath, true);
+                            File.Copy(signedOriginalPath, outputPath, true);
                             signedCount++;
-                            job.SignLogInfo.SetOutputFile(tmpPath, null);
+                            job.SignLogInfo.SetOutputFile(outputPath, null);
                             job.SignLogInfo.DetailedResult = WebAPIDetailedResult.OK;
                             owner.Invoke(new MethodInvoker(delegate
                             {
@@ -443,14 +443,14 @@ namespace App.Signing
                 {
                     // Removes this job's temp folder. Errors are swallowed so the result is still
                     // returned.
-                    Directory.Delete(System.IO.Path.Combine(Util.GetTempFolder(false), f.JobID), true);
+                    Directory.Delete(System.IO.Path.Combine(Util.GetTempFolder(false), properties.JobID), true);
                 }
                 catch (Exception)
                 {
                 }
                 // Returns the shared properties, as changed by the last file, to
                 // RunWorkerCompleted.
-                e.Result = f;
+                e.Result = properties;
             }
         }
     }
