@@ -92,9 +92,9 @@ namespace App.Signing
                         // branch below.
                         if (!profileAwaiter.IsCompleted)
                         {
-                            int num = 0;
-                            currentState = num;
-                            State = num;
+                            int newState = 0;
+                            currentState = newState;
+                            State = newState;
                             awaiter = profileAwaiter;
                             Builder.AwaitUnsafeOnCompleted(ref profileAwaiter, ref this);
                             return;
@@ -104,9 +104,9 @@ namespace App.Signing
                     {
                         profileAwaiter = awaiter;
                         awaiter = default(TaskAwaiter<ProfileSelectionResult>);
-                        int num = -1;
-                        currentState = num;
-                        State = num;
+                        int newState = -1;
+                        currentState = newState;
+                        State = newState;
                     }
 
                     selection = profileAwaiter.GetResult();
@@ -164,21 +164,21 @@ namespace App.Signing
                                     // The image falls back in order: the profile's image, then the
                                     // user's own image, then the built-in image from resources. So
                                     // ImagePath is always set once UseImage is on.
-                                    string text = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile.SignatureImageFile, false);
-                                    if (QuameLor.Core.Util.FileExistsSafe(text))
+                                    string profileImagePath = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile.SignatureImageFile, false);
+                                    if (QuameLor.Core.Util.FileExistsSafe(profileImagePath))
                                     {
-                                        context.signatureProperties.ImagePath = text;
+                                        context.signatureProperties.ImagePath = profileImagePath;
                                         context.signatureProperties.ImageOrigin = QuameLor.VisualSignatureImageOrigin.SIGNING_PROFILE;
                                     }
                                     else
                                     {
-                                        if (string.IsNullOrWhiteSpace(text))
+                                        if (string.IsNullOrWhiteSpace(profileImagePath))
                                         {
                                             QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(387405), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                         }
                                         else
                                         {
-                                            QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(387532) + text + StringTable.GetString2(387587), QuameLor.Core.Logging.Logger.Verbosity.Normal);
+                                            QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(387532) + profileImagePath + StringTable.GetString2(387587), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                         }
 
                                         if (QuameLor.Core.Util.FileExistsSafe(QuameLor.Core.Common.UserData?.SigImagePath))
@@ -298,8 +298,8 @@ namespace App.Signing
                         // The preview uses the first file with an R_ESignature location, or
                         // failing that the first with R_Desktop. If neither exists, the user
                         // chooses between signing without a visible signature and cancelling.
-                        BatchSignForm.BatchFile previewFile = form.files.FirstOrDefault(pp => pp.Location == QuameLor.Core.Common.PreviewPathLocation.R_ESignature)
-                            ?? form.files.FirstOrDefault(pp => pp.Location == QuameLor.Core.Common.PreviewPathLocation.R_Desktop);
+                        BatchSignForm.BatchFile previewFile = form.files.FirstOrDefault(file => file.Location == QuameLor.Core.Common.PreviewPathLocation.R_ESignature)
+                            ?? form.files.FirstOrDefault(file => file.Location == QuameLor.Core.Common.PreviewPathLocation.R_Desktop);
                         if (previewFile != null)
                         {
                             BatchSignPreviewForm previewForm = new BatchSignPreviewForm(previewFile);
@@ -347,28 +347,28 @@ namespace App.Signing
                         {
                             // selectedProfile is null when the certificate dialog was used, hence
                             // the null-conditional access.
-                            string text2 = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile?.SignatureImageFile, false);
+                            string profileImagePath = QuameLor.Core.ImagePathResolver.ResolveSignatureImagePath(context.selectedProfile?.SignatureImageFile, false);
                             // The profile image is offered only if the profile path was taken with
                             // Visualize and UseImage set and the file exists. Otherwise the user's
                             // own image is offered.
-                            bool flag = selection.Result == DialogResult.OK && context.selectedProfile != null && context.selectedProfile.Visualize && context.selectedProfile.UseImage && QuameLor.Core.Util.FileExistsSafe(text2);
-                            string text3 = (flag ? text2 : QuameLor.Core.Common.UserData.SigImagePath);
-                            QuameLor.VisualSignatureImageOrigin visualSignatureImageOrigin = (flag ? QuameLor.VisualSignatureImageOrigin.SIGNING_PROFILE : QuameLor.VisualSignatureImageOrigin.SETTINGS);
-                            DialogResult dialogResult = QuameLor.Core.Util.CheckUserDefinedImage(form, text3, visualSignatureImageOrigin);
+                            bool useProfileImage = selection.Result == DialogResult.OK && context.selectedProfile != null && context.selectedProfile.Visualize && context.selectedProfile.UseImage && QuameLor.Core.Util.FileExistsSafe(profileImagePath);
+                            string offeredImagePath = (useProfileImage ? profileImagePath : QuameLor.Core.Common.UserData.SigImagePath);
+                            QuameLor.VisualSignatureImageOrigin visualSignatureImageOrigin = (useProfileImage ? QuameLor.VisualSignatureImageOrigin.SIGNING_PROFILE : QuameLor.VisualSignatureImageOrigin.SETTINGS);
+                            DialogResult dialogResult = QuameLor.Core.Util.CheckUserDefinedImage(form, offeredImagePath, visualSignatureImageOrigin);
                             // Yes keeps the offered image and No switches to the built-in one. Any
                             // other answer leaves the image set earlier unchanged.
                             if (dialogResult == DialogResult.Yes)
                             {
-                                if (flag)
+                                if (useProfileImage)
                                 {
-                                    QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388707) + QuameLor.Core.Util.StringValueOrNullStr(text3), QuameLor.Core.Logging.Logger.Verbosity.Normal);
+                                    QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388707) + QuameLor.Core.Util.StringValueOrNullStr(offeredImagePath), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                 }
                                 else
                                 {
-                                    QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388776) + QuameLor.Core.Util.StringValueOrNullStr(text3), QuameLor.Core.Logging.Logger.Verbosity.Normal);
+                                    QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388776) + QuameLor.Core.Util.StringValueOrNullStr(offeredImagePath), QuameLor.Core.Logging.Logger.Verbosity.Normal);
                                 }
 
-                                context.signatureProperties.ImagePath = text3;
+                                context.signatureProperties.ImagePath = offeredImagePath;
                                 if (context.signatureProperties.ImageOrigin != QuameLor.VisualSignatureImageOrigin.Unknown)
                                 {
                                     context.signatureProperties.ImageOrigin = visualSignatureImageOrigin;
@@ -432,9 +432,9 @@ namespace App.Signing
                             QuameLor.Core.SignatureProperties signatureProperties = context.signatureProperties;
                             // jobCounter is static, so job IDs keep rising across runs within the
                             // process. For example, a counter of 4 gives JobID "5".
-                            int num3 = BatchSignForm.jobCounter + 1;
-                            BatchSignForm.jobCounter = num3;
-                            signatureProperties.JobID = num3.ToString();
+                            int jobNumber = BatchSignForm.jobCounter + 1;
+                            BatchSignForm.jobCounter = jobNumber;
+                            signatureProperties.JobID = jobNumber.ToString();
                             form.signWorker.RunWorkerAsync(context.signatureProperties);
                         }
                     }
