@@ -15,14 +15,14 @@ namespace App.Signing
     {
         public static bool EnrollPendingRequest(QuameLor.Core.PS.PSPendingRequest request, bool renew, bool qualified, bool silent)
         {
-            string text = StringTable.GetString2(287647);
+            string format = StringTable.GetString2(287647);
             object[] args = new object[3]
             {
                 QuameLor.Core.Util.StringOrEmpty(request.CertInfo?.CommonName),
                 renew,
                 qualified
             };
-            QuameLor.Core.Logging.Logger.Log(string.Format(text, args));
+            QuameLor.Core.Logging.Logger.Log(string.Format(format, args));
             QuameLor.Core.Logging.Logger.Indent();
             RefreshState();
             try
@@ -57,17 +57,17 @@ namespace App.Signing
                         SetError(new ResultError(QuameLor.Core.RetCodes.InternalError, ResourceStrings.Error_InvalidParameter));
                         return false;
                     }
-                    string text1;
+                    string storeFileName;
                     if (string.IsNullOrEmpty(request.CertInfo.SerialHEX))
                     {
-                        text1 = StringTable.GetString2(276576) + request.CertInfo.CommonName;
+                        storeFileName = StringTable.GetString2(276576) + request.CertInfo.CommonName;
                     }
                     else
                     {
-                        text1 = GetStoreFileName(request);
+                        storeFileName = GetStoreFileName(request);
                     }
                     QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(287833));
-                    Stream stream = ExtractFileFromStore(text1);
+                    Stream stream = ExtractFileFromStore(storeFileName);
                     if (stream == null)
                     {
                         QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(287870));
@@ -125,7 +125,7 @@ namespace App.Signing
                     return false;
                 }
                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(288295) + keyId + StringTable.GetString2(47036));
-                TElRSAKeyMaterial tElRSAKeyMaterial = null;
+                TElRSAKeyMaterial tokenKey = null;
                 // Scans from the highest index down and stops at the first match whose SecretKey
                 // is set; if none is set, the match with the lowest index wins, and with no match
                 // the key stays null.
@@ -134,16 +134,16 @@ namespace App.Signing
                     // Key IDs are compared as UTF-8 text, ignoring case.
                     if (Encoding.UTF8.GetString(storage.get_KeyIDs(index)).Equals(keyId, StringComparison.OrdinalIgnoreCase))
                     {
-                        tElRSAKeyMaterial = (TElRSAKeyMaterial)storage.get_Keys(index);
-                        if (tElRSAKeyMaterial.SecretKey)
+                        tokenKey = (TElRSAKeyMaterial)storage.get_Keys(index);
+                        if (tokenKey.SecretKey)
                             break;
                     }
                 }
                 bool isTokenKey = true;
-                if (!SubmitPublicKey(request, tElRSAKeyMaterial, renew, qualified, serialHex, isTokenKey, silent))
+                if (!SubmitPublicKey(request, tokenKey, renew, qualified, serialHex, isTokenKey, silent))
                     return false;
                 // Binds the token key to the certificate just issued by SubmitPublicKey.
-                certificate.SetKeyMaterial(tElRSAKeyMaterial);
+                certificate.SetKeyMaterial(tokenKey);
                 RefreshState();
                 return true;
             }
@@ -162,7 +162,7 @@ namespace App.Signing
 
         private static bool SubmitPublicKey(QuameLor.Core.PS.PSPendingRequest request, TElRSAKeyMaterial keyMaterial, bool renew, bool qualified, string serialHex, bool isTokenKey, bool silent)
         {
-            string text = StringTable.GetString2(288423);
+            string format = StringTable.GetString2(288423);
             object[] args = new object[5]
             {
                 renew,
@@ -171,7 +171,7 @@ namespace App.Signing
                 isTokenKey,
                 silent
             };
-            QuameLor.Core.Logging.Logger.Log(string.Format(text, args));
+            QuameLor.Core.Logging.Logger.Log(string.Format(format, args));
             QuameLor.Core.Logging.Logger.Indent();
             // Thrown before the try, so this is not caught here and reaches the caller's catch,
             // which records ERROR_INVALID_PARAMETER.
@@ -261,27 +261,27 @@ namespace App.Signing
         /// </summary>
         private static bool CheckResponseForError(XmlDocument document)
         {
-            int num = -1;
+            int errorCode = -1;
             string message = null;
-            XmlNodeList elementsByTagName1 = document.GetElementsByTagName(StringTable.GetString2(288877));
-            if (elementsByTagName1 != null && elementsByTagName1.Count > 0)
+            XmlNodeList codeElements = document.GetElementsByTagName(StringTable.GetString2(288877));
+            if (codeElements != null && codeElements.Count > 0)
             {
-                string innerText = ((XmlElement)elementsByTagName1[0]).InnerText;
+                string innerText = ((XmlElement)codeElements[0]).InnerText;
                 if (!string.IsNullOrEmpty(innerText))
                 {
                     QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(288888) + innerText);
-                    // A failed TryParse sets num to 0, so text "abc" yields CriticalResultError(0,
-                    // "abc"); an empty code element keeps num at -1.
-                    if (!int.TryParse(innerText, out num))
+                    // A failed TryParse sets errorCode to 0, so text "abc" yields CriticalResultError(0,
+                    // "abc"); an empty code element keeps errorCode at -1.
+                    if (!int.TryParse(innerText, out errorCode))
                     {
                         QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(288953));
                         message = innerText;
                     }
                 }
-                XmlNodeList elementsByTagName2 = document.GetElementsByTagName(StringTable.GetString2(287502));
-                if (elementsByTagName2 != null && elementsByTagName2.Count > 0)
+                XmlNodeList messageElements = document.GetElementsByTagName(StringTable.GetString2(287502));
+                if (messageElements != null && messageElements.Count > 0)
                 {
-                    XmlElement xmlElement = (XmlElement)elementsByTagName2[0];
+                    XmlElement xmlElement = (XmlElement)messageElements[0];
                     QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(289048) + QuameLor.Core.Util.StringValueOrNullStr(xmlElement.InnerText));
                     // The message element, when present, replaces any unparsed code text as the
                     // error message.
@@ -289,8 +289,8 @@ namespace App.Signing
                 }
                 // Code "0" with no message returns false but records no error, leaving any earlier
                 // error in place.
-                if (num != 0 || !string.IsNullOrWhiteSpace(message))
-                    SetError(new CriticalResultError(num, message));
+                if (errorCode != 0 || !string.IsNullOrWhiteSpace(message))
+                    SetError(new CriticalResultError(errorCode, message));
                 return false;
             }
             return true;
@@ -305,16 +305,16 @@ namespace App.Signing
                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(280562));
                 XmlDocument xmlDocument = new XmlDocument();
                 xmlDocument.AppendChild(xmlDocument.CreateXmlDeclaration(StringTable.GetString2(36546), StringTable.GetString2(111943), StringTable.GetString2(280609)));
-                XmlElement element1 = xmlDocument.CreateElement(StringTable.GetString2(280616));
-                element1.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(280635), StringTable.GetString2(289160)));
+                XmlElement rootElement = xmlDocument.CreateElement(StringTable.GetString2(280616));
+                rootElement.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(280635), StringTable.GetString2(289160)));
                 // Blank fields are left out of the document rather than sent as empty elements.
                 if (!string.IsNullOrWhiteSpace(firstField))
-                    element1.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(289183), firstField));
+                    rootElement.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(289183), firstField));
                 if (!string.IsNullOrWhiteSpace(secondField))
-                    element1.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(289226), secondField));
+                    rootElement.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(289226), secondField));
                 if (!string.IsNullOrWhiteSpace(thirdField))
-                    element1.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(289283), thirdField));
-                xmlDocument.AppendChild(element1);
+                    rootElement.AppendChild(xmlDocument.CreateElementWithValue(StringTable.GetString2(289283), thirdField));
+                xmlDocument.AppendChild(rootElement);
                 HttpWebResponse httpWebResponse = PostXmlRequest(xmlDocument, StringTable.GetString2(289326));
                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(281170));
                 // The body is read only after a 200; otherwise null is returned and the error is
