@@ -40,30 +40,30 @@ namespace App.Signing
             // previous result.
             this.textBoxResult.Text = string.Empty;
             this.textBoxError.Text = string.Empty;
-            byte[] numArray;
+            byte[] inputBytes;
             try
             {
                 // Base64 is tried first, so text that happens to be valid Base64 is encrypted as
                 // its decoded bytes: "abcd" becomes 3 bytes, not 4 characters.
-                numArray = Convert.FromBase64String(this.textBoxInput.Text);
+                inputBytes = Convert.FromBase64String(this.textBoxInput.Text);
             }
             catch (Exception)
             {
                 // Any input that fails to parse as Base64 is encrypted as its UTF-8 bytes instead.
-                numArray = Encoding.UTF8.GetBytes(this.textBoxInput.Text);
+                inputBytes = Encoding.UTF8.GetBytes(this.textBoxInput.Text);
             }
             try
             {
-                byte[] numArray2 = new byte[0];
-                int num;
+                byte[] encrypted = new byte[0];
+                int errorCode;
                 // Zero means success; any other return is an error code shown in the error box.
-                if ((num = QuameLor.Core.Signer.EncryptCMS(numArray, ref numArray2, certDlg.selectedCert)) == 0)
+                if ((errorCode = QuameLor.Core.Signer.EncryptCMS(inputBytes, ref encrypted, certDlg.selectedCert)) == 0)
                 {
-                    this.textBoxResult.Text = Convert.ToBase64String(numArray2);
+                    this.textBoxResult.Text = Convert.ToBase64String(encrypted);
                     this.textBoxError.Text = string.Empty;
                 }
                 else
-                    this.textBoxError.Text = string.Format(StringTable.GetString2(14260), num);
+                    this.textBoxError.Text = string.Format(StringTable.GetString2(14260), errorCode);
             }
             catch (Exception ex)
             {
@@ -92,23 +92,23 @@ namespace App.Signing
             this.textBoxError.Text = string.Empty;
             try
             {
-                byte[] numArray = new byte[0];
-                int num1 = 0;
-                int num2;
+                byte[] decrypted = new byte[0];
+                int outputLength = 0;
+                int errorCode;
                 // Decrypt input must be Base64; a parse failure lands in the catch below and shows
                 // there.
-                if ((num2 = QuameLor.Core.Signer.DecryptCMS(Convert.FromBase64String(this.textBoxInput.Text), ref numArray, certDlg.selectedCert, ref num1)) == 0)
+                if ((errorCode = QuameLor.Core.Signer.DecryptCMS(Convert.FromBase64String(this.textBoxInput.Text), ref decrypted, certDlg.selectedCert, ref outputLength)) == 0)
                 {
                     // Text output decodes as UTF-8, so non-text plaintext shows replacement
                     // characters.
                     if (base64Output)
-                        this.textBoxResult.Text = Convert.ToBase64String(numArray);
+                        this.textBoxResult.Text = Convert.ToBase64String(decrypted);
                     else
-                        this.textBoxResult.Text = Encoding.UTF8.GetString(numArray);
+                        this.textBoxResult.Text = Encoding.UTF8.GetString(decrypted);
                     this.textBoxError.Text = string.Empty;
                 }
                 else
-                    this.textBoxError.Text = string.Format(StringTable.GetString2(14303), num2);
+                    this.textBoxError.Text = string.Format(StringTable.GetString2(14303), errorCode);
             }
             catch (Exception ex)
             {
