@@ -60,20 +60,20 @@ namespace App.Signing
 				base.EndWaiting();
 				DialogResult dialogResult = Util.InvokeDetailedMessage(this, ErrorMessages2.Error_ManualRequestFinalizing_Import, ErrorMessages2.Error, ex.ErrorMessage, QuameLor.Core.DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand, false);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				Logger.Log(string.Format("msg={0}", ex2), Logger.Verbosity.Debug);
+				Logger.Log(string.Format("msg={0}", ex), Logger.Verbosity.Debug);
 				base.EndWaiting();
 				// The X509Certificate2 constructor throws this when the file can't be read as a
 				// certificate.
-				CryptographicException ex3;
-				if ((ex3 = (ex2 as CryptographicException)) != null)
+				CryptographicException cryptoException;
+				if ((cryptoException = (ex as CryptographicException)) != null)
 				{
-					DialogResult dialogResult = Util.InvokeDetailedMessage(this, ErrorMessages2.Error_ManualRequestFinalizing_CertLoading, ErrorMessages2.Error, ex3.Message, QuameLor.Core.DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand, false);
+					DialogResult dialogResult = Util.InvokeDetailedMessage(this, ErrorMessages2.Error_ManualRequestFinalizing_CertLoading, ErrorMessages2.Error, cryptoException.Message, QuameLor.Core.DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand, false);
 				}
 				else
 				{
-					DialogResult dialogResult = Util.ShowMessage(this, string.Format(ErrorMessages2.Error_ManualRequestFinalizing_General_Detail, ex2.Message), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+					DialogResult dialogResult = Util.ShowMessage(this, string.Format(ErrorMessages2.Error_ManualRequestFinalizing_General_Detail, ex.Message), ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
 				}
 			}
 			finally
@@ -86,30 +86,30 @@ namespace App.Signing
 		{
 			Logger.Log("Loading certificate from: " + filePathTextBox.Text + "...", Logger.Verbosity.Debug);
 			X509Certificate2 x509Certificate = new X509Certificate2(filePathTextBox.Text);
-			int num;
+			int validity;
 			// A negative out value means the certificate is not yet valid and a positive one means
 			// it has expired. Either case throws before anything reaches the service.
-			if (!x509Certificate.IsValid(out num))
+			if (!x509Certificate.IsValid(out validity))
 			{
-				if (num < 0)
+				if (validity < 0)
 				{
 					throw new Exception(Resources.Error_CertificateNotYetValid);
 				}
-				if (num > 0)
+				if (validity > 0)
 				{
 					throw new Exception(Resources.Error_CertificateHasExpired);
 				}
 			}
-			string text;
-			string str;
+			string certificateId;
+			string statusMessage;
 			// Only the DER-encoded bytes are sent, not the file path.
-			int num2 = hsmService.ImportCertificate(x509Certificate.RawData, out text, out str);
-			Logger.Log(string.Format("ImportCertificate returned {0}, error msg={1}, dbg msg={2}.", num2, str.StringValueOrNullStr(), text.StringValueOrNullStr()), Logger.Verbosity.Debug);
+			int result = hsmService.ImportCertificate(x509Certificate.RawData, out certificateId, out statusMessage);
+			Logger.Log(string.Format("ImportCertificate returned {0}, error msg={1}, dbg msg={2}.", result, statusMessage.StringValueOrNullStr(), certificateId.StringValueOrNullStr()), Logger.Verbosity.Debug);
 			// Any nonzero result is a failure. It is raised as a WSException so the click handler
 			// can show the service's error message.
-			if (num2 != 0)
+			if (result != 0)
 			{
-				throw new WSException(ErrorMessages2.Error_ManualRequestFinalizing_Import, num2, str);
+				throw new WSException(ErrorMessages2.Error_ManualRequestFinalizing_Import, result, statusMessage);
 			}
 		}
 
