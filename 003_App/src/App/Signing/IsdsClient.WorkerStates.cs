@@ -211,13 +211,13 @@ namespace App.Signing
                 }
                 Logger.Log(StringTable.GetString2(407489));
 
-                var arg = this.OnCompleted;
-                if (arg == null)
+                var callback = this.OnCompleted;
+                if (callback == null)
                 {
                     return;
                 }
 
-                arg(received);
+                callback(received);
             }
 
             #endregion
