@@ -59,9 +59,9 @@ namespace App.Signing
             NextStampToStr = IsdsClient.GetElementText(element, StringTable.GetString2(349552), StringTable.GetString2(313522));
             // On a missing or unparsable date, NextStampTo stays null while NextStampToStr keeps
             // the raw text.
-            if (DateTime.TryParse(NextStampToStr, out DateTime result))
+            if (DateTime.TryParse(NextStampToStr, out DateTime stampDate))
             {
-                NextStampTo = result;
+                NextStampTo = stampDate;
             }
         }
 
@@ -136,14 +136,14 @@ namespace App.Signing
                 string path = Util.GetTempFile();
                 using (FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write))
                 {
-                    byte[] array = new byte[4096];
-                    int num;
+                    byte[] buffer = new byte[4096];
+                    int bytesRead;
                     // Decodes at most 4096 bytes per pass; a return of zero marks the element's
                     // end.
-                    while ((num = reader.ReadElementContentAsBase64(array, 0, array.Length)) > 0)
+                    while ((bytesRead = reader.ReadElementContentAsBase64(buffer, 0, buffer.Length)) > 0)
                     {
-                        ResultDocLength += num;
-                        fileStream.Write(array, 0, num);
+                        ResultDocLength += bytesRead;
+                        fileStream.Write(buffer, 0, bytesRead);
                     }
                     Logger.Log(StringTable.GetString2(349490) + Util.GetBestSizeString(ResultDocLength) + StringTable.GetString2(349529) + path);
                 }
@@ -155,9 +155,9 @@ namespace App.Signing
             if (reader.LocalName.Equals(StringTable.GetString2(349552)))
             {
                 NextStampToStr = reader.ReadString();
-                if (DateTime.TryParse(NextStampToStr, out DateTime result))
+                if (DateTime.TryParse(NextStampToStr, out DateTime stampDate))
                 {
-                    NextStampTo = result;
+                    NextStampTo = stampDate;
                 }
                 return true;
             }
