@@ -47,12 +47,12 @@ namespace App.Signing
             SignatureVerificationContext tzfoSigningCertificateResult;
             ZFOSignatureVerificationResult zfoVerificationResult;
 
-            Stream str = GetSignedContent(fileStream, RequestedAdditionalOutput.CertStorage, out zfoVerificationResult, out tzfoSigningCertificateResult);
+            Stream signedContent = GetSignedContent(fileStream, RequestedAdditionalOutput.CertStorage, out zfoVerificationResult, out tzfoSigningCertificateResult);
             // The context can be null, for example when a null stream was passed, so a null
             // storage is passed on.
             lastSigningCertificateResult = (tzfoSigningCertificateResult == null ? null : tzfoSigningCertificateResult.CertStorage);
 
-            return str;
+            return signedContent;
         }
 
         /// <summary>
