@@ -188,9 +188,9 @@ namespace App.Signing
     {
       // The zoom is a factor. For example, 1.23456 becomes 123.5 and shows as "Zoom: 123.5%", and
       // 1.0 shows as "Zoom: 100.0%".
-      double num = Math.Round(zoom * 100.0, 1);
-      this.viewPanel.Text = string.Format(ErrorMessages2.CurrentZoom_Tab, num);
-      this.fileStatusLabel.Text = $"Zoom: {num:0.0}%";
+      double zoomPercent = Math.Round(zoom * 100.0, 1);
+      this.viewPanel.Text = string.Format(ErrorMessages2.CurrentZoom_Tab, zoomPercent);
+      this.fileStatusLabel.Text = $"Zoom: {zoomPercent:0.0}%";
     }
 
     private void ShowZoom()
