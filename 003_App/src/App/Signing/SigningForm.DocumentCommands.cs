@@ -505,7 +505,7 @@ namespace App.Signing
             };
             worker.RunWorkerCompleted += (s, e) =>
             {
-                bool online = e.Error == null && e.Result is bool b && b;
+                bool online = e.Error == null && e.Result is bool reachable && reachable;
                 if (online)
                     Common.Connection.SetOnline();
                 else
@@ -2498,14 +2498,14 @@ namespace App.Signing
                 }
                 else
                 {
-                    ProfileSelectionResult val = await SelectSigningProfileAsync(new SigningProfileRestrictions
+                    ProfileSelectionResult selection = await SelectSigningProfileAsync(new SigningProfileRestrictions
                     {
                         SBTCertsAllowed = false,
                         WAPICertFilter = signData.CertificateFilter
                     }, SignatureType.Signature, this);
-                    if (val.Result == DialogResult.OK)
+                    if (selection.Result == DialogResult.OK)
                     {
-                        SigningProfile selProfile = val.SelectedProfile;
+                        SigningProfile selProfile = selection.SelectedProfile;
 
                         signing.SetCertificate(selProfile.Certificate);
 
