@@ -61,25 +61,25 @@ namespace App.Signing
 				}
 				WebAPIData webAPIData = this.owner.GetWebAPIData(true);
 				WebAPIBatchData webAPIBatchData = webAPIData as WebAPIBatchData;
-				SBX509.TElX509Certificate tElX509Certificate = null;
+				SBX509.TElX509Certificate requestedCertificate = null;
 				if (!string.IsNullOrEmpty(this.owner.GetRequestedCertificateId()))
 				{
 					Logger.Log(StringTable.GetString2(393499), Logger.Verbosity.Normal);
-					SBCustomCertStorage.TElMemoryCertStorage tElMemoryCertStorage = this.owner.GetRequestedCertificates();
-					if (tElMemoryCertStorage != null && tElMemoryCertStorage.Count > 0)
+					SBCustomCertStorage.TElMemoryCertStorage requestedCertificates = this.owner.GetRequestedCertificates();
+					if (requestedCertificates != null && requestedCertificates.Count > 0)
 					{
 						// Only the first certificate in the requested storage is used.
-						tElX509Certificate = tElMemoryCertStorage.get_Certificates(0);
+						requestedCertificate = requestedCertificates.get_Certificates(0);
 					}
-					if (tElX509Certificate == null)
+					if (requestedCertificate == null)
 					{
 						Logger.Log(StringTable.GetString2(393633), Logger.Verbosity.Normal);
-						bool flag = false;
+						bool substitutionAccepted = false;
 						if (this.owner.IsCertificateSubstitutionAllowed())
 						{
 							Logger.Log(StringTable.GetString2(393680), Logger.Verbosity.Normal);
-							flag = (webAPISignData.DisplayCertificateSubstitutionDialog(this.owner) == DialogResult.Yes);
-							Logger.Log(StringTable.GetString2(393747) + (flag ? StringTable.GetString2(123428) : StringTable.GetString2(123401)) + StringTable.GetString2(123449), Logger.Verbosity.Normal);
+							substitutionAccepted = (webAPISignData.DisplayCertificateSubstitutionDialog(this.owner) == DialogResult.Yes);
+							Logger.Log(StringTable.GetString2(393747) + (substitutionAccepted ? StringTable.GetString2(123428) : StringTable.GetString2(123401)) + StringTable.GetString2(123449), Logger.Verbosity.Normal);
 						}
 						else if (webAPISignData == null || webAPISignData.ErrorsAllowed)
 						{
@@ -87,7 +87,7 @@ namespace App.Signing
 						}
 						// Without an accepted substitution, the request fails with
 						// CertificateNotFound and the whole batch is asked to stop.
-						if (!flag)
+						if (!substitutionAccepted)
 						{
 							webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CertificateNotFound;
 							if (webAPIBatchData != null)
@@ -104,14 +104,14 @@ namespace App.Signing
 							webAPIBatchData.SetWaitingForSubstituteCertificate(true);
 						}
 					}
-					Logger.Log(StringTable.GetString2(393760) + tElX509Certificate.GetCertDisplayName(1, CertDisplayNameOptions.CommonName), Logger.Verbosity.Normal);
+					Logger.Log(StringTable.GetString2(393760) + requestedCertificate.GetCertDisplayName(1, CertDisplayNameOptions.CommonName), Logger.Verbosity.Normal);
 				}
-				if (tElX509Certificate != null)
+				if (requestedCertificate != null)
 				{
 					// A requested certificate skips profile settings, so a timestamp is added
 					// whenever the request requires or allows one.
 					signatureProperties.AddTimestamp = (this.signData.TimeStampRequired || this.signData.TimeStampAllowed);
-					cAdESSigning.SetCertificate(tElX509Certificate);
+					cAdESSigning.SetCertificate(requestedCertificate);
 				}
 				else
 				{
@@ -163,10 +163,10 @@ namespace App.Signing
 							webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.CertDialogCanceled;
 							// The request records CertificateSelectionCanceled, but the batch is
 							// terminated with CertificateNotFound.
-							WebAPIBatchData webAPIBatchData2 = this.owner.GetWebAPIData(true) as WebAPIBatchData;
-							if (webAPIBatchData2 != null)
+							WebAPIBatchData batchData = this.owner.GetWebAPIData(true) as WebAPIBatchData;
+							if (batchData != null)
 							{
-								webAPIBatchData2.RequestTermination(WebAPIDetailedResult.CertificateNotFound);
+								batchData.RequestTermination(WebAPIDetailedResult.CertificateNotFound);
 							}
 							this.owner.OnCAdESSigned(cAdESSigning, signatureProperties);
 							return;
