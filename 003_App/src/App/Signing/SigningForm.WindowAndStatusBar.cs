@@ -69,7 +69,7 @@ namespace App.Signing
 
 		private void ClearStatusMessage()
 		{
-			object obj = Invoke(new MethodInvoker(ClearStatusText));
+			object invokeResult = Invoke(new MethodInvoker(ClearStatusText));
 			messageTimer?.Stop();
 		}
 
