@@ -112,33 +112,33 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter
     {
         public override bool Evaluate(ref SBX509.TElX509Certificate certificate)
         {
-            string text = null;
-            string text2 = null;
+            string leftText = null;
+            string rightText = null;
             // A side that is not a ConstantValue or ValueElement leaves its text null, which makes
             // the condition false.
             if (this.mLeft is ValueElement)
             {
-                text = ((ValueElement)this.mLeft).Evaluate(ref certificate);
+                leftText = ((ValueElement)this.mLeft).Evaluate(ref certificate);
             }
             else if (this.mLeft is ConstantValue)
             {
-                text = ((ConstantValue)this.mLeft).GetValue();
+                leftText = ((ConstantValue)this.mLeft).GetValue();
             }
             if (this.mRight is ValueElement)
             {
-                text2 = ((ValueElement)this.mRight).Evaluate(ref certificate);
+                rightText = ((ValueElement)this.mRight).Evaluate(ref certificate);
             }
             else if (this.mRight is ConstantValue)
             {
-                text2 = ((ConstantValue)this.mRight).GetValue();
+                rightText = ((ConstantValue)this.mRight).GetValue();
             }
             // A missing attribute on either side is a non-match, not an error.
-            if (text == null || text2 == null)
+            if (leftText == null || rightText == null)
             {
                 return false;
             }
             // string.Equals is an ordinal, case-sensitive comparison, so "CN=a" and "CN=A" differ.
-            return text.Equals(text2);
+            return leftText.Equals(rightText);
         }
 
         public override void Print()
@@ -202,58 +202,58 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter
                 Logger.Log(A.cdf737f97909ca679823dea3805220f8d.c08f9929d101551add6612a6850e54c32(77066), Logger.Verbosity.DEFAULT);
                 return null;
             }
-            string text = null;
+            string keyText = null;
             if (this.mKey is ConstantValue)
             {
-                text = ((ConstantValue)this.mKey).GetValue();
+                keyText = ((ConstantValue)this.mKey).GetValue();
             }
             else if (this.mKey is ValueElement)
             {
-                text = ((ValueElement)this.mKey).Evaluate(ref certificate);
+                keyText = ((ValueElement)this.mKey).Evaluate(ref certificate);
             }
             // An unresolved key yields null rather than the default.
-            if (text == null)
+            if (keyText == null)
             {
                 return null;
             }
-            Model.FilterElement filterElement = this.mDefault;
-            string text2 = null;
-            int num = 0;
+            Model.FilterElement resultElement = this.mDefault;
+            string matchText = null;
+            int index = 0;
             // Walks even indexes as match values and odd indexes as results. A trailing match with
             // no result is never read.
-            while (num + 1 < this.mPairs.Count)
+            while (index + 1 < this.mPairs.Count)
             {
-                Model.FilterElement filterElement2 = this.mPairs.ElementAt(num);
-                if (filterElement2 is ConstantValue)
+                Model.FilterElement matchElement = this.mPairs.ElementAt(index);
+                if (matchElement is ConstantValue)
                 {
-                    text2 = ((ConstantValue)filterElement2).GetValue();
+                    matchText = ((ConstantValue)matchElement).GetValue();
                 }
                 else
                 {
-                    ValueElement valueElement = filterElement2 as ValueElement;
+                    ValueElement valueElement = matchElement as ValueElement;
                     if (valueElement != null)
                     {
-                        text2 = valueElement.Evaluate(ref certificate);
+                        matchText = valueElement.Evaluate(ref certificate);
                     }
                 }
                 // The first matching pair wins. For pairs [a, x, b, y], key "b" yields y; key "c"
                 // falls back to the default.
-                if (text.Equals(text2))
+                if (keyText.Equals(matchText))
                 {
-                    filterElement = this.mPairs.ElementAt(num + 1);
+                    resultElement = this.mPairs.ElementAt(index + 1);
                     break;
                 }
-                num += 2;
+                index += 2;
             }
             // The chosen result or default is resolved the same way as the key. Any other type
             // yields null.
-            if (filterElement is ConstantValue)
+            if (resultElement is ConstantValue)
             {
-                return ((ConstantValue)filterElement).GetValue();
+                return ((ConstantValue)resultElement).GetValue();
             }
-            if (filterElement is ValueElement)
+            if (resultElement is ValueElement)
             {
-                return ((ValueElement)filterElement).Evaluate(ref certificate);
+                return ((ValueElement)resultElement).Evaluate(ref certificate);
             }
             return null;
         }
@@ -362,56 +362,56 @@ namespace QuameLor.Core.PELDERIA.CertificateFilter
             {
                 return false;
             }
-            int num = 0;
-            int num2 = 0;
-            bool flag2 = false;
-            string text = null;
+            int leftNumber = 0;
+            int rightNumber = 0;
+            bool parseFailed = false;
+            string leftText = null;
             if (this.mLeft is ConstantValue)
             {
-                text = ((ConstantValue)this.mLeft).GetValue();
+                leftText = ((ConstantValue)this.mLeft).GetValue();
             }
             else if (this.mLeft is ValueElement)
             {
-                text = ((ValueElement)this.mLeft).Evaluate(ref certificate);
+                leftText = ((ValueElement)this.mLeft).Evaluate(ref certificate);
             }
             // int.Parse throws on null, non-numeric text and values outside the int range. Any of
             // these makes the condition false.
             try
             {
-                num = int.Parse(text);
+                leftNumber = int.Parse(leftText);
             }
             catch (Exception)
             {
-                flag2 = true;
+                parseFailed = true;
             }
-            string text2 = null;
+            string rightText = null;
             if (this.mRight is ConstantValue)
             {
-                text2 = ((ConstantValue)this.mRight).GetValue();
+                rightText = ((ConstantValue)this.mRight).GetValue();
             }
             else if (this.mRight is ValueElement)
             {
-                text2 = ((ValueElement)this.mRight).Evaluate(ref certificate);
+                rightText = ((ValueElement)this.mRight).Evaluate(ref certificate);
             }
             try
             {
-                num2 = int.Parse(text2);
+                rightNumber = int.Parse(rightText);
             }
             catch (Exception)
             {
-                flag2 |= flag;
+                parseFailed |= flag;
             }
             // Equal numbers are false under both operators. For 5 and 5, neither Greater nor Less
             // holds.
-            if (!flag2)
+            if (!parseFailed)
             {
                 if (this.mOperator == CompareCondition.Operator.Greater)
                 {
-                    return num > num2;
+                    return leftNumber > rightNumber;
                 }
                 if (this.mOperator == CompareCondition.Operator.Less)
                 {
-                    return num < num2;
+                    return leftNumber < rightNumber;
                 }
             }
             return false;
