@@ -45,31 +45,31 @@ namespace QuameLor.Core.SigningProfiles
             // any list.
             Logger.Log("SigningProfilesManager - ENTER SetDefaultProfile({0}, {1})", Logger.Verbosity.DEFAULT, Util.StringValueOrNullStr(profile == null ? null : profile.Alias), bSave);
             Logger.Indent(1);
-            bool flag = false;
+            bool succeeded = false;
             try
             {
                 Util.CheckInitialized();
                 if (profile != null)
                 {
-                    bool flag2 = false;
+                    bool found = false;
                     // Matching uses Equals, so the passed object need not be the same instance as
                     // the cached one. Every other cached profile is unmarked.
-                    foreach (SigningProfile profile2 in GetSigningProfilesForCurrentUser(false, false, false, null))
+                    foreach (SigningProfile cachedProfile in GetSigningProfilesForCurrentUser(false, false, false, null))
                     {
-                        if (profile2.Equals(profile))
+                        if (cachedProfile.Equals(profile))
                         {
-                            profile2.IsDefault = true;
-                            defaultSigningProfile = profile2;
-                            flag2 = true;
+                            cachedProfile.IsDefault = true;
+                            defaultSigningProfile = cachedProfile;
+                            found = true;
                         }
                         else
                         {
-                            profile2.IsDefault = false;
+                            cachedProfile.IsDefault = false;
                         }
                     }
                     // A profile not found in the cache is only flagged. defaultSigningProfile is
                     // left as it was.
-                    if (!flag2)
+                    if (!found)
                     {
                         profile.IsDefault = true;
                     }
@@ -81,15 +81,15 @@ namespace QuameLor.Core.SigningProfiles
                     }
                     // With bSave false, the result is true and the change exists only in memory
                     // until a later Save.
-                    flag = bSave ? Save() : true;
+                    succeeded = bSave ? Save() : true;
                 }                                
             }
             finally
             {
                 Logger.Unindent(1);
-                Logger.Log("SigningProfilesManager - EXIT SetDefaultProfile() - {0}", Logger.Verbosity.DEFAULT, flag);
+                Logger.Log("SigningProfilesManager - EXIT SetDefaultProfile() - {0}", Logger.Verbosity.DEFAULT, succeeded);
             }            
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
@@ -104,12 +104,12 @@ namespace QuameLor.Core.SigningProfiles
                 // machine value is missing (-1). Any value of 1 or more enables the feature.
                 if (!alreadyLoadedSigningProfilesEnabledState)
                 {
-                    int num = (int)Util.Registry_GetValue_Safe(Constants.Registry.Keys.Machine.SIGNER, "SigningProfilesActive", -1, false);
-                    if (num == -1)
+                    int registryValue = (int)Util.Registry_GetValue_Safe(Constants.Registry.Keys.Machine.SIGNER, "SigningProfilesActive", -1, false);
+                    if (registryValue == -1)
                     {
-                        num = (int)Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, "SigningProfilesActive", -1, false);
+                        registryValue = (int)Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, "SigningProfilesActive", -1, false);
                     }
-                    signingProfilesActive = num >= 1;
+                    signingProfilesActive = registryValue >= 1;
                     alreadyLoadedSigningProfilesEnabledState = true;
                 }
                 return signingProfilesActive;
@@ -171,7 +171,7 @@ namespace QuameLor.Core.SigningProfiles
                     {
                         if (i > 0)
                         {
-                            bool token = SetDefaultProfile(signingProfiles[i - 1], false);
+                            bool defaultSet = SetDefaultProfile(signingProfiles[i - 1], false);
                         }
                         else if (i + 1 < signingProfiles.Count)
                         {
@@ -181,9 +181,9 @@ namespace QuameLor.Core.SigningProfiles
                         {
                             defaultSigningProfile = null;
                         }
-                        SigningProfile profile2 = signingProfiles[i];
+                        SigningProfile removedProfile = signingProfiles[i];
                         signingProfiles.RemoveAt(i);
-                        profile2.DeleteHomeFolderDataDirectory(false);
+                        removedProfile.DeleteHomeFolderDataDirectory(false);
                         break;
                     }
                 }
@@ -192,14 +192,14 @@ namespace QuameLor.Core.SigningProfiles
             {
                 // Removal here also uses Equals. The folder is deleted even when the profile was
                 // not in the list.
-                bool flag = signingProfiles.Remove(profile);
-                bool flag2 = profile.DeleteHomeFolderDataDirectory(false);
+                bool removed = signingProfiles.Remove(profile);
+                bool folderDeleted = profile.DeleteHomeFolderDataDirectory(false);
             }
             // A single remaining profile is always made the default and saved, even when save is
             // false.
             if (signingProfiles.Count == 1)
             {
-                bool token2 = SetDefaultProfile(signingProfiles[0], true);
+                bool defaultSet = SetDefaultProfile(signingProfiles[0], true);
             }
 
             // With save false, success is reported without touching the file.
@@ -219,14 +219,14 @@ namespace QuameLor.Core.SigningProfiles
         {
             Logger.Log("SigningProfilesManager.RemoveForUsername(); username: '{0}' ID Pattern: '{1}' Alias Pattern: '{2}' case sensitive: '{3}'", Logger.Verbosity.DEFAULT, new object[] { Util.StringValueOrNullStr(username), Util.StringValueOrNullStr(id_pattern), Util.StringValueOrNullStr(alias_pattern), caseSensitive });
             Logger.Indent(1);
-            int num = 0;
+            int removedCount = 0;
             try
             {
                 Util.CheckInitialized();
                 if (string.IsNullOrEmpty(username))
                 {
                     Logger.Log("No username specified.", Logger.Verbosity.DEFAULT);
-                    return num;
+                    return removedCount;
                 }
                 bool defChanged = false;
                 Regex regex = null;
@@ -252,17 +252,17 @@ namespace QuameLor.Core.SigningProfiles
                     {
                         regex_alias = new Regex("^" + alias_pattern + "$", caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        Logger.Log("Error parsing regex: " + exception2.Message + " - try again with ^ and $ at the beginning and end.", Logger.Verbosity.DEFAULT);
-                        throw new RegexNotValidException(alias_pattern, "Error parsing regex: " + exception2.Message + " - try again with ^ and $ at the beginning and end.", exception2);
+                        Logger.Log("Error parsing regex: " + exception.Message + " - try again with ^ and $ at the beginning and end.", Logger.Verbosity.DEFAULT);
+                        throw new RegexNotValidException(alias_pattern, "Error parsing regex: " + exception.Message + " - try again with ^ and $ at the beginning and end.", exception);
                     }
                 }
                 // The forced load makes sure both lists are populated before they are filtered.
                 List<SigningProfile> curUserSigningProfiles = GetSigningProfilesForCurrentUser(true, false, false, null);
                 bool regexMatch;
                 DeletionReason reason = DeletionReason.DeleteAll;
-                Guid result;
+                Guid parsedId;
                 if (signingProfiles != null)
                 {
                     // Iterating backwards keeps RemoveAt from shifting entries that have not been
@@ -287,7 +287,7 @@ namespace QuameLor.Core.SigningProfiles
                                 regexMatch = true;
                                 reason = DeletionReason.ID_Regex_Match;
                             }
-                            else if (Guid.TryParse(profile.ID, out result))
+                            else if (Guid.TryParse(profile.ID, out parsedId))
                             {
                                 regexMatch = (regex_alias != null) && ((profile.Alias != null) && regex_alias.Match(profile.Alias).Success);
                                 reason = DeletionReason.Alias_Regex_Match;
@@ -298,7 +298,7 @@ namespace QuameLor.Core.SigningProfiles
                             }
                             // The profile is removed from the list before the folder deletion and
                             // the callback. An exception from either is logged, but the profile
-                            // stays removed and counted only if the exception came after num++.
+                            // stays removed and counted only if the exception came after removedCount++.
                             if (regexMatch)
                             {
                                 try
@@ -306,7 +306,7 @@ namespace QuameLor.Core.SigningProfiles
                                     Logger.Log("Removing profile with Alias='" + Util.StringValueOrNullStr(profile == null ? null : profile.Alias) + "' and ID='" + Util.StringValueOrNullStr(profile.ID) + "' ...", Logger.Verbosity.DEFAULT);
                                     signingProfiles.RemoveAt(i);
                                     profile.DeleteHomeFolderDataDirectory(false);
-                                    num++;
+                                    removedCount++;
                                     if (onRemove != null)
                                     {
                                         onRemove(profile, reason);
@@ -316,9 +316,9 @@ namespace QuameLor.Core.SigningProfiles
                                         defChanged = true;
                                     }
                                 }
-                                catch (Exception exception3)
+                                catch (Exception exception)
                                 {
-                                    Logger.Log(string.Format("Got exception while trying to remove the signing profile: {0}", exception3), Logger.Verbosity.DEFAULT);
+                                    Logger.Log(string.Format("Got exception while trying to remove the signing profile: {0}", exception), Logger.Verbosity.DEFAULT);
                                 }
                             }
                         }
@@ -335,23 +335,23 @@ namespace QuameLor.Core.SigningProfiles
                 {
                     for (int j = signingProfiles_notCurrentUser.Count - 1; j >= 0; j--)
                     {
-                        SigningProfile profile2 = signingProfiles_notCurrentUser[j];
+                        SigningProfile otherUserProfile = signingProfiles_notCurrentUser[j];
 
-                        if (username.EqualsIgnoreCase(profile2.User))
+                        if (username.EqualsIgnoreCase(otherUserProfile.User))
                         {
                             if ((regex == null) && (regex_alias == null))
                             {
                                 regexMatch = true;
                                 reason = DeletionReason.DeleteAll;
                             }
-                            else if ((regex != null) && (profile2.ID != null) && regex.Match(profile2.ID).Success)
+                            else if ((regex != null) && (otherUserProfile.ID != null) && regex.Match(otherUserProfile.ID).Success)
                             {
                                 regexMatch = true;
                                 reason = DeletionReason.ID_Regex_Match;
                             }
-                            else if (Guid.TryParse(profile2.ID, out result))
+                            else if (Guid.TryParse(otherUserProfile.ID, out parsedId))
                             {
-                                regexMatch = (regex_alias != null) && ((profile2.Alias != null) && regex_alias.Match(profile2.Alias).Success);
+                                regexMatch = (regex_alias != null) && ((otherUserProfile.Alias != null) && regex_alias.Match(otherUserProfile.Alias).Success);
                                 reason = DeletionReason.Alias_Regex_Match;
                             }
                             else
@@ -362,18 +362,18 @@ namespace QuameLor.Core.SigningProfiles
                             {
                                 try
                                 {
-                                    Logger.Log("Removing profile with Alias: " + Util.StringValueOrNullStr(profile2 == null ? null : profile2.Alias), Logger.Verbosity.DEFAULT);
+                                    Logger.Log("Removing profile with Alias: " + Util.StringValueOrNullStr(otherUserProfile == null ? null : otherUserProfile.Alias), Logger.Verbosity.DEFAULT);
                                     signingProfiles_notCurrentUser.RemoveAt(j);
-                                    profile2.DeleteHomeFolderDataDirectory(false);
-                                    num++;
+                                    otherUserProfile.DeleteHomeFolderDataDirectory(false);
+                                    removedCount++;
                                     if (onRemove != null)
                                     {
-                                        onRemove(profile2, reason);
+                                        onRemove(otherUserProfile, reason);
                                     }
                                 }
-                                catch (Exception exception4)
+                                catch (Exception exception)
                                 {
-                                    Logger.Log("Got exception while trying to remove the signing profile: " + exception4, Logger.Verbosity.DEFAULT);
+                                    Logger.Log("Got exception while trying to remove the signing profile: " + exception, Logger.Verbosity.DEFAULT);
                                 }
                             }
                         }
@@ -384,14 +384,14 @@ namespace QuameLor.Core.SigningProfiles
                 // effect.
                 if (!Save())
                 {                                        
-                    num = -1;
+                    removedCount = -1;
                 }
-                return num;
+                return removedCount;
             }
             finally
             {
                 Logger.Unindent(1);
-                Logger.Log("SigningProfilesManager.RemoveForUsername() - {0}", Logger.Verbosity.DEFAULT, num);
+                Logger.Log("SigningProfilesManager.RemoveForUsername() - {0}", Logger.Verbosity.DEFAULT, removedCount);
             }            
         }
 
@@ -408,7 +408,7 @@ namespace QuameLor.Core.SigningProfiles
         {
             Logger.Log("SigningProfilesManager.RemoveForCurrentUser(); includeForAll: '{0}' ID Pattern: '{1}' Alias Pattern: '{2}' case sensitive: '{3}'", Logger.Verbosity.DEFAULT, new object[] { includeForAll, Util.StringValueOrNullStr(id_pattern), Util.StringValueOrNullStr(alias_pattern), caseSensitive });
             Logger.Indent(1);
-            int num = 0;
+            int removedCount = 0;
             try
             {
                 Util.CheckInitialized();
@@ -434,10 +434,10 @@ namespace QuameLor.Core.SigningProfiles
                     {
                         regex_alias = new Regex("^" + alias_pattern + "$", caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
                     }
-                    catch (Exception exception2)
+                    catch (Exception exception)
                     {
-                        Logger.Log("Error parsing regex: " + exception2.Message + " - try again with ^ and $ at the beginning and end.", Logger.Verbosity.DEFAULT);
-                        throw new RegexNotValidException(alias_pattern, "Error parsing regex: " + exception2.Message + " - try again with ^ and $ at the beginning and end.", exception2);
+                        Logger.Log("Error parsing regex: " + exception.Message + " - try again with ^ and $ at the beginning and end.", Logger.Verbosity.DEFAULT);
+                        throw new RegexNotValidException(alias_pattern, "Error parsing regex: " + exception.Message + " - try again with ^ and $ at the beginning and end.", exception);
                     }
                 }
                 List<SigningProfile> curUserSigningProfiles = GetSigningProfilesForCurrentUser(true, false, false, null);
@@ -468,11 +468,11 @@ namespace QuameLor.Core.SigningProfiles
                                 }
                                 else
                                 {
-                                    Guid result;
+                                    Guid parsedId;
                                     // As in RemoveForUsername, the alias pattern is used only for
                                     // profiles whose ID parses as a Guid. The log line is written
                                     // even when the alias does not match.
-                                    if (Guid.TryParse(profile.ID, out result))
+                                    if (Guid.TryParse(profile.ID, out parsedId))
                                     {
                                         regexMatch = (regex_alias != null) && ((profile.Alias != null) && regex_alias.Match(profile.Alias).Success);
                                         reason = DeletionReason.Alias_Regex_Match;
@@ -489,8 +489,8 @@ namespace QuameLor.Core.SigningProfiles
                                     {
                                         Logger.Log("Removing profile with Alias='" + Util.StringValueOrNullStr(profile == null ? null : profile.Alias) + "' and ID='" + Util.StringValueOrNullStr(profile.ID) + "' ...", Logger.Verbosity.DEFAULT);
                                         signingProfiles.RemoveAt(i);
-                                        bool token2 = profile.DeleteHomeFolderDataDirectory(false);
-                                        num++;
+                                        bool folderDeleted = profile.DeleteHomeFolderDataDirectory(false);
+                                        removedCount++;
                                         if (onRemove != null)
                                         {
                                             onRemove(profile, reason);
@@ -502,9 +502,9 @@ namespace QuameLor.Core.SigningProfiles
                                             defChanged = true;
                                         }
                                     }
-                                    catch (Exception exception3)
+                                    catch (Exception exception)
                                     {
-                                        Logger.Log(string.Format("Got exception while trying to remove the signing profile: {0}", exception3), Logger.Verbosity.DEFAULT);
+                                        Logger.Log(string.Format("Got exception while trying to remove the signing profile: {0}", exception), Logger.Verbosity.DEFAULT);
                                     }
                                 }
                             }
@@ -518,15 +518,15 @@ namespace QuameLor.Core.SigningProfiles
                 // A failed save returns -1 while the in-memory removals remain.
                 if (Save())
                 {
-                    return num;
+                    return removedCount;
                 }
-                num = -1;
-                return num;
+                removedCount = -1;
+                return removedCount;
             }
             finally
             {
                 Logger.Unindent(1);
-                Logger.Log("SigningProfilesManager.RemoveForCurrentUser() - {0}", Logger.Verbosity.DEFAULT, num);
+                Logger.Log("SigningProfilesManager.RemoveForCurrentUser() - {0}", Logger.Verbosity.DEFAULT, removedCount);
             }
         }
 
@@ -540,7 +540,7 @@ namespace QuameLor.Core.SigningProfiles
         {
             Logger.Log("SigningProfilesManager.RemoveUsersProfilesWithoutCertificate(); includeForAll: '{0}' ", Logger.Verbosity.DEFAULT, includeForAll);
             Logger.Indent(1);
-            int num = 0;
+            int removedCount = 0;
             try
             {
                 Util.CheckInitialized();
@@ -565,8 +565,8 @@ namespace QuameLor.Core.SigningProfiles
                                     {
                                         Logger.Log("Removing profile with Alias='" + Util.StringValueOrNullStr(profile == null ? null : profile.Alias) + "' and ID='" + Util.StringValueOrNullStr(profile.ID) + "' ...", Logger.Verbosity.DEFAULT);
                                         signingProfiles.RemoveAt(i);
-                                        bool token = profile.DeleteHomeFolderDataDirectory(false);
-                                        num++;
+                                        bool folderDeleted = profile.DeleteHomeFolderDataDirectory(false);
+                                        removedCount++;
                                         if (onRemove != null)
                                         {
                                             onRemove(profile);
@@ -591,16 +591,16 @@ namespace QuameLor.Core.SigningProfiles
                 }
                 if (Save())
                 {
-                    return num;
+                    return removedCount;
                 }
-                num = -1;
+                removedCount = -1;
             }
             finally
             {
                 Logger.Unindent(1);
-                Logger.Log("SigningProfilesManager.RemoveUsersProfilesWithoutCertificate() - {0}", Logger.Verbosity.DEFAULT, num);
+                Logger.Log("SigningProfilesManager.RemoveUsersProfilesWithoutCertificate() - {0}", Logger.Verbosity.DEFAULT, removedCount);
             }
-            return num;
+            return removedCount;
         }
 
         ///<summary>
@@ -622,27 +622,27 @@ namespace QuameLor.Core.SigningProfiles
                 }
                 // Both the current user's and other users' profiles are written. Without the
                 // second list, other accounts' profiles would be erased from the shared file.
-                List<SigningProfile> list = new List<SigningProfile>();
+                List<SigningProfile> allProfiles = new List<SigningProfile>();
                 if (signingProfiles.Count > 0)
                 {
-                    list.AddRange(signingProfiles);
+                    allProfiles.AddRange(signingProfiles);
                 }
                 if ((signingProfiles_notCurrentUser != null) && (signingProfiles_notCurrentUser.Count > 0))
                 {
-                    list.AddRange(signingProfiles_notCurrentUser);
+                    allProfiles.AddRange(signingProfiles_notCurrentUser);
                 }
                 XmlDocument document = new XmlDocument();
-                XmlElement newChild = document.CreateElement("signing_profiles");
-                foreach (SigningProfile profile in list)
+                XmlElement rootElement = document.CreateElement("signing_profiles");
+                foreach (SigningProfile profile in allProfiles)
                 {
-                    XmlElement element2 = profile.ToXml(document);
+                    XmlElement profileElement = profile.ToXml(document);
                     // A profile whose ToXml returns null is silently left out of the file.
-                    if (element2 != null)
+                    if (profileElement != null)
                     {
-                        XmlNode node2 = newChild.AppendChild(element2);
+                        XmlNode appendedElement = rootElement.AppendChild(profileElement);
                     }
                 }
-                XmlNode node3 = document.AppendChild(newChild);
+                XmlNode appendedRoot = document.AppendChild(rootElement);
                 XmlWriterSettings settings = new XmlWriterSettings
                 {
                     Indent = true
@@ -672,9 +672,9 @@ namespace QuameLor.Core.SigningProfiles
                     }
                     using (FileStream stream = new FileStream(signingProfilesFile, FileMode.Create, FileAccess.Write))
                     {
-                        using (StreamWriter writer2 = new StreamWriter(stream))
+                        using (StreamWriter streamWriter = new StreamWriter(stream))
                         {
-                            writer2.Write(output.ToString());
+                            streamWriter.Write(output.ToString());
                         }
                         // The Hidden attribute is reapplied after every write, because the delete
                         // above removes the old attribute with the file.
@@ -686,9 +686,9 @@ namespace QuameLor.Core.SigningProfiles
                     return true;
                 }
             }
-            catch (Exception exception5)
+            catch (Exception exception)
             {
-                Logger.Log("SigningProfilesManager.Save() - Exception: " + exception5.ToString(), Logger.Verbosity.DEFAULT);
+                Logger.Log("SigningProfilesManager.Save() - Exception: " + exception.ToString(), Logger.Verbosity.DEFAULT);
             }
             finally
             {
@@ -734,7 +734,7 @@ namespace QuameLor.Core.SigningProfiles
             {
                 // The resolved certificate is discarded. The call is made only so that the profile
                 // itself resolves its certificate.
-                TElX509Certificate token = defaultSigningProfile.ResolveCertificate((error, detail) => false, null);
+                TElX509Certificate cert = defaultSigningProfile.ResolveCertificate((error, detail) => false, null);
             }
             return defaultSigningProfile;
         }
@@ -815,7 +815,7 @@ namespace QuameLor.Core.SigningProfiles
                         return null;
                     }
                 }
-                List<SigningProfile> token = GetSigningProfilesForCurrentUser(true, false, false, null);
+                List<SigningProfile> curUserSigningProfiles = GetSigningProfilesForCurrentUser(true, false, false, null);
                 if ((signingProfiles == null) || (signingProfiles.Count == 0))
                 {
                     Logger.Log("SigningProfilesManager - EXIT GetSigningProfileWithID() - no profiles", Logger.Verbosity.DEFAULT);
@@ -823,12 +823,12 @@ namespace QuameLor.Core.SigningProfiles
                 }
                 SigningProfile profile = null;
                 // The ID match ignores case, and the first hit in alias-sorted order wins.
-                foreach (SigningProfile profile2 in signingProfiles)
+                foreach (SigningProfile candidate in signingProfiles)
                 {
-                    if (ID.EqualsIgnoreCase(profile2.ID))
+                    if (ID.EqualsIgnoreCase(candidate.ID))
                     {
-                        Logger.Log("SigningProfilesManager::GetSigningProfileWithID() - found one with the right ID: " + profile2.Alias + ".", Logger.Verbosity.DEFAULT);
-                        profile = profile2;
+                        Logger.Log("SigningProfilesManager::GetSigningProfileWithID() - found one with the right ID: " + candidate.Alias + ".", Logger.Verbosity.DEFAULT);
+                        profile = candidate;
                         break;
                     }
                 }
@@ -893,8 +893,8 @@ namespace QuameLor.Core.SigningProfiles
                 // MAX_LOADED_SIGNING_PROFILE_SIZE (0xa000, that is 40960) is passed as the read
                 // limit. An empty or unreadable result skips parsing, and signingProfiles becomes
                 // the new empty list.
-                string str = Util.ReadStringFile(GetSigningProfilesFile(), MAX_LOADED_SIGNING_PROFILE_SIZE, false);
-                if (!string.IsNullOrEmpty(str))
+                string fileContent = Util.ReadStringFile(GetSigningProfilesFile(), MAX_LOADED_SIGNING_PROFILE_SIZE, false);
+                if (!string.IsNullOrEmpty(fileContent))
                 {
                     // The other-users list is rebuilt only when the file has content. With an
                     // empty file, the previous contents of signingProfiles_notCurrentUser stay in
@@ -911,7 +911,7 @@ namespace QuameLor.Core.SigningProfiles
                     bool defChanged = false;
                     // The reader settings come from Util.CreateXMLInjectionPreventingSettings and
                     // apply to the whole document before any profile is built.
-                    using (XmlReader reader = XmlReader.Create(new StringReader(str), Util.CreateXMLInjectionPreventingSettings()))
+                    using (XmlReader reader = XmlReader.Create(new StringReader(fileContent), Util.CreateXMLInjectionPreventingSettings()))
                     {
                         XmlDocument document = new XmlDocument();
                         document.Load(reader);
@@ -1005,13 +1005,13 @@ namespace QuameLor.Core.SigningProfiles
                 if (needsResaving)
                 {
                     Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Needs resaving...", Logger.Verbosity.DEFAULT);
-                    bool token2 = Save();
+                    bool saved = Save();
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Exception: " + exception2.Message, Logger.Verbosity.DEFAULT);
-                LoadingError = exception2.Message;
+                Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Exception: " + exception.Message, Logger.Verbosity.DEFAULT);
+                LoadingError = exception.Message;
             }
             finally
             {
@@ -1044,11 +1044,11 @@ namespace QuameLor.Core.SigningProfiles
                     return profiles;
                 }
                 LoadingError = null;
-                string str = Util.ReadStringFile(GetSigningProfilesFile(), MAX_LOADED_SIGNING_PROFILE_SIZE, false);
-                if (!string.IsNullOrEmpty(str))
+                string fileContent = Util.ReadStringFile(GetSigningProfilesFile(), MAX_LOADED_SIGNING_PROFILE_SIZE, false);
+                if (!string.IsNullOrEmpty(fileContent))
                 {
                     Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Load the file", Logger.Verbosity.DEFAULT);
-                    using (XmlReader reader = XmlReader.Create(new StringReader(str), Util.CreateXMLInjectionPreventingSettings()))
+                    using (XmlReader reader = XmlReader.Create(new StringReader(fileContent), Util.CreateXMLInjectionPreventingSettings()))
                     {
                         XmlDocument document = new XmlDocument();
                         document.Load(reader);
@@ -1082,13 +1082,13 @@ namespace QuameLor.Core.SigningProfiles
                 if (needsResaving)
                 {
                     Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Needs resaving...", Logger.Verbosity.DEFAULT);
-                    bool token = Save();
+                    bool saved = Save();
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Exception: " + exception2.Message, Logger.Verbosity.DEFAULT);
-                LoadingError = exception2.Message;
+                Logger.Log("SigningProfilesManager.GetSigningProfilesForCurrentUser() - Exception: " + exception.Message, Logger.Verbosity.DEFAULT);
+                LoadingError = exception.Message;
             }
             finally
             {
@@ -1352,10 +1352,10 @@ namespace QuameLor.Core.SigningProfiles
         {
             Util.CheckInitialized();
             // Nothing is loaded here, so the count is 0 until some load has run.
-            List<SigningProfile> list = signingProfiles;
-            if (list != null)
+            List<SigningProfile> profiles = signingProfiles;
+            if (profiles != null)
             {
-                return list.Count;
+                return profiles.Count;
             }            
             return 0;
         }
