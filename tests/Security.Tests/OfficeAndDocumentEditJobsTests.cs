@@ -62,7 +62,7 @@ namespace Security.Tests
         public void SignOfficeCommandSignsTheDocxFromItsPreviewWithTheChosenCertificate()
         {
             using (var files = new TempFiles())
-            using (var certificate = new StoreCertificate("CN=OfficeAndDocumentEditJobsTests Office " + Guid.NewGuid().ToString("N")))
+            using (var certificate = new StoreCertificate("CN=Office preview " + Guid.NewGuid().ToString("N")))
             {
                 string docx = files.NewFile("contract.docx", Docx("Contract " + Guid.NewGuid()));
                 string target = Path.Combine(files.Folder, "contract-signed.docx");
@@ -307,8 +307,8 @@ namespace Security.Tests
             AsymmetricCipherKeyPair pair = keys.GenerateKeyPair();
             var generator = new Org.BouncyCastle.X509.X509V3CertificateGenerator();
             generator.SetSerialNumber(new BigInteger(64, random).Add(BigInteger.One));
-            generator.SetIssuerDN(new X509Name("CN=OfficeAndDocumentEditJobsTests removal"));
-            generator.SetSubjectDN(new X509Name("CN=OfficeAndDocumentEditJobsTests removal"));
+            generator.SetIssuerDN(new X509Name("CN=Signature removal"));
+            generator.SetSubjectDN(new X509Name("CN=Signature removal"));
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             generator.SetNotAfter(DateTime.UtcNow.AddYears(1));
             generator.SetPublicKey(pair.Public);
