@@ -127,7 +127,7 @@ namespace App.Signing
             private TaskAwaiter<ProfileSelectionResult> awaiter;
             private BatchSignState context;
             private CertDlg certDialog;
-            private bool isFinished;
+            private bool useVisualization;
 
             void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
             {

@@ -81,11 +81,11 @@ namespace App.Signing
                             TimestampingProfileNotAllowedReason = ErrorMessages2.TimestampingProfileNotAllowedReason_Batch_RawOffice,
                             HSMCertsAllowed = true
                         };
-                        // isFinished starts false. It becomes true only when a profile with
+                        // useVisualization starts false. It becomes true only when a profile with
                         // Visualize set is used in long-term docs mode, or when the certificate
                         // dialog asks for visualization. From here on it decides whether a visible
                         // signature is made.
-                        isFinished = false;
+                        useVisualization = false;
                         profileAwaiter = SigningForm.SelectSigningProfileAsync(restrictions, QuameLor.Core.SignatureType.Signature, form).GetAwaiter();
                         // If the profile dialog has not finished yet, state 0 and the awaiter are
                         // stored and the method returns. The continuation re-enters through the
@@ -150,7 +150,7 @@ namespace App.Signing
                             // ignored.
                             if (context.selectedProfile.Visualize && form.isLongTermDocsMode)
                             {
-                                isFinished = true;
+                                useVisualization = true;
                                 context.signatureProperties.UseText = context.selectedProfile.UseText;
                                 if (context.selectedProfile.UseText && !string.IsNullOrEmpty(context.selectedProfile.Text))
                                 {
@@ -244,7 +244,7 @@ namespace App.Signing
                         }
                         else
                         {
-                            isFinished = certDialog.UseVisualization;
+                            useVisualization = certDialog.UseVisualization;
                             context.certificate = certDialog.selectedCert;
                             context.signatureProperties.CertStorage = certDialog.chainStorage;
                             context.signatureProperties.AddTimestamp = certDialog.UseTimeStamp;
@@ -275,7 +275,7 @@ namespace App.Signing
                         // Raw Office files and a visible signature do not go together. Yes
                         // continues without the visible signature; any other answer cancels the
                         // run.
-                        if (isFinished)
+                        if (useVisualization)
                         {
                             hasRawOffice = form.ContainsRawOfficeFiles();
                             if (hasRawOffice)
@@ -287,13 +287,13 @@ namespace App.Signing
                                 else
                                 {
                                     QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388368), QuameLor.Core.Logging.Logger.Verbosity.Normal);
-                                    isFinished = false;
+                                    useVisualization = false;
                                 }
                             }
                         }
                     }
 
-                    if (!canceled && isFinished)
+                    if (!canceled && useVisualization)
                     {
                         // The preview uses the first file with an R_ESignature location, or
                         // failing that the first with R_Desktop. If neither exists, the user
@@ -336,14 +336,14 @@ namespace App.Signing
                             else
                             {
                                 QuameLor.Core.Logging.Logger.Log(StringTable.GetString2(388368), QuameLor.Core.Logging.Logger.Verbosity.Normal);
-                                isFinished = false;
+                                useVisualization = false;
                             }
                         }
                     }
 
                     if (!canceled)
                     {
-                        if (isFinished)
+                        if (useVisualization)
                         {
                             // selectedProfile is null when the certificate dialog was used, hence
                             // the null-conditional access.
