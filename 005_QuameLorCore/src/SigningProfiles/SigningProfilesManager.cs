@@ -1365,13 +1365,13 @@ namespace QuameLor.Core.SigningProfiles
             // The cached path is reused only while the file exists there. Otherwise the path is
             // resolved again, which may move the file from the install path into the user's home
             // folder.
-            if ((realceSigningProfilesFile != null) && File.Exists(realceSigningProfilesFile))
+            if ((cachedSigningProfilesFile != null) && File.Exists(cachedSigningProfilesFile))
             {
-                return realceSigningProfilesFile;
+                return cachedSigningProfilesFile;
             }
-            realceSigningProfilesFile = Util.MoveFromInstallPathToUser(null, signingProfileFile, Util.GetHomeFolder(null, null), null);
-            Logger.DebugLog("New signing profile file path: " + realceSigningProfilesFile);
-            return realceSigningProfilesFile;
+            cachedSigningProfilesFile = Util.MoveFromInstallPathToUser(null, signingProfileFile, Util.GetHomeFolder(null, null), null);
+            Logger.DebugLog("New signing profile file path: " + cachedSigningProfilesFile);
+            return cachedSigningProfilesFile;
         }
 
         private static void initDefaultNameCounter()
@@ -1485,7 +1485,7 @@ namespace QuameLor.Core.SigningProfiles
         /// This is the resolved path of the profiles file, cached for as long as the file exists
         /// there.
         /// </summary>
-        private static string realceSigningProfilesFile;
+        private static string cachedSigningProfilesFile;
         private static List<SigningProfile> signingProfiles;
         /// <summary>
         /// These are the profiles of other accounts. They are kept only so that Save can write them
