@@ -5,16 +5,16 @@ namespace QuameLor.Core
     
     public static partial class ImagePathResolver
     {
-        public static bool IsVisualizationTemplate(string str)
+        public static bool IsVisualizationTemplate(string imagePath)
         {
-            return string.Equals(str, "VisualizationTemplate") || string.Equals(str, "VisualizationTemplateText");
+            return string.Equals(imagePath, "VisualizationTemplate") || string.Equals(imagePath, "VisualizationTemplateText");
         }
 
-        public static string ResolveSignatureImagePath(string str, bool useFallback)
+        public static string ResolveSignatureImagePath(string requestedPath, bool useFallback)
         {
-            Logger.Log($"Resolved signature image path: \"{Util.StringValueOrNullStr(str)}\", useFallback: {useFallback}", Logger.Verbosity.DEFAULT);
+            Logger.Log($"Resolved signature image path: \"{Util.StringValueOrNullStr(requestedPath)}\", useFallback: {useFallback}", Logger.Verbosity.DEFAULT);
             Logger.Indent();
-            var imgPath = str;
+            var imgPath = requestedPath;
             try
             {
                 if (string.IsNullOrEmpty(imgPath))
