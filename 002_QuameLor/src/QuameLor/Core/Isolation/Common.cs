@@ -18,30 +18,30 @@ namespace QuameLor.Core.Isolation
 			bool found = Util.Registry_TryGetValue_Safe(
 				@"Software\LTD\Plugin\Isolation\Enabled",
 				-1,
-				out int val,
+				out int registryValue,
 				out fromHKLM);
 
 			// A missing value reads as -1, so isolation is on only when the key exists and is
 			// positive.
-			Enabled = found && val > 0;
+			Enabled = found && registryValue > 0;
 
 			// Negative or missing values keep the default of 5, while 0 is accepted.
 			if (Util.Registry_TryGetValue_Safe(
 				@"Software\LTD\Plugin\Isolation\InvokeTimeout",
 				-1,
-				out val,
-				out bool otherFromHKLM) && val >= 0)
+				out registryValue,
+				out bool otherFromHKLM) && registryValue >= 0)
 			{
-				InvokeTimeout = val;
+				InvokeTimeout = registryValue;
 			}
 
 			if (Util.Registry_TryGetValue_Safe(
 				@"Software\LTD\Plugin\Isolation\ConnectTimeout",
 				-1,
-				out val,
-				out otherFromHKLM) && val >= 0)
+				out registryValue,
+				out otherFromHKLM) && registryValue >= 0)
 			{
-				ConnectTimeout = val;
+				ConnectTimeout = registryValue;
 			}
 
 			// The result and fromHKLM describe only the Enabled key; where the timeouts came from
