@@ -98,18 +98,18 @@ namespace QuameLor.Core
         /// <summary>
         /// Index 0 holds the least recently added or used item, and the end holds the most recent.
         /// </summary>
-        protected void _Add(T obj)
+        protected void _Add(T item)
         {
-            mCache.Add(obj);
+            mCache.Add(item);
             CacheChanged?.Invoke();
         }
 
 
 
-        protected bool _Remove(T obj)
+        protected bool _Remove(T item)
         {
             // Raises CacheChanged even when nothing was removed.
-            bool result = mCache.Remove(obj);
+            bool result = mCache.Remove(item);
             CacheChanged?.Invoke();
             return result;
         }
@@ -126,34 +126,34 @@ namespace QuameLor.Core
         #region PUBLIC METHODS
 
         /// <summary>
-        /// <para>Adds Object <c>obj</c> on END of the list.
-        /// <br/>If an Object in <see cref="mCache"/> Equals <c>obj</c>, that Object is removed and <c>obj</c> is added on END.
-        /// <br/>Otherwise, if the cache is full, <c>INDEX0</c> is removed and <c>obj</c> is stored on END.
+        /// <para>Adds Object <c>item</c> on END of the list.
+        /// <br/>If an Object in <see cref="mCache"/> Equals <c>item</c>, that Object is removed and <c>item</c> is added on END.
+        /// <br/>Otherwise, if the cache is full, <c>INDEX0</c> is removed and <c>item</c> is stored on END.
         /// </para>
         /// </summary>
-        public void Add(T obj)
+        public void Add(T item)
         {
             if (!Active)
             {
                 return;
             }
 
-            if (obj == null)
+            if (item == null)
             {
                 return;
             }
 
             lock (mLock)
             {
-                foreach (T av in mCache)
+                foreach (T cachedItem in mCache)
                 {
-                    // Equals decides duplicates. The stored instance is replaced by obj, which
+                    // Equals decides duplicates. The stored instance is replaced by item, which
                     // moves to the end, and this path raises CacheChanged twice.
-                    if (av.Equals(obj))
+                    if (cachedItem.Equals(item))
                     {
-                        if (_Remove(av))
+                        if (_Remove(cachedItem))
                         {
-                            _Add(obj);
+                            _Add(item);
                             LogCache();
                         }
                         // Returns right after changing the list, because continuing the foreach
@@ -169,7 +169,7 @@ namespace QuameLor.Core
                     _RemoveAt(0);
                 }
 
-                _Add(obj);
+                _Add(item);
                 LogCache();
             }
         }
@@ -241,11 +241,11 @@ namespace QuameLor.Core
             lock (mLock)
             {
                 List<T> result = new List<T>();
-                foreach (T av in mCache)
+                foreach (T currentItem in mCache)
                 {
-                    if (predicate.Invoke(av))
+                    if (predicate.Invoke(currentItem))
                     {
-                        result.Add(av);
+                        result.Add(currentItem);
                     }
                 }
 
