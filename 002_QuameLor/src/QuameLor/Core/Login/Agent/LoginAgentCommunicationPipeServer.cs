@@ -77,10 +77,10 @@ namespace QuameLor.Core.Login.Agent
                     {
                         try
                         {
-                            var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<ReloadOptions>(request.Data);
-                            if (obj != null)
+                            var reloadOptions = Newtonsoft.Json.JsonConvert.DeserializeObject<ReloadOptions>(request.Data);
+                            if (reloadOptions != null)
                             {
-                                lForceReload = obj.ForceReload;
+                                lForceReload = reloadOptions.ForceReload;
                             }
                         }
                         catch (Exception _exc)
@@ -109,9 +109,9 @@ namespace QuameLor.Core.Login.Agent
                         // Bad GOODBYE data is swallowed silently. The session still ends below.
                         try
                         {
-                            var obj = Newtonsoft.Json.JsonConvert.DeserializeObject<GoodbyeData>(request.Data);
+                            var goodbyeData = Newtonsoft.Json.JsonConvert.DeserializeObject<GoodbyeData>(request.Data);
                             // Data of "null" deserializes to null, so handlers may receive null.
-                            OnGoodbyeRequest?.Invoke(this, obj);
+                            OnGoodbyeRequest?.Invoke(this, goodbyeData);
                         }
                         catch (Exception)
                         {
