@@ -180,9 +180,9 @@ namespace QuameLor.Core.Login
 
 			Alias = el.GetTextOfFirstNodeWithName(NODE_ALIAS);
 			mUserName = el.GetTextOfFirstNodeWithName(NODE_USER);
-			var encryptedPassowrd = el.GetTextOfFirstNodeWithName(NODE_PASS);
+			var storedPassword = el.GetTextOfFirstNodeWithName(NODE_PASS);
 			// With no pass node, mPassword stays unset.
-			if (encryptedPassowrd != null)
+			if (storedPassword != null)
 			{
 				bool unprotectedSuccessfully;
 				// ProtectedPassword decrypts with DPAPI in CurrentUser scope, using the UTF-8
@@ -191,15 +191,15 @@ namespace QuameLor.Core.Login
 				// unreadable. A file protected by one Windows user cannot be decrypted under
 				// another.
 				mPassword = (encryptionMode == LoginEncryptionMode.ProtectedPassword) ? 
-					Util.Unprotect(encryptedPassowrd, System.Text.Encoding.UTF8.GetBytes(Constants.REG_ENT_APPLOGINS), out unprotectedSuccessfully, 
+					Util.Unprotect(storedPassword, System.Text.Encoding.UTF8.GetBytes(Constants.REG_ENT_APPLOGINS), out unprotectedSuccessfully, 
 					DataProtectionScope.CurrentUser) : 
-					encryptedPassowrd;
+					storedPassword;
 			}
 
-            XmlNodeList nl = el.GetElementsByTagName(NODE_DEFAULT);
+            XmlNodeList defaultNodes = el.GetElementsByTagName(NODE_DEFAULT);
             // Only the presence of the element counts, not its content. BuildBaseXML writes it as
             // an empty element.
-            IsDefault = (nl != null && nl.Count > 0);
+            IsDefault = (defaultNodes != null && defaultNodes.Count > 0);
 
             // Set here for every XML-loaded login. Subclass constructor bodies run after this and
             // may still change fields.
@@ -506,13 +506,13 @@ namespace QuameLor.Core.Login
                 return false;
             }
 
-            AppLogin obj1 = (AppLogin) obj;
+            AppLogin otherLogin = (AppLogin) obj;
 
 			// priority to ID according to #50836
 			if (!string.IsNullOrEmpty(ID))
 			{
 				// an <login> element in the XML has an ID -> use it (#49148)
-				if (ID.Equals(obj1.ID))
+				if (ID.Equals(otherLogin.ID))
 				{
 					return true;
 				}
@@ -522,7 +522,7 @@ namespace QuameLor.Core.Login
 			if (compareAliases)
 			{
 				// have aliases? (legacy logins don't)
-				if (!this.Alias.Equals(obj1.Alias, StringComparison.OrdinalIgnoreCase))
+				if (!this.Alias.Equals(otherLogin.Alias, StringComparison.OrdinalIgnoreCase))
 				{
 					// different aliases -> logins not the same
 					return false;
@@ -530,12 +530,12 @@ namespace QuameLor.Core.Login
 			}
 
 			// compare user credentials
-	        if (!this.Username.Equals(obj1.Username, StringComparison.OrdinalIgnoreCase))
+	        if (!this.Username.Equals(otherLogin.Username, StringComparison.OrdinalIgnoreCase))
 	        {
 		        // different usernames, passwords or envs -> logins not the same
 		        return false;
 	        }
-	        if (!this.Password.Equals(obj1.Password, StringComparison.OrdinalIgnoreCase))
+	        if (!this.Password.Equals(otherLogin.Password, StringComparison.OrdinalIgnoreCase))
 	        {
 		        // different usernames, passwords or envs -> logins not the same
 		        return false;
