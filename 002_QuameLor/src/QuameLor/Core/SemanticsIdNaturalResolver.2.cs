@@ -94,25 +94,25 @@ namespace QuameLor.Core
             {
                 return false;
             }
-            // Example: "ZO:CZ-12345" gives text "CZ-12345", pieces "CZ" and "12345", country "CZ"
-            // and cardNumber "12345". Pieces after the second are ignored.
-            string text = serialNumberStr.Substring(3);
-            string[] array = text.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
-            if (array.Length < 2)
+            // Example: "ZO:CZ-12345" gives countryAndNumber "CZ-12345", pieces "CZ" and "12345",
+            // country "CZ" and cardNumber "12345". Pieces after the second are ignored.
+            string countryAndNumber = serialNumberStr.Substring(3);
+            string[] pieces = countryAndNumber.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
+            if (pieces.Length < 2)
             {
                 return false;
             }
 
-            // Country is the first two characters of text, not the first piece, so "CZE-1" yields
-            // "CZ".
-            string text2 = text.Substring(0, Math.Min(2, text.Length));
-            if (text2.Length != 2)
+            // Country is the first two characters of countryAndNumber, not the first piece, so
+            // "CZE-1" yields "CZ".
+            string countryCode = countryAndNumber.Substring(0, Math.Min(2, countryAndNumber.Length));
+            if (countryCode.Length != 2)
             {
                 return false;
             }
 
-            country = text2;
-            cardNumber = array[1];
+            country = countryCode;
+            cardNumber = pieces[1];
             return true;
         }
     }
