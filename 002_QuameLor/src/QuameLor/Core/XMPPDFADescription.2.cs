@@ -45,39 +45,39 @@ namespace QuameLor.Core
 
             if (node == null) { return; }
 
-            int aIdx = 0;
+            int matchedAttributeCount = 0;
             if (node.Attributes != null)
             {
-                for (int i = 0; i < node.Attributes.Count && aIdx < 2; i++)
+                for (int i = 0; i < node.Attributes.Count && matchedAttributeCount < 2; i++)
                 {
                     if (node.Attributes[i].LocalName.Equals(Constants.XMLData.Keys.PART, StringComparison.OrdinalIgnoreCase))
                     {
-                        aIdx++;
+                        matchedAttributeCount++;
                         Part = node.Attributes[i].Value;
                     }
                     else if (node.Attributes[i].LocalName.Equals(Constants.XMLData.Keys.CONFORMANCE, StringComparison.OrdinalIgnoreCase))
                     {
-                        aIdx++;
+                        matchedAttributeCount++;
                         Conformance = node.Attributes[i].Value;
                     }
                 }
             }
             // Child elements are read only when no attribute matched. A node with only a part
             // attribute does not look for a conformance child.
-            if (aIdx < 1)
+            if (matchedAttributeCount < 1)
             {
                 if (node.HasChildNodes)
                 {
                     foreach (var child in node.ChildNodes)
                     {
-                        XmlNode xmlNode = (XmlNode)child;
-                        if (xmlNode.LocalName.Equals(Constants.XMLData.Keys.PART, StringComparison.OrdinalIgnoreCase))
+                        XmlNode childNode = (XmlNode)child;
+                        if (childNode.LocalName.Equals(Constants.XMLData.Keys.PART, StringComparison.OrdinalIgnoreCase))
                         {
-                            Part = xmlNode.InnerText;
+                            Part = childNode.InnerText;
                         }
-                        else if (xmlNode.LocalName.Equals(Constants.XMLData.Keys.CONFORMANCE, StringComparison.OrdinalIgnoreCase))
+                        else if (childNode.LocalName.Equals(Constants.XMLData.Keys.CONFORMANCE, StringComparison.OrdinalIgnoreCase))
                         {
-                            Conformance = xmlNode.InnerText;
+                            Conformance = childNode.InnerText;
                         }
                     }
                 }
@@ -102,9 +102,9 @@ namespace QuameLor.Core
         /// </summary>
         public string GetVersionString()
         {
-            string str = null;
-            if (!string.IsNullOrWhiteSpace(Part)) { str = Part; if (!string.IsNullOrWhiteSpace(Conformance)) { str += Conformance; } }
-            return str;
+            string version = null;
+            if (!string.IsNullOrWhiteSpace(Part)) { version = Part; if (!string.IsNullOrWhiteSpace(Conformance)) { version += Conformance; } }
+            return version;
         }
     }
 }
