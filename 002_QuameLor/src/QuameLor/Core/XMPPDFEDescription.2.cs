@@ -53,19 +53,19 @@ namespace QuameLor.Core
             {
                 if (node.HasChildNodes)
                 {
-                    foreach (XmlNode xmlNode2 in node.ChildNodes)
+                    foreach (XmlNode childNode in node.ChildNodes)
                     {
                         // Matches on local name only and ignores case, so any namespace prefix is
                         // accepted.
-                        if (xmlNode2.LocalName.Equals(LOCAL_NAME, StringComparison.OrdinalIgnoreCase))
+                        if (childNode.LocalName.Equals(LOCAL_NAME, StringComparison.OrdinalIgnoreCase))
                         {
-                            FullVersion = xmlNode2.InnerText;
+                            FullVersion = childNode.InnerText;
                             // Strips the version prefix and parses the remainder, so "ISO 24517-1"
                             // gives Level 1; text with another prefix or suffix fails to parse and
                             // Level keeps its previous value.
-                            if (int.TryParse(FullVersion?.Replace("ISO 24517-", string.Empty), out int num))
+                            if (int.TryParse(FullVersion?.Replace("ISO 24517-", string.Empty), out int level))
                             {
-                                Level = num;
+                                Level = level;
                             }
                             // Returns true on the first matching child even when Level was not
                             // parsed; later matches are ignored.
