@@ -980,7 +980,7 @@ namespace QuameLor.Core
                 UI.KB_CNBExchange = settingValue == 1;
             }
 
-            bool loadedSuccess = SignPDFIsolationSettings.LoadFromRegistry(out bool imported);
+            bool loadedSuccess = SignPDFIsolationSettings.LoadFromRegistry(out bool isolationFromHKLM);
 
             // The user Flags defaults to -1, so the flag bits are applied only when the user hive
             // holds a positive value. The machine Flags (default 1) is passed as the
@@ -1054,32 +1054,32 @@ namespace QuameLor.Core
         {
             // Only 0 or 1 is accepted; only 0 turns the check off. A policy value disables the
             // checkbox, and Save then skips writing.
-            int fromHKLM_flagCheckForUpdate = Util.Registry_GetIntValue_Safe(mCallingApp, "CheckUpdateStartup", i => i == 0 || i == 1, out bool fromHKLM);
-            UpdateCheck = fromHKLM_flagCheckForUpdate != 0;
+            int settingValue = Util.Registry_GetIntValue_Safe(mCallingApp, "CheckUpdateStartup", i => i == 0 || i == 1, out bool fromHKLM);
+            UpdateCheck = settingValue != 0;
             UpdateCheck_FromHKLM = fromHKLM;
             UpdateCheckCheckboxEnabled = !UpdateCheck_FromHKLM;
             Logger.Log("CheckForUpdate.Flags: Status checking for update enabled: " + (UpdateCheck ? "ON" : "OFF") + ", UpdateCheck_FromHKLM: " + (UpdateCheck_FromHKLM ? Common.GreenTrue : Common.GreenFalse), Logger.Verbosity.DEFAULT);
         }
 
         /// <summary>
-        /// xsValue carries the FLAG_VALUES bits and pssValue the CCompanyFeatures bits. Bits are
-        /// applied only for a positive xsValue. The special-mode override and the company features
+        /// flags carries the FLAG_VALUES bits and companyFeatures the CCompanyFeatures bits. Bits
+        /// are applied only for positive flags. The special-mode override and the company features
         /// are applied in every case. CompanyFeatures is created on first use and updated in place
         /// afterwards.
         /// </summary>
-        private static void ApplyFlags(int xsValue, int pssValue)
+        private static void ApplyFlags(int flags, int companyFeatures)
         {
-            Logger.Log(string.Format(Resources.RegistrySigner_Init, xsValue, pssValue), Logger.Verbosity.DEFAULT);
+            Logger.Log(string.Format(Resources.RegistrySigner_Init, flags, companyFeatures), Logger.Verbosity.DEFAULT);
             Logger.Indent();
             try
             {
                 // Pokud jsou v registrech hodnoty, tak vychozi hodnoty nastavi podle toho
-                if (xsValue > 0)
+                if (flags > 0)
                 {
                     // With the obsolete STARTSCREEN bit set, the start screen is forced on and
                     // StartScreenEnable is not read. Its policy flag and checkbox state then keep
                     // their defaults.
-                    if ((xsValue & (int)FLAG_VALUES.STARTSCREEN) != 0)
+                    if ((flags & (int)FLAG_VALUES.STARTSCREEN) != 0)
                     {
                         UI.StartScreenEnabled = true;
                     }
@@ -1088,39 +1088,39 @@ namespace QuameLor.Core
                         LoadStartScreenEnabled();
                     }
 
-                    CheckExpiringPSCerts = (xsValue & (int)FLAG_VALUES.EXPIRING_PSCERTS) != 0;
+                    CheckExpiringPSCerts = (flags & (int)FLAG_VALUES.EXPIRING_PSCERTS) != 0;
 
-                    DocumentProcessing.RememberPDFFormat = (xsValue & (int)FLAG_VALUES.CONVERSION_PDFFORMAT) != 0;
+                    DocumentProcessing.RememberPDFFormat = (flags & (int)FLAG_VALUES.CONVERSION_PDFFORMAT) != 0;
 
                     // Both the bit and web-service availability are required. If the account lacks
                     // the service, AutoOCR loads as off, and the next Save writes the bit as
                     // clear.
-                    DocumentProcessing.AutoOCR = (xsValue & (int)FLAG_VALUES.AUTO_OCR) != 0 && Util.IsWSEnabledForCurrentAccount();
+                    DocumentProcessing.AutoOCR = (flags & (int)FLAG_VALUES.AUTO_OCR) != 0 && Util.IsWSEnabledForCurrentAccount();
 
                     // This is a one-time move of the legacy 0x20 bit into its own
                     // DisplaySignaturesOnLoad value. Once that value exists, later loads ignore
                     // the bit.
                     if (DocumentSignatures.displayOnLoadValueExists == false)
                     {
-                        DocumentSignatures.DisplayOnLoad = (xsValue & (int)FLAG_VALUES.DISPLAY_SIGNATURES_ON_LOAD) != 0;
+                        DocumentSignatures.DisplayOnLoad = (flags & (int)FLAG_VALUES.DISPLAY_SIGNATURES_ON_LOAD) != 0;
 
                         bool effectiveSave = SaveDisplaySignaturesOnLoad();
                     }
 
-                    DocumentProcessing.SuppressForbiddenActionsDialog = (xsValue & (int)FLAG_VALUES.DISPLAY_FORBIDDEN_ACTIONS_ON_LOAD) != 0;
-                    LogSignaturesHistory = (xsValue & (int)FLAG_VALUES.LOG_SIGNATURES_HISTORY) != 0;
+                    DocumentProcessing.SuppressForbiddenActionsDialog = (flags & (int)FLAG_VALUES.DISPLAY_FORBIDDEN_ACTIONS_ON_LOAD) != 0;
+                    LogSignaturesHistory = (flags & (int)FLAG_VALUES.LOG_SIGNATURES_HISTORY) != 0;
 
-                    DocumentSignatures.SuppressPDFClosingMsg = (xsValue & (int)FLAG_VALUES.SUPPRESS_PDF_CLOSING_MSG) != 0;
+                    DocumentSignatures.SuppressPDFClosingMsg = (flags & (int)FLAG_VALUES.SUPPRESS_PDF_CLOSING_MSG) != 0;
 
-                    DocumentProcessing.PreventSettingDefaultSaveDirToSrcDir = (xsValue & (int)FLAG_VALUES.PREVENT_SETTING_SAVE_DIR_TO_SRC) != 0;
+                    DocumentProcessing.PreventSettingDefaultSaveDirToSrcDir = (flags & (int)FLAG_VALUES.PREVENT_SETTING_SAVE_DIR_TO_SRC) != 0;
 
-                    DocumentSignatures.SuppressLegacyOfficeConvertBeforeSignPrompt = (xsValue & (int)FLAG_VALUES.SUPPRESS_LEGACY_OFFICE_CONVERT_BEFORE_SIGN_PROMPT) != 0;
+                    DocumentSignatures.SuppressLegacyOfficeConvertBeforeSignPrompt = (flags & (int)FLAG_VALUES.SUPPRESS_LEGACY_OFFICE_CONVERT_BEFORE_SIGN_PROMPT) != 0;
 
-                    UI.RememberMainWindowSizePos = (xsValue & (int)FLAG_VALUES.REMEMBER_MAIN_WINDOW_SIZEPOS) != 0;
+                    UI.RememberMainWindowSizePos = (flags & (int)FLAG_VALUES.REMEMBER_MAIN_WINDOW_SIZEPOS) != 0;
 
                     // This bit can only turn the option on. A clear bit leaves OutputPDF17 at its
                     // current value.
-                    if ((xsValue & (int)FLAG_VALUES.PDF_VERSION_1_7) != 0)
+                    if ((flags & (int)FLAG_VALUES.PDF_VERSION_1_7) != 0)
                     {
                         DocumentProcessing.OutputPDF17 = true;
                     }
@@ -1138,9 +1138,9 @@ namespace QuameLor.Core
                 //// Company feature flags
 
                 if (CompanyFeatures == null)
-                    CompanyFeatures = new CCompanyFeatures(pssValue);
+                    CompanyFeatures = new CCompanyFeatures(companyFeatures);
                 else
-                    CompanyFeatures.Set(pssValue);
+                    CompanyFeatures.Set(companyFeatures);
             }
             finally
             {
@@ -1313,9 +1313,9 @@ namespace QuameLor.Core
             try
             {
                 // Read from the machine hive only. Absent or unknown values give None.
-                int val = Util.Registry_GetValue_Safe(Constants.Registry.Keys.Machine.SIGNER, "LegacySignatureMode", -1).ToInt();
-                if (Enum.IsDefined(typeof(eLegacySignatureMode), val))
-                    return (eLegacySignatureMode)val;
+                int settingValue = Util.Registry_GetValue_Safe(Constants.Registry.Keys.Machine.SIGNER, "LegacySignatureMode", -1).ToInt();
+                if (Enum.IsDefined(typeof(eLegacySignatureMode), settingValue))
+                    return (eLegacySignatureMode)settingValue;
             }
             catch (Exception ex)
             {
@@ -1560,10 +1560,10 @@ namespace QuameLor.Core
 
         public static bool GetForceSBBForTS()
         {
-            int alg = Util.Registry_GetIntValue_Safe(mCallingApp, "ForceSBBForTSAlg", out _);
+            int settingValue = Util.Registry_GetIntValue_Safe(mCallingApp, "ForceSBBForTSAlg", out _);
 
             // Only exactly 1 enables it.
-            return alg == 1;
+            return settingValue == 1;
         }
 
         public static bool SaveKeychainIntroResult()
@@ -1776,14 +1776,14 @@ namespace QuameLor.Core
 
         public static bool GetSolraLixCertSideloading()
         {
-            int val = Util.Registry_GetIntValue_Safe(mCallingApp, "SolraLixCertSideLoading", out _);
-            return val > 0;
+            int settingValue = Util.Registry_GetIntValue_Safe(mCallingApp, "SolraLixCertSideLoading", out _);
+            return settingValue > 0;
         }
 
         public static bool GetOfferCertsWithoutDigitalSignatureKeyUsage(out bool fromHKLM)
         {
-            int val = Util.Registry_GetIntValue_Safe(mCallingApp, "OfferCertsWithoutDigitalSignatureKeyUsage", out fromHKLM);
-            return val != 0;
+            int settingValue = Util.Registry_GetIntValue_Safe(mCallingApp, "OfferCertsWithoutDigitalSignatureKeyUsage", out fromHKLM);
+            return settingValue != 0;
         }
 
         public static bool SaveOfferCertsWithoutDigitalSignatureKeyUsage(bool offer)
@@ -1802,8 +1802,8 @@ namespace QuameLor.Core
 
         public static bool GetOfferCertsWithoutDocumentSigningExtKeyUsage(out bool fromHKLM)
         {
-            int val = Util.Registry_GetIntValue_Safe(mCallingApp, "OfferCertsWithoutDocumentSigningExtKeyUsage", out fromHKLM);
-            return val != 0;
+            int settingValue = Util.Registry_GetIntValue_Safe(mCallingApp, "OfferCertsWithoutDocumentSigningExtKeyUsage", out fromHKLM);
+            return settingValue != 0;
         }
 
         public static bool SaveOfferCertsWithoutDocumentSigningExtKeyUsage(bool offer)
@@ -1822,9 +1822,9 @@ namespace QuameLor.Core
 
         public static bool GetShowExpiredCertificates(out bool fromHKLM)
         {
-            int val = Util.Registry_GetIntValue_Safe(mCallingApp, "ShowExpiredCertificates", out fromHKLM);
+            int settingValue = Util.Registry_GetIntValue_Safe(mCallingApp, "ShowExpiredCertificates", out fromHKLM);
             // Unlike most settings here, only exactly 1 means on; absent means off.
-            return val == 1;
+            return settingValue == 1;
         }
     }
 }
