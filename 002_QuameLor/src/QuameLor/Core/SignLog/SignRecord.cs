@@ -211,10 +211,10 @@ namespace QuameLor.Core.SignLog
                     bool.TryParse(useTimeStamp.InnerText, out TimeStampUsed);
                     if (TimeStampUsed)
                     {
-                        var attrs = useTimeStamp.GetAttribute(A_STANDALONETIMESTAMP);
-                        if (!string.IsNullOrEmpty(attrs))
+                        var standaloneValue = useTimeStamp.GetAttribute(A_STANDALONETIMESTAMP);
+                        if (!string.IsNullOrEmpty(standaloneValue))
                         {
-                            bool.TryParse(attrs, out TimeStampStandalone);
+                            bool.TryParse(standaloneValue, out TimeStampStandalone);
                         }
                         // A standalone timestamp record keeps the TSA certificate in the
                         // SigningCertSubject and SigningCertSerial elements instead of attributes
@@ -470,26 +470,26 @@ namespace QuameLor.Core.SignLog
         }
 
         //Replaces the angle brackets in a value with placeholder tokens before it is written into an element
-        private string EscWildcards(string val)
+        private string EscWildcards(string value)
         {
-            if(string.IsNullOrEmpty(val))
+            if(string.IsNullOrEmpty(value))
             {
-                return val;
+                return value;
             }
             // Percent-escaped values contain none of "<", ">" or "@", so for them this translation
             // changes nothing; it acts only on values written without percent-escaping, such as
             // the IDs, the hash and the timestamp attributes.
-            return val.Replace("<", "_AMPERSAND_").Replace(">", "@");
+            return value.Replace("<", "_AMPERSAND_").Replace(">", "@");
         }
 
         //Performs the reverse translation of EscWildcards to get the original values back
-        private string UnEscapeWildcards(string val)
+        private string UnEscapeWildcards(string value)
         {
-            if(string.IsNullOrEmpty(val))
+            if(string.IsNullOrEmpty(value))
             {
-                return val;
+                return value;
             }
-            return val.Replace("_AMPERSAND_", "<").Replace("@", ">");
+            return value.Replace("_AMPERSAND_", "<").Replace("@", ">");
         }
 
         //Returns string of this object instance, encrypted by DPAPI, suitable for saving, or null if an error
@@ -511,8 +511,8 @@ namespace QuameLor.Core.SignLog
             
             try
             {
-                var stringB = new StringBuilder();
-                AddEntry(ref stringB, ED_INPUT, Uri.EscapeDataString(Util.StringOrEmpty(DocumentInput)));
+                var entries = new StringBuilder();
+                AddEntry(ref entries, ED_INPUT, Uri.EscapeDataString(Util.StringOrEmpty(DocumentInput)));
                 // MinValue stands for an unknown time; the element is left out and a reload gives
                 // MinValue back.
                 if (SigningTime.CompareTo(DateTime.MinValue) > 0)
@@ -520,57 +520,57 @@ namespace QuameLor.Core.SignLog
                     const string xmlTimeFormat = "yyyy-MM-ddTHH:mm:ssZ";
                     // Stored in UTC with a trailing Z; GetTime converts it back to local time on
                     // load.
-                    AddEntry(ref stringB, ED_SIGNING_TIME, SigningTime.ToUniversalTime().ToString(xmlTimeFormat));
+                    AddEntry(ref entries, ED_SIGNING_TIME, SigningTime.ToUniversalTime().ToString(xmlTimeFormat));
                 }
 
                 // A standalone timestamp has no signing certificate, so the TSA certificate is
                 // stored in its place; the loading constructor reads it back into
                 // SigningCertSubjectCN and SigningCertSerial.
-                AddEntry(ref stringB, ED_SIGNING_CERT_SUBJECT, Uri.EscapeDataString(Util.StringOrEmpty(TimeStampStandalone ? TimeStampCertSubjectCN : SigningCertSubjectCN)));
-                AddEntry(ref stringB, ED_SIGNING_CERT_SERIAL, Uri.EscapeDataString(Util.StringOrEmpty(TimeStampStandalone ? TimeStampCertSerial : SigningCertSerial)));
+                AddEntry(ref entries, ED_SIGNING_CERT_SUBJECT, Uri.EscapeDataString(Util.StringOrEmpty(TimeStampStandalone ? TimeStampCertSubjectCN : SigningCertSubjectCN)));
+                AddEntry(ref entries, ED_SIGNING_CERT_SERIAL, Uri.EscapeDataString(Util.StringOrEmpty(TimeStampStandalone ? TimeStampCertSerial : SigningCertSerial)));
                 // Written without percent-escaping and read back without unescaping, like
                 // OutputHashHex.
-                AddEntry(ref stringB, ED_SIGNING_CERT_ID, Util.StringOrEmpty(SigningCertID));
+                AddEntry(ref entries, ED_SIGNING_CERT_ID, Util.StringOrEmpty(SigningCertID));
                 // Combined flags are written as a comma-separated list of names, which
                 // Enum.TryParse in the loading constructor accepts.
-                AddEntry(ref stringB, ED_SIGNING_CERT_STORAGE, SigningCertStorageType.ToString());
+                AddEntry(ref entries, ED_SIGNING_CERT_STORAGE, SigningCertStorageType.ToString());
                 // No point in escaping this element -- it doesn't take user input
-                var standaloneAttributes = new NameValueCollection();
+                var timestampAttributes = new NameValueCollection();
                 if (TimeStampUsed)
                 {
-                    standaloneAttributes.Add(A_STANDALONETIMESTAMP, TimeStampStandalone.ToString());
+                    timestampAttributes.Add(A_STANDALONETIMESTAMP, TimeStampStandalone.ToString());
                     //No certificate attributes when the timestamp is standalone
                     if (!TimeStampStandalone)
                     {
                         if(TimeStampCertSubjectCN != null)
                         {
-                            standaloneAttributes.Add(A_SUBJECT, TimeStampCertSubjectCN);
+                            timestampAttributes.Add(A_SUBJECT, TimeStampCertSubjectCN);
                         }
                         if(TimeStampCertSerial != null)
                         {
-                            standaloneAttributes.Add(A_SERIAL, TimeStampCertSerial);
+                            timestampAttributes.Add(A_SERIAL, TimeStampCertSerial);
                         }
                     }
                 }
                 // Always written, since "True" or "False" is never empty; the attribute values are
                 // not percent-escaped.
-                AddEntry(ref stringB, ED_SIGNING_CERT_TIMESTAMP, TimeStampUsed.ToString(), standaloneAttributes);
-                AddEntry(ref stringB, ED_SIGNING_CERT_VISUALIZED, Visualized.ToString());
+                AddEntry(ref entries, ED_SIGNING_CERT_TIMESTAMP, TimeStampUsed.ToString(), timestampAttributes);
+                AddEntry(ref entries, ED_SIGNING_CERT_VISUALIZED, Visualized.ToString());
 
-                AddEntry(ref stringB, ED_SIGNING_CERT_SIGTYPE, SigType.ToString());
+                AddEntry(ref entries, ED_SIGNING_CERT_SIGTYPE, SigType.ToString());
                 
-                AddEntry(ref stringB, ED_SIGNING_CERT_REASON, Uri.EscapeDataString(Util.StringOrEmpty(Reason)));
-                AddEntry(ref stringB, ED_SIGNING_CERT_LOCATION, Uri.EscapeDataString(Util.StringOrEmpty(Location)));
-                AddEntry(ref stringB, ED_IDENTITY, Uri.EscapeDataString(Util.StringOrEmpty(Identity)));
+                AddEntry(ref entries, ED_SIGNING_CERT_REASON, Uri.EscapeDataString(Util.StringOrEmpty(Reason)));
+                AddEntry(ref entries, ED_SIGNING_CERT_LOCATION, Uri.EscapeDataString(Util.StringOrEmpty(Location)));
+                AddEntry(ref entries, ED_IDENTITY, Uri.EscapeDataString(Util.StringOrEmpty(Identity)));
 
-                AddEntry(ref stringB, ED_OUTPUT_HASH, OutputHashHex);
+                AddEntry(ref entries, ED_OUTPUT_HASH, OutputHashHex);
                 
-                if (stringB.Length > 0)
+                if (entries.Length > 0)
                 {
                     // The <Records> wrapper gives the fragment the single root XmlDocument.LoadXml
                     // requires. Each record is protected with DPAPI for the current Windows user,
                     // so only that user can read it back.
-                    string encoded = Util.Protect($"<Records>{stringB.ToString()}</Records>", string.Empty, DataProtectionScope.CurrentUser);
+                    string encoded = Util.Protect($"<Records>{entries.ToString()}</Records>", string.Empty, DataProtectionScope.CurrentUser);
                     //Let's always end with an empty line
                     return encoded + Environment.NewLine;
                 }
