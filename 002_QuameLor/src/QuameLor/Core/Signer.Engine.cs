@@ -260,10 +260,10 @@ namespace QuameLor.Core
         /// The EZAK profile: the whole document gets an enveloped XAdES-BES signature with the
         /// job's certificate.
         /// </summary>
-        private static string SignXAdES_EZAK(XAdESSigning s)
+        private static string SignXAdES_EZAK(XAdESSigning job)
         {
-            Logger.Log("XAdES EZAK: " + Util.StringValueOrNullStr(s?.InputFile), Logger.Verbosity.DEFAULT);
-            var enveloped = new XAdESSigning(s.InputFile, s.SigningCertificate, CustomUrlScheme.WebAPI.WebAPISignData.e_XAdESType.Enveloped);
+            Logger.Log("XAdES EZAK: " + Util.StringValueOrNullStr(job?.InputFile), Logger.Verbosity.DEFAULT);
+            var enveloped = new XAdESSigning(job.InputFile, job.SigningCertificate, CustomUrlScheme.WebAPI.WebAPISignData.e_XAdESType.Enveloped);
             return SignXAdES(enveloped, new SignatureProperties());
         }
 
@@ -631,7 +631,7 @@ namespace QuameLor.Core
                 PdfSigner.ServerSigningData = serverSigning;
 
                 IsSigningInProgress = true;
-                int ret = PdfSigner.Sign(PdfSignatureInfo, ref TsaInfo);
+                int signCode = PdfSigner.Sign(PdfSignatureInfo, ref TsaInfo);
                 IsSigningInProgress = false;
 
                 if (serverSigning.Failure != null)
@@ -641,24 +641,24 @@ namespace QuameLor.Core
                     return Finish(result, serverSigning.FailureCode, null);
                 }
 
-                if (ret != SignPDF.ERR_OK)
+                if (signCode != SignPDF.ERR_OK)
                 {
                     RetryCount = (int)TsaInfo.dwHTTP_status;
-                    Logger.Log(string.Format("SignPDF: Sign() returned {0}, TSA HTTP status {1}: {2}", ret, TsaInfo.dwHTTP_status, PdfSigner.LastErrorMessage), Logger.Verbosity.DEFAULT);
-                    if (ret == SignPDF.ERR_ADDING_TIMESTAMP && TsaInfo.dwHTTP_status == 401)
+                    Logger.Log(string.Format("SignPDF: Sign() returned {0}, TSA HTTP status {1}: {2}", signCode, TsaInfo.dwHTTP_status, PdfSigner.LastErrorMessage), Logger.Verbosity.DEFAULT);
+                    if (signCode == SignPDF.ERR_ADDING_TIMESTAMP && TsaInfo.dwHTTP_status == 401)
                         SetErrorText(Resources.Error_Sign_TSAUnauthorized);
-                    else if (ret == SignPDF.ERR_ADDING_TIMESTAMP && TsaInfo.dwHTTP_status == 402)
+                    else if (signCode == SignPDF.ERR_ADDING_TIMESTAMP && TsaInfo.dwHTTP_status == 402)
                         SetErrorText(Resources.Error_Sign_EmptyCartridge);
-                    else if (ret == SignPDF.ERR_ADDING_TIMESTAMP && TsaInfo.dwHTTP_status == 404)
+                    else if (signCode == SignPDF.ERR_ADDING_TIMESTAMP && TsaInfo.dwHTTP_status == 404)
                         SetErrorText(Resources.Error_Sign_TSANotFound);
                     else
                         SetErrorText(PdfSigner.LastErrorMessage);
 
-                    fieldInRotationRejected = ret == SignPDF.ERR_PLACE_SIGNATURE
+                    fieldInRotationRejected = signCode == SignPDF.ERR_PLACE_SIGNATURE
                         && SigProps.DisplayRotation != pdftron.PDF.Page.Rotate.e_0
                         && !string.IsNullOrEmpty(SigProps.EmptySignatureFieldName);
                     result.RecoverableError = fieldInRotationRejected;
-                    return Finish(result, ret, null);
+                    return Finish(result, signCode, null);
                 }
 
                 if (!PdfSigner.Save(saveAs))
