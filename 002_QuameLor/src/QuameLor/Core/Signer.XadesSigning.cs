@@ -238,10 +238,10 @@ namespace QuameLor.Core
                                         if (attributes != null)
                                             for (var i = 0; i < attributes.Count; i++)
                                             {
-                                                var nd = attributes[i];
-                                                if (("http://uis.302.gov.by/213").EqualsIgnoreCase(nd.NodeValue))
+                                                var attribute = attributes[i];
+                                                if (("http://uis.302.gov.by/213").EqualsIgnoreCase(attribute.NodeValue))
                                                 {
-                                                    ds = nd.LocalName;
+                                                    ds = attribute.LocalName;
                                                     Logger.Log("Namespace prefix = " + Util.StringValueOrNullStr(ds), Logger.Verbosity.DEFAULT);
                                                     break;
                                                 }
@@ -327,14 +327,14 @@ namespace QuameLor.Core
                                         else
                                         {
                                             Logger.Log("Adding XPath chain for enveloped xAdES", Logger.Verbosity.DEFAULT);
-                                            TElXMLXPathFilter2Transform xPathF = new TElXMLXPathFilter2Transform();
+                                            TElXMLXPathFilter2Transform xPathFilter = new TElXMLXPathFilter2Transform();
                                             TElXMLXPathFilterItem item = new TElXMLXPathFilterItem()
                                             {
                                                 Filter = 2, XPath = "//" + ds + ":Signature"
                                             };
-                                            int next = xPathF.Add(item);
+                                            int next = xPathFilter.Add(item);
 
-                                            int index = Ref.TransformChain.Add(xPathF);
+                                            int index = Ref.TransformChain.Add(xPathFilter);
                                         }
                                     }
 
@@ -351,13 +351,13 @@ namespace QuameLor.Core
                                     Ref.ID = "SDScontainer_" + Guid.NewGuid().ToString();
                                     if (Signer.SignatureType == XmlSignatureTypeEnveloped)
                                     {
-                                        TElXMLXPathFilter2Transform xPathF = new TElXMLXPathFilter2Transform();
+                                        TElXMLXPathFilter2Transform xPathFilter = new TElXMLXPathFilter2Transform();
                                         TElXMLXPathFilterItem item = new TElXMLXPathFilterItem()
                                         {
                                             Filter = 2, XPath = ".//ds:Signature"
                                         };
-                                        int next = xPathF.Add(item);
-                                        int index = Ref.TransformChain.Add(xPathF);
+                                        int next = xPathFilter.Add(item);
+                                        int index = Ref.TransformChain.Add(xPathFilter);
                                     }
 
                                     int M = Ref.TransformChain.Add(new TElXMLC14NTransform());
@@ -464,10 +464,10 @@ namespace QuameLor.Core
                                 {
                                     // CSUIS places the signature at the first existing Signature
                                     // element when there is one, and otherwise at the signed node.
-                                    var firstChild = XMLDOMDocument.FindNode(ds + ":Signature", true);
-                                    if (firstChild != null)
+                                    var existingSignature = XMLDOMDocument.FindNode(ds + ":Signature", true);
+                                    if (existingSignature != null)
                                     {
-                                        SignaturePlaceholder = firstChild;
+                                        SignaturePlaceholder = existingSignature;
                                     }
                                 }
                                 else
