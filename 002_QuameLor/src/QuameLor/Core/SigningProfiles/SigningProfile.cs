@@ -284,11 +284,11 @@ namespace QuameLor.Core.SigningProfiles
                 // GetElementsByTagName searches all descendants. The flag depends only on the
                 // element being present, never on its content. ToXml writes it as an empty marker
                 // element.
-                XmlNodeList nl = el.GetElementsByTagName(NODE_DEFAULT);
-                this.IsDefault = (nl != null && nl.Count > 0);
+                XmlNodeList nodes = el.GetElementsByTagName(NODE_DEFAULT);
+                this.IsDefault = (nodes != null && nodes.Count > 0);
 
-                nl = el.GetElementsByTagName(NODE_READONLY);
-                this.ReadOnly = (nl != null && nl.Count > 0);
+                nodes = el.GetElementsByTagName(NODE_READONLY);
+                this.ReadOnly = (nodes != null && nodes.Count > 0);
 
 
                 // Reason and Location placed directly under the profile element take precedence
@@ -315,13 +315,13 @@ namespace QuameLor.Core.SigningProfiles
                 // standalone timestamp profile if such an element exists. With neither, Type keeps
                 // its default, Signature, and the certificate hash stays null.
                 bool signatureFound = false;
-                nl = el.GetElementsByTagName(NODE_SIGNATURE);
-                if (nl != null)
+                nodes = el.GetElementsByTagName(NODE_SIGNATURE);
+                if (nodes != null)
                 {
-                    if (nl.Count > 0)
+                    if (nodes.Count > 0)
                     {
                         XmlElement el_signature;
-                        if ((el_signature = nl.Item(0) as XmlElement) != null)
+                        if ((el_signature = nodes.Item(0) as XmlElement) != null)
                         {
                             signatureFound = true;
                             this.Type = SigningProfileType.Signature;
@@ -358,17 +358,17 @@ namespace QuameLor.Core.SigningProfiles
                                 Logger.Log($"Obsolete TimeStampNode attribute used - setting AddTimestamp to true");
                                 #endregion
                                 this.NeedsResaving = true;
-                                string val = el_signature.GetAttribute(ATTRIBUTE_PADES);
-                                AddTimeStamp = val != null && val.Equals(bool.TrueString, StringComparison.OrdinalIgnoreCase);
+                                string padesAttribute = el_signature.GetAttribute(ATTRIBUTE_PADES);
+                                AddTimeStamp = padesAttribute != null && padesAttribute.Equals(bool.TrueString, StringComparison.OrdinalIgnoreCase);
                             }
 
-                            nl = el_signature.GetElementsByTagName(NODE_VISUALIZATION);
-                            if (nl != null)
+                            nodes = el_signature.GetElementsByTagName(NODE_VISUALIZATION);
+                            if (nodes != null)
                             {
-                                if (nl.Count > 0)
+                                if (nodes.Count > 0)
                                 {
                                     XmlElement el_visualization;
-                                    if ((el_visualization = nl.Item(0) as XmlElement) != null)
+                                    if ((el_visualization = nodes.Item(0) as XmlElement) != null)
                                     {
                                         var use = el_visualization.GetAttribute(ATTRIBUTE_USE);
 
@@ -384,13 +384,13 @@ namespace QuameLor.Core.SigningProfiles
                                         }
 
                                         //Read Image
-                                        nl = el_visualization.GetElementsByTagName(NODE_IMAGE);
-                                        if (nl != null)
+                                        nodes = el_visualization.GetElementsByTagName(NODE_IMAGE);
+                                        if (nodes != null)
                                         {
-                                            if (nl.Count > 0)
+                                            if (nodes.Count > 0)
                                             {
                                                 XmlElement el_image;
-                                                if ((el_image = nl[0] as XmlElement) != null)
+                                                if ((el_image = nodes[0] as XmlElement) != null)
                                                 {
                                                     use = el_image.GetAttribute(ATTRIBUTE_USE);
 
@@ -425,13 +425,13 @@ namespace QuameLor.Core.SigningProfiles
                                         }
 
                                         //Read Header
-                                        nl = el_visualization.GetElementsByTagName(NODE_HEADER);
-                                        if (nl != null)
+                                        nodes = el_visualization.GetElementsByTagName(NODE_HEADER);
+                                        if (nodes != null)
                                         {
-                                            if (nl.Count > 0)
+                                            if (nodes.Count > 0)
                                             {
                                                 XmlElement el_header;
-                                                if ((el_header = nl[0] as XmlElement) != null)
+                                                if ((el_header = nodes[0] as XmlElement) != null)
                                                 {
                                                     use = el_header.GetAttribute(ATTRIBUTE_USE);
 
@@ -449,13 +449,13 @@ namespace QuameLor.Core.SigningProfiles
                                         }
 
                                         //Read Text
-                                        nl = el_visualization.GetElementsByTagName(NODE_TEXT);
-                                        if (nl != null)
+                                        nodes = el_visualization.GetElementsByTagName(NODE_TEXT);
+                                        if (nodes != null)
                                         {
-                                            if (nl.Count > 0)
+                                            if (nodes.Count > 0)
                                             {
                                                 XmlElement el_text;
-                                                if ((el_text = nl[0] as XmlElement) != null)
+                                                if ((el_text = nodes[0] as XmlElement) != null)
                                                 {
                                                     use = el_text.GetAttribute(ATTRIBUTE_USE);
 
@@ -475,13 +475,13 @@ namespace QuameLor.Core.SigningProfiles
                                 }
                             }
 
-                            nl = el_signature.GetElementsByTagName(NODE_TIMESTAMP);
-                            if (nl != null)
+                            nodes = el_signature.GetElementsByTagName(NODE_TIMESTAMP);
+                            if (nodes != null)
                             {
-                                if (nl.Count > 0)
+                                if (nodes.Count > 0)
                                 {
                                     XmlElement el_timestamp;
-                                    if ((el_timestamp = nl.Item(0) as XmlElement) != null)
+                                    if ((el_timestamp = nodes.Item(0) as XmlElement) != null)
                                     {
                                         string timestamp = el_timestamp.GetAttribute(ATTRIBUTE_USE);
 
@@ -498,13 +498,13 @@ namespace QuameLor.Core.SigningProfiles
                             // it takes the first Reason inside Signature.
                             if (!addedDateReasonNode)
                             {
-                                nl = el_signature.GetElementsByTagName(NODE_REASON);
-                                if (nl != null)
+                                nodes = el_signature.GetElementsByTagName(NODE_REASON);
+                                if (nodes != null)
                                 {
-                                    if (nl.Count > 0)
+                                    if (nodes.Count > 0)
                                     {
                                         XmlElement el_reason;
-                                        if ((el_reason = nl.Item(0) as XmlElement) != null)
+                                        if ((el_reason = nodes.Item(0) as XmlElement) != null)
                                         {
                                             this.Reason = el_reason.InnerText;
                                         }
@@ -515,9 +515,9 @@ namespace QuameLor.Core.SigningProfiles
                             {
                                 // This search covers the whole profile element, not only
                                 // Signature.
-                                nl = el.GetElementsByTagName(NODE_LOCATION);
+                                nodes = el.GetElementsByTagName(NODE_LOCATION);
                                 XmlElement el_location;
-                                if (nl != null && nl.Count > 0 && (el_location = nl.Item(0) as XmlElement) != null)
+                                if (nodes != null && nodes.Count > 0 && (el_location = nodes.Item(0) as XmlElement) != null)
                                 {
                                     this.Location = el_location.InnerText;
                                 }
@@ -530,13 +530,13 @@ namespace QuameLor.Core.SigningProfiles
                 // it, so this value is set again on every load.
                 if (!signatureFound)
                 {
-                    nl = el.GetElementsByTagName(NODE_STANDALONE_TIMESTAMP);
-                    if (nl != null)
+                    nodes = el.GetElementsByTagName(NODE_STANDALONE_TIMESTAMP);
+                    if (nodes != null)
                     {
-                        if (nl.Count > 0)
+                        if (nodes.Count > 0)
                         {
                             XmlElement el_timestamp;
-                            if ((el_timestamp = nl.Item(0) as XmlElement) != null)
+                            if ((el_timestamp = nodes.Item(0) as XmlElement) != null)
                             {
                                 this.Type = SigningProfileType.StandaloneTimeStamp;
                                 this.AddTimeStamp = true;
@@ -632,8 +632,8 @@ namespace QuameLor.Core.SigningProfiles
                     return false; //no cert -> not expiring
                 }
 
-                var diff = certificate.ValidTo.Subtract(System.DateTime.Now);
-                if (diff.TotalDays >= 0 && diff.TotalDays <= CERT_EXPIRATION_DAYS_WARNING_THRESHOLD)
+                var timeToExpiry = certificate.ValidTo.Subtract(System.DateTime.Now);
+                if (timeToExpiry.TotalDays >= 0 && timeToExpiry.TotalDays <= CERT_EXPIRATION_DAYS_WARNING_THRESHOLD)
                 {
                     return true; //expiring soon
                 }
@@ -875,15 +875,15 @@ namespace QuameLor.Core.SigningProfiles
                 if (cvResult != CertValidity.Valid)
                 {
                     string msg;
-                    string sValidity;
+                    string validityDate;
 
                     if (cvResult == CertValidity.NotYetValid)
                     {
-                        sValidity = Certificate.ValidFrom.ToLocalTime().ToString(Properties.Resources.Format_DateTime_atHM);
+                        validityDate = Certificate.ValidFrom.ToLocalTime().ToString(Properties.Resources.Format_DateTime_atHM);
 
                         #region Log
                         Logger.Log(
-                            $@"{nameof(DisplayWarningIfCertificateNotValid)}: {nameof(CertValidity.NotYetValid)}. {nameof(Certificate)}: ""{Util.StringValueOrNullStr(Certificate.SubjectName.CommonName)}"" {nameof(Alias)}: ""{Util.StringValueOrNullStr(Alias)}"". Displaying message window. Valid from: {sValidity}");
+                            $@"{nameof(DisplayWarningIfCertificateNotValid)}: {nameof(CertValidity.NotYetValid)}. {nameof(Certificate)}: ""{Util.StringValueOrNullStr(Certificate.SubjectName.CommonName)}"" {nameof(Alias)}: ""{Util.StringValueOrNullStr(Alias)}"". Displaying message window. Valid from: {validityDate}");
                         #endregion
                         // The format arguments are {0} the common name, {1} the alias and {2} the
                         // validity bound. canChooseOtherProfile selects the wording.
@@ -891,11 +891,11 @@ namespace QuameLor.Core.SigningProfiles
                             canChooseOtherProfile
                                 ? QuameLor.Core.Properties.Resources.Warning_SigningProfile_CertificateNotYetValid_OtherProfile
                                 : QuameLor.Core.Properties.Resources.Warning_SigningProfile_CertificateNotYetValid_OtherCert,
-                            Certificate.SubjectName.CommonName, Alias, sValidity);
+                            Certificate.SubjectName.CommonName, Alias, validityDate);
                     }
                     else
                     {
-                        sValidity = Certificate.ValidTo.ToLocalTime().ToString(Properties.Resources.Format_DateTime_atHM);
+                        validityDate = Certificate.ValidTo.ToLocalTime().ToString(Properties.Resources.Format_DateTime_atHM);
 
                         #region Log
                         Logger.Log(
@@ -905,7 +905,7 @@ namespace QuameLor.Core.SigningProfiles
                         msg = string.Format(canChooseOtherProfile
                                 ? QuameLor.Core.Properties.Resources.Warning_SigningProfile_CertificateExpired_OtherProfile
                                 : QuameLor.Core.Properties.Resources.Warning_SigningProfile_CertificateExpired_OtherCert,
-                            Certificate.SubjectName.CommonName, Alias, sValidity);
+                            Certificate.SubjectName.CommonName, Alias, validityDate);
                     }
 
                     DialogResult dr = Util.ShowMessage(parent, msg,
@@ -1368,14 +1368,14 @@ namespace QuameLor.Core.SigningProfiles
                             // The cursor is changed only when the parent is a Form. From a worker
                             // thread the change goes through Invoke, because the control belongs
                             // to the UI thread.
-                            Form foForm = errorParentWindow as Form;
+                            Form errorForm = errorParentWindow as Form;
 
-                            if (foForm != null)
+                            if (errorForm != null)
                             {
-                                if (foForm.InvokeRequired)
-                                    foForm.Invoke(new MethodInvoker(delegate () { foForm.Cursor = Cursors.WaitCursor; }));
+                                if (errorForm.InvokeRequired)
+                                    errorForm.Invoke(new MethodInvoker(delegate () { errorForm.Cursor = Cursors.WaitCursor; }));
                                 else
-                                    foForm.Cursor = Cursors.WaitCursor;
+                                    errorForm.Cursor = Cursors.WaitCursor;
                             }
 
                             // The first certificate in the returned storage is used. A null or
@@ -1392,12 +1392,12 @@ namespace QuameLor.Core.SigningProfiles
                                 }
                             }
 
-                            if (foForm != null)
+                            if (errorForm != null)
                             {
-                                if (foForm.InvokeRequired)
-                                    foForm.Invoke(new MethodInvoker(delegate () { foForm.Cursor = Cursors.Default; }));
+                                if (errorForm.InvokeRequired)
+                                    errorForm.Invoke(new MethodInvoker(delegate () { errorForm.Cursor = Cursors.Default; }));
                                 else
-                                    foForm.Cursor = Cursors.Default;
+                                    errorForm.Cursor = Cursors.Default;
                             }
 
                             if (this.Certificate != null)
@@ -1656,10 +1656,10 @@ namespace QuameLor.Core.SigningProfiles
                 {
                     this.LogExceptionToFile(e.ToString());
 
-                    if (e is SigningProfileDataException spde)
+                    if (e is SigningProfileDataException dataException)
                     {
                         msgHandler?.Invoke(MessageType.Error,
-                            Properties.Resources.Error_SigningProfile_DownloadingImageFailure, spde);
+                            Properties.Resources.Error_SigningProfile_DownloadingImageFailure, dataException);
                     }
                     else
                     {
@@ -1676,10 +1676,10 @@ namespace QuameLor.Core.SigningProfiles
                         Logger.Log($"{nameof(SigningProfile)}.{nameof(DownloadSignatureImageAsync)}() downloading image from \"{OriginalSignatureImagePath}\"");
                         #endregion
 
-                        FormWithWait fww = parentForm as FormWithWait;
-                        if (fww != null)
+                        FormWithWait waitingForm = parentForm as FormWithWait;
+                        if (waitingForm != null)
                         {
-                            fww.BeginWaiting(Properties.Resources.Message_Wait_SigningProfile_DownloadingImage,
+                            waitingForm.BeginWaiting(Properties.Resources.Message_Wait_SigningProfile_DownloadingImage,
                                 false, null);
                         }
 
@@ -1737,10 +1737,10 @@ namespace QuameLor.Core.SigningProfiles
                     {
                         // Ending the wait in finally closes it on failure too. It was started only
                         // for a FormWithWait parent.
-                        FormWithWait fww = parentForm as FormWithWait;
-                        if (fww != null)
+                        FormWithWait waitingForm = parentForm as FormWithWait;
+                        if (waitingForm != null)
                         {
-                            fww.EndWaiting();
+                            waitingForm.EndWaiting();
                         }
                     }
                 }
