@@ -92,10 +92,10 @@ namespace QuameLor.Core
 								break;
 							if (line.StartsWith("URL=")) // pokud je další index 'url', tak od něho chci získat adresu
 							{
-								var url2 = line.Substring(4).Trim();
-								if (String.IsNullOrEmpty(url2))
+								var downloadUrl = line.Substring(4).Trim();
+								if (String.IsNullOrEmpty(downloadUrl))
 									break;
-								result.DownloadUrl = url2;
+								result.DownloadUrl = downloadUrl;
 								break;
 							}
 							Logger.Log("download URL not found", Logger.Verbosity.DEFAULT);
@@ -133,7 +133,7 @@ namespace QuameLor.Core
 						var response = request.GetResponse();
 						if (response?.Headers != null)
 						{
-							var l = Int64.TryParse(response.Headers.Get("Content-Length"), out result.InstallerSize);
+							var sizeParsed = Int64.TryParse(response.Headers.Get("Content-Length"), out result.InstallerSize);
 						}
 						response.Close();
 					}
@@ -370,8 +370,8 @@ namespace QuameLor.Core
 					result = memoryStream.ToArray();
 					Logger.Log($"[Util::DownloadFromUrl] {(result == null ? 0 : result.Length)} bytes downloaded from url='{url}'", Logger.Verbosity.DEFAULT);
 					// Only the first 20 bytes at most are logged.
-					int log_len = Math.Min(20, result.Length);
-					Logger.Log($"[Util::DownloadFromUrl] data ({log_len}) = {BitConverter.ToString(result, 0, log_len)}", Logger.Verbosity.DEFAULT);
+					int loggedLength = Math.Min(20, result.Length);
+					Logger.Log($"[Util::DownloadFromUrl] data ({loggedLength}) = {BitConverter.ToString(result, 0, loggedLength)}", Logger.Verbosity.DEFAULT);
 				}
 			}
 
@@ -404,25 +404,25 @@ namespace QuameLor.Core
 		/// <summary>
 		/// Rozseká zadaný řetězec na pole stringů o velikosti bloku, pokud poslední blok obsahuje menší počet znaků, je doplněn jenom zbylými znaky
 		/// </summary>
-		/// <param name="what"></param>
+		/// <param name="text"></param>
 		/// <param name="blockLen"></param>
 		/// <returns></returns>
-		public static string[] PadToLines(String what, int blockLen)
+		public static string[] PadToLines(String text, int blockLen)
 		{
 			// Empty input gives an empty array. Example: "abcdefg" with blockLen 3 gives "abc",
 			// "def", "g".
-			var list = new List<String>();
+			var lines = new List<String>();
 			int start = 0;
-			int end = Math.Min(blockLen, what.Length);
-			int len = what.Length;
+			int end = Math.Min(blockLen, text.Length);
+			int len = text.Length;
 			while (start < len)
 			{
-				String block = what.Substring(start, end - start);
-				list.Add(block);
+				String block = text.Substring(start, end - start);
+				lines.Add(block);
 				start += block.Length;
 				end = Math.Min(end + blockLen, len);
 			}
-			return list.ToArray();
+			return lines.ToArray();
 		}
 
 		/// <summary>
@@ -434,20 +434,20 @@ namespace QuameLor.Core
 		{
 			// Eight digits are read as AARRGGBB and six as RRGGBB with alpha 255. Example:
 			// "#80FF0000" gives A=128, R=255, G=0, B=0. Any other length throws ArgumentException.
-			String _hex = hex.ToLower();
+			String hexDigits = hex.ToLower();
 			// odstraní počáteční "#"
-			if (_hex.StartsWith("#"))
-				_hex = _hex.Substring(1);
+			if (hexDigits.StartsWith("#"))
+				hexDigits = hexDigits.Substring(1);
 			// kontroluje délku HEXu		
-			if (_hex.Length != 6 && _hex.Length != 8)
+			if (hexDigits.Length != 6 && hexDigits.Length != 8)
 				throw new ArgumentException();
 
 			// pokud je ve vstupu hodnota acorGB, doplní alfa
 			short a;
 			int idx = 0;
-			if (_hex.Length == 8)
+			if (hexDigits.Length == 8)
 			{
-				a = Int16.Parse(_hex.Substring(idx, 2), System.Globalization.NumberStyles.HexNumber);
+				a = Int16.Parse(hexDigits.Substring(idx, 2), System.Globalization.NumberStyles.HexNumber);
 				idx += 2;
 			}
 			else
@@ -455,9 +455,9 @@ namespace QuameLor.Core
 				a = 255;
 			}
 
-			short r = Int16.Parse(_hex.Substring(idx, 2), System.Globalization.NumberStyles.HexNumber);
-			short g = Int16.Parse(_hex.Substring(idx + 2, 2), System.Globalization.NumberStyles.HexNumber);
-			short b = Int16.Parse(_hex.Substring(idx + 4, 2), System.Globalization.NumberStyles.HexNumber);
+			short r = Int16.Parse(hexDigits.Substring(idx, 2), System.Globalization.NumberStyles.HexNumber);
+			short g = Int16.Parse(hexDigits.Substring(idx + 2, 2), System.Globalization.NumberStyles.HexNumber);
+			short b = Int16.Parse(hexDigits.Substring(idx + 4, 2), System.Globalization.NumberStyles.HexNumber);
 
 			return Color.FromArgb(a, r, g, b);
 		}
@@ -533,7 +533,7 @@ namespace QuameLor.Core
 			if (!String.IsNullOrEmpty(dn))
 			{
 				var tripletBuilder = new StringBuilder();
-				String str = null;
+				String triplet = null;
 				bool isQuotedData = false;
 				for (int i = 0; i < dn.Length; i++)
 				{
@@ -574,10 +574,10 @@ namespace QuameLor.Core
 
 							// delimiter in quoted data is legal and is kept as data
 							case var d when d == delimiter && !isQuotedData:
-								str = tripletBuilder.ToString();
-								if (!String.IsNullOrWhiteSpace(str))
+								triplet = tripletBuilder.ToString();
+								if (!String.IsNullOrWhiteSpace(triplet))
 								{
-									result.Add(str.Trim());
+									result.Add(triplet.Trim());
 								}
 								tripletBuilder.Clear();
 								break;
@@ -596,10 +596,10 @@ namespace QuameLor.Core
 						Logger.Log($"[Util.SplitDNString] Exception {ex}", Logger.Verbosity.DEFAULT);
 					}
 				}
-				str = tripletBuilder.ToString();
-				if (!String.IsNullOrWhiteSpace(str))
+				triplet = tripletBuilder.ToString();
+				if (!String.IsNullOrWhiteSpace(triplet))
 				{
-					result.Add(str.Trim());
+					result.Add(triplet.Trim());
 				}
 				tripletBuilder.Clear();
 			}
@@ -646,15 +646,15 @@ namespace QuameLor.Core
 						try
 						{
 							var name = dnValue.Substring(0, eqIndex);
-							var val = dnValue.Substring(eqIndex + 1);
+							var value = dnValue.Substring(eqIndex + 1);
 							if (allowMultipleValuesConcatenation)
 							{
-								if (result.TryGetValue(name, out var prev_val))
+								if (result.TryGetValue(name, out var previousValue))
 								{
-									val = $"{prev_val}{multipleValuesDelimiter}{val}";
+									value = $"{previousValue}{multipleValuesDelimiter}{value}";
 								}
 							}
-							result[name] = val;
+							result[name] = value;
 						}
 						catch (Exception ex)
 						{
