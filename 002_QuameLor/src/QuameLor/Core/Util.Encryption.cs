@@ -29,34 +29,34 @@ namespace QuameLor.Core
             byte[] result;
             try
             {
-                List<byte> list = new List<byte>();
-                byte[] array = new byte[0];
-                byte[] array2 = new byte[dataToEncrypt.Length + ((publicSalt == null) ? 0 : publicSalt.Length)];
-                Array.Copy(dataToEncrypt, 0, array2, 0, dataToEncrypt.Length);
+                List<byte> derivedBytes = new List<byte>();
+                byte[] hash = new byte[0];
+                byte[] hashInput = new byte[dataToEncrypt.Length + ((publicSalt == null) ? 0 : publicSalt.Length)];
+                Array.Copy(dataToEncrypt, 0, hashInput, 0, dataToEncrypt.Length);
                 if (publicSalt != null)
                 {
-                    Array.Copy(publicSalt, 0, array2, dataToEncrypt.Length, publicSalt.Length);
+                    Array.Copy(publicSalt, 0, hashInput, dataToEncrypt.Length, publicSalt.Length);
                 }
                 var disposableSHA1 = SHA1.Create();
-                array = disposableSHA1.ComputeHash(array2);
-                    list.AddRange(array);
-                while (list.Count < 32)
+                hash = disposableSHA1.ComputeHash(hashInput);
+                    derivedBytes.AddRange(hash);
+                while (derivedBytes.Count < 32)
                 {
-                    array2 = new byte[array.Length + dataToEncrypt.Length + ((publicSalt == null) ? 0 : publicSalt.Length)];
-                    Array.Copy(array, 0, array2, 0, array.Length);
-                    Array.Copy(dataToEncrypt, 0, array2, array.Length, dataToEncrypt.Length);
+                    hashInput = new byte[hash.Length + dataToEncrypt.Length + ((publicSalt == null) ? 0 : publicSalt.Length)];
+                    Array.Copy(hash, 0, hashInput, 0, hash.Length);
+                    Array.Copy(dataToEncrypt, 0, hashInput, hash.Length, dataToEncrypt.Length);
                     if (publicSalt != null)
                     {
-                        Array.Copy(publicSalt, 0, array2, array.Length + dataToEncrypt.Length, publicSalt.Length);
+                        Array.Copy(publicSalt, 0, hashInput, hash.Length + dataToEncrypt.Length, publicSalt.Length);
                     }
-                    array = disposableSHA1.ComputeHash(array2);
+                    hash = disposableSHA1.ComputeHash(hashInput);
                     for (int i = 1; i < iterationCount; i++)
                     {
-                        array = disposableSHA1.ComputeHash(array);
+                        hash = disposableSHA1.ComputeHash(hash);
                     }
-                    list.AddRange(array);
+                    derivedBytes.AddRange(hash);
                 }
-                result = list.GetRange(0, 32).ToArray();
+                result = derivedBytes.GetRange(0, 32).ToArray();
             }
             catch (Exception ex)
             {
@@ -95,14 +95,14 @@ namespace QuameLor.Core
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
-                byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
-                byte[] array = new  SHA256CryptoServiceProvider().ComputeHash(keyData ?? Util.DefaultKeyData);
-                Array.Resize<byte>(ref array, 24);
+                byte[] plainBytes = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
+                byte[] tripleDesKey = new  SHA256CryptoServiceProvider().ComputeHash(keyData ?? Util.DefaultKeyData);
+                Array.Resize<byte>(ref tripleDesKey, 24);
                 byte[] iv;
-                byte[] array2 = Util.Encrypt3DES(data2, array, out iv, out errorCode);
+                byte[] cipherBytes = Util.Encrypt3DES(plainBytes, tripleDesKey, out iv, out errorCode);
                 if (errorCode == RetCodes.OK)
                 {
-                    return new CompoundString(array2, iv).ToString();
+                    return new CompoundString(cipherBytes, iv).ToString();
                 }
                 return null;
             }
@@ -128,20 +128,20 @@ namespace QuameLor.Core
             {
                 return null;
             }
-            byte[] array = new  SHA256CryptoServiceProvider().ComputeHash(key ?? Util.DefaultKeyData);
-            Array.Resize<byte>(ref array, 24);
+            byte[] tripleDesKey = new  SHA256CryptoServiceProvider().ComputeHash(key ?? Util.DefaultKeyData);
+            Array.Resize<byte>(ref tripleDesKey, 24);
             byte[] iv;
             RetCodes retCodes;
-            byte[] array2 = Encrypt3DES(data, array, out iv, out retCodes);
+            byte[] cipherBytes = Encrypt3DES(data, tripleDesKey, out iv, out retCodes);
             if (retCodes == RetCodes.OK)
             {
-                List<byte> list = new List<byte>();
+                List<byte> cipherData = new List<byte>();
                 if (useKeyVersionAsFirstCipherByte)
                 {
-                    list.Add((byte)keyVersion);
+                    cipherData.Add((byte)keyVersion);
                 }
-                list.AddRange(array2);
-                return new CompoundString(list.ToArray(), iv).ToString();
+                cipherData.AddRange(cipherBytes);
+                return new CompoundString(cipherData.ToArray(), iv).ToString();
             }
             return null;
         }
@@ -195,12 +195,12 @@ namespace QuameLor.Core
         {
             try
             {
-                byte[] array = Util.Decrypt3DESCompoundToBytes(base64CompoundData, keyData, bRethrowException, out errorCode);
+                byte[] plainBytes = Util.Decrypt3DESCompoundToBytes(base64CompoundData, keyData, bRethrowException, out errorCode);
                 if (bOutputInBase64)
                 {
-                    return Convert.ToBase64String(array);
+                    return Convert.ToBase64String(plainBytes);
                 }
-                return System.Text.Encoding.UTF8.GetString(array);
+                return System.Text.Encoding.UTF8.GetString(plainBytes);
             }
             catch (Exception ex)
             {
@@ -230,13 +230,13 @@ namespace QuameLor.Core
                 }
                 else
                 {
-                    byte[] array =new  SHA256CryptoServiceProvider().ComputeHash(keyData ?? Util.DefaultKeyData);
-                    Array.Resize<byte>(ref array, 24);
-                    string[] array2 = base64CompoundData.Split(new char[]
+                    byte[] tripleDesKey =new  SHA256CryptoServiceProvider().ComputeHash(keyData ?? Util.DefaultKeyData);
+                    Array.Resize<byte>(ref tripleDesKey, 24);
+                    string[] parts = base64CompoundData.Split(new char[]
                     {
                         '|'
                     }, StringSplitOptions.RemoveEmptyEntries);
-                    if (array2.Length == 0)
+                    if (parts.Length == 0)
                     {
                         Logger.Log("No data in base64CompoundData after split", Logger.Verbosity.DEFAULT);
                         errorCode = RetCodes.InvalidFormat;
@@ -244,12 +244,12 @@ namespace QuameLor.Core
                     }
                     else
                     {
-                        byte[] data = Convert.FromBase64String(array2[0]);
+                        byte[] data = Convert.FromBase64String(parts[0]);
                         byte[] iv;
-                        if (array2.Length > 1)
+                        if (parts.Length > 1)
                         {
-                            iv = Convert.FromBase64String(array2[1]);
-                            result = Util.Decrypt3DES(data, array, iv, bRethrowException, out errorCode);
+                            iv = Convert.FromBase64String(parts[1]);
+                            result = Util.Decrypt3DES(data, tripleDesKey, iv, bRethrowException, out errorCode);
                         }
                         else
                         {
@@ -325,22 +325,22 @@ namespace QuameLor.Core
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
-                string[] array = base64CompoundData.Split(new char[]
+                string[] parts = base64CompoundData.Split(new char[]
                 {
                     '|'
                 });
-                if (array.Length < 2)
+                if (parts.Length < 2)
                 {
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
                 //LTD Code: Must base 64 convert first.
-                byte[] sourceArray = Convert.FromBase64String(array[0]);
-                byte b = sourceArray[0];
-                byte[] array2 = new byte[(sourceArray.Length - 1)];
-                Array.Copy(sourceArray, 1, array2, 0, sourceArray.Length - 1);
+                byte[] versionedCipherBytes = Convert.FromBase64String(parts[0]);
+                byte keyVersion = versionedCipherBytes[0];
+                byte[] cipherBytes = new byte[(versionedCipherBytes.Length - 1)];
+                Array.Copy(versionedCipherBytes, 1, cipherBytes, 0, versionedCipherBytes.Length - 1);
 
-                byte[] key = GetKeyForVersion(b);
+                byte[] key = GetKeyForVersion(keyVersion);
                 if (key == null)
                 {
                     errorCode = RetCodes.DecryptionError;
@@ -348,8 +348,8 @@ namespace QuameLor.Core
                 }
                 byte[] keyData = new  SHA256CryptoServiceProvider().ComputeHash(key);
                 Array.Resize<byte>(ref keyData, 24);
-                byte[] iv = Convert.FromBase64String(array[1]);
-                return Util.Decrypt3DES(array2, keyData, iv, bRethrowException, out errorCode);
+                byte[] iv = Convert.FromBase64String(parts[1]);
+                return Util.Decrypt3DES(cipherBytes, keyData, iv, bRethrowException, out errorCode);
             }
             catch (Exception ex)
             {
@@ -376,12 +376,12 @@ namespace QuameLor.Core
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
-                byte[] data2 = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
+                byte[] plainBytes = bInputInBase64 ? Convert.FromBase64String(data) : System.Text.Encoding.UTF8.GetBytes(data);
                 byte[] iv;
-                byte[] array = Util.EncryptAES(data2, keyData, out iv, out errorCode);
+                byte[] cipherBytes = Util.EncryptAES(plainBytes, keyData, out iv, out errorCode);
                 if (errorCode == RetCodes.OK)
                 {
-                    return new CompoundString(array, iv).ToString();
+                    return new CompoundString(cipherBytes, iv).ToString();
                 }
                 return null;
             }
