@@ -210,18 +210,18 @@ namespace QuameLor.Core
         {
             // The count is newlines plus one, so "a\nb" gives 2 and "a\n" also gives 2, counting
             // the empty last line. Empty or null gives 0.
-            int retval = 0;
+            int lineCount = 0;
             if (!string.IsNullOrEmpty(text))
             {
-                retval = 1;
+                lineCount = 1;
                 foreach (char c in text)
                 {
                     if (c.Equals('\n'))
-                        retval++;
+                        lineCount++;
                 }
             }
 
-            return retval;
+            return lineCount;
         }
 
         public static string HidePasswordInRelease(string password)
@@ -395,7 +395,7 @@ namespace QuameLor.Core
 
             try
             {  
-                var countryCode = new RegionInfo(code);
+                var region = new RegionInfo(code);
                 return true;
             }
             catch (Exception e)
@@ -453,17 +453,17 @@ namespace QuameLor.Core
 
         public static string Join(string str1, string str2, string str3, string delimiter = " ")
         {
-            string[] arr = { str1, str2, str3 };
+            string[] parts = { str1, str2, str3 };
             // Null and empty parts are dropped so no doubled delimiters appear. If all parts are
             // empty, the result is "".
-            return string.Join(delimiter, arr.Where(s => !string.IsNullOrEmpty(s)));
+            return string.Join(delimiter, parts.Where(s => !string.IsNullOrEmpty(s)));
         }
 
-        public static bool CouldBeAFilePath(string str)
+        public static bool CouldBeAFilePath(string path)
         {
-            if (string.IsNullOrWhiteSpace(str)) return false;
-            if (str.IndexOfAny(Path.GetInvalidPathChars()) != -1) return false; //checks combined path string consisting of dir, backslash, filename
-            if (ExtractFileName(str, true, "").IndexOfAny(Path.GetInvalidFileNameChars()) != -1) return false; //checks filename itself
+            if (string.IsNullOrWhiteSpace(path)) return false;
+            if (path.IndexOfAny(Path.GetInvalidPathChars()) != -1) return false; //checks combined path string consisting of dir, backslash, filename
+            if (ExtractFileName(path, true, "").IndexOfAny(Path.GetInvalidFileNameChars()) != -1) return false; //checks filename itself
             return true;
         }
 
@@ -520,13 +520,13 @@ namespace QuameLor.Core
             return Convert.ToBase64String(File.ReadAllBytes(path));
         }
 
-        public static bool TryDecodeFromBase64ToString(string str, out string result)
+        public static bool TryDecodeFromBase64ToString(string base64, out string result)
         {
             try
             {
                 // Only null input or malformed Base64 returns false. Invalid UTF-8 bytes are
                 // replaced with U+FFFD instead of failing.
-                result = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(str));
+                result = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(base64));
                 return true;
             }
             catch (Exception)
@@ -550,11 +550,11 @@ namespace QuameLor.Core
             if (length > 4)
                 throw new ArgumentException("Only bytes length up to 4 are supported");
 
-            int retval = 0;
+            int result = 0;
             for (int i = 0; i < length; ++i)
-                retval += bytes[offset + i] * (int)Math.Pow(256, length - i - 1);
+                result += bytes[offset + i] * (int)Math.Pow(256, length - i - 1);
 
-            return retval;
+            return result;
         }
 
         /// <summary>
@@ -579,13 +579,13 @@ namespace QuameLor.Core
         public static byte[] SerializeToJsonBytes(Object obj)
         {
             using (var ms = new MemoryStream())
-            using (var sr = new StreamWriter(ms, System.Text.Encoding.UTF8))
-            using (var writer = new JsonTextWriter(sr))
+            using (var streamWriter = new StreamWriter(ms, System.Text.Encoding.UTF8))
+            using (var writer = new JsonTextWriter(streamWriter))
             {
                 JsonSerializer serializer = new JsonSerializer();
                 serializer.Serialize(writer, obj);
                 writer.Flush();
-                sr.Flush();
+                streamWriter.Flush();
                 return ms.ToArray();
             }
         }
@@ -594,8 +594,8 @@ namespace QuameLor.Core
         public static T DeserializeJsonFromBytes<T>(byte[] data)
         {
             using (var ms = new MemoryStream(data))
-            using (var sr = new StreamReader(ms, System.Text.Encoding.UTF8))
-            using (var reader = new JsonTextReader(sr))
+            using (var streamReader = new StreamReader(ms, System.Text.Encoding.UTF8))
+            using (var reader = new JsonTextReader(streamReader))
             {
                 JsonSerializer serializer = new JsonSerializer();
                 return serializer.Deserialize<T>(reader);
@@ -604,7 +604,7 @@ namespace QuameLor.Core
 
         public static List<string> GetQuotedValues(List<string> values)
         {
-            return values.Select(o => "'" + o + "'").ToList();
+            return values.Select(value => "'" + value + "'").ToList();
         }
 
         public static void DisplayNotConnectedWarning(Form parent)
