@@ -87,14 +87,14 @@ namespace QuameLor.Core
       Logger.Indent();
       try
       {
-        byte[] datab = Convert.FromBase64String(data);
+        byte[] protectedBytes = Convert.FromBase64String(data);
         byte[] plain = new byte[1] { 100 };
         try
         {
           // A null-entropy retry lets values that were stored without entropy still be read, and
           // the out flag reports that this happened. A caller can then protect the value again
           // with entropy through ReEncryptInRegistry.
-          plain = ProtectedData.Unprotect(datab, entropy, scope);
+          plain = ProtectedData.Unprotect(protectedBytes, entropy, scope);
         }
         catch (Exception)
         {
@@ -106,7 +106,7 @@ namespace QuameLor.Core
           }
           else
           {
-            plain = ProtectedData.Unprotect(datab, null, scope);
+            plain = ProtectedData.Unprotect(protectedBytes, null, scope);
             bDecodedWithNullEntropy = true;
           }
         }
@@ -194,10 +194,10 @@ namespace QuameLor.Core
       {
         // Only the last extension is removed: "a.tar.gz" becomes "a.tar". A name like ".cfg"
         // becomes empty and falls back to defaultName.
-        int num1 = fileName.LastIndexOf('.');
-        if (num1 > -1)
+        int dotIndex = fileName.LastIndexOf('.');
+        if (dotIndex > -1)
         {
-          fileName = fileName.Substring(0, num1);
+          fileName = fileName.Substring(0, dotIndex);
         }
       }
 
@@ -361,22 +361,22 @@ namespace QuameLor.Core
       {
         // The name is fixed apart from its extension, so each new selection overwrites the
         // previous copy that has the same extension.
-        string rDestFile = GetApplicationDataFolder() + "LastSignature" + Path.GetExtension(selectedImagePath);
+        string destFile = GetApplicationDataFolder() + "LastSignature" + Path.GetExtension(selectedImagePath);
         // File.Copy would fail when copying a file onto itself, so a path that already is the
         // stored copy is returned as it is. The comparison is ordinal, so the same path in a
         // different letter case still goes on to the copy.
-        if (rDestFile.Equals(selectedImagePath))
+        if (destFile.Equals(selectedImagePath))
         {
-          return rDestFile;
+          return destFile;
         }
-        Logger.Log("Copy \"" + selectedImagePath + "\" to \"" + rDestFile, Logger.Verbosity.DEFAULT);
-        System.IO.File.Copy(selectedImagePath, rDestFile, true);
+        Logger.Log("Copy \"" + selectedImagePath + "\" to \"" + destFile, Logger.Verbosity.DEFAULT);
+        System.IO.File.Copy(selectedImagePath, destFile, true);
 
         Logger.Log("Saved", Logger.Verbosity.DEFAULT);
         // This needs Common.UserData to be set, otherwise the exception is logged and rethrown.
-        Common.UserData.SigImagePath = rDestFile;
+        Common.UserData.SigImagePath = destFile;
 
-        return rDestFile;
+        return destFile;
       }
       catch (Exception ex)
       {
@@ -537,26 +537,26 @@ namespace QuameLor.Core
       try
       {
         //Check whether file already exists
-        string retFile = GetTempFolder(true) + GetDefaultSignatureImageName();
+        string imageFile = GetTempFolder(true) + GetDefaultSignatureImageName();
         // A cached temp copy is reused only when it is non-empty, and anything else is rewritten
         // from the embedded resource.
-        if (System.IO.File.Exists(retFile))
+        if (System.IO.File.Exists(imageFile))
         {
-          Logger.Log("GetDefaultSignatureImageFileFromResources()::file already exists: " + retFile, Logger.Verbosity.DEFAULT);
-          FileInfo fi = new FileInfo(retFile);
-          if (fi != null)
+          Logger.Log("GetDefaultSignatureImageFileFromResources()::file already exists: " + imageFile, Logger.Verbosity.DEFAULT);
+          FileInfo fileInfo = new FileInfo(imageFile);
+          if (fileInfo != null)
           {
-            if (fi.Length > 0)
-              return retFile;
+            if (fileInfo.Length > 0)
+              return imageFile;
           }
         }
         Logger.Log("File does not exists...create from resources", Logger.Verbosity.DEFAULT);
 
         //File does not exist, it is not present, or it is empty
-        Directory.CreateDirectory(Path.GetDirectoryName(retFile));
+        Directory.CreateDirectory(Path.GetDirectoryName(imageFile));
         using (Stream imageStream = GetDefaultSignatureImageResourceStream(out var _))
         {
-          using (FileStream fs = System.IO.File.Create(retFile))
+          using (FileStream fs = System.IO.File.Create(imageFile))
           {
             Byte[] content = new Byte[imageStream.Length];
             imageStream.Read(content, 0, content.Length);
@@ -565,8 +565,8 @@ namespace QuameLor.Core
           }
         }
 
-        Logger.Log("Saved temporary image file: " + retFile, Logger.Verbosity.DEFAULT);
-        return retFile;
+        Logger.Log("Saved temporary image file: " + imageFile, Logger.Verbosity.DEFAULT);
+        return imageFile;
       }
       catch (Exception ex)
       {
