@@ -158,21 +158,21 @@ namespace QuameLor.Core
                     errorCode = RetCodes.InvalidParameter;
                     return null;
                 }
-                String retData = null;
-                using (Aes myAes = Aes.Create())
+                String plainText = null;
+                using (Aes aes = Aes.Create())
                 {
-                    myAes.Key = SHA256.Create().ComputeHash(keyData ?? System.Text.Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
-                    myAes.IV = iv;
-                    ICryptoTransform cryptoDecryptor = myAes.CreateDecryptor(myAes.Key, myAes.IV);
+                    aes.Key = SHA256.Create().ComputeHash(keyData ?? System.Text.Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
+                    aes.IV = iv;
+                    ICryptoTransform cryptoDecryptor = aes.CreateDecryptor(aes.Key, aes.IV);
                     using (MemoryStream msDecrypt = new MemoryStream(encryptedBytes))
                     using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, cryptoDecryptor, CryptoStreamMode.Read))
                     using (StreamReader srDecrypt = new StreamReader(csDecrypt))
                     {
-                        retData = srDecrypt.ReadToEnd();
+                        plainText = srDecrypt.ReadToEnd();
                     }
                 }
                 errorCode = RetCodes.OK;
-                return retData;
+                return plainText;
             }
             catch (Exception ex)
             {
@@ -226,7 +226,7 @@ namespace QuameLor.Core
             Logger.Indent(1);
             CheckInitialized();
 
-            bool ret = false;
+            bool removed = false;
             string strTempFolder = "";
 
             try
@@ -261,7 +261,7 @@ namespace QuameLor.Core
 
                 // True also when the folder did not exist or some individual files could not be
                 // deleted.
-                ret = true;
+                removed = true;
             }
             catch (Exception e)
             {
@@ -270,11 +270,11 @@ namespace QuameLor.Core
             finally
             {
                 Logger.Unindent(1);
-                Logger.Log(string.Format("...removed: {0}.", ret), Logger.Verbosity.DEFAULT);
+                Logger.Log(string.Format("...removed: {0}.", removed), Logger.Verbosity.DEFAULT);
 
             }
 
-            return ret;
+            return removed;
         }
 
 
@@ -517,7 +517,7 @@ namespace QuameLor.Core
 				int keyLength = 128;
 				byte[] result = null;
 				
-				Assembly a = Assembly.GetExecutingAssembly();
+				Assembly assembly = Assembly.GetExecutingAssembly();
                 Logger.DebugLog("keysfilename:" + "QuameLor.Core.Properties.Resources.keysfilename");
 
                 using (System.IO.Stream keysStream =  Assembly.GetExecutingAssembly().GetManifestResourceStream("QuameLor.Core.Properties.Resources.keysfilename"))
@@ -605,7 +605,7 @@ namespace QuameLor.Core
                             {
                                 // GetProcessById throws if the parent has already exited. The
                                 // catch below then leaves parentPid at -1.
-                                Process myInfo = Process.GetProcessById((int)(procEntry.th32ParentProcessID));
+                                Process parentProcess = Process.GetProcessById((int)(procEntry.th32ParentProcessID));
                                 break;
                             }
                         }
@@ -687,7 +687,7 @@ namespace QuameLor.Core
             string name = string.IsNullOrWhiteSpace(desiredNameWithoutExtension) ? Path.GetRandomFileName() : desiredNameWithoutExtension;
             // Starts at -1 so the first pre-increment yields 0, which means the bare name with no
             // number suffix.
-            int n = -1;
+            int suffixNumber = -1;
             string candidate;
             string extension = StringOrDefault(desiredExtension, "tmp", EInputStringEmptiness.NullOrWhiteSpace);
             if (!extension.StartsWith(".")) extension = "." + extension;
@@ -698,7 +698,7 @@ namespace QuameLor.Core
             do
                 candidate = folderPath
                             + name
-                            + ((n += 1) == 0 ? "" : n.ToString())
+                            + ((suffixNumber += 1) == 0 ? "" : suffixNumber.ToString())
                             + extension;
             while (File.Exists(candidate));
 
@@ -930,12 +930,12 @@ namespace QuameLor.Core
         }
 
 
-        public static string GetVersionString(Version v)
+        public static string GetVersionString(Version version)
         {
-            if (v == null) return null;
+            if (version == null) return null;
 
-            return v.Major + "." + v.Minor + "." + v.Build + "." +
-                (v.Revision >= 1000 ? "" : "-") + v.Revision;
+            return version.Major + "." + version.Minor + "." + version.Build + "." +
+                (version.Revision >= 1000 ? "" : "-") + version.Revision;
         }
 
 		
@@ -976,9 +976,9 @@ namespace QuameLor.Core
 		}
 
 
-		public static string HideXmlNodeValue(string str, string nodeName)
+		public static string HideXmlNodeValue(string xmlString, string nodeName)
 		{
-			string result = str;
+			string result = xmlString;
 			string startTag = String.Format("<{0}>", nodeName);
 			string endTag = String.Format("</{0}>", nodeName);
 			string tagGap = startTag + "*****" + endTag;
@@ -1204,14 +1204,14 @@ namespace QuameLor.Core
 
                     if (detailed)
                     {
-                        var myUser = ADUser.Get(id);
-                        Logger.Log("DomainName: " + myUser.DomainName);
-                        Logger.Log("ActiveDomainType: " + myUser.ActiveDomainType.ToString());
-                        Logger.Log("My username: " + StringOrEmpty(myUser.Name));
-                        Logger.Log("My SID: " + myUser.SID);
-                        Logger.Log("My GUID: " + StringOrEmpty(myUser.ObjectGuid));
-                        Logger.Log("Immutable ID (GUID encoded in BASE64): " + StringOrEmpty(myUser.ConsistencyGuid));
-                        var innerLog = myUser.InnerLog;
+                        var adUser = ADUser.Get(id);
+                        Logger.Log("DomainName: " + adUser.DomainName);
+                        Logger.Log("ActiveDomainType: " + adUser.ActiveDomainType.ToString());
+                        Logger.Log("My username: " + StringOrEmpty(adUser.Name));
+                        Logger.Log("My SID: " + adUser.SID);
+                        Logger.Log("My GUID: " + StringOrEmpty(adUser.ObjectGuid));
+                        Logger.Log("Immutable ID (GUID encoded in BASE64): " + StringOrEmpty(adUser.ConsistencyGuid));
+                        var innerLog = adUser.InnerLog;
                         if (!string.IsNullOrEmpty(innerLog))
                         {
                             Logger.Log("Inner log: " + innerLog);
@@ -1227,22 +1227,22 @@ namespace QuameLor.Core
 
 
         // File moving helper (since we can't master File.Copy/File.Move etc. to behave decently) ...
-        public static bool Move( string srcFile, string destFile, MoveOptions op)
+        public static bool Move( string srcFile, string destFile, MoveOptions options)
         {
-            Logger.Log(string.Format("Move(src='{0}',dst='{1}',options={2}) ...", srcFile, destFile, op), Logger.Verbosity.DEFAULT);
+            Logger.Log(string.Format("Move(src='{0}',dst='{1}',options={2}) ...", srcFile, destFile, options), Logger.Verbosity.DEFAULT);
             Logger.Indent(1);
 
             try
             {
                 // Returning false here leaves the source in place, and the newer destination stays
                 // untouched.
-                if ((op & MoveOptions.KeepNewerFiles) != 0) //..parameter flag set and..
+                if ((options & MoveOptions.KeepNewerFiles) != 0) //..parameter flag set and..
                 {
                     if (File.Exists(destFile)) //..destination file exists...
                     {
-                        DateTime dtDest = File.GetLastWriteTimeUtc(destFile);
+                        DateTime destWriteTime = File.GetLastWriteTimeUtc(destFile);
 
-                        if (dtDest.CompareTo(File.GetLastWriteTimeUtc(srcFile)) > 0) //..destination file is NEWER than source file..
+                        if (destWriteTime.CompareTo(File.GetLastWriteTimeUtc(srcFile)) > 0) //..destination file is NEWER than source file..
                         {
                             Logger.Log("keeping newer target file '" + destFile + "'...", Logger.Verbosity.DEFAULT);
                             return false;
@@ -1252,7 +1252,7 @@ namespace QuameLor.Core
 
 
                 // Overwrite is the default and is disabled only by FailIfTargetExists.
-                bool overwrite = (op & MoveOptions.FailIfTargetExists) == 0; //..setting flag removes copy-overwrite..
+                bool overwrite = (options & MoveOptions.FailIfTargetExists) == 0; //..setting flag removes copy-overwrite..
 
                 bool setHiddenAtEnd = false;
 
@@ -1264,11 +1264,11 @@ namespace QuameLor.Core
                     try
                     {
                         //..end we are copying..but destination file exists and has a hidden attribute...
-                        FileAttributes faDest = File.GetAttributes(destFile);
-                        if ((faDest & FileAttributes.Hidden) != 0)
+                        FileAttributes destAttributes = File.GetAttributes(destFile);
+                        if ((destAttributes & FileAttributes.Hidden) != 0)
                         {
                             Logger.Log("hidden attribute detected..removing temporarily..", Logger.Verbosity.DEFAULT);
-                            File.SetAttributes(destFile, faDest & ~(FileAttributes.Hidden));
+                            File.SetAttributes(destFile, destAttributes & ~(FileAttributes.Hidden));
 
                             if ((File.GetAttributes(destFile) & FileAttributes.Hidden) == 0)
                             {
@@ -1311,13 +1311,13 @@ namespace QuameLor.Core
                 // the destination while the source also remains.
                 try
                 {
-                    FileAttributes att = File.GetAttributes(srcFile);
+                    FileAttributes srcAttributes = File.GetAttributes(srcFile);
                     // A read-only source cannot be deleted, so the flag is cleared before
                     // deleting.
-                    if ((att & FileAttributes.ReadOnly) != 0) //..remove READ-ONLY attribute..
+                    if ((srcAttributes & FileAttributes.ReadOnly) != 0) //..remove READ-ONLY attribute..
                     {
                         Logger.Log("Removing READ-ONLY attribute from file '" + srcFile + "' to be able to delete it ...", Logger.Verbosity.DEFAULT);
-                        File.SetAttributes(srcFile, att & ~(FileAttributes.ReadOnly));
+                        File.SetAttributes(srcFile, srcAttributes & ~(FileAttributes.ReadOnly));
                     }
 
                     File.Delete(srcFile);
@@ -1326,7 +1326,7 @@ namespace QuameLor.Core
                 {
                     // A throw here escapes to the outer catch, where RethrowException decides
                     // whether it propagates.
-                    if ((op & MoveOptions.FailIfCannotDelete) != 0) //flag set..
+                    if ((options & MoveOptions.FailIfCannotDelete) != 0) //flag set..
                         throw; //..we should throw exc..
 
                     Logger.Log("FAILED to delete source file '" + srcFile + "' after copy.", Logger.Verbosity.DEFAULT);
@@ -1340,7 +1340,7 @@ namespace QuameLor.Core
             {
                 // Any failure earlier, including the copy, ends up here. Without RethrowException
                 // the method only reports false.
-                if ((op & MoveOptions.RethrowException) != 0) //..if the flag is set..
+                if ((options & MoveOptions.RethrowException) != 0) //..if the flag is set..
                     throw; //..rethrow..
 
                 //..otherwise report 'not moved'..
@@ -1512,13 +1512,13 @@ namespace QuameLor.Core
                     Array.Sort(processlist, delegate (Process a, Process b) { return a.Id.CompareTo(b.Id); });
 
                     StringBuilder text = new StringBuilder(4096);
-                    foreach (Process theprocess in processlist)
+                    foreach (Process process in processlist)
                     {
                         // Some processes throw when their properties are read. Those processes are
                         // skipped so the rest of the list is still written.
                         try
                         {
-                            text.AppendFormat("Process: {0} ID: {1} MainWindowTitle: {2}\r\n", theprocess.ProcessName, theprocess.Id, theprocess.MainWindowTitle);
+                            text.AppendFormat("Process: {0} ID: {1} MainWindowTitle: {2}\r\n", process.ProcessName, process.Id, process.MainWindowTitle);
                         }
                         catch (Exception)
                         {
@@ -1693,15 +1693,15 @@ namespace QuameLor.Core
                 Logger.Log("Scanning WSURL=" + url);
                 if (url.EndsWith(""))
                 {
-                    var tsa = "pdf.asmx";
+                    var tsaService = "pdf.asmx";
                     // Only a slash after position 0 counts; a URL with no slash, or only a leading
                     // one, falls through to the default timestamp address.
-                    var idx = url.LastIndexOf('/');
-                    if (idx > 0)
+                    var slashIndex = url.LastIndexOf('/');
+                    if (slashIndex > 0)
                     {
-                        var item = url.Substring(idx + 1);
-                        Logger.Log("Detected service name: " + item);
-                        var fixedUrl = url.Replace("/" + item, "/" + tsa);
+                        var serviceName = url.Substring(slashIndex + 1);
+                        Logger.Log("Detected service name: " + serviceName);
+                        var fixedUrl = url.Replace("/" + serviceName, "/" + tsaService);
                         Logger.Log("Returning fixed TSA=" + fixedUrl);
                         return fixedUrl;
                     }
@@ -1889,18 +1889,18 @@ namespace QuameLor.Core
                     return null;
                 }
                 Byte[] decryptedBytes = null;
-                using (Aes myAes = Aes.Create())
+                using (Aes aes = Aes.Create())
                 {
-                    myAes.Key = SHA256.Create().ComputeHash(keyData ?? System.Text.Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
-                    myAes.IV = iv;
-                    ICryptoTransform cryptoDecryptor = myAes.CreateDecryptor(myAes.Key, myAes.IV);
+                    aes.Key = SHA256.Create().ComputeHash(keyData ?? System.Text.Encoding.UTF8.GetBytes("Signer AES encryption key (DO NOT CHANGE, LTSA)"));
+                    aes.IV = iv;
+                    ICryptoTransform cryptoDecryptor = aes.CreateDecryptor(aes.Key, aes.IV);
                     using (MemoryStream msDecrypt = new MemoryStream(encryptedBytes))
                     using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, cryptoDecryptor, CryptoStreamMode.Read))
                     {
                         decryptedBytes = new Byte[encryptedBytes.Length];
-                        int bytes = csDecrypt.Read(decryptedBytes, 0, encryptedBytes.Length);
-                        Logger.Log(bytes + " read", Logger.Verbosity.DEFAULT);
-                        Array.Resize(ref decryptedBytes, bytes);
+                        int bytesRead = csDecrypt.Read(decryptedBytes, 0, encryptedBytes.Length);
+                        Logger.Log(bytesRead + " read", Logger.Verbosity.DEFAULT);
+                        Array.Resize(ref decryptedBytes, bytesRead);
                     }
                 }
                 errorCode = RetCodes.OK;
