@@ -26,12 +26,12 @@ namespace QuameLor.Core
             try
             {
                 bool fInProtectedMode = false;
-                int iRes = Native.IEIsProtectedModeProcess(ref fInProtectedMode);
+                int result = Native.IEIsProtectedModeProcess(ref fInProtectedMode);
 
-                Logger.Log("LTDutil.IE_IsInProtectedMode - result:" + iRes + ", fInProtectedMode: " + fInProtectedMode.ToString());
+                Logger.Log("LTDutil.IE_IsInProtectedMode - result:" + result + ", fInProtectedMode: " + fInProtectedMode.ToString());
 
                 // A non-zero result, like an exception, reports false, meaning not protected.
-                if (iRes == 0)
+                if (result == 0)
                     return fInProtectedMode;
             }
             catch (Exception e)
@@ -53,7 +53,7 @@ namespace QuameLor.Core
 
             Logger.Indent();
 
-            string res = "";
+            string folder = "";
 
             try
             {
@@ -65,11 +65,11 @@ namespace QuameLor.Core
                     IntPtr.Zero, // no token, current user
                     out ppszPath) == 0) // S_OK
                 {
-                    res = Marshal.PtrToStringUni(ppszPath);
-                    Logger.Log("LTDutil.IE_GetLocalLowFolder - " + res);
+                    folder = Marshal.PtrToStringUni(ppszPath);
+                    Logger.Log("LTDutil.IE_GetLocalLowFolder - " + folder);
                 }
 
-                // Freed whether the call succeeded or not, as the API requires; res stays "" on
+                // Freed whether the call succeeded or not, as the API requires; folder stays "" on
                 // failure.
                 if (ppszPath != IntPtr.Zero)
                     Marshal.FreeCoTaskMem(ppszPath);
@@ -83,7 +83,7 @@ namespace QuameLor.Core
                 Logger.Unindent();
             }
 
-            return res;
+            return folder;
         }
 
         // Obfuscates user login name so it shows only partial login name. 
@@ -95,22 +95,22 @@ namespace QuameLor.Core
             // kept and may be shown.
             if (userName.Trim().Length == 0) return "";
 
-            int iAddPos = userName.IndexOf('@');
+            int atIndex = userName.IndexOf('@');
 
-            string domain = (iAddPos == -1) ? userName : userName.Substring(0, iAddPos);
-            string postfix = (iAddPos == -1) ? "" : userName.Substring(iAddPos);
+            string domain = (atIndex == -1) ? userName : userName.Substring(0, atIndex);
+            string postfix = (atIndex == -1) ? "" : userName.Substring(atIndex);
             int hideCount = Math.Max(1, Math.Min(7, domain.Length - 2));
 
-            StringBuilder retName = new StringBuilder();
+            StringBuilder maskedName = new StringBuilder();
             // Safe to take from userName because the masked part is a prefix of it; everything
             // from the '@' on is appended unchanged.
-            retName.Append(userName.Substring(0, domain.Length - hideCount));
+            maskedName.Append(userName.Substring(0, domain.Length - hideCount));
 
             for (int i = 0; i < hideCount; i++)
-                retName.Append('*');
+                maskedName.Append('*');
 
-            retName.Append(postfix);
-            return retName.ToString();
+            maskedName.Append(postfix);
+            return maskedName.ToString();
 
         }
 
@@ -121,11 +121,11 @@ namespace QuameLor.Core
             // The mask has the same length as the password.
             if (string.IsNullOrEmpty(password)) return string.Empty;
 
-            StringBuilder retPassword = new StringBuilder();
+            StringBuilder maskedPassword = new StringBuilder();
             for (int i = 0; i < password.Length; i++)
-                retPassword.Append('*');
+                maskedPassword.Append('*');
 
-            return retPassword.ToString();
+            return maskedPassword.ToString();
         }
 
         /// <summary>
@@ -162,21 +162,21 @@ namespace QuameLor.Core
         public static string BytesToHex(byte[] bytes, bool useDashes = true, bool lowerCase = false)
         {
             // A null array throws here. An empty one gives "", which is returned as it is.
-            string ret = BitConverter.ToString(bytes);
-            if (string.IsNullOrEmpty(ret) == false)
+            string hex = BitConverter.ToString(bytes);
+            if (string.IsNullOrEmpty(hex) == false)
             {
                 if (!useDashes)
                 {
-                    ret = ret.Replace("-", "");
+                    hex = hex.Replace("-", "");
                 }
 
                 if (lowerCase)
                 {
-                    ret = ret.ToLower();
+                    hex = hex.ToLower();
                 }
             }
 
-            return ret;
+            return hex;
         }
 
         // HTTP utilities
@@ -301,13 +301,13 @@ namespace QuameLor.Core
                 string[] parameters = query.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < parameters.Length; i++)
                 {
-                    string loc = parameters[i];
+                    string parameter = parameters[i];
                     // Names match case-insensitively and the first match wins. The value is
                     // returned as it appears in the query, not URL-decoded; for example,
                     // "?a=1&B=2" with "b" gives "2".
-                    if (loc.StartsWith(paramName + "=", StringComparison.CurrentCultureIgnoreCase))
+                    if (parameter.StartsWith(paramName + "=", StringComparison.CurrentCultureIgnoreCase))
                     {
-                        return loc.Substring(loc.IndexOf('=') + 1);
+                        return parameter.Substring(parameter.IndexOf('=') + 1);
                     }
                 }
             }
@@ -318,11 +318,11 @@ namespace QuameLor.Core
         /// <summary>
         /// Gets "ON"/"OFF" from a bool value
         /// </summary>
-        /// <param name="bValue"></param>
+        /// <param name="value"></param>
         /// <returns></returns>
-        public static string GetOnOffString(bool bValue)
+        public static string GetOnOffString(bool value)
         {
-            return bValue ? "ON" : "OFF";
+            return value ? "ON" : "OFF";
         }
 
         /// <summary>
@@ -372,8 +372,8 @@ namespace QuameLor.Core
                 return false;
             }
 
-            bool higher = includeFrom ? value >= from : value > from;
-            if (!higher)
+            bool meetsLowerBound = includeFrom ? value >= from : value > from;
+            if (!meetsLowerBound)
             {
                 return false;
             }
@@ -402,10 +402,10 @@ namespace QuameLor.Core
             return (null == array) || (array.Length == 0);
         }
 
-        public static bool IsNullOrEmpty<T>(IEnumerable<T> en)
+        public static bool IsNullOrEmpty<T>(IEnumerable<T> items)
         {
             // Count() enumerates the whole sequence, and a lazy one is evaluated here.
-            return null == en || en.Count() == 0;
+            return null == items || items.Count() == 0;
         }
 
         public static bool IsNullOrEmpty(XmlNodeList list)
@@ -415,12 +415,12 @@ namespace QuameLor.Core
 
         public static V GetValueOrDefault<K, V>(Dictionary<K, V> dict, K key, V defaultValue = default(V))
         {
-            V ret = defaultValue;
-            // On a miss, TryGetValue sets ret to default(V), so defaultValue has to be returned
+            V value = defaultValue;
+            // On a miss, TryGetValue sets value to default(V), so defaultValue has to be returned
             // explicitly. A null dict or null key throws.
-            if (dict.TryGetValue(key, out ret))
+            if (dict.TryGetValue(key, out value))
             {
-                return ret;
+                return value;
             }
 
             return defaultValue;
