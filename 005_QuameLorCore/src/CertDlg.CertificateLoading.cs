@@ -135,7 +135,7 @@ namespace QuameLor.Core
                 int n = (int)Util.Registry_GetValue_Safe(Constants.Registry.Keys.User.SIGNER, Constants.Registry.Values.HSMLoadingEnabled, 1);
                 enable_hsm = n > 0;
 
-                // Ticket #22410 - offload to parallel processing
+                // Offload to parallel processing
                 try
                 {
                     // This runs on the worker thread, so the controls must be changed through

@@ -108,7 +108,7 @@ namespace App.Signing
             Logger.Log(String.Format("Using '{0}' ({1})...", SelectedIndex, SelectedProfile?.Alias), Logger.Verbosity.Info);
 
             // The wording depends on the dialog type: a timestamp message or a signing message.
-            ShowLastSelectedProfile(String.Format(mDialogType == DialogType.StandaloneTimeStamp ? ErrorMessages2.Message_TimeStamp_UsingProfile : ErrorMessages2.Message_Sign_UsingProfile, SelectedProfile.Alias)); //#30942
+            ShowLastSelectedProfile(String.Format(mDialogType == DialogType.StandaloneTimeStamp ? ErrorMessages2.Message_TimeStamp_UsingProfile : ErrorMessages2.Message_Sign_UsingProfile, SelectedProfile.Alias));
 
             ShowSigningProfileInfo(SelectedProfile);
         }

@@ -508,10 +508,10 @@ namespace QuameLor.Core.Login
 
             AppLogin otherLogin = (AppLogin) obj;
 
-			// priority to ID according to #50836
+			// priority to ID
 			if (!string.IsNullOrEmpty(ID))
 			{
-				// an <login> element in the XML has an ID -> use it (#49148)
+				// an <login> element in the XML has an ID -> use it
 				if (ID.Equals(otherLogin.ID))
 				{
 					return true;
