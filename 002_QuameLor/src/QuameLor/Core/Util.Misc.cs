@@ -117,7 +117,7 @@ namespace QuameLor.Core
             }
             catch (Exception exception)
             {
-                DialogResult result = ShowMessage(parent, string.Format(Properties.Resources.Error_CertificateProcessing_Detail, exception.Message), Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                ShowMessage(parent, string.Format(Properties.Resources.Error_CertificateProcessing_Detail, exception.Message), Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -125,7 +125,7 @@ namespace QuameLor.Core
         {
             if (cert == null)
             {
-                DialogResult result = ShowMessage(parent, Properties.Resources.Error_SystemCertInfo_CertNotSpecified, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                ShowMessage(parent, Properties.Resources.Error_SystemCertInfo_CertNotSpecified, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
 
@@ -141,7 +141,7 @@ namespace QuameLor.Core
             }
             catch (Exception exception)
             {
-                DialogResult result = ShowMessage(parent, string.Format(Properties.Resources.Error_CertificateProcessing_Detail, exception.Message), Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                ShowMessage(parent, string.Format(Properties.Resources.Error_CertificateProcessing_Detail, exception.Message), Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -610,7 +610,7 @@ namespace QuameLor.Core
         public static void DisplayNotConnectedWarning(Form parent)
         {
             Logger.Log("Not Connected", Logger.Verbosity.DEFAULT);
-            DialogResult result = ShowMessage(parent, Properties.Resources.Warning_NotConnected, Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            ShowMessage(parent, Properties.Resources.Warning_NotConnected, Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 
         public static bool FileExistsSafe(string path)
