@@ -1591,7 +1591,7 @@ namespace QuameLor.Core
         public static DialogResult ShowMessage(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, MessageBoxOptions options)
         {
             int msgId = LogMessageStart(text, caption, buttons.ToString());
-            bool flashed = TaskbarFlasher.Flash(owner);
+            TaskbarFlasher.Flash(owner);
 
             var dr = MessageBox.Show(owner, text, caption, buttons, icon, defaultButton, options);
 
