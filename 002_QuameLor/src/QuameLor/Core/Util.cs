@@ -126,7 +126,7 @@ namespace QuameLor.Core
                         DetailedMessageDlg.DMButtons.OK,
                         MessageBoxIcon.Error
                     );
-                DialogResult result = dlg.ShowDialog(owner, false, null);
+                dlg.ShowDialog(owner, false, null);
                 // This returns whatever nRetVal holds, so a failure after ScanToPDF returned 0,
                 // such as invalid Base64, still yields 0 with scannedFile null.
                 return nRetVal;
