@@ -82,7 +82,7 @@ namespace QuameLor.Core.Widgets
 
 					HitTestInfo hittestinfo = new HitTestInfo();
 					hittestinfo.Location = pt;
-					int n = SendMessage(hHeader, HDM_HITTEST, IntPtr.Zero, ref hittestinfo);
+					SendMessage(hHeader, HDM_HITTEST, IntPtr.Zero, ref hittestinfo);
 					OnColumnRightClick(new ColumnClickEventArgs(hittestinfo.Column));
 				}
 			}
