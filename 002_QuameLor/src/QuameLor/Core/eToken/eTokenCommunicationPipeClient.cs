@@ -168,7 +168,7 @@ namespace QuameLor.Core.eToken
         {
             // Uses a fixed 2000 ms timeout. There is no try/catch here, so exceptions from Send
             // reach the caller.
-            var responseChunk = Send(eTokenPipeServer.COMMAND_CLEAR, false, 2000);
+            Send(eTokenPipeServer.COMMAND_CLEAR, false, 2000);
         }
 
         public string SendGetVersionCommand()
