@@ -222,7 +222,7 @@ namespace App.Signing
                 // On failure the drawing and corner buttons are not enabled here, and the page
                 // label is hidden.
                 mLabel_Page.Visible = false;
-                DialogResult result = Util.InvokeDetailedMessage(this,
+                Util.InvokeDetailedMessage(this,
                     string.Format(ErrorMessages2.Error_AreaDesigner_LoadDocument_Detail, anException.Message),
                     ErrorMessages2.Error,
                     anException.ToString(),
@@ -799,7 +799,7 @@ namespace App.Signing
             catch (Exception anException)
             {
                 Logger.Log(string.Format("Failed: {0}", anException), Logger.Verbosity.Detailed);
-                DialogResult result = Util.InvokeDetailedMessage(this,
+                Util.InvokeDetailedMessage(this,
                     ErrorMessages2.Error_AreaDesigner_CreateAreaInCorner,
                     ErrorMessages2.Error,
                     anException.ToString(),
@@ -865,7 +865,7 @@ namespace App.Signing
             catch (Exception anException)
             {
                 Logger.Log(string.Format("Failed: {0}", anException), Logger.Verbosity.Detailed);
-                DialogResult result = Util.InvokeDetailedMessage(this,
+                Util.InvokeDetailedMessage(this,
                     ErrorMessages2.Error_AreaDesigner_MoveAreaToCorner,
                     ErrorMessages2.Error,
                     anException.ToString(),
