@@ -189,7 +189,7 @@ namespace App.Signing {
 
         public void ReadAndDiscard(byte[] cmsObjectBuffer, int offset2, int trueBER)
         {
-            int cmsObjectCountRead = base.Read(cmsObjectBuffer, offset2, trueBER);
+            base.Read(cmsObjectBuffer, offset2, trueBER);
         }
 
         /// <summary>
