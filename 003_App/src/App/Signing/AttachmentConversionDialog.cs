@@ -92,9 +92,9 @@ namespace App.Signing {
             /// </summary>
             internal void ShowViewerOrError(Exception error) {
                 if (error == null) {
-                    DialogResult result = viewer.ShowDialog(owner);
+                    viewer.ShowDialog(owner);
                 } else {
-                    DialogResult result = QuameLor.Core.Util.ShowMessage(owner, error.Message, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
+                    QuameLor.Core.Util.ShowMessage(owner, error.Message, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                 }
                 // This runs only after ShowDialog returns, so the wait cursor stays until the
                 // preview is closed. Both outcomes reset it.
