@@ -276,7 +276,7 @@ namespace App.Signing
                 Util.ShowMessage(this, ErrorMessages2.Error_InvalidInputFile, ErrorMessages2.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            Task run = StartBatchAsync();
+            StartBatchAsync();
         }
 
         /// <summary>
