@@ -460,15 +460,15 @@ namespace App.Signing
             if(cert_path != null)
             {
                 certificate = new TElX509Certificate();
-                int err = certificate.LoadFromBufferPEM(File.ReadAllBytes(cert_path), "");
+                certificate.LoadFromBufferPEM(File.ReadAllBytes(cert_path), "");
 
             }
 
             byte[] keymaterial = new byte[1024];
             // The out parameter replaces the preallocated array, so its size places no limit on
             // the key.
-            bool ret = certRequest.GetPrivateKey(out keymaterial);
-            int err2 = certificate.LoadKeyFromBufferAuto(keymaterial, 0, keymaterial.Length, ""); //couple private key to cert
+            certRequest.GetPrivateKey(out keymaterial);
+            certificate.LoadKeyFromBufferAuto(keymaterial, 0, keymaterial.Length, ""); //couple private key to cert
             // Only a certificate loaded from a file is verified and marked as sideloaded.
             // Verification failure throws.
             if (cert_path != null)
