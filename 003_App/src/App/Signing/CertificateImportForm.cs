@@ -55,7 +55,7 @@ namespace App.Signing
             if (openDialog.ShowDialog(this) != DialogResult.OK) return;
             if (!File.Exists(openDialog.FileName))
             {
-                var retryResult = Util.ShowMessage(this, string.Format(ErrorMessages2.Error_OpenFile_NotFound, openDialog.FileName), ErrorMessages2.Error, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
+                Util.ShowMessage(this, string.Format(ErrorMessages2.Error_OpenFile_NotFound, openDialog.FileName), ErrorMessages2.Error, MessageBoxButtons.RetryCancel, MessageBoxIcon.Error);
                 return;
             }
             // The path box is read-only, so this is the only place its text changes. That fires
@@ -100,7 +100,7 @@ namespace App.Signing
                 {
                     Logger.Log($"   failed: {ex}");
 
-                    var errorResult = Util.ShowMessage(this, string.Format(ErrorMessages2.Error_SolraLix_CertNotPublic_ExternalCert_Load,
+                    Util.ShowMessage(this, string.Format(ErrorMessages2.Error_SolraLix_CertNotPublic_ExternalCert_Load,
                                                                                                     ex.Message),
                         Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
