@@ -237,7 +237,7 @@ namespace App.Signing
             // A worker exception gets a detailed dialog and nothing else is processed.
             if ((ex = e.Result as Exception) != null)
             {
-                DialogResult dr = Util.InvokeDetailedMessage(this, string.Format(ErrorMessages2.Error_HSM_Renewal_PSRequest, ex.Message), ErrorMessages2.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error, true);
+                Util.InvokeDetailedMessage(this, string.Format(ErrorMessages2.Error_HSM_Renewal_PSRequest, ex.Message), ErrorMessages2.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error, true);
                 return;
             }
 
@@ -249,18 +249,18 @@ namespace App.Signing
                 {
                     case -7:
                         L.Log(StringTable.GetString2(369501), Logging.Logger.Verbosity.L0_Min);
-                        DialogResult ren_res_notissued = Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalNotIssued, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalNotIssued, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                     case -8:
-                        DialogResult ren_res_savedata = Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalSaveData, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalSaveData, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                     case -2:
                         L.Log(StringTable.GetString2(369415), Logging.Logger.Verbosity.L0_Min);
-                        DialogResult ren_res_request = Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalRequest, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalRequest, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                     case -4:
                         L.Log(StringTable.GetString2(369446), Logging.Logger.Verbosity.L0_Min);
-                        DialogResult ren_res_response = Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalResponse, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalResponse, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                     case 9:
                         L.Log(StringTable.GetString2(369558), Logging.Logger.Verbosity.L0_Min);
@@ -275,7 +275,7 @@ namespace App.Signing
                         break;
                     case 10:
                         L.Log(StringTable.GetString2(369670), Logging.Logger.Verbosity.L0_Min);
-                        DialogResult ren_res_expired = Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalExpired, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_RenewalExpired, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                     case 15:
                         L.Log(StringTable.GetString2(369737), Logging.Logger.Verbosity.L0_Min);
@@ -283,12 +283,12 @@ namespace App.Signing
                         break;
                     case 23:
                         L.Log(StringTable.GetString2(369778), Logging.Logger.Verbosity.L0_Min);
-                        DialogResult ren_req_per_deny = Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_Renewal_Perennial_NotAllowed, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Util.ShowMessage(this, ErrorMessages2.Error_SolraLix_Renewal_Perennial_NotAllowed, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         break;
                     case 1:
                         {
                             L.Log(StringTable.GetString2(369336), Logging.Logger.Verbosity.L0_Min);
-                            var h = Util.ShowMessage(this, string.Format(ErrorMessages2.Message_SolraLix_Renewal_RequestOK, psRenData.SubjectCN), QuameLor.Core.Properties.Resources.Message, MessageBoxButtons.OK, MessageBoxIcon.Information, true);
+                            Util.ShowMessage(this, string.Format(ErrorMessages2.Message_SolraLix_Renewal_RequestOK, psRenData.SubjectCN), QuameLor.Core.Properties.Resources.Message, MessageBoxButtons.OK, MessageBoxIcon.Information, true);
                             // Set on success and cleared again in
                             // FetchPSRequestsWorker_RunWorkerCompleted.
                             renewalRequested = true;
