@@ -186,7 +186,7 @@ namespace App.Signing
                 if (response == null)
                 {
                     Logger.Log(StringTable.GetString2(67943));
-                    var dr = Util.ShowMessage(this, ErrorMessages.Error_BTGenCert_NullResponse,
+                    Util.ShowMessage(this, ErrorMessages.Error_BTGenCert_NullResponse,
                         ErrorMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 else
@@ -194,7 +194,7 @@ namespace App.Signing
                     if (response.resultCode == BTResultCode.Success)
                     {
                         Logger.Log(StringTable.GetString2(68018));
-                        var dr = Util.ShowMessage(this,
+                        Util.ShowMessage(this,
                             string.Format(
                                 ErrorMessages.Message_BTGenCert_Success_SignMaster,
                                 response.base64Data), Resources.Message, MessageBoxButtons.OK,
@@ -204,7 +204,7 @@ namespace App.Signing
                     else if (response.resultCode == BTResultCode.RequestPending)
                     {
                         Logger.Log(StringTable.GetString2(68081));
-                        var dr = Util.ShowMessage(this,
+                        Util.ShowMessage(this,
                             ErrorMessages
                                 .Error_BTGenCert_PendingRequest,
                             Resources.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -224,7 +224,7 @@ namespace App.Signing
                             }
                         }
 
-                        var dr = Util.ShowMessage(this,
+                        Util.ShowMessage(this,
                             string.Format(ErrorMessages.Error_BTGenCert_Detail, localResultDesc),
                             ErrorMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                     }
@@ -257,12 +257,12 @@ namespace App.Signing
             HideProgress();
             if (e.Result == null)
             {
-                var dr = Util.ShowMessage(this, Resources.Error_BT_NullResponse,
+                Util.ShowMessage(this, Resources.Error_BT_NullResponse,
                     Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             else if (e.Result is BTCommunicationException)
             {
-                var dr = (e.Result as BTCommunicationException).Show(this);
+                (e.Result as BTCommunicationException).Show(this);
             }
             else if (e.Result is BTResponse)
             {
@@ -273,14 +273,14 @@ namespace App.Signing
                 var response = e.Result as BTResponse;
                 if (response.resultCode == BTResultCode.NotFound)
                 {
-                    var dr = Util.ShowMessage(this,
+                    Util.ShowMessage(this,
                         string.Format(
                             Resources.Error_SignMaster_Request_NotFound,
                             signMasterName), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 else if (response.resultCode != BTResultCode.Success)
                 {
-                    var dr = Util.ShowMessage(this, Util.GetLocalizedBTResult(response.resultCode),
+                    Util.ShowMessage(this, Util.GetLocalizedBTResult(response.resultCode),
                         Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
                 else
@@ -293,7 +293,7 @@ namespace App.Signing
                     // If no state matches and StatusMsg is empty, nothing is shown.
                     if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.RECEIVED))
                     {
-                        var dr = Util.ShowMessage(this,
+                        Util.ShowMessage(this,
                             string.Format(
                                 ErrorMessages2
                                     .Message_SignMaster_Request_Received,
@@ -307,7 +307,7 @@ namespace App.Signing
                         if (string.IsNullOrEmpty(reply.CertSerial))
                         {
                             row.SubItems[2].Text = ErrorMessages2.SignMaster_Request_Accepted;
-                            var dr = Util.ShowMessage(this,
+                            Util.ShowMessage(this,
                                 string.Format(ErrorMessages2.Message_SignMaster_Request_Accepted,
                                     signMasterName),
                                 Resources.Message, MessageBoxButtons.OK, MessageBoxIcon.Information, true);
@@ -322,14 +322,14 @@ namespace App.Signing
                     }
                     else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.CERT_ISSUED))
                     {
-                        var dr = Util.ShowMessage(this,
+                        Util.ShowMessage(this,
                             string.Format(ErrorMessages2.Warning_SignMaster_Request_CertIssued,
                                 signMasterName, reply.CertSerial),
                             Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning, false);
                     }
                     else if (reply.RequestState.Equals(BTPendingCertRequest.RequestState.REJECTED))
                     {
-                        var dr = Util.ShowMessage(this,
+                        Util.ShowMessage(this,
                             string.Format(Resources.Error_SignMaster_Request_Rejected,
                                 signMasterName),
                             Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -339,7 +339,7 @@ namespace App.Signing
                     else if (!string.IsNullOrEmpty(reply.StatusMsg))
                     {
                         Logger.Log(StringTable.GetString2(68350) + reply.StatusMsg);
-                        var dr = Util.ShowMessage(this, reply.StatusMsg, Resources.Error,
+                        Util.ShowMessage(this, reply.StatusMsg, Resources.Error,
                             MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
                 }
