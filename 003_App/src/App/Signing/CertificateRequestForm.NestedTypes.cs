@@ -160,7 +160,7 @@ namespace App.Signing
                 {
                     // The message reads Busy.ActiveSession and Busy.PendingOperation, so Reset
                     // must come after it, not before.
-                    DialogResult successResult = Util.ShowMessage(Form, string.Format(
+                    Util.ShowMessage(Form, string.Format(
                         ErrorMessages2.Settings_DataBoxes_Test_Success,
                         Busy.ActiveSession.DbID,
                         Busy.PendingOperation.GetLastLogin()
@@ -178,7 +178,7 @@ namespace App.Signing
                     if (result.Response.StatusCode == HttpStatusCode.Unauthorized)
                     {
                         // The wording depends on the summaryConfirmCheck option.
-                        DialogResult unauthorizedResult = Util.ShowMessage(Form,
+                        Util.ShowMessage(Form,
                             Form.summaryConfirmCheck.Checked
                             ? ErrorMessages.Error_Login_Unauthorized_Advanced
                             : ErrorMessages.Error_Login_Unauthorized_Basic,
