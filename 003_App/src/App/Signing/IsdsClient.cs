@@ -401,7 +401,7 @@ namespace App.Signing
             }
             request.UserAgent = QuameLor.Core.Common.AppUserAgent;
             request.Timeout = GetTimeoutMinutes() * 60 * 1000;
-            System.Net.WebRequest r = QuameLor.Core.Util.ApplyProxy(request);
+            QuameLor.Core.Util.ApplyProxy(request);
             return request;
         }
         //-----------------------------------------
