@@ -206,8 +206,8 @@ namespace App.Signing
             var ret = doc.CreateElement(LoginElementName);
 
             var boxNameNode = doc.CreateElement(BoxNameElementName);
-            var boxNameXMLnodeText = boxNameNode.AppendChild(doc.CreateTextNode(BoxName.StringOrEmpty()));
-            var boxNameXMLnode = ret.AppendChild(boxNameNode);
+            boxNameNode.AppendChild(doc.CreateTextNode(BoxName.StringOrEmpty()));
+            ret.AppendChild(boxNameNode);
 
             var typeNode = doc.CreateElement(LoginTypeElementName);
             typeNode.SetAttribute(TypeAttributeName, Type.ToString());
@@ -220,18 +220,18 @@ namespace App.Signing
             else if (Type == LoginType.MEP)
                 typeNode.AppendChild(doc.CreateTextNode(MepAddress.StringOrEmpty()));
 
-            var typeXMLnode = ret.AppendChild(typeNode);
+            ret.AppendChild(typeNode);
 
             var usernameNode = doc.CreateElement(UserNameElementName);
-            var usernameXMLnodeText = usernameNode.AppendChild(doc.CreateTextNode(UserName.StringOrEmpty()));
-            var usernameXMLnode = ret.AppendChild(usernameNode);
+            usernameNode.AppendChild(doc.CreateTextNode(UserName.StringOrEmpty()));
+            ret.AppendChild(usernameNode);
 
             var passwordNode = doc.CreateElement(PasswordElementName);
             // In Entropy mode the stored text is the protected password. In other modes the
             // password is written in plain text.
-            var passwordXmlNodeText = passwordNode.AppendChild(doc.CreateTextNode(
+            passwordNode.AppendChild(doc.CreateTextNode(
                 desiredEncryptionMode == LoginEncryptionMode.ProtectedPassword ? Util.Protect(Password, Constants.REG_ENT_APPLOGINS, DataProtectionScope.CurrentUser).StringOrEmpty() : Password.StringOrEmpty()));
-            var passwordXMLnode = ret.AppendChild(passwordNode);
+            ret.AppendChild(passwordNode);
 
             return ret; // root node
         }
