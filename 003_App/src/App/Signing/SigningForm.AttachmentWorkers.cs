@@ -163,7 +163,7 @@ namespace App.Signing
 						string.Format(ErrorMessages2.Error_PDFA3Object_Exception,exception.Message),true);
 				}else{
 
-					var dialogResult=Util.InvokeDetailedMessage(this,string.Format(ErrorMessages2.Error_PDFA3Object_Exception,exception.Message),Resources.Error_Title_Processing,exception.ToString(),DetailedMessageDlg.DMButtons.OK,MessageBoxIcon.Error);
+					Util.InvokeDetailedMessage(this,string.Format(ErrorMessages2.Error_PDFA3Object_Exception,exception.Message),Resources.Error_Title_Processing,exception.ToString(),DetailedMessageDlg.DMButtons.OK,MessageBoxIcon.Error);
 				}
 			}finally{
 				// Pairs with the Indent at the start, so log nesting stays balanced on every early
@@ -363,7 +363,7 @@ namespace App.Signing
 			} catch (Exception ex)
 			{
 				Logger.Log(StringTable.GetString2(92182)+ex.ToString(),Logger.Verbosity.Fine);
-				var dialogResult=new DetailedMessageDlg(string.Format(ErrorMessages2.Error_PDFA3Object_Exception,ex.Message),Resources.Error_Title_Processing,ex.ToString(),DetailedMessageDlg.DMButtons.OK,MessageBoxIcon.Error).ShowDialog(this);
+				new DetailedMessageDlg(string.Format(ErrorMessages2.Error_PDFA3Object_Exception,ex.Message),Resources.Error_Title_Processing,ex.ToString(),DetailedMessageDlg.DMButtons.OK,MessageBoxIcon.Error).ShowDialog(this);
 			}
 		}
 		
