@@ -57,7 +57,7 @@ namespace App.Signing
             {
                 // The verification outcome is not used further here; only the side effects of
                 // HandleLoginVerification matter.
-                bool verified = this.Owner.HandleLoginVerification(this.LoginResponse);
+                this.Owner.HandleLoginVerification(this.LoginResponse);
             }
         }
 
