@@ -259,7 +259,7 @@ namespace App.Signing
             finally
             {
                 // Runs on every exit, so cancellations and failures are submitted too.
-                int submitResult = SigLogWriter.Submit(signatureLog);
+                SigLogWriter.Submit(signatureLog);
                 if (result != null)
                 {
                     if (result.CMS != null)
