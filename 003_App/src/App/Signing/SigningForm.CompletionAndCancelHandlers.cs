@@ -574,13 +574,13 @@ namespace App.Signing
 			// Exception result shows details, a byte array is stored, and any other type does
 			// nothing and leaves the form open.
 			if (e == null || e.Result == null) {
-				DialogResult dialogResult = Util.ShowMessage(this, ErrorMessages2.Error_Redact, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
+				Util.ShowMessage(this, ErrorMessages2.Error_Redact, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
 				return;
 			}
 			
 			Exception exception;
 			if ((exception = e.Result as Exception) != null) {
-				DialogResult dialogResult = new DetailedMessageDlg(ErrorMessages2.Error_Redact, Resources.Error, exception.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error).ShowDialog(this, false, null);
+				new DetailedMessageDlg(ErrorMessages2.Error_Redact, Resources.Error, exception.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error).ShowDialog(this, false, null);
 				return;
 			}
 			
