@@ -53,7 +53,7 @@ namespace App.Signing
 					}
 
 					Logger.Log("   Invalid password - continue loop as before");
-					DialogResult dlgRes = Util.ShowMessage(this, QuameLor.Core.Properties.Resources.Error_WrongPassword,
+					Util.ShowMessage(this, QuameLor.Core.Properties.Resources.Error_WrongPassword,
 						QuameLor.Core.Properties.Resources.Error,
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
