@@ -151,7 +151,7 @@ namespace App.Signing
         else
         {
           string error_msg = (exp is DocumentDataException ? ErrorMessages2.Error_Document_GetData : ErrorMessages2.Error_Compress_Exception);
-          DialogResult result = Util.InvokeMessageBox(this, error_msg, ErrorMessages2.Error_Title_Compress, MessageBoxButtons.OK, MessageBoxIcon.Error);
+          Util.InvokeMessageBox(this, error_msg, ErrorMessages2.Error_Title_Compress, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
       Logger.Log("SigningForm.CompressDocumentWork() completed", Logger.Verbosity.DEBUG);
@@ -197,7 +197,7 @@ namespace App.Signing
           isCompressed = true;
           IsFresh = true;
 
-          bool succeeded = OpenDocument(newDoc, oldDoc?.Source, false, SigningForm.ActiveRibbon.RIBBON_TAB_NOCHANGE, false);
+          OpenDocument(newDoc, oldDoc?.Source, false, SigningForm.ActiveRibbon.RIBBON_TAB_NOCHANGE, false);
           Cursor = Cursors.Default;
           HandleSelectedItem();
         }
@@ -325,7 +325,7 @@ namespace App.Signing
       if (e == null || e.Argument == null)
       {
         Logger.Log("SigningForm.ConvertWebPageWork, error no parameters", Logger.Verbosity.DEBUG);
-        DialogResult result = Util.InvokeMessageBox(this, QuameLor.Core.Properties.Resources.Error_InvalidParameter, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        Util.InvokeMessageBox(this, QuameLor.Core.Properties.Resources.Error_InvalidParameter, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
         return;
       }
       // A non-string argument leaves sURL null, and it is passed on as is.
@@ -435,7 +435,7 @@ namespace App.Signing
         else
           sErrorMessage = QuameLor.Core.Properties.Resources.Error_WebArchive_Failed;
 
-        DialogResult result = Util.ShowMessage(this, sErrorMessage, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+        Util.ShowMessage(this, sErrorMessage, QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
       }
     }
   }
