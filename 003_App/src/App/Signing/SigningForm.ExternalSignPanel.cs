@@ -105,7 +105,7 @@ namespace App.Signing
 					}
 					catch (Exception ex)
 					{
-						DialogResult dr = ShowDetailedMessage(ErrorMessages2.Error_Conversion_PrepareDocument, QuameLor.Core.Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString());
+						ShowDetailedMessage(ErrorMessages2.Error_Conversion_PrepareDocument, QuameLor.Core.Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString());
 						return;
 					}
 				}
