@@ -23,7 +23,7 @@ namespace App.Signing
                     ? StringTable.GetString2(37332)
                     : Common.APP_NAME_SHORT;
                 isTokenLoggedIn = true;
-                bool flashRes = TaskbarFlasher.Flash(this);
+                TaskbarFlasher.Flash(this);
                 MinimumSize = new Size(800, 600);
 
                 if (ConnectionRequired)
@@ -39,17 +39,17 @@ namespace App.Signing
                 }
                 else
                 {
-                    bool remRes2 = toolsTab.Panels.Remove(aboutPanel);
+                    toolsTab.Panels.Remove(aboutPanel);
                 }
 
                 if (!RegistrySettings.UI.ElbeNia)
                 {
-                    bool remRes3 = pagesTab.Panels.Remove(proxyPanel);
-                    bool remRes6 = toolsTab.Panels.Remove(trustPanel);
+                    pagesTab.Panels.Remove(proxyPanel);
+                    toolsTab.Panels.Remove(trustPanel);
                 }
 
                 helpTab.Visible = false;
-                bool remRes4 = toolsTab.Panels.Remove(dataPanel);
+                toolsTab.Panels.Remove(dataPanel);
 
                 currentSignatureId = textFieldButton.Text;
 
