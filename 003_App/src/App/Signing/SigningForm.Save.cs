@@ -535,7 +535,7 @@ namespace App.Signing
             catch (Exception ex)
             {
                 Logger.Log(StringTable.GetString2(107552) + ex.ToString());
-                var answer = Util.ShowMessage(this, string.Format(QuameLor.Core.Properties.Resources.Error_SaveCopyToBytes, ex.Message), QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Util.ShowMessage(this, string.Format(QuameLor.Core.Properties.Resources.Error_SaveCopyToBytes, ex.Message), QuameLor.Core.Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return null;
             }
         }
