@@ -243,7 +243,7 @@ namespace App.Signing
         {
             this.HideWaitDialog();
             ResultMessageDialog q = new ResultMessageDialog(args.Result as string);
-            DialogResult r = q.ShowDialog(this);
+            q.ShowDialog(this);
         }
 
         private void OnRemoteSealCompleted(object sender, RunWorkerCompletedEventArgs args)
@@ -260,7 +260,7 @@ namespace App.Signing
             if (args == null || args.Result == null)
             {
                 Logger.Log("Sealing seems to be successful but result is null", Logger.Verbosity.IMPORTANT);
-                DialogResult r = Util.ShowMessage(this, Resources.Error_RemoteResponseNull, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Util.ShowMessage(this, Resources.Error_RemoteResponseNull, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             else if (args.Result is DocumentSource)
             {
@@ -310,7 +310,7 @@ namespace App.Signing
                             catch (Exception e)
                             {
                                 Logger.Log("Could not save sealed data. " + e.ToString(), Logger.Verbosity.IMPORTANT);
-                                DialogResult r = Util.ShowMessage(this, string.Format(Resources.Error_SaveToDestination_Extended, saveDialog.FileName), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                Util.ShowMessage(this, string.Format(Resources.Error_SaveToDestination_Extended, saveDialog.FileName), Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
                         // Opening the PDF is offered even when the user cancelled the save or the
@@ -377,7 +377,7 @@ namespace App.Signing
                 {
                     // The source-file detail is prefixed with ", " only when it is present, so the
                     // message has no stray separator.
-                    DialogResult r = Util.ShowMessage(this, string.Format(ErrorMessages2.Error_Seal, string.IsNullOrEmpty(document.SourceFile) ? string.Empty : document.SourceFile + ", ", document.PageNumber), ErrorMessages2.Error_Title_Seal, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Util.ShowMessage(this, string.Format(ErrorMessages2.Error_Seal, string.IsNullOrEmpty(document.SourceFile) ? string.Empty : document.SourceFile + ", ", document.PageNumber), ErrorMessages2.Error_Title_Seal, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
@@ -422,18 +422,18 @@ namespace App.Signing
             if ((ex = args.Result as Exception) != null)
             {
                 Logger.Log("ERROR during adding image: " + ex.ToString(), Logger.Verbosity.IMPORTANT);
-                DialogResult r = (new DetailedMessageDlg(ErrorMessages2.Error_AddText, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error)).ShowDialog(this);
+                (new DetailedMessageDlg(ErrorMessages2.Error_AddText, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error)).ShowDialog(this);
                 // After a failed image insertion the document is reloaded, which drops any partly
                 // applied change.
                 this.ReloadDocument(true);
                 return;
             }
-            bool isOk = this.CommitChanges(true, true, null);
+            this.CommitChanges(true, true, null);
             // The confirmation appears only when the ConfirmPDFSigning setting is on. Changes are
             // committed either way.
             if (RegistrySettings.UI.ConfirmPDFSigning)
             {
-                DialogResult r = Util.ShowMessage(this, ErrorMessages2.Message_ImageAnnot_Added, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                Util.ShowMessage(this, ErrorMessages2.Message_ImageAnnot_Added, ErrorMessages2.Message, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 
