@@ -152,16 +152,14 @@ namespace App.Signing
                 state.signResult.ZfoStream?.Dispose();
                 if (error == null)
                 {
-                    DialogResult viewerResult =
-                        signer
+                    signer
                         .ShowDialog(
                             state.parentState
                             .ownerForm);
                 }
                 else
                 {
-                    DialogResult errorResult =
-                        Util.ShowMessage(
+                    Util.ShowMessage(
                             state.parentState
                             .ownerForm,
                             error.Message,
@@ -201,8 +199,7 @@ namespace App.Signing
                 // or not the file was removed.
                 if (signParams.DeleteInputWhenFinished)
                 {
-                    bool deleted =
-                        signParams.DeleteInputFile();
+                    signParams.DeleteInputFile();
                 }
 
                 // Set after the input cleanup, whatever the external signing result was.
@@ -239,8 +236,7 @@ namespace App.Signing
                     if (parentState.signParams
                     .DeleteInputWhenFinished)
                     {
-                        bool deleted =
-                            parentState.signParams
+                        parentState.signParams
                             .DeleteInputFile();
                     }
 
@@ -295,8 +291,7 @@ namespace App.Signing
                 if (e.Result is
                     Pair<Exception, SharePointUpload.UploadOptions> failure)
                 {
-                    DialogResult errorResult =
-                        new DetailedMessageDlg(
+                    new DetailedMessageDlg(
                             ErrorMessages2.Error_SharePoint_Upload,
                             Properties.Resources.Error,
                             failure.Param1.ToString(),
@@ -325,8 +320,7 @@ namespace App.Signing
                         // the success message still follows.
                         if ((metadataError = uploaded.MetadataException) != null)
                         {
-                            DialogResult warningResult =
-                                Util.ShowMessage(
+                            Util.ShowMessage(
                                     ownerForm,
                                     string.Format(
                                         ErrorMessages2
@@ -347,8 +341,7 @@ namespace App.Signing
                         message = prefix + StringTable.GetString2(3227);
                     }
                     message = message + ErrorMessages2.Message_SharePoint_FileUploaded;
-                    DialogResult messageResult =
-                        Util.ShowMessage(
+                    Util.ShowMessage(
                             ownerForm,
                             message,
                             Properties.Resources.Message,
