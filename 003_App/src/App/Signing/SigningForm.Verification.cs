@@ -313,7 +313,7 @@ namespace App.Signing {
                             }
                         }
                     } catch (Exception ex) {
-                        DialogResult result = ShowDetailedMessage(QuameLor.Core.Properties.Resources.Error_OpenFile_Exception, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString(),
+                        ShowDetailedMessage(QuameLor.Core.Properties.Resources.Error_OpenFile_Exception, Util.CreateMsgBoxTitle(QuameLor.Core.Properties.Resources.Error), ex.ToString(),
                             DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
                         CancelSignatureArea();
                         return;
@@ -380,7 +380,7 @@ namespace App.Signing {
                 // The layout is switched before CurrentAreaMode changes, and the mode must be set
                 // before UpdateCursor reads it.
                 ApplyAreaModeLayout(DocumentCreator.AreaMode.Signature);
-                bool focusSet = ActiveAreaTool.Focus();
+                ActiveAreaTool.Focus();
 
                 CurrentAreaMode = DocumentCreator.AreaMode.Signature;
                 ActiveAreaTool.UpdateCursor(CurrentAreaMode);
