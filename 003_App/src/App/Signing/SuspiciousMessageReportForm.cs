@@ -238,18 +238,18 @@ namespace App.Signing {
             this.EndWaiting();
             // With no response the dialog stays open, so the user can submit again.
             if (result == null) {
-                var dr = QuameLor.Core.Util.ShowMessage(this, ErrorMessages.Error_SuspMessageReport_NoResponse, ErrorMessages2.Error, MessageBoxButtons.OK,
+                QuameLor.Core.Util.ShowMessage(this, ErrorMessages.Error_SuspMessageReport_NoResponse, ErrorMessages2.Error, MessageBoxButtons.OK,
                     MessageBoxIcon.Error, true);
             }
             else if (result.IsErrorStatus()) {
                 // This is the only branch that sets OK and closes the dialog.
-                var dr = QuameLor.Core.Util.ShowMessage(this, ErrorMessages.Msg_SuspMessageReport_Success, ErrorMessages2.Message, MessageBoxButtons.OK,
+                QuameLor.Core.Util.ShowMessage(this, ErrorMessages.Msg_SuspMessageReport_Success, ErrorMessages2.Message, MessageBoxButtons.OK,
                     MessageBoxIcon.Asterisk, true);
                 this.DialogResult = DialogResult.OK;
                 this.Close();
             } else {
                 // Any other result keeps the dialog open and shows the error class and message.
-                var dr = QuameLor.Core.Util.ShowMessage(this, 
+                QuameLor.Core.Util.ShowMessage(this, 
                     String.Format(ErrorMessages.Error_SuspMessageReport_Error, result.Status.StatusCode + ": " + result.Status.StatusMessage),
                     ErrorMessages2.Error, MessageBoxButtons.OK,
                     MessageBoxIcon.Error, true);
