@@ -49,7 +49,7 @@ namespace App.Signing
 
             var typeStr = IsdsClient.GetElementText(his_event, StringTable.GetString2(351168), StringTable.GetString2(313522));
 
-            var hasType = this.TryParseUserType(typeStr);
+            this.TryParseUserType(typeStr);
 
             this.Name = IsdsClient.GetElementText(his_event, StringTable.GetString2(351336), StringTable.GetString2(313522));
         }
