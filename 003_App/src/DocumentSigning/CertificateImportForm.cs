@@ -92,7 +92,7 @@ namespace DocumentSigning
                 MessageBox.Show(MessageStrings.GetString(22283), MessageStrings.GetString(22362), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
-            DialogResult result = MessageBox.Show(MessageStrings.GetString(22389), MessageStrings.GetString(22567), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(MessageStrings.GetString(22389), MessageStrings.GetString(22567), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             base.DialogResult = DialogResult.OK;
             base.Close();
         }
