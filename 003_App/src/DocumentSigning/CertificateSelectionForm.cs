@@ -177,7 +177,7 @@ namespace DocumentSigning
                 else
                 {
                     Logger.Log("listView.SelectedItems[0]?.Tag as TElX509Certificate value is null", Logger.Verbosity.Info);
-                    var result = Util.ShowMessage(this, UiMessages.Error_CertDlg_EmptyTag, UiMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
+                    Util.ShowMessage(this, UiMessages.Error_CertDlg_EmptyTag, UiMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                 }
             }
         }
