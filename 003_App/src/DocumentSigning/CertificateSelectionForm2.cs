@@ -149,7 +149,7 @@ namespace DocumentSigning {
                     Util.DisplaySystemCertInfo(this, cert);
                 } else {
                     Logger.Log("Unable to display Certificate Properties\r\nSelected item in the certificate list is null.");
-                    DialogResult dr = Util.ShowMessage(this, UiMessages.Error_CertDlg_EmptyTag, UiMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
+                    Util.ShowMessage(this, UiMessages.Error_CertDlg_EmptyTag, UiMessages.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                 }
             }
         }
