@@ -41,9 +41,9 @@ namespace DocumentSigning
             {
                 // A line is read only after a request, so nothing is consumed when no caller is
                 // waiting.
-                bool success = inputRequested.WaitOne(); // Wait for input request
+                inputRequested.WaitOne(); // Wait for input request
                 input = Console.ReadLine(); // read input
-                success = inputAvailable.Set(); // Signal that input is available
+                inputAvailable.Set(); // Signal that input is available
             }
         }
 
