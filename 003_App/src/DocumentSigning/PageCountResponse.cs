@@ -30,7 +30,7 @@ namespace DocumentSigning
                 {
                     // Only the first matching descendant is read; text that is not an Int32 sets
                     // ResultCode to 0.
-                    bool parsed = System.Int32.TryParse(
+                    System.Int32.TryParse(
                         ((nodes[0] as XmlElement).InnerText),
                         out ResultCode);
                 }
