@@ -60,7 +60,7 @@ namespace DocumentSigning
 
 			int mode = (int)TextSearch.SearchMode.e_highlight;
 			// Page bounds of -1 and -1 cover the whole document.
-			bool res = m_search.Begin(m_doc, MessageStrings.GetString(25739), mode, -1, -1);
+			m_search.Begin(m_doc, MessageStrings.GetString(25739), mode, -1, -1);
         }
 
 		private void btnHighlight_Click(object sender, System.EventArgs e)
