@@ -29,7 +29,7 @@ namespace DocumentSigning
                 {
                     // Only the first match counts. Non-numeric or out-of-range text makes TryParse
                     // store 0 in ResultCode.
-                    bool parsed = System.Int32.TryParse(
+                    System.Int32.TryParse(
                         ((nodes[0] as System.Xml.XmlElement).InnerText),
                         out ResultCode);
                 }
