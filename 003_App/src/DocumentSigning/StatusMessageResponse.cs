@@ -33,7 +33,7 @@ namespace DocumentSigning
             {
                 if (nodes.Count > 0)
                 {
-                    bool parsed = System.Int32.TryParse(
+                    System.Int32.TryParse(
                         ((nodes[0] as XmlElement).InnerText),
                         out ResultCode);
                 }
