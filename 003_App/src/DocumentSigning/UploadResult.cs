@@ -34,7 +34,7 @@ namespace DocumentSigning
                 if (nodes.Count > 0)
                 {
                     // Only the first match is parsed, and non-numeric text sets ResultCode to 0.
-                    bool parsed = System.Int32.TryParse(
+                    System.Int32.TryParse(
                         ((nodes[0] as System.Xml.XmlElement).InnerText),
                         out ResultCode);
                 }
