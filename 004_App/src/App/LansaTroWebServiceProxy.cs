@@ -106,7 +106,7 @@ namespace App {
             }
 
             WebServiceUtils.ConfigureWebRequest(result, currentUser, additionalHeaders);
-            var executing = WSRequestAgent.WsRequestExecuting(result);
+            WSRequestAgent.WsRequestExecuting(result);
 
             return result;
         }
