@@ -103,7 +103,7 @@ namespace App
 			}
 
 		    WebServiceUtils.ConfigureWebRequest(result, currentUser, additionalHeaders);
-            var executing = WSRequestAgent.WsRequestExecuting(result);
+            WSRequestAgent.WsRequestExecuting(result);
 
 			return result;
 		}
