@@ -239,7 +239,7 @@ namespace QuameLor.Core {
     void bWorkerRequestSMSCode_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
     {
       string errMessage;
-      bool bRes = ISDSAdvancedAuthenticator.RequestSMSCode(m_sendData.sUrl, strUsername, strPassword, out errMessage);
+      ISDSAdvancedAuthenticator.RequestSMSCode(m_sendData.sUrl, strUsername, strPassword, out errMessage);
 
       // A null errMessage means the code was sent. Any other value is shown to the user as an
       // error.
@@ -302,7 +302,7 @@ namespace QuameLor.Core {
         }
         else
         {
-          DialogResult dlg = Util.ShowMessage(this, e.Result as String, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+          Util.ShowMessage(this, e.Result as String, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
     }
@@ -369,7 +369,7 @@ namespace QuameLor.Core {
         }
         else
         {
-          DialogResult dlg = Util.ShowMessage(this, e.Result as string, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+          Util.ShowMessage(this, e.Result as string, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
     }
