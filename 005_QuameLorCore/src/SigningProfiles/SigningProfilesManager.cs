@@ -171,7 +171,7 @@ namespace QuameLor.Core.SigningProfiles
                     {
                         if (i > 0)
                         {
-                            bool defaultSet = SetDefaultProfile(signingProfiles[i - 1], false);
+                            SetDefaultProfile(signingProfiles[i - 1], false);
                         }
                         else if (i + 1 < signingProfiles.Count)
                         {
@@ -192,14 +192,14 @@ namespace QuameLor.Core.SigningProfiles
             {
                 // Removal here also uses Equals. The folder is deleted even when the profile was
                 // not in the list.
-                bool removed = signingProfiles.Remove(profile);
-                bool folderDeleted = profile.DeleteHomeFolderDataDirectory(false);
+                signingProfiles.Remove(profile);
+                profile.DeleteHomeFolderDataDirectory(false);
             }
             // A single remaining profile is always made the default and saved, even when save is
             // false.
             if (signingProfiles.Count == 1)
             {
-                bool defaultSet = SetDefaultProfile(signingProfiles[0], true);
+                SetDefaultProfile(signingProfiles[0], true);
             }
 
             // With save false, success is reported without touching the file.
