@@ -526,7 +526,7 @@ namespace SBArcZip
             if (endOffset < 0) throw new SBUtils.ESecureBlackboxError("Not a ZIP archive (no end of central directory)");
             stream.Position = endOffset + 10;
             int count = reader.ReadUInt16();
-            uint directorySize = reader.ReadUInt32();
+            reader.ReadUInt32();
             uint directoryOffset = reader.ReadUInt32();
             if (directoryOffset == 0xFFFFFFFF || count == 0xFFFF)
                 throw new NotSupportedException("ZIP64 archives are not supported");
