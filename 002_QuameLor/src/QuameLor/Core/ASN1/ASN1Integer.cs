@@ -32,7 +32,7 @@ namespace QuameLor.Core.ASN1
 			if (stream.CanSeek)
 				length = Math.Min(length, stream.Length - stream.Position);
 			var data = new byte[Math.Max(0L, length)];
-			var read = stream.Read(data, 0, data.Length);
+			stream.Read(data, 0, data.Length);
 			Array.Reverse(data);
 			Value = new BigInteger(data);
 		}
