@@ -34,7 +34,7 @@ namespace QuameLor.Core.ASN1
 			if (stream.CanSeek)
 				length = Math.Min(length, stream.Length - stream.Position);
 			this.Bytes = new byte[Math.Max(0L, length)];
-			var read = stream.Read(this.Bytes, 0, this.Bytes.Length);
+			stream.Read(this.Bytes, 0, this.Bytes.Length);
 			this.OIDStr = OID.BytesToString(this.Bytes);
 		}
 
