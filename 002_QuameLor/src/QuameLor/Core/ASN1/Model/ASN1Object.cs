@@ -860,13 +860,13 @@ namespace QuameLor.Core.ASN1.Model
         {
             if (InnerLength > 0)
             {
-                var t = stream.Seek(InnerLength, SeekOrigin.Current);
+                stream.Seek(InnerLength, SeekOrigin.Current);
             }
         }
 
         public void SkipInStream(Stream stream, long bytesToSkip)
         {
-            var b = stream.Seek(bytesToSkip, SeekOrigin.Current);
+            stream.Seek(bytesToSkip, SeekOrigin.Current);
         }
     }
 
