@@ -56,7 +56,7 @@ namespace QuameLor.Core.Bluetooth.Model
 				if (!string.IsNullOrEmpty(remainAttempts))
 				{
 					// If parsing fails, TryParse sets RemainingPinAttempts to 0.
-					bool tryParse = int.TryParse(remainAttempts, out RemainingPinAttempts);
+					int.TryParse(remainAttempts, out RemainingPinAttempts);
 				}
 			}
 		}
