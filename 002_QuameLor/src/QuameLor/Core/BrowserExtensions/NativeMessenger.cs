@@ -499,7 +499,6 @@ namespace QuameLor.Core.BrowserExtensions
         /// <returns>FLAG - indicates if message processing should be skipped</returns>
         private bool ProcessMsg(string msgString, out bool bSkipMessage)
         {
-            DialogResult result;
             bSkipMessage = false;
             bool bClose = false;
 
@@ -557,7 +556,7 @@ namespace QuameLor.Core.BrowserExtensions
                 {
                     Logger.Log("Reached parser error", Logger.Verbosity.DEFAULT);
                     
-                    result = Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), Resources.Error_CUS_ParseRequest, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                    Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), Resources.Error_CUS_ParseRequest, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
 
                     WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(Resources.Error_CUS_ParseRequest));
 
@@ -648,7 +647,7 @@ namespace QuameLor.Core.BrowserExtensions
                         Logger.Log($"Exception raised during base64 data decoding: {e.ToString()}", Logger.Verbosity.DEFAULT);
                         
                         var detailedMessageDialog = new DetailedMessageDlg(Resources.Error_CUS_PackageDataDecoding, Util.CreateMsgBoxTitle(Resources.Error), e.Message, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
-                        result = detailedMessageDialog.ShowDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), false, null);
+                        detailedMessageDialog.ShowDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), false, null);
 
                         WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(e.Message));
 
@@ -675,12 +674,12 @@ namespace QuameLor.Core.BrowserExtensions
                         if (exception != null)
                         {
                             var detailedMessageDialog = new DetailedMessageDlg(Resources.Error_CUS_Fetch, Util.CreateMsgBoxTitle(Resources.Error), exception.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
-                            result = detailedMessageDialog.ShowDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), false, null);
+                            detailedMessageDialog.ShowDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), false, null);
                             WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(exception.Message));
                         }
                         else
                         {
-                            result = Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), Resources.Error_CUS_Fetch, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                            Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), Resources.Error_CUS_Fetch, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                             WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(Resources.Error_CUS_Fetch_Detail_NA));
                         }
 
@@ -690,7 +689,7 @@ namespace QuameLor.Core.BrowserExtensions
                     }
                     if (code != RetCodes.OK)
                     {
-                        result = Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), string.Format(Resources.Error_CUS_Fetch_Detail, code.ToString()), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                        Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), string.Format(Resources.Error_CUS_Fetch_Detail, code.ToString()), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                         WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(Resources.Error_CUS_Fetch_Detail + " " + code.ToString()));
 
                         bClose = CLOSE_AFTER_TASK;
@@ -710,7 +709,7 @@ namespace QuameLor.Core.BrowserExtensions
                 catch (Exception e)
                 {
                     var detailedMessageDialog = new DetailedMessageDlg(Resources.Error_CUS_PackageDataDecoding, Util.CreateMsgBoxTitle(Resources.Error), e.Message, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand);
-                    result = detailedMessageDialog.ShowDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), false, null);
+                    detailedMessageDialog.ShowDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), false, null);
 
                     WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(e.Message));
 
@@ -730,12 +729,12 @@ namespace QuameLor.Core.BrowserExtensions
                     // Write appropriate error message to console
                     if (code == RetCodes.UnsupportedRequest)
                     {
-                        result = Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), Resources.Error_CUS_Unsupported, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                        Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), Resources.Error_CUS_Unsupported, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                         WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(Resources.Error_CUS_Unsupported_Detail));
                     }
                     else
                     {
-                        result = Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), string.Format(Resources.Error_CUS_Verify, code.ToString()), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
+                        Util.ShowMessage(WindowUtils.CheckOwnerWindow(ownerWindow, true), string.Format(Resources.Error_CUS_Verify, code.ToString()), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
                         WriteNativeMessage(IO_RESPONSE_TASK, CertificateRequestHandler.CreateGeneralErrorResponse(Resources.Error_CUS_Verify_Detail + " " + code.ToString()));
                     }
 
@@ -748,11 +747,10 @@ namespace QuameLor.Core.BrowserExtensions
                 string response;
                 HttpWebResponse dResult;
                 bool bDisplayWaitDialog;
-                bool bProcessResult;
 
                 // Processing runs before the wait dialog is shown. The dialog then stays up while
                 // the reply, possibly in several pieces, is written, and is hidden afterwards.
-                bProcessResult = CertificateRequestHandler.ProcessFormData(pelderia, WindowUtils.CheckOwnerWindow(ownerWindow, true), ResponseMode.NATIVE_MESSAGE, out response, out dResult, out bDisplayWaitDialog);
+                CertificateRequestHandler.ProcessFormData(pelderia, WindowUtils.CheckOwnerWindow(ownerWindow, true), ResponseMode.NATIVE_MESSAGE, out response, out dResult, out bDisplayWaitDialog);
 
                 if (bDisplayWaitDialog)
                     Util.DisplayWaitDialog(WindowUtils.CheckOwnerWindow(ownerWindow, true), null, false);
