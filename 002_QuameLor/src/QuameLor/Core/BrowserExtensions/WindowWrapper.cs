@@ -86,7 +86,7 @@ namespace QuameLor.Core.BrowserExtensions
         {
             try
             {
-                bool setResult = SetWindowPos(hWnd, hWndInsertAfter, X, Y, cx, cy, uFlags);
+                SetWindowPos(hWnd, hWndInsertAfter, X, Y, cx, cy, uFlags);
             }
             catch (Exception)
             {
@@ -99,7 +99,7 @@ namespace QuameLor.Core.BrowserExtensions
         /// </summary>
         public void SetTopMost()
         {
-            bool setResult = SetWindowPos(hWnd, HWND_TOPMOST, 0, 0, 0, 0, SetWindowPosFlags.SWP_NOSIZE | SetWindowPosFlags.SWP_NOMOVE | SetWindowPosFlags.SWP_SHOWWINDOW);
+            SetWindowPos(hWnd, HWND_TOPMOST, 0, 0, 0, 0, SetWindowPosFlags.SWP_NOSIZE | SetWindowPosFlags.SWP_NOMOVE | SetWindowPosFlags.SWP_SHOWWINDOW);
         }
 
         /// <summary>
