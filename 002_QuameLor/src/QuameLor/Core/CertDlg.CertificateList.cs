@@ -163,7 +163,7 @@ namespace QuameLor.Core
                                                     Cert.GetFriendlyName(),
                                                     String.Empty});
                         lvi.Tag = Cert;
-                        var added = ALItems.Add(lvi);
+                        ALItems.Add(lvi);
                         // The qualified check wins. The hardware check runs only for certificates
                         // that are not qualified, and a certificate that is neither keeps the
                         // default colour.
@@ -258,7 +258,7 @@ namespace QuameLor.Core
                                 // The device name is set before conversion so that it can appear
                                 // in the list item.
                                 cert.DeviceName = deviceName;
-                                var added = ALItems.Add(cert.ToListViewItem());
+                                ALItems.Add(cert.ToListViewItem());
                                 Logger.Log(CoreTexts.SUBJECT_PREFIX + cert.SubjectCN + CoreTexts.ISSUER + cert.IssuerCN + CoreTexts.VALIDITY_DATE_TO + cert.ValidTo.ToShortDateString() + CoreTexts.BLUETOOTH_INFO_POSTFIX + cert.Alias, Logger.Verbosity.DEFAULT);
                             }
                     }
