@@ -348,7 +348,7 @@ namespace QuameLor.Core
                 catch (Exception ex)
                 {
                     Logger.Log($"EXCEPTION: {ex}");
-                    var userResult = Util.ShowMessage(this, string.Format(Properties.Resources.Error_Import, ex.Message), Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
+                    Util.ShowMessage(this, string.Format(Properties.Resources.Error_Import, ex.Message), Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error, false);
                 }
             }
 
@@ -386,7 +386,7 @@ namespace QuameLor.Core
 
         void OnPreviewDataClick(object sender, EventArgs e)
         {
-            var result = new SignDataPreviewDlg(previewBytes).ShowDialog(this);
+            new SignDataPreviewDlg(previewBytes).ShowDialog(this);
         }
 
         void OnReasonComboEnabledChanged(object sender, EventArgs e)
