@@ -279,11 +279,11 @@ namespace QuameLor.Core.ClassExtensions
                 // context, the CNG provider handle and the unmanaged buffer.
                 if (cspContext != IntPtr.Zero)
                 {
-                    bool released = Native.CryptReleaseContext(cspContext, 0U);
+                    Native.CryptReleaseContext(cspContext, 0U);
                 }
                 if (cngProvider != IntPtr.Zero)
                 {
-                    Native.SECURITY_STATUS securityStatus = Native.NCryptFreeObject(cngProvider);
+                    Native.NCryptFreeObject(cngProvider);
                 }
                 if (buffer != IntPtr.Zero)
                 {
@@ -1155,7 +1155,7 @@ namespace QuameLor.Core.ClassExtensions
                 // prepares.
                 httpsClient.OnPreparedHeaders += delegate(object _, SBStringList.TElStringList headers)
                 {
-                    var tmp = headers.Add("User-Agent: " + Common.AppUserAgent);
+                    headers.Add("User-Agent: " + Common.AppUserAgent);
                 };
 
                 // establish a "time budget" for all remote requests that would consume "accumulatively" too much time
@@ -1235,7 +1235,7 @@ namespace QuameLor.Core.ClassExtensions
 
         private static void httpClient_OnPreparedHeaders(object sender, SBStringList.TElStringList headers)
         {
-            var tmp = headers.Add("User-Agent: " + Common.AppUserAgent);
+            headers.Add("User-Agent: " + Common.AppUserAgent);
         }
 
         /// <summary>
