@@ -18,7 +18,7 @@ namespace QuameLor.Core.ClassExtensions
             var res = xDoc.CreateElement(name);
             // The child must belong to xDoc, or AppendChild throws. A child that already has a
             // parent is moved here.
-            var asd = res.AppendChild(child);
+            res.AppendChild(child);
             return res;
         }
 
