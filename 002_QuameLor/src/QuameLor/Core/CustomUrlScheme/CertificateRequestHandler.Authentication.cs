@@ -80,22 +80,22 @@ namespace QuameLor.Core.CustomUrlScheme
                 {
                     // This means that transaction failed because of certificate.
                     Logger.Log("Authentication via certificate failed. Re-trying without cert.");
-                    DialogResult d = Util.ShowMessage(parent, Resources.Error_RemoteLogin_Cert, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Util.ShowMessage(parent, Resources.Error_RemoteLogin_Cert, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return AuthenticateAndSend(data, parent, false);
                 }
 
                 if (data.auth == AuthMethod.ERROR)
                 {
-                    DialogResult d = Util.ShowMessage(parent, string.Format(Resources.Error_RemoteLogin_ConnectionError, (data.OutputRaw ?? string.Empty)), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Util.ShowMessage(parent, string.Format(Resources.Error_RemoteLogin_ConnectionError, (data.OutputRaw ?? string.Empty)), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return false;
                 }
                 else if (data.auth != AuthMethod.NONE)
                 {
-                    DialogResult d = Util.ShowMessage(parent, string.Format(Resources.Error_RemoteLogin_ConnectionError, RequestError ?? string.Empty), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Util.ShowMessage(parent, string.Format(Resources.Error_RemoteLogin_ConnectionError, RequestError ?? string.Empty), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else if(!string.IsNullOrEmpty(RequestError))
                 {
-                    DialogResult d = Util.ShowMessage(parent, RequestError, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Util.ShowMessage(parent, RequestError, Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 // Every failed send that gets this far ends with UNKNOWN, whichever message was
                 // shown.
@@ -192,7 +192,7 @@ namespace QuameLor.Core.CustomUrlScheme
                         //Show message only if username was specified by user
                         if (!string.IsNullOrEmpty(data.AuthUsername))
                         {
-                            DialogResult dr = Util.ShowMessage(parent, string.Format(Resources.Error_RemoteLogin_Basic, httpWebResponse2.Status.Code), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            Util.ShowMessage(parent, string.Format(Resources.Error_RemoteLogin_Basic, httpWebResponse2.Status.Code), Util.CreateMsgBoxTitle(Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
                     if (httpWebResponse2.Status.Code == (int)HttpStatusCode.Unauthorized) //401
