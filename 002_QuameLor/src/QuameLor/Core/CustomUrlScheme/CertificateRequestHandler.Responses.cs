@@ -86,7 +86,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 if (reason != null) certElem.SetAttribute("Reason", reason);
                 if (location != null) certElem.SetAttribute("Locality", location);
                 certElem.InnerText = Convert.ToBase64String(cert.CertificateBinary);
-                XmlNode outNode = appElem.AppendChild(certElem);
+                appElem.AppendChild(certElem);
                 if(!string.IsNullOrEmpty(signImgFile))
                 {
                     var img = ReadFileAsBase64(signImgFile);
@@ -94,7 +94,7 @@ namespace QuameLor.Core.CustomUrlScheme
                     {
                         XmlElement imgElem = doc.CreateElement("img");
                         imgElem.InnerText = img;
-                        XmlNode outImgNode = appElem.AppendChild(imgElem);
+                        appElem.AppendChild(imgElem);
                     }
                     else
                     {
@@ -159,7 +159,7 @@ namespace QuameLor.Core.CustomUrlScheme
                     XmlElement attElem = doc.CreateElement("attachment");
                     attElem.SetAttribute("name", name ?? Util.ExtractFileName(filePath));
                     attElem.InnerText = attBase64;
-                    XmlNode outNode = appElem.AppendChild(attElem);
+                    appElem.AppendChild(attElem);
 
                     SetResponseResult(appElem, AppResponseResult.OK);
                 }
@@ -243,7 +243,7 @@ namespace QuameLor.Core.CustomUrlScheme
                     }
                 }
             }
-            XmlNode outNode = appElem.AppendChild(reqElem);
+            appElem.AppendChild(reqElem);
 
             return PostXml(data.BaseUrl + data.RespUrl, doc, null);
         }
@@ -288,7 +288,7 @@ namespace QuameLor.Core.CustomUrlScheme
 
                 }
             }
-            XmlNode outNode = appElem.AppendChild(certElem);
+            appElem.AppendChild(certElem);
 
             return PostXml(data.BaseUrl + data.RespUrl, doc, null);
         }
@@ -318,7 +318,7 @@ namespace QuameLor.Core.CustomUrlScheme
             XmlElement infoElem = doc.CreateElement("pluginInfo");
             infoElem.SetAttribute("VERSION", Common.AppVersion);
             infoElem.SetAttribute("name", Common.APP_NAME_SHORT);
-            XmlNode outNode = appElem.AppendChild(infoElem);
+            appElem.AppendChild(infoElem);
 
             return PostXml(data.BaseUrl + data.RespUrl, doc, null);
         }
@@ -410,7 +410,7 @@ namespace QuameLor.Core.CustomUrlScheme
                             }
                             else if (CertificateFilters.TryCastToAlgorithmMismatchException.TryCast(ex) != null)
                             {
-                                DialogResult dr1 = Util.InvokeMessageBox(owner, ex.Message
+                                Util.InvokeMessageBox(owner, ex.Message
                                     , Util.CreateErrorTitle(), MessageBoxButtons.OK,
                                     MessageBoxIcon.Error);
                             }
@@ -426,7 +426,7 @@ namespace QuameLor.Core.CustomUrlScheme
                                 {
                                     msg = ex.Message;
                                 }
-                                DialogResult dr1 = Util.InvokeDetailedMessage(owner
+                                Util.InvokeDetailedMessage(owner
                                     , System.String.Format(Resources.Error_SignHash_Exception, msg)
                                     , Util.CreateMsgBoxTitle(Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK,
                                     MessageBoxIcon.Error);
