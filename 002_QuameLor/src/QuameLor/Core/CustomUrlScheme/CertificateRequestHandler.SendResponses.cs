@@ -26,7 +26,7 @@ namespace QuameLor.Core.CustomUrlScheme
     {
       var begin = "<portal/>";
       XmlElement docElem;
-      var doc = BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
+      BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
       if (bCancelled)
         return SendSignResponse(data, null, cert, null, null, true, null);
       if (data == null)
@@ -67,7 +67,7 @@ namespace QuameLor.Core.CustomUrlScheme
             Logger.Log(Resources.Error_ProviderException_WrongPIN, Logger.Verbosity.DEFAULT);
           else if (TryCastToAlgorithmMismatchException.TryCast(ex) != null)
           {
-            var r = Util.InvokeMessageBox(owner, ex.Message, Util.CreateMsgBoxTitle(Properties.Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            Util.InvokeMessageBox(owner, ex.Message, Util.CreateMsgBoxTitle(Properties.Resources.Error), MessageBoxButtons.OK, MessageBoxIcon.Error);
           }
           else
           {
@@ -79,7 +79,7 @@ namespace QuameLor.Core.CustomUrlScheme
             else
               e = ex.Message;
 
-            var res2 = Util.InvokeDetailedMessage(owner, string.Format(Properties.Resources.Error_SignHash_Exception, e), Util.CreateMsgBoxTitle(Properties.Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error, false);
+            Util.InvokeDetailedMessage(owner, string.Format(Properties.Resources.Error_SignHash_Exception, e), Util.CreateMsgBoxTitle(Properties.Resources.Error), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error, false);
           }
           // Every exception ends as Cancel, so a thrown error is never retried and never reaches
           // the certificate dialog.
@@ -160,7 +160,7 @@ namespace QuameLor.Core.CustomUrlScheme
           elemSigValue.InnerText = Convert.ToBase64String(signedData);
           // The signature value element is appended before the certificate element, so it comes
           // first in the reply.
-          var elemSig = docElem.AppendChild(elemSigValue);
+          docElem.AppendChild(elemSigValue);
 
           var elemX509Data = doc.CreateElement(Settings.ElementX509Data);
           elemX509Data.SetAttribute(Settings.AttIgid, cert.CreateCertificateID());
@@ -170,7 +170,7 @@ namespace QuameLor.Core.CustomUrlScheme
           if (locality != null)
             elemX509Data.SetAttribute(Settings.AttLocality, locality);
           elemX509Data.InnerText = result;
-          var elem = docElem.AppendChild(elemX509Data);
+          docElem.AppendChild(elemX509Data);
         }
       }
 
@@ -227,7 +227,7 @@ namespace QuameLor.Core.CustomUrlScheme
       // send-result is empty on cancel and "OK" in every other case.
       elem.SetAttribute(Settings.AttSendResult, bCanceled ? String.Empty : "OK");
       elem.SetAttribute(Settings.AttSignHeadersOut, (bCanceled || data == null) ? "" : data.sHeadersOut);
-      var elemx = docElem.AppendChild(elem);
+      docElem.AppendChild(elem);
       return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
 
@@ -309,9 +309,9 @@ namespace QuameLor.Core.CustomUrlScheme
           // "2;10;20;110;60".
           formDataElem.SetAttribute("area", string.Format("{0};{1};{2};{3};{4}", data.Page, data.X1, data.Y1, data.X2, data.Y2));
         }
-        var formDataElemX = elem.AppendChild(formDataElem);
+        elem.AppendChild(formDataElem);
       }
-      var elemx = docElem.AppendChild(elem);
+      docElem.AppendChild(elem);
 
       return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
@@ -358,7 +358,7 @@ namespace QuameLor.Core.CustomUrlScheme
         SetResponseResult(docElem, AppResponseResult.OK);
         elem.AppendChild(doc.CreateTextNode(Convert.ToBase64String(data.Output)));
       }
-      var elemx = docElem.AppendChild(elem);
+      docElem.AppendChild(elem);
 
       return data == null ? null : PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
@@ -380,7 +380,7 @@ namespace QuameLor.Core.CustomUrlScheme
       // attribute.
       if ("JSON".EqualsIgnoreCase(data.Format))
         elem.AppendChild(doc.CreateTextNode(data.GetJSONString()));
-      var elemx = docElem.AppendChild(elem);
+      docElem.AppendChild(elem);
 
       return PostXml(data.BaseUrl + data.RespUrl, doc, null);
     }
