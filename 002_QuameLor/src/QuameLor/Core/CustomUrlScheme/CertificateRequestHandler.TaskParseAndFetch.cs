@@ -313,8 +313,6 @@ namespace QuameLor.Core.CustomUrlScheme
 
                 var url = new Uri(task.PackageUrl);
 
-                var skipSignatureCheck = RegistrySettings.Debug.SkipTaskCheck;
-
                 // The out parameter replaces the initial OK. The package URL and the debug flag
                 // are passed to the signature check as they are.
                 var taskXml = Signer.GetTrustedTask(taskStream, url, RegistrySettings.Debug.SkipTaskCheck, out result);
