@@ -73,7 +73,7 @@ namespace QuameLor.Core.CustomUrlScheme
 
             XmlElement CertData = CertNodes[0] as XmlElement;
 
-            bool parsed = Int32.TryParse(CertData.GetAttribute("privateKeyBits"), out newData.privKeyLen);
+            Int32.TryParse(CertData.GetAttribute("privateKeyBits"), out newData.privKeyLen);
 
             CertNodes = CertData.GetElementsByTagName("CertPropertyDictionary");
             if (CertNodes == null || CertNodes.Count == 0 || CertNodes[0] == null)
