@@ -83,7 +83,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 }
                 else
                 {
-                    var result = Data.PrepareForProcessing();
+                    Data.PrepareForProcessing();
                 }
             }
         }
