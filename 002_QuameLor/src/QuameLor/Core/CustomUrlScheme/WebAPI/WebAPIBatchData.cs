@@ -526,7 +526,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                     }
                     else
                     {
-                        WebAPIBackgroundTaskResult wr = task.Data.PrepareForProcessing();
+                        task.Data.PrepareForProcessing();
                     }
 
                     if (OnTaskLoadingEnd != null) OnTaskLoadingEnd(this, task.Data);
