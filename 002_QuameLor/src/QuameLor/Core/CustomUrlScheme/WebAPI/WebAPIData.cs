@@ -407,7 +407,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                 
                 httpRequest.Timeout = mTimeoutMS;
             }
-            var webRequest = Util.ApplyProxy(httpRequest);
+            Util.ApplyProxy(httpRequest);
             httpRequest.UserAgent = Common.AppUserAgent;
             httpRequest.Headers.Add(WebAPIv2.WebAPIv2.XHEADER_REQUEST_ID, ID);
             httpRequest.Headers.Add("traceparent", Dalvavia.Generators.Traceparent.GenerateNew(false).ToString());
@@ -645,8 +645,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                                 DetailedMessageDlg detailedMsg = new DetailedMessageDlg(
                                     String.Format(QuameLor.Core.Properties.Resources.Error_SaveToDestination_Path, Output),
                                     Util.CreateErrorTitle(), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
-                                DialogResult msgBoxResult =
-                                    detailedMsg.ShowDialog(owner, false);
+                                detailedMsg.ShowDialog(owner, false);
                             }
                             
                             Log("Saving to local destination instead...");
@@ -713,7 +712,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                                 
                                 if (ErrorsAllowed)
                                 {
-                                    DialogResult msgBoxResult = Util.ShowMessage(
+                                    Util.ShowMessage(
                                         owner,
                                         IsPartOfBatch ? QuameLor.Core.Properties.Resources.Error_DocumentUpload_BatchNotActive : GetUploadErrorStringForCurrentType(),
                                         Util.CreateErrorTitle(),
@@ -728,8 +727,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                                     DetailedMessageDlg detailedMsg = new DetailedMessageDlg(
                                         GetUploadErrorStringForCurrentType(),
                                         Util.CreateErrorTitle(), exString, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
-                                    DialogResult msgBoxResult =
-                                        detailedMsg.ShowDialog(owner, false);
+                                    detailedMsg.ShowDialog(owner, false);
                                 }
                                 
                                 Log("Saving to local destination instead...");
@@ -805,8 +803,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                                 DetailedMessageDlg detailedMsg = new DetailedMessageDlg(
                                     String.Format(QuameLor.Core.Properties.Resources.Error_SaveToDestination_Path, Output),
                                     Util.CreateErrorTitle(), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
-                                DialogResult msgBoxResult =
-                                    detailedMsg.ShowDialog(owner, false);
+                                detailedMsg.ShowDialog(owner, false);
                             }
                             
                             Log("Saving to local destination instead...");
@@ -890,7 +887,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                                     
                                     if (ErrorsAllowed)
                                     {
-                                        DialogResult msgBoxResult = Util.ShowMessage(
+                                        Util.ShowMessage(
                                             owner,
                                             IsPartOfBatch ? QuameLor.Core.Properties.Resources.Error_DocumentUpload_BatchNotActive : GetUploadErrorStringForCurrentType(),
                                             Util.CreateErrorTitle(),
@@ -905,8 +902,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                                         DetailedMessageDlg detailedMsg = new DetailedMessageDlg(
                                             GetUploadErrorStringForCurrentType(),
                                             Util.CreateErrorTitle(), exString, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
-                                        DialogResult msgBoxResult =
-                                            detailedMsg.ShowDialog(owner, false);
+                                        detailedMsg.ShowDialog(owner, false);
                                     }
                                     
                                     Log("Saving to local destination instead...");
@@ -971,8 +967,7 @@ namespace QuameLor.Core.CustomUrlScheme.WebAPI
                             DetailedMessageDlg detailedMsg = new DetailedMessageDlg(
                                 String.Format(QuameLor.Core.Properties.Resources.Error_SaveToDestination_Extended, dlg.FileName),
                                 Util.CreateErrorTitle(), ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
-                            DialogResult msgBoxResult =
-                                detailedMsg.ShowDialog(owner, false);
+                            detailedMsg.ShowDialog(owner, false);
                         }
                     }
                     
