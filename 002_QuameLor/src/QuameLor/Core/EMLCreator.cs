@@ -141,7 +141,7 @@ namespace QuameLor.Core
             WriteToFile(destinationFile);
             // Starting the .eml path goes through its shell association, so it opens in the
             // default mail program.
-            var p = Process.Start(destinationFile);
+            Process.Start(destinationFile);
             return destinationFile;
         }
 
