@@ -376,7 +376,7 @@ namespace QuameLor.Core.HSM
             sb.Append(cn);
 
             string o;
-            bool oExists = dict.TryGetValue(OID.Aliases.O, out o);
+            dict.TryGetValue(OID.Aliases.O, out o);
             string ou;
             // For example, CN=A, OU=B, O=C gives "A (B, C)". CN=A, O=C gives "A (C)". CN=A alone
             // gives "A". An empty OU is treated like a missing one.
