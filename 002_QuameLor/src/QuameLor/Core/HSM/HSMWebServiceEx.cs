@@ -619,7 +619,7 @@ namespace QuameLor.Core.HSM
 		{
             // This queries the native HSM URN rather than PKCS#11, and only the first returned
             // certificate is used.
-            int result = ListCerts2("alias=" + alias, CrossConsts.URN_NATIVE_HSM, out PKCS11CertInfo2[] certInfo, out error);
+            ListCerts2("alias=" + alias, CrossConsts.URN_NATIVE_HSM, out PKCS11CertInfo2[] certInfo, out error);
             if (certInfo != null && certInfo.Length != 0)
             {
                 return GetTElX509Certificate(certInfo[0]);
