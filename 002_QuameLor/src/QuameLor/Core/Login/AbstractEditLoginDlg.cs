@@ -234,7 +234,7 @@ namespace QuameLor.Core.Login
 			{
 				if (ContainsAlias(tbAlias.Text))
 				{
-					DialogResult result = Util.ShowMessage(this, string.Format(Resources.Warning_StoredLogin_AliasExists, tbAlias.Text), Resources.Warning,
+					Util.ShowMessage(this, string.Format(Resources.Warning_StoredLogin_AliasExists, tbAlias.Text), Resources.Warning,
 					MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
 				}
@@ -262,7 +262,7 @@ namespace QuameLor.Core.Login
 					// dialog stays open and nothing is stored.
 					if (!wsUrl.EndsWith("WS/SPCompany.asmx", StringComparison.OrdinalIgnoreCase))
 					{
-						DialogResult result = Util.ShowMessage(this, string.Format(Resources.Request_Company_URL_Asmx, wsUrl), Resources.Request,
+						Util.ShowMessage(this, string.Format(Resources.Request_Company_URL_Asmx, wsUrl), Resources.Request,
 							MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return;
 					}
@@ -384,7 +384,7 @@ namespace QuameLor.Core.Login
 			{
 				if (!StoreLogins())
 				{
-					DialogResult result = Util.ShowMessage(this, Resources.Error_EditLogin_FailedToStoreChangesToCurrent, Resources.Error,
+					Util.ShowMessage(this, Resources.Error_EditLogin_FailedToStoreChangesToCurrent, Resources.Error,
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
@@ -393,7 +393,7 @@ namespace QuameLor.Core.Login
 			{
 				if (!AddLogin(Login))
 				{
-					DialogResult result = Util.ShowMessage(this, Resources.Error_EditLogin_FailedToAddNew, Resources.Error,
+					Util.ShowMessage(this, Resources.Error_EditLogin_FailedToAddNew, Resources.Error,
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
@@ -408,14 +408,14 @@ namespace QuameLor.Core.Login
 				}
 				if (!RemoveLogin(origLogin, false))
 				{
-					DialogResult result = Util.ShowMessage(this, Resources.Error_EditLogin_FailedToChangeType, Resources.Warning,
+					Util.ShowMessage(this, Resources.Error_EditLogin_FailedToChangeType, Resources.Warning,
 						MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;
 				}
 				if (!AddLogin(Login))
 				{
 					AddLogin(origLogin);
-					DialogResult result = Util.ShowMessage(this, Resources.Error_EditLogin_FailedToChangeType, Resources.Warning,
+					Util.ShowMessage(this, Resources.Error_EditLogin_FailedToChangeType, Resources.Warning,
 						MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;
 				}
