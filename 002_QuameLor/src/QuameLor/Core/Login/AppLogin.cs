@@ -433,31 +433,31 @@ namespace QuameLor.Core.Login
 			}
 
 			XmlElement node_alias = doc.CreateElement(NODE_ALIAS);
-			XmlNode node_alias_value = node_alias.AppendChild(doc.CreateTextNode(mAlias));
-			XmlNode node_alias_final = node_login.AppendChild(node_alias);
+			node_alias.AppendChild(doc.CreateTextNode(mAlias));
+			node_login.AppendChild(node_alias);
 
 			// The password is nested under the username check, so a password without a username is
 			// never written and is lost on the next load.
 			if (!string.IsNullOrEmpty(mUserName))
 			{
 				XmlElement node_user = doc.CreateElement(NODE_USER);
-				XmlNode node_user_value = node_user.AppendChild(doc.CreateTextNode(mUserName));
-				XmlNode node_user_final = node_login.AppendChild(node_user);
+				node_user.AppendChild(doc.CreateTextNode(mUserName));
+				node_login.AppendChild(node_user);
 
 				if (!string.IsNullOrEmpty(mPassword))
 				{
 					XmlElement node_pass = doc.CreateElement(NODE_PASS);
-                    XmlNode node_pass_value = node_pass.AppendChild(doc.CreateTextNode(
+                    node_pass.AppendChild(doc.CreateTextNode(
 						(desiredEncryptionMode == LoginEncryptionMode.ProtectedPassword) ? Util.Protect(mPassword, Constants.REG_ENT_APPLOGINS, DataProtectionScope.CurrentUser) : mPassword
 						));
-					XmlNode node_pass_final = node_login.AppendChild(node_pass);
+					node_login.AppendChild(node_pass);
 				}
 			}
 
 			if (IsDefault)
 			{
 				// Written only when default; absence on load means not default.
-				XmlNode node_default_final = node_login.AppendChild(doc.CreateElement(NODE_DEFAULT));
+				node_login.AppendChild(doc.CreateElement(NODE_DEFAULT));
 			}
 
 			return node_login;
