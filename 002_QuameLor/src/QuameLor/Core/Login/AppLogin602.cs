@@ -145,8 +145,8 @@ namespace QuameLor.Core.Login
 				if (Env != ServiceEnvironment.Prod)
 				{
 					XmlElement node_env = doc.CreateElement(NODE_ENV);
-					XmlNode node_env_value = node_env.AppendChild(doc.CreateTextNode(Env.ToString()));
-					XmlNode node_env_final = node_login.AppendChild(node_env);
+					node_env.AppendChild(doc.CreateTextNode(Env.ToString()));
+					node_login.AppendChild(node_env);
 				}
 			}
 			return node_login;
