@@ -154,14 +154,14 @@ namespace QuameLor.Core.Login
 			if (URL != null)
 			{
 				XmlElement node_url = doc.CreateElement(NODE_URL);
-				XmlNode node_url_value = node_url.AppendChild(doc.CreateTextNode(URL));
-				XmlNode node_url_final = node_login.AppendChild(node_url);
+				node_url.AppendChild(doc.CreateTextNode(URL));
+				node_login.AppendChild(node_url);
 			}
 
 			// verifying endpoint
 			XmlElement node_endpoint = doc.CreateElement(NODE_VERIFYING_ENDPOINT);
-			XmlNode node_endpoint_value = node_endpoint.AppendChild(doc.CreateTextNode(LoginVerifyingEndpoint.ToString()));
-			XmlNode node_endpoint_final = node_login.AppendChild(node_endpoint);
+			node_endpoint.AppendChild(doc.CreateTextNode(LoginVerifyingEndpoint.ToString()));
+			node_login.AppendChild(node_endpoint);
 
 			return node_login;
         }
