@@ -140,8 +140,8 @@ namespace QuameLor.Core.Login
             if (ret is not null && Env != ServiceEnvironment.Prod)
             {
                 XmlElement elEnv = doc.CreateElement(XML_ENV);
-                XmlNode nElUrl = elEnv.AppendChild(doc.CreateTextNode(Env.ToString()));
-                XmlNode nEl = ret.AppendChild(elEnv);
+                elEnv.AppendChild(doc.CreateTextNode(Env.ToString()));
+                ret.AppendChild(elEnv);
             }
 
             return ret;
