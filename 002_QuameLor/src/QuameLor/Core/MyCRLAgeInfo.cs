@@ -60,7 +60,7 @@ namespace QuameLor.Core
 
             // Removing first lets a repeated signature overwrite its time; Dictionary.Add alone
             // would throw ArgumentException for an existing key.
-            bool suc = _age_info.Remove(key);
+            _age_info.Remove(key);
             _age_info.Add(key, utcDownloaded);
         }
 
@@ -129,7 +129,7 @@ namespace QuameLor.Core
             if (key == null)
                 return;
 
-            bool suc = _age_info.Remove(key);
+            _age_info.Remove(key);
         }
 
 
