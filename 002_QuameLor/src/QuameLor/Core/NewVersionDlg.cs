@@ -237,7 +237,7 @@ namespace QuameLor.Core
                 {
                     if (mNoDialogs == false)
                     {
-                        var resMsg = Util.ShowMessage(this, w602webMsiFormat, Properties.Resources.Warning,
+                        Util.ShowMessage(this, w602webMsiFormat, Properties.Resources.Warning,
                                                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
                     else // No dialogs mode
@@ -261,7 +261,7 @@ namespace QuameLor.Core
 
                 if (mNoDialogs == false)
                 {
-                    var res = Util.ShowMessage(this, Properties.Resources.Message_NewVersion_Downloaded,
+                    Util.ShowMessage(this, Properties.Resources.Message_NewVersion_Downloaded,
                         Properties.Resources.Message, MessageBoxButtons.OK, MessageBoxIcon.Information, true);
                     Logger.Log("Restart decided for client later, because he has unsaved data", Logger.Verbosity.DEFAULT);
                     DialogResult = DialogResult.OK;
