@@ -109,13 +109,13 @@ namespace QuameLor.Core
                 if (_stream == null)
                 {
                     Logging.Logger.Log("PDFResolvedAttachment - OpenInDefaultViewer stream is NULL");
-                    DialogResult dr = Util.ShowMessage(parent, Properties.Resources.Error_Attachment_Open_NoData, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Util.ShowMessage(parent, Properties.Resources.Error_Attachment_Open_NoData, Properties.Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return result;
                 }
                 if (string.IsNullOrEmpty(Name))
                 {
                     Logging.Logger.Log("PDFResolvedAttachment - OpenInDefaultViewer Name is NULL or Empty");
-                    DialogResult dr = Util.ShowMessage(parent, Properties.Resources.Error_Attachment_Open_NameNotSet, Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    Util.ShowMessage(parent, Properties.Resources.Error_Attachment_Open_NameNotSet, Properties.Resources.Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return result;
                 }
                 
@@ -156,7 +156,7 @@ namespace QuameLor.Core
                 Logging.Logger.Log("PDFResolvedAttachment - OpenInDefaultViewer: " + ex.ToString());
                 result = false;
 
-                DialogResult dr = Util.InvokeDetailedMessage(parent, Properties.Resources.Error_Attachment_Open, Properties.Resources.Error, ex.Message, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
+                Util.InvokeDetailedMessage(parent, Properties.Resources.Error_Attachment_Open, Properties.Resources.Error, ex.Message, DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Error);
 
                 if (outStream != null)
                 {
