@@ -58,7 +58,7 @@ namespace QuameLor.Core
             {
                 if (_key_index_cache != null)
                 {
-                    bool suc = _key_index_cache.Remove(key);
+                    _key_index_cache.Remove(key);
                 }
             }
         }
