@@ -1104,7 +1104,7 @@ namespace QuameLor.Core
                     {
                         DocumentSignatures.DisplayOnLoad = (flags & (int)FLAG_VALUES.DISPLAY_SIGNATURES_ON_LOAD) != 0;
 
-                        bool effectiveSave = SaveDisplaySignaturesOnLoad();
+                        SaveDisplaySignaturesOnLoad();
                     }
 
                     DocumentProcessing.SuppressForbiddenActionsDialog = (flags & (int)FLAG_VALUES.DISPLAY_FORBIDDEN_ACTIONS_ON_LOAD) != 0;
@@ -1647,7 +1647,7 @@ namespace QuameLor.Core
         public static WebAPI.ePinCacheMode GetPinCacheMode()
         {
             WebAPI.ePinCacheMode mode = WebAPI.ePinCacheMode.InstanceBased;
-            bool ok = IsPinCacheModeSet(out mode);
+            IsPinCacheModeSet(out mode);
 
             return mode;
         }
