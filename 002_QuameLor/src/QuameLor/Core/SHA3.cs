@@ -48,7 +48,7 @@ namespace QuameLor.Core
         {
             // DoFinal writes the digest into HashValue at offset 0, and that same array is
             // returned.
-            var res = _keccakImpl.DoFinal(HashValue, 0);
+            _keccakImpl.DoFinal(HashValue, 0);
             return HashValue;
         }
         #endregion
