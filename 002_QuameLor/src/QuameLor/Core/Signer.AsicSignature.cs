@@ -359,7 +359,7 @@ namespace QuameLor.Core {
             xadesSigner.SigningCertificatesDigestMethod = XmlDigestMethod;
             xadesSigner.SignedPropertiesReferenceDigestMethod = XmlDigestMethod;
             xadesSigner.Generate();
-            int timestampIndex = xadesSigner.AddSignatureTimestamp(CreateTspClient(properties));
+            xadesSigner.AddSignatureTimestamp(CreateTspClient(properties));
         }
 
         /// <summary>
