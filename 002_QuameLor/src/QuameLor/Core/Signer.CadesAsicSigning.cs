@@ -290,7 +290,7 @@ namespace QuameLor.Core
                     {
                         container.CreateContainer();
 
-                        var files2 = container.Add(inputPaths[0]);
+                        container.Add(inputPaths[0]);
 
                         simple_form = true;
                     }
@@ -301,7 +301,7 @@ namespace QuameLor.Core
 
                     foreach (var input in inputPaths)
                     {
-                        var files2 = container.Add(input);
+                        container.Add(input);
                     }
 
                     simple_form = true;
