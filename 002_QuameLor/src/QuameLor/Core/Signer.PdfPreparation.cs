@@ -404,7 +404,7 @@ namespace QuameLor.Core
                         {
                             Logger.Log($"Setting security handler...", Logger.Verbosity.DEFAULT);
 
-                            bool result = doc.InitSecurityHandler();
+                            doc.InitSecurityHandler();
 
                             // AES-256 is the default. Enum value 0 maps to RC4 40-bit, and any
                             // value not tested below also keeps AES-256.
