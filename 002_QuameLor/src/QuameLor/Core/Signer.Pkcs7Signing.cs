@@ -93,7 +93,7 @@ namespace QuameLor.Core
                 // The first call passes an empty buffer only to learn the needed size through
                 // outputLen; its return code is not checked, only the second call's decides
                 // success.
-                int result = signer.Sign(data, ref output, ref outputLen, detached);
+                signer.Sign(data, ref output, ref outputLen, detached);
                 Logger.Log(string.Format(Properties.Resources.Log_Sign_OutSize, outputLen), Logger.Verbosity.DEFAULT);
 
                 // The buffer is sized from the length the first pass reported, and the second pass
