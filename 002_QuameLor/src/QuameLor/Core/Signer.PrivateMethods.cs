@@ -112,7 +112,7 @@ namespace QuameLor.Core
                 if (passwdHandler != null)
                 {
                     passwdHandler.UserPassword = DocumentPassword;
-                    bool result = passwdHandler.IsUserPasswordValid();
+                    passwdHandler.IsUserPasswordValid();
                 }
             }
         }
