@@ -799,20 +799,20 @@ namespace QuameLor.Core.SigningProfiles
             if (!string.IsNullOrEmpty(TSA.Url))
             {
                 XmlElement el_url = doc.CreateElement(NODE_URL);
-                XmlNode node_url_value = el_url.AppendChild(doc.CreateTextNode(TSA.Url));
-                XmlNode node_url = root.AppendChild(el_url);
+                el_url.AppendChild(doc.CreateTextNode(TSA.Url));
+                root.AppendChild(el_url);
 
                 if (!string.IsNullOrEmpty(TSA.User))
                 {
                     XmlElement el_user = doc.CreateElement(NODE_USER);
-                    XmlNode node_user_value = el_user.AppendChild(doc.CreateTextNode(TSA.User));
-                    XmlNode node_user = root.AppendChild(el_user);
+                    el_user.AppendChild(doc.CreateTextNode(TSA.User));
+                    root.AppendChild(el_user);
 
                     if (!string.IsNullOrEmpty(TSA.Password))
                     {
                         XmlElement el_password = doc.CreateElement(NODE_PASSWORD);
-                        XmlNode node_password_value = el_password.AppendChild(doc.CreateTextNode(TSA.Password));
-                        XmlNode node_password = root.AppendChild(el_password);
+                        el_password.AppendChild(doc.CreateTextNode(TSA.Password));
+                        root.AppendChild(el_password);
                     }
                 }
             }
