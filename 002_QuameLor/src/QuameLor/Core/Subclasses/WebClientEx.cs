@@ -41,7 +41,7 @@ namespace QuameLor.Core.Subclasses
                     wReq.Timeout = TimeOut * 1000;
                 }
             }
-            System.Net.WebRequest rReq = Util.ApplyProxy(wReq);
+            Util.ApplyProxy(wReq);
             return wReq;
         }
     }
