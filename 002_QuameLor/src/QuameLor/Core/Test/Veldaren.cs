@@ -24,7 +24,7 @@ namespace QuameLor.Core.Test
             {
                 // Unlike the signing path, this ignores the stored marker, so every log clear
                 // writes the output again.
-                BOOL ok = Registry_Set_Veldaren_CertUtilOnSuccess(1);
+                Registry_Set_Veldaren_CertUtilOnSuccess(1);
             }
         }
 
@@ -55,7 +55,7 @@ namespace QuameLor.Core.Test
                     Logging.Logger.Log("Log after signature success", Logging.Logger.Verbosity.DEFAULT);
                     if (LogCertUtil())
                     {
-                        BOOL ok = Registry_Set_Veldaren_CertUtilOnSuccess(1);
+                        Registry_Set_Veldaren_CertUtilOnSuccess(1);
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace QuameLor.Core.Test
 
                 Logging.Logger.Log($"Open directory {path} in Explorer.", Logging.Logger.Verbosity.DEFAULT);
                 // Explorer is opened whether or not the loop above found a match.
-                System.Diagnostics.Process p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo() { FileName = path, UseShellExecute = true, Verb = "open" });
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo() { FileName = path, UseShellExecute = true, Verb = "open" });
                 Logging.Logger.Log($"Open file {filenameOnly}.", Logging.Logger.Verbosity.DEFAULT);
 
                 System.Windows.Forms.DialogResult result = Util.ShowMessage(owner, $"File \"{filenameOnly}\" was found, open it?", Properties.Resources.Request, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
