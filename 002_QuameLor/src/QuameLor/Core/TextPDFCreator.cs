@@ -170,7 +170,7 @@ namespace QuameLor.Core
             // Closes the last page. mPage is cleared so a later AddNewPage does not append this
             // page a second time.
             this.mWriter.WriteElement(this.mEb.CreateTextEnd());
-            Obj pageContent = this.mWriter.End();
+            this.mWriter.End();
             this.mPdfDoc.PagePushBack(this.mPage);
             this.mPage = null;
         }
@@ -202,7 +202,7 @@ namespace QuameLor.Core
             if (this.mPage != null)
             {
                 this.mWriter.WriteElement(this.mEb.CreateTextEnd());
-                Obj pageContent = this.mWriter.End();
+                this.mWriter.End();
                 mPdfDoc.PagePushBack(this.mPage);
             }
             mPage = mPdfDoc.PageCreate(mediabox);
