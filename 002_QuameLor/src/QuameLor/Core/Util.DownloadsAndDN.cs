@@ -322,7 +322,7 @@ namespace QuameLor.Core
 			}
 			request.UserAgent = Common.AppUserAgent;
 			request.Headers.Add(Constants.HeaderTraceparent, $"{traceparent ?? Traceparent.GenerateNew()}");
-			var proxyWebRequest = ApplyProxy(request);
+			ApplyProxy(request);
 			return request;
 		}
 
