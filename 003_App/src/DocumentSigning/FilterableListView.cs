@@ -38,7 +38,7 @@ namespace DocumentSigning
             get
             {
                 List<int> selectedIndices = new List<int>();
-                if (FilteredItems.HasFilterText())
+                if (FilteredItems.HasFilterText() || !FilteredItems.IsFilterInclusive())
                 {   // it means that some filtering exists                   
                     foreach (var displayIndex in SelectedIndices)
                     {
@@ -53,7 +53,7 @@ namespace DocumentSigning
                 }
                 else
                 {
-                    // Without filter text, display indexes are returned unchanged.
+                    // Without filter text and with every row shown, display indexes are returned unchanged.
                     foreach (var displayIndex in SelectedIndices)
                         selectedIndices.Add((int)displayIndex);
                 }
