@@ -919,7 +919,6 @@ namespace Dalvavia
             }
             catch (Exception exc)
             {
-                try { File.Delete(FilePath); } catch { }
                 ErrorMessage = exc.Message;
                 Utils.Log(Utils.LogLevels.Error,
                     "Upload('{0}, '{1}') exception: {2}", FilePath, UploadURL, exc.ToString());
