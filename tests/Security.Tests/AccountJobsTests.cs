@@ -191,6 +191,38 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A pending request whose certificate is in the user's store is processed: its private
+        /// key, saved with the program's own key password, is loaded back and coupled to the
+        /// certificate.
+        /// </summary>
+        [Fact]
+        public void PendingRequestKeySavedByTheProgramIsLoadedBack()
+        {
+            Util.Initialize("Security.Tests");
+            using (var stored = new StoreCertificate("CN=AccountJobsTests pending " + Guid.NewGuid().ToString("N")))
+            {
+                var key = new SBPublicKeyCrypto.TElRSAKeyMaterial();
+                key.LoadSecret(Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(stored.PrivateKey).GetEncoded());
+                var request = new SBPKCS10.TElCertificateRequest { PreserveKeyMaterial = true };
+                request.SetKeyMaterial(key);
+                request.Generate(0, 2048, 8);
+                request.SaveToBuffer(out byte[] pkcs10);
+                // The password the program saves a pending request's key with.
+                var password = (string)typeof(CertRenewalProcessor).Assembly.GetType("App.Signing.StringTable")
+                    .GetMethod("GetString2", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { 276906 });
+                request.SaveKeyToBufferPEM(out byte[] pem, password);
+                var pending = new QuameLor.Core.PS.PSPendingRequest();
+                // Encrypted as the pending record reads them back: with the key of its version.
+                byte[] recordKey = Util.GetKeyForVersion(pending.EncryptionVersion);
+                pending.EncryptedPKCS10 = Util.EncryptAESToCompoundString(Convert.ToBase64String(pkcs10), recordKey, true, true, out RetCodes _);
+                pending.EncryptedPrivateKey = Util.EncryptAESToCompoundString(Convert.ToBase64String(pem), recordKey, true, true, out RetCodes _);
+
+                Assert.True(CertRenewalProcessor.ProcessPendingRequest(pending, false), CertRenewalProcessor.Error.Message);
+                Assert.Equal(stored.Certificate.SerialNumber.ToByteArray(), CertRenewalProcessor.GetCertificate().SerialNumber);
+            }
+        }
+
+        /// <summary>
         /// A self-signed certificate valid until notAfter, with its private key (loaded from a
         /// PKCS#12) or without.
         /// </summary>

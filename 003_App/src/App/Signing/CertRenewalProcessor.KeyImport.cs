@@ -390,7 +390,7 @@ namespace App.Signing
                     // A missing or empty key buffer leaves the request without a private key.
                     if (actual_private_key != null && actual_private_key.Length > 0)
                     {
-                        certRequest.LoadKeyFromBufferPEM(actual_private_key, 0, actual_private_key.Length, "PENDING_KEY_PASSWORD");
+                        certRequest.LoadKeyFromBufferPEM(actual_private_key, 0, actual_private_key.Length, StringTable.GetString2(276906));
                     }
                 }
                 else
@@ -417,7 +417,7 @@ namespace App.Signing
 
                     Logger.Log("Loading  _selected_cert_request PEM...", Logger.Verbosity.L3_Output);
 
-                    int key_length = certRequest.LoadKeyFromStreamPEM(pendingstream, "PENDING_KEY_PASSWORD", 0);
+                    int key_length = certRequest.LoadKeyFromStreamPEM(pendingstream, StringTable.GetString2(276906), 0);
                     pendingstream.Dispose();
                 }
 
