@@ -149,7 +149,7 @@ namespace DocumentSigning
         /// Every path returns zero, so the dialog keeps its default handling for all messages. The
         /// dialog window that holds the file list is the parent of pControl.
         /// </summary>
-        public IntPtr WndProc(IntPtr pControl, UInt16 msg, int wParam, int lParam)
+        public IntPtr WndProc(IntPtr pControl, UInt16 msg, IntPtr wParam, IntPtr lParam)
         {
             if (pControl == IntPtr.Zero)
             {
@@ -169,7 +169,7 @@ namespace DocumentSigning
                     return IntPtr.Zero;
                 case WM_NOTIFY:
                     // lParam points to a notification header. Only selection changes are handled.
-                    if (((NotifyHeader)Marshal.PtrToStructure(new IntPtr(lParam), typeof(NotifyHeader))).Header.Code == CDN_SELCHANGE)
+                    if (((NotifyHeader)Marshal.PtrToStructure(lParam, typeof(NotifyHeader))).Header.Code == CDN_SELCHANGE)
                     {
                         PerformSizing(pControl);
                         IntPtr hDialog = NativeMethods.GetParent(pControl);

@@ -121,7 +121,7 @@ namespace DocumentSigning
 		internal static extern int SetTextColor(IntPtr hdc ,int crColor);
 
 
-		delegate int DialogHookProcedure(int hdlg, int msg, int wParam, int lParam);
+		delegate int DialogHookProcedure(int hdlg, int msg, IntPtr wParam, IntPtr lParam);
 
 		const int WM_DESTROY = 0x0002;
 		const int WM_NOTIFY = 0x004E;
@@ -252,7 +252,7 @@ namespace DocumentSigning
 			return DialogResult.OK;
 		}
 
-		int Hook(int hdlg, int msg, int wParam, int lParam)
+		int Hook(int hdlg, int msg, IntPtr wParam, IntPtr lParam)
 		{
 			switch (msg)
 			{
@@ -343,7 +343,7 @@ namespace DocumentSigning
 				case WM_NOTIFY:
 					// lParam points to an NMHDR. CDN_FILEOK arrives before the dialog closes, so
 					// the added controls can still be read here.
-					if (((NotifyHeader)Marshal.PtrToStructure(new IntPtr(lParam), typeof(NotifyHeader))).NotifyCode == CDN_FILEOK)
+					if (((NotifyHeader)Marshal.PtrToStructure(lParam, typeof(NotifyHeader))).NotifyCode == CDN_FILEOK)
 					{
 						// The selected index is cast straight to EncodingType, so the enum values
 						// must follow the combo item order.
@@ -416,8 +416,8 @@ namespace DocumentSigning
 		/// </summary>
 		private struct NotifyHeader
 		{
-			public int HwndFrom;
-			public int IdFrom;
+			public IntPtr HwndFrom;
+			public IntPtr IdFrom;
 			public int NotifyCode;
 		}
 
