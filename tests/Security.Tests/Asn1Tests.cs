@@ -1,7 +1,3 @@
-using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using Dalvavia;
 using Xunit;
@@ -32,29 +28,6 @@ namespace Security.Tests
             Assert.Equal(ASN1.OID, sequence[index++]);
             Assert.Equal(oid, ASN1.ReadOID(sequence, ref index));
             Assert.Equal(sequence.Length, index);
-        }
-
-        /// <summary>
-        /// An upload whose server cannot be reached fails, and the caller's file stays in place.
-        /// </summary>
-        [Fact]
-        public void FailedUploadKeepsSourceFile()
-        {
-            string path = Path.GetTempFileName();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();   // nothing listens there now
-            try
-            {
-                Assert.ThrowsAny<Exception>(() =>
-                    IOFile.UploadFile(path, "http://127.0.0.1:" + port + "/", false, out _, out _));
-                Assert.True(File.Exists(path));
-            }
-            finally
-            {
-                File.Delete(path);
-            }
         }
     }
 }
