@@ -212,10 +212,10 @@ namespace Security.Tests
                     .GetMethod("GetString2", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { 276906 });
                 request.SaveKeyToBufferPEM(out byte[] pem, password);
                 var pending = new QuameLor.Core.PS.PSPendingRequest();
-                // Encrypted as the pending record reads them back: with the key of its version.
+                // Encrypted as the program's submit and renewal save them: with the key of its version.
                 byte[] recordKey = Util.GetKeyForVersion(pending.EncryptionVersion);
-                pending.EncryptedPKCS10 = Util.EncryptAESToCompoundString(Convert.ToBase64String(pkcs10), recordKey, true, true, out RetCodes _);
-                pending.EncryptedPrivateKey = Util.EncryptAESToCompoundString(Convert.ToBase64String(pem), recordKey, true, true, out RetCodes _);
+                pending.EncryptedPKCS10 = Util.EncryptAESToCompoundString(pkcs10, recordKey, out RetCodes _);
+                pending.EncryptedPrivateKey = Util.EncryptAESToCompoundString(pem, recordKey, out RetCodes _);
 
                 Assert.True(CertRenewalProcessor.ProcessPendingRequest(pending, false), CertRenewalProcessor.Error.Message);
                 Assert.Equal(stored.Certificate.SerialNumber.ToByteArray(), CertRenewalProcessor.GetCertificate().SerialNumber);

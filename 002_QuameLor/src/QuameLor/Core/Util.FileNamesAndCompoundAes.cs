@@ -339,6 +339,16 @@ namespace QuameLor.Core
         }
 
         /// <summary>
+        /// AES-encrypts data with the given key data into a compound string ("cipher|iv",
+        /// Base64), the form DecryptAESCompoundString reads back with the same key data.
+        /// </summary>
+        public static string EncryptAESToCompoundString(byte[] data, byte[] keyData, out RetCodes errorCode)
+        {
+            byte[] enc = EncryptAES(data, keyData, out byte[] iv, out errorCode);
+            return errorCode == RetCodes.OK && enc != null ? new CompoundString(enc, iv).ToString() : null;
+        }
+
+        /// <summary>
         /// Decrypts what EncryptAESToCompoundString(byte[], int, ...) made: the key version is
         /// the first byte of the cipher text. canReencrypt: the caller can have the data
         /// encrypted and sent again, so a failure is thrown to it; otherwise a failure is only

@@ -321,14 +321,14 @@ namespace App.Signing
 					// must be used to decrypt the record later.
 					byte[] encryptionKey = Util.GetKeyForVersion(pendingRequest.EncryptionVersion);
 					RetCodes encryptResult;
-					pendingRequest.EncryptedPKCS10 = Util.EncryptAESToCompoundString(requestBuffer, pendingRequest.EncryptionVersion, out encryptResult);
+					pendingRequest.EncryptedPKCS10 = Util.EncryptAESToCompoundString(requestBuffer, encryptionKey, out encryptResult);
 					// The private key is stored only when the request carries secret key material.
 					// Otherwise the pending record holds the request alone.
 					if (cachedCertRequest.KeyMaterial != null && cachedCertRequest.KeyMaterial.SecretKey)
 					{
 						byte[] keyBuffer;
 						cachedCertRequest.SaveKeyToBufferPEM(out keyBuffer, StringTable.GetString2(276906));
-						pendingRequest.EncryptedPrivateKey = Util.EncryptAESToCompoundString(keyBuffer, pendingRequest.EncryptionVersion, out encryptResult);
+						pendingRequest.EncryptedPrivateKey = Util.EncryptAESToCompoundString(keyBuffer, encryptionKey, out encryptResult);
 					}
 					if (hsmTarget != null)
 					{

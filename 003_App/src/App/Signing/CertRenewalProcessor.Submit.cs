@@ -287,13 +287,13 @@ public static partial class CertRenewalProcessor
                     cachedCertRequest.SaveToBuffer(out var pkcs10Bytes);
                     var encryptionKey = QuameLor.Core.Util.GetKeyForVersion(pendingRequest.EncryptionVersion);
                     QuameLor.Core.RetCodes encryptResult;
-                    pendingRequest.EncryptedPKCS10 = QuameLor.Core.Util.EncryptAESToCompoundString(pkcs10Bytes, pendingRequest.EncryptionVersion, out encryptResult);
+                    pendingRequest.EncryptedPKCS10 = QuameLor.Core.Util.EncryptAESToCompoundString(pkcs10Bytes, encryptionKey, out encryptResult);
 
                     // The private key is saved only when the key material reports a secret key.
                     if (cachedCertRequest.KeyMaterial?.SecretKey == true)
                     {
                         cachedCertRequest.SaveKeyToBufferPEM(out var privateKeyBytes, StringLookup.GetString(276906));
-                        pendingRequest.EncryptedPrivateKey = QuameLor.Core.Util.EncryptAESToCompoundString(privateKeyBytes, pendingRequest.EncryptionVersion, out encryptResult);
+                        pendingRequest.EncryptedPrivateKey = QuameLor.Core.Util.EncryptAESToCompoundString(privateKeyBytes, encryptionKey, out encryptResult);
                     }
 
                     if (request.Target is QuameLor.Core.PS.Targets.HSMTarget hsm)
