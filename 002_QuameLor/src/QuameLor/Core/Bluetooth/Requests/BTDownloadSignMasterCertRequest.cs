@@ -11,11 +11,11 @@ namespace QuameLor.Core.Bluetooth.Requests
         private string mEnv;
 
         /// <summary>
-        /// The wire root node name is fixed here and differs from the class name. The device
-        /// matches on this exact string.
+        /// The wire root node name is fixed here and is the class name. The device matches on
+        /// this exact string.
         /// </summary>
         public BTDownloadSignMasterCertRequest(string requestId, string env, string storeWithAlias, string storeWithPassword)
-            : base("BTDownloadSainMasterCertRequest", true)
+            : base("BTDownloadSignMasterCertRequest", true)
         {
             mRequestId = requestId;
             mSaveAlias = storeWithAlias;
