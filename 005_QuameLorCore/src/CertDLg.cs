@@ -133,8 +133,10 @@ namespace QuameLor.Core
             Util.CheckInitialized();
             InitializeComponent();
             // A null InputOptions is replaced by the Default configuration, so Options is never
-            // null after construction. pelderiaCertFilterStr is accepted here but never stored or read.
+            // null after construction. An empty filter string (the task's attribute left out)
+            // filters nothing.
             Options = InputOptions ?? new CertDlgOptions(CertDlgOptions.DialogConfiguration.Default);
+            pelderiaCertFilter = string.IsNullOrEmpty(pelderiaCertFilterStr) ? null : new PELDERIA.CertificateFilter.PELDERIACertificateFilter(pelderiaCertFilterStr);
             _previewData = previewData;
             InitializeDialog();
         }

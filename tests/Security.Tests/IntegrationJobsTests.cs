@@ -335,6 +335,42 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A link's choose-certificate task with a certificate filter: the certificate dialog
+        /// opened with it (as the task opens it, with the task's filter text) lists the store's
+        /// certificate the filter takes and leaves the other out.
+        /// </summary>
+        [Fact]
+        public void ChooseCertificateTaskListsOnlyTheCertificatesItsFilterTakes()
+        {
+            string marker = Guid.NewGuid().ToString("N");
+            using (var taken = new StoreCertificate("CN=Filter taken " + marker))
+            using (var other = new StoreCertificate("CN=Filter other " + Guid.NewGuid().ToString("N")))
+            {
+                var messages = new List<string>();
+                string[] listed = null;
+                ProgramHost.Run(new string[0], form =>
+                {
+                    using (var driver = new Ui.DialogDriver(messages))
+                    using (var dialog = new QuameLor.Core.CertDlg(new QuameLor.Core.CertDlg.CertDlgOptions(QuameLor.Core.CertDlg.CertDlgOptions.DialogConfiguration.ChooseCert), "CONTAINS(2.5.4.3," + marker + ")"))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(shown =>
+                        {
+                            string[] texts = Ui.Field<ListView>(shown, "certListView").Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(s => s.Text).ToArray();
+                            if (!texts.Any(t => t.Contains(marker)))
+                                return false;
+                            listed = texts;
+                            shown.Close();
+                            return true;
+                        });
+                        dialog.ShowDialog(form);
+                    }
+                });
+                Assert.True(listed != null, string.Join(" | ", messages));
+                Assert.DoesNotContain(listed, t => t.Contains(other.Subject.Substring(3)));
+            }
+        }
+
+        /// <summary>
         /// An Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
         /// program marks the start as the add-in's and opens its main window with the parsed task
         /// rather than taking the link for a file.

@@ -48,6 +48,8 @@ namespace QuameLor.Core
             Options = InputOptions ?? new CertDlgOptions(CertDlgOptions.DialogConfiguration.Default);
 
             mPreviewData = previewData;
+            // An empty filter string (the task's attribute left out) filters nothing.
+            mPELDERIACertFilter = string.IsNullOrEmpty(pelderiaCertFilterStr) ? null : new PELDERIA.CertificateFilter.PELDERIACertificateFilter(pelderiaCertFilterStr);
             Initialize();
             #pragma warning restore IDE0017 // Simplify object initialization
         }

@@ -201,6 +201,8 @@ namespace QuameLor.Core
             InitializeComponent();
             // A null options argument falls back to the default configuration.
             Options = InputOptions ?? new CertDlgOptions(CertDlgOptions.DialogConfiguration.Default);
+            // An empty filter string (the task's attribute left out) filters nothing.
+            pelderiaFilter = string.IsNullOrEmpty(pelderiaCertFilterStr) ? null : new PELDERIACertificateFilter(pelderiaCertFilterStr);
             previewBytes = previewData;
             InitializeReasons();
         }
