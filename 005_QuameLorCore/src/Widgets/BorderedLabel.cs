@@ -188,9 +188,8 @@ namespace QuameLor.Core.Widgets
                     {
                         sf.Alignment = StringAlignment.Far;
                     }
-                    // Draws Text, not the wrapped _Text; wrapping affects only the measured box
-                    // size, and DrawString wraps inside that box itself.
-                    e.Graphics.DrawString(this.Text, this.Font, brush, rTextLayout, sf);
+                    // Draws the wrapped _Text, whose lines the measured box was sized for.
+                    e.Graphics.DrawString(_Text, this.Font, brush, rTextLayout, sf);
                 }
             }
         }
@@ -206,6 +205,7 @@ namespace QuameLor.Core.Widgets
             // Empty text leaves the previous _TextSize in place (initially -1 by -1).
             if (String.IsNullOrEmpty(Text))
             {
+                _Text = Text;
                 return;
             }
 

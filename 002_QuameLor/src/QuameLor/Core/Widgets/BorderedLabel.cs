@@ -169,7 +169,7 @@ namespace QuameLor.Core.Widgets
                     {
                         format.Alignment = StringAlignment.Far;
                     }
-                    e.Graphics.DrawString(Text, Font, textBrush, (RectangleF)displayRect, format);
+                    e.Graphics.DrawString(_displayedText, Font, textBrush, (RectangleF)displayRect, format);
                 }
             }
         }
@@ -187,12 +187,13 @@ namespace QuameLor.Core.Widgets
         /// <summary>
         /// Groups the words into pieces that each fit the inner width, joins them back with line
         /// breaks and measures the result into _textSize. When Text is null or empty,
-        /// _displayedText and _textSize keep their previous values.
+        /// _displayedText becomes it and _textSize keeps its previous value.
         /// </summary>
         private void EllipsizeText()
         {
             if (string.IsNullOrEmpty(Text))
             {
+                _displayedText = Text;
                 return;
             }
             _displayedText = Text;
