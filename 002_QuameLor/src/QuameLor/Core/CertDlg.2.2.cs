@@ -332,8 +332,8 @@ namespace QuameLor.Core
                     {
                         // With the call from OK_Clicked (5 tries, 2000 ms), ticks come at about 2,
                         // 4, 6, 8 and 10 s. Tick 0 shows the warning and the wait dialog, ticks 1
-                        // to 3 show the countdown 4, 3, 2, and tick 4 (maxTriesOverride - 1) gives
-                        // up.
+                        // to 3 show the countdown 4, 3, 2, and tick 4 (maxTriesOverride - 1) asks
+                        // whether to retry (the wait starts over) or to sign without it.
                         if (tryCounter == 0)
                         {
                             Logger.Log($"Waiting {maxTriesOverride} sec for certificate to come back online...", Logger.Verbosity.DEFAULT);
@@ -357,8 +357,13 @@ namespace QuameLor.Core
                             // runs while the message is open.
                             hardwareCheckTimer.Stop();
 
-                            Util.ShowMessage(this, Resources.Error_CertDlg_CertOfflineCannotSignDocument, Resources.Error,
-                                Util.CreateMsgBtns(Resources.BtnLbl_Retry, Resources.BtnLbl_SignWithout), MessageBoxIcon.Error);
+                            if (Util.ShowMessage(this, Resources.Error_CertDlg_CertOfflineCannotSignDocument, Resources.Error,
+                                Util.CreateMsgBtns(Resources.BtnLbl_Retry, Resources.BtnLbl_SignWithout), MessageBoxIcon.Error) == DialogResult.Retry)
+                            {
+                                tryCounter = 0;
+                                hardwareCheckTimer.Start();
+                                return;
+                            }
 
                             waitDlg.Shown = false;
                         }
