@@ -316,6 +316,53 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// Web API batch rule: a task's output upload answered with the batch-terminating status
+        /// (499) ends the batch there; the next task's document is never fetched.
+        /// </summary>
+        [Fact]
+        public void WebApiBatchEndsWhenAnUploadIsAnsweredWithTheTerminatingStatus()
+        {
+            using (var portal = new Portal())
+            using (var certificate = new StoreCertificate("CN=Web API Signer " + Guid.NewGuid().ToString("N")))
+            using (var registry = RuntimeRegistered())
+            using (var folder = new TempFolder())
+            using (var refusing = new HttpListener())
+            {
+                portal.Put("a.pdf", File.ReadAllBytes(folder.CreatePdf("a.pdf", 1)));
+                portal.Put("b.pdf", File.ReadAllBytes(folder.CreatePdf("b.pdf", 1)));
+                string refusingUrl = "http://127.0.0.1:" + LoginAgentHost.FreePort() + "/";
+                refusing.Prefixes.Add(refusingUrl);
+                refusing.Start();
+                refusing.BeginGetContext(result =>
+                {
+                    try
+                    {
+                        HttpListenerContext context = refusing.EndGetContext(result);
+                        context.Request.InputStream.CopyTo(Stream.Null);
+                        context.Response.StatusCode = 499;
+                        context.Response.Close();
+                    }
+                    catch (Exception ex) when (ex is HttpListenerException || ex is ObjectDisposedException)
+                    {
+                        // Closed before any upload came.
+                    }
+                }, null);
+
+                string Task(string name, string output) => "<task type=\"sign\"><input type=\"url\">" + Base64(portal.Address + "?doc=" + name) + "</input>"
+                    + "<Output type=\"url\">" + Base64(output) + "</Output><StatusReceiver type=\"url\">" + Base64(portal.Address + "?status=" + name) + "</StatusReceiver>"
+                    + "<certificate id=\"" + Thumbprint(certificate) + "\"/><timestamp url=\"" + System.Security.SecurityElement.Escape(portal.TsaUrl) + "\" required=\"true\"/></task>";
+                portal.Put("batch.xml", Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><batch>"
+                    + Task("a.pdf", refusingUrl + "a.pdf.signed") + Task("b.pdf", portal.Address + "?doc=b.pdf.signed") + "</batch>"));
+                using (var signer = new SignerProcess(WebApiLink("batch", portal.Address + "?doc=batch.xml", portal.Address + "?status=batch", "<NoGUI/>")))
+                    Assert.True(signer.WaitForExit(TimeSpan.FromSeconds(120)), "The batch did not end; the portal served: " + string.Join(" | ", portal.Requests()));
+
+                string[] served = portal.Requests();
+                Assert.Contains("GET /portal.ashx?doc=a.pdf", served);
+                Assert.DoesNotContain("GET /portal.ashx?doc=b.pdf", served);
+            }
+        }
+
+        /// <summary>
         /// The program started with a custom link (as the browser starts it for the link's
         /// scheme) fetches the portal's task package and checks it, then ends.
         /// </summary>

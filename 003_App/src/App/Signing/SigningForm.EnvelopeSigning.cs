@@ -167,6 +167,7 @@ namespace App.Signing
                 if (SignData.ShouldTerminateBatch)
                 {
                     OwnerForm.CloseWithResult(WebAPIDetailedResult.SigningCanceled);
+                    return;
                 }
                 else
                 {
