@@ -287,6 +287,47 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A Web API CAdES task whose requested certificate is not in the user's store and that
+        /// allows a substitute: the user agrees to choose another one, picks it in the certificate
+        /// dialog, and the document is signed with it and the signature uploaded.
+        /// </summary>
+        [Fact]
+        public void WebApiCadesTaskWithAMissingCertificateIsSignedWithTheSubstituteTheUserPicks()
+        {
+            using (var portal = new Portal())
+            using (var certificate = new StoreCertificate("CN=Web API Substitute " + Guid.NewGuid().ToString("N")))
+            using (var registry = RuntimeRegistered())
+            using (var folder = new TempFolder())
+            {
+                byte[] document = File.ReadAllBytes(folder.CreatePdf("a.pdf", 1));
+                portal.Put("a.pdf", document);
+                string more = "<Output type=\"url\">" + Base64(portal.Address + "?doc=a.pdf.cades") + "</Output><advanced type=\"cades\"/>"
+                    + "<certificate id=\"" + new string('0', 40) + "\" substitute=\"true\"/>"
+                    + "<timestamp url=\"" + System.Security.SecurityElement.Escape(portal.TsaUrl) + "\" required=\"true\"/>";
+                var messages = new List<string>();
+                Ui.DialogDriver driver = null;
+                SigningForm window = null;
+                // The task starts with the window: the dialogs are answered as they come, from
+                // the program's own loops, and the run ends when the window has closed itself.
+                RunMain<SigningForm>(new[] { WebApiLink("sign", portal.Address + "?doc=a.pdf", portal.Address + "?status=a.pdf", more) }, form =>
+                {
+                    window = form;
+                    driver = new Ui.DialogDriver(messages) { AcceptMessages = true };
+                    driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject));
+                }, 90, () => window.IsDisposed);
+                ProgramHost.UiThread.Post(() => driver?.Dispose()).Wait();
+
+                byte[] signature = portal.Document("a.pdf.cades");
+                Assert.True(signature != null, "No signature; status " + portal.Status("a.pdf") + "; messages: " + string.Join(" | ", messages));
+                var cms = new SignedCms();
+                cms.Decode(signature);
+                cms.CheckSignature(true);
+                Assert.Equal(Thumbprint(certificate), cms.SignerInfos.Cast<SignerInfo>().Single().Certificate.Thumbprint);
+                Assert.Equal("None", portal.Status("a.pdf"));
+            }
+        }
+
+        /// <summary>
         /// Web API batch rule: in a batch that runs without a window (NoGUI), documents of a content type the
         /// program does not know are reported as such one by one and the batch goes on to its end,
         /// which it reports as done with errors; nothing is signed.

@@ -104,7 +104,7 @@ namespace App.Signing
 							webAPIBatchData.SetWaitingForSubstituteCertificate(true);
 						}
 					}
-					Logger.Log(StringTable.GetString2(393760) + requestedCertificate.GetCertDisplayName(1, CertDisplayNameOptions.CommonName), Logger.Verbosity.Normal);
+					Logger.Log(StringTable.GetString2(393760) + requestedCertificate?.GetCertDisplayName(1, CertDisplayNameOptions.CommonName), Logger.Verbosity.Normal);
 				}
 				if (requestedCertificate != null)
 				{
