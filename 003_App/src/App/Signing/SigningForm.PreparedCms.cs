@@ -39,7 +39,10 @@ namespace App.Signing
 					{
 						Util.ShowMessage(this.owner, ErrorMessages2.Error_PrepareCMS, Resources.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand, false);
 					}
-					webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToSignDocument;
+					if (webAPISignData != null)
+					{
+						webAPISignData.SigLogInfo.DetailedResult = WebAPIDetailedResult.FailedToSignDocument;
+					}
 					this.owner.OnCAdESSigned(cAdESSigning, signatureProperties);
 					return;
 				}
