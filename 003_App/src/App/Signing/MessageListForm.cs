@@ -71,12 +71,12 @@ namespace App.Signing
                 }
 
                 // Merge new
+                lastIndex = response.Items.Count;
                 if (!HasItems(ReceivedMessages))
                     ReceivedMessages = new DataMessageList();
                 else
                 {
                     int existingCount = ReceivedMessages.Items.Count;
-                    lastIndex = response.Items.Count;
                     Logger.Log("Obsah staženého boxu: " + lastIndex + " datových zpráv.");
 
                     if (existingCount > 0)
