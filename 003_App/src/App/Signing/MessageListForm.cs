@@ -168,12 +168,12 @@ namespace App.Signing
                 }
 
                 // Merge new
+                lastIndex = response.Items.Count;
                 if (!HasItems(SentMessages))
                     SentMessages = new DataMessageList();
                 else
                 {
                     int existingCount = SentMessages.Items.Count;
-                    lastIndex = response.Items.Count;
                     Logger.Log("Obsah staženého boxu: " + lastIndex + " datových zpráv.");
 
                     if (existingCount > 0)
