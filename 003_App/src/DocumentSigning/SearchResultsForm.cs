@@ -11,8 +11,8 @@ namespace DocumentSigning
 
         /// <summary>
         /// Merges newer entries from the server into the top of m_Documents and lvDocuments.
-        /// LastIndex is the highest response index to prepend. When m_Documents is empty it is not
-        /// recomputed, so the value set before the call is used as is.
+        /// LastIndex is the highest response index to prepend: the response's last one, lowered
+        /// below the entry now at the top of m_Documents when the response holds it.
         /// </summary>
         private sealed class PrependResultsHandler
         {
@@ -50,6 +50,7 @@ namespace DocumentSigning
                             return;
                         }
 
+                        LastIndex = json.SignerDocuments.Count - 1;
                         if (!Owner.HasDocuments(Owner.m_Documents))
                         {
                             Owner.m_Documents = new SearchResponse();
@@ -58,7 +59,6 @@ namespace DocumentSigning
                         {
                             Logger.Log("Extending the list with " + json.SignerDocuments.Count + " document(s)", Logger.Verbosity.Debug);
 
-                            LastIndex = json.SignerDocuments.Count - 1;
                             FirstItem = Owner.m_Documents.SignerDocuments[0];
 
                             // The response is scanned from the bottom for the entry now at the top
@@ -294,8 +294,7 @@ namespace DocumentSigning
         /// <summary>
         /// Adds the next page of historical documents to the bottom of m_Historical and
         /// lvHistorical. StartIndex is the first response index considered and must be set before
-        /// the call. NewCount is read from the response only when m_Historical already holds
-        /// documents.
+        /// the call. NewCount is read from the response.
         /// </summary>
         private sealed class AppendResultsHandler
         {
@@ -335,6 +334,7 @@ namespace DocumentSigning
                             return;
                         }
 
+                        NewCount = json.SignerDocuments.Count;
                         if (!Owner.HasDocuments(Owner.m_Historical))
                         {
                             Owner.m_Historical = new SearchResponse();
@@ -342,7 +342,6 @@ namespace DocumentSigning
                         else
                         {
                             int currentCount = Owner.m_Historical.SignerDocuments.Count;
-                            NewCount = json.SignerDocuments.Count;
                             Logger.Log("Extending the list with " + NewCount + " document(s)", Logger.Verbosity.Debug);
 
                             if (currentCount > 0)
