@@ -226,7 +226,7 @@ namespace Security.Tests
         /// A self-signed certificate valid until notAfter, with its private key (loaded from a
         /// PKCS#12) or without.
         /// </summary>
-        private static SBX509.TElX509Certificate StorageCertificate(string subject, DateTime notAfter, bool withKey)
+        internal static SBX509.TElX509Certificate StorageCertificate(string subject, DateTime notAfter, bool withKey)
         {
             var random = new SecureRandom();
             var keys = new RsaKeyPairGenerator();

@@ -75,6 +75,30 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// The core's CAdES signing without signature properties (taken as no timestamp): the
+        /// message is signed with the certificate and saved where asked.
+        /// </summary>
+        [Fact]
+        public void CadesWithoutSignaturePropertiesSignsTheMessage()
+        {
+            QuameLor.Core.Util.Initialize("Security.Tests");
+            using (var files = new TempFiles())
+            {
+                SBX509.TElX509Certificate certificate = AccountJobsTests.StorageCertificate("CN=FormatJobsTests CAdES core", DateTime.UtcNow.AddYears(1), true);
+                byte[] content = Encoding.UTF8.GetBytes("CAdES content " + Guid.NewGuid());
+                var message = new SBCMS.TElSignedCMSMessage();
+                message.CreateNew(content, 0, content.Length);
+                string output = QuameLor.Core.Signer.SignCAdES(message, certificate, null, Path.Combine(files.Folder, "core.p7s"));
+
+                var cms = new SignedCms();
+                cms.Decode(File.ReadAllBytes(output));
+                cms.CheckSignature(true);
+                Assert.Equal(content, cms.ContentInfo.Content);
+                Assert.Equal(certificate.CertificateBinary, cms.SignerInfos[0].Certificate.RawData);
+            }
+        }
+
+        /// <summary>
         /// XAdES (ribbon) of a chosen XML file: the saved enveloping signature holds the
         /// document, verifies with SignedXml with the chosen certificate, and fails once the
         /// document in it changes.

@@ -67,7 +67,9 @@ namespace QuameLor.Core
                 // whose SigningTime was just set.
                 processor.OnBeforeSign += new SBCAdES.TSBCAdESBeforeSignEvent(Handlers.Callbacks2.ValidateSigningTime);
 
-                signature.DigestAlgorithm = sigProps.DigestAlgoritm;
+                // Without properties the signature keeps its default digest.
+                if (sigProps != null)
+                    signature.DigestAlgorithm = sigProps.DigestAlgoritm;
 
                 // The timestamp client is created only on this branch. The finally block disposes
                 // it when it was created.
