@@ -459,6 +459,39 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A portal's sign task whose signature fails verification (the certificate carries
+        /// another key), answered Yes (sign again) with another certificate picked in the
+        /// dialog: the task is signed again with the picked certificate and answered with it.
+        /// </summary>
+        [Fact]
+        public void SignTaskRetriedWithAnotherCertificateIsSignedWithIt()
+        {
+            using (var picked = new StoreCertificate("CN=Sign task retry " + Guid.NewGuid().ToString("N")))
+            {
+                SBX509.TElX509Certificate broken = AccountJobsTests.StorageCertificate("CN=Sign task broken key", DateTime.UtcNow.AddYears(1), false);
+                broken.LoadKeyFromBuffer(Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(picked.PrivateKey).GetEncoded());
+                var task = new System.Xml.XmlDocument();
+                task.LoadXml("<sign><DataListIdentical Algorithm=\"RsaPkcs1Sha256\" HashAlg=\"SHA256\">" + Convert.ToBase64String(new byte[32]) + "</DataListIdentical></sign>");
+                string response = null;
+                var messages = new List<string>();
+                ProgramHost.Run(new string[0], form =>
+                {
+                    var data = new QuameLor.Core.PELDERIA.FormSignData(null, new Uri("http://127.0.0.1/"), task.DocumentElement);
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        int boxes = 0;
+                        // Yes to the first failed verification, Cancel to any later one.
+                        driver.OnMessageBox((box, text) => { box.DialogResult = boxes++ == 0 ? DialogResult.Yes : DialogResult.Cancel; return true; });
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, picked.Subject));
+                        response = QuameLor.Core.CustomUrlScheme.CertificateRequestHandler.SignAndCreateResponse(data, broken, false, null, form);
+                    }
+                });
+                Assert.Contains("RESULT=OK", response);
+                Assert.Contains(">" + Convert.ToBase64String(picked.Certificate.GetEncoded()) + "</certificate>", response);
+            }
+        }
+
+        /// <summary>
         /// An Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
         /// program marks the start as the add-in's and opens its main window with the parsed task
         /// rather than taking the link for a file.

@@ -167,6 +167,7 @@ namespace QuameLor.Core.CustomUrlScheme
                             }
                             if (newCertDlg.ShowDialog(owner) == DialogResult.OK)
                             {
+                                cert = newCertDlg.selectedCert;
                                 continue;
                             }
 
@@ -326,6 +327,7 @@ namespace QuameLor.Core.CustomUrlScheme
                     }
                     if (newCertDlg.ShowDialog(owner) == DialogResult.OK)
                     {
+                        cert = newCertDlg.selectedCert;
                         continue;
                     }
 

@@ -447,6 +447,7 @@ namespace QuameLor.Core.CustomUrlScheme
                             }
                             if (cdlg.ShowDialog(owner) == DialogResult.OK)
                             {
+                                cert = cdlg.selectedCert;
                                 continue;
                             }
                             return "\nOPERATION=SIGN\nRESULT=CANCEL";

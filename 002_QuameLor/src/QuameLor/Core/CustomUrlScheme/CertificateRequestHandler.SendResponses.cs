@@ -96,10 +96,13 @@ namespace QuameLor.Core.CustomUrlScheme
             localCertDlg.ShowInTaskbar = true;
           }
 
-          // If the dialog is confirmed, signing runs again. Closing it any other way ends the
-          // loop.
+          // If the dialog is confirmed, signing runs again with the certificate chosen there.
+          // Closing it any other way ends the loop.
           if (localCertDlg.ShowDialog(owner) == DialogResult.OK)
+          {
+            cert = localCertDlg.selectedCert;
             continue;
+          }
           else break;
         }
         else if (res != DialogResult.No)
