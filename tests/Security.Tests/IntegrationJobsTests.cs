@@ -492,6 +492,22 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A sign task answered to the portal (posted to its response address, as in the
+        /// custom link's mode): a cancelled task is posted as the plugin's response.
+        /// </summary>
+        [Fact]
+        public void CancelledSignTaskIsPostedToThePortal()
+        {
+            using (var portal = new Portal())
+            {
+                QuameLor.Core.Util.Initialize("Security.Tests");
+                var data = new QuameLor.Core.PELDERIA.FormSignData { BaseUrl = portal.BaseUrl, RespUrl = "portal.ashx?status=sign" };
+                QuameLor.Core.CustomUrlScheme.CertificateRequestHandler.SendSignResponse(data, null, null, null, null, true, null)?.Close();
+                Assert.Contains("PluginResponse", portal.Status("sign"));
+            }
+        }
+
+        /// <summary>
         /// An Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
         /// program marks the start as the add-in's and opens its main window with the parsed task
         /// rather than taking the link for a file.

@@ -24,7 +24,7 @@ namespace QuameLor.Core.CustomUrlScheme
   {
     public static System.Net.HttpWebResponse SignAndSendResponse(FormSignData data, SBX509.TElX509Certificate cert, bool bCancelled, CertDlg certDlg, IWin32Window owner)
     {
-      var begin = "<portal/>";
+      var begin = Localization.PluginResponseTemplateRootElem;
       XmlElement docElem;
       BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
       if (bCancelled)
@@ -135,7 +135,7 @@ namespace QuameLor.Core.CustomUrlScheme
 
     public static HttpWebResponse SendSignResponse(FormSignData data, byte[] signedData, SBX509.TElX509Certificate cert, string reason, string locality, bool bCancelled, string error)
     {
-      var begin = "<portal/>";
+      var begin = Localization.PluginResponseTemplateRootElem;
       XmlElement docElem;
       var doc = BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
 
@@ -204,11 +204,11 @@ namespace QuameLor.Core.CustomUrlScheme
 
     public static HttpWebResponse SendClientResponse(FormSendData data, bool bCanceled = false)
     {
-      var begin = "<portal/>";
+      var begin = Localization.PluginResponseTemplateRootElem;
       XmlElement docElem;
       var doc = BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
       var elem = doc.CreateElement("form");
-      // The same result is set on both the portal root and the form element.
+      // The same result is set on both the response element and the form element.
       if (bCanceled)
       {
         SetResponseResult(docElem, AppResponseResult.CANCEL);
@@ -276,7 +276,7 @@ namespace QuameLor.Core.CustomUrlScheme
     {
       Logger.Log("SendGetAreaResponse", Logger.Verbosity.DEFAULT);
 
-      var begin = "<portal/>";
+      var begin = Localization.PluginResponseTemplateRootElem;
       XmlElement docElem;
       var doc = BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
       var elem = doc.CreateElement("pdf");
@@ -336,7 +336,7 @@ namespace QuameLor.Core.CustomUrlScheme
     {
       Logger.Log("SendAnonymizeResponse", Logger.Verbosity.DEFAULT);
 
-      var begin = "<portal/>";
+      var begin = Localization.PluginResponseTemplateRootElem;
       XmlElement docElem;
       var doc = BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
       var elem = doc.CreateElement("pdf");
@@ -372,7 +372,7 @@ namespace QuameLor.Core.CustomUrlScheme
       if (data == null)
         return null;
 
-      var begin = "<portal/>";
+      var begin = Localization.PluginResponseTemplateRootElem;
       XmlElement docElem;
       var doc = BuildResponseDocument(begin, data?.DocID ?? "", out docElem);
 
