@@ -508,6 +508,38 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// The same sign task answered to the portal, Yes (sign again) answered but the
+        /// certificate dialog then closed: the portal is told the task was cancelled and gets
+        /// no signature of the failed one.
+        /// </summary>
+        [Fact]
+        public void SignTaskRetryWithTheDialogClosedIsCancelled()
+        {
+            using (var portal = new Portal())
+            using (var picked = new StoreCertificate("CN=Sign task retry " + Guid.NewGuid().ToString("N")))
+            {
+                SBX509.TElX509Certificate broken = AccountJobsTests.StorageCertificate("CN=Sign task broken key", DateTime.UtcNow.AddYears(1), false);
+                broken.LoadKeyFromBuffer(Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(picked.PrivateKey).GetEncoded());
+                var task = new System.Xml.XmlDocument();
+                task.LoadXml("<sign><DataListIdentical Algorithm=\"RsaPkcs1Sha256\" HashAlg=\"SHA256\">" + Convert.ToBase64String(new byte[32]) + "</DataListIdentical></sign>");
+                var messages = new List<string>();
+                ProgramHost.Run(new string[0], form =>
+                {
+                    var data = new QuameLor.Core.PELDERIA.FormSignData(null, null, task.DocumentElement) { BaseUrl = portal.BaseUrl, RespUrl = "portal.ashx?status=sign" };
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.OnMessageBox((box, text) => { box.DialogResult = DialogResult.Yes; return true; });
+                        driver.On<QuameLor.Core.CertDlg>(dialog => { dialog.DialogResult = DialogResult.Cancel; return true; });
+                        QuameLor.Core.CustomUrlScheme.CertificateRequestHandler.SignAndSendResponse(data, broken, false, null, form)?.Close();
+                    }
+                });
+                string answer = portal.Status("sign");
+                Assert.NotNull(answer);
+                Assert.DoesNotContain(Convert.ToBase64String(broken.CertificateBinary), answer);
+            }
+        }
+
+        /// <summary>
         /// An Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
         /// program marks the start as the add-in's and opens its main window with the parsed task
         /// rather than taking the link for a file.

@@ -97,13 +97,13 @@ namespace QuameLor.Core.CustomUrlScheme
           }
 
           // If the dialog is confirmed, signing runs again with the certificate chosen there.
-          // Closing it any other way ends the loop.
+          // Closing it any other way cancels, as Cancel does.
           if (localCertDlg.ShowDialog(owner) == DialogResult.OK)
           {
             cert = localCertDlg.selectedCert;
             continue;
           }
-          else break;
+          else return SendSignResponse(data, null, cert, null, null, true, null);
         }
         else if (res != DialogResult.No)
         {
