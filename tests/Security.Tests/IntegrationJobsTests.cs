@@ -540,6 +540,29 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// A get-area task in the custom link's mode (answers posted to the portal), here
+        /// without a PDF to draw on: its outcome is posted to the portal.
+        /// </summary>
+        [Fact]
+        public void GetAreaTaskOfACustomLinkIsAnsweredToThePortal()
+        {
+            using (var portal = new Portal())
+            {
+                var messages = new List<string>();
+                ProgramHost.Run(new string[0], form =>
+                {
+                    var data = new QuameLor.Core.PELDERIA.FormGetAreaData { BaseUrl = portal.BaseUrl, RespUrl = "portal.ashx?status=area", ResponseMode = QuameLor.Core.CustomUrlScheme.ResponseMode.CUS };
+                    using (new Ui.DialogDriver(messages))
+                    {
+                        QuameLor.Core.CustomUrlScheme.CertificateRequestHandler.ProcessFormData(data, form, QuameLor.Core.CustomUrlScheme.ResponseMode.CUS, out string text, out HttpWebResponse posted, out bool wait);
+                        posted?.Close();
+                    }
+                });
+                Assert.Contains("PluginResponse", portal.Status("area"));
+            }
+        }
+
+        /// <summary>
         /// An Outlook add-in link (the custom scheme's outlooktask) is recognised as such: the
         /// program marks the start as the add-in's and opens its main window with the parsed task
         /// rather than taking the link for a file.

@@ -378,9 +378,9 @@ namespace QuameLor.Core.CustomUrlScheme
 				// returns true.
 				fd.Result = CUSResult.CANCEL;
 			}
-			// Unlike the other handlers, this one tests for JSON, so every other mode gets the
-			// string response.
-			if (fd.ResponseMode == ResponseMode.JSON)
+			// As in the other handlers, ACTIVE_X and NATIVE_MESSAGE get the string response and
+			// every other mode gets the posted one.
+			if (fd.ResponseMode != ResponseMode.ACTIVE_X && fd.ResponseMode != ResponseMode.NATIVE_MESSAGE)
 			{
 				axResponse = null;
 				webResponse = SendGetAreaResponse(fd);

@@ -442,9 +442,9 @@ namespace QuameLor.Core.CustomUrlScheme
 				fd.Result = CUSResult.CANCEL;
 			}
 
-			// Unlike the other handlers, ACTIVE_X gets the web response here. Every other mode,
-			// including NATIVE_MESSAGE, gets the string.
-			if (fd.ResponseMode == ResponseMode.ACTIVE_X)
+			// As in the other handlers, ACTIVE_X and NATIVE_MESSAGE get the string and every other
+			// mode gets the posted web response.
+			if (fd.ResponseMode != ResponseMode.ACTIVE_X && fd.ResponseMode != ResponseMode.NATIVE_MESSAGE)
 			{
 				axResponse = null;
 				webResponse = CUS.SendGetAreaResponse(fd);
