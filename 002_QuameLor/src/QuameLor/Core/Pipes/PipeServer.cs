@@ -336,7 +336,7 @@ namespace QuameLor.Core.Pipes
 					if (!mRetire)
 					{
 						Logger.Log($"{GetType().Name}.Run() error: {GetTypeStr()}: {ex}", Logger.Verbosity.DEFAULT);
-						if (mQuietOnError)
+						if (!mQuietOnError)
 						{
 							new DetailedMessageDlg(Resources.Error_Quadavik_Start, Resources.Error, ex.ToString(), DetailedMessageDlg.DMButtons.OK, MessageBoxIcon.Hand).ShowDialog(null, openDetails: true);
 						}
