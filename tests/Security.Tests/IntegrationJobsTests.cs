@@ -540,6 +540,30 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// The server certificate check of the portal session's logout call (TouchURL): a
+        /// certificate the user trusts (the portal's) passes, unless the client reports it
+        /// issued to another host than the one asked.
+        /// </summary>
+        [Fact]
+        public void PortalLogoutCertificateCheckRefusesAnotherHostsCertificate()
+        {
+            MethodInfo check = typeof(QuameLor.Core.CustomUrlScheme.CertificateRequestHandler).GetMethod("AcceptCertificateValidation", BindingFlags.NonPublic | BindingFlags.Static);
+            using (var portal = new Portal())
+            {
+                var certificate = new SBX509.TElX509Certificate();
+                certificate.LoadFromBuffer(portal.Certificate.RawData);
+                foreach (var reported in new[] { System.Net.Security.SslPolicyErrors.None, System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch })
+                {
+                    // As the client hands them on: its verdict and the TLS errors it found.
+                    var validity = reported == System.Net.Security.SslPolicyErrors.None ? SBX509.TSBCertificateValidity.cvOk : SBX509.TSBCertificateValidity.cvInvalid;
+                    var args = new object[] { null, certificate, validity, (int)reported };
+                    check.Invoke(null, args);
+                    Assert.Equal(validity, args[2]);
+                }
+            }
+        }
+
+        /// <summary>
         /// A get-area task in the custom link's mode (answers posted to the portal), here
         /// without a PDF to draw on: its outcome is posted to the portal.
         /// </summary>
@@ -888,6 +912,9 @@ namespace Security.Tests
             public string Address => BaseUrl + "portal.ashx";
 
             public string TsaUrl => BaseUrl + "pdf.asmx";
+
+            /// <summary>The portal's certificate, trusted by the user while the portal runs.</summary>
+            public X509Certificate2 Certificate => certificate;
 
             public Portal()
             {

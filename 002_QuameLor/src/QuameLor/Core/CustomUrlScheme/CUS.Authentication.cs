@@ -291,8 +291,9 @@ namespace QuameLor.Core.CustomUrlScheme
 		private static RetCodes TouchURL(string url)
 		{
 			TElHTTPSClient httpClient = new TElHTTPSClient();
-			// The server certificate counts as valid only if the system chain builds. Error is
-			// reset so Validity alone carries the result.
+			// The server certificate counts as valid only if the system chain builds and the
+			// client found it issued to the host requested. Error is reset so Validity alone
+			// carries the result.
 			httpClient.OnCertificateValidate += delegate(object sender, TElX509Certificate Certificate, ref TSBCertificateValidity Validity, ref int Error)
 			{
 				bool trusted = false;
@@ -300,7 +301,7 @@ namespace QuameLor.Core.CustomUrlScheme
 				{
 					using (X509Chain chain = new X509Chain())
 					{
-						trusted = chain.Build(new X509Certificate2(Certificate.CertificateBinary));
+						trusted = chain.Build(new X509Certificate2(Certificate.CertificateBinary)) && (Error & (int)System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch) == 0;
 					}
 				}
 				catch (Exception)

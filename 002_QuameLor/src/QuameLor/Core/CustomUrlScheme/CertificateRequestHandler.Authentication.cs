@@ -443,7 +443,8 @@ namespace QuameLor.Core.CustomUrlScheme
 
         /// <summary>
         /// The server certificate counts as valid only if Windows can build a chain for it with the
-        /// default X509Chain policy. Any exception while parsing or building counts as invalid.
+        /// default X509Chain policy and the client found it issued to the host requested (no name
+        /// mismatch in ErrorCode). Any exception while parsing or building counts as invalid.
         /// </summary>
         private static void AcceptCertificateValidation(object sender, TElX509Certificate Certificate, ref TSBCertificateValidity Validity, ref int ErrorCode)
         {
@@ -453,7 +454,7 @@ namespace QuameLor.Core.CustomUrlScheme
                 using (X509Certificate2 certificate = new X509Certificate2(Certificate.CertificateBinary))
                 using (X509Chain chain = new X509Chain())
                 {
-                    trusted = chain.Build(certificate);
+                    trusted = chain.Build(certificate) && (ErrorCode & (int)System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch) == 0;
                 }
             }
             catch (Exception)
