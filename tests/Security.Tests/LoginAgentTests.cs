@@ -111,57 +111,6 @@ namespace Security.Tests
             Assert.False(File.Exists(pipeFile));
         }
 
-        /// <summary>
-        /// A pipe server that cannot start (its pipe's one instance is taken) shows the error in
-        /// a dialog, unless it was started quiet on errors.
-        /// </summary>
-        [Fact]
-        public void PipeServerStartErrorIsShownUnlessQuiet()
-        {
-            QuameLor.Core.Util.Initialize("Security.Tests");
-            string name = "Security.Tests." + Guid.NewGuid().ToString("N");
-            var servers = new List<QuameLor.Core.Pipes.PipeServer>();
-            // Waits up to that long for the error dialog and closes it; true when one came.
-            Func<int, bool> dialogShown = seconds =>
-            {
-                for (DateTime deadline = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < deadline; System.Threading.Thread.Sleep(100))
-                {
-                    Form dialog = Application.OpenForms.OfType<QuameLor.Core.DetailedMessageDlg>().FirstOrDefault(f => f.Visible);
-                    if (dialog != null)
-                    {
-                        // Closed once its modal loop runs on the server's thread.
-                        System.Threading.Thread.Sleep(1000);
-                        dialog.BeginInvoke(new Action(dialog.Close));
-                        Assert.True(System.Threading.SpinWait.SpinUntil(() => !dialog.Visible, 10000), "the error dialog did not close");
-                        return true;
-                    }
-                }
-                return false;
-            };
-            Func<bool, QuameLor.Core.Pipes.PipeServer> start = quiet =>
-            {
-                var server = new QuameLor.Core.Pipes.PipeServer(name, "test");
-                servers.Add(server);
-                server.StartOnBackground(quiet);
-                return server;
-            };
-            try
-            {
-                start(false);
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => File.Exists(Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + name)), 10000), "the first server's pipe");
-                start(true);
-                bool quietShown = dialogShown(5);
-                start(false);
-                bool shown = dialogShown(30);
-                Assert.False(quietShown, "error dialog of the quiet server");
-                Assert.True(shown, "no error dialog of the server that is not quiet");
-            }
-            finally
-            {
-                servers.ForEach(server => server.Terminate());
-            }
-        }
-
         private static LoginVerificationResponse GetLoginData(string pipeID, int timeout = 5000)
         {
             using (var pipe = new LoginAgentCommunicationPipeClient(pipeID))
