@@ -468,15 +468,12 @@ namespace Security.Tests
         {
             using (var picked = new StoreCertificate("CN=Sign task retry " + Guid.NewGuid().ToString("N")))
             {
-                SBX509.TElX509Certificate broken = AccountJobsTests.StorageCertificate("CN=Sign task broken key", DateTime.UtcNow.AddYears(1), false);
-                broken.LoadKeyFromBuffer(Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(picked.PrivateKey).GetEncoded());
-                var task = new System.Xml.XmlDocument();
-                task.LoadXml("<sign><DataListIdentical Algorithm=\"RsaPkcs1Sha256\" HashAlg=\"SHA256\">" + Convert.ToBase64String(new byte[32]) + "</DataListIdentical></sign>");
+                System.Xml.XmlElement task = FailingSignTask(picked, out SBX509.TElX509Certificate broken);
                 string response = null;
                 var messages = new List<string>();
                 ProgramHost.Run(new string[0], form =>
                 {
-                    var data = new QuameLor.Core.PELDERIA.FormSignData(null, new Uri("http://127.0.0.1/"), task.DocumentElement);
+                    var data = new QuameLor.Core.PELDERIA.FormSignData(null, new Uri("http://127.0.0.1/"), task);
                     using (var driver = new Ui.DialogDriver(messages))
                     {
                         int boxes = 0;
@@ -489,6 +486,19 @@ namespace Security.Tests
                 Assert.Contains("RESULT=OK", response);
                 Assert.Contains(">" + Convert.ToBase64String(picked.Certificate.GetEncoded()) + "</certificate>", response);
             }
+        }
+
+        /// <summary>
+        /// A sign task of one SHA-256 hash, and a certificate carrying picked's key instead of
+        /// its own, so that the signature made with it fails verification.
+        /// </summary>
+        private static System.Xml.XmlElement FailingSignTask(StoreCertificate picked, out SBX509.TElX509Certificate broken)
+        {
+            broken = AccountJobsTests.StorageCertificate("CN=Sign task broken key", DateTime.UtcNow.AddYears(1), false);
+            broken.LoadKeyFromBuffer(Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(picked.PrivateKey).GetEncoded());
+            var task = new System.Xml.XmlDocument();
+            task.LoadXml("<sign><DataListIdentical Algorithm=\"RsaPkcs1Sha256\" HashAlg=\"SHA256\">" + Convert.ToBase64String(new byte[32]) + "</DataListIdentical></sign>");
+            return task.DocumentElement;
         }
 
         /// <summary>
@@ -518,14 +528,11 @@ namespace Security.Tests
             using (var portal = new Portal())
             using (var picked = new StoreCertificate("CN=Sign task retry " + Guid.NewGuid().ToString("N")))
             {
-                SBX509.TElX509Certificate broken = AccountJobsTests.StorageCertificate("CN=Sign task broken key", DateTime.UtcNow.AddYears(1), false);
-                broken.LoadKeyFromBuffer(Org.BouncyCastle.Pkcs.PrivateKeyInfoFactory.CreatePrivateKeyInfo(picked.PrivateKey).GetEncoded());
-                var task = new System.Xml.XmlDocument();
-                task.LoadXml("<sign><DataListIdentical Algorithm=\"RsaPkcs1Sha256\" HashAlg=\"SHA256\">" + Convert.ToBase64String(new byte[32]) + "</DataListIdentical></sign>");
+                System.Xml.XmlElement task = FailingSignTask(picked, out SBX509.TElX509Certificate broken);
                 var messages = new List<string>();
                 ProgramHost.Run(new string[0], form =>
                 {
-                    var data = new QuameLor.Core.PELDERIA.FormSignData(null, null, task.DocumentElement) { BaseUrl = portal.BaseUrl, RespUrl = "portal.ashx?status=sign" };
+                    var data = new QuameLor.Core.PELDERIA.FormSignData(null, null, task) { BaseUrl = portal.BaseUrl, RespUrl = "portal.ashx?status=sign" };
                     using (var driver = new Ui.DialogDriver(messages))
                     {
                         driver.OnMessageBox((box, text) => { box.DialogResult = DialogResult.Yes; return true; });
