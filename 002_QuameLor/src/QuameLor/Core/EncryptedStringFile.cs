@@ -247,7 +247,7 @@ namespace QuameLor.Core
                     newVersion++;
                 }
 
-                bool b = false;
+                bool b = false, fallbackWritten = false;
 
                 using (var writer = new FileStream(fileToWrite, FileMode.Create, FileAccess.Write))
                 {
@@ -277,13 +277,14 @@ namespace QuameLor.Core
                             if (fallbackContent != null)
                             {
                                 streamWriter.Write(fallbackContent);
+                                fallbackWritten = true;
                             }
                         }
                     }
                 }
 
-                // everything was successful so if a temp file was used, we need to move it to its original destination
-                if (b)
+                // encrypted data or a fallback was written, so if a temp file was used, we need to move it to its original destination
+                if (b || fallbackWritten)
                 {
                     try
                     {
@@ -296,13 +297,13 @@ namespace QuameLor.Core
 
 
                     // When the target already existed, the data went to the .tmp file first, and
-                    // only a successful write is moved over the original. A new file is written
-                    // directly to Path, so it needs no move.
+                    // only encrypted data or a fallback is moved over the original. A new file is
+                    // written directly to Path, so it needs no move.
                     if (fileExists && !Util.Move(fileToWrite, Path, MoveOptions.None))
                     {
                         Logger.Log("Failed to move file.", Logger.Verbosity.DEFAULT);
                     }
-                    else
+                    else if (b)
                     {
                         // Version, IsEncrypted and NeedsResaving change only when encrypted
                         // data was actually written and is in place at Path.
@@ -315,9 +316,8 @@ namespace QuameLor.Core
                 {
                     try
                     {
-                        // Any file written without encrypted data is deleted, and that includes
-                        // Path itself when no earlier file existed. A fallback written by
-                        // onEncryptFailed is therefore not kept.
+                        // A file written with neither encrypted data nor a fallback is deleted,
+                        // and that includes Path itself when no earlier file existed.
                         File.Delete(fileToWrite);
                     }
                     catch (Exception ex)
