@@ -526,7 +526,7 @@ namespace QuameLor.Core
             {
                 if (!url.HasHttpsScheme())
                 {
-                    url = "https://" + url;
+                    url = "https://" + (url.HasHttpScheme() ? url.Substring("http://".Length) : url);
                 }
             }
             else 
