@@ -7,7 +7,8 @@ namespace QuameLor.LargeSOAP {
     /// <summary>
     /// Event-driven reader over a byte stream: raises ElementStart, Text and ElementEnd while it
     /// reads. Parse returns when the stream ends or when an exception stops it. Text is gathered as
-    /// raw bytes and decoded as UTF-8 one chunk at a time.
+    /// raw bytes and decoded as UTF-8 one chunk at a time, with its character and entity
+    /// references (e.g. &amp;amp;) replaced by the characters.
     /// </summary>
     public class MySAXParser {
         private const int BUFFER_LEN = 1024;
@@ -88,7 +89,7 @@ namespace QuameLor.LargeSOAP {
                                     string localName;
                                     ParseFullElementName(fullElementName, out prefix, out localName);
                                     if (Text != null) {
-                                        Text(fullElementName, prefix, localName, Encoding.UTF8.GetString(mTextSB.ToArray()));
+                                        Text(fullElementName, prefix, localName, System.Net.WebUtility.HtmlDecode(Encoding.UTF8.GetString(mTextSB.ToArray())));
                                     }
                                     mTextSB.Clear();
                                 }
@@ -202,15 +203,16 @@ namespace QuameLor.LargeSOAP {
                         if (mState != State.ELEMENT_ENDED) {
                             mState = State.READING_TEXT;
                             // Flushes before adding, so every chunk except the last holds about
-                            // 1024 bytes and never splits a UTF-8 character. For example, 2500
-                            // bytes of single-byte text give chunks of 1024, 1024 and 452.
-                            if (mTextSB.Count >= MAX_TEXT_CHUNK_LEN && (b & 0xC0) != 0x80) {
+                            // 1024 bytes and never splits a UTF-8 character or an entity
+                            // reference. For example, 2500 bytes of single-byte text without
+                            // references give chunks of 1024, 1024 and 452.
+                            if (mTextSB.Count >= MAX_TEXT_CHUNK_LEN && (b & 0xC0) != 0x80 && mTextSB.LastIndexOf((byte)'&') <= mTextSB.LastIndexOf((byte)';')) {
                                 string fullElementName = mOpenElements.Peek();
                                 string prefix;
                                 string localName;
                                 ParseFullElementName(fullElementName, out prefix, out localName);
                                 if (Text != null) {
-                                    Text(fullElementName, prefix, localName, Encoding.UTF8.GetString(mTextSB.ToArray()));
+                                    Text(fullElementName, prefix, localName, System.Net.WebUtility.HtmlDecode(Encoding.UTF8.GetString(mTextSB.ToArray())));
                                 }
                                 mTextSB.Clear();
                             }
