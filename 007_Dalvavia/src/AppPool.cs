@@ -139,8 +139,8 @@ namespace Dalvavia
 
         /// <summary>
         /// Returns an idle worker, starts one in an empty or exited slot, or returns null when
-        /// every slot is busy. A startup failure is thrown as InvalidOperationException only after
-        /// the lock is released; other exceptions are logged and yield null.
+        /// every slot is busy. A startup failure, also one that throws, is thrown as
+        /// InvalidOperationException only after the lock is released.
         /// </summary>
         WorkerProcessInfo GetFreeProcess()
         {
@@ -314,6 +314,7 @@ namespace Dalvavia
                         wp = null;
                         s = string.Format("Worker process initialization failed: {0}", ex.Message);
                     }
+                    else s = string.Format("Unable to start worker process: {0}. {1}", _ExecPath, ex.Message);
                 }
                 Locker--;
             }

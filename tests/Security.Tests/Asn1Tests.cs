@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using Dalvavia;
 using Xunit;
 
@@ -28,6 +31,24 @@ namespace Security.Tests
             Assert.Equal(ASN1.OID, sequence[index++]);
             Assert.Equal(oid, ASN1.ReadOID(sequence, ref index));
             Assert.Equal(sequence.Length, index);
+        }
+
+        /// <summary>
+        /// A worker file that cannot be started (a plain file, not a program) is reported to the
+        /// caller of the pool instead of being waited for without end.
+        /// </summary>
+        [Fact]
+        public void AppPoolReportsWorkerThatCannotStart()
+        {
+            string exe = Path.GetTempFileName();
+            try
+            {
+                var pool = new AppPool(exe, "", "", 1);
+                Task<WorkerProcessInfo> get = Task.Run(() => pool.GetProcess());
+                Assert.True(Task.WaitAny(new Task[] { get }, 10000) == 0, "GetProcess still waiting");
+                Assert.IsType<InvalidOperationException>(get.Exception.InnerException);
+            }
+            finally { File.Delete(exe); }
         }
     }
 }
