@@ -535,6 +535,7 @@ namespace QuameLor.Core
                         // The recursive call runs with AddTimestamp off, so no TSP client or HTTP
                         // handlers are attached and it cannot come back through the 401, 402 or
                         // 404 branches.
+                        doc?.Dispose();
                         result = SignPDFStream(stream, docPass, sigProps);
                     }
                     else if (r == DialogResult.Retry)
@@ -580,6 +581,7 @@ namespace QuameLor.Core
                     {
                         Logger.Log("Attempting to continue without timestamp section", Logger.Verbosity.DEFAULT);
                         sigProps.AddTimestamp = false;
+                        doc?.Dispose();
                         result = SignPDFStream(stream, docPass, sigProps);
                     }
                     else
