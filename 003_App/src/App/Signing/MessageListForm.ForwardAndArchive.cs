@@ -62,7 +62,7 @@ namespace App.Signing
 						}
 						Logger.Log(StringTable.GetString2(390183), Logger.Verbosity.INFO);
 						int index = result.Type == DataMessageType.RECEIVED ? Owner.ReceivedIndex : Owner.SentIndex;
-						MessageRecord message = Owner.ReceivedMessages.Items[index].Message;
+						MessageRecord message = (result.Type == DataMessageType.RECEIVED ? Owner.ReceivedMessages : Owner.SentMessages).Items[index].Message;
 						ForwardDialog dialog = new ForwardDialog(new MessageComposer(MessageComposer.ComposerParametersType.FORWARD, message, string.Concat(StringTable.GetString2(390242), message.DmAnnotation), new string[] { filePath }, true));
 						dialog.ShowDialog(Owner);
 						// Relogin returns early, so the closing log line is not written.
