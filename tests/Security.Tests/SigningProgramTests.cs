@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -69,6 +71,33 @@ namespace Security.Tests
             finally
             {
                 File.Delete(pdf);
+            }
+        }
+
+        /// <summary>
+        /// A language forced in the settings that is the regional format's language but not the
+        /// UI's: the UI language becomes the forced one; the regional format stays.
+        /// </summary>
+        [Fact]
+        public void ForcedUiLanguageIsAppliedWhenOnlyTheFormatLanguageMatches()
+        {
+            System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+            using (var registry = new LoginAgentHost.RegistryValues())
+            {
+                registry.Set(@"HKEY_CURRENT_USER\Software\Dalvavia\Long-Term Docs Signer", "ForceUILanguage", "de");
+                try
+                {
+                    Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                    Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                    Assert.True((bool)typeof(App.Signing.Program).GetMethod("ApplyForcedUiLanguage", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+                    Assert.Equal("de", Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName);
+                    Assert.Equal("de-DE", Thread.CurrentThread.CurrentCulture.Name);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                    Thread.CurrentThread.CurrentUICulture = uiCulture;
+                }
             }
         }
 

@@ -365,9 +365,8 @@ namespace App.Signing {
 		}
 		/// <summary>
 		/// Returns false only when the forced name is not a valid culture, and true when nothing is
-		/// forced, the language already matches, or the change took effect. The check uses
-		/// CurrentCulture, but only CurrentUICulture of this thread is changed, so number and date
-		/// formatting stay as they were.
+		/// forced, the language already matches, or the change took effect. Only CurrentUICulture
+		/// of this thread is checked and changed, so number and date formatting stay as they were.
 		/// </summary>
 		private static bool ApplyForcedUiLanguage() {
 			Logger.Log(StringTable.GetString2(172166), Logger.Verbosity.INFO);
@@ -380,7 +379,7 @@ namespace App.Signing {
 					return true;
 				}
 
-				string lang = System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName;
+				string lang = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
 				if (forceUiLang.Equals(lang, StringComparison.OrdinalIgnoreCase)) {
 					Logger.Log(StringTable.GetString2(172237), Logger.Verbosity.INFO);
 				}
