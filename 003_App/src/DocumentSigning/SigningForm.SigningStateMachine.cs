@@ -560,6 +560,11 @@ namespace DocumentSigning
                 if (imageCheck == global::System.Windows.Forms.DialogResult.No && form.signatureProperties.ImageOrigin == global::QuameLor.VisualSignatureImageOrigin.AutoProfileDefaultImage)
                 {
                     imageCheck = form.CheckUserDefinedImage(form.signatureProperties.ImagePath, global::QuameLor.VisualSignatureImageOrigin.AutoProfileDefaultImage);
+                    if (imageCheck == global::System.Windows.Forms.DialogResult.Cancel)
+                    {
+                        form.CancelSigning();
+                        return true;
+                    }
                 }
 
                 if (imageCheck == global::System.Windows.Forms.DialogResult.No && form.signatureProperties.UseImage)

@@ -585,11 +585,16 @@ namespace App.Signing
                     }
                 }
 
-                // A result of Yes or Cancel from this check skips the fallback block below, so a
-                // profile image is never replaced by the user's image.
+                // A result of Yes from this check skips the fallback block below, so a profile
+                // image is never replaced by the user's image; Cancel cancels signing.
                 if (selectedSignatureImageDialogResult == DialogResult.No && activeSignature.ImageOrigin == VisualSignatureImageOrigin.SIGNING_PROFILE)
                 {
                     selectedSignatureImageDialogResult = Util.CheckUserDefinedImage(this, activeSignature.ImagePath, VisualSignatureImageOrigin.SIGNING_PROFILE);
+                    if (selectedSignatureImageDialogResult == DialogResult.Cancel)
+                    {
+                        CancelSigning();
+                        return;
+                    }
                 }
 
                 if (selectedSignatureImageDialogResult == DialogResult.No && activeSignature.UseImage)
