@@ -448,6 +448,42 @@ namespace Security.Tests
                 Assert.Contains(messages, m => m.Contains("Message_Document_SignedWithTS"));
             }
         }
+
+        /// <summary>
+        /// A visible signature whose image (the user's setting SignatureImage) is no image: the
+        /// user declines the default image in the warning, and signing is cancelled as asked, not
+        /// reported as failed; the document stays unsigned.
+        /// </summary>
+        [Fact]
+        public void DecliningTheDefaultImageCancelsVisibleSigningWithoutError()
+        {
+            using (var files = new TempFiles())
+            using (var registry = new LoginAgentHost.RegistryValues())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests image " + Guid.NewGuid().ToString("N")))
+            {
+                registry.Set(SignerUserKey, "SignatureImage", files.NewFile("signature.png", Encoding.ASCII.GetBytes("no image")));
+                string pdf = files.NewPdf(1);
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    LogIn();
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.On<QuameLor.Core.CertDlg>(dialog => Ui.ChooseCertificate(dialog, certificate.Subject, true, false));
+                        driver.OnMessageBox((box, text) => { messages.Add(text); box.DialogResult = DialogResult.No; return true; });
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => Ui.Field<DocumentCreator.AreaMode>(form, "CurrentAreaMode") == DocumentCreator.AreaMode.Signature, 30, "the signature area mode", messages);
+                        Ui.DragArea(SigningForm.ActiveAreaTool, 1, 100, 100, 300, 160);
+                        DateTime settled = DateTime.UtcNow.AddSeconds(3);
+                        Ui.PumpUntil(() => messages.Count > 0 && DateTime.UtcNow > settled, 30, "the image warning", messages);
+                    }
+                    Assert.False(Pdf.HasSignature(SigningForm.CurrentDocument.Path));
+                }, 300);
+
+                Assert.Contains("Warning_CUS_External_Visual_CheckImage_UseDefault", Assert.Single(messages));
+            }
+        }
     }
 
     /// <summary>

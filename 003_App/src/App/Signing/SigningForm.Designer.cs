@@ -46,6 +46,8 @@ namespace App.Signing
             refreshWorker = new BackgroundWorker();
             refreshWorker.DoWork += FolderFilterCache.CachedExpirationCheck ?? (FolderFilterCache.CachedExpirationCheck = FolderFilterCache.Instance.CheckExpiration);
             refreshWorker.RunWorkerCompleted += OnRenewalCheckCompleted;
+            // CancelSigning and CancelValidation cancel annotationWorker, so it supports cancellation.
+            annotationWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
 
             // A command (e.g. "/signpdf file.pdf -Visualize") names its file second; a plain run
             // with files lists them from the first argument on.
