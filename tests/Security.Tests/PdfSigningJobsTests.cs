@@ -369,7 +369,7 @@ namespace Security.Tests
 
             public SigningProfile Profile => profile;
 
-            public SigningProfileOfUser(StoreCertificate certificate, string reason)
+            public SigningProfileOfUser(StoreCertificate certificate, string reason, string image = null)
             {
                 wasActive = SigningProfilesManager.SigningProfilesActive;
                 SigningProfilesManager.SetSigningProfilesActive(true, false);
@@ -389,7 +389,8 @@ namespace Security.Tests
                     Type = SigningProfile.SigningProfileType.Signature,
                     Reason = reason,
                     AddTimeStamp = false,
-                    Visualize = false,
+                    Visualize = image != null,
+                    SignatureImageFile = image,
                 };
                 Assert.True(SigningProfilesManager.Add(profile));
                 Assert.True(SigningProfilesManager.SetDefaultProfile(profile));
@@ -482,6 +483,43 @@ namespace Security.Tests
                 }, 300);
 
                 Assert.Contains("Warning_CUS_External_Visual_CheckImage_UseDefault", Assert.Single(messages));
+            }
+        }
+
+        /// <summary>
+        /// The default signing profile signs visibly with an image file that is no image: the
+        /// user confirms the profile, draws the area and declines the general image in the
+        /// warning, and signing is cancelled as asked, not signed nor reported as failed.
+        /// </summary>
+        [Fact]
+        public void DecliningTheGeneralImageForTheProfileImageCancelsSigning()
+        {
+            using (var files = new TempFiles())
+            using (var certificate = new StoreCertificate("CN=PdfSigningJobsTests profimage " + Guid.NewGuid().ToString("N")))
+            {
+                string image = files.NewFile("profile.png", Encoding.ASCII.GetBytes("no image"));
+                string pdf = files.NewPdf(1);
+                var messages = new List<string>();
+                ProgramHost.Run(new[] { pdf }, form =>
+                {
+                    Ui.PumpUntil(() => SigningForm.CurrentDocument != null, 30, "the document to open");
+                    LogIn();
+                    using (new SigningProfileOfUser(certificate, "Approved", image))
+                    using (var driver = new Ui.DialogDriver(messages))
+                    {
+                        driver.OnMessageBox((box, text) => { messages.Add(text); box.DialogResult = text.Contains("CheckImage") ? DialogResult.No : DialogResult.OK; return true; });
+                        Ui.Invoke(form, "OnSignClick", null, EventArgs.Empty);
+                        Ui.PumpUntil(() => Ui.Field<DocumentCreator.AreaMode>(form, "CurrentAreaMode") == DocumentCreator.AreaMode.Signature, 30, "the signature area mode", messages);
+                        Ui.DragArea(SigningForm.ActiveAreaTool, 1, 100, 100, 300, 160);
+                        Ui.PumpUntil(() => messages.Any(m => m.Contains("CheckImage")), 30, "the image warning", messages);
+                        DateTime settled = DateTime.UtcNow.AddSeconds(5);
+                        Ui.PumpUntil(() => DateTime.UtcNow > settled, 10, "signing to go on or stop", messages);
+                    }
+                    Assert.False(Pdf.HasSignature(SigningForm.CurrentDocument.Path));
+                }, 300);
+
+                Assert.Contains(messages, m => m.Contains("Warning_CUS_External_Visual_CheckImage_UseGeneral"));
+                Assert.DoesNotContain(messages, m => m.Contains("Error_Sign"));
             }
         }
     }
