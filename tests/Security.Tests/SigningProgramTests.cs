@@ -84,7 +84,7 @@ namespace Security.Tests
             System.Globalization.CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
             using (var registry = new LoginAgentHost.RegistryValues())
             {
-                registry.Set(@"HKEY_CURRENT_USER\Software\Dalvavia\Long-Term Docs Signer", "ForceUILanguage", "de");
+                registry.Set(PdfSigningJobsTests.SignerUserKey, "ForceUILanguage", "de");
                 try
                 {
                     Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
