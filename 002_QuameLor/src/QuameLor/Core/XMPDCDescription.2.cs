@@ -147,9 +147,9 @@ namespace QuameLor.Core
                 {
                     foreach (XmlElement child in node.FirstChild.ChildNodes)
                     {
-                        // Only entries whose local name matches LANG_ALT are kept; other entries
+                        // Only entries whose local name matches LI are kept; other entries
                         // in the container are dropped.
-                        if (child.LocalName.Equals(Constants.XMLData.Keys.LANG_ALT, StringComparison.OrdinalIgnoreCase))
+                        if (child.LocalName.Equals(Constants.XMLData.Keys.LI, StringComparison.OrdinalIgnoreCase))
                         {
                             items.Add(child.InnerText);
                         }

@@ -126,7 +126,7 @@ namespace QuameLor.Core
 
         /// <summary>
         /// Only the first child is read. "_" gives its single text; alt, bag or seq give the text
-        /// of each "_" child; li gives the whole node's text. No children returns null, and any
+        /// of each "li" child; li gives the whole node's text. No children returns null, and any
         /// other first child returns an empty list.
         /// </summary>
         private List<string> ParseValues(XmlNode node)
@@ -145,7 +145,7 @@ namespace QuameLor.Core
                 {
                     foreach (XmlElement xmlElement in node.FirstChild.ChildNodes)
                     {
-                        if (xmlElement.LocalName.Equals("_", StringComparison.OrdinalIgnoreCase))
+                        if (xmlElement.LocalName.Equals("li", StringComparison.OrdinalIgnoreCase))
                         {
                             list.Add(xmlElement.InnerText);
                         }
