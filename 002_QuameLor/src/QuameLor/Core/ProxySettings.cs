@@ -35,7 +35,7 @@ namespace QuameLor.Core
 
         public String EncryptPassword()
         {
-            return Util.Protect(Common.ProxySettings.Password, Constants.REG_ENT_PROXY_PASS, DataProtectionScope.CurrentUser);
+            return Util.Protect(Password, Constants.REG_ENT_PROXY_PASS, DataProtectionScope.CurrentUser);
         }
     }
 }
