@@ -230,6 +230,31 @@ namespace Security.Tests
         }
 
         /// <summary>
+        /// The settings window asks a connected device for the state of a SignMaster request
+        /// (AppSettings.BtService): the device reads the request as XML, with the ticket and nonce
+        /// and the request id as attributes of its root, and its answer gives the state.
+        /// </summary>
+        [Fact]
+        public void SignMasterStatusQueryReachesTheDeviceAsXml()
+        {
+            var service = new BluetoothService();
+            System.Xml.XmlElement sent = null;
+            service.Transport = xml =>
+            {
+                var request = new System.Xml.XmlDocument();
+                request.LoadXml(xml);
+                sent = request.DocumentElement;
+                return "<BTQuerySignMasterResponse Result=\"0\"><RequestState>ACCEPTED</RequestState></BTQuerySignMasterResponse>";
+            };
+
+            var reply = (QuameLor.Core.Bluetooth.Responses.BTQuerySignMasterResponse)service.SendQuerySignMasterRequest("req-1", "bt-user", "bt-password", "client", false);
+
+            Assert.Equal("req-1", sent.GetAttribute("request_id"));
+            Assert.True(sent.HasAttribute("ticket") && sent.GetAttribute("rnd").Length == 24);
+            Assert.Equal(QuameLor.Core.Bluetooth.Model.BTPendingCertRequest.RequestState.ACCEPTED, reply.RequestState);
+        }
+
+        /// <summary>
         /// The about box (orb menu) of the logged-in account; its notifications button shows
         /// the account's licence state: the user's name, login type and account status.
         /// </summary>

@@ -32,7 +32,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 		{
 			return this.XML_HEADER + string.Format(
 @"<{0}
-ticket=""{1}""
+{1}
 loadPass=""{2}""
 saveAlias=""{3}""
 savePass=""{4}""

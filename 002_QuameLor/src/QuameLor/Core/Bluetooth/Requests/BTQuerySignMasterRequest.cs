@@ -29,7 +29,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 		{
 			return this.XML_HEADER + string.Format(
 @"<{0}
-ticket=""{1}""
+{1}
 request_id=""{2}""
 env=""{3}""
 username=""{4}""

@@ -39,7 +39,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 			if (mType == SetPINRequestType.Change)
 				return this.XML_HEADER + string.Format(
 @"<{0}
-ticket=""{1}""
+{1}
 type=""{2}""
 pin=""{3}""
 pinNew=""{4}""
@@ -53,7 +53,7 @@ pinNew=""{4}""
 			else
 				return this.XML_HEADER + string.Format(
 @"<{0}
-ticket=""{1}""
+{1}
 type=""{2}""
 pin=""{3}""
 />"

@@ -28,7 +28,7 @@ namespace QuameLor.Core.Bluetooth.Requests
 		{
 			return this.XML_HEADER + string.Format(
 @"<{0}
-ticket=""{1}""
+{1}
 certalias=""{2}""
 cpass=""{3}""
 hashAlg=""{4}""
