@@ -69,6 +69,7 @@ namespace QuameLor.Core.ClassExtensions
                                 label.Visible = false;
                             }
                         };
+                        label.Disposed += delegate { fadeTimer.Dispose(); };
                     }
                     else
                     {
@@ -98,6 +99,7 @@ namespace QuameLor.Core.ClassExtensions
                     // starts.
                     delayTimer.Enabled = false;
                 };
+                label.Disposed += delegate { delayTimer.Dispose(); };
             }
             else
             {

@@ -45,6 +45,7 @@ namespace QuameLor.Core.ClassExtensions
                         };
                         timer.Interval = 100;
                         timer.Enabled = true;
+                        label.Disposed += delegate { timer.Dispose(); };
                     }
                     else
                     {
@@ -70,6 +71,7 @@ namespace QuameLor.Core.ClassExtensions
                 };
                 timer.Interval = delayMillis;
                 timer.Enabled = true;
+                label.Disposed += delegate { timer.Dispose(); };
             }
             else
             {

@@ -50,6 +50,7 @@ namespace QuameLor.Core.ClassExtensions
                         };
                         timer.Interval = 100;
                         timer.Enabled = true;
+                        label.Disposed += (s, e) => timer.Dispose();
                     }
                     else
                         label.Visible = false;
@@ -71,6 +72,7 @@ namespace QuameLor.Core.ClassExtensions
                 };
                 timer.Interval = delayMillis;
                 timer.Enabled = true;
+                label.Disposed += (s, e) => timer.Dispose();
             }
             else
             {
