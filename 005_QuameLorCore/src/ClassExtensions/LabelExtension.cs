@@ -27,9 +27,9 @@ namespace QuameLor.Core.ClassExtensions
                         // 20 steps, and alpha 255 drops by 12 each tick.
                         var steps = Math.Max(1, duration / 100);
                         // Integer division can leave a remainder, so the clamp to zero below is
-                        // what makes alpha reach 0. If alpha is below the step count, increment is
-                        // 0 and the fade never finishes.
-                        var increment = labelColor.A / steps;
+                        // what makes alpha reach 0. The step is at least 1, so the fade always
+                        // finishes even when alpha is below the step count.
+                        var increment = Math.Max(1, labelColor.A / steps);
                         // A Windows Forms timer raises Tick on the UI thread, so the label can be
                         // drawn and hidden from the handler.
                         var fadeTimer = new Timer
