@@ -40,7 +40,7 @@ namespace QuameLor.Core
         
 
         /// <summary>
-        ///  <pdfeid:ISO_PDFEVersion>ISO 24517-1</pdfeid:ISO_PDFEVersion> 
+        ///  <pdfeid:ISO_PDFEVersion>PDF/E-1</pdfeid:ISO_PDFEVersion> 
         /// </summary>
         public bool Parse(string prefix, XmlNode node)
         {
@@ -60,10 +60,10 @@ namespace QuameLor.Core
                         if (childNode.LocalName.Equals(LOCAL_NAME, StringComparison.OrdinalIgnoreCase))
                         {
                             FullVersion = childNode.InnerText;
-                            // Strips the version prefix and parses the remainder, so "ISO 24517-1"
+                            // Strips the version prefix and parses the remainder, so "PDF/E-1"
                             // gives Level 1; text with another prefix or suffix fails to parse and
                             // Level keeps its previous value.
-                            if (int.TryParse(FullVersion?.Replace("ISO 24517-", string.Empty), out int level))
+                            if (int.TryParse(FullVersion?.Replace("PDF/E-", string.Empty), out int level))
                             {
                                 Level = level;
                             }
